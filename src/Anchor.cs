@@ -1,0 +1,8 @@
+/// <summary>
+/// Three anchors numbered from 0.
+/// </summary>
+public enum Anchor {
+    Anchor0,
+    Anchor1,
+    Anchor2
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Unavailable is 0 and is the default.
+/// </summary>
+public enum Availability {
+    Unavailable,
+    Available
+}

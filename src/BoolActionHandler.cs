@@ -1,0 +1,4 @@
+/// <summary>
+/// Callback taking a single boolean value.
+/// </summary>
+public delegate void BoolActionHandler(bool value);

@@ -1,0 +1,228 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+using ZALRELIN.Device;
+using ZALRELIN.UI.DeviceResources;
+using WUL.Localization;
+
+/// <summary>
+/// Lookup of library tracks and device items keyed by ID as a string. Library tracks use their
+/// track number, so they can collide with device item IDs; the first entry added for a key wins.
+/// </summary>
+public class DeviceTrackIndex
+{
+    private Device3 sourceDevice;
+    private Dictionary<string, object> objectMap = new Dictionary<string, object>();
+
+    // Methods
+    public void AddDeviceItem(MediaItem2 item)
+    {
+        long num = ((MediaInfo)item).GetItemId();
+        string key = num.ToString();
+        if(!objectMap.ContainsKey(key)) {
+            objectMap.Add(key, item);
+        }
+    }
+
+    public void AddLocalTrack(ItunesTrack track)
+    {
+        int num = track.GetTrackNumber();
+        string key = num.ToString();
+        if(!objectMap.ContainsKey(key)) {
+            objectMap.Add(key, track);
+        }
+    }
+
+    public void Rebuild()
+    {
+        objectMap.Clear();
+        // When no library is loaded the map is left empty.
+        if(LibraryService.GetCurrent() == null) {
+            return;
+        }
+        foreach(ItunesTrack info in LibraryService.GetCurrent().GetMusicTracks())
+        {
+            if(info != null) {
+                int num = info.GetTrackNumber();
+                string key = num.ToString();
+                if(!objectMap.ContainsKey(key)) {
+                    objectMap.Add(key, info);
+                }
+            }
+        }
+    }
+
+    public void RemoveItem(object item)
+    {
+        long num;
+        string key = string.Empty;
+        // An object of any other type gives an empty key, so nothing is removed.
+        if(item is ItunesTrack) {
+            key = (item as ItunesTrack).GetTrackNumber().ToString();
+        }
+        if(item is MediaItem2) {
+            num = ((MediaInfo)(item as MediaItem2)).GetItemId();
+            key = num.ToString();
+        }
+        objectMap.Remove(key);
+    }
+
+    public void LoadDevice(Device3 device)
+    {
+        sourceDevice = device;
+        objectMap.Clear();
+        // iOS devices contribute songs and then playlist items; Android and BlackBerry contribute
+        // the audio list; other platforms leave the map empty.
+        if(sourceDevice.GetDeviceInfo().GetPlatformId() == MobilePlatformID.IOS) {
+            long num;
+            string str;
+            foreach(DeviceSong info in sourceDevice.GetMusicLibrary().GetTracks())
+            {
+                num = ((MediaInfo)info).GetItemId();
+                str = num.ToString();
+                if(!objectMap.ContainsKey(str)) {
+                    objectMap.Add(str, info);
+                }
+            }
+            foreach(DeviceFolder info2 in sourceDevice.GetPlaylistLibrary().GetFolders())
+            {
+                foreach(DevicePlaylistItem2 info3 in info2.GetItems())
+                {
+                    num = ((MediaInfo)info3).GetItemId();
+                    str = num.ToString();
+                    if(!objectMap.ContainsKey(str)) {
+                        objectMap.Add(str, info3);
+                    }
+                }
+            }
+        } else {
+            if(sourceDevice.GetDeviceInfo().GetPlatformId() == MobilePlatformID.ANDROID || sourceDevice.GetDeviceInfo().GetPlatformId() == MobilePlatformID.BLACKBERRY) {
+                foreach(MediaItem2 item in sourceDevice.GetAudioList().GetItems())
+                {
+                    long ft = ((MediaInfo)item).GetItemId();
+                    string key = ft.ToString();
+                    if(!objectMap.ContainsKey(key)) {
+                        objectMap.Add(key, item);
+                    }
+                }
+                return;
+            }
+        }
+    }
+
+    /// <summary>
+    /// Fills only the tags that are empty in the file, taking values from the track, and saves only
+    /// if something changed. Note the field pairing as written: artist comes from GetFormat, the
+    /// custom field from GetGenre, genre from GetAlbum, year from GetVolume, track from
+    /// GetSampleRate.
+    /// </summary>
+    public static void FixTagsBeforeCopy(ItunesTrack track, string filePath)
+    {
+        try {
+            if(!System.IO.File.Exists(filePath)) {
+                return;
+            }
+            bool flag;
+            using(ArtworkWriter writer = ArtworkWriter.Open(filePath))
+            {
+                flag = false;
+                MediaTags tags = writer.GetTags();
+                if(string.IsNullOrEmpty(tags.GetTitle()) && !string.IsNullOrEmpty(track.GetTitle())) {
+                    tags.SetTitle(track.GetTitle());
+                    flag = true;
+                }
+                if(tags.GetArtists().Length == 0 && !string.IsNullOrEmpty(track.GetFormat())) {
+                    tags.SetArtists(new string[] {
+                        track.GetFormat()
+                    });
+                    flag = true;
+                }
+                if(string.IsNullOrEmpty(tags.GetCustom()) && !string.IsNullOrEmpty(track.GetGenre())) {
+                    tags.SetCustom(track.GetGenre());
+                    flag = true;
+                }
+                if(tags.GetGenres().Length == 0 && !string.IsNullOrEmpty(track.GetAlbum())) {
+                    tags.SetGenres(new string[] {
+                        track.GetAlbum()
+                    });
+                    flag = true;
+                }
+                if(tags.GetYear() <= 0 && track.GetVolume() > 0) {
+                    tags.SetYear((uint)track.GetVolume());
+                    flag = true;
+                }
+                if(tags.GetTrack() <= 0 && track.GetSampleRate() > 0) {
+                    tags.SetTrack((uint)track.GetSampleRate());
+                    flag = true;
+                }
+                // Uses artwork index 1, so an item list with exactly one entry throws; that is
+                // caught and logged, flag is still set, and the file is saved.
+                if((tags.GetPictures().Length == 0) && (track.ReadArtworkItems().Count > 0)) {
+                    try {
+                        ArtworkImage artwork = new ArtworkImage(track.ReadArtworkItems()[1]);
+                        ArtworkPicture picture = null;
+                        if(ArtworkImage.AreDifferent(artwork, null)) {
+                            picture = new ArtworkPicture(artwork);
+                        }
+                        if(picture != null) {
+                            tags.SetPictures(new ArtworkPicture[] {
+                                picture
+                            });
+                        }
+                    } catch(Exception ex) {
+                        Logger.Warning("iTunesResListItem FixID3Info[tag.Pictures]  except:", ex);
+                    }
+                    flag = true;
+                }
+                if(flag) {
+                    writer.Save();
+                }
+            }
+        } catch(Exception ex2) {
+            // Every failure is logged and swallowed, so the copy goes ahead with the file's tags
+            // as they were.
+            Logger.Error("iTunesResListItem FixID3Info befor add to device File Error file:" + track.GetDescription() + " Error:", ex2);
+        }
+    }
+
+    /// <summary>
+    /// Overwrites all listed tags unconditionally. The track number cast throws unless item is a
+    /// DeviceTrack; that exception is caught and logged, so nothing is saved.
+    /// </summary>
+    public static void WriteTagsToFile(MediaItem2 item, string filePath)
+    {
+        try {
+            if(!System.IO.File.Exists(filePath)) {
+                return;
+            }
+            using(ArtworkWriter writer = ArtworkWriter.Open(filePath))
+            {
+                MediaTags tags = writer.GetTags();
+                tags.SetTitle(((NamedItem)item).GetName());
+                tags.SetArtists(new string[] {
+                    ((AudioInfo)item).GetArtist()
+                });
+                tags.SetCustom(((AudioInfo)item).GetAlbum());
+                tags.SetGenres(new string[] {
+                    ((AudioInfo)item).GetGenre()
+                });
+                tags.SetYear((uint)((AudioInfo)item).GetYear());
+                tags.SetTrack((uint)((ExtendedTags)(item as DeviceTrack)).GetTrackNumber());
+                writer.Save();
+            }
+        } catch(Exception ex) {
+            Logger.Error("ExportToDeviceTask FixID3Info to File Error file:" + filePath + " Error:", ex);
+        }
+    }
+
+    /// <summary>
+    /// Modal dialog owned by the main form; showCheckBox controls whether its check box is shown.
+    /// </summary>
+    public static DialogResult ConfirmOverwrite(string filePath, bool showCheckBox)
+    {
+        using(Files.CopyFileConfirmForm form = new Files.CopyFileConfirmForm(string.Format(ML.GetText("INF_FileExists", "This file already contains a file named {0}. Do you want to overwrite the existing file?"), System.IO.Path.GetFileName(filePath)))) {
+            form.ShowCheckBox = showCheckBox;
+            return form.ShowDialog(NewTunesGo.TunesGoForm.Instance);
+        }
+    }
+}

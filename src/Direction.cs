@@ -1,0 +1,7 @@
+/// <summary>
+/// Forward is 0 and is the default.
+/// </summary>
+public enum Direction {
+    Forward,
+    Backward
+}

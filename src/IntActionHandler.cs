@@ -1,0 +1,4 @@
+/// <summary>
+/// Callback taking a single integer value.
+/// </summary>
+public delegate void IntActionHandler(int value);

@@ -1,0 +1,157 @@
+using ZALRELIN.UI.DataCollectUtil;
+using MobileDevice;
+using ZALRELIN.Device;
+using DeviceConnection;
+using DeviceManagement;
+using WsConverter;
+using ZALRELIN.Common;
+
+namespace NewTunesGo.DataCollectUtil
+{
+    /// <summary>
+    /// Usage-statistics node that describes one connected phone. LoadData reads its values once.
+    /// </summary>
+    public class DeviceConnectInfo : CollectDataBase
+    {
+        private Device3 device;
+        private string connect_State = string.Empty;
+        private string deviceModel = string.Empty;
+        private string deviceTypeUnique = string.Empty;
+        private string deviceBrand = string.Empty;
+        private string deviceSystem = string.Empty;
+        private int deviceCount;
+        private string androidVersion;
+        private string iosVersion;
+
+        public DeviceConnectInfo(string nodeName, Device3 device)
+            : base(nodeName)
+        {
+            this.device = device;
+        }
+
+        public override bool LoadData()
+        {
+            // With no device this returns false, and every field keeps its default: empty strings,
+            // null versions and a count of 0.
+            if (device != null)
+            {
+                connect_State = device.DeviceConnect.ConnectState.ToString();
+                deviceTypeUnique = device.Device.Model;
+                // IKE devices are treated as Apple, the same as iOS, both for the brand and for
+                // the version field below.
+                if (device.DeviceConnect.DeviceEntry.Platform == MobilePlatformID.iOS ||
+                    device.DeviceConnect.DeviceEntry.Platform == MobilePlatformID.IKE)
+                {
+                    deviceBrand = "Apple";
+                }
+                else
+                {
+                    deviceBrand = device.DeviceConnect.DeviceEntry.ManufactoryName;
+                }
+                deviceSystem = device.DeviceConnect.DeviceEntry.Platform.ToString();
+                // Holds the same value as DeviceSystem.
+                iOSORAndroid = device.DeviceConnect.DeviceEntry.Platform.ToString();
+                // Counts every device the manager holds, not just this one.
+                deviceCount = DeviceManager.Singleton.GetDevicesCount();
+               
+                // At most one of iosVersion and androidVersion is set and the other stays null. On
+                // any other platform both stay null.
+                if (device.DeviceConnect.DeviceEntry.Platform == MobilePlatformID.iOS || device.DeviceConnect.DeviceEntry.Platform==MobilePlatformID.IKE)
+                {
+                    iosVersion = device.Device.OSVersion;
+                }
+                if (device.DeviceConnect.DeviceEntry.Platform == MobilePlatformID.Android)
+                {
+                    androidVersion = device.Device.OSVersion;
+                }
+                deviceModel = device.DeviceConnect.DeviceEntry.ManufactoryModelName;
+                return true;
+            }
+            return false;
+        }
+
+        public string Connect_State
+        {
+            get
+            {
+                return this.connect_State;
+            }
+        }
+
+        public string DeviceModel
+        {
+            get
+            {
+                return deviceModel;
+            }
+        }
+
+        public string DeviceTypeUnique
+        {
+            get
+            {
+                return deviceTypeUnique;
+            }
+        }
+
+        public string DeviceBrand
+        {
+            get
+            {
+                return this.deviceBrand;
+            }
+        }
+
+        public string DeviceSystem
+        {
+            get
+            {
+                return this.deviceSystem;
+            }
+        }
+
+        public int DeviceCount
+        {
+            get
+            {
+                return this.deviceCount;
+            }
+        }
+
+        public string AndroidVersion
+        {
+            get
+            {
+                return this.androidVersion;
+            }
+        }
+
+        public string IOSVersion
+        {
+            get
+            {
+                return this.iosVersion;
+            }
+        }
+
+        public string iOSORAndroid
+        {
+            get;
+            set;
+        }
+
+        /// <summary>
+        /// Reported as the string "1" or "0", and rechecked on every read.
+        /// </summary>
+        public string InStalliTunes
+        {
+            get
+            {
+                if (AppUtil.HasITunesInstalled())
+                    return "1";
+                else
+                    return  "0";
+            }
+        }
+    }
+}

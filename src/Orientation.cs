@@ -1,0 +1,7 @@
+/// <summary>
+/// Portrait is 0 and is the default.
+/// </summary>
+public enum Orientation {
+    Portrait,
+    Landscape
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// Reports progress through SizedProgressChangedEventArgs.
+/// </summary>
+public delegate void ProgressEventHandler(object sender, SizedProgressChangedEventArgs e);

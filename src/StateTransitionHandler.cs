@@ -1,0 +1,4 @@
+/// <summary>
+/// Passes the old option before the new one; keep this order.
+/// </summary>
+public delegate void StateTransitionHandler(Option oldOption, Option newOption);

@@ -1,0 +1,8 @@
+/// <summary>
+/// Three steps numbered from 0.
+/// </summary>
+public enum Step {
+    Step0,
+    Step1,
+    Step2
+}

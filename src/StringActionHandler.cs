@@ -1,0 +1,4 @@
+/// <summary>
+/// Callback taking a single string.
+/// </summary>
+public delegate void StringActionHandler(string value);

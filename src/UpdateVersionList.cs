@@ -1,0 +1,5 @@
+using System.Collections.Generic;
+
+public class UpdateVersionList : List<Syromex.LiveUpdate.UpdateVersionItem>
+{
+}
