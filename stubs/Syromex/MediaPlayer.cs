@@ -44,8 +44,16 @@ namespace Syromex.Multimedia
         /// <summary>The surface's window handle.</summary>
         public IntPtr c() => this.Surface.Handle;
 
+        private bool sourceView = true;
+
         /// <summary>Whether the view shows the source itself (not a copy of another view).</summary>
-        public bool e() => true;
+        public bool e() => this.sourceView;
+
+        /// <summary>Sets whether the view shows the source itself.</summary>
+        public void b(bool sourceView)
+        {
+            this.sourceView = sourceView;
+        }
     }
 
     public class MediaViewManager
