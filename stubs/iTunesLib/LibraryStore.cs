@@ -1,0 +1,597 @@
+// Stand-in for iTunes' own library store: the library folder and its "iTunes Library.xml" (plist),
+// read and written here for the COM stand-in (iTunesAppClass) and for Syromex.iTunes.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Xml;
+
+namespace iTunesLib
+{
+    internal sealed class LibraryStore
+    {
+        public const string XmlName = "iTunes Library.xml";
+
+        private static LibraryStore shared;
+
+        private DateTime stamp;
+
+        public readonly string XmlPath;
+
+        public Dictionary<string, object> Root;
+
+        private LibraryStore(string xmlPath)
+        {
+            XmlPath = xmlPath;
+        }
+
+        /// <summary>
+        /// The library folder: the GARBEMEX_ITUNES_LIBRARY environment variable, else the iTunes
+        /// folder in the user's music folder.
+        /// </summary>
+        public static string Folder
+        {
+            get
+            {
+                string folder = Environment.GetEnvironmentVariable("GARBEMEX_ITUNES_LIBRARY");
+                if (string.IsNullOrEmpty(folder))
+                {
+                    folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyMusic), "iTunes");
+                }
+                return folder;
+            }
+        }
+
+        public Dictionary<string, object> Tracks
+        {
+            get { return (Dictionary<string, object>)Root["Tracks"]; }
+        }
+
+        public List<object> Playlists
+        {
+            get { return (List<object>)Root["Playlists"]; }
+        }
+
+        public string MediaFolder
+        {
+            get { return Path.Combine(Path.GetDirectoryName(XmlPath), "iTunes Media"); }
+        }
+
+        /// <summary>
+        /// The library of the running "iTunes": created when the folder has none, read again when
+        /// someone else wrote the file since.
+        /// </summary>
+        public static LibraryStore Shared()
+        {
+            string path = Path.Combine(Folder, XmlName);
+            lock (typeof(LibraryStore))
+            {
+                if (shared == null || shared.XmlPath != path || !File.Exists(path) || File.GetLastWriteTimeUtc(path) != shared.stamp)
+                {
+                    shared = Open(path);
+                }
+                return shared;
+            }
+        }
+
+        public static LibraryStore Open(string xmlPath)
+        {
+            LibraryStore store = new LibraryStore(xmlPath);
+            if (File.Exists(xmlPath))
+            {
+                store.Root = (Dictionary<string, object>)Plist.Read(xmlPath);
+                store.stamp = File.GetLastWriteTimeUtc(xmlPath);
+            }
+            else
+            {
+                store.Root = NewRoot(store.MediaFolder);
+                store.Save();
+            }
+            if (!store.Root.ContainsKey("Tracks"))
+            {
+                store.Root["Tracks"] = new Dictionary<string, object>();
+            }
+            if (!store.Root.ContainsKey("Playlists"))
+            {
+                store.Root["Playlists"] = new List<object>();
+            }
+            return store;
+        }
+
+        private static Dictionary<string, object> NewRoot(string mediaFolder)
+        {
+            Dictionary<string, object> root = new Dictionary<string, object>();
+            root["Major Version"] = 1L;
+            root["Minor Version"] = 1L;
+            root["Application Version"] = "12.0";
+            root["Date"] = DateTime.Now;
+            root["Features"] = 5L;
+            root["Show Content Ratings"] = true;
+            root["Music Folder"] = ToUrl(mediaFolder + Path.DirectorySeparatorChar);
+            root["Library Persistent ID"] = NewPersistentId();
+            root["Tracks"] = new Dictionary<string, object>();
+            List<object> playlists = new List<object>();
+            root["Playlists"] = playlists;
+            int id = 1;
+            Dictionary<string, object> master = NewPlaylist(id++, "Library");
+            master["Master"] = true;
+            master["Visible"] = false;
+            master["All Items"] = true;
+            playlists.Add(master);
+            foreach (KeyValuePair<string, int> kind in SpecialKinds)
+            {
+                Dictionary<string, object> playlist = NewPlaylist(id++, kind.Key);
+                playlist["Distinguished Kind"] = (long)kind.Value;
+                playlist[kind.Key] = true;
+                playlist["All Items"] = true;
+                playlists.Add(playlist);
+            }
+            return root;
+        }
+
+        /// <summary>
+        /// The built-in playlists, by their name, key and Distinguished Kind.
+        /// </summary>
+        public static readonly KeyValuePair<string, int>[] SpecialKinds =
+        {
+            new KeyValuePair<string, int>("Music", 4),
+            new KeyValuePair<string, int>("Movies", 2),
+            new KeyValuePair<string, int>("TV Shows", 3),
+            new KeyValuePair<string, int>("Podcasts", 10),
+            new KeyValuePair<string, int>("Audiobooks", 5),
+        };
+
+        public static Dictionary<string, object> NewPlaylist(int id, string name)
+        {
+            Dictionary<string, object> playlist = new Dictionary<string, object>();
+            playlist["Name"] = name;
+            playlist["Description"] = "";
+            playlist["Playlist ID"] = (long)id;
+            playlist["Playlist Persistent ID"] = NewPersistentId();
+            playlist["Playlist Items"] = new List<object>();
+            return playlist;
+        }
+
+        public void Save()
+        {
+            lock (this)
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(XmlPath));
+                Root["Date"] = DateTime.Now;
+                Plist.Write(XmlPath, Root);
+                stamp = File.GetLastWriteTimeUtc(XmlPath);
+            }
+        }
+
+        public static string NewPersistentId()
+        {
+            byte[] bytes = Guid.NewGuid().ToByteArray();
+            return BitConverter.ToUInt64(bytes, 0).ToString("X16");
+        }
+
+        /// <summary>
+        /// Track and playlist ids share one range, as in iTunes.
+        /// </summary>
+        public int NextId()
+        {
+            long max = 0;
+            foreach (string key in Tracks.Keys)
+            {
+                max = Math.Max(max, long.Parse(key));
+            }
+            foreach (Dictionary<string, object> playlist in Playlists)
+            {
+                max = Math.Max(max, Long(playlist, "Playlist ID"));
+            }
+            return (int)max + 1;
+        }
+
+        public Dictionary<string, object> Track(int id)
+        {
+            object track;
+            return Tracks.TryGetValue(id.ToString(), out track) ? (Dictionary<string, object>)track : null;
+        }
+
+        public Dictionary<string, object> Playlist(int id)
+        {
+            return Playlists.Cast<Dictionary<string, object>>().FirstOrDefault(p => Long(p, "Playlist ID") == id);
+        }
+
+        public Dictionary<string, object> Master
+        {
+            get { return Playlists.Cast<Dictionary<string, object>>().FirstOrDefault(p => p.ContainsKey("Master")); }
+        }
+
+        public static List<int> Items(Dictionary<string, object> playlist)
+        {
+            object items;
+            if (!playlist.TryGetValue("Playlist Items", out items))
+            {
+                return new List<int>();
+            }
+            return ((List<object>)items).Select(i => (int)Long((Dictionary<string, object>)i, "Track ID")).ToList();
+        }
+
+        public static void AddItem(Dictionary<string, object> playlist, int trackId)
+        {
+            object items;
+            if (!playlist.TryGetValue("Playlist Items", out items))
+            {
+                items = new List<object>();
+                playlist["Playlist Items"] = items;
+            }
+            ((List<object>)items).Add(new Dictionary<string, object> { { "Track ID", (long)trackId } });
+        }
+
+        public static void RemoveItemAt(Dictionary<string, object> playlist, int index)
+        {
+            ((List<object>)playlist["Playlist Items"]).RemoveAt(index);
+        }
+
+        public static void RemoveItem(Dictionary<string, object> playlist, int trackId)
+        {
+            object items;
+            if (playlist.TryGetValue("Playlist Items", out items))
+            {
+                ((List<object>)items).RemoveAll(i => Long((Dictionary<string, object>)i, "Track ID") == trackId);
+            }
+        }
+
+        /// <summary>
+        /// Takes a track out of the library and out of every playlist.
+        /// </summary>
+        public void RemoveTrack(int id)
+        {
+            Tracks.Remove(id.ToString());
+            foreach (Dictionary<string, object> playlist in Playlists)
+            {
+                RemoveItem(playlist, id);
+            }
+        }
+
+        public Dictionary<string, object> FindByLocation(string path)
+        {
+            string url = ToUrl(path);
+            return Tracks.Values.Cast<Dictionary<string, object>>().FirstOrDefault(t => Str(t, "Location") == url);
+        }
+
+        /// <summary>
+        /// Adds a media file as iTunes does: files from outside the library folder are copied into
+        /// iTunes Media/Music/artist/album, the tags are read with TagLib, the track goes into the
+        /// library and its kind's built-in playlist. A file already in the library gives its
+        /// track; a file iTunes cannot play gives null.
+        /// </summary>
+        public Dictionary<string, object> AddFile(string path)
+        {
+            if (!File.Exists(path) || Array.IndexOf(MediaExtensions, Path.GetExtension(path).ToLowerInvariant()) < 0)
+            {
+                return null;
+            }
+            path = Path.GetFullPath(path);
+            Dictionary<string, object> track = FindByLocation(path);
+            if (track != null)
+            {
+                return track;
+            }
+            track = new Dictionary<string, object>();
+            track["Name"] = Path.GetFileNameWithoutExtension(path);
+            TagLib.File file = null;
+            try
+            {
+                file = TagLib.File.Create(path);
+                ReadTags(file, track);
+            }
+            catch (Exception)
+            {
+            }
+            finally
+            {
+                if (file != null)
+                {
+                    file.Dispose();
+                }
+            }
+            string folder = Path.GetFullPath(Path.GetDirectoryName(XmlPath));
+            if (!path.StartsWith(folder + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase))
+            {
+                string dir = Path.Combine(MediaFolder, "Music", SafeName(Str(track, "Album Artist") ?? Str(track, "Artist") ?? "Unknown Artist"), SafeName(Str(track, "Album") ?? "Unknown Album"));
+                Directory.CreateDirectory(dir);
+                string target = Path.Combine(dir, Path.GetFileName(path));
+                Dictionary<string, object> copied = FindByLocation(target);
+                if (copied != null && new FileInfo(target).Length == new FileInfo(path).Length)
+                {
+                    return copied;
+                }
+                for (int n = 1; File.Exists(target); n++)
+                {
+                    target = Path.Combine(dir, Path.GetFileNameWithoutExtension(path) + " " + n + Path.GetExtension(path));
+                }
+                File.Copy(path, target);
+                path = target;
+            }
+            int id = NextId();
+            track["Track ID"] = (long)id;
+            track["Size"] = new FileInfo(path).Length;
+            track["Kind"] = KindName(path);
+            track["Date Modified"] = File.GetLastWriteTime(path);
+            track["Date Added"] = DateTime.Now;
+            track["Persistent ID"] = NewPersistentId();
+            track["Track Type"] = "File";
+            track["Location"] = ToUrl(path);
+            track["File Folder Count"] = 5L;
+            track["Library Folder Count"] = 1L;
+            if (IsVideo(path))
+            {
+                track["Has Video"] = true;
+                track["Movie"] = true;
+            }
+            Tracks[id.ToString()] = track;
+            AddItem(Master, id);
+            Dictionary<string, object> kindList = Playlists.Cast<Dictionary<string, object>>().FirstOrDefault(p => p.ContainsKey(IsVideo(path) ? "Movies" : "Music"));
+            if (kindList != null)
+            {
+                AddItem(kindList, id);
+            }
+            return track;
+        }
+
+        private static void ReadTags(TagLib.File file, Dictionary<string, object> track)
+        {
+            TagLib.Tag tag = file.Tag;
+            Set(track, "Name", tag.Title);
+            Set(track, "Artist", tag.FirstPerformer);
+            Set(track, "Album Artist", tag.FirstAlbumArtist);
+            Set(track, "Album", tag.Album);
+            Set(track, "Genre", tag.FirstGenre);
+            Set(track, "Composer", tag.FirstComposer);
+            Set(track, "Comments", tag.Comment);
+            Set(track, "Year", (long)tag.Year);
+            Set(track, "Track Number", (long)tag.Track);
+            Set(track, "Track Count", (long)tag.TrackCount);
+            Set(track, "Disc Number", (long)tag.Disc);
+            Set(track, "Disc Count", (long)tag.DiscCount);
+            Set(track, "BPM", (long)tag.BeatsPerMinute);
+            if (tag.Pictures.Length > 0)
+            {
+                track["Artwork Count"] = (long)tag.Pictures.Length;
+            }
+            if (file.Properties != null)
+            {
+                Set(track, "Total Time", (long)file.Properties.Duration.TotalMilliseconds);
+                Set(track, "Bit Rate", (long)file.Properties.AudioBitrate);
+                Set(track, "Sample Rate", (long)file.Properties.AudioSampleRate);
+            }
+        }
+
+        /// <summary>
+        /// Sets a key, or removes it for an empty string or zero, as iTunes leaves unset fields out.
+        /// </summary>
+        public static void Set(Dictionary<string, object> dict, string key, object value)
+        {
+            if (value == null || (value is string && (string)value == "") || (value is long && (long)value == 0))
+            {
+                dict.Remove(key);
+            }
+            else
+            {
+                dict[key] = value;
+            }
+        }
+
+        public static string Str(Dictionary<string, object> dict, string key)
+        {
+            object value;
+            return dict.TryGetValue(key, out value) && value != null ? value.ToString() : null;
+        }
+
+        public static long Long(Dictionary<string, object> dict, string key)
+        {
+            object value;
+            return dict.TryGetValue(key, out value) && value != null ? Convert.ToInt64(value) : 0;
+        }
+
+        public static DateTime Date(Dictionary<string, object> dict, string key)
+        {
+            object value;
+            return dict.TryGetValue(key, out value) && value is DateTime ? (DateTime)value : DateTime.MinValue;
+        }
+
+        public static bool Flag(Dictionary<string, object> dict, string key)
+        {
+            object value;
+            return dict.TryGetValue(key, out value) && value is bool && (bool)value;
+        }
+
+        public static readonly string[] MediaExtensions = { ".mp3", ".m4a", ".m4b", ".m4p", ".m4r", ".aac", ".aif", ".aiff", ".wav", ".mp4", ".m4v", ".mov" };
+
+        public static bool IsVideo(string path)
+        {
+            string ext = Path.GetExtension(path).ToLowerInvariant();
+            return ext == ".mp4" || ext == ".m4v" || ext == ".mov";
+        }
+
+        private static string KindName(string path)
+        {
+            switch (Path.GetExtension(path).ToLowerInvariant())
+            {
+                case ".mp3":
+                    return "MPEG audio file";
+                case ".m4a":
+                case ".aac":
+                    return "AAC audio file";
+                case ".m4p":
+                    return "Protected AAC audio file";
+                case ".m4b":
+                    return "AAC audio book file";
+                case ".m4r":
+                    return "Ringtone";
+                case ".wav":
+                    return "WAV audio file";
+                case ".aif":
+                case ".aiff":
+                    return "AIFF audio file";
+                case ".mov":
+                    return "QuickTime movie file";
+                default:
+                    return "MPEG-4 video file";
+            }
+        }
+
+        private static string SafeName(string name)
+        {
+            foreach (char c in Path.GetInvalidFileNameChars())
+            {
+                name = name.Replace(c, '_');
+            }
+            return name.Trim().TrimEnd('.');
+        }
+
+        /// <summary>
+        /// file://localhost/C:/Music/a%20b.mp3 on Windows, file://localhost/home/u/a%20b.mp3 here.
+        /// </summary>
+        public static string ToUrl(string path)
+        {
+            string url = new Uri(Path.GetFullPath(path)).AbsoluteUri;
+            return "file://localhost/" + url.Substring("file:///".Length);
+        }
+
+        public static string FromUrl(string url)
+        {
+            if (string.IsNullOrEmpty(url))
+            {
+                return "";
+            }
+            if (!url.StartsWith("file://localhost/"))
+            {
+                return url;
+            }
+            string path = Uri.UnescapeDataString(url.Substring("file://localhost/".Length));
+            return Path.DirectorySeparatorChar == '/' ? "/" + path : path.Replace('/', '\\');
+        }
+    }
+
+    /// <summary>
+    /// Apple's property-list XML: dict, array, string, integer, real, true, false, date, data.
+    /// </summary>
+    internal static class Plist
+    {
+        public static object Read(string path)
+        {
+            XmlDocument document = new XmlDocument();
+            document.XmlResolver = null;
+            using (XmlReader reader = XmlReader.Create(path, new XmlReaderSettings { DtdProcessing = DtdProcessing.Ignore, XmlResolver = null }))
+            {
+                document.Load(reader);
+            }
+            XmlElement plist = document.DocumentElement;
+            return Value(plist.ChildNodes.OfType<XmlElement>().First());
+        }
+
+        private static object Value(XmlElement element)
+        {
+            switch (element.Name)
+            {
+                case "dict":
+                    Dictionary<string, object> dict = new Dictionary<string, object>();
+                    string key = null;
+                    foreach (XmlElement child in element.ChildNodes.OfType<XmlElement>())
+                    {
+                        if (child.Name == "key")
+                        {
+                            key = child.InnerText;
+                        }
+                        else
+                        {
+                            dict[key] = Value(child);
+                        }
+                    }
+                    return dict;
+                case "array":
+                    return element.ChildNodes.OfType<XmlElement>().Select(Value).ToList();
+                case "integer":
+                    return long.Parse(element.InnerText, CultureInfo.InvariantCulture);
+                case "real":
+                    return double.Parse(element.InnerText, CultureInfo.InvariantCulture);
+                case "true":
+                    return true;
+                case "false":
+                    return false;
+                case "date":
+                    return DateTime.Parse(element.InnerText, CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal | DateTimeStyles.AssumeUniversal).ToLocalTime();
+                case "data":
+                    return Convert.FromBase64String(element.InnerText);
+                default:
+                    return element.InnerText;
+            }
+        }
+
+        public static void Write(string path, object root)
+        {
+            XmlWriterSettings settings = new XmlWriterSettings { Indent = true, IndentChars = "\t", Encoding = new UTF8Encoding(false) };
+            string temp = path + ".tmp";
+            using (XmlWriter writer = XmlWriter.Create(temp, settings))
+            {
+                writer.WriteStartDocument();
+                writer.WriteDocType("plist", "-//Apple//DTD PLIST 1.0//EN", "http://www.apple.com/DTDs/PropertyList-1.0.dtd", null);
+                writer.WriteStartElement("plist");
+                writer.WriteAttributeString("version", "1.0");
+                Write(writer, root);
+                writer.WriteEndElement();
+            }
+            if (File.Exists(path))
+            {
+                File.Delete(path);
+            }
+            File.Move(temp, path);
+        }
+
+        private static void Write(XmlWriter writer, object value)
+        {
+            if (value is Dictionary<string, object>)
+            {
+                writer.WriteStartElement("dict");
+                foreach (KeyValuePair<string, object> pair in (Dictionary<string, object>)value)
+                {
+                    writer.WriteElementString("key", pair.Key);
+                    Write(writer, pair.Value);
+                }
+                writer.WriteEndElement();
+            }
+            else if (value is List<object>)
+            {
+                writer.WriteStartElement("array");
+                foreach (object item in (List<object>)value)
+                {
+                    Write(writer, item);
+                }
+                writer.WriteEndElement();
+            }
+            else if (value is bool)
+            {
+                writer.WriteElementString((bool)value ? "true" : "false", null);
+            }
+            else if (value is DateTime)
+            {
+                writer.WriteElementString("date", ((DateTime)value).ToUniversalTime().ToString("yyyy-MM-dd'T'HH:mm:ss'Z'", CultureInfo.InvariantCulture));
+            }
+            else if (value is byte[])
+            {
+                writer.WriteElementString("data", Convert.ToBase64String((byte[])value));
+            }
+            else if (value is double || value is float)
+            {
+                writer.WriteElementString("real", Convert.ToDouble(value).ToString(CultureInfo.InvariantCulture));
+            }
+            else if (value is long || value is int || value is short || value is ulong || value is byte)
+            {
+                writer.WriteElementString("integer", Convert.ToString(value, CultureInfo.InvariantCulture));
+            }
+            else
+            {
+                writer.WriteElementString("string", Convert.ToString(value, CultureInfo.InvariantCulture));
+            }
+        }
+    }
+}
