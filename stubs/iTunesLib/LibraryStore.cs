@@ -97,6 +97,7 @@ namespace iTunesLib
             {
                 store.Root["Playlists"] = new List<object>();
             }
+            store.Normalize();
             return store;
         }
 
@@ -120,28 +121,112 @@ namespace iTunesLib
             master["Visible"] = false;
             master["All Items"] = true;
             playlists.Add(master);
-            foreach (KeyValuePair<string, int> kind in SpecialKinds)
+            foreach (Special special in SpecialKinds.Take(5))
             {
-                Dictionary<string, object> playlist = NewPlaylist(id++, kind.Key);
-                playlist["Distinguished Kind"] = (long)kind.Value;
-                playlist[kind.Key] = true;
-                playlist["All Items"] = true;
-                playlists.Add(playlist);
+                playlists.Add(NewSpecial(id++, special));
             }
             return root;
         }
 
         /// <summary>
-        /// The built-in playlists, by their name, key and Distinguished Kind.
+        /// A built-in playlist: its name, the key that marks it, its Distinguished Kind, its COM
+        /// kind, and which tracks it holds (null: the ones put in it).
         /// </summary>
-        public static readonly KeyValuePair<string, int>[] SpecialKinds =
+        public sealed class Special
         {
-            new KeyValuePair<string, int>("Music", 4),
-            new KeyValuePair<string, int>("Movies", 2),
-            new KeyValuePair<string, int>("TV Shows", 3),
-            new KeyValuePair<string, int>("Podcasts", 10),
-            new KeyValuePair<string, int>("Audiobooks", 5),
+            public string Name;
+            public string Key;
+            public int Kind;
+            public ITUserPlaylistSpecialKind ComKind;
+            public Func<Dictionary<string, object>, bool> Holds;
+
+            public Special(string name, string key, int kind, ITUserPlaylistSpecialKind comKind, Func<Dictionary<string, object>, bool> holds)
+            {
+                Name = name;
+                Key = key;
+                Kind = kind;
+                ComKind = comKind;
+                Holds = holds;
+            }
+        }
+
+        /// <summary>
+        /// The first five are in every new library; the others are made when first asked for.
+        /// </summary>
+        public static readonly Special[] SpecialKinds =
+        {
+            new Special("Music", "Music", 4, ITUserPlaylistSpecialKind.ITUserPlaylistSpecialKindMusic, t => !Flag(t, "Has Video") && !Flag(t, "Podcast") && !Flag(t, "iTunesU") && !IsBook(t)),
+            new Special("Movies", "Movies", 2, ITUserPlaylistSpecialKind.ITUserPlaylistSpecialKindMovies, t => Flag(t, "Has Video") && !Flag(t, "TV Show") && !Flag(t, "Podcast")),
+            new Special("TV Shows", "TV Shows", 3, ITUserPlaylistSpecialKind.ITUserPlaylistSpecialKindTVShows, t => Flag(t, "TV Show")),
+            new Special("Podcasts", "Podcasts", 10, ITUserPlaylistSpecialKind.ITUserPlaylistSpecialKindPodcasts, t => Flag(t, "Podcast")),
+            new Special("Audiobooks", "Audiobooks", 5, ITUserPlaylistSpecialKind.ITUserPlaylistSpecialKindAudiobooks, IsBook),
+            new Special("Home Videos", "Home Videos", 7, ITUserPlaylistSpecialKind.ITUserPlaylistSpecialKindVideos, null),
+            new Special("Tones", "Tones", 6, ITUserPlaylistSpecialKind.ITUserPlaylistSpecialKindRingtones, null),
+            new Special("iTunes U", "iTunesU", 31, ITUserPlaylistSpecialKind.ITUserPlaylistSpecialKindITunesU, null),
+            new Special("Books", "Books", 57, ITUserPlaylistSpecialKind.ITUserPlaylistSpecialKindBooks, null),
+            new Special("Purchased", "Purchased", 58, ITUserPlaylistSpecialKind.ITUserPlaylistSpecialKindPurchases, null),
+            new Special("Genius", "Genius", 26, ITUserPlaylistSpecialKind.ITUserPlaylistSpecialKindGenius, null),
+            new Special("iTunes DJ", "iTunes DJ", 59, ITUserPlaylistSpecialKind.ITUserPlaylistSpecialKindPartyShuffle, null),
         };
+
+        private static bool IsBook(Dictionary<string, object> track)
+        {
+            return (Str(track, "Kind") ?? "").Contains("book");
+        }
+
+        public static Special SpecialOf(Dictionary<string, object> playlist)
+        {
+            long kind = Long(playlist, "Distinguished Kind");
+            return SpecialKinds.FirstOrDefault(s => s.Kind == kind);
+        }
+
+        /// <summary>
+        /// The built-in playlist, made when the library has none yet.
+        /// </summary>
+        public Dictionary<string, object> SpecialPlaylist(Special special)
+        {
+            Dictionary<string, object> playlist = Playlists.Cast<Dictionary<string, object>>().FirstOrDefault(p => Long(p, "Distinguished Kind") == special.Kind);
+            if (playlist == null)
+            {
+                playlist = NewSpecial(NextId(), special);
+                Playlists.Add(playlist);
+            }
+            return playlist;
+        }
+
+        private static Dictionary<string, object> NewSpecial(int id, Special special)
+        {
+            Dictionary<string, object> playlist = NewPlaylist(id, special.Name);
+            playlist["Distinguished Kind"] = (long)special.Kind;
+            playlist[special.Key] = true;
+            playlist["All Items"] = true;
+            return playlist;
+        }
+
+        /// <summary>
+        /// Lets the library list and the built-in lists hold exactly their tracks, keeping the
+        /// entries (and their order) that are still right.
+        /// </summary>
+        private void Normalize()
+        {
+            foreach (Dictionary<string, object> playlist in Playlists)
+            {
+                Func<Dictionary<string, object>, bool> holds = playlist.ContainsKey("Master") ? (t => true) : SpecialOf(playlist)?.Holds;
+                if (holds == null)
+                {
+                    continue;
+                }
+                HashSet<int> wanted = new HashSet<int>(Tracks.Values.Cast<Dictionary<string, object>>().Where(holds).Select(t => (int)Long(t, "Track ID")));
+                List<object> items = playlist.ContainsKey("Playlist Items") ? (List<object>)playlist["Playlist Items"] : new List<object>();
+                HashSet<int> seen = new HashSet<int>();
+                items.RemoveAll(i => !wanted.Contains((int)Long((Dictionary<string, object>)i, "Track ID")) || !seen.Add((int)Long((Dictionary<string, object>)i, "Track ID")));
+                foreach (int id in wanted.Where(id => !seen.Contains(id)).OrderBy(id => id))
+                {
+                    items.Add(new Dictionary<string, object> { { "Track ID", (long)id } });
+                }
+                playlist["Playlist Items"] = items;
+            }
+        }
 
         public static Dictionary<string, object> NewPlaylist(int id, string name)
         {
@@ -160,6 +245,7 @@ namespace iTunesLib
             {
                 Directory.CreateDirectory(Path.GetDirectoryName(XmlPath));
                 Root["Date"] = DateTime.Now;
+                Normalize();
                 Plist.Write(XmlPath, Root);
                 stamp = File.GetLastWriteTimeUtc(XmlPath);
             }
@@ -328,12 +414,6 @@ namespace iTunesLib
                 track["Movie"] = true;
             }
             Tracks[id.ToString()] = track;
-            AddItem(Master, id);
-            Dictionary<string, object> kindList = Playlists.Cast<Dictionary<string, object>>().FirstOrDefault(p => p.ContainsKey(IsVideo(path) ? "Movies" : "Music"));
-            if (kindList != null)
-            {
-                AddItem(kindList, id);
-            }
             return track;
         }
 

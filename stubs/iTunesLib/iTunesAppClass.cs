@@ -284,21 +284,8 @@ namespace iTunesLib
                 {
                     return ITUserPlaylistSpecialKind.ITUserPlaylistSpecialKindFolder;
                 }
-                switch (LibraryStore.Long(data, "Distinguished Kind"))
-                {
-                    case 2:
-                        return ITUserPlaylistSpecialKind.ITUserPlaylistSpecialKindMovies;
-                    case 3:
-                        return ITUserPlaylistSpecialKind.ITUserPlaylistSpecialKindTVShows;
-                    case 4:
-                        return ITUserPlaylistSpecialKind.ITUserPlaylistSpecialKindMusic;
-                    case 5:
-                        return ITUserPlaylistSpecialKind.ITUserPlaylistSpecialKindAudiobooks;
-                    case 10:
-                        return ITUserPlaylistSpecialKind.ITUserPlaylistSpecialKindPodcasts;
-                    default:
-                        return ITUserPlaylistSpecialKind.ITUserPlaylistSpecialKindNone;
-                }
+                LibraryStore.Special special = LibraryStore.SpecialOf(data);
+                return special == null ? ITUserPlaylistSpecialKind.ITUserPlaylistSpecialKindNone : special.ComKind;
             }
         }
 
