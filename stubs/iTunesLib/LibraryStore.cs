@@ -361,7 +361,9 @@ namespace iTunesLib
             {
                 return track;
             }
+            int id = NextId();
             track = new Dictionary<string, object>();
+            track["Track ID"] = (long)id;
             track["Name"] = Path.GetFileNameWithoutExtension(path);
             TagLib.File file = null;
             try
@@ -382,7 +384,7 @@ namespace iTunesLib
             string folder = Path.GetFullPath(Path.GetDirectoryName(XmlPath));
             if (!path.StartsWith(folder + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase))
             {
-                string dir = Path.Combine(MediaFolder, "Music", SafeName(Str(track, "Album Artist") ?? Str(track, "Artist") ?? "Unknown Artist"), SafeName(Str(track, "Album") ?? "Unknown Album"));
+                string dir = IsVideo(path) ? Path.Combine(MediaFolder, "Movies") : Path.Combine(MediaFolder, "Music", SafeName(Str(track, "Album Artist") ?? Str(track, "Artist") ?? "Unknown Artist"), SafeName(Str(track, "Album") ?? "Unknown Album"));
                 Directory.CreateDirectory(dir);
                 string target = Path.Combine(dir, Path.GetFileName(path));
                 Dictionary<string, object> copied = FindByLocation(target);
@@ -397,8 +399,6 @@ namespace iTunesLib
                 File.Copy(path, target);
                 path = target;
             }
-            int id = NextId();
-            track["Track ID"] = (long)id;
             track["Size"] = new FileInfo(path).Length;
             track["Kind"] = KindName(path);
             track["Date Modified"] = File.GetLastWriteTime(path);
@@ -420,28 +420,32 @@ namespace iTunesLib
         private static void ReadTags(TagLib.File file, Dictionary<string, object> track)
         {
             TagLib.Tag tag = file.Tag;
-            Set(track, "Name", tag.Title);
-            Set(track, "Artist", tag.FirstPerformer);
-            Set(track, "Album Artist", tag.FirstAlbumArtist);
-            Set(track, "Album", tag.Album);
-            Set(track, "Genre", tag.FirstGenre);
-            Set(track, "Composer", tag.FirstComposer);
-            Set(track, "Comments", tag.Comment);
-            Set(track, "Year", (long)tag.Year);
-            Set(track, "Track Number", (long)tag.Track);
-            Set(track, "Track Count", (long)tag.TrackCount);
-            Set(track, "Disc Number", (long)tag.Disc);
-            Set(track, "Disc Count", (long)tag.DiscCount);
-            Set(track, "BPM", (long)tag.BeatsPerMinute);
-            if (tag.Pictures.Length > 0)
+            Action<string, object> put = (key, value) =>
             {
-                track["Artwork Count"] = (long)tag.Pictures.Length;
-            }
+                if (value != null && !"".Equals(value) && !0L.Equals(value))
+                {
+                    track[key] = value;
+                }
+            };
+            put("Name", tag.Title);
+            put("Artist", tag.FirstPerformer);
+            put("Album Artist", tag.FirstAlbumArtist);
+            put("Album", tag.Album);
+            put("Genre", tag.FirstGenre);
+            put("Composer", tag.FirstComposer);
+            put("Comments", tag.Comment);
+            put("Year", (long)tag.Year);
+            put("Track Number", (long)tag.Track);
+            put("Track Count", (long)tag.TrackCount);
+            put("Disc Number", (long)tag.Disc);
+            put("Disc Count", (long)tag.DiscCount);
+            put("BPM", (long)tag.BeatsPerMinute);
+            put("Artwork Count", (long)tag.Pictures.Length);
             if (file.Properties != null)
             {
-                Set(track, "Total Time", (long)file.Properties.Duration.TotalMilliseconds);
-                Set(track, "Bit Rate", (long)file.Properties.AudioBitrate);
-                Set(track, "Sample Rate", (long)file.Properties.AudioSampleRate);
+                put("Total Time", (long)file.Properties.Duration.TotalMilliseconds);
+                put("Bit Rate", (long)file.Properties.AudioBitrate);
+                put("Sample Rate", (long)file.Properties.AudioSampleRate);
             }
         }
 

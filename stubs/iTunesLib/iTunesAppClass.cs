@@ -173,7 +173,7 @@ namespace iTunesLib
 
         public IITLibraryPlaylist LibraryPlaylist
         {
-            get { return (IITLibraryPlaylist)ComPlaylist.Of(store, store.Master); }
+            get { return (IITLibraryPlaylist)ComPlaylistBase.Of(store, store.Master); }
         }
 
         public IITBrowserWindow BrowserWindow
@@ -188,7 +188,7 @@ namespace iTunesLib
                 Dictionary<string, object> playlist = LibraryStore.NewPlaylist(store.NextId(), playlistName);
                 store.Playlists.Add(playlist);
                 store.Save();
-                return ComPlaylist.Of(store, playlist);
+                return ComPlaylistBase.Of(store, playlist);
             }
         }
     }
@@ -230,22 +230,22 @@ namespace iTunesLib
 
         public IITPlaylist this[int index]
         {
-            get { return ComPlaylist.Of(store, (Dictionary<string, object>)store.Playlists[index - 1]); }
+            get { return ComPlaylistBase.Of(store, (Dictionary<string, object>)store.Playlists[index - 1]); }
         }
 
         public IEnumerator GetEnumerator()
         {
-            return store.Playlists.Cast<Dictionary<string, object>>().ToList().Select(p => ComPlaylist.Of(store, p)).GetEnumerator();
+            return store.Playlists.Cast<Dictionary<string, object>>().ToList().Select(p => ComPlaylistBase.Of(store, p)).GetEnumerator();
         }
     }
 
-    internal class ComPlaylist : IITUserPlaylist
+    internal abstract class ComPlaylistBase : IITPlaylist
     {
         protected readonly LibraryStore store;
 
         protected readonly Dictionary<string, object> data;
 
-        protected ComPlaylist(LibraryStore store, Dictionary<string, object> data)
+        protected ComPlaylistBase(LibraryStore store, Dictionary<string, object> data)
         {
             this.store = store;
             this.data = data;
@@ -269,6 +269,11 @@ namespace iTunesLib
                 data["Name"] = value;
                 store.Save();
             }
+        }
+
+        public bool IsLibrary
+        {
+            get { return data.ContainsKey("Master"); }
         }
 
         public bool Smart
@@ -341,18 +346,21 @@ namespace iTunesLib
             }
         }
 
-        public bool IsLibrary
-        {
-            get { return data.ContainsKey("Master"); }
-        }
-
         internal void RemoveTrack(int id)
         {
             LibraryStore.RemoveItem(data, id);
         }
     }
 
-    internal sealed class ComLibraryPlaylist : ComPlaylist, IITLibraryPlaylist
+    internal sealed class ComPlaylist : ComPlaylistBase, IITUserPlaylist
+    {
+        public ComPlaylist(LibraryStore store, Dictionary<string, object> data)
+            : base(store, data)
+        {
+        }
+    }
+
+    internal sealed class ComLibraryPlaylist : ComPlaylistBase, IITLibraryPlaylist
     {
         public ComLibraryPlaylist(LibraryStore store, Dictionary<string, object> data)
             : base(store, data)
@@ -407,9 +415,9 @@ namespace iTunesLib
     {
         private readonly LibraryStore store;
 
-        private readonly ComPlaylist owner;
+        private readonly ComPlaylistBase owner;
 
-        public ComTrack(LibraryStore store, int id, ComPlaylist owner)
+        public ComTrack(LibraryStore store, int id, ComPlaylistBase owner)
         {
             this.store = store;
             this.trackID = id;
