@@ -147,16 +147,16 @@ namespace Syromex.iTunes
         }
 
         /// <summary>
-        /// Adds a file track: name, location, size, total time, disc number, sample rate, year and
-        /// media kind.
+        /// Adds a file track: name, location, size, total time (ms), bit rate (kbps), sample rate,
+        /// year and media kind.
         /// </summary>
-        public ItemSource a(string name, string location, int size, int totalTime, short discNumber, int sampleRate, short year, int mediaKind)
+        public ItemSource a(string name, string location, int size, int totalTime, short bitRate, int sampleRate, short year, int mediaKind)
         {
             ItemSource track = Add(name);
             track.j(location);
             track.Put("Size", (long)size);
             track.z(totalTime);
-            track.h(discNumber);
+            track.h(bitRate);
             track.f(sampleRate);
             track.g(year);
             track.o(mediaKind);
@@ -305,12 +305,12 @@ namespace Syromex.iTunes
 
         public string ab()
         {
-            return S("Album Artist");
+            return S("Composer");
         }
 
         public string l()
         {
-            return S("Comments");
+            return S("Album Artist");
         }
 
         public string az()
@@ -366,14 +366,17 @@ namespace Syromex.iTunes
             Put("Track Number", (long)trackNumber);
         }
 
+        /// <summary>
+        /// The bit rate in kbps.
+        /// </summary>
         public short bf()
         {
-            return (short)N("Disc Number");
+            return (short)N("Bit Rate");
         }
 
-        public void h(short discNumber)
+        public void h(short bitRate)
         {
-            Put("Disc Number", (long)discNumber);
+            Put("Bit Rate", (long)bitRate);
         }
 
         /// <summary>
@@ -389,6 +392,9 @@ namespace Syromex.iTunes
             Put("Total Time", (long)totalTime);
         }
 
+        /// <summary>
+        /// The sample rate (as the caller gave it).
+        /// </summary>
         public int at()
         {
             return N("Sample Rate");
@@ -429,12 +435,12 @@ namespace Syromex.iTunes
 
         public int bp()
         {
-            return N("Bit Rate");
+            return N("Play Count Recent");
         }
 
-        public void h(int bitRate)
+        public void h(int recentPlays)
         {
-            Put("Bit Rate", (long)bitRate);
+            Put("Play Count Recent", (long)recentPlays);
         }
 
         public int a8()
