@@ -1,4 +1,4 @@
-// Stand-in for the Syromex.iTunes library reader and writer: ITunesLibrary and its tracks,
+// Stand-in for the outside iTunes library-file reader and writer: ITunesLibrary and its tracks,
 // playlists, albums, artists and subscriptions, over the same "iTunes Library.xml" that the
 // iTunesLib stand-in keeps.
 using System;

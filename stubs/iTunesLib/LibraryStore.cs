@@ -1,5 +1,5 @@
 // Stand-in for iTunes' own library store: the library folder and its "iTunes Library.xml" (plist),
-// read and written here for the COM stand-in (iTunesAppClass) and for Syromex.iTunes.
+// read and written here for the COM stand-in (iTunesAppClass) and for the library-file reader (ITunesLibrary).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
