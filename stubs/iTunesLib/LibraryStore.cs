@@ -280,11 +280,6 @@ namespace iTunesLib
             return Tracks.TryGetValue(id.ToString(), out track) ? (Dictionary<string, object>)track : null;
         }
 
-        public Dictionary<string, object> Playlist(int id)
-        {
-            return Playlists.Cast<Dictionary<string, object>>().FirstOrDefault(p => Long(p, "Playlist ID") == id);
-        }
-
         public Dictionary<string, object> Master
         {
             get { return Playlists.Cast<Dictionary<string, object>>().FirstOrDefault(p => p.ContainsKey("Master")); }
@@ -309,11 +304,6 @@ namespace iTunesLib
                 playlist["Playlist Items"] = items;
             }
             ((List<object>)items).Add(new Dictionary<string, object> { { "Track ID", (long)trackId } });
-        }
-
-        public static void RemoveItemAt(Dictionary<string, object> playlist, int index)
-        {
-            ((List<object>)playlist["Playlist Items"]).RemoveAt(index);
         }
 
         public static void RemoveItem(Dictionary<string, object> playlist, int trackId)

@@ -39,7 +39,7 @@ namespace iTunesLib
         void SaveArtworkToFile(string filePath);
     }
 
-    public interface IITArtworkCollection : IEnumerable
+    public interface IITArtworkCollection
     {
         int Count { get; }
 
@@ -54,7 +54,7 @@ namespace iTunesLib
 
         ITTrackKind Kind { get; }
 
-        string Name { get; set; }
+        string Name { get; }
 
         string Artist { get; set; }
 
@@ -62,13 +62,13 @@ namespace iTunesLib
 
         string Genre { get; set; }
 
-        string Composer { get; set; }
+        string Composer { get; }
 
         int Year { get; set; }
 
         int TrackNumber { get; set; }
 
-        int Rating { get; set; }
+        int Rating { get; }
 
         long Size { get; }
 
@@ -104,7 +104,7 @@ namespace iTunesLib
     {
         int playlistID { get; }
 
-        string Name { get; set; }
+        string Name { get; }
 
         IITTrackCollection Tracks { get; }
 
@@ -129,15 +129,10 @@ namespace iTunesLib
 
     public interface IITPlaylistCollection : IEnumerable
     {
-        int Count { get; }
-
-        IITPlaylist this[int index] { get; }
     }
 
     public interface IITSource
     {
-        string Name { get; }
-
         IITPlaylistCollection Playlists { get; }
     }
 
@@ -145,9 +140,9 @@ namespace iTunesLib
     {
         bool MiniPlayer { get; set; }
 
-        bool Maximized { get; set; }
+        bool Maximized { get; }
 
-        bool Minimized { get; set; }
+        bool Minimized { get; }
 
         bool Visible { get; set; }
     }
@@ -197,9 +192,9 @@ namespace iTunesLib
     {
         public bool MiniPlayer { get; set; }
 
-        public bool Maximized { get; set; }
+        public bool Maximized { get; private set; }
 
-        public bool Minimized { get; set; }
+        public bool Minimized { get; private set; }
 
         public bool Visible { get; set; }
     }
@@ -213,24 +208,9 @@ namespace iTunesLib
             this.store = store;
         }
 
-        public string Name
-        {
-            get { return "Library"; }
-        }
-
         public IITPlaylistCollection Playlists
         {
             get { return this; }
-        }
-
-        public int Count
-        {
-            get { return store.Playlists.Count; }
-        }
-
-        public IITPlaylist this[int index]
-        {
-            get { return ComPlaylistBase.Of(store, (Dictionary<string, object>)store.Playlists[index - 1]); }
         }
 
         public IEnumerator GetEnumerator()
@@ -264,11 +244,6 @@ namespace iTunesLib
         public string Name
         {
             get { return LibraryStore.Str(data, "Name"); }
-            set
-            {
-                data["Name"] = value;
-                store.Save();
-            }
         }
 
         public bool IsLibrary
@@ -459,7 +434,6 @@ namespace iTunesLib
         public string Name
         {
             get { return LibraryStore.Str(Data, "Name") ?? ""; }
-            set { Edit("Name", value, tag => tag.Title = value); }
         }
 
         public string Artist
@@ -483,7 +457,6 @@ namespace iTunesLib
         public string Composer
         {
             get { return LibraryStore.Str(Data, "Composer") ?? ""; }
-            set { Edit("Composer", value, tag => tag.Composers = string.IsNullOrEmpty(value) ? new string[0] : new[] { value }); }
         }
 
         public int Year
@@ -501,7 +474,6 @@ namespace iTunesLib
         public int Rating
         {
             get { return (int)LibraryStore.Long(Data, "Rating"); }
-            set { Edit("Rating", (long)value, null); }
         }
 
         private void Edit(string key, object value, Action<TagLib.Tag> writeTag)
@@ -509,7 +481,7 @@ namespace iTunesLib
             lock (store)
             {
                 LibraryStore.Set(Data, key, value);
-                if (writeTag != null && File.Exists(Location))
+                if (File.Exists(Location))
                 {
                     try
                     {
@@ -557,11 +529,6 @@ namespace iTunesLib
         IITArtwork IITArtworkCollection.this[int index]
         {
             get { return new ComArtwork(Pictures()[index - 1]); }
-        }
-
-        IEnumerator IEnumerable.GetEnumerator()
-        {
-            return Pictures().Select(p => new ComArtwork(p)).GetEnumerator();
         }
 
         /// <summary>
