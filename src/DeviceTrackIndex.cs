@@ -123,49 +123,49 @@ public class DeviceTrackIndex
                 return;
             }
             bool flag;
-            using(ArtworkWriter writer = ArtworkWriter.Open(filePath))
+            using(ArtworkWriter writer = ArtworkWriter.a(filePath))
             {
                 flag = false;
-                MediaTags tags = writer.GetTags();
-                if(string.IsNullOrEmpty(tags.GetTitle()) && !string.IsNullOrEmpty(track.GetTitle())) {
-                    tags.SetTitle(track.GetTitle());
+                MediaTags tags = writer.d();
+                if(string.IsNullOrEmpty(tags.e()) && !string.IsNullOrEmpty(track.GetTitle())) {
+                    tags.b(track.GetTitle());
                     flag = true;
                 }
-                if(tags.GetArtists().Length == 0 && !string.IsNullOrEmpty(track.GetFormat())) {
-                    tags.SetArtists(new string[] {
+                if(tags.j().Length == 0 && !string.IsNullOrEmpty(track.GetFormat())) {
+                    tags.b(new string[] {
                         track.GetFormat()
                     });
                     flag = true;
                 }
-                if(string.IsNullOrEmpty(tags.GetCustom()) && !string.IsNullOrEmpty(track.GetGenre())) {
-                    tags.SetCustom(track.GetGenre());
+                if(string.IsNullOrEmpty(tags.p()) && !string.IsNullOrEmpty(track.GetGenre())) {
+                    tags.e(track.GetGenre());
                     flag = true;
                 }
-                if(tags.GetGenres().Length == 0 && !string.IsNullOrEmpty(track.GetAlbum())) {
-                    tags.SetGenres(new string[] {
+                if(tags.k().Length == 0 && !string.IsNullOrEmpty(track.GetAlbum())) {
+                    tags.a(new string[] {
                         track.GetAlbum()
                     });
                     flag = true;
                 }
-                if(tags.GetYear() <= 0 && track.GetVolume() > 0) {
-                    tags.SetYear((uint)track.GetVolume());
+                if(tags.l() <= 0 && track.GetVolume() > 0) {
+                    tags.a((uint)track.GetVolume());
                     flag = true;
                 }
-                if(tags.GetTrack() <= 0 && track.GetSampleRate() > 0) {
-                    tags.SetTrack((uint)track.GetSampleRate());
+                if(tags.m() <= 0 && track.GetSampleRate() > 0) {
+                    tags.b((uint)track.GetSampleRate());
                     flag = true;
                 }
                 // Uses artwork index 1, so an item list with exactly one entry throws; that is
                 // caught and logged, flag is still set, and the file is saved.
-                if((tags.GetPictures().Length == 0) && (track.ReadArtworkItems().Count > 0)) {
+                if((tags.s().Length == 0) && (track.ReadArtworkItems().Count > 0)) {
                     try {
                         ArtworkImage artwork = new ArtworkImage(track.ReadArtworkItems()[1]);
                         ArtworkPicture picture = null;
-                        if(ArtworkImage.AreDifferent(artwork, null)) {
+                        if(ArtworkImage.f(artwork, null)) {
                             picture = new ArtworkPicture(artwork);
                         }
                         if(picture != null) {
-                            tags.SetPictures(new ArtworkPicture[] {
+                            tags.a(new ArtworkPicture[] {
                                 picture
                             });
                         }
@@ -175,7 +175,7 @@ public class DeviceTrackIndex
                     flag = true;
                 }
                 if(flag) {
-                    writer.Save();
+                    writer.a();
                 }
             }
         } catch(Exception ex2) {
@@ -195,20 +195,20 @@ public class DeviceTrackIndex
             if(!System.IO.File.Exists(filePath)) {
                 return;
             }
-            using(ArtworkWriter writer = ArtworkWriter.Open(filePath))
+            using(ArtworkWriter writer = ArtworkWriter.a(filePath))
             {
-                MediaTags tags = writer.GetTags();
-                tags.SetTitle(((NamedItem)item).GetName());
-                tags.SetArtists(new string[] {
+                MediaTags tags = writer.d();
+                tags.b(((NamedItem)item).GetName());
+                tags.b(new string[] {
                     ((AudioInfo)item).GetArtist()
                 });
-                tags.SetCustom(((AudioInfo)item).GetAlbum());
-                tags.SetGenres(new string[] {
+                tags.e(((AudioInfo)item).GetAlbum());
+                tags.a(new string[] {
                     ((AudioInfo)item).GetGenre()
                 });
-                tags.SetYear((uint)((AudioInfo)item).GetYear());
-                tags.SetTrack((uint)((ExtendedTags)(item as DeviceTrack)).GetTrackNumber());
-                writer.Save();
+                tags.a((uint)((AudioInfo)item).GetYear());
+                tags.b((uint)((ExtendedTags)(item as DeviceTrack)).GetTrackNumber());
+                writer.a();
             }
         } catch(Exception ex) {
             Logger.Error("ExportToDeviceTask FixID3Info to File Error file:" + filePath + " Error:", ex);

@@ -339,9 +339,9 @@ public class ITunesMediaUtil
         {
             // The analyzer, media info and frame are each released through ObjectReleaser after
             // use. The frame is requested at 480x320.
-            IMediaAnalyzer analyzer = MediaAnalyzerFactory.a();
-            IMediaInfo mediaInfo = analyzer.a(filePath, default(ReadMode), AnalysisKind.IgnoreCacheRead);
-            if (mediaInfo != null && mediaInfo.g() != null)
+            IMediaAnalyzer analyzer = MediaAnalyzerFactory.Create();
+            IMediaInfo mediaInfo = analyzer.Analyze(filePath, default(ReadMode), AnalysisKind.IgnoreCacheRead);
+            if (mediaInfo != null && mediaInfo.GetVideoStream() != null)
             {
                 double duration = 0d;
                 ThumbnailBuffer frame = analyzer.a(filePath, 480, 320, AnalysisKind.IgnoreCacheRead, ref duration);
@@ -647,7 +647,7 @@ public class ITunesMediaUtil
             // 215.7 gives 215700.
             track.SetPlayCount((int)(mediaInfo.e() * 1000d));
             track.SetTempo((short)mediaInfo.d());
-            track.SetDuration((short)mediaInfo.h().g());
+            track.SetDuration((short)mediaInfo.GetAudioStream().g());
             track.SetVolume(num);
             track.SetRating(rating);
             track.SetFormat(mediaInfo.j());
@@ -711,7 +711,7 @@ public class ITunesMediaUtil
             track.SetTrackNumber((int)fileInfo.Length);
             track.SetPlayCount((int)(mediaInfo.e() * 1000d));
             track.SetTempo((short)mediaInfo.d());
-            track.SetDuration((short)mediaInfo.h().g());
+            track.SetDuration((short)mediaInfo.GetAudioStream().g());
             track.SetVolume(num);
             track.SetRating(rating);
             track.SetFormat(mediaInfo.j());
@@ -797,8 +797,8 @@ public class ITunesMediaUtil
                     IMediaAnalyzer analyzer = null;
                     try
                     {
-                        analyzer = MediaAnalyzerFactory.a();
-                        IMediaInfo loaded = analyzer.a(fileName, default(ReadMode), AnalysisKind.IgnoreCacheRead);
+                        analyzer = MediaAnalyzerFactory.Create();
+                        IMediaInfo loaded = analyzer.Analyze(fileName, default(ReadMode), AnalysisKind.IgnoreCacheRead);
                         if (loaded != null)
                         {
                             // The result is wrapped in an adapter before the loaded object is
@@ -908,7 +908,7 @@ public class ITunesMediaUtil
         {
             mediaInfo = LoadMediaInfo(filePath);
             // If LoadMediaInfo returns null, the exception is caught and the method returns false.
-            if (mediaInfo.g() != null)
+            if (mediaInfo.GetVideoStream() != null)
             {
                 return true;
             }

@@ -1,3 +1,4 @@
+using Syromex.iTunes;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

@@ -529,20 +529,20 @@ public class MediaInfoEditController: PresenterBase<TrackModel, MediaInfoEditVie
             try
             {
                 string filePath = GetModel().OriginalObj.GetDescription();
-                using (ArtworkWriter mf = ArtworkWriter.Create(filePath))
+                using (ArtworkWriter mf = ArtworkWriter.a(filePath))
                 {
                     if (((TaskControl)task).IsCancelled())
                         return false;
 
-                    MediaTags tagger = mf.GetTagger();
+                    MediaTags tagger = mf.d();
 
-                    tagger.SetTitle(GetModel().WrapperObj.MediaName);
-                    tagger.SetArtist(new string[] { GetModel().WrapperObj.Artist });
-                    tagger.SetAlbum(GetModel().WrapperObj.Album);
-                    tagger.SetGenre(new string[] { GetModel().WrapperObj.Genre });
+                    tagger.b(GetModel().WrapperObj.MediaName);
+                    tagger.b(new string[] { GetModel().WrapperObj.Artist });
+                    tagger.e(GetModel().WrapperObj.Album);
+                    tagger.a(new string[] { GetModel().WrapperObj.Genre });
 
-                    tagger.SetYear((uint)GetModel().WrapperObj.Year);
-                    tagger.SetTrackNumber((uint)GetModel().WrapperObj.TrackNumber);
+                    tagger.a((uint)GetModel().WrapperObj.Year);
+                    tagger.b((uint)GetModel().WrapperObj.TrackNumber);
 
                     // The event value is the cover to embed. If that path does not exist, every
                     // embedded picture is removed.
@@ -554,19 +554,19 @@ public class MediaInfoEditController: PresenterBase<TrackModel, MediaInfoEditVie
                         ArtworkPicture picture = null;
                         // A cover that fails ArtworkImage.check leaves the file's existing
                         // pictures as they are.
-                        if (ArtworkImage.check(album_cover, null))
+                        if (ArtworkImage.f(album_cover, null))
                         {
                             picture = new ArtworkPicture(album_cover);
                         }
 
                         if (picture != null)
                         {
-                            tagger.SetArtworks(new ArtworkPicture[] { picture });
+                            tagger.a(new ArtworkPicture[] { picture });
                         }
                     }
                     else
                     {
-                        tagger.SetArtworks(new ArtworkPicture[] { });
+                        tagger.a(new ArtworkPicture[] { });
                     }
 
 
@@ -578,7 +578,7 @@ public class MediaInfoEditController: PresenterBase<TrackModel, MediaInfoEditVie
                     if (((TaskControl)task).IsCancelled())
                         return false;
 
-                    mf.Save();
+                    mf.a();
 
                     if (((TaskControl)task).IsCancelled())
                         return false;

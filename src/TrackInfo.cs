@@ -1,3 +1,4 @@
+using Syromex.iTunes;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -84,17 +85,17 @@ public class TrackInfo
 	{
 		try
 		{
-			ArtworkWriter media = ArtworkWriter.Create(path);
-			MediaTags tags = media.GetTags();
+			ArtworkWriter media = ArtworkWriter.a(path);
+			MediaTags tags = media.d();
 			// The id is 0 here, so every file read this way saves its artwork under the same cache
 			// name.
 			this.trackId = 0;
-			this.title = tags.GetTitle();
+			this.title = tags.e();
 			this.artist = tags.GetArtist();
-			this.album = tags.GetAlbum();
+			this.album = tags.p();
 			this.genre = tags.GetGenre();
-			this.year = tags.GetYear().ToString();
-			this.trackNumber = tags.GetTrackNumber().ToString();
+			this.year = tags.l().ToString();
+			this.trackNumber = tags.m().ToString();
 			// The path is only added when a file exists there, which may be an earlier cached
 			// image.
 			string str = this.SaveArtwork(media);
@@ -123,10 +124,10 @@ public class TrackInfo
 			// An existing cached file is kept and never overwritten.
 			if (!File.Exists(str1))
 			{
-				if (media != null && media.GetTags().GetPictures().Length != 0)
+				if (media != null && media.d().s().Length != 0)
 				{
-					IPicture picture = media.GetTags().GetPictures()[0];
-					byte[] numArray = picture.GetData().GetBytes();
+					IPicture picture = media.d().s()[0];
+					byte[] numArray = picture.d().h();
 					if (numArray != null && numArray.Length > 0)
 					{
 						using (MemoryStream memoryStream = new MemoryStream(numArray))

@@ -663,20 +663,20 @@ public partial class ExportAllMediasToPCTask : ExportImportTaskBase<ExportAllMed
 			{
 				return;
 			}
-			using (ArtworkWriter file = ArtworkWriter.Open(outputFile))
+			using (ArtworkWriter file = ArtworkWriter.a(outputFile))
 			{
-				MediaTags tags = file.GetTags();
-				tags.SetTitle(((NamedItem)mediaItem).GetName());
+				MediaTags tags = file.d();
+				tags.b(((NamedItem)mediaItem).GetName());
 				string[] performers = new string[1] { ((AudioInfo)mediaItem).GetArtist() };
-				tags.SetPerformers(performers);
-				tags.SetAlbum(((AudioInfo)mediaItem).GetAlbum());
+				tags.b(performers);
+				tags.e(((AudioInfo)mediaItem).GetAlbum());
 				string[] albumArtists = new string[1] { ((AudioInfo)mediaItem).GetAlbumArtist() };
 				tags.SetAlbumArtists(albumArtists);
 				// Year and track count are cast to uint, so a negative value wraps to a large
 				// number.
-				tags.SetYear((uint)((AudioInfo)mediaItem).GetYear());
+				tags.a((uint)((AudioInfo)mediaItem).GetYear());
 				tags.SetTrackCount((uint)((ExtendedTags)(mediaItem as DeviceTrack)).GetTrackCount());
-				file.Save();
+				file.a();
 			}
 		}
 		catch (System.Exception innerException)

@@ -82,7 +82,7 @@ namespace LossLessCopyDemo
                 try
                 {
                     altemp.SetCallback(null);             
-                    ObjectReleaser.FinalReleaseComObject(altemp);
+                    ObjectReleaser.a(altemp);
                     Marshal.FinalReleaseComObject(altemp);
                 }
                 catch (Exception)

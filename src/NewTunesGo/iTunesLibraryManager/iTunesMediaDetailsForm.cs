@@ -292,7 +292,7 @@ namespace NewTunesGo.iTunesLibraryManager
                                 // The adapter is built before the raw result is released; keep
                                 // this order, or the adapter would wrap a released object.
                                 oMediaInfo = new AnalysisResultAdapter(mediaInfo);
-                                ObjectReleaser.Release(mediaInfo);
+                                ObjectReleaser.a(mediaInfo);
                             }
                         }
                         catch(Exception ex)
@@ -303,7 +303,7 @@ namespace NewTunesGo.iTunesLibraryManager
                         {
                             // Runs on success, on failure and when Create itself threw, in which
                             // case mediaTagFile is still null.
-                            ObjectReleaser.Release(mediaTagFile);
+                            ObjectReleaser.a(mediaTagFile);
                         }
                     }
                 }
@@ -362,9 +362,9 @@ namespace NewTunesGo.iTunesLibraryManager
 						gListViewItem = this.detailList.Items.Add(ML.GetText("INF_VideoFormat", "Video Format"));
 						// With an empty codec name the row gets no value sub-item; btnCopy_Click
 						// copes by copying an empty value.
-						if (!string.IsNullOrEmpty(((ICodecInfo)videoInfo).GetCodecName()))
+						if (!string.IsNullOrEmpty(((ICodecInfo)videoInfo).GetFormat()))
 						{
-							gListViewItem.SubItems.Add(((ICodecInfo)videoInfo).GetCodecName());
+							gListViewItem.SubItems.Add(((ICodecInfo)videoInfo).GetFormat());
 						}
 						gListViewItem = this.detailList.Items.Add(ML.GetText("INF_Resolution", "Resolution"));
 						text = string.Format("{0} X {1}", videoInfo.GetWidth(), videoInfo.GetHeight());

@@ -875,7 +875,7 @@ namespace NewTunesGo.iTunesLibraryManager.Views
 					using (new MediaStream(File.OpenRead(this.path)))
 					{
 						IMediaInfo mediaInfo = analyzer.Analyze(this.GetPath(), ReadMode.Default, AnalysisKind.Full);
-						if (mediaInfo != null && mediaInfo.GetAudioInfo() != null)
+						if (mediaInfo != null && mediaInfo.GetAudioStream() != null)
 						{
 							result = MediaType.Music;
 						}
@@ -889,7 +889,7 @@ namespace NewTunesGo.iTunesLibraryManager.Views
 						}
 						// Released inside the using block so the media info goes before the opened
 						// stream is disposed.
-						ObjectReleaser.Release(mediaInfo);
+						ObjectReleaser.a(mediaInfo);
 					}
 				}
 				catch (Exception ex)
@@ -899,7 +899,7 @@ namespace NewTunesGo.iTunesLibraryManager.Views
 				finally
 				{
 					// Runs even when Create or Analyze throws, so analyzer may still be null here.
-					ObjectReleaser.Release(analyzer);
+					ObjectReleaser.a(analyzer);
 				}
 				return result;
 			}

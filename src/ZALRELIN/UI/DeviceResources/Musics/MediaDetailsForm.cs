@@ -174,7 +174,7 @@ namespace ZALRELIN.UI.DeviceResources.Musics
                                     mediaInfo = new AnalysisResultAdapter(parser);
                                     // The adapter is built before the parser is released, so it
                                     // must not depend on the parser staying alive.
-                                    ObjectReleaser.Release(parser);
+                                    ObjectReleaser.a(parser);
                                 }
                             }
                             catch (Exception ex)
@@ -184,7 +184,7 @@ namespace ZALRELIN.UI.DeviceResources.Musics
                         }
                         finally
                         {
-                            ObjectReleaser.Release(analyzer);
+                            ObjectReleaser.a(analyzer);
                         }
                     }
                 }
@@ -223,7 +223,7 @@ namespace ZALRELIN.UI.DeviceResources.Musics
                 double length = media.GetDuration();
                 if (length <= 0 && mediaInfo != null)
                 {
-                    length = mediaInfo.GetDuration();
+                    length = mediaInfo.e();
                 }
                 item = detailList.Items.Add(ML.GetText("INF_TimeLength", "Time Length"));
                 item.SubItems.Add(DpiScaler.FormatDuration(length));
@@ -309,21 +309,21 @@ namespace ZALRELIN.UI.DeviceResources.Musics
                             item = detailList.Items.Add(ML.GetText("INF_Track", "Track"));
                             if (tabMediaInfo != null)
                             {
-                                item.SubItems.Add(Convert.ToString(tabMediaInfo.GetTag().GetTrack()));
+                                item.SubItems.Add(Convert.ToString(tabMediaInfo.d().m()));
                             }
                             item = detailList.Items.Add(ML.GetText("INF_Artist", "Artist"));
                             item.SubItems.Add(((AudioInfo)media).GetArtist());
                             item = detailList.Items.Add(ML.GetText("INF_Genre", "Genre"));
                             if (tabMediaInfo != null)
                             {
-                                item.SubItems.Add(tabMediaInfo.GetTag().GetGenre());
+                                item.SubItems.Add(tabMediaInfo.d().GetGenre());
                             }
                             item = detailList.Items.Add(ML.GetText("INF_Year", "Year"));
                             // A year of zero means the tag has none, so the row is left without a
                             // value.
-                            if (tabMediaInfo != null && tabMediaInfo.GetTag().GetYear() != 0)
+                            if (tabMediaInfo != null && tabMediaInfo.d().l() != 0)
                             {
-                                year = tabMediaInfo.GetTag().GetYear();
+                                year = tabMediaInfo.d().l();
                                 item.SubItems.Add(year.ToString());
                             }
                             item = detailList.Items.Add(ML.GetText("INF_Channels", "Channels"));
