@@ -396,10 +396,16 @@ namespace WUL.Ctrls
             OnSkinPaint(args);
         }
 
-        /// <summary>Paints background, foreground and border in turn.</summary>
+        /// <summary>The background goes with WinForms' background painting, so transparent children show it too.</summary>
+        protected override void OnPaintBackground(PaintEventArgs e)
+        {
+            base.OnPaintBackground(e);
+            OnPaintBackground(new SkinPaintEventArgs(e.Graphics, e.ClipRectangle));
+        }
+
+        /// <summary>Paints foreground and border in turn.</summary>
         protected virtual void OnSkinPaint(SkinPaintEventArgs e)
         {
-            OnPaintBackground(e);
             OnPaintForeground(e);
             OnPaintBorder(e);
         }

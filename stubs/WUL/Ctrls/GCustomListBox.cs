@@ -37,6 +37,20 @@ namespace WUL.Ctrls
         [Browsable(false)]
         public GCustomListBox Owner { get; internal set; }
 
+        /// <summary>The item was hidden by its Visible (WinForms' Visible also reads false while the list is hidden).</summary>
+        internal bool Hidden { get; private set; }
+
+        protected override void SetVisibleCore(bool value)
+        {
+            bool changed = Hidden == value;
+            Hidden = !value;
+            base.SetVisibleCore(value);
+            if (changed)
+            {
+                Owner?.LayoutItems();
+            }
+        }
+
         /// <summary>Where the list places the item, before scrolling.</summary>
         internal Rectangle LayoutBounds { get; set; }
 
@@ -57,7 +71,7 @@ namespace WUL.Ctrls
                 }
                 selected = value;
                 Owner?.ItemSelectionChanged(this, value);
-                Invalidate(true);
+                UpdateColors();
                 OnSelectedChanged(new GCustomListSelectItemEventArgs(value));
             }
         }
@@ -70,11 +84,11 @@ namespace WUL.Ctrls
         /// <summary>The list got or lost the focus; NewState tells whether it has it now.</summary>
         protected virtual void OnOwnerFocusChanged(GCustomListSelectItemEventArgs e)
         {
-            Invalidate(true);
         }
 
         internal void OwnerFocusChanged(bool focused)
         {
+            UpdateColors();
             OnOwnerFocusChanged(new GCustomListSelectItemEventArgs(focused));
         }
 
@@ -100,17 +114,23 @@ namespace WUL.Ctrls
             Owner?.RaiseItemMouse(this, e, false);
         }
 
-        protected override void OnPaintBackground(SkinPaintEventArgs e)
+        /// <summary>Takes the row color the list gives (zebra, selected, hot); the cells inherit it.</summary>
+        internal void UpdateColors()
         {
-            base.OnPaintBackground(e);
             Color color = Owner == null ? Color.Empty : Owner.ItemBackColor(this);
-            if (!color.IsEmpty && color.A > 0)
-            {
-                using (SolidBrush brush = new SolidBrush(color))
-                {
-                    e.Graphics.FillRectangle(brush, ClientRectangle);
-                }
-            }
+            BackColor = color.A == 255 ? color : Color.Empty;
+        }
+
+        protected override void OnMouseEnter(EventArgs e)
+        {
+            base.OnMouseEnter(e);
+            UpdateColors();
+        }
+
+        protected override void OnMouseLeave(EventArgs e)
+        {
+            base.OnMouseLeave(e);
+            UpdateColors();
         }
 
         protected override void OnPaintBorder(SkinPaintEventArgs e)
@@ -127,6 +147,7 @@ namespace WUL.Ctrls
         private SelectionMode selectionMode = SelectionMode.One;
         private int updateCount;
         private GCustomListItem anchor;
+        private bool hasFocus;
 
         public GCustomListBox()
         {
@@ -213,7 +234,7 @@ namespace WUL.Ctrls
         [Browsable(false)]
         public SelectedObjectCollection SelectedItems => new SelectedObjectCollection(SortedSelection());
 
-        public override bool Focused => Body.Focused || base.Focused;
+        public override bool Focused => hasFocus || base.Focused;
 
         public void BeginUpdate()
         {
@@ -426,6 +447,7 @@ namespace WUL.Ctrls
                 Rectangle bounds = item.LayoutBounds;
                 bounds.Offset(scroll);
                 item.Bounds = bounds;
+                item.UpdateColors();
             }
             Body.ResumeLayout(false);
             Body.Invalidate(true);
@@ -438,8 +460,8 @@ namespace WUL.Ctrls
             foreach (GCustomListItem item in ItemList)
             {
                 int height = FixedItemSize > 0 ? FixedItemSize : item.Height;
-                item.LayoutBounds = item.Visible ? new Rectangle(0, y, width, height) : Rectangle.Empty;
-                y += item.Visible ? height : 0;
+                item.LayoutBounds = item.Hidden ? Rectangle.Empty : new Rectangle(0, y, width, height);
+                y += item.Hidden ? 0 : height;
             }
             return new Size(0, y);
         }
@@ -450,7 +472,7 @@ namespace WUL.Ctrls
             {
                 return Focused ? HighlightBackColor : HighlightNoFocusBackColor;
             }
-            if (item.Hot && !HotlightBackColor.IsEmpty)
+            if (item.ClientRectangle.Contains(item.PointToClient(Control.MousePosition)) && !HotlightBackColor.IsEmpty)
             {
                 return HotlightBackColor;
             }
@@ -474,8 +496,9 @@ namespace WUL.Ctrls
         {
         }
 
-        internal void OwnerFocusChanged()
+        internal void OwnerFocusChanged(bool focused)
         {
+            hasFocus = focused;
             foreach (GCustomListItem item in selected.ToArray())
             {
                 item.OwnerFocusChanged(Focused);
@@ -522,13 +545,13 @@ namespace WUL.Ctrls
             protected override void OnGotFocus(EventArgs e)
             {
                 base.OnGotFocus(e);
-                owner.OwnerFocusChanged();
+                owner.OwnerFocusChanged(true);
             }
 
             protected override void OnLostFocus(EventArgs e)
             {
                 base.OnLostFocus(e);
-                owner.OwnerFocusChanged();
+                owner.OwnerFocusChanged(false);
             }
 
             protected override bool IsInputKey(Keys keyData)

@@ -15,6 +15,7 @@ namespace WUL.Ctrls.GHeader
     public class GHeaderItem : GScrollableControl
     {
         private bool resizing;
+        private SortOrder sortDirection;
 
         public GHeaderItem()
         {
@@ -28,6 +29,17 @@ namespace WUL.Ctrls.GHeader
         }
 
         public bool AllowResize { get; set; } = true;
+
+        /// <summary>The order the list is sorted in by this column; shown as an arrow.</summary>
+        public SortOrder SortDirection
+        {
+            get => sortDirection;
+            set
+            {
+                sortDirection = value;
+                Invalidate();
+            }
+        }
 
         internal GCustomListView ListView { get; set; }
 
@@ -67,6 +79,11 @@ namespace WUL.Ctrls.GHeader
         {
             base.OnPaintForeground(e);
             Rectangle area = new Rectangle(4, 0, Width - 8, Height);
+            if (sortDirection != SortOrder.None)
+            {
+                TextRenderer.DrawText(e.Graphics, sortDirection == SortOrder.Ascending ? "\u25B2" : "\u25BC", Font, area, ForeColor, TextFormatFlags.VerticalCenter | TextFormatFlags.Right);
+                area.Width -= 14;
+            }
             TextRenderer.DrawText(e.Graphics, Text, Font, area, ForeColor, TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis | TextFormatFlags.NoPrefix | TextFormatFlags.SingleLine);
             using (Pen pen = new Pen(SystemColors.ControlLight))
             {
@@ -303,7 +320,7 @@ namespace WUL.Ctrls
             int rowHeight = 0;
             foreach (GCustomListItem item in ItemList)
             {
-                if (!item.Visible)
+                if (item.Hidden)
                 {
                     item.LayoutBounds = Rectangle.Empty;
                     continue;
@@ -499,11 +516,12 @@ namespace WUL.Ctrls
             Load?.Invoke(this, e);
         }
 
-        /// <summary>The check box that shows Checked; by default a new one at the row's left.</summary>
+        /// <summary>The check box that shows Checked; by default a new one in the first cell (or at the row's left).</summary>
         protected virtual GCheckBox InitCheckBox()
         {
-            GCheckBox box = new GCheckBox { Dock = DockStyle.Left, Width = 20, ParentNotify = false };
-            GControls.Add(box);
+            GCheckBox box = new GCheckBox { Dock = SubItems.Count > 0 ? DockStyle.Fill : DockStyle.Left, Width = 20, ParentNotify = false };
+            (SubItems.Count > 0 ? (GControl)SubItems[0] : this).GControls.Add(box);
+            box.BringToFront();
             return box;
         }
 
@@ -525,6 +543,16 @@ namespace WUL.Ctrls
                     InitCheckBox(box);
                 }
             }
+        }
+
+        /// <summary>Builds the item's thumbnail from the image file at the path (items that show one).</summary>
+        protected void BuildThumbnail(string path)
+        {
+            LoadThumbnail(path);
+        }
+
+        internal virtual void LoadThumbnail(string path)
+        {
         }
 
         /// <summary>Opens a text box over the sub-item at the index to edit its text.</summary>

@@ -275,6 +275,9 @@ namespace WUL.Ctrls
         public int NodesCount => Nodes.Count;
 
         [Browsable(false)]
+        public GCustomTreeNode FirstNode => Nodes.Count > 0 ? Nodes[0] : null;
+
+        [Browsable(false)]
         public GCustomTreeNode ParentNode { get; internal set; }
 
         [Browsable(false)]
@@ -368,12 +371,13 @@ namespace WUL.Ctrls
 
         internal void SelectionChanged()
         {
-            Invalidate(true);
+            UpdateColors();
             OnSelectedChanged(EventArgs.Empty);
         }
 
         internal void OwnerFocusChanged()
         {
+            UpdateColors();
             OnOwnerFocusChanged(new GCustomTreeNodeStateChangedEventArgs(TreeView != null && TreeView.Focused));
         }
 
@@ -502,19 +506,12 @@ namespace WUL.Ctrls
         {
         }
 
-        protected override void OnPaintBackground(WUL.Forms.SkinPaintEventArgs e)
+        /// <summary>Takes the tree's highlight color while selected; the node's controls inherit it.</summary>
+        internal void UpdateColors()
         {
-            base.OnPaintBackground(e);
             GCustomTreeView tree = TreeView;
-            Color color = tree == null ? Color.Empty : IsSelected ? (tree.Focused ? tree.HighlightBackColor : tree.HighlightNoFocusBackColor)
-                : Hot ? tree.HotlightBackColor : Color.Empty;
-            if (!color.IsEmpty && color.A > 0)
-            {
-                using (SolidBrush brush = new SolidBrush(color))
-                {
-                    e.Graphics.FillRectangle(brush, ClientRectangle);
-                }
-            }
+            Color color = tree == null ? Color.Empty : IsSelected ? (tree.Focused ? tree.HighlightBackColor : tree.HighlightNoFocusBackColor) : Color.Empty;
+            BackColor = color.A == 255 ? color : Color.Empty;
         }
     }
 }

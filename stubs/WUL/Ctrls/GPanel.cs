@@ -57,9 +57,19 @@ namespace WUL.Ctrls
         /// <summary>The scroll bar shows only while needed; kept for the callers.</summary>
         public bool FloatScrollBar { get; set; }
 
+        protected override void OnVisibleChanged(EventArgs e)
+        {
+            base.OnVisibleChanged(e);
+            PerformLayout();
+        }
+
         protected override void OnLayout(LayoutEventArgs e)
         {
             base.OnLayout(e);
+            if (!Visible)
+            {
+                return;
+            }
             Rectangle area = DisplayRectangle;
             int x = area.Left + Padding.Left;
             int y = area.Top + Padding.Top;

@@ -115,7 +115,7 @@ namespace WUL.Ctrls
         }
 
         /// <summary>Builds the thumbnail from the image file at the path.</summary>
-        protected void BuildThumbnail(string path)
+        internal override void LoadThumbnail(string path)
         {
             Image image = null;
             try
