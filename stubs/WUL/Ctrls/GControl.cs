@@ -48,7 +48,7 @@ namespace WUL.Ctrls
         public static readonly object EventKeyDown = (typeof(Control).GetField("EventKeyDown", BindingFlags.NonPublic | BindingFlags.Static)
             ?? typeof(Control).GetField("KeyDownEvent", BindingFlags.NonPublic | BindingFlags.Static))?.GetValue(null) ?? new object();
 
-        private static readonly ToolTip toolTips = new ToolTip();
+        private static ToolTip toolTips;
         private string toolTip;
         private string skinName;
         private string backgroundSkin;
@@ -94,6 +94,10 @@ namespace WUL.Ctrls
             set
             {
                 toolTip = value;
+                if (toolTips == null)
+                {
+                    toolTips = new ToolTip();
+                }
                 toolTips.SetToolTip(this, value);
             }
         }
@@ -221,6 +225,12 @@ namespace WUL.Ctrls
 
         [Browsable(false)]
         public bool CanInvoke => !IsDisposed && !Disposing && IsHandleCreated;
+
+        /// <summary>Calls the key handlers kept under the key (e.g. EventKeyDown); Mono's own RaiseKeyEvent does nothing.</summary>
+        protected new void RaiseKeyEvent(object key, KeyEventArgs e)
+        {
+            (Events[key] as KeyEventHandler)?.Invoke(this, e);
+        }
 
         public Rectangle RectToTopContainer(Rectangle rect)
         {
