@@ -401,7 +401,7 @@ namespace WUL.Ctrls
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
-            SkinPaintEventArgs args = new SkinPaintEventArgs(e.Graphics, e.ClipRectangle);
+            SkinPaintEventArgs args = new SkinPaintEventArgs(e.Graphics);
             e.Graphics.TextRenderingHint = SkinForm.DefaultTextRenderingHint;
             OnSkinPaint(args);
         }
@@ -410,7 +410,7 @@ namespace WUL.Ctrls
         protected override void OnPaintBackground(PaintEventArgs e)
         {
             base.OnPaintBackground(e);
-            OnPaintBackground(new SkinPaintEventArgs(e.Graphics, e.ClipRectangle));
+            OnPaintBackground(new SkinPaintEventArgs(e.Graphics));
         }
 
         /// <summary>Paints foreground and border in turn.</summary>

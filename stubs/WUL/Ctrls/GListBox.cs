@@ -75,23 +75,9 @@ namespace WUL.Ctrls
 
             public int Count => items.Count;
 
-            public object this[int index]
-            {
-                get => items[index];
-                set => items[index] = value;
-            }
-
             public int Add(object item)
             {
                 return items.Add(item);
-            }
-
-            public void AddRange(object[] values)
-            {
-                foreach (object value in values)
-                {
-                    items.Add(value);
-                }
             }
 
             public void Insert(int index, object item)
@@ -99,29 +85,9 @@ namespace WUL.Ctrls
                 items.Insert(index, item);
             }
 
-            public void Remove(object item)
-            {
-                items.Remove(item);
-            }
-
-            public void RemoveAt(int index)
-            {
-                items.RemoveAt(index);
-            }
-
             public void Clear()
             {
                 items.Clear();
-            }
-
-            public bool Contains(object item)
-            {
-                return items.Contains(item);
-            }
-
-            public int IndexOf(object item)
-            {
-                return items.IndexOf(item);
             }
 
             public IEnumerator GetEnumerator()
@@ -134,7 +100,6 @@ namespace WUL.Ctrls
     public class GComboBox : GControl
     {
         private readonly ComboBox combo;
-        private Color readOnlyBackColor = SystemColors.Control;
 
         public GComboBox()
         {
@@ -179,11 +144,8 @@ namespace WUL.Ctrls
         /// <summary>Whether Enter is typed into the box (false: Enter is left to the form).</summary>
         public bool AcceptsReturn { get; set; } = true;
 
-        public Color ReadOnlyBackColor
-        {
-            get => readOnlyBackColor;
-            set => readOnlyBackColor = value;
-        }
+        /// <summary>Back color while read-only; the drop-down list keeps the system's.</summary>
+        public Color ReadOnlyBackColor { get; set; }
 
         public override Font Font
         {

@@ -6,10 +6,9 @@ using WUL.Forms;
 
 namespace WUL.Ctrls
 {
-    /// <summary>Paints how far Value has got from Minimum to Maximum; a marquee bar runs a moving block on a timer.</summary>
+    /// <summary>Paints how far Value has got from 0 to Maximum; a marquee bar runs a moving block on a timer.</summary>
     public class GProgressBar : GControl
     {
-        private int minimum;
         private int maximum = 100;
         private int value;
         private ProgressBarStyle style = ProgressBarStyle.Blocks;
@@ -20,16 +19,6 @@ namespace WUL.Ctrls
         {
             SetStyle(ControlStyles.Selectable, false);
             TabStop = false;
-        }
-
-        public int Minimum
-        {
-            get => minimum;
-            set
-            {
-                minimum = value;
-                Value = Value;
-            }
         }
 
         public int Maximum
@@ -47,7 +36,7 @@ namespace WUL.Ctrls
             get => value;
             set
             {
-                this.value = Math.Max(minimum, Math.Min(maximum, value));
+                this.value = Math.Max(0, Math.Min(maximum, value));
                 Invalidate();
             }
         }
@@ -83,11 +72,6 @@ namespace WUL.Ctrls
             }
         }
 
-        public void PerformStep()
-        {
-            Value += Step;
-        }
-
         protected override void OnPaintForeground(SkinPaintEventArgs e)
         {
             base.OnPaintForeground(e);
@@ -102,11 +86,11 @@ namespace WUL.Ctrls
                 }
                 else
                 {
-                    int width = maximum > minimum ? (int)((long)(value - minimum) * area.Width / (maximum - minimum)) : 0;
+                    int width = maximum > 0 ? (int)((long)value * area.Width / maximum) : 0;
                     e.Graphics.FillRectangle(fill, area.Left, area.Top, width, area.Height);
                     if (ShowPercent)
                     {
-                        int percent = maximum > minimum ? (int)((long)(value - minimum) * 100 / (maximum - minimum)) : 0;
+                        int percent = maximum > 0 ? (int)((long)value * 100 / maximum) : 0;
                         TextRenderer.DrawText(e.Graphics, percent + "%", Font, area, ForeColor, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
                     }
                 }

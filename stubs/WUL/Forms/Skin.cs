@@ -71,10 +71,9 @@ namespace WUL.Forms
 
     public class SkinPaintEventArgs : EventArgs
     {
-        public SkinPaintEventArgs(Graphics graphics, Rectangle clipRectangle)
+        public SkinPaintEventArgs(Graphics graphics)
         {
             Graphics = graphics;
-            ClipRectangle = clipRectangle;
             DC = new SkinDC(graphics);
         }
 
@@ -83,8 +82,6 @@ namespace WUL.Forms
         public Graphics WinGraphics => Graphics;
 
         public SkinDC DC { get; }
-
-        public Rectangle ClipRectangle { get; }
 
         /// <summary>No native device context under WinForms' own painting.</summary>
         public IntPtr HDC => IntPtr.Zero;
