@@ -45,9 +45,10 @@ namespace WUL.Localization
             LanguageChanged?.Invoke(null, EventArgs.Empty);
         }
 
+        /// <summary>The key's text; without one, the key itself less its "INF_" prefix (keys are English words).</summary>
         public static string GetText(string key)
         {
-            return GetText(key, key);
+            return GetText(key, key != null && key.StartsWith("INF_") ? key.Substring(4) : key);
         }
 
         public static string GetText(string key, string defaultText)
