@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing.Imaging;
 using System.IO;
-using WUL.Ctrls.GCustomListBox;
 using WUL.Localization;
 
 /// <summary>

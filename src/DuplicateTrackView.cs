@@ -6,6 +6,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using WUL.Ctrls;
+using GHeader = WUL.Ctrls.GHeader;
 using WUL.Localization;
 
 [ToolboxItem(true)]

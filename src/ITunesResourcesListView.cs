@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using NewTunesGo.iTunesLibraryManager.Views;
 using NewTunesGo.MediaPlay;
 using WUL.Ctrls;
+using GHeader = WUL.Ctrls.GHeader;
 using WUL.Localization;
 
 [ToolboxItem(true)]

@@ -17,13 +17,15 @@ using Newtonsoft.Json.Linq;
 [ToolboxItem(true)]
 public class YoutubeSearchBox2 : GUserControl
 {
-	public override string ReadText()
+	public override string Text
+	{
+	get
 	{
 		if (txtKeyWord == null) return "";
 		return txtKeyWord.Text;
 	}
 
-	public override void WriteText(string value)
+	set
 	{
 		if (txtKeyWord != null)
 		{
@@ -33,6 +35,7 @@ public class YoutubeSearchBox2 : GUserControl
 			txtKeyWord.Text = value;
 			txtKeyWord.TextChanged += txtKeyWord_TextChanged;
 		}
+	}
 	}
 
 	protected override void Dispose(bool disposing)

@@ -101,14 +101,16 @@ namespace NewTunesGo.Controls
 
         public Device3 CurrentDevice;
 
-        public override string GetText()
+        public override string Text
         {
-            return this.lbText.Text;
-        }
-
-        public override void SetText(string value)
-        {
-            this.lbText.Text = value;
+            get
+            {
+                return this.lbText.Text;
+            }
+            set
+            {
+                this.lbText.Text = value;
+            }
         }
 
         public string SkinName

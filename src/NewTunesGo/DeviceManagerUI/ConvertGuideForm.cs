@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.ComponentModel;
 using WUL.Ctrls;
+using GHeader = WUL.Ctrls.GHeader;
 using System.Windows.Forms;
 using System;
 using WUL.Localization;

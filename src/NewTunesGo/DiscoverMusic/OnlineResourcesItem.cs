@@ -822,7 +822,7 @@ namespace NewTunesGo.DiscoverMusic
 			this.btnClose.Visible = false;
 		}
 
-		protected override void Dispose3(bool disposing) {
+		protected override void Dispose(bool disposing) {
 			if ((disposing) && (components != null)) {
 				components.Dispose();
 			}

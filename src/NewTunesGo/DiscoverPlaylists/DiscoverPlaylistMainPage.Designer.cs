@@ -10,7 +10,7 @@ namespace NewTunesGo.DiscoverPlaylists
     {
 
 
-        protected override void Dispose4(bool disposing)
+        protected override void Dispose(bool disposing)
         {
             if (disposing && components != null)
             {

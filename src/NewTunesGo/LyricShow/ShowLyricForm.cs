@@ -56,7 +56,7 @@ namespace NewTunesGo.LyricShow
             this.HideLyrics();
         }
 
-        protected override void ReleaseComponents(bool disposing)
+        protected override void Dispose(bool disposing)
         {
             if (disposing && (this.components != null))
             {
@@ -165,7 +165,7 @@ namespace NewTunesGo.LyricShow
         {
         }
 
-        protected override void HandleMouseDown(MouseEventArgs e)
+        protected override void OnMouseDown(MouseEventArgs e)
         {
             base.OnMouseDown(e);
             this.OnBodyMouseDown(e);

@@ -46,7 +46,7 @@ namespace NewTunesGo.OnlineMusic
 
 		private static MethodInvoker updateCountInvoker;
 
-		protected override void Dispose9(bool disposing)
+		protected override void Dispose(bool disposing)
 		{
 			if (disposing && this.components != null)
 			{

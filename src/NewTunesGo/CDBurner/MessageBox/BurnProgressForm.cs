@@ -103,7 +103,7 @@ public class BurnProgressForm : GHostForm
         this.ResumeLayout(false);
     }
     
-    protected override void Dispose2(bool disposing)
+    protected override void Dispose(bool disposing)
     {
         if (disposing && this.components != null)
         {

@@ -15,7 +15,7 @@ namespace NewTunesGo.Connection.DeviceTootip
         /// Fires the base selection-changed handling first, then swaps the background skin so only
         /// the selected entry shows the highlight.
         /// </summary>
-        protected override void ApplySelectionSkin(GCustomListSelectItemEventArgs e)
+        protected override void OnSelectedChanged(GCustomListSelectItemEventArgs e)
         {
             base.OnSelectedChanged(e);
             if (base.Selected)
