@@ -88,7 +88,7 @@ internal static partial class AppStartup
 		// starts it.
 		ResPackageUpdateTask updateTask = new ResPackageUpdateTask(ResPackageType.IncUpdatePackage);
 
-		updateTask.AddCompletedHandler(new TaskCompletedHandler(OnResourceUpdateCompleted));
+		updateTask.co(new TaskCompletedHandler(OnResourceUpdateCompleted));
 
 		Logger.Log("updateTask start", LogLevel.All);
 
@@ -104,7 +104,7 @@ internal static partial class AppStartup
 
 		StartFlashForm.timerElapsed = true;
 
-		DataCollectLogger.WriteLog("UpdateResComplete", DataCollectLogger.MakePair("Install_State", ((DeviceErrorFlags)e).GetInstallState().ToString()), DataCollectLogger.MakePair("UseTime", (Environment.TickCount - StartTickCount).ToString()));
+		DataCollectLogger.WriteLog("UpdateResComplete", DataCollectLogger.MakePair("Install_State", ((DeviceErrorFlags)e).l().ToString()), DataCollectLogger.MakePair("UseTime", (Environment.TickCount - StartTickCount).ToString()));
 
 	}
 
@@ -168,7 +168,7 @@ internal static partial class AppStartup
 
 			Trace.WriteLine("AsyncCollectLastCrashLogReport");
 
-			new BackgroundTask(new JobCallback(ReportCrashLog), AppUtil.GetLastAppRunState()).StartAsync();
+			new BackgroundTask(new JobCallback(ReportCrashLog), AppUtil.GetLastAppRunState()).w();
 
 		}
 
@@ -1195,7 +1195,7 @@ internal static partial class AppStartup
 
 		{
 
-			new BackgroundTask(new JobCallback(UploadCrashLog), null).StartAsync();
+			new BackgroundTask(new JobCallback(UploadCrashLog), null).w();
 
 			IWin32Window iWin32Window = Form.ActiveForm;
 

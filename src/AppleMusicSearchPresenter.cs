@@ -296,7 +296,7 @@ public class AppleMusicSearchPresenter : PresenterBase<AppleMusicModel, AppleMus
             {
                 // Progress is reported in finally, so skipped and failed rows still advance it.
                 // For example, 50 of 200 gives 25.
-                task.n((int)Math.Floor((double)num / Convert.ToDouble(this.scanTotal) * 100.0));
+                task.ReportProgress((int)Math.Floor((double)num / Convert.ToDouble(this.scanTotal) * 100.0));
             }
         }/*搜索排除掉music中可以下载的资源*/
         // The playlist is created and attached on first use, so later scans reuse the existing

@@ -59,7 +59,7 @@ public class BatchExportTask : BackgroundTask
 				processedCount++;
 				// For example, 3 of 8 items done gives 300 / 8 = 37 percent, using integer
 				// division.
-				n(processedCount * 100 / totalCount);
+				ReportProgress(processedCount * 100 / totalCount);
 			}
 		}
 		m(flag);
@@ -84,7 +84,7 @@ public class BatchExportTask : BackgroundTask
 	{
 		// Folds the current item's 0 to 100 progress into the overall figure: with 2 of 4 items
 		// done and the current one at 50, (200 + 50) / 4 = 62.
-		n((processedCount * 100 + progress) / totalCount);
+		ReportProgress((processedCount * 100 + progress) / totalCount);
 	}
 
 	/// <summary>

@@ -31,9 +31,9 @@ public class CoverArtDownloader : BackgroundTask
 		return this.trackInfo;
 	}
 
-	public override void Execute()
+	public override void w()
 	{
-		base.Execute();
+		base.w();
 	}
 
 	private bool SearchCovers()

@@ -48,7 +48,7 @@ public partial class DeviceMediaExportTask : ExportImportTaskBase<DeviceMediaExp
 		maxItemCount = maxItems;
 	}
 
-	protected override void Execute(object argument)
+	protected override void OnRun(object argument)
 	{
 		if (useDeviceSync && !PrepareExport())
 		{
@@ -164,17 +164,17 @@ public partial class DeviceMediaExportTask : ExportImportTaskBase<DeviceMediaExp
 
 	private void OnLoadCompleted(object sender, TaskEventArgs3 args)
 	{
-		if (((DeviceErrorFlags)args).ErrorFlags() != 0)
+		if (((DeviceErrorFlags)args).k() != 0)
 		{
 			string deviceName = destinationDevice.Info().DisplayName;
 			string message = string.Empty;
 			// Bit 1 wins over bit 2. Any other nonzero flags still end the task, with an empty
 			// message.
-			if ((((DeviceErrorFlags)args).ErrorFlags() & 1) == 1)
+			if ((((DeviceErrorFlags)args).k() & 1) == 1)
 			{
 				message = ML.GetText(MediaConstants.DbKey, MediaConstants.CannotReadIosDeviceText);
 			}
-			else if ((((DeviceErrorFlags)args).ErrorFlags() & 2) == 2)
+			else if ((((DeviceErrorFlags)args).k() & 2) == 2)
 			{
 				message = string.Format(ML.GetText(MediaConstants.CdbKey, MediaConstants.SyncPlaylistWarningText), deviceName);
 			}
@@ -221,7 +221,7 @@ public partial class DeviceMediaExportTask : ExportImportTaskBase<DeviceMediaExp
 		{
 			SyncPlaylists();
 		}
-		Complete();
+		Complete(null);
 		GC.Collect();
 	}
 
@@ -280,16 +280,16 @@ public partial class DeviceMediaExportTask : ExportImportTaskBase<DeviceMediaExp
 
 	private void OnSyncEvent(object sender, TaskEventArgs3 args)
 	{
-		switch (args.Result())
+		switch (args.e())
 		{
 		case SyncResult.ASync_Completed:
-			Complete();
+			Complete(null);
 			break;
 		case SyncResult.Sync_Confirm:
 		{
 			// A confirmed item is queued only while a target playlist name is in use. Every queued
 			// item is stored under the same targetName.
-			if (!(((ICancellable)args).Item() is MediaItem2 mediaItem) || (!useTargetName && string.IsNullOrEmpty(targetName)))
+			if (!(((ICancellable)args).a8() is MediaItem2 mediaItem) || (!useTargetName && string.IsNullOrEmpty(targetName)))
 			{
 				break;
 			}
@@ -300,12 +300,12 @@ public partial class DeviceMediaExportTask : ExportImportTaskBase<DeviceMediaExp
 		}
 	}
 
-	protected override void HandleStop(TaskEventArgs2 args)
+	protected override void OnStateTextChanged(TaskEventArgs2 args)
 	{
 		// A stop is only passed on once currentStep has left its zero value.
 		if (currentStep != 0)
 		{
-			base.HandleStop(args);
+			base.OnStateTextChanged(args);
 		}
 	}
 

@@ -15,7 +15,7 @@ public class DownloadConcurrencyLimiter : TaskEventListener
 		analysing = 0;
 		if (base.Manager() != null)
 		{
-			base.Manager().GetTasks().method_0();
+			base.Manager().GetTasks().AcquireReadLock();
 			try
 			{
 				foreach (TaskItem item in base.Manager().GetTasks())
@@ -34,7 +34,7 @@ public class DownloadConcurrencyLimiter : TaskEventListener
 			}
 			finally
 			{
-				base.Manager().GetTasks().method_1();
+				base.Manager().GetTasks().ReleaseReadLock();
 			}
 		}
 		return num;
@@ -64,7 +64,7 @@ public class DownloadConcurrencyLimiter : TaskEventListener
 				}
 				if (CanStartMore(out analysing) && (!downloadTaskItem.NeedAnalyseUrl || analysing < maxAnalysing))
 				{
-					e.GetTask().vmethod_5();
+					e.GetTask().Launch();
 				}
 				e.SetHandled(true);
 				break;
@@ -77,12 +77,12 @@ public class DownloadConcurrencyLimiter : TaskEventListener
 			{
 				break;
 			}
-			TaskItem[] array = Manager().GetTasks().method_25();
+			TaskItem[] array = Manager().GetTasks().ToArray();
 			foreach (TaskItem taskItem in array)
 			{
 				if (taskItem is DownloadTaskItem downloadTaskItem2 && downloadTaskItem2.State == TaskState.Waiting && CanStartMore(out analysing) && (!downloadTaskItem2.NeedAnalyseUrl || analysing < maxAnalysing))
 				{
-					downloadTaskItem2.vmethod_5();
+					downloadTaskItem2.Launch();
 					if (!CanStartMore(out analysing))
 					{
 						break;

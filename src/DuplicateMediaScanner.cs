@@ -42,14 +42,14 @@ public class DuplicateMediaScanner : BackgroundTask
     /// <summary>
     /// Starts a scan only from Option1 or Option6; in any other state only the base start runs.
     /// </summary>
-    protected override bool StartScan(object state)
+    protected override bool Execute(object state)
     {
         if (this.state == Option.Option1 || this.state == Option.Option6)
         {
             BackgroundTask scanTask = new BackgroundTask(ScanDuplicates, state, scanCompleted, null);
-            scanTask.Start();
+            scanTask.w();
         }
-        return base.StartScan(state);
+        return base.Execute(state);
     }
 
     /// <summary>
@@ -82,7 +82,7 @@ public class DuplicateMediaScanner : BackgroundTask
                     {
                         continue;
                     }
-                    if (base.IsCancelled())
+                    if (base.cl())
                     {
                         break;
                     }
@@ -114,7 +114,7 @@ public class DuplicateMediaScanner : BackgroundTask
                 {
                     continue;
                 }
-                if (base.IsCancelled())
+                if (base.cl())
                 {
                     break;
                 }

@@ -94,7 +94,7 @@ public partial class ExportDeviceMediaToPc : GHostForm
             this._operationAsyncWork = ((MediaFile2)this._curMedia).ExportToPc(StreamHelper.FromPath(text), new TaskCompletedHandler(this.TransferToPcFinished), null);
             if (this._operationAsyncWork != null)
             {
-                this._operationAsyncWork.AddProgressChangedHandler(new ProgressChangedEventHandler(this.TransferProgressChanged));
+                this._operationAsyncWork.cm(new ProgressChangedEventHandler(this.TransferProgressChanged));
             }
         }
         else
@@ -189,7 +189,7 @@ public partial class ExportDeviceMediaToPc : GHostForm
     {
         if (this._operationAsyncWork != null)
         {
-            this._operationAsyncWork.CancelAndWaitCallBack();
+            this._operationAsyncWork.n();
         }
         base.Close();
     }

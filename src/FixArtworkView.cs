@@ -520,7 +520,7 @@ public class ArtworkFixPage : PresenterBase<ArtworkTrackSource, MissingCoverView
                 finally
                 {
                     // Example: with 200 tracks, i = 50 reports floor(50/200*100) = 25.
-                    bw.n((int)Math.Floor((i / Convert.ToDouble(count)) * 100));
+                    bw.ReportProgress((int)Math.Floor((i / Convert.ToDouble(count)) * 100));
                     this.Publish22222222222<int>("TaskTrackCount", GetModel().dictionary_0.Count);
                 }
             }

@@ -651,7 +651,7 @@ public partial class ITunesLibraryPresenter : PresenterBase<TrackGroupIndex, Dup
                     // toward progress. For example, 50 of 200 items gives 25. If total is 0 the
                     // loop body never runs.
                     processed++;
-                    ((TaskControl)task).n((int)Math.Floor(processed / Convert.ToDouble(total) * 100.0));
+                    ((TaskControl)task).ReportProgress((int)Math.Floor(processed / Convert.ToDouble(total) * 100.0));
                 }
             }
             return true;

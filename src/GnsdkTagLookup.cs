@@ -29,7 +29,7 @@ public class GnsdkTagLookup : BackgroundTask
         return trackInfo;
     }
 
-    protected override bool ExecuteQuery(object state)
+    protected override bool Execute(object state)
     {
         try
         {

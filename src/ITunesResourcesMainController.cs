@@ -466,7 +466,7 @@ public partial class ITunesResourcesMainController : PresenterBase<TrackListMode
 			// Changes are saved once the dialog closes, finished or not. If the task is still
 			// running, loading stays shown until OnDeleteCompleted reloads.
 			LibraryService.SaveChanges();
-			if (!deleteTask.IsCompleted)
+			if (!((IAsyncResult)deleteTask).IsCompleted)
 			{
 				GetView().ShowLoading();
 			}
@@ -476,7 +476,7 @@ public partial class ITunesResourcesMainController : PresenterBase<TrackListMode
 	private void OnDeleteCompleted(object sender, TaskStateWithDataEventArgs e)
 	{
 		GetView().ShowLoading();
-		new BackgroundTask(new JobCallback(listController.CompleteLoad), null, new TaskCompletedHandler(OnReloadCompleted), null).Start(true);
+		new BackgroundTask(new JobCallback(listController.CompleteLoad), null, new TaskCompletedHandler(OnReloadCompleted), null).w();
 	}
 
 	private void OnSharePlaylist(object sender, ValueEventArgs<string> e)
@@ -773,7 +773,7 @@ public partial class ITunesResourcesMainController : PresenterBase<TrackListMode
 	private void OnTaskCompleted(object sender, TaskStateWithDataEventArgs e)
 	{
 		GetView().ShowLoading();
-		new BackgroundTask(new JobCallback(listController.CompleteLoad), null, new TaskCompletedHandler(OnReloadCompleted), null).Start(true);
+		new BackgroundTask(new JobCallback(listController.CompleteLoad), null, new TaskCompletedHandler(OnReloadCompleted), null).w();
 	}
 
 	internal override void OnBusyChanged(bool reload)
@@ -798,7 +798,7 @@ public partial class ITunesResourcesMainController : PresenterBase<TrackListMode
 				Trace.Flush();
 				// Set before the load starts so file requests arriving meanwhile are deferred.
 				isReloading = true;
-				new BackgroundTask(new JobCallback(listController.CompleteLoad), null, new TaskCompletedHandler(OnReloadCompleted), null).Execute();
+				new BackgroundTask(new JobCallback(listController.CompleteLoad), null, new TaskCompletedHandler(OnReloadCompleted), null).w();
 				GetView().ShowLoading();
 			}
 		}

@@ -34,7 +34,7 @@ public class ItunesLibraryScanner : BackgroundTask
         DataCollectLogger.WriteCollectData("IDThree", list.ToArray());
         return true;
     }
-    protected override bool ScanItunesTracks(object state)
+    protected override bool Execute(object state)
     {
         if (this.library == null)
         {

@@ -91,7 +91,7 @@ internal class LyricsDownloadTask : BackgroundTask
     /// next one is tried only while cl() returns false. The first source that succeeds ends the
     /// task with true.
     /// </summary>
-    protected override bool RunTask(object state)
+    protected override bool Execute(object state)
     {
         try
         {
@@ -124,7 +124,7 @@ internal class LyricsDownloadTask : BackgroundTask
                 }
             }
 
-            return base.RunTask(state);
+            return base.Execute(state);
         }
         catch (Exception e)
         {

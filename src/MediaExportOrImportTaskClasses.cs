@@ -50,7 +50,7 @@ public partial class DeviceTaskKind : ExportImportTaskBase<DeviceTaskKind, Media
         sortOrder = order;
     }
 
-    protected override void ExecuteCore(object state)
+    protected override void OnRun(object state)
     {
         IConnectionOperation = sourceDevice.GetMediaLibrary().BeginLoad(OnLoadCompleted, null);
         IConnectionOperation.AddProgressHandler(OnProgress);
@@ -66,7 +66,7 @@ public partial class DeviceTaskKind : ExportImportTaskBase<DeviceTaskKind, Media
             // On failure the step is set before Abort, so OnStateTextChanged already sees
             // LoadDesDeviceMediaFail.
             currentStep = MediaExportImportTaskStep.LoadDesDeviceMediaFail;
-            Abort();
+            Stop();
         }
     }
 
@@ -190,15 +190,15 @@ public partial class DeviceTaskKind : ExportImportTaskBase<DeviceTaskKind, Media
     {
         string text = string.Empty;
         string name = sourceDevice.GetInfo().DisplayName;
-        if (args.GetErrorFlags() != 0)
+        if (args.k() != 0)
         {
             // Each test needs every bit of its mask set, and the first mask that matches wins.
             // Nonzero flags that match neither mask leave the saved text empty.
-            if ((args.GetErrorFlags() & 65537) == 65537)
+            if ((args.k() & 65537) == 65537)
             {
                 text = ML.GetText(MediaConstants.DbKey, MediaConstants.CannotReadIosDeviceText);
             }
-            else if ((args.GetErrorFlags() & 65538) == 65538)
+            else if ((args.k() & 65538) == 65538)
             {
                 text = string.Format
                 (
@@ -253,11 +253,11 @@ public partial class DeviceTaskKind : ExportImportTaskBase<DeviceTaskKind, Media
             base.OnStateTextChanged(args);
     }
 
-    public override void Abort()
+    public override void Stop()
     {
         // The base is aborted first, then the current load, conversion or import operation is
         // cancelled.
-        base.Abort();
+        base.Stop();
         if (IConnectionOperation != null)
         {
             IConnectionOperation.Cancel();
@@ -349,7 +349,7 @@ public class ExportItem : ExportImportTaskBase<ExportItem, MediaExportImportTask
         useTargetName = isPlaylist;
     }
     
-    protected override void ExecuteCore(object state)
+    protected override void OnRun(object state)
     {
         currentStep = MediaExportImportTaskStep.Exporting;
         ProcessItems();
@@ -361,9 +361,9 @@ public class ExportItem : ExportImportTaskBase<ExportItem, MediaExportImportTask
             base.OnStateTextChanged(args);
     }
     
-    public override void Abort()
+    public override void Stop()
     {
-        base.Abort();
+        base.Stop();
         // The operation is cancelled only while it is still running.
         if (!((IAsyncResult)IConnectionOperation).IsCompleted)
         {
@@ -392,12 +392,12 @@ public class ExportItem : ExportImportTaskBase<ExportItem, MediaExportImportTask
     private void OnExportCompleted(object sender, TaskEventArgs3 args)
     {
         // A user cancellation does not set failure text.
-        if (args.GetResult() != SyncResult.UserCancelled)
+        if (args.e() != SyncResult.UserCancelled)
         {
             saveStateText = string.Format
             (
                 MediaConstants.ExportMediaFailedText,
-                args.GetItemName()
+                args.a8()
             );
         }
     }

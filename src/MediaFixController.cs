@@ -75,7 +75,7 @@ public partial class MediaFixController
         {
             this.queryTask = new QueryId3Task(this.SourceKey);
             this.queryTask.Completed += this.OnQueryCompleted;
-            TaskManager.Instance.GetTasks().AddTask(this.queryTask);
+            TaskManager.Instance.GetTasks().AddItem(this.queryTask);
         }
         this.queryTask.Start();
     }
@@ -88,7 +88,7 @@ public partial class MediaFixController
         {
             this.queryTask = new QueryId3Task(this.SourceKey);
             this.queryTask.Completed += this.OnQueryCompleted;
-            TaskManager.Instance.GetTasks().AddTask(this.queryTask);
+            TaskManager.Instance.GetTasks().AddItem(this.queryTask);
         }
         this.queryTask.Start();
     }

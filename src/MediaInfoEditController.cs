@@ -386,9 +386,9 @@ public class MediaInfoEditController: PresenterBase<TrackModel, MediaInfoEditVie
             searchInfo.HasArtwork = GetModel().WrapperObj.HasArtwork;
 
             m_fixId3Requst = new MusicInfoLookupTask(searchInfo, AppUtil.ArtworkCacheDirectory(), GetModel().OriginalObj.GetId(), true, 3, false);
-            ((TaskControl)m_fixId3Requst).AddFinishedHandler(new TaskCompletedHandler(FixId3_Finished));
+            ((TaskControl)m_fixId3Requst).co(new TaskCompletedHandler(FixId3_Finished));
             GetView().ShowAccessingDatabase();
-            m_fixId3Requst.Work();
+            m_fixId3Requst.w();
             // SetIsUpdating(false) runs right after Work(). FixId3_Finished sets it back to true
             // only on failure, which OnModelAttached reads to decide which message to show.
             GetView().SetIsUpdating(false);
@@ -419,12 +419,12 @@ public class MediaInfoEditController: PresenterBase<TrackModel, MediaInfoEditVie
         }
         
         // A cancelled lookup leaves the model and view unchanged and publishes no event.
-        if (((ICancellable)args).IsUserCancel())
+        if (((ICancellable)args).a6())
             return;
 
         Trace.WriteLine(fixID3RequestItem.GetTrackInfo().ToString());
 
-        if (args.GetResult() == SyncResult.Success)
+        if (args.e() == SyncResult.Success)
         {
 
             GetView().SafeInvoke(new MethodInvoker(delegate
@@ -450,7 +450,7 @@ public class MediaInfoEditController: PresenterBase<TrackModel, MediaInfoEditVie
 
                 }));
 
-            if (((ICancellable)args).IsUserCancel())
+            if (((ICancellable)args).a6())
                 return;
 
             this.Publish22222222222("AutoFixMediaInfoSuccess", GetModel());
@@ -458,13 +458,13 @@ public class MediaInfoEditController: PresenterBase<TrackModel, MediaInfoEditVie
         }
         else
         {
-            Trace.WriteLine(((DeviceErrorFlags)args).GetErrInfo());
+            Trace.WriteLine(((DeviceErrorFlags)args).j());
             GetView().SafeInvoke(new MethodInvoker(delegate
                 {
                     GetView().ShowIdentifyFailed();
                 }));
 
-            if (((ICancellable)args).IsUserCancel())
+            if (((ICancellable)args).a6())
                 return;
 
             GetView().SetIsUpdating(true);
@@ -531,7 +531,7 @@ public class MediaInfoEditController: PresenterBase<TrackModel, MediaInfoEditVie
                 string filePath = GetModel().OriginalObj.GetDescription();
                 using (ArtworkWriter mf = ArtworkWriter.Create(filePath))
                 {
-                    if (((TaskControl)task).IsCancelled())
+                    if (((TaskControl)task).cl())
                         return false;
 
                     MediaTags tagger = mf.GetTagger();
@@ -570,17 +570,17 @@ public class MediaInfoEditController: PresenterBase<TrackModel, MediaInfoEditVie
                     }
 
 
-                    if (((TaskControl)task).IsCancelled())
+                    if (((TaskControl)task).cl())
                         return false;
 
                     GetModel().Save();
 
-                    if (((TaskControl)task).IsCancelled())
+                    if (((TaskControl)task).cl())
                         return false;
 
                     mf.Save();
 
-                    if (((TaskControl)task).IsCancelled())
+                    if (((TaskControl)task).cl())
                         return false;
                 }
             }
@@ -600,10 +600,10 @@ public class MediaInfoEditController: PresenterBase<TrackModel, MediaInfoEditVie
             GetView().SafeInvoke(new MethodInvoker(delegate
             {
                 // A cancelled save shows no result and publishes no "MediaEditSaveInfoDone".
-                if (args.GetResult() == SyncResult.Cancelled)
+                if (args.e() == SyncResult.Cancelled)
                     return;
 
-                if (args.GetResult() == SyncResult.Success)
+                if (args.e() == SyncResult.Success)
                 {
 
                     iTunesResourcesListItem listItem = GetModel().Tag as iTunesResourcesListItem;
@@ -629,7 +629,7 @@ public class MediaInfoEditController: PresenterBase<TrackModel, MediaInfoEditVie
             }));
 
         }, null);
-        m_saveItem.Work();
+        m_saveItem.w();
 
     }
 
@@ -640,9 +640,9 @@ public class MediaInfoEditController: PresenterBase<TrackModel, MediaInfoEditVie
     internal void CancelPendingTasks()
     {
         if (m_fixId3Requst != null)
-            ((TaskControl)m_fixId3Requst).CancelAsync();
+            ((TaskControl)m_fixId3Requst).f();
         if (m_saveItem != null)
-            ((TaskControl)m_saveItem).CancelAsync();
+            ((TaskControl)m_saveItem).f();
     }
     
 

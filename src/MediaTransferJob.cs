@@ -915,7 +915,7 @@ public partial class MediaTransferJob
         string text = ML.GetText("INF_ConvertionFailed", "Convertion Failed");
         switch (((DeviceErrorFlags)result).l())
         {
-            case TaskCompletedStatus.Succeeded:
+            case TaskCompletedStatus.Success:
                 try
                 {
                     // A task cleared by a re-entrant call means this result is stale and is

@@ -69,11 +69,11 @@ public class MissingTrackPage : PresenterBase<AppleMusicModel, MissingTrackListV
     {
         if (scanTask != null)
         {
-            ((TaskControl)scanTask).Cancel();
+            ((TaskControl)scanTask).f();
         }
         if (cleanTask != null)
         {
-            ((TaskControl)cleanTask).Cancel();
+            ((TaskControl)cleanTask).f();
         }
         GetModel().GetMissingTracks().Clear();
     }
@@ -93,7 +93,7 @@ public class MissingTrackPage : PresenterBase<AppleMusicModel, MissingTrackListV
         Publish22222222222("IsBusy", true);
         cleanTask = new BackgroundTask(CleanMissingTracks, null, OnCleanCompleted, null);
         SetCleaning(value: true);
-        cleanTask.Start();
+        cleanTask.w();
     }
 
     /// <summary>
@@ -110,7 +110,7 @@ public class MissingTrackPage : PresenterBase<AppleMusicModel, MissingTrackListV
         {
             // Cancellation is checked once per track, so a stop leaves the already removed tracks
             // removed and the rest untouched.
-            if (((TaskControl)cleanTask).IsCancelled())
+            if (((TaskControl)cleanTask).cl())
             {
                 break;
             }
@@ -174,7 +174,7 @@ public class MissingTrackPage : PresenterBase<AppleMusicModel, MissingTrackListV
         ILibraryService library = LibraryService.GetLibrary();
         if (library != null)
         {
-            if (((TaskControl)task).IsCancelled())
+            if (((TaskControl)task).cl())
             {
                 return false;
             }
@@ -185,7 +185,7 @@ public class MissingTrackPage : PresenterBase<AppleMusicModel, MissingTrackListV
             {
                 try
                 {
-                    if (((TaskControl)task).IsCancelled())
+                    if (((TaskControl)task).cl())
                     {
                         return false;
                     }
@@ -196,7 +196,7 @@ public class MissingTrackPage : PresenterBase<AppleMusicModel, MissingTrackListV
                     {
                         continue;
                     }
-                    if (((TaskControl)task).IsCancelled())
+                    if (((TaskControl)task).cl())
                     {
                         return false;
                     }
@@ -227,8 +227,8 @@ public class MissingTrackPage : PresenterBase<AppleMusicModel, MissingTrackListV
         if (busy)
         {
             scanTask = new BackgroundTask(ScanMissingTracks, null, OnScanCompleted, null);
-            ((TaskControl)scanTask).AddProgressChangedHandler(OnScanProgressChanged);
-            scanTask.Start();
+            ((TaskControl)scanTask).cm(OnScanProgressChanged);
+            scanTask.w();
         }
         else
         {

@@ -73,7 +73,7 @@ public class MusicInfoLookupTask : BackgroundTask
                     this.trackInfo.coverFiles = coverJob.method_0();
                     // Covers found: progress jumps to 90, past the 60-80 band the cover search
                     // reports in.
-                    base.g(90);
+                    base.ReportProgress(90);
                     result = true;
                 }
                 else
@@ -93,18 +93,18 @@ public class MusicInfoLookupTask : BackgroundTask
     private void OnCoverProgressChanged(object sender, ProgressChangedEventArgs e)
     {
         // Maps the cover search's 0-100 onto 60-80, e.g. 50% reports 70.
-        base.g((int)((double)e.ProgressPercentage * 0.2) + 60);
+        base.ReportProgress((int)((double)e.ProgressPercentage * 0.2) + 60);
     }
 
     private void OnSecondStageProgressChanged(object sender, ProgressChangedEventArgs e)
     {
         // Maps 0-100 onto 40-60, e.g. 50% reports 50.
-        base.g((int)((double)e.ProgressPercentage * 0.2) + 40);
+        base.ReportProgress((int)((double)e.ProgressPercentage * 0.2) + 40);
     }
 
     private void OnFirstStageProgressChanged(object sender, ProgressChangedEventArgs e)
     {
         // Maps 0-100 onto 5-25, e.g. 50% reports 15.
-        base.g((int)((double)e.ProgressPercentage * 0.2) + 5);
+        base.ReportProgress((int)((double)e.ProgressPercentage * 0.2) + 5);
     }
 }

@@ -10,7 +10,7 @@ public class RecordBatcher : BackgroundTask
     {
         this.operations = operations;
     }
-    protected override bool Process(object state)
+    protected override bool Execute(object state)
     {
         bool flag = false;
         try
@@ -45,7 +45,7 @@ public class RecordBatcher : BackgroundTask
         }
         // The base task always runs, even after a caught error, and the result is true only if
         // both the batches and the base task succeed.
-        return flag &= base.Process(state);
+        return flag &= base.Execute(state);
     }
     private static void RunBatch(BackgroundTask2[] batch)
     {

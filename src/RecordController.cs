@@ -557,7 +557,7 @@ public partial class RecordController
 		}
 		catch (Exception ex)
 		{
-			task.c(ex);
+			task.Exception = ex;
 			Logger.a(ex);
 			result = false;
 		}

@@ -100,7 +100,7 @@ internal class SyncConfirmForm : MessageForm
 		// for this form afterwards.
 		if (this.syncTask != null)
 		{
-			this.syncTask.Cancel();
+			this.syncTask.n();
 			this.syncTask = null;
 		}
 		base.OnClosed(eventArgs_0);
@@ -138,7 +138,7 @@ internal class SyncConfirmForm : MessageForm
 		// The dialog hides on every outcome but sets OK only on success, so a failed sync leaves
 		// DialogResult as it was.
 		base.Hide();
-		if (args.GetResult() == SyncResult.Success)
+		if (args.e() == SyncResult.Success)
 		{
 			base.DialogResult = DialogResult.OK;
 		}

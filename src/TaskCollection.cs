@@ -193,7 +193,7 @@ public partial class TaskCollection : IList
             index = this.taskList.Add(task);
             // Done inside the lock, so the task is tied to the manager before anyone can see it in
             // the list.
-            task.OnAddedFromOwner(this.taskManager);
+            task.AttachToManager(this.taskManager);
         }
         finally
         {
@@ -268,7 +268,7 @@ public partial class TaskCollection : IList
         try
         {
             this.taskList.Insert(index, task);
-            task.OnAddedFromOwner(this.taskManager);
+            task.AttachToManager(this.taskManager);
         }
         finally
         {
@@ -314,7 +314,7 @@ public partial class TaskCollection : IList
         {
             TaskManager manager = this.taskManager;
             this.taskList.RemoveAt(index);
-            task.OnRemovedFromOwner();
+            task.DetachFromManager();
             if (notification && (manager != null))
             {
                 manager.OnItemRemovedInternal(new TaskListEventArgs(task, Direction.Backward, index));

@@ -295,7 +295,7 @@ public partial class TaskManager
         }
         if (!e.IsHandled() && e.GetKind() == Quality.Quality0)
         {
-            e.GetTask().Execute();
+            e.GetTask().Launch();
         }
     }
 
@@ -324,7 +324,7 @@ public partial class TaskManager
     {
         // Runs under the read lock; RestartTask skips every task once stopping is set.
         this.GetTasks().ForEachTask(new Action<TaskItem>(this.RestartTask));
-        this.SaveToFile();
+        this.Save();
     }
 
     /// <summary>
@@ -446,7 +446,7 @@ public partial class TaskManager
             handler(this, e);
         }
         this.OnChanged(e);
-        this.Notify(e.TaskItem, Quality.Quality2);
+        this.Notify(e.TaskItem(), Quality.Quality2);
     }
 
     protected void OnTaskFinished(TaskStateWithDataEventArgs e)
@@ -457,7 +457,7 @@ public partial class TaskManager
             handler(this, e);
         }
         this.OnChanged(e);
-        this.Notify(e.TaskItem, Quality.Quality1);
+        this.Notify(e.TaskItem(), Quality.Quality1);
         if (!this.stopping)
         {
             this.Save();

@@ -6,7 +6,7 @@ using System.Xml;
 using NewTunesGo.OnlineMusic;
 using ZALRELIN.Common;
 
-public class TaskManager2
+public partial class TaskManager2
 {
     public static readonly TaskManager2 Instance;
     public const string RootElementName = "TaskManagement";

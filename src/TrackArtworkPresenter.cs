@@ -142,7 +142,7 @@ public partial class TrackArtworkPresenter : PresenterBase<TrackModel, iTunesRes
           this.artworkTask = new ArtworkQueryTask(this.GetModel().Artist, this.GetModel().Album, this.GetModel().Name,
                AppUtil.ArtworkCacheDirectory(), this.GetModel().OriginalObj.GetLocation(), 3, false, true);
           this.artworkTask.Completed += new CompletedEventHandler(this.OnArtworkTaskCompleted);
-          TaskManager.Instance.GetTasks().Add(this.artworkTask);
+          TaskManager.Instance.GetTasks().AddItem(this.artworkTask);
           this.artworkTask.Start();
      }
 

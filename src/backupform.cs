@@ -417,12 +417,12 @@ public partial class backupform : GHostForm
         this.ShowBusy();
         if ((this.backgroundTask != null) && !this.backgroundTask.IsDisposed())
         {
-            this.backgroundTask.Cancel();
+            this.backgroundTask.f();
             this.backgroundTask.Dispose();
         }
         this.btnBackup.Enabled = false;
         this.backgroundTask = new BackgroundTask(new JobCallback(this.CollectBackupInfo), null, new TaskCompletedHandler(this.OnCollectCompleted), null);
-        this.backgroundTask.Start();
+        this.backgroundTask.w();
     }
 
     private void ShowBusy()
@@ -451,7 +451,7 @@ public partial class backupform : GHostForm
         Dictionary<ItunesTrack, object> addedTracks = new Dictionary<ItunesTrack, object>();
         foreach (iTunesResListItem item in this.lvPlayList.Items)
         {
-            if (task.IsCancelled())
+            if (task.cl())
             {
                 break;
             }
@@ -460,7 +460,7 @@ public partial class backupform : GHostForm
                 this.selectedPlaylists.Add(item.Playlist);
                 foreach (TGPlaylistItem playlistItem in item.Playlist.GetItems())
                 {
-                    if (task.IsCancelled())
+                    if (task.cl())
                     {
                         break;
                     }
@@ -508,7 +508,7 @@ public partial class backupform : GHostForm
             // A cancelled task was replaced by a newer refresh, so its partial totals are not
             // shown. HideBusy still runs from the finally block, so the list is never left
             // disabled.
-            if ((this.backgroundTask != null) && this.backgroundTask.IsCancelled())
+            if ((this.backgroundTask != null) && this.backgroundTask.cl())
             {
                 return;
             }
@@ -714,7 +714,7 @@ public partial class backupform : GHostForm
                 item.Completed += new CompletedEventHandler(this.OnTaskCompleted);
                 item.ProgressChanged += new ProgressChangedEventHandler(this.OnProgressChanged);
                 this.backupTaskItem = item;
-                TaskManager.Instance.GetTasks().Add(item);
+                TaskManager.Instance.GetTasks().AddItem(item);
                 this.backupTaskItem._StartTime = DateTime.Now;
                 this.backupTaskItem.Start();
                 // startTicks is in milliseconds from Environment.TickCount. HandleTaskCompleted

@@ -468,12 +468,12 @@ public partial class ExportToiTunesTask : ExportImportTaskBase<ExportItem, Media
 		items = exportItems;
 	}
 
-	protected override void Execute(object state)
+	protected override void OnRun(object state)
 	{
 		saveStateText = MediaConstants.ExportingLabel;
 		currentStep = MediaExportImportTaskStep.Exporting;
 		batchExportTask = new BatchExportTask(false, null, null);
-		((TaskControl)batchExportTask).AddProgressChanged(OnExportProgressChanged);
+		((TaskControl)batchExportTask).cm(OnExportProgressChanged);
 		foreach (IBatchExportItem item in items)
 		{
 			item.AddStateChanged(OnItemStateChanged);
@@ -481,10 +481,10 @@ public partial class ExportToiTunesTask : ExportImportTaskBase<ExportItem, Media
 		batchExportTask.Start(items);
 		// Success ends the task as Complete. Any other outcome records ExportToiTunesFail and
 		// cancels.
-		if (((TaskControl)batchExportTask).IsSucceeded())
+		if (((TaskControl)batchExportTask).a6())
 		{
 			currentStep = MediaExportImportTaskStep.ExportToDeviceCompleted;
-			Complete();
+			Complete(null);
 			return;
 		}
 		currentStep = MediaExportImportTaskStep.ExportToiTunesFail;
@@ -509,26 +509,26 @@ public partial class ExportToiTunesTask : ExportImportTaskBase<ExportItem, Media
 
 	private void OnExportProgressChanged(object sender, ProgressChangedEventArgs e)
 	{
-		OnEventRaised(new TaskEventArgs2(this));
+		OnStateTextChanged(new TaskEventArgs2(this));
 		base.OnProgressChanged(new ProgressWithFlagsEventArgs(e.ProgressPercentage, currentStep));
 	}
 
-	protected override void OnEventRaised(TaskEventArgs2 e)
+	protected override void OnStateTextChanged(TaskEventArgs2 e)
 	{
 		// Events are suppressed while the step still has its zero value, that is, before any step
 		// has been set.
 		if (currentStep != 0)
 		{
-			base.OnEventRaised(e);
+			base.OnStateTextChanged(e);
 		}
 	}
 
-	public override void Cancel()
+	public override void Stop()
 	{
-		base.Cancel();
+		base.Stop();
 		if (batchExportTask != null)
 		{
-			((TaskControl)batchExportTask).Cancel();
+			((TaskControl)batchExportTask).f();
 		}
 	}
 
@@ -566,12 +566,12 @@ public partial class ExportAllMediasToPCTask : ExportImportTaskBase<ExportAllMed
 		mediaCategory = category;
 	}
 
-	protected override void Execute(object state)
+	protected override void OnRun(object state)
 	{
 		// The handler and the progress listener are attached before Run. A Cancel that arrives
 		// during loading is seen by the useDeviceSync checks that follow.
 		IConnectionOperation = ((DeviceCapabilities)sourceDevice.GetLibrary()).LoadMedia(new TaskCompletedHandler(MarkCompleted), null);
-		((IProgressReporter)IConnectionOperation).AddProgressChanged(OnLoadProgressChanged);
+		((IProgressReporter)IConnectionOperation).cm(OnLoadProgressChanged);
 		if (useDeviceSync)
 		{
 			return;
@@ -767,11 +767,11 @@ public partial class ExportAllMediasToPCTask : ExportImportTaskBase<ExportAllMed
 		}
 	}
 
-	protected override void OnEventRaised(TaskEventArgs2 e)
+	protected override void OnStateTextChanged(TaskEventArgs2 e)
 	{
 		if (currentStep != 0)
 		{
-			base.OnEventRaised(e);
+			base.OnStateTextChanged(e);
 		}
 	}
 
@@ -780,14 +780,14 @@ public partial class ExportAllMediasToPCTask : ExportImportTaskBase<ExportAllMed
 	/// cancel runs only after MarkCompleted has set useTargetName; before that, only the flag is
 	/// set.
 	/// </summary>
-	public override void Cancel()
+	public override void Stop()
 	{
 		useDeviceSync = true;
 		if (!useTargetName)
 		{
 			return;
 		}
-		base.Cancel();
+		base.Stop();
 		if (IConnectionOperation != null)
 		{
 			IConnectionOperation.Cancel();

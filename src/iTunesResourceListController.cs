@@ -1338,7 +1338,7 @@ public class ITunesResourceListController : PresenterBase<TrackListModel, ITunes
         {
             searchCompletedHandler = new TaskCompletedHandler(OnSearchCompleted);
         }
-        new BackgroundTask(job, null, searchCompletedHandler, null).Start();
+        new BackgroundTask(job, null, searchCompletedHandler, null).w();
     }
 
     /// <summary>

@@ -205,7 +205,7 @@ namespace LossLessCopyDemo
             }
             // On cancel only the callback is detached, so later messages cannot reach this task.
             // The object itself is left for Cleanup or the next Reset.
-            if (IsCanceled())
+            if (cl())
             {
                 remoteLossLessCopy.SetCallback(null);
             }
@@ -213,7 +213,7 @@ namespace LossLessCopyDemo
             {
                 Reset(); 
             }
-            return IsSucceed();
+            return isSuccess;
         }
 
         private bool StartCLossLessManager()
@@ -242,7 +242,7 @@ namespace LossLessCopyDemo
             return succeeded;
         }
 
-        protected override bool Run(object param)
+        protected override bool Execute(object param)
         {
             if (!EnvironmentCheck.IsValid())
             {

@@ -94,7 +94,7 @@ namespace NewTunesGo.BackupiTunesLibrary
         /// Every early step runs the same work, so a resumed task restarts the whole backup; other
         /// steps do nothing.
         /// </summary>
-        protected override void OnWork(object state)
+        protected override void OnRun(object state)
         {
             this._BackUpLibrary.__nbf1bf6106df25eb086dec139();
             switch (base.imethod_2())
@@ -104,7 +104,7 @@ namespace NewTunesGo.BackupiTunesLibrary
                 case BackUpTaskStep.BackUpWorking:
                         if (!this.method_19())
                         {
-                            this.vmethod_10();
+                            this.RequestFailure();
                         }
                     return;
                 default:
@@ -170,7 +170,7 @@ namespace NewTunesGo.BackupiTunesLibrary
                         }
                         text = this.listfileNames[num];
                         string message = string.Format(WUL.Localization.ML.GetText("INF_Backupingprogress", "BackUp...{0}/{1}({2})"), num, this._backUpFileDescribe.method_2(), text);
-                        this.vmethod_17(new ProgressWithFlagsEventArgs((int)((double)fileInfo.Length * 1.0 / (double)this._backUpFileDescribe.method_12() * 100.0), message));
+                        this.OnProgressChanged(new ProgressWithFlagsEventArgs((int)((double)fileInfo.Length * 1.0 / (double)this._backUpFileDescribe.method_12() * 100.0), message));
                     }
                     catch
                     {

@@ -43,7 +43,7 @@ namespace NewTunesGo.BackupiTunesLibrary
             this._BackUpLibrary = library;
         }
 
-        protected override void OnWork(object state)
+        protected override void OnRun(object state)
         {
             if (!System.IO.File.Exists(this._BackUpFilename))
             {
@@ -60,7 +60,7 @@ namespace NewTunesGo.BackupiTunesLibrary
                 case RestoreBackUpTaskStep.RestoreBackUpWorking:
                         if (!this.method_24())
                         {
-                            this.vmethod_10();
+                            this.RequestFailure();
                         }
                     break;
             }

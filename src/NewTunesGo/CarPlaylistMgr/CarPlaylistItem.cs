@@ -148,7 +148,7 @@ namespace NewTunesGo.CarPlaylistMgr
         public void OnTrackSynced(object sender, TaskEventArgs3 e)
         {
             ++syncedCount;
-            if (e.Status != TaskCompletedStatus.Success)
+            if (e.l() != TaskCompletedStatus.Success)
             {
                 faileCount++;
             }

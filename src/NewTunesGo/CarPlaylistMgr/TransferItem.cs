@@ -29,7 +29,7 @@ namespace NewTunesGo.CarPlaylistMgr
         /// Conversion replaces srcFile, so DestFileName is computed from the converted file's name,
         /// not the original one.
         /// </summary>
-        protected override bool PrepareWork(object executor)
+        protected override bool Execute(object executor)
         {
             string resultFile = string.Empty;
             if (needConvert)
@@ -186,7 +186,7 @@ namespace NewTunesGo.CarPlaylistMgr
             {
                 // Errors caused by cancellation are neither recorded nor logged, but the partial
                 // file is still deleted below.
-                if (!this.IsCancelRequested)
+                if (!this.cl())
                 {
                     base.Exception = e;
                     base.UpdateStatus(e.Message);

@@ -1128,7 +1128,7 @@ namespace NewTunesGo.CleanUpiTunes
 				switch (status)
 				{
 				case GnStatus.kStatusUnknown:
-					owner.UpdateProgress(Convert.ToInt32(percentComplete));
+					owner.ReportProgress(Convert.ToInt32(percentComplete));
 					break;
 				case GnStatus.kStatusBegin:
 					owner.ReportProgress(new ProgressChangedEventArgs(Convert.ToInt32(percentComplete), "Begin query GNSDK database"));
@@ -1205,7 +1205,7 @@ namespace NewTunesGo.CleanUpiTunes
 			/// </summary>
 			public bool cancel_check()
 			{
-				this.owner.CheckCancelled();
+				this.owner.cl();
 				return false;
 			}
 		}

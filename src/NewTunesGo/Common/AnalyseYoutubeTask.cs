@@ -88,7 +88,7 @@ namespace NewTunesGo.Common
 			this.isAnalyseYoutubeUrl = false;
 		}
 
-		protected override void OnWork(object state)
+		protected override void OnRun(object state)
 		{
 			if (this.isAnalyseYoutubeUrl)
 			{
@@ -102,7 +102,7 @@ namespace NewTunesGo.Common
 		{
 			try
 			{
-				this.vmethod_17(new ProgressWithFlagsEventArgs(1, ""));
+				this.OnProgressChanged(new ProgressWithFlagsEventArgs(1, ""));
 				// An empty or null response ends the task quietly, without reporting failure.
 				string text = PathNormalizer.a().d(string.Format("http://{0}/api/v2/download?type=playlist&id={1}", AppUtil.GarbeMexSite, this.playlistId));
 				if (string.IsNullOrEmpty(text))
@@ -132,7 +132,7 @@ namespace NewTunesGo.Common
 			catch (Exception ex)
 			{
 				Trace.WriteLine("AnalyseYoutubeTask OnWork Exception:" + ex.ToString());
-				this.vmethod_10();
+				this.RequestFailure();
 			}
 		}
 
@@ -150,7 +150,7 @@ namespace NewTunesGo.Common
 			}
 			try
 			{
-				this.vmethod_17(new ProgressWithFlagsEventArgs(2, ""));
+				this.OnProgressChanged(new ProgressWithFlagsEventArgs(2, ""));
 				List<VideoStreamInfo> list = null;
 				// Errors from the first lookup are swallowed so the finder below can still be
 				// tried as a second source.
@@ -185,17 +185,17 @@ namespace NewTunesGo.Common
 						if (!this.filterStreams || (current.method_0() != Density.Density2 && (current.method_22() == ".mp4" || current.method_22() == ".3gp") && current.method_18() != 0))
 						{
 							this.videoPlayUrls.Add(current);
-							this.vmethod_17(new ProgressWithFlagsEventArgs((int)((double)num * 1.0 / (double)list.Count * 100.0), ""));
+							this.OnProgressChanged(new ProgressWithFlagsEventArgs((int)((double)num * 1.0 / (double)list.Count * 100.0), ""));
 						}
 					}
 					// A final 100 is sent even when the filter kept nothing.
-					this.vmethod_17(new ProgressWithFlagsEventArgs(100, ""));
+					this.OnProgressChanged(new ProgressWithFlagsEventArgs(100, ""));
 				}
 			}
 			catch (Exception ex)
 			{
 				Trace.WriteLine("AnalyseYoutubeTask OnWork Exception:" + ex.ToString());
-				this.vmethod_10();
+				this.RequestFailure();
 			}
 		}
 	}

@@ -89,7 +89,7 @@ namespace NewTunesGo.DiscoverMusic
                 item.deleteAllEvent += new BoolActionHandler(this.DeleteAllResources);
                 // New downloads go to the top, while LoadTasks appends in task-manager order.
                 this.lvDownloadlist.Items.Insert(0, item);
-                TaskManager.Instance.GetTasks().Add(taskItem);
+                TaskManager.Instance.GetTasks().AddItem(taskItem);
                 // Only unregistered copies spend a trial count, and only after the task is already
                 // in the shared task list.
                 if (!RegistrationManager.IsRegistered())
@@ -236,7 +236,7 @@ namespace NewTunesGo.DiscoverMusic
             this.lvDownloadlist.BeginUpdate();
             // The shared task list is locked for the whole copy so it cannot change while it is
             // enumerated; Unlock sits in finally so an exception never leaves it locked.
-            manager.GetTasks().Lock();
+            manager.GetTasks().AcquireReadLock();
             try
             {
                 // Clears first so reloading the page does not duplicate rows.
@@ -257,7 +257,7 @@ namespace NewTunesGo.DiscoverMusic
             }
             finally
             {
-                manager.GetTasks().Unlock();
+                manager.GetTasks().ReleaseReadLock();
                 this.lvDownloadlist.EndUpdate();
             }
         }

@@ -109,7 +109,7 @@ namespace NewTunesGo.MediaPlay
 			// A new search always starts from its first result.
 			_playindex = 0;
 			_youtubeSearchTask = new YoutubeSearchTask(_keyword);
-			TaskManager.Instance.GetTasks().Add(_youtubeSearchTask);
+			TaskManager.Instance.GetTasks().AddItem(_youtubeSearchTask);
 			_youtubeSearchTask.Completed += OnSearchCompleted;
 			_youtubeSearchTask.Start();
 		}

@@ -32,7 +32,7 @@ namespace NewTunesGo.MediaPlay
 			this.keyword = searchText;
 		}
 
-		protected override void OnWork(object state)
+		protected override void OnRun(object state)
 		{
 			try
 			{
@@ -42,7 +42,7 @@ namespace NewTunesGo.MediaPlay
 			}
 			catch
 			{
-				this.vmethod_10();
+				this.RequestFailure();
 			}
 		}
 	}

@@ -425,7 +425,7 @@ namespace NewTunesGo.OnlineMusic
 				this._analyseYoutubeTask.CancelAsync();
 			}
 			this._analyseYoutubeTask = new AnalyseYoutubeTask(this.YoutubeUrl, false);
-			TaskManager.gclass143_0.GetTasks().method_14(this._analyseYoutubeTask);
+			TaskManager.Instance.GetTasks().AddItem(this._analyseYoutubeTask);
 			// The handler is attached before method_7() starts the task, so the completion cannot
 			// be missed.
 			this._analyseYoutubeTask.Completed += new CompletedEventHandler(this.OnAnalyseCompleted);

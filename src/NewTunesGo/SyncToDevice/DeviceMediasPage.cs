@@ -782,7 +782,7 @@ namespace NewTunesGo.SyncToDevice
         {
             SafeInvoke(new MethodInvoker(() =>
             {
-                if (e.GetResult() == SyncResult.Succ)
+                if (e.e() == SyncResult.Succ)
                 {
                     try
                     {
@@ -1189,7 +1189,7 @@ namespace NewTunesGo.SyncToDevice
                 {
                     // EndUpdate in the finally block runs even when BeginUpdate was skipped
                     // because the result failed.
-                    if (e.GetResult() == SyncResult.Succ)
+                    if (e.e() == SyncResult.Succ)
                     {
                         this.lvDeviceMedias.BeginUpdate();
                         foreach (DeviceMediaItem dmi in lvDeviceMedias.SelectedItems)
@@ -1261,9 +1261,9 @@ namespace NewTunesGo.SyncToDevice
             DataCollectLogger.LogEmptyEvent("New_Playlist");
             SafeInvoke(new MethodInvoker(() =>
             {
-                if (e.GetResult() == SyncResult.Succ)
+                if (e.e() == SyncResult.Succ)
                 {
-                    DevicePlaylist2 pl = ((ICancellable)e).GetUserState() as DevicePlaylist2;
+                    DevicePlaylist2 pl = ((ICancellable)e).a8() as DevicePlaylist2;
                     if (refreshPlaylistMedias != null)
                         refreshPlaylistMedias(pl, ConnectionMode.Disconnected);
 

@@ -64,7 +64,7 @@ namespace ZALRELIN.TaskManagement
 
 			TaskManager manager = taskManager;
 			if (manager != null)
-				manager.GetTasks().method_22(this);
+				manager.GetTasks().RemoveItem(this);
 		}
 
 		#endregion
@@ -81,7 +81,7 @@ namespace ZALRELIN.TaskManagement
 			get
 			{
 				if (taskManager != null)
-					return taskManager.GetTasks().method_16(this);
+					return taskManager.GetTasks().IndexOfItem(this);
 
 				return -1;
 			}
@@ -918,7 +918,7 @@ namespace ZALRELIN.TaskManagement
 		{
 			if (taskManager != null)
 			{
-				taskManager.GetTasks().method_22(this);
+				taskManager.GetTasks().RemoveItem(this);
 				return true;
 			}
 

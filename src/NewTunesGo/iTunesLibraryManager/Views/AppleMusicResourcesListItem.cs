@@ -267,7 +267,7 @@ namespace NewTunesGo.iTunesLibraryManager.Views
                 }
                 this.taskItem.Release();
                 // Always removed from the global task list, whatever state the task reached.
-                TaskManager.Instance.GetTasks().Remove(this.taskItem);
+                TaskManager.Instance.GetTasks().RemoveItem(this.taskItem);
             }
         }
 

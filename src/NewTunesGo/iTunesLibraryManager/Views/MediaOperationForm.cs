@@ -140,9 +140,9 @@ namespace NewTunesGo.iTunesLibraryManager.Views
             taskItem_0.StateTextChanged += new ErrorEventHandler(this.OnStateTextChanged);
             taskItem_0.Completed += new CompletedEventHandler(this.OnTaskCompleted);
             taskItem_0.ProgressChanged += new ProgressChangedEventHandler(this.OnProgressChanged);
-            TaskManager.Instance.GetTasks().Add(taskItem_0);
+            TaskManager.Instance.GetTasks().AddItem(taskItem_0);
             // The task starts as soon as the dialog is constructed, not when it is shown.
-            taskItem_0.StartAfterPrepare();
+            taskItem_0.Start();
             this.btnCancel.Text = ML.GetText("INF_Cancel", "Cancel");
             this.lbConverting.Text = ML.GetText("INF_InfoConverting");
             this.btnOpen.Text = ML.GetText("INF_OpenFolder", "Open Folder");

@@ -130,7 +130,7 @@ namespace NewTunesGo.iTunesLibraryManager.Views
 		{
 			// Any result other than Success maps to Cancel. DialogResult is set before the close
 			// is marshalled to the UI thread.
-			if (args.GetResult() == ZALRELIN.Device.SyncResult.Success)
+			if (args.e() == ZALRELIN.Device.SyncResult.Success)
 			{
 				DialogResult = DialogResult.OK;
 			}
@@ -147,7 +147,7 @@ namespace NewTunesGo.iTunesLibraryManager.Views
 			// Cancel only ends the copy thread and does not close the dialog itself. When no copy
 			// was started, the click does nothing.
 			if (task != null)
-				task.EndThread();
+				task.n();
 		}
 
         void CloseWindow()

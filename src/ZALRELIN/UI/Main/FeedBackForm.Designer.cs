@@ -507,7 +507,7 @@ namespace ZALRELIN.UI.Main
         private void FeedBackForm_Load(object sender, EventArgs e)
         {
             Logger.WriteLine(">>>>>>>>>>>>>>>>>>>>>Start Collection Data", LogLevel.Debug);
-            new BackgroundTask(new JobCallback(CollectionSystemInfo), null).Start();
+            new BackgroundTask(new JobCallback(CollectionSystemInfo), null).w();
             Logger.WriteLine(">>>>>>>>>>>>>>>>>>>>>Start Set Position", LogLevel.Debug);
             if (this.Parent == null)
             {

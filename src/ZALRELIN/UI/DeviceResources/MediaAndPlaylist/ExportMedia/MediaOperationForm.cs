@@ -113,7 +113,7 @@ namespace ZALRELIN.UI.DeviceResources.MediaAndPlaylist.ExportMedia
             taskItem.StateTextChanged += new ErrorEventHandler(this.OnStateTextChanged);
             taskItem.Completed += (new CompletedEventHandler(this.OnCompleted));
             taskItem.ProgressChanged += (new ProgressChangedEventHandler(this.OnProgressChanged));
-            TaskManager.Instance.GetTasks().Add(taskItem);
+            TaskManager.Instance.GetTasks().AddItem(taskItem);
             this.btnCancel.Text = WUL.Localization.ML.GetText("INF_Cancel", "Cancel");
             this.btnOpen.Text = WUL.Localization.ML.GetText("INF_OpenFolder", "Open Folder");
             taskItem.Start();

@@ -1,0 +1,3 @@
+public class AppleMusicViewBase : WUL.Ctrls.GUserControl, IEventBus
+{
+}

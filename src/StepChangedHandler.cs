@@ -1,0 +1,1 @@
+public delegate void StepChangedHandler<T, U>(T sender, TaskEventArgs<T, U> e);

@@ -1,0 +1,8 @@
+namespace ZALRELIN.TaskManagement
+{
+    public enum TaskExecuteMode
+    {
+        Asynchronous,
+        Synchronous
+    }
+}

@@ -1,0 +1,4 @@
+namespace ZALRELIN.TaskManagement
+{
+    public delegate void TaskStepChangedEventHandler(object sender, System.EventArgs e);
+}
