@@ -90,7 +90,7 @@ internal static partial class AppStartup
 
 		updateTask.co(new TaskCompletedHandler(OnResourceUpdateCompleted));
 
-		Logger.Log("updateTask start", LogLevel.All);
+		Logger.b("updateTask start", ZALRELIN.Common.LogLevel.All);
 
 	}
 
@@ -413,7 +413,7 @@ internal static partial class AppStartup
 
 					MessageBoxHelper.PluginMode = true;
 
-					return RunModel.PluginModel;
+					return RunModel.DaemonModel;
 
 				}
 
@@ -425,7 +425,7 @@ internal static partial class AppStartup
 
 				MessageBoxHelper.PluginMode = true;
 
-				return RunModel.PluginModel;
+				return RunModel.DaemonModel;
 
 			}
 
@@ -439,7 +439,7 @@ internal static partial class AppStartup
 
 		}
 
-		return RunModel.ApplicationModel;
+		return RunModel.FormModel;
 
 	}
 
@@ -558,7 +558,7 @@ internal static partial class AppStartup
 			PCInfo pcInfo = new PCInfo("Start");
 
 			// Start_way is "iTunes" only when "RunWithiTunes" was passed, otherwise "TunesGo".
-			DataCollectLogger.WriteLog("Start", DataCollectLogger.MakePair("Start_Time", DateTime.Now.ToString()), DataCollectLogger.MakePair("Start_way", (!IsStartedWithITunes()) ? "TunesGo" : "iTunes"), DataCollectLogger.MakePair("Country", pcInfo.SysCountry), DataCollectLogger.MakePair("System", pcInfo.SysOS), DataCollectLogger.MakePair("AccountName", Environment.UserName), DataCollectLogger.MakePair("IEVersion", WebBrowserHelper.MshtmlVersion().ToString()), DataCollectLogger.MakePair("HasiTunes", AppUtil.HasITunesInstalled() ? "1" : "0"), DataCollectLogger.MakePair("iTunesVersion", AppUtil.GetITunesVersion()), DataCollectLogger.MakePair("itunes_itldir", ITunesLibraryHelper.LibraryPath()));
+			DataCollectLogger.WriteLog("Start", DataCollectLogger.MakePair("Start_Time", DateTime.Now.ToString()), DataCollectLogger.MakePair("Start_way", (!IsStartedWithITunes()) ? "TunesGo" : "iTunes"), DataCollectLogger.MakePair("Country", pcInfo.SysCountry), DataCollectLogger.MakePair("System", pcInfo.SysOS), DataCollectLogger.MakePair("AccountName", Environment.UserName), DataCollectLogger.MakePair("IEVersion", WebBrowserHelper.MshtmlVersion().ToString()), DataCollectLogger.MakePair("HasiTunes", ItunesLibraryLoader.IsItunesInstalled() ? "1" : "0"), DataCollectLogger.MakePair("iTunesVersion", AppUtil.GetITunesVersion()), DataCollectLogger.MakePair("itunes_itldir", ITunesLibraryHelper.LibraryPath()));
 
 			MediaPlayCollect mediaPlayCollect = new MediaPlayCollect("OtherPlayer");
 
@@ -615,7 +615,7 @@ internal static partial class AppStartup
 
 		{
 
-			Logger.Log("program ReleaseGlobalMutex Except:", ex);
+			Logger.b("program ReleaseGlobalMutex Except:", ex);
 
 		}
 
@@ -818,7 +818,7 @@ internal static partial class AppStartup
 
 		Directory.SetCurrentDirectory(AppStartup.AppDirectory);
 
-		AppStartup.DataDirectory = AppPaths.AppDataDirectory();
+		AppStartup.DataDirectory = AppPaths.b();
 
 		DirectoryInfo directoryInfo = new DirectoryInfo(AppStartup.DataDirectory);
 
@@ -870,9 +870,9 @@ internal static partial class AppStartup
 
 		AppStartup.AppSettings = new AppServices(path2, ProductId, AppKey, AppTitle);
 
-		AppStartup.AppSettings.GetTempUpdates().SetDownloadMovieToTempFolder(false);
+		AppStartup.AppSettings.f().SetDownloadMovieToTempFolder(false);
 
-		AppServices.Instance = AppStartup.AppSettings;
+		AppServices.a = AppStartup.AppSettings;
 
 	}
 
@@ -1014,7 +1014,7 @@ internal static partial class AppStartup
 
 		{
 
-			Logger.Log("Program InitAppAndWAF except", ex);
+			Logger.b("Program InitAppAndWAF except", ex);
 
 			return false;
 

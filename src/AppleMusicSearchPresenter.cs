@@ -89,7 +89,7 @@ public class AppleMusicSearchPresenter : PresenterBase<AppleMusicModel, AppleMus
         // The count is refreshed before the row is added, so it reflects the model including the
         // new track.
         base.GetView().CountText(base.GetModel().method_10().ToString());
-        base.GetView().AddTrack(e.method_0().GetId(), e.method_0());
+        base.GetView().AddTrack(e.GetValue().GetId(), e.GetValue());
     }
     private void OnSearchOnYoutube(object sender, ValueEventArgs<string> e)
     {

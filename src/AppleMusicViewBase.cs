@@ -1,3 +1,90 @@
-public class AppleMusicViewBase : WUL.Ctrls.GUserControl, IEventBus
+using System;
+using System.Windows.Forms;
+using WUL.Ctrls;
+using WUL.Localization;
+
+// The program's own views: the base of the library views that talk to their presenters through an
+// event bus. It runs UI work on the control's thread and tells when the UI language changes.
+public class AppleMusicViewBase : GUserControl, IEventBus
 {
+    private readonly TypedEventHub eventHub;
+
+    public AppleMusicViewBase()
+    {
+        eventHub = new TypedEventHub(this);
+        ML.LanguageChanged += OnUiLanguageChanged;
+    }
+
+    /// <summary>
+    /// Raised when the UI language changes, so the view can reload its texts.
+    /// </summary>
+    public event EventHandler LanguageChanged;
+
+    public void Subscribe<T>(string eventName, EventHandler<ValueEventArgs<T>> handler)
+    {
+        eventHub.Subscribe<T>(eventName, handler);
+    }
+
+    public void Unsubscribe<T>(string eventName, EventHandler<ValueEventArgs<T>> handler)
+    {
+        eventHub.Unsubscribe<T>(eventName, handler);
+    }
+
+    public void Publish22222222222<T>(string eventName, T value)
+    {
+        eventHub.Raise<T>(eventName, value);
+    }
+
+    /// <summary>
+    /// Runs the method on the control's thread: at once when already there, else through Invoke.
+    /// Does nothing once the control is disposed.
+    /// </summary>
+    public void SafeInvoke(MethodInvoker method)
+    {
+        if (IsDisposed || Disposing)
+        {
+            return;
+        }
+        if (InvokeRequired && IsHandleCreated)
+        {
+            try
+            {
+                Invoke(method);
+            }
+            catch (ObjectDisposedException)
+            {
+            }
+            catch (InvalidOperationException)
+            {
+            }
+            return;
+        }
+        method();
+    }
+
+    private void OnUiLanguageChanged(object sender, EventArgs e)
+    {
+        SafeInvoke(delegate
+        {
+            OnLanguageChanged(EventArgs.Empty);
+        });
+    }
+
+    protected override void Dispose(bool disposing)
+    {
+        if (disposing)
+        {
+            ML.LanguageChanged -= OnUiLanguageChanged;
+        }
+        base.Dispose(disposing);
+    }
+
+    protected virtual void OnLanguageChanged(EventArgs e)
+    {
+        EventHandler handler = LanguageChanged;
+        if (handler != null)
+        {
+            handler(this, e);
+        }
+    }
 }

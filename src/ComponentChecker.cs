@@ -34,14 +34,14 @@ public static partial class ComponentChecker
 			}
 			if (!flag || ComponentChecker.NeedsUpdate())
 			{
-				Logger.b("downloadPackageDownloadTask start", LogLevel.All);
+				Logger.b("downloadPackageDownloadTask start", ZALRELIN.Common.LogLevel.All);
 				var stopwatch = System.Diagnostics.Stopwatch.StartNew();
 				isDownloading = true;
 				TaskControl task = new ResPackageUpdateTask(ResPackageType.DownloadPackage);
 				flag = task.c(120000);
 				var timeSpan = stopwatch.ElapsedMilliseconds.ToString();
 				string text = flag ? "success" : "Failure";
-				Logger.b("downloadPackageDownloadTask_Completed" + text, LogLevel.All);
+				Logger.b("downloadPackageDownloadTask_Completed" + text, ZALRELIN.Common.LogLevel.All);
 				DataCollectLogger.WriteLog("downloadrescomplete", new KeyValuePair<string, string>[]
 				{
 					DataCollectLogger.MakePair("Install_State", text),

@@ -12,7 +12,7 @@ public class DefaultArtworkSource : TaskEventListener
 
     public DefaultArtworkSource()
     {
-        maxTasks = ((SettingsStore)AppServices.Settings).ReadInt("ArtworkQuery", "MaxTasks", 5);
+        maxTasks = AppServices.Settings.ReadInt("ArtworkQuery", "MaxTasks", 5);
     }
 
     /// <summary>

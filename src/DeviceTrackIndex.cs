@@ -170,7 +170,7 @@ public class DeviceTrackIndex
                             });
                         }
                     } catch(Exception ex) {
-                        Logger.Warning("iTunesResListItem FixID3Info[tag.Pictures]  except:", ex);
+                        Logger.b("iTunesResListItem FixID3Info[tag.Pictures]  except:", ex);
                     }
                     flag = true;
                 }
@@ -181,7 +181,7 @@ public class DeviceTrackIndex
         } catch(Exception ex2) {
             // Every failure is logged and swallowed, so the copy goes ahead with the file's tags
             // as they were.
-            Logger.Error("iTunesResListItem FixID3Info befor add to device File Error file:" + track.GetDescription() + " Error:", ex2);
+            Logger.b("iTunesResListItem FixID3Info befor add to device File Error file:" + track.GetDescription() + " Error:", ex2);
         }
     }
 
@@ -211,7 +211,7 @@ public class DeviceTrackIndex
                 writer.Save();
             }
         } catch(Exception ex) {
-            Logger.Error("ExportToDeviceTask FixID3Info to File Error file:" + filePath + " Error:", ex);
+            Logger.b("ExportToDeviceTask FixID3Info to File Error file:" + filePath + " Error:", ex);
         }
     }
 

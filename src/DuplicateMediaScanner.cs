@@ -94,7 +94,7 @@ public class DuplicateMediaScanner : BackgroundTask
                 }
                 return true;
             }
-            Logger.Write("ScranDuplicateMedias IOS Device");
+            Logger.b("ScranDuplicateMedias IOS Device", ZALRELIN.Common.LogLevel.Info);
             if (sourceDevice.GetMediaManager().GetSyncState() != ConnectionState.Loading)
             {
                 sourceDevice.GetMediaManager().Load();
@@ -102,11 +102,11 @@ public class DuplicateMediaScanner : BackgroundTask
             long num2 = 0L;
             while (sourceDevice.GetMediaManager().GetSyncState() == ConnectionState.Loading && num2 < 20000)
             {
-                Logger.Write("curDevice.MediaManager.SyncState == SyncState.Loading");
+                Logger.b("curDevice.MediaManager.SyncState == SyncState.Loading", ZALRELIN.Common.LogLevel.Info);
                 System.Threading.Thread.Sleep(500);
                 num2 += 500;
             }
-            Logger.Write("ScranDuplicateMedias IOS Device Dupicate Media");
+            Logger.b("ScranDuplicateMedias IOS Device Dupicate Media", ZALRELIN.Common.LogLevel.Info);
 
             foreach (MediaItem2 item2 in sourceDevice.GetMediaManager().GetAllMedias())
             {

@@ -34,14 +34,14 @@ public static partial class EnvironmentCheck
 			}
 			if (!flag || EnvironmentCheck.NeedsUpdate())
 			{
-				Logger.b("lossLessCopyPackageDownloadTask start", LogLevel.All);
+				Logger.b("lossLessCopyPackageDownloadTask start", ZALRELIN.Common.LogLevel.All);
 				var stopwatch = System.Diagnostics.Stopwatch.StartNew();
 				TaskControl task = null;
 				task = new ResPackageUpdateTask(ResPackageType.LossLessCopyPackage);
 				flag = task.c(60000);
 				var timeSpan = stopwatch.ElapsedMilliseconds.ToString();
 				string text = flag ? "success" : "Failure";
-				Logger.b("lossLessCopyPackageDownloadTask_Completed" + text, LogLevel.All);
+				Logger.b("lossLessCopyPackageDownloadTask_Completed" + text, ZALRELIN.Common.LogLevel.All);
 				DataCollectLogger.WriteLog("LosslessCopyResComplete", new KeyValuePair<string, string>[]
 				{
 					DataCollectLogger.MakePair("Install_State", text),

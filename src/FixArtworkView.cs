@@ -152,10 +152,10 @@ public class ArtworkFixPage : PresenterBase<ArtworkTrackSource, MissingCoverView
                 if ((this.GetView() != null) && (this.GetView().GetPhotoItems() != null))
                 {
                     this.GetView().GetPhotoItems().Add(photoViewItem);
-                    fixArtworkViewItem = new TrackArtworkPresenter(e.method_0(), photoViewItem);
+                    fixArtworkViewItem = new TrackArtworkPresenter(e.GetValue(), photoViewItem);
                     return;
                 }
-                System.Diagnostics.Trace.WriteLine(e.method_0().ID);
+                System.Diagnostics.Trace.WriteLine(e.GetValue().ID);
             }));
             // This is null when the view or its photo collection was missing. In that case the
             // track gets no presenter and is only traced.
@@ -173,7 +173,7 @@ public class ArtworkFixPage : PresenterBase<ArtworkTrackSource, MissingCoverView
             fixArtworkViewItem.Subscribe<TrackModel>("AddedNewArtWark", new EventHandler<ValueEventArgs<TrackModel>>(OnAddedNewArtwork));
             // The key is the track's library ID. A duplicate ID makes Add throw, which is caught
             // below, so the second presenter is subscribed but never tracked.
-            dictionaryArtworkViewItems.Add(e.method_0().OriginalObj.GetId(), fixArtworkViewItem);
+            dictionaryArtworkViewItems.Add(e.GetValue().OriginalObj.GetId(), fixArtworkViewItem);
 
             this.GetView().SetCountText(GetModel().dictionary_0.Count.ToString());
 
@@ -192,7 +192,7 @@ public class ArtworkFixPage : PresenterBase<ArtworkTrackSource, MissingCoverView
     private void OnAddSelectItem(object sender, ValueEventArgs<TrackModel> e)
     {
         // Add throws if the same track is selected twice without being deselected in between.
-        GetModel().dictionary_1.Add(e.method_0().ID, e.method_0());
+        GetModel().dictionary_1.Add(e.GetValue().ID, e.GetValue());
         GetView().SetCountText(GetModel().dictionary_1.Count.ToString());
     }
 
@@ -203,7 +203,7 @@ public class ArtworkFixPage : PresenterBase<ArtworkTrackSource, MissingCoverView
     /// <param name="e"></param>
     private void OnDeleteSelectItem(object sender, ValueEventArgs<TrackModel> e)
     {
-        GetModel().dictionary_1.Remove(e.method_0().ID);
+        GetModel().dictionary_1.Remove(e.GetValue().ID);
         GetView().SetCountText(GetModel().dictionary_1.Count.ToString());
     }
 
@@ -385,12 +385,12 @@ public class ArtworkFixPage : PresenterBase<ArtworkTrackSource, MissingCoverView
     /// <param name="e"></param>
     private void OnQueryArtworkDone(object sender, ValueEventArgs<int> e)
     {
-        System.Diagnostics.Trace.WriteLine("Artwork Done! :" + e.method_0());
+        System.Diagnostics.Trace.WriteLine("Artwork Done! :" + e.GetValue());
         // An ID that is unknown or reported twice is ignored, so a late or repeated event cannot
         // drive the count below zero.
-        if (searchArtworkTask.ContainsKey(e.method_0()))
+        if (searchArtworkTask.ContainsKey(e.GetValue()))
         {
-            searchArtworkTask.Remove(e.method_0());
+            searchArtworkTask.Remove(e.GetValue());
         }
 
         int currentsearchresourcecount = searchArtworkTask.Count;

@@ -407,7 +407,7 @@ public abstract partial class PresenterBase<T, U> : IEventBus, IDisposable where
     }
     private void method_1(object sender, ValueEventArgs<T> e)
     {
-        model = e.method_0();
+        model = e.GetValue();
         OnModelAttached();
     }
     protected virtual void OnBound()

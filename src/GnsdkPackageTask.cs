@@ -34,13 +34,13 @@ public static partial class GnsdkPackageTask
 			}
 			if (!flag || GnsdkPackageTask.NeedsUpdate())
 			{
-				Logger.b("GNSDKPackageDownloadTask start", LogLevel.All);
+				Logger.b("GNSDKPackageDownloadTask start", ZALRELIN.Common.LogLevel.All);
 				var stopwatch = System.Diagnostics.Stopwatch.StartNew();
 				TaskControl task = new ResPackageUpdateTask(ResPackageType.GNSDKPackage);
 				flag = task.c(60000);
 				var timeSpan = stopwatch.ElapsedMilliseconds.ToString();
 				string text = flag ? "success" : "Failure";
-				Logger.b("GNSDKPackageDownloadTask_Completed" + text, LogLevel.All);
+				Logger.b("GNSDKPackageDownloadTask_Completed" + text, ZALRELIN.Common.LogLevel.All);
 				DataCollectLogger.WriteLog("GNSDKResComplete", new KeyValuePair<string, string>[]
 				{
 					DataCollectLogger.MakePair("Install_State", text),

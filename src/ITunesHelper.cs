@@ -242,7 +242,7 @@ public class ITunesHelper
 	/// </summary>
 	private static string GetImageCacheFolder()
 	{
-		string folder = System.IO.Path.Combine(AppPaths.GetAppDataFolder(), "ImageCache");
+		string folder = System.IO.Path.Combine(AppPaths.b(), "ImageCache");
 		if (!Directory.Exists(folder))
 		{
 			Directory.CreateDirectory(folder);

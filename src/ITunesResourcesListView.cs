@@ -461,7 +461,7 @@ public class ITunesResourcesListView : AppleMusicViewBase
         }
         catch (Exception ex)
         {
-            Logger.Log("iTUnesResourcesListView Except :", ex);
+            Logger.b("iTUnesResourcesListView Except :", ex);
         }
     }
 
@@ -870,7 +870,7 @@ public class ITunesResourcesListView : AppleMusicViewBase
             // abandoned unless that dialog returns OK.
             if ((int)device.GetDeviceInfo().GetPlatformId() == IPodPlatformId && !EnsureIPodMediaLoaded(device))
             {
-                Logger.Log("iPod media Load faild.", ZALRELIN.Common.LogLevel.All);
+                Logger.b("iPod media Load faild.", ZALRELIN.Common.LogLevel.All);
                 return;
             }
             this.Publish22222222222<Device3>("AddToSelectedItemsDevice", device);
@@ -1082,7 +1082,7 @@ public class ITunesResourcesListView : AppleMusicViewBase
         }
         catch (Exception ex)
         {
-            Logger.Log("Play has exception" + ex.Message, ZALRELIN.Common.LogLevel.Error);
+            Logger.b("Play has exception" + ex.Message, ZALRELIN.Common.LogLevel.Error);
         }
     }
 
@@ -1127,7 +1127,7 @@ public class ITunesResourcesListView : AppleMusicViewBase
         }
         catch (Exception ex)
         {
-            Logger.Log("Play has exception" + ex.Message, ZALRELIN.Common.LogLevel.Error);
+            Logger.b("Play has exception" + ex.Message, ZALRELIN.Common.LogLevel.Error);
         }
     }
 
@@ -1284,7 +1284,7 @@ public class ITunesResourcesListView : AppleMusicViewBase
             }
             catch (Exception ex)
             {
-                Logger.Log("Play has exception" + ex.Message, ZALRELIN.Common.LogLevel.Error);
+                Logger.b("Play has exception" + ex.Message, ZALRELIN.Common.LogLevel.Error);
             }
         }));
     }

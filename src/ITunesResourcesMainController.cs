@@ -361,7 +361,7 @@ public partial class ITunesResourcesMainController : PresenterBase<TrackListMode
 				}
 				catch (Exception exception)
 				{
-					Logger.Error("iTunesResourcesMainController iTunesResHeaderControllerRequestExportFileToDevice except:", exception);
+					Logger.b("iTunesResourcesMainController iTunesResHeaderControllerRequestExportFileToDevice except:", exception);
 				}
 			}
 			if (list.Count > 0)

@@ -58,7 +58,7 @@ public class ItunesLibraryLoader
         if (string.IsNullOrEmpty(itunesXMLPath))
         {
             itunesXMLPath = FindLibraryXmlPath();
-            Logger.b("iTunesMusicPath:" + itunesXMLPath, LogLevel.Info);
+            Logger.b("iTunesMusicPath:" + itunesXMLPath, ZALRELIN.Common.LogLevel.Info);
         }
         return itunesXMLPath;
     }

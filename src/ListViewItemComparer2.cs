@@ -116,7 +116,7 @@ public class ListViewItemComparer2 : IComparer
 		}
 		catch (Exception exception)
 		{
-			Logger.Write("MediaShowPage Compare Except:", exception);
+			Logger.b("MediaShowPage Compare Except:", exception);
 		}
 		return num;
 	}

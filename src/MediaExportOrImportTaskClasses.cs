@@ -105,7 +105,7 @@ public partial class DeviceTaskKind : ExportImportTaskBase<DeviceTaskKind, Media
         options.GetAudioSettings().SetChannels(2);
         options.GetAudioSettings().SetBitRate(128000);
         options.GetAudioSettings().SetContainer(CodecNames.ToFourCC("MP3 "));
-        options.GetAudioSettings().SetBitRateName(((AppPaths)AppServices.Instance).GetAudioConfig().GetBitRateName());
+        options.GetAudioSettings().SetBitRateName(((AppPaths)AppServices.a).m().f());
         options.SetOutputDirectory(AppUtil.UserCacheDirectory());
         ConversionTaskItem conversionTaskItem = new ConversionTaskItem(filePath, options);
         // Stored so Abort can cancel the conversion in progress.

@@ -363,7 +363,7 @@ public class MediaInfoEditController: PresenterBase<TrackModel, MediaInfoEditVie
     {
         try
         {
-            Logger.Write(">>>>>>>>EditMusicInfo FixID3Info RequesAutoFixMediaInfo Start", LogLevel.Local);
+            Logger.b(">>>>>>>>EditMusicInfo FixID3Info RequesAutoFixMediaInfo Start", ZALRELIN.Common.LogLevel.Local);
             int netSatus;
             // With no connection, the user sees a message box and no task is started.
             if (!DpiScaler.InternetGetConnectedState(out netSatus, 0))
@@ -395,11 +395,11 @@ public class MediaInfoEditController: PresenterBase<TrackModel, MediaInfoEditVie
 
             this.Publish22222222222("AutoFixMediaInfoBegin", GetModel());
 
-            Logger.Write(">>>>>>>>EditMusicInfo FixID3Info RequesAutoFixMediaInfo end", LogLevel.Local);
+            Logger.b(">>>>>>>>EditMusicInfo FixID3Info RequesAutoFixMediaInfo end", ZALRELIN.Common.LogLevel.Local);
         }
         catch (Exception ex)
         {
-            Logger.Write(ex.ToString(), LogLevel.Local);
+            Logger.b(ex.ToString(), ZALRELIN.Common.LogLevel.Local);
         }
         
     }
@@ -616,7 +616,7 @@ public class MediaInfoEditController: PresenterBase<TrackModel, MediaInfoEditVie
                     }
                     catch (Exception eee)
                     {
-                        Logger.Error("iTunesMediaEditController View_SaveMediaInfoRequest Except:", eee);
+                        Logger.b("iTunesMediaEditController View_SaveMediaInfoRequest Except:", eee);
                     }
                     GetView().ShowSaveResult(true);
                 }

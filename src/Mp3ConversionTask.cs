@@ -50,7 +50,7 @@ public partial class Mp3ConversionTask : TaskItem
             audioInfo.EncoderSettings.Codec = CodecNames.FromTag("MP3 ");
             // Encoder parameters come from the application settings, while codec, rate, channels
             // and bitrate are fixed here.
-            audioInfo.EncoderSettings.Parameters = ((AppPaths)AppServices.Current).ConversionSettings.EncoderParameters;
+            audioInfo.EncoderSettings.Parameters = ((AppPaths)AppServices.a).m().f();
             audioInfo.OutputFolder = GetConvertFolder();
             // Start is awaited synchronously; Succeeded is read right after it, and the field is
             // kept so ReleaseResources can free it.
@@ -74,7 +74,7 @@ public partial class Mp3ConversionTask : TaskItem
         }
 		catch (Exception value)
 		{
-			Logger.Error("ImportPcMediaTask ConvertToMp3 Error:", value);
+			Logger.b("ImportPcMediaTask ConvertToMp3 Error:", value);
 			outputPath = string.Empty;
 			return false;
 		}

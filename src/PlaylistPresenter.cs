@@ -117,17 +117,17 @@ public class PlaylistPresenter : PresenterBase<TrackListModel, ResourcesHeaderVi
     /// </summary>
     private void OnOnekeyOrganize(object sender, ValueEventArgs<string> e)
     {
-        Publish22222222222("OnekeyOrganize", e.method_0());
+        Publish22222222222("OnekeyOrganize", e.GetValue());
     }
 
     private void OnAddToSelectedItemsDevice(object sender, ValueEventArgs<Device3> e)
     {
-        Publish22222222222("AddToSelectedItemsDevice", e.method_0());
+        Publish22222222222("AddToSelectedItemsDevice", e.GetValue());
     }
 
     private void OnRequestExportFileToPc(object sender, ValueEventArgs<string> e)
     {
-        Publish22222222222("RequestExportFileToPc", e.method_0());
+        Publish22222222222("RequestExportFileToPc", e.GetValue());
     }
 
     /// <summary>
@@ -140,52 +140,52 @@ public class PlaylistPresenter : PresenterBase<TrackListModel, ResourcesHeaderVi
 
     private void OnRequestAddOneFile(object sender, ValueEventArgs<string> e)
     {
-        Publish22222222222("RequestAddOneFile", e.method_0());
+        Publish22222222222("RequestAddOneFile", e.GetValue());
     }
 
     private void OnRequestAddFiles(object sender, ValueEventArgs<string[]> e)
     {
-        Publish22222222222("RequestAddFiles", e.method_0());
+        Publish22222222222("RequestAddFiles", e.GetValue());
     }
 
     private void OnDeleteSelectedItem(object sender, ValueEventArgs<string> e)
     {
-        Publish22222222222("DeleteSelectedItem", e.method_0());
+        Publish22222222222("DeleteSelectedItem", e.GetValue());
     }
 
     private void OnScanAppleMusic(object sender, ValueEventArgs<string> e)
     {
-        Publish22222222222("ScanAppleMusic", e.method_0());
+        Publish22222222222("ScanAppleMusic", e.GetValue());
     }
 
     private void OnFixMediaInfo(object sender, ValueEventArgs<string> e)
     {
-        Publish22222222222("FixMediaInfo", e.method_0());
+        Publish22222222222("FixMediaInfo", e.GetValue());
     }
 
     private void OnFixArtwork(object sender, ValueEventArgs<string> e)
     {
-        Publish22222222222("FixArtwork", e.method_0());
+        Publish22222222222("FixArtwork", e.GetValue());
     }
 
     private void OnCleanup(object sender, ValueEventArgs<string> e)
     {
-        Publish22222222222("Cleanup", e.method_0());
+        Publish22222222222("Cleanup", e.GetValue());
     }
 
     private void OnCleanMissingTrack(object sender, ValueEventArgs<string> e)
     {
-        Publish22222222222("CleanMissingTrack", e.method_0());
+        Publish22222222222("CleanMissingTrack", e.GetValue());
     }
 
     private void OnCleanDuplicateTrack(object sender, ValueEventArgs<string> e)
     {
-        Publish22222222222("CleanDuplicateTrack", e.method_0());
+        Publish22222222222("CleanDuplicateTrack", e.GetValue());
     }
 
     private void OnRequestChangeViewModel(object sender, ValueEventArgs<bool> e)
     {
-        Publish22222222222("RequestChangeViewModel", e.method_0());
+        Publish22222222222("RequestChangeViewModel", e.GetValue());
     }
 
     /// <summary>

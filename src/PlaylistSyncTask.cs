@@ -186,7 +186,7 @@ public partial class PlaylistSyncTask : TaskItem
             }
             catch (System.Exception ex)
             {
-                Logger.Log(string.Format("Compare Playlist Exception:{0}", ex.Message), ZALRELIN.Common.LogLevel.ERR);
+                Logger.b(string.Format("Compare Playlist Exception:{0}", ex.Message), ZALRELIN.Common.LogLevel.Error);
             }
         }
         return result;
@@ -232,7 +232,7 @@ public partial class PlaylistSyncTask : TaskItem
                 }
                 catch (System.Exception ex)
                 {
-                    Logger.Log(string.Format("Compare Playlist Exception:{0}", ex.Message), ZALRELIN.Common.LogLevel.ERR);
+                    Logger.b(string.Format("Compare Playlist Exception:{0}", ex.Message), ZALRELIN.Common.LogLevel.Error);
                 }
             }
         }
@@ -339,7 +339,7 @@ public partial class PlaylistSyncTask : TaskItem
         }
         catch (Exception ex)
         {
-            Logger.Log(string.Format("Match Media and TGTrack Exception:{0}", ex.Message), ZALRELIN.Common.LogLevel.ERR);
+            Logger.b(string.Format("Match Media and TGTrack Exception:{0}", ex.Message), ZALRELIN.Common.LogLevel.Error);
             result = false;
         }
         return result;
@@ -370,7 +370,7 @@ public partial class PlaylistSyncTask : TaskItem
         }
         catch (Exception ex)
         {
-            Logger.Log(string.Format("Match Media and TGTrack Exception:{0}", ex.Message), ZALRELIN.Common.LogLevel.ERR);
+            Logger.b(string.Format("Match Media and TGTrack Exception:{0}", ex.Message), ZALRELIN.Common.LogLevel.Error);
             result = false;
         }
         return result;
@@ -405,7 +405,7 @@ public partial class PlaylistSyncTask : TaskItem
         {
             // On a mismatch, both sides are logged at DEBUG level with the same field layout so
             // they can be compared line by line.
-            Logger.Log(track.GetName(), ZALRELIN.Common.LogLevel.DEBUG);
+            Logger.b(track.GetName(), ZALRELIN.Common.LogLevel.Debug);
             string str = "median: LastPlayDate:{0} LastSkipDate{1} MediaKind:{2} PlayCountRecent:{3} PlayCountUser:{4} SkipCountUser:{5}  Rating:{6}";
             object[] array = new object[7];
             array[0] = ToIso8601String(track.GetLastPlayDate());
@@ -415,7 +415,7 @@ public partial class PlaylistSyncTask : TaskItem
             array[4] = track.GetPlayCountUser();
             array[5] = track.GetSkipCountUser();
             array[6] = track.GetRating();
-            Logger.Log(string.Format(str, array), ZALRELIN.Common.LogLevel.DEBUG);
+            Logger.b(string.Format(str, array), ZALRELIN.Common.LogLevel.Debug);
             string str2 = "TGTrack: LastPlayDate:{0} LastSkipDate{1} MediaKind:{2} PlayCountRecent:{3} PlayCountUser:{4} SkipCountUser:{5}  Rating:{6}";
             object[] array2 = new object[7];
             array2[0] = ToIso8601String(itunesTrack.GetReleased());
@@ -425,7 +425,7 @@ public partial class PlaylistSyncTask : TaskItem
             array2[4] = itunesTrack.GetSkipCount();
             array2[5] = itunesTrack.GetYear();
             array2[6] = itunesTrack.GetFlags();
-            Logger.Log(string.Format(str2, array2), ZALRELIN.Common.LogLevel.DEBUG);
+            Logger.b(string.Format(str2, array2), ZALRELIN.Common.LogLevel.Debug);
         }
         return result;
     }
@@ -501,7 +501,7 @@ public partial class PlaylistSyncTask : TaskItem
         }
         catch (Exception ex)
         {
-            Logger.Log(string.Format("SafeGetBufferLength, buffer:{0} Exception:{1}", buffer, ex.StackTrace), ZALRELIN.Common.LogLevel.DEBUG);
+            Logger.b(string.Format("SafeGetBufferLength, buffer:{0} Exception:{1}", buffer, ex.StackTrace), ZALRELIN.Common.LogLevel.Debug);
             return 0;
         }
     }

@@ -187,7 +187,7 @@ public partial class PlaylistTreeNode : global::WUL.Ctrls.GCustomTreeNode, IEqua
         }
         catch (Exception ex)
         {
-            Logger.Log("iTunesResNode ShowResourceNumNote Except:", ex);
+            Logger.b("iTunesResNode ShowResourceNumNote Except:", ex);
         }
     }
     #endregion
@@ -209,7 +209,7 @@ public partial class PlaylistTreeNode : global::WUL.Ctrls.GCustomTreeNode, IEqua
         }
         catch (Exception ex)
         {
-            Logger.Log("iTunesResNode ShowResourceNewNote Except:", ex);
+            Logger.b("iTunesResNode ShowResourceNewNote Except:", ex);
         }
     }
     #endregion

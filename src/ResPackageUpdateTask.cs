@@ -76,7 +76,7 @@ public partial class ResPackageUpdateTask : BackgroundTask
                 if (!flag)
                 {
                     packagePath = Path.Combine(text, string.Format("DownloadRes{0}.zip", i.ToString()));
-                    Logger.b(string.Format("DownloadResPackageDownAndInstall faild tryCount = {0}, path={1}", i, text), LogLevel.All);
+                    Logger.b(string.Format("DownloadResPackageDownAndInstall faild tryCount = {0}, path={1}", i, text), ZALRELIN.Common.LogLevel.All);
                 }
             }
         }
@@ -178,7 +178,7 @@ public partial class ResPackageUpdateTask : BackgroundTask
                 if (!flag)
                 {
                     packagePath = Path.Combine(text, string.Format("LossLessCopy{0}.zip", i.ToString()));
-                    Logger.b(string.Format("LossLessCopyResPackageDownAndInstall faild tryCount = {0}, path={1}", i, text), LogLevel.All);
+                    Logger.b(string.Format("LossLessCopyResPackageDownAndInstall faild tryCount = {0}, path={1}", i, text), ZALRELIN.Common.LogLevel.All);
                 }
             }
         }
@@ -223,7 +223,7 @@ public partial class ResPackageUpdateTask : BackgroundTask
                 if (!flag)
                 {
                     packagePath = Path.Combine(text, string.Format("GNSDK{0}.zip", i.ToString()));
-                    Logger.b(string.Format("GNSDKResPackageDownAndInstall faild tryCount = {0}, path={1}", i, text), LogLevel.All);
+                    Logger.b(string.Format("GNSDKResPackageDownAndInstall faild tryCount = {0}, path={1}", i, text), ZALRELIN.Common.LogLevel.All);
                 }
             }
         }

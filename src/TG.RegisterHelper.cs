@@ -109,7 +109,7 @@ public static partial class RegistrationManager
     public static void ResetRegLimit()
     {
         registryStore.ResetAll();
-        Logger.Write("RegisterHelper RegLimitedSetZero", LogLevel.IMPROTANT);
+        Logger.b("RegisterHelper RegLimitedSetZero", ZALRELIN.Common.LogLevel.IMPROTANT);
     }
 
     /// <summary>

@@ -333,7 +333,7 @@ public partial class TaskManager
     /// </summary>
     public void StopAllTasks(bool stopping)
     {
-        Logger.LogOperation("Begin StopAllTask", LogLevel.Info);
+        Logger.b("Begin StopAllTask", ZALRELIN.Common.LogLevel.Info);
         this.stopping = stopping;
         // Suspends notifications only while taking the snapshot; they resume without the Quality4
         // refresh event.
@@ -545,7 +545,7 @@ public partial class TaskManager
     {
         if (this.stopping)
         {
-            Logger.LogOperation(">> TaskManager RestartResumeAllTask return", LogLevel.All);
+            Logger.b(">> TaskManager RestartResumeAllTask return", ZALRELIN.Common.LogLevel.All);
             return;
         }
         taskItem.Start();

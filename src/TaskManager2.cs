@@ -178,7 +178,7 @@ public partial class TaskManager2
         }
         catch (XmlException exception2)
         {
-            Logger.b(string.Format("TaskManager LoadFromXml except:{0}", exception2.Message), LogLevel.Error);
+            Logger.b(string.Format("TaskManager LoadFromXml except:{0}", exception2.Message), ZALRELIN.Common.LogLevel.Error);
         }
         return false;
     }
@@ -200,7 +200,7 @@ public partial class TaskManager2
 
     public bool CanStartDownload()
     {
-        Logger.b(string.Format("maxParallelCount = {0} curDownloadTaskCount={1}", this.maxParallelCount, activeDownloadCount), LogLevel.Info);
+        Logger.b(string.Format("maxParallelCount = {0} curDownloadTaskCount={1}", this.maxParallelCount, activeDownloadCount), ZALRELIN.Common.LogLevel.Info);
         // With a limit of 3, an active count of 2 allows a start and 3 does not. A limit of 0
         // never allows one.
         return (this.maxParallelCount - activeDownloadCount) > 0;

@@ -578,7 +578,7 @@ public partial class TrackController : PresenterBase<TrackModel, iTunesResources
 	{
 		try
 		{
-			Logger.b("add File:" + path, LogLevel.const_2);
+			Logger.b("add File:" + path, ZALRELIN.Common.LogLevel.Info);
 			ItunesTrack track = ITunesMediaUtil.AddFileToLibraryTrack(path, ITunesMediaUtil.GetKindFlags(this.trackList.ItemSource()));
 			if (track != null)
 			{
@@ -1019,12 +1019,12 @@ public partial class TrackController : PresenterBase<TrackModel, iTunesResources
 		{
 			this.ShowFixMediaInfoButton("EditId3", false, true);
 		}
-		this.Publish22222222222<int>("TrackControllerRequestEditMediaInfo", e.method_0());
+		this.Publish22222222222<int>("TrackControllerRequestEditMediaInfo", e.GetValue());
 	}
 
 	private void OnPlayTrack(object sender, ValueEventArgs<int> e)
 	{
-		this.Publish22222222222<int>("TrackControllerRequestPlayTrack", e.method_0());
+		this.Publish22222222222<int>("TrackControllerRequestPlayTrack", e.GetValue());
 	}
 
 	public EventHandler ExtraHandler { get; set; }

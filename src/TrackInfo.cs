@@ -106,7 +106,7 @@ public class TrackInfo
 		catch (Exception exception)
 		{
 			// A failed read leaves the tags set before the failure and logs only the message.
-			Logger.Write(string.Concat("CreateTagFile Error", exception.Message), LogLevel.ERROR);
+			Logger.b(string.Concat("CreateTagFile Error", exception.Message), ZALRELIN.Common.LogLevel.Error);
 		}
 	}
 

@@ -87,14 +87,14 @@ public class TrackListModel : ModelBase
     public void ReplaceTracks(Dictionary<int, ItunesTrack> newTracks)
     {
         tracks = newTracks;
-        method_0("SetItems");
+        NotifyPropertyChanged("SetItems");
     }
 
     public void AddTrack(int id, ItunesTrack track)
     {
         // Throws if tracks is null (after SetPlaylist) or if the id is already present.
         tracks.Add(id, track);
-        method_0("AddTrack");
+        NotifyPropertyChanged("AddTrack");
     }
 
     public void AddMissingTrack(int id, ItunesTrack track)
@@ -125,7 +125,7 @@ public class TrackListModel : ModelBase
     public void SetSelectedItems(GCustomListBox.SelectedObjectCollection newSelectedItems)
     {
         selectedItems = newSelectedItems;
-        method_0("SelectedItemsChanged");
+        NotifyPropertyChanged("SelectedItemsChanged");
     }
 
     internal void RemoveTrack(int id)

@@ -65,7 +65,7 @@ public static class TrackLoader
 				// For artist links the collection name is the artist of each track, so the
 				// returned value is the last track's artist.
 				track.string_5 = result = track.string_2.ToString();
-				Logger.b(track.string_5 + " " + track.string_0 + " " + track.string_1 + " " + track.string_2 + " " + track.string_4 + " " + track.string_3, LogLevel.Info);
+				Logger.b(track.string_5 + " " + track.string_0 + " " + track.string_1 + " " + track.string_2 + " " + track.string_4 + " " + track.string_3, ZALRELIN.Common.LogLevel.Info);
 				tracks.Add(track);
 			}
 		}
@@ -103,7 +103,7 @@ public static class TrackLoader
 				}
 				// The returned value is the album name from the root, identical for every track.
 				track.string_5 = result = root["name"].ToString();
-				Logger.b(track.string_5 + " " + track.string_0 + " " + track.string_1 + " " + track.string_2 + " " + track.string_4 + " " + track.string_3, LogLevel.Info);
+				Logger.b(track.string_5 + " " + track.string_0 + " " + track.string_1 + " " + track.string_2 + " " + track.string_4 + " " + track.string_3, ZALRELIN.Common.LogLevel.Info);
 				tracks.Add(track);
 			}
 		}
@@ -149,7 +149,7 @@ public static class TrackLoader
 					// The returned value is the playlist name, set once per track added; it stays
 					// empty if no entry qualified.
 					track.string_5 = result = root["name"].ToString();
-					Logger.b(track.string_5 + " " + track.string_0 + " " + track.string_1 + " " + track.string_2 + " " + track.string_4 + " " + track.string_3, LogLevel.Info);
+					Logger.b(track.string_5 + " " + track.string_0 + " " + track.string_1 + " " + track.string_2 + " " + track.string_4 + " " + track.string_3, ZALRELIN.Common.LogLevel.Info);
 					tracks.Add(track);
 				}
 			}
@@ -188,7 +188,7 @@ public static class TrackLoader
 			}
 		}
 		// The log line has no collection name because a single track has none.
-		Logger.b(track.string_0 + " " + track.string_1 + " " + track.string_2 + " " + track.string_4 + " " + track.string_3, LogLevel.Info);
+		Logger.b(track.string_0 + " " + track.string_1 + " " + track.string_2 + " " + track.string_4 + " " + track.string_3, ZALRELIN.Common.LogLevel.Info);
 		tracks.Add(track);
 	}
 }

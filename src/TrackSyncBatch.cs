@@ -335,7 +335,7 @@ public partial class TrackSyncBatch
 			{
 				if (devicePlaylist.g() == null)
 				{
-					Logger.b("dvplaylist,items is null", LogLevel.Info);
+					Logger.b("dvplaylist,items is null", ZALRELIN.Common.LogLevel.Info);
 					result = false;
 				}
 				else

@@ -1,3 +1,17 @@
-public class ValueEventArgs<T> : System.EventArgs
+using System;
+
+// The program's own event bus: the value that an event published on the bus carries.
+public class ValueEventArgs<T> : EventArgs
 {
+    private readonly T value;
+
+    public ValueEventArgs(T value)
+    {
+        this.value = value;
+    }
+
+    public T GetValue()
+    {
+        return value;
+    }
 }

@@ -600,7 +600,7 @@ public partial class backupform : GHostForm
                     method = new MethodInvoker(this.ShowCreateFailed);
                 }
                 base.SafeInvoke(method);
-                Logger.Save(exception);
+                Logger.a(exception);
                 return;
             }
         }
@@ -611,7 +611,7 @@ public partial class backupform : GHostForm
                 invoker2 = new MethodInvoker(this.ShowNoAccess);
             }
             base.SafeInvoke(invoker2);
-            Logger.ShowMsg("MediaConst.IsDicAccessControl return false", LogLevel.Warning);
+            Logger.b("MediaConst.IsDicAccessControl return false", ZALRELIN.Common.LogLevel.Warn);
             return;
         }
         else if (!MediaExtensions.IsDirCanRead(this.backupPath))
@@ -621,7 +621,7 @@ public partial class backupform : GHostForm
                 invoker3 = new MethodInvoker(this.ShowCannotRead);
             }
             base.SafeInvoke(invoker3);
-            Logger.ShowMsg("MediaConst.IsDirCanRead return false", LogLevel.Warning);
+            Logger.b("MediaConst.IsDirCanRead return false", ZALRELIN.Common.LogLevel.Warn);
             return;
         }
         // With no totals yet, only the folder tests apply. The FAT32 test runs before the
@@ -640,7 +640,7 @@ public partial class backupform : GHostForm
                     invoker5 = new MethodInvoker(this.ShowFat32Tips);
                 }
                 base.SafeInvoke(invoker5);
-                Logger.ShowMsg("MediaConst.IsFormatFAT32DriveAvailable return false", LogLevel.Warning);
+                Logger.b("MediaConst.IsFormatFAT32DriveAvailable return false", ZALRELIN.Common.LogLevel.Warn);
                 return;
             }
             else if (!MediaExtensions.IsDriveAvailable(this.backupPath, this.backupDescribe.GetTotalSize() + this.reserveSize))
@@ -650,7 +650,7 @@ public partial class backupform : GHostForm
                     invoker6 = new MethodInvoker(this.ShowNotEnoughSpace);
                 }
                 base.SafeInvoke(invoker6);
-                Logger.ShowMsg("MediaConst.IsDriveAvailable return false", LogLevel.Warning);
+                Logger.b("MediaConst.IsDriveAvailable return false", ZALRELIN.Common.LogLevel.Warn);
                 return;
             }
         }

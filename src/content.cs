@@ -119,9 +119,9 @@ public partial class ArtworkQueryTask : TaskItem
 		{
 			// Exceptions are logged, and the result still depends on any URLs added before the
 			// failure.
-			Logger.Error(ex);
+			Logger.a(ex);
 		}
-		Logger.Write("***GetAlbumImageFromiTunesAPIByAlbum imageurllist.Count = " + urls.Count, LogLevel.Info);
+		Logger.b("***GetAlbumImageFromiTunesAPIByAlbum imageurllist.Count = " + urls.Count, ZALRELIN.Common.LogLevel.Info);
 		return urls.Count > 0;
 	}
 
@@ -167,9 +167,9 @@ public partial class ArtworkQueryTask : TaskItem
 		}
 		catch (System.Exception ex)
 		{
-			Logger.Error(ex);
+			Logger.a(ex);
 		}
-		Logger.Write("***GetAlbumImageFromiTunesAPIBySongName imageurllist.Count = " + urls.Count, LogLevel.Info);
+		Logger.b("***GetAlbumImageFromiTunesAPIBySongName imageurllist.Count = " + urls.Count, ZALRELIN.Common.LogLevel.Info);
 		return urls.Count > 0;
 	}
 
@@ -219,9 +219,9 @@ public partial class ArtworkQueryTask : TaskItem
 		}
 		catch (System.Exception ex)
 		{
-			Logger.Error(ex);
+			Logger.a(ex);
 		}
-		Logger.Write("***GetAlbumImgFromNetEasy imageurllist.Count = " + urls.Count, LogLevel.Info);
+		Logger.b("***GetAlbumImgFromNetEasy imageurllist.Count = " + urls.Count, ZALRELIN.Common.LogLevel.Info);
 		return urls.Count > 0;
 	}
 
@@ -346,9 +346,9 @@ public partial class ArtworkQueryTask : TaskItem
 		}
 		catch (System.Exception ex)
 		{
-			Logger.Error(ex);
+			Logger.a(ex);
 		}
-		Logger.Write("***GetImageFromLastFm imageurllist.Count = " + urls.Count, LogLevel.Info);
+		Logger.b("***GetImageFromLastFm imageurllist.Count = " + urls.Count, ZALRELIN.Common.LogLevel.Info);
 		return urls.Count > 0;
 	}
 
@@ -407,9 +407,9 @@ public partial class ArtworkQueryTask : TaskItem
 		}
 		catch (System.Exception ex)
 		{
-			Logger.Error(ex);
+			Logger.a(ex);
 		}
-		Logger.Write("***GetAlbumImageFromLastFm imageurllist.Count = " + urls.Count, LogLevel.Info);
+		Logger.b("***GetAlbumImageFromLastFm imageurllist.Count = " + urls.Count, ZALRELIN.Common.LogLevel.Info);
 		return urls.Count > 0;
 	}
 }
@@ -681,7 +681,7 @@ public partial class ExportAllMediasToPCTask : ExportImportTaskBase<ExportAllMed
 		}
 		catch (System.Exception innerException)
 		{
-			Logger.Error(string.Format("ExportAllMediasToPCTask FixID3Info to File Error file:{0} Error:", outputFile), innerException);
+			Logger.b(string.Format("ExportAllMediasToPCTask FixID3Info to File Error file:{0} Error:", outputFile), innerException);
 		}
 	}
 
@@ -713,7 +713,7 @@ public partial class ExportAllMediasToPCTask : ExportImportTaskBase<ExportAllMed
 			}
 			catch (System.Exception innerException)
 			{
-				Logger.Warn("ExportAllMediasToPcTask CopyFileToPlaylistFolder except: ", innerException);
+				Logger.b("ExportAllMediasToPcTask CopyFileToPlaylistFolder except: ", innerException);
 			}
 		}
 		try
@@ -725,7 +725,7 @@ public partial class ExportAllMediasToPCTask : ExportImportTaskBase<ExportAllMed
 		}
 		catch (System.Exception innerException)
 		{
-			Logger.Warn("ExportAllMediasToPcTask CopyFileToPlaylistFolder delete except: ", innerException);
+			Logger.b("ExportAllMediasToPcTask CopyFileToPlaylistFolder delete except: ", innerException);
 		}
 	}
 
@@ -940,7 +940,7 @@ internal partial class NormalTaskScheduler<T> : TaskEventListener where T : Task
 			}
 			catch (System.Exception ex)
 			{
-				Logger.Warn("NormalTaskItemTaskScheduler onSchedule Except:", ex);
+				Logger.b("NormalTaskItemTaskScheduler onSchedule Except:", ex);
 				break;
 			}
 		}

@@ -419,7 +419,7 @@ public class ITunesResourceListController : PresenterBase<TrackListModel, ITunes
         }
         catch (System.Exception ex)
         {
-            Logger.Error(ex);
+            Logger.a(ex);
         }
         finally
         {
@@ -1062,7 +1062,7 @@ public class ITunesResourceListController : PresenterBase<TrackListModel, ITunes
             args[1] = device.GetStorage().InternalMemory().Available();
             args[2] = device.GetStorage().ExternalCard().Total();
             args[3] = device.GetStorage().ExternalCard().Available();
-            Logger.Write(string.Format(format, args), LogLevel.All);
+            Logger.b(string.Format(format, args), ZALRELIN.Common.LogLevel.All);
             return device.GetStorage().InternalMemory().Available() + device.GetStorage().ExternalCard().Available();
         }
         return device.GetStorage().InternalMemory().Available() + device.GetStorage().SystemMemory().Available();

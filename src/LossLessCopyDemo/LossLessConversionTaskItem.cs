@@ -236,7 +236,7 @@ namespace LossLessCopyDemo
             }
             catch (Exception e)
             {
-                Logger.HandleErrorNoUI(e);
+                Logger.a(e);
                 MarkFailed();
             }
             return succeeded;

@@ -126,16 +126,16 @@ namespace NewTunesGo
         /// </summary>
         public void ScheduleClose(int delay)
         {
-            Logger.WriteLog("StartFlashForm CloseDelay", LogLevel.Info);
+            Logger.b("StartFlashForm CloseDelay", ZALRELIN.Common.LogLevel.Info);
             if (delay == 0)
             {
-                Logger.WriteLog("StartFlashForm CloseDelay", LogLevel.Info);
+                Logger.b("StartFlashForm CloseDelay", ZALRELIN.Common.LogLevel.Info);
                 Close();//delay is 0 close
                 return;
             }
             if (closeTimer == null)//delay>0,set delay min timer
             {
-                Logger.WriteLog("StartFlashForm CloseDelay delay >0", LogLevel.Info);
+                Logger.b("StartFlashForm CloseDelay delay >0", ZALRELIN.Common.LogLevel.Info);
                 closeTimer = new System.Windows.Forms.Timer();
                 closeTimer.Interval = delay;
                 closeTimer.Tick += closeTimer_Tick;
@@ -149,7 +149,7 @@ namespace NewTunesGo
         /// </summary>
         private void closeTimer_Tick(object sender, EventArgs e)
         {
-            Logger.WriteLog("StartFlashForm CloseFlashFormTick Close", LogLevel.Info);
+            Logger.b("StartFlashForm CloseFlashFormTick Close", ZALRELIN.Common.LogLevel.Info);
             if (closeTimer != null)
             {
                 closeTimer.Stop();

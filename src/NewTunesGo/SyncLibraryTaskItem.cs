@@ -789,7 +789,7 @@ namespace NewTunesGo
                 }
                 else
                 {
-                    Logger.b(string.Format("Add Collection Exception: Collection Playlist is Null,TrackId:{0} feedUrl:{1}", track.ao(), feedUrl), LogLevel.Error);
+                    Logger.b(string.Format("Add Collection Exception: Collection Playlist is Null,TrackId:{0} feedUrl:{1}", track.ao(), feedUrl), ZALRELIN.Common.LogLevel.Error);
                 }
                 return tempCollection;
             }

@@ -37,7 +37,7 @@ namespace NewTunesGo.CarPlaylistMgr
                 // On conversion failure resultFile may be empty, so the log line can show no path.
                 if (!Convert(out resultFile))
                 {
-                    Logger.Log(string.Concat("CarPlaylist TransferItem Convert Fail =", resultFile), LogLevel.ERROR);
+                    Logger.b(string.Concat("CarPlaylist TransferItem Convert Fail =", resultFile), ZALRELIN.Common.LogLevel.Error);
                     return false;
                 }
                 srcFile = resultFile;
@@ -70,7 +70,7 @@ namespace NewTunesGo.CarPlaylistMgr
                     para.FormatPara.Channels = 2;
                     para.FormatPara.Bitrate = 128000;
                     para.FormatPara.ConvertFormat = CodecNames.Get("MP3 ");
-                    para.FormatPara.OutputDir = ((AppPaths)AppServices.Current).Settings.ConvertedFilePath;
+                    para.FormatPara.OutputDir = ((AppPaths)AppServices.a).m().a();
                     para.TempDir = ConvertTempDir;
                     ConversionTaskItem task = new ConversionTaskItem(srcFile, para);
                     if (task.StartAndWaitForFinish())
@@ -85,7 +85,7 @@ namespace NewTunesGo.CarPlaylistMgr
             }
             catch (Exception e)
             {
-                Logger.Log(e);
+                Logger.a(e);
             }
 
             return false;
@@ -99,7 +99,7 @@ namespace NewTunesGo.CarPlaylistMgr
         {
             get
             {
-                string path = ((AppPaths)AppServices.Current).Settings.CacheConvertFilePath;
+                string path = AppUtil.UserCacheDirectory();
                 if (!Directory.Exists(path))
                 {
                     Directory.CreateDirectory(path);
@@ -125,7 +125,7 @@ namespace NewTunesGo.CarPlaylistMgr
             }
             catch (Exception e)
             {
-                Logger.Log(e);
+                Logger.a(e);
             }
             // Removes any partial destination so a failed copy leaves no truncated file on the
             // device.
@@ -163,7 +163,7 @@ namespace NewTunesGo.CarPlaylistMgr
                         }
                         catch (Exception e)
                         {
-                            Logger.Log("Get Stream Length Error: ", e);
+                            Logger.b("Get Stream Length Error: ", e);
                         }
                     }
                     // OpenOrCreate does not truncate, so presizing with SetLength below matters
@@ -190,7 +190,7 @@ namespace NewTunesGo.CarPlaylistMgr
                 {
                     base.Exception = e;
                     base.UpdateStatus(e.Message);
-                    Logger.Log("[CarPlaylist] " + this.Desc, LogLevel.WARN);
+                    Logger.b("[CarPlaylist] " + this.Desc, ZALRELIN.Common.LogLevel.Warn);
                 }
             }
             if (!retVal)

@@ -42,7 +42,7 @@ namespace NewTunesGo.CleanUpiTunes
 		{
 			get
 			{
-				String dir = Path.Combine(AppPaths.GetConfigDirectory(), "GNSDK");
+				String dir = Path.Combine(AppPaths.b(), "GNSDK");
 				if (!Directory.Exists(dir))
 					Directory.CreateDirectory(dir);
 				return dir;
@@ -145,7 +145,7 @@ namespace NewTunesGo.CleanUpiTunes
 			{
 				Exception exception = ex;
 
-				Logger.LogException(exception);
+				Logger.a(exception);
 			}
 		}
 
@@ -294,7 +294,7 @@ namespace NewTunesGo.CleanUpiTunes
 
 		private static void Outlog(string text)
 		{
-			Logger.Log(text, ZALRELIN.Common.LogLevel.Info);
+			Logger.b(text, ZALRELIN.Common.LogLevel.Info);
 			Trace.Flush();
 		}
 

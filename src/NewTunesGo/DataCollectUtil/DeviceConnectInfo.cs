@@ -147,7 +147,7 @@ namespace NewTunesGo.DataCollectUtil
         {
             get
             {
-                if (AppUtil.HasITunesInstalled())
+                if (ItunesLibraryLoader.IsItunesInstalled())
                     return "1";
                 else
                     return  "0";

@@ -79,7 +79,7 @@ namespace NewTunesGo.DeviceManagerUI
 			this.device = sourceDevice;
 			((DeviceConnectionSource)sourceDevice.GetAdvancedMediaDevice()).MediaDeviceConnectEvent += new DeviceStatusHandler(this.OnDeviceConnectionChanged);
 			this.InitPages();
-			if (AppUtil.HasITunesInstalled())
+			if (ItunesLibraryLoader.IsItunesInstalled())
 			{
 				base.Text = ML.GetText("INF_TransferItunesToDeviceFormText", "Transfer from iTunes to Device");
 				return;

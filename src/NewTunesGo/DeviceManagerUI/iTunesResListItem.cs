@@ -164,7 +164,7 @@ namespace NewTunesGo.DeviceManagerUI
 		}
 		public void OnMediaLoaded(object sender, TaskEventArgs3 e)
 		{
-			Logger.b("LoadMediaCompletedHandler =" + e.e().ToString(), LogLevel.DEBUG_S);
+			Logger.b("LoadMediaCompletedHandler =" + e.e().ToString(), ZALRELIN.Common.LogLevel.Debug);
 			if (((DeviceCapabilities)((DeviceLibrary)this.destDevice.q()).p()).cu() == ConnectionState.const_0)
 			{
 				this.currentlyTask = ((DeviceCapabilities)((DeviceLibrary)this.destDevice.q()).p()).f(new TaskCompletedHandler(this.OnPlaylistLoaded), null);
@@ -174,7 +174,7 @@ namespace NewTunesGo.DeviceManagerUI
 		}
 		public void OnMusicLoaded(object sender, TaskEventArgs3 e)
 		{
-			Logger.b("LoadMusicCompletedHandler =" + e.e().ToString(), LogLevel.DEBUG_S);
+			Logger.b("LoadMusicCompletedHandler =" + e.e().ToString(), ZALRELIN.Common.LogLevel.Debug);
 			if (((DeviceCapabilities)this.destDevice.o()).cu() == ConnectionState.const_0)
 			{
 				this.currentlyTask = ((DeviceCapabilities)this.destDevice.o()).f(new TaskCompletedHandler(this.OnVideoLoaded), null);
@@ -189,7 +189,7 @@ namespace NewTunesGo.DeviceManagerUI
 		}
 		public void OnVideoLoaded(object sender, TaskEventArgs3 e)
 		{
-			Logger.b("LoadVideoCompletedHandler =" + e.e().ToString(), LogLevel.DEBUG_S);
+			Logger.b("LoadVideoCompletedHandler =" + e.e().ToString(), ZALRELIN.Common.LogLevel.Debug);
 			if (((DeviceCapabilities)((DeviceLibrary)this.destDevice.n()).p()).cu() == ConnectionState.const_0)
 			{
 				this.currentlyTask = ((DeviceCapabilities)((DeviceLibrary)this.destDevice.n()).p()).f(new TaskCompletedHandler(this.OnPlaylistLoaded), null);
@@ -199,7 +199,7 @@ namespace NewTunesGo.DeviceManagerUI
 		}
 		public void OnPlaylistLoaded(object sender, TaskEventArgs3 e)
 		{
-			Logger.b("LoadplaylistCompletedHandler =" + e.e().ToString(), LogLevel.DEBUG_S);
+			Logger.b("LoadplaylistCompletedHandler =" + e.e().ToString(), ZALRELIN.Common.LogLevel.Debug);
 			this.StartSync();
 		}
 		/// <summary>
@@ -263,7 +263,7 @@ namespace NewTunesGo.DeviceManagerUI
 					this.SyncTrack(track);
 					this.needCommitCunt++;
 					int num = MediaConstants.DefaultBatchSize;
-					if (AppUtil.HasITunesInstalled() || this.destDevice.a().h().s() == MobilePlatformID.iOS_Video)
+					if (ItunesLibraryLoader.IsItunesInstalled() || this.destDevice.a().h().s() == MobilePlatformID.iOS_Video)
 					{
 						num = 10;
 					}
@@ -387,7 +387,7 @@ namespace NewTunesGo.DeviceManagerUI
 							this.SyncTrack(track);
 							this.needCommitCunt++;
 							int num = MediaConstants.DefaultBatchSize;
-							if (AppUtil.HasITunesInstalled() || this.destDevice.a().h().s() == MobilePlatformID.iOS_Video)
+							if (ItunesLibraryLoader.IsItunesInstalled() || this.destDevice.a().h().s() == MobilePlatformID.iOS_Video)
 							{
 								num = 10;
 							}
@@ -453,7 +453,7 @@ namespace NewTunesGo.DeviceManagerUI
 		{
 			this.inTransaction = false;
 			this.commitTask = null;
-			if (!AppUtil.HasITunesInstalled())
+			if (!ItunesLibraryLoader.IsItunesInstalled())
 			{
 				// Pauses 500 ms between batches when iTunes is not installed.
 				Thread.Sleep(500);
@@ -661,7 +661,7 @@ namespace NewTunesGo.DeviceManagerUI
 				FilePathSource fileSource = new FilePathSource(filePath);
 				lFileLen = ((IFileSource)fileSource).ar();
 				object obj = null;
-				Logger.b(string.Format("iTunesResListItem SynciTunesToIOSDevice:{0}", filePath), LogLevel.MESSAGE);
+				Logger.b(string.Format("iTunesResListItem SynciTunesToIOSDevice:{0}", filePath), ZALRELIN.Common.LogLevel.Info);
 				if (!this.mediaDpUtil.method_1(lFileLen, out obj))
 				{
 					// Each iOS copy reserves its file length plus 1 MiB from the tracked free
@@ -684,7 +684,7 @@ namespace NewTunesGo.DeviceManagerUI
 				}
 				else
 				{
-					Logger.b(string.Format("iTunesResListItem SynciTunesToIOSDevice:{0} Exsist", filePath), LogLevel.MESSAGE);
+					Logger.b(string.Format("iTunesResListItem SynciTunesToIOSDevice:{0} Exsist", filePath), ZALRELIN.Common.LogLevel.Info);
 					this.RememberMedia(track, obj);
 					if (!this.plMedia.Contains(obj as MediaItem2))
 					{
@@ -730,7 +730,7 @@ namespace NewTunesGo.DeviceManagerUI
 				{
 					if (this.dvplaylist.g() == null)
 					{
-						Logger.b("dvplaylist,items is null", LogLevel.DEBUG_S);
+						Logger.b("dvplaylist,items is null", ZALRELIN.Common.LogLevel.Debug);
 						result = false;
 					}
 					else

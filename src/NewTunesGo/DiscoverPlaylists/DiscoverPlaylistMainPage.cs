@@ -136,7 +136,7 @@ namespace NewTunesGo.DiscoverPlaylists
 
         private void DoReceiveURLProtocolData(string data)
         {
-            Logger.Log("WAF START TG DoReceiveURLProtocolData: " + data, LogLevel.Trace);
+            Logger.b("WAF START TG DoReceiveURLProtocolData: " + data, ZALRELIN.Common.LogLevel.Trace);
             if (base.InvokeRequired)
             {
                 // Protocol data can arrive off the UI thread. Invoke blocks the caller until the
@@ -201,7 +201,7 @@ namespace NewTunesGo.DiscoverPlaylists
                             // but the statistic is still written.
                             if (page != null)
                             {
-                                page.SendToOffline(str8, str8, "", AppStartup.AppSettings.GetDownloadSettings().SavePath);
+                                page.SendToOffline(str8, str8, "", AppStartup.AppSettings.e().SavePath);
                             }
                             DataCollectLogger.WriteLog("Discover_Download ", new KeyValuePair<string, string>[] { DataCollectLogger.MakePair("Download_Type ", "Single") });
                         }
@@ -228,7 +228,7 @@ namespace NewTunesGo.DiscoverPlaylists
                             DownLoadTaskPage page2 = DownLoadTaskPage.GetInstance();
                             if (page2 != null)
                             {
-                                page2.AddMusicTask(music, AppStartup.AppSettings.GetDownloadSettings().SavePath, string.Empty);
+                                page2.AddMusicTask(music, AppStartup.AppSettings.e().SavePath, string.Empty);
                             }
                             DataCollectLogger.WriteLog("Discover_Download ", new KeyValuePair<string, string>[] { DataCollectLogger.MakePair("Download_Type ", "Single") });
                         }
@@ -240,7 +240,7 @@ namespace NewTunesGo.DiscoverPlaylists
                 }
                 else if (data.StartsWith(str6))
                 {
-                    Logger.Log(string.Format("WAF START TG OpenURL: {0}", data), LogLevel.Trace);
+                    Logger.b(string.Format("WAF START TG OpenURL: {0}", data), ZALRELIN.Common.LogLevel.Trace);
                     DataCollectLogger.LogEmptyEvent("WAFStartTunesGo");
                     // Strips only the custom scheme prefix, leaving an http URL. It is navigated
                     // only when it parses as an absolute http or https URI whose authority matches

@@ -354,7 +354,7 @@ namespace NewTunesGo.DiscoverPlaylists
 					'='
 				});
 				this.playlistName = array2[1];
-				Logger.b(string.Format("Youtube PlaylistName ={0}", this.playlistName), LogLevel.Trace);
+				Logger.b(string.Format("Youtube PlaylistName ={0}", this.playlistName), ZALRELIN.Common.LogLevel.Trace);
 			}
 			// The first record is parsed again as a video. It has no title or videoID, so the
 			// filter below skips it.
@@ -420,7 +420,7 @@ namespace NewTunesGo.DiscoverPlaylists
 							}
 						}
 					}
-					Logger.b(string.Format("YoutubeVideoInfo title ={0} videoID ={1} duration= {2}", video.string_0, video.string_1, video.string_2), LogLevel.Trace);
+					Logger.b(string.Format("YoutubeVideoInfo title ={0} videoID ={1} duration= {2}", video.string_0, video.string_1, video.string_2), ZALRELIN.Common.LogLevel.Trace);
 					list.Add(video);
 				}
 			}
@@ -614,7 +614,7 @@ namespace NewTunesGo.DiscoverPlaylists
 							}
 							else
 							{
-								Logger.b(string.Format("Search From MoveDown Fail title ={0},Artists={1}, duration ={2}", matchedInvoker.Track.string_0, matchedInvoker.Track.string_2, matchedInvoker.Track.string_4), LogLevel.Error);
+								Logger.b(string.Format("Search From MoveDown Fail title ={0},Artists={1}, duration ={2}", matchedInvoker.Track.string_0, matchedInvoker.Track.string_2, matchedInvoker.Track.string_4), ZALRELIN.Common.LogLevel.Error);
 								this.failedSearchCount++;
 							}
 							this.searchIndex++;
@@ -647,7 +647,7 @@ namespace NewTunesGo.DiscoverPlaylists
 							}
 							else
 							{
-								Logger.b(string.Format("Search From MoveDown Fail title ={0},Artists={1}, duration ={2}", rowInvoker.Track.string_0, rowInvoker.Track.string_2, rowInvoker.Track.string_4), LogLevel.Error);
+								Logger.b(string.Format("Search From MoveDown Fail title ={0},Artists={1}, duration ={2}", rowInvoker.Track.string_0, rowInvoker.Track.string_2, rowInvoker.Track.string_4), ZALRELIN.Common.LogLevel.Error);
 								this.failedSearchCount++;
 							}
 							this.searchIndex++;
@@ -668,7 +668,7 @@ namespace NewTunesGo.DiscoverPlaylists
 				// The duration is parsed to milliseconds, divided by 1000 to seconds, then
 				// formatted as text for the search.
 				string arg = DpiScaler.smethod_11(DurationParser.smethod_13(track.string_4) / 1000L);
-				Logger.b(string.Format("MovieDownLoad.SearchMusic title ={0},artists={1},duration={2}", track.string_0, track.string_2, arg), LogLevel.Trace);
+				Logger.b(string.Format("MovieDownLoad.SearchMusic title ={0},artists={1},duration={2}", track.string_0, track.string_2, arg), ZALRELIN.Common.LogLevel.Trace);
 				IntPtr intPtr = MusicSearchApi.SearchMusic(track.string_0, track.string_2, arg);
 				// The native call returns an ANSI string. An empty result or "{}" both mean no
 				// match.

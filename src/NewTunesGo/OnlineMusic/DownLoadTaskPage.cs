@@ -627,7 +627,7 @@ namespace NewTunesGo.OnlineMusic
 
 		public void StartNextDownloads()
 		{
-		    Logger.b("===DownloadTaskpage StartDownloadNext", LogLevel.Debug);
+		    Logger.b("===DownloadTaskpage StartDownloadNext", ZALRELIN.Common.LogLevel.Debug);
 		    foreach (MediaDownLoadTaskItem mediaDownLoadTaskItem in lvDownloadlist.Items)
 			{
 				// Stops at the first refusal. Items are visited in list order, so earlier entries
@@ -642,7 +642,7 @@ namespace NewTunesGo.OnlineMusic
 				                               string.Format("===DownloadTaskpage StartDownloadNext start:status = {0}, filename ={1}",
 				                                   mediaDownLoadTaskItem.TaskItem.DownloadStatus,
 				                                   mediaDownLoadTaskItem.TaskItem.FileName),
-				                               LogLevel.Debug);
+				                               ZALRELIN.Common.LogLevel.Debug);
 					mediaDownLoadTaskItem.RestartTask();
 				}
 			}
@@ -1092,7 +1092,7 @@ namespace NewTunesGo.OnlineMusic
 				for (int j = lvDownloadlist.Items.Count - 1; j >= 0; j--)
 				{
 					MediaDownLoadTaskItem mediaDownLoadTaskItem2 = (lvDownloadlist.Items[j] as MediaDownLoadTaskItem);
-					Logger.b(string.Format("downloadTask Status ={0}", mediaDownLoadTaskItem2.TaskItem.DownloadStatus), LogLevel.Warn);
+					Logger.b(string.Format("downloadTask Status ={0}", mediaDownLoadTaskItem2.TaskItem.DownloadStatus), ZALRELIN.Common.LogLevel.Warn);
 					if (mediaDownLoadTaskItem2 != null && mediaDownLoadTaskItem2.TaskItem.DownloadStatus == DownloadStatusType.Stop)
 					{
 						mediaDownLoadTaskItem2.ShowPausedState();

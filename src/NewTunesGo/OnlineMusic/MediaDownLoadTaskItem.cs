@@ -354,7 +354,7 @@ namespace NewTunesGo.OnlineMusic
 				{
 					return;
 				}
-				Logger.b("===downTask_Completed StartDownloadNext", LogLevel.DEBUG);
+				Logger.b("===downTask_Completed StartDownloadNext", ZALRELIN.Common.LogLevel.Debug);
 				DownLoadTaskPage.smethod_0().method_18();
 			});
 		}

@@ -248,7 +248,7 @@ namespace NewTunesGo.OnlineMusic
             }
             catch (Exception ex)
             {
-                Logger.Error("WebBrowserPage Navigate Except:",ex);
+                Logger.b("WebBrowserPage Navigate Except:", ex);
             }
         }
 

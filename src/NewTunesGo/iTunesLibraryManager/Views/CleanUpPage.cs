@@ -392,15 +392,15 @@ namespace NewTunesGo.iTunesLibraryManager.Views
 		/// </summary>
 		void Controller_OnIsBusyChanged(object sender, ValueEventArgs<Boolean> e)
 		{
-			_Isbusying = e.GetData();
+			_Isbusying = e.GetValue();
 			// Busy changes may come from a worker thread, so button state is only touched through
 			// SafeInvoke.
 			this.SafeInvoke(new MethodInvoker(delegate
 			{
-				this.btnRemoveMissingsTrack.Enabled = !e.GetData();
-				this.btnDeleteduplicate.Enabled = !e.GetData();
-				this.btnFixMusicCovers.Enabled = !e.GetData();
-				this.btnFixMusicTags.Enabled = !e.GetData();
+				this.btnRemoveMissingsTrack.Enabled = !e.GetValue();
+				this.btnDeleteduplicate.Enabled = !e.GetValue();
+				this.btnFixMusicCovers.Enabled = !e.GetValue();
+				this.btnFixMusicTags.Enabled = !e.GetValue();
 				if (sender is MissingTrackPage)
 				{
 					this.btnRemoveMissingsTrack.Focus();

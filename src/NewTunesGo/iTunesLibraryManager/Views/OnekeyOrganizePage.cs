@@ -659,7 +659,7 @@ namespace NewTunesGo.iTunesLibraryManager.Views
             }
             catch (Exception ex)
             {
-                Logger.DebugMessage(ex);
+                Logger.a(ex);
             }
         }
 
@@ -721,7 +721,7 @@ namespace NewTunesGo.iTunesLibraryManager.Views
             }
             catch (Exception ex)
             {
-                Logger.DebugMessage(ex);
+                Logger.a(ex);
             }
         }
 

@@ -444,7 +444,7 @@ namespace NewTunesGo.iTunesLibraryManager.Views
 			}
 			catch (Exception ex)
 			{
-				Logger.Log(ex);
+				Logger.a(ex);
 			}
 		}
 

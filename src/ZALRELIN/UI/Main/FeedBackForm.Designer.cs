@@ -15,8 +15,8 @@ namespace ZALRELIN.UI.Main
     public partial class FeedBackForm : GHostForm
     {
         private static readonly string FeedbackEmail = "support@mail.example";
-        private static readonly string FeedbackiPodConnectLogFile = Path.Combine(AppPaths.ApplicationFolder, "Log\\GarbeMex Music.log");
-        private static readonly string FeedbackLogFile = Path.Combine(AppPaths.ApplicationFolder, "Log\\GarbeMex Music.dmp");
+        private static readonly string FeedbackiPodConnectLogFile = Path.Combine(AppPaths.b(), "Log\\GarbeMex Music.log");
+        private static readonly string FeedbackLogFile = Path.Combine(AppPaths.b(), "Log\\GarbeMex Music.dmp");
 
         private struct FeedbackPayload
         {
@@ -506,9 +506,9 @@ namespace ZALRELIN.UI.Main
         }
         private void FeedBackForm_Load(object sender, EventArgs e)
         {
-            Logger.WriteLine(">>>>>>>>>>>>>>>>>>>>>Start Collection Data", LogLevel.Debug);
+            Logger.b(">>>>>>>>>>>>>>>>>>>>>Start Collection Data", ZALRELIN.Common.LogLevel.Debug);
             new BackgroundTask(new JobCallback(CollectionSystemInfo), null).w();
-            Logger.WriteLine(">>>>>>>>>>>>>>>>>>>>>Start Set Position", LogLevel.Debug);
+            Logger.b(">>>>>>>>>>>>>>>>>>>>>Start Set Position", ZALRELIN.Common.LogLevel.Debug);
             if (this.Parent == null)
             {
                 this.StartPosition = FormStartPosition.CenterScreen;

@@ -40,7 +40,7 @@ namespace ZALRELIN.UI.DeviceResources.Files
 			// Resets the stored answer to yes on each new dialog; the form's own close handler
 			// overwrites it only when the box is ticked.
 			RememberedAnswer = true;
-			if (AppUtil.RunModel == NewTunesGo.RunModel.FormModel)
+			if (AppUtil.RunModel == RunModel.FormModel)
 			{
 				base.Size = new System.Drawing.Size(DpiScaler.Scale(500), DpiScaler.Scale(198));
 				btnNo.Size = (btnYes.Size = new System.Drawing.Size(DpiScaler.Scale(120), DpiScaler.Scale(28)));
@@ -60,7 +60,7 @@ namespace ZALRELIN.UI.DeviceResources.Files
 
 		private void LayoutButtons()
 		{
-			if (AppUtil.RunModel == NewTunesGo.RunModel.FormModel)
+			if (AppUtil.RunModel == RunModel.FormModel)
 			{
 				// Each button may grow up to half the space beside the icon less a 10-unit gap,
 				// then the pair is centred with that gap between them.

@@ -84,7 +84,7 @@ namespace ZALRELIN.UI.DeviceResources.Medias.CopyToTunes
         {
             // The title depends on whether iTunes is installed and is set once when the dialog
             // opens.
-            if (AppUtil.HasITunesInstalled())
+            if (ItunesLibraryLoader.IsItunesInstalled())
                 this.Text = ML.GetText("INF_SmartExportToItunesFormText", "Copy from Device to iTunes");
             else
                 this.Text = ML.GetText("INF_SmartExportToItunesFormTextEx", "Copy from Device to Music Library");

@@ -39,7 +39,7 @@ namespace ZALRELIN.UI.DeviceResources.Medias.CopyToTunes
         {
             // Uses a different text key depending on whether iTunes is installed, with the same
             // fallback text and device name.
-            if (AppUtil.HasITunesInstalled())
+            if (ItunesLibraryLoader.IsItunesInstalled())
                 lnkTitle.Text = string.Format(ML.GetText(MediaConstants.CopyYourIDeviceToItunesKey, MediaConstants.CopyDeviceToItunesText), deviceName);
             else
                 lnkTitle.Text = string.Format(ML.GetText("INF_CopyYourIDeviceToiTunesEx", MediaConstants.CopyDeviceToItunesText), deviceName);
