@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Windows.Forms;
+using WUL.Configuration;
 
 // The program's own settings and folders: where the program and its data live, and the settings
 // that the conversion code reads. AppServices is the program's settings object built on it.

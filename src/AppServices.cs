@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using WUL.Configuration;
 
 // The program's own settings: kept in an ini file in the data folder, in sections for the
 // program's configuration, logging, downloads, recording and conversion.
@@ -19,11 +20,12 @@ public class AppServices : AppPaths
     public static AppServices a { get; set; }
 
     /// <summary>
-    /// The settings file of the program's settings; an empty one, not saved, before they exist.
+    /// The settings file of the program's settings; before they exist, a settings file of that
+    /// name in the data folder.
     /// </summary>
     public static IniConfig Settings
     {
-        get { return a != null ? a.Store : new IniConfig(null); }
+        get { return a != null ? a.Store : new IniConfig(Path.Combine(b(), "Settings.ini")); }
     }
 
     public IAppConfigValues GetConfig()

@@ -627,7 +627,7 @@ internal static partial class AppStartup
 
 		string configFilePath = Path.Combine(AppStartup.AppDirectory, "Customization.xml");
 
-		LanguageCode languageCode = LanguageCode.English_US;
+		LanguageCode languageCode = LanguageCode.English;
 
 		try
 

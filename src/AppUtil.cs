@@ -9,6 +9,7 @@ using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using Microsoft.Win32;
+using WUL.Configuration;
 
 // The program's own application state and helpers: where iTunes and the caches are, the current
 // page, device and run mode, the web hosts from the program's config file, the last run's state.

@@ -526,7 +526,7 @@ public class AppleMusicListView : AppleMusicViewBase
 		// A second click while busy offers to cancel rather than starting anything new.
 		if (this.isBusy)
 		{
-            if (MessageBoxHelper.smethod_3(ML.GetText("INF_AreYourSureCancel", "Are you sure you want to cancel?"), ML.GetText("INF_Question", "Question"), MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
+            if (MessageBoxHelper.Show(ML.GetText("INF_AreYourSureCancel", "Are you sure you want to cancel?"), ML.GetText("INF_Question", "Question"), MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
 			{
 				this.Publish22222222222<string>("CancelSearchAppleMusic", "");
 			}
@@ -535,7 +535,7 @@ public class AppleMusicListView : AppleMusicViewBase
 		this.isBusy = true;
 		if (this.downloadAvailable)
 		{
-			if (MessageBoxHelper.smethod_8(this, ML.GetText("INF_DownFromYoutube", "Do you want to download the free music from YouTube?"), ML.GetText("INF_Question", "Question"), MessageBoxButtons.YesNo, new List<string>
+			if (MessageBoxHelper.ShowOptions(this, ML.GetText("INF_DownFromYoutube", "Do you want to download the free music from YouTube?"), ML.GetText("INF_Question", "Question"), MessageBoxButtons.YesNo, new List<string>
 			{
 				ML.GetText("INF_DownloadBtnText"),
                 ML.GetText("INF_Cancel", "Cancel")
@@ -611,7 +611,7 @@ public class AppleMusicListView : AppleMusicViewBase
     private void btnClose_Click(object sender, EventArgs e)
 	{
 		// Ask for confirmation only while a search or download is in progress.
-		if (this.isBusy && MessageBoxHelper.smethod_3(ML.GetText("INF_FixCoverCloseAsk", "Are you sure you want to close the window ?"), ML.GetText("INF_Question", "Question"), MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
+		if (this.isBusy && MessageBoxHelper.Show(ML.GetText("INF_FixCoverCloseAsk", "Are you sure you want to close the window ?"), ML.GetText("INF_Question", "Question"), MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
 		{
 			return;
 		}

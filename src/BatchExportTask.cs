@@ -113,7 +113,7 @@ public class BatchExportTask : BackgroundTask
 		bool result;
 		if (!(result = num >= num2))
 		{
-			MessageBoxHelper.smethod_4(owner, ML.GetText("INF_DiskSpace", "The selected disk has no enough space! Please select another disk."));
+			MessageBoxHelper.Show(owner, ML.GetText("INF_DiskSpace", "The selected disk has no enough space! Please select another disk."));
 		}
 		return result;
 	}

@@ -36,7 +36,7 @@ public partial class DeviceMediaExportTask : ExportImportTaskBase<DeviceMediaExp
 	public DeviceMediaExportTask(IWin32Window owner, Device3 source, Device3 destination, int maxItems, MediaCategoryType category = MediaCategoryType.UnknowType)
 		: base("ExportToOthderDevice", "DeviceToOtherDevice")
 	{
-		exportFolderName = MediaExtensions.GetExportFolderName();
+		exportFolderName = MediaExtensions.smethod_17();
 		pendingExports = new List<PendingExport>();
 		objectMap = new Dictionary<object, object>();
 		collectedItems = new ArrayList();

@@ -1628,7 +1628,7 @@ public partial class DeviceSyncSession
 			{
 				message = string.Format(WUL.Localization.ML.GetText(MediaConstants.CdbKey, MediaConstants.SyncPlaylistWarningText), displayName);
 			}
-			MessageBoxHelper.smethod_0(null, message);
+			MessageBoxHelper.Show(null, message);
 			this.cancelReason = BackupStage.Backup3;
 			this.Status = NewTunesGo.DeviceManagerUI.SyncStatusType.Cancel;
 			this.failedCount++;

@@ -14,7 +14,7 @@ public class DuplicateMediaIndex
         {
             // Preferred items go to the front so each group leads with them; later preferred items
             // push earlier ones back.
-            if (!MediaExtensions.IsPreferred(item))
+            if (!MediaExtensions.IsExcluded(item))
             {
                 entriesByKey[key].Add(item);
             }

@@ -507,7 +507,7 @@ public class DuplicateTrackView : AppleMusicViewBase
     private void startButton_Click(object sender, EventArgs e)
     {
         // Deletion is requested only after the user confirms with OK.
-        if (MessageBoxHelper.smethod_5(this, ML.GetText("INF_DuplicateTrackDeleteAsk", "Are you sure you want to delete the selected duplicates?"), ML.GetText("INF_Question", "Question"), MessageBoxButtons.OKCancel) == DialogResult.OK)
+        if (MessageBoxHelper.Show(this, ML.GetText("INF_DuplicateTrackDeleteAsk", "Are you sure you want to delete the selected duplicates?"), ML.GetText("INF_Question", "Question"), MessageBoxButtons.OKCancel) == DialogResult.OK)
         {
             this.RaiseRequest<string>("RequestCleanDuplicate", "");
         }
@@ -518,7 +518,7 @@ public class DuplicateTrackView : AppleMusicViewBase
         // Closing asks for confirmation only while the start button is disabled, which covers
         // loading, deleting and an empty or unselected list. While it is enabled the window closes
         // straight away.
-        if (this.startButton.Enabled || (MessageBoxHelper.smethod_3(ML.GetText("INF_FixCoverCloseAsk", "Are you sure you want to close the window ?"), ML.GetText("INF_Question", "Question"), MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes))
+        if (this.startButton.Enabled || (MessageBoxHelper.Show(ML.GetText("INF_FixCoverCloseAsk", "Are you sure you want to close the window ?"), ML.GetText("INF_Question", "Question"), MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes))
         {
             // The host is told first, then the containing form is closed if the view is hosted in
             // one.

@@ -58,7 +58,7 @@ public partial class ExportDeviceMediaToPc : GHostForm
         {
             // When a playlist is given, files go into a subfolder named after it, with invalid
             // characters replaced by spaces.
-            string mp3OrPodcastExportPath = Path.Combine(this._targetDir, DpiScaler.ReplaceInvalidChars(this._descriptor.GetName(), ' '));
+            string mp3OrPodcastExportPath = Path.Combine(this._targetDir, DpiScaler.smethod_42(this._descriptor.GetName(), ' '));
             if (!Directory.Exists(mp3OrPodcastExportPath))
             {
                 Directory.CreateDirectory(mp3OrPodcastExportPath);
@@ -88,10 +88,10 @@ public partial class ExportDeviceMediaToPc : GHostForm
         }
         this._curMedia = this.pendingExports[this._curMediaIndex];
         base.SafeInvoke(new MethodInvoker(this.ShowTipsLabelText));
-        string text = Path.Combine(this._targetDir, Path.GetFileNameWithoutExtension(DpiScaler.ReplaceInvalidChars(this._curMedia.GetName(), ' ')) + "." + this._curMedia.GetFormat());
+        string text = Path.Combine(this._targetDir, Path.GetFileNameWithoutExtension(DpiScaler.smethod_42(this._curMedia.GetName(), ' ')) + "." + this._curMedia.GetFormat());
         if (this.CanContinueExport(ref text))
         {
-            this._operationAsyncWork = ((MediaFile2)this._curMedia).ExportToPc(StreamHelper.FromPath(text), new TaskCompletedHandler(this.TransferToPcFinished), null);
+            this._operationAsyncWork = ((MediaFile2)this._curMedia).ExportToPc(StreamHelper.a(text), new TaskCompletedHandler(this.TransferToPcFinished), null);
             if (this._operationAsyncWork != null)
             {
                 this._operationAsyncWork.cm(new ProgressChangedEventHandler(this.TransferProgressChanged));
@@ -134,13 +134,13 @@ public partial class ExportDeviceMediaToPc : GHostForm
                 }
                 else if (dialogResult == DialogResult.No)
                 {
-                    targetFile = MediaExtensions.CreateCopyFileName(targetFile, 1);
+                    targetFile = MediaExtensions.smethod_11(targetFile, 1);
                 }
             }
         }
         else if (!CopyFileConfirmForm.RememberedAnswer)
         {
-            targetFile = MediaExtensions.CreateCopyFileName(targetFile, 1);
+            targetFile = MediaExtensions.smethod_11(targetFile, 1);
         }
         return result;
     }
@@ -148,15 +148,15 @@ public partial class ExportDeviceMediaToPc : GHostForm
     private void OnExportFinished()
     {
         // Only English gets the completion message. Other languages keep the last per-file text.
-        if (LanguageProvider.CurrentLanguage() == Syromex.CBS.LanguageCode.English)
+        if (LanguageProvider.ac() == Syromex.CBS.LanguageCode.English)
         {
             this.lbContent.Text = string.Format("Export complete! {0} files have been successfully export to your PC", this.pendingExports.Count);
         }
         this.btnOpen.Visible = true;
         this.btnCancel.Text = ML.GetText("INF_Ok", "OK");
         this.btnCancel.BackgroundSkin = "Button";
-        this.btnOpen.Left = (base.Width - this.btnOpen.Width - this.btnCancel.Width - DpiScaler.Scale(10)) / 2;
-        this.btnCancel.Left = this.btnOpen.Right + DpiScaler.Scale(10);
+        this.btnOpen.Left = (base.Width - this.btnOpen.Width - this.btnCancel.Width - DpiScaler.smethod_49(10)) / 2;
+        this.btnCancel.Left = this.btnOpen.Right + DpiScaler.smethod_49(10);
     }
 
     private void TransferProgressChanged(object sender, ProgressChangedEventArgs e)

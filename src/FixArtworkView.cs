@@ -689,7 +689,7 @@ public class VideoStreamFinder
             // 读取XML文档
             XmlElement builder = xml.DocumentElement;
             // 获取Title, Cookie
-            string title = DpiScaler.smethod_9(DpiScaler.smethod_37(DpiScaler.smethod_37(builder.GetAttribute("title"))), '_');
+            string title = DpiScaler.smethod_42(DpiScaler.smethod_37(DpiScaler.smethod_37(builder.GetAttribute("title"))), '_');
             string cookieValue = builder.GetAttribute("cookie");
 
             // The cookie is kept from earlier replies unless a new one is given, and it is sent

@@ -360,7 +360,7 @@ public class VideoSearchClient : IVideoSearch
 
 	private static string DecodeValue(string value)
 	{
-		return PathNormalizer.UnescapeData(value);
+		return PathNormalizer.c(value);
 	}
 
 	private string ParseTitle(JObject entry)

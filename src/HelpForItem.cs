@@ -289,11 +289,11 @@ public class ITunesMediaUtil
             {
                 return;
             }
-            MessageBoxHelper.smethod_7(NewTunesGo.TunesGoForm.Instance, MediaConstants.AlreadyInItunesText, WUL.Localization.ML.GetText("INF_Information", "Information"), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+            MessageBoxHelper.Show(NewTunesGo.TunesGoForm.Instance, MediaConstants.AlreadyInItunesText, WUL.Localization.ML.GetText("INF_Information", "Information"), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
         }
         else
         {
-            MessageBoxHelper.smethod_7(NewTunesGo.TunesGoForm.Instance, MediaConstants.ItunesDiskSpaceNotEnoughText, WUL.Localization.ML.GetText("INF_Information", "Information"), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+            MessageBoxHelper.Show(NewTunesGo.TunesGoForm.Instance, MediaConstants.ItunesDiskSpaceNotEnoughText, WUL.Localization.ML.GetText("INF_Information", "Information"), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
         }
     }
 

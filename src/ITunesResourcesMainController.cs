@@ -322,7 +322,7 @@ public partial class ITunesResourcesMainController : PresenterBase<TrackListMode
 			{
 				// The space check uses the summed total for all pending files before any copy
 				// starts.
-				if (MediaExtensions.HasEnoughSpace(targetPath, totalSize))
+				if (MediaExtensions.smethod_4(targetPath, totalSize))
 				{
 					GetView().SafeInvoke(delegate
 					{
@@ -492,7 +492,7 @@ public partial class ITunesResourcesMainController : PresenterBase<TrackListMode
 			// refused even if fewer would be shared.
 			if (items.Count > 100)
 			{
-				MessageBoxHelper.ShowMessage(ML.GetText("INF_ShareTrackLimit"));
+				MessageBoxHelper.Show(ML.GetText("INF_ShareTrackLimit"));
 			}
 			else
 			{

@@ -212,11 +212,11 @@ public static class MediaExportHelper
 		string extension = Path.GetExtension(fileName);
 		// The checks are not exclusive; if an extension counts as both music and video, "Video"
 		// wins. An unknown extension gives an empty string.
-		if (MediaExtensions.IsMusicExtension(extension))
+		if (MediaExtensions.smethod_12(extension))
 		{
 			result = ML.GetText("INF_Music", "Music");
 		}
-		if (MediaExtensions.IsVideoExtension(extension))
+		if (MediaExtensions.smethod_13(extension))
 		{
 			result = ML.GetText("INF_Video", "Video");
 		}

@@ -423,7 +423,7 @@ public partial class MediaFixController
     /// </summary>
     private void OnQueryCompleted(object sender, TaskStateWithDataEventArgs e)
     {
-        bool flag = e.State == TaskState.Finished;
+        bool flag = e.State() == TaskState.Finished;
         if (flag)
         {
             QueryId3Task queryId3Task;
@@ -439,7 +439,7 @@ public partial class MediaFixController
         }
         else
         {
-            bool flag3 = e.State == TaskState.Failed;
+            bool flag3 = e.State() == TaskState.Failed;
             if (flag3)
             {
                 this.State = Tab.Tab3;

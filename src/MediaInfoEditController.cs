@@ -63,7 +63,7 @@ public class MediaInfoEditController: PresenterBase<TrackModel, MediaInfoEditVie
             GetView().SafeInvoke(new MethodInvoker(() => GetView().ShowMissingTrack()));
             return;
         }
-        if (GetModel().iTunesResType != CategoryKind.Music && MediaExtensions.IsVideoFile(Path.GetExtension(GetModel().OriginalObj.GetDescription())))
+        if (GetModel().iTunesResType != CategoryKind.Music && MediaExtensions.smethod_13(Path.GetExtension(GetModel().OriginalObj.GetDescription())))
         {
             GetView().SafeInvoke(new MethodInvoker(() => GetView().ShowUnidentifiable()));
             return;
@@ -368,7 +368,7 @@ public class MediaInfoEditController: PresenterBase<TrackModel, MediaInfoEditVie
             // With no connection, the user sees a message box and no task is started.
             if (!DpiScaler.InternetGetConnectedState(out netSatus, 0))
             {
-                MessageBoxHelper.ShowMessageBox(GetView(), WUL.Localization.ML.GetText("INF_ConnectNetFail", "Network failure! Please check your network and try again."), WUL.Localization.ML.GetText("INF_Information", "Information"), MessageBoxButtons.OK);
+                MessageBoxHelper.Show(GetView(), WUL.Localization.ML.GetText("INF_ConnectNetFail", "Network failure! Please check your network and try again."), WUL.Localization.ML.GetText("INF_Information", "Information"), MessageBoxButtons.OK);
                 return;
             }
            
@@ -507,7 +507,7 @@ public class MediaInfoEditController: PresenterBase<TrackModel, MediaInfoEditVie
         if (!File.Exists(GetModel().OriginalObj.GetDescription()))
         {
             if (fileNotExistInvoker == null)
-                fileNotExistInvoker = () => MessageBoxHelper.ShowMessage(WUL.Localization.ML.GetText("TransferErrorReason.FileNotExist", "File not exist"));
+                fileNotExistInvoker = () => MessageBoxHelper.Show(WUL.Localization.ML.GetText("TransferErrorReason.FileNotExist", "File not exist"));
 
             GetView().SafeInvoke(fileNotExistInvoker);
             return;
@@ -549,7 +549,7 @@ public class MediaInfoEditController: PresenterBase<TrackModel, MediaInfoEditVie
                     if (File.Exists(e.GetValue()))
                     {
                         Image image = Image.FromFile(e.GetValue());
-                        ArtworkImage album_cover = new ArtworkImage(DpiScaler.ImageToByte(image));
+                        ArtworkImage album_cover = new ArtworkImage(DpiScaler.smethod_48(image));
 
                         ArtworkPicture picture = null;
                         // A cover that fails ArtworkImage.check leaves the file's existing

@@ -359,7 +359,7 @@ public class MissingCoverView : AppleMusicViewBase
         // published without it.
         if(photoView.Items.Count > 0 && !DpiScaler.InternetGetConnectedState(out value, 0))
         {
-            MessageBoxHelper.smethod_5(this, ML.GetText("INF_ConnectNetFail", "Network failure! Please check your network and try again."), ML.GetText("INF_Information", "Information"), MessageBoxButtons.OK);
+            MessageBoxHelper.Show(this, ML.GetText("INF_ConnectNetFail", "Network failure! Please check your network and try again."), ML.GetText("INF_Information", "Information"), MessageBoxButtons.OK);
             return;
         }
         // The flag is cleared here so a later done state hides the search button again, unless a
@@ -560,7 +560,7 @@ public class MissingCoverView : AppleMusicViewBase
     {
         if (cancelSaveButton.Visible || cancelSearchButton.Visible)
         {
-            DialogResult dialogResult = MessageBoxHelper.smethod_3(ML.GetText("INF_FixCoverCloseAsk", "Are you sure you want to close the window ?"), ML.GetText("INF_Question", "Question"), MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+            DialogResult dialogResult = MessageBoxHelper.Show(ML.GetText("INF_FixCoverCloseAsk", "Are you sure you want to close the window ?"), ML.GetText("INF_Question", "Question"), MessageBoxButtons.YesNo, MessageBoxIcon.Question);
             if (dialogResult != DialogResult.Yes)
                 return;
         }
@@ -675,7 +675,7 @@ public class MissingCoverView : AppleMusicViewBase
 
     private void cancelSearchButton_Click(object sender, EventArgs e)
     {
-        DialogResult dialogResult = MessageBoxHelper.smethod_3(ML.GetText("INF_FixCoverStopSerch", "Are you sure you want to stop? "), ML.GetText("INF_Question", "Question"), MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+        DialogResult dialogResult = MessageBoxHelper.Show(ML.GetText("INF_FixCoverStopSerch", "Are you sure you want to stop? "), ML.GetText("INF_Question", "Question"), MessageBoxButtons.YesNo, MessageBoxIcon.Question);
         if (dialogResult == DialogResult.Yes)
         {
             this.Publish22222222222<string>("CancelSearch", "");
@@ -723,7 +723,7 @@ public class MissingCoverView : AppleMusicViewBase
 
     private void cancelSaveButton_Click(object sender, EventArgs e)
     {
-        DialogResult dialogResult = MessageBoxHelper.smethod_3(ML.GetText("INF_FixCoverStopSerch", "Are you sure you want to stop? "), ML.GetText("INF_Question", "Question"), MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+        DialogResult dialogResult = MessageBoxHelper.Show(ML.GetText("INF_FixCoverStopSerch", "Are you sure you want to stop? "), ML.GetText("INF_Question", "Question"), MessageBoxButtons.YesNo, MessageBoxIcon.Question);
         if (dialogResult == DialogResult.Yes)
         {
             this.Publish22222222222<string>("CancelSaving", "");

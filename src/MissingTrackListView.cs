@@ -94,7 +94,7 @@ public class MissingTrackListView : AppleMusicViewBase
     {
         // Confirmation is asked only while a clean-up is running; after FinishClean clears the
         // flag the window closes without asking.
-        if (this.isCleaning && (MessageBoxHelper.smethod_3(ML.GetText("INF_FixCoverCloseAsk", "Are you sure you want to close the window ?"), ML.GetText("INF_Question", "Question"), MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes))
+        if (this.isCleaning && (MessageBoxHelper.Show(ML.GetText("INF_FixCoverCloseAsk", "Are you sure you want to close the window ?"), ML.GetText("INF_Question", "Question"), MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes))
         {
             return;
         }

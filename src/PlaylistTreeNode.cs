@@ -83,7 +83,7 @@ public partial class PlaylistTreeNode : global::WUL.Ctrls.GCustomTreeNode, IEqua
     public PlaylistTreeNode(Playlist2 rootNodeInfo, string text, string imageSkinName, string arrowImageSkinName)
     {
         this.InitializeComponent();
-        DpiScaler.SetContextMenuStrip(ctxMenu);
+        DpiScaler.smethod_52(ctxMenu);
         playlist = rootNodeInfo;
         // ItemCount starts from the playlist's root node type, or 0 when there is no playlist.
         ItemCount = (rootNodeInfo != null ? rootNodeInfo.GetRootNodeType() : 0);
@@ -353,7 +353,7 @@ public partial class PlaylistTreeNode : global::WUL.Ctrls.GCustomTreeNode, IEqua
         {
             this.deleteScMenuItem.Visible = true;
         }
-        DpiScaler.SetContextMenuStrip(ctxMenu);
+        DpiScaler.smethod_52(ctxMenu);
     }
     #endregion
 
@@ -374,7 +374,7 @@ public partial class PlaylistTreeNode : global::WUL.Ctrls.GCustomTreeNode, IEqua
     private void Delete_Click(object sender, EventArgs e)
     {
         string conformMsg = WUL.Localization.ML.GetText(MediaConstants.DeleteAllPlaylistsKey, MediaConstants.DeleteAllPlaylistsPrompt);
-        DialogResult dResult = MessageBoxHelper.ShowMessage(this, conformMsg, WUL.Localization.ML.GetText("INF_Question", "Question"), MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+        DialogResult dResult = MessageBoxHelper.Show(this, conformMsg, WUL.Localization.ML.GetText("INF_Question", "Question"), MessageBoxButtons.YesNo, MessageBoxIcon.Question);
         if (dResult == DialogResult.Yes && this.DeleteConfirmed != null)
         {
             this.DeleteConfirmed(this, e);

@@ -507,7 +507,7 @@ public partial class ResourcesHeaderView : AppleMusicViewBase
 		// English keeps the designer widths. Other languages get 80-pixel buttons and a 103-pixel
 		// clean-up panel, both passed through DpiScaler. The panel is 23 wider than the button,
 		// which leaves room for the split line drawn at x=10 before the right-docked button.
-		if (LanguageProvider.ac() != LanguageCode.English_US)
+		if (LanguageProvider.ac() != LanguageCode.English)
 		{
 			((GControl)this.btnAddMedia).Width = ((GControl)this.btnExport).Width = ((GControl)this.btnShare).Width = ((GControl)this.btnRefresh).Width = ((GControl)this.btnDelete).Width = ((GControl)this.btnCleanUp).Width = ((GControl)this.btnBurnCD).Width = ((GControl)this.btnCreateCarPlaylist).Width = DpiScaler.smethod_49(80);
 			((GControl)this.plCleanUp).Width = DpiScaler.smethod_49(103);
@@ -522,7 +522,7 @@ public partial class ResourcesHeaderView : AppleMusicViewBase
 		// with an empty string.
 		text = ((this.categoryKind != CategoryKind.const_11) ? ML.GetText("INF_iTunesHeaderMessageBoxDelete", "Are you sure you want to delete these items ?") : string.Format(ML.GetText("INF_RemoveSingleMusic", "Are you sure you want to delete these items ?"), ""));
 		// The default button is No, so pressing Enter does not delete.
-		DialogResult dialogResult = MessageBoxHelper.smethod_9(this, text, ML.GetText("INF_Question", "Question"), MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2);
+		DialogResult dialogResult = MessageBoxHelper.Show(this, text, ML.GetText("INF_Question", "Question"), MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2);
 		if (dialogResult == DialogResult.Yes)
 		{
 			this.Publish22222222222("DeleteSelectedItem", "");

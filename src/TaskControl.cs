@@ -146,6 +146,18 @@ public abstract class TaskControl : BackgroundTask2
         OnProgress(new ProgressChangedEventArgs(Math.Max(0, Math.Min(100, percentage)), userState));
     }
 
+    /// <summary>
+    /// Reports done out of total as a percentage; true once done reaches total.
+    /// </summary>
+    public bool UpdateProgress(long done, long total)
+    {
+        if (total > 0)
+        {
+            ReportProgress((int)Math.Min(100L, done * 100L / total));
+        }
+        return done >= total;
+    }
+
     public virtual void OnProgress(ProgressChangedEventArgs e)
     {
         ProgressChangedEventHandler handler = progressChanged;

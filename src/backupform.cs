@@ -604,7 +604,7 @@ public partial class backupform : GHostForm
                 return;
             }
         }
-        else if (!MediaExtensions.IsDicAccessControl(this.backupPath))
+        else if (!MediaExtensions.smethod_2(this.backupPath))
         {
             if (invoker2 == null)
             {
@@ -643,7 +643,7 @@ public partial class backupform : GHostForm
                 Logger.b("MediaConst.IsFormatFAT32DriveAvailable return false", ZALRELIN.Common.LogLevel.Warn);
                 return;
             }
-            else if (!MediaExtensions.IsDriveAvailable(this.backupPath, this.backupDescribe.GetTotalSize() + this.reserveSize))
+            else if (!MediaExtensions.smethod_4(this.backupPath, this.backupDescribe.GetTotalSize() + this.reserveSize))
             {
                 if (invoker6 == null)
                 {
@@ -896,7 +896,7 @@ public partial class backupform : GHostForm
 
     private void OnOpenBackupFile(object sender, EventArgs e)
     {
-        DpiScaler.OpenFile(this.backupDescribe.GetFilePath());
+        DpiScaler.OpenFolder(this.backupDescribe.GetFilePath());
     }
 
     private void lvPlayList_ItemCheck(object sender, GCustomListItemCheckEventArgs e)
@@ -910,7 +910,7 @@ public partial class backupform : GHostForm
     /// </summary>
     private void lbBackuppath_SizeChanged(object sender, EventArgs e)
     {
-        this.txtPath.Left = this.lbBackuppath.Right + DpiScaler.Scale(3);
+        this.txtPath.Left = this.lbBackuppath.Right + DpiScaler.smethod_49(3);
         this.txtPath.Width = this.lvPlayList.Width - this.lbBackuppath.Width;
     }
 
@@ -931,7 +931,7 @@ public partial class backupform : GHostForm
 
     private void ShowTotalInfo()
     {
-        this.lbBackupFileinfo.Text = string.Format(ML.GetText("INF_Total", "Total:") + "({0})                                         {1}", this.backupDescribe.GetTotalCount(), DpiScaler.FormatSize(this.backupDescribe.GetTotalSize()));
+        this.lbBackupFileinfo.Text = string.Format(ML.GetText("INF_Total", "Total:") + "({0})                                         {1}", this.backupDescribe.GetTotalCount(), DpiScaler.smethod_16(this.backupDescribe.GetTotalSize()));
         // The total line is hidden when nothing is selected for backup.
         this.lbBackupFileinfo.Visible = this.backupDescribe.GetTotalCount() > 0;
     }
@@ -964,7 +964,7 @@ public partial class backupform : GHostForm
 
     private void ShowBackupSize()
     {
-        this.lbBackupFileinfo.Text = string.Format(ML.GetText("INF_Total", "Total:") + "({0})                                         {1}", this.backupDescribe.GetTotalCount(), DpiScaler.FormatSize(this.backupDescribe.GetTotalSize()));
+        this.lbBackupFileinfo.Text = string.Format(ML.GetText("INF_Total", "Total:") + "({0})                                         {1}", this.backupDescribe.GetTotalCount(), DpiScaler.smethod_16(this.backupDescribe.GetTotalSize()));
     }
 
     /// <summary>
@@ -973,11 +973,11 @@ public partial class backupform : GHostForm
     /// </summary>
     private void ShowFat32Tips()
     {
-        if (LanguageProvider.GetCurrentLanguageCode() == LanguageCode.EN)
+        if (LanguageProvider.ac() == LanguageCode.English)
         {
             this.pnlEnTips.Visible = true;
         }
-        else if (LanguageProvider.GetCurrentLanguageCode() == LanguageCode.JA_JP)
+        else if (LanguageProvider.ac() == LanguageCode.Japanese)
         {
             this.pnlJpTps.Visible = true;
         }

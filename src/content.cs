@@ -86,7 +86,7 @@ public partial class ArtworkQueryTask : TaskItem
 			{
 				return false;
 			}
-			string str = PathNormalizer.GetInstance().DownloadString(url);
+			string str = PathNormalizer.a().d(url);
 			JObject jObject = JObject.Parse(str);
 			if (jObject == null)
 			{
@@ -138,7 +138,7 @@ public partial class ArtworkQueryTask : TaskItem
 			{
 				return false;
 			}
-			string str = PathNormalizer.GetInstance().DownloadString(url);
+			string str = PathNormalizer.a().d(url);
 			JObject jObject = JObject.Parse(str);
 			if (jObject == null)
 			{
@@ -300,7 +300,7 @@ public partial class ArtworkQueryTask : TaskItem
 			{
 				return false;
 			}
-			string str = PathNormalizer.GetInstance().DownloadString(url);
+			string str = PathNormalizer.a().d(url);
 			JObject jObject = JObject.Parse(str);
 			if (jObject == null)
 			{
@@ -365,7 +365,7 @@ public partial class ArtworkQueryTask : TaskItem
 			{
 				return false;
 			}
-			string str = PathNormalizer.GetInstance().DownloadString(url);
+			string str = PathNormalizer.a().d(url);
 			JObject jObject = JObject.Parse(str);
 			if (jObject == null)
 			{
@@ -698,7 +698,7 @@ public partial class ExportAllMediasToPCTask : ExportImportTaskBase<ExportAllMed
 				List<object> mediaIds = item.Value as List<object>;
 				if (mediaIds.Contains(((IItemIdentity)mediaItem).GetId()))
 				{
-					string path = Path.Combine(targetName, DpiScaler.ReplaceInvalidChars(((NamedItem)playlist).GetName().ToString(), '_'));
+					string path = Path.Combine(targetName, DpiScaler.smethod_42(((NamedItem)playlist).GetName().ToString(), '_'));
 					if (!Directory.Exists(path))
 					{
 						Directory.CreateDirectory(path);
@@ -706,7 +706,7 @@ public partial class ExportAllMediasToPCTask : ExportImportTaskBase<ExportAllMed
 					// The file name comes from the item name plus the original extension, with
 					// invalid characters replaced by '_'. Two items with the same name in one
 					// playlist overwrite each other, because File.Copy overwrites.
-					exportFolderName = Path.Combine(path, DpiScaler.ReplaceInvalidChars(((NamedItem)mediaItem).GetName() + Path.GetExtension(((MediaFile2)mediaItem).GetFilePath()), '_'));
+					exportFolderName = Path.Combine(path, DpiScaler.smethod_42(((NamedItem)mediaItem).GetName() + Path.GetExtension(((MediaFile2)mediaItem).GetFilePath()), '_'));
 					File.Copy(sourceFile, exportFolderName, true);
 					flag = true;
 				}

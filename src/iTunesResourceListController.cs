@@ -373,7 +373,7 @@ public class ITunesResourceListController : PresenterBase<TrackListModel, ITunes
 
     private void UpdateColumns()
     {
-        Dictionary<int, KeyValuePair<string, string>> dictionary_ = ColumnLayouts.GetColumns(base.GetModel().ItemSource());
+        Dictionary<int, KeyValuePair<string, string>> dictionary_ = ColumnLayouts.smethod_0(base.GetModel().ItemSource());
 
         this.GetView().SafeInvoke(delegate
         {
@@ -1199,7 +1199,7 @@ public class ITunesResourceListController : PresenterBase<TrackListModel, ITunes
         }
         else
         {
-            MessageBoxHelper.ShowInfo(this.GetView(), ML.GetText("TransferErrorReason.FileNotExist", "File not exist"));
+            MessageBoxHelper.Show(this.GetView(), ML.GetText("TransferErrorReason.FileNotExist", "File not exist"));
         }
     }
 

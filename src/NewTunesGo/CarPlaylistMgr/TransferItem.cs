@@ -178,7 +178,7 @@ namespace NewTunesGo.CarPlaylistMgr
                         }
 
                         retVal = base.UpdateProgress(StreamCopier.SmartCopy(dataStream, outputStream, 65536), 1);
-                        Finish();
+                        ReportProgress(100);
                     }
                 }
             }
@@ -190,7 +190,7 @@ namespace NewTunesGo.CarPlaylistMgr
                 {
                     base.Exception = e;
                     base.UpdateStatus(e.Message);
-                    Logger.b("[CarPlaylist] " + this.Desc, ZALRELIN.Common.LogLevel.Warn);
+                    Logger.b("[CarPlaylist] " + this.i(), ZALRELIN.Common.LogLevel.Warn);
                 }
             }
             if (!retVal)

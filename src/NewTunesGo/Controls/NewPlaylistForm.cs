@@ -104,7 +104,7 @@ namespace NewTunesGo.Controls
             // box.
             if (playInfo != null)
             {
-                MessageBoxHelper.ShowInformation(ML.GetText("INF_PlayExsisted", "Another Playlist in the same name is existed."));
+                MessageBoxHelper.Show(ML.GetText("INF_PlayExsisted", "Another Playlist in the same name is existed."));
                 this.tbPlaylistName.Focus();
                 return;
             }

@@ -66,11 +66,11 @@ namespace NewTunesGo.DeviceManagerUI
 			((GControl)this.sbArtist).Text = this.media.Artist;
 			((GControl)this.sbAlbum).Text = this.media.Album;
 			((GControl)this.sbFormat).Text = this.media.Format;
-			((GControl)this.sbSize).Text = DpiScaler.FormatSizeString(this.media.Size);
-			((GControl)this.sbDuration).Text = DpiScaler.FormatDurationTime(this.media.Duration);
+			((GControl)this.sbSize).Text = DpiScaler.smethod_16(this.media.Size);
+			((GControl)this.sbDuration).Text = DpiScaler.smethod_11(this.media.Duration);
 			// Sync media can never be selected here, so its checkbox is disabled and left
 			// unchecked.
-			if (MediaExtensions.IsSyncMedia(this.media))
+			if (MediaExtensions.IsExcluded(this.media))
 			{
 				((GControl)this.chkChecked).Enabled = false;
 				return;

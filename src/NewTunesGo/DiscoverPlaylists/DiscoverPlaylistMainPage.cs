@@ -74,11 +74,11 @@ namespace NewTunesGo.DiscoverPlaylists
                 this.webBrowser.Navigated += new WebBrowserNavigatedEventHandler(this.webBrowser_Navigated);
                 this.webBrowser.IsWebBrowserContextMenuEnabled = true;
                 this.webBrowser.WebBrowserShortcutsEnabled = true;
-                if (LanguageProvider.GetCurrentLanguage() != LanguageCode.ZH_CN)
+                if (LanguageProvider.ac() != LanguageCode.ZH_CN)
                 {
                     // Takes the first two letters of the language enum name, lowercased. "nl" is
                     // served the "en" catalogue, and ZH_CN is sent to the "ja" path.
-                    string lowerInvariant = LanguageProvider.GetCurrentLanguage().ToString().ToLower().Substring(0,2);
+                    string lowerInvariant = LanguageProvider.ac().ToString().ToLower().Substring(0,2);
                     if (lowerInvariant == "nl")
                     {
                         lowerInvariant="en";
@@ -216,7 +216,7 @@ namespace NewTunesGo.DiscoverPlaylists
                     string trackId = data.Replace(str3, "");
                     // Fetches the song's JSON synchronously on the UI thread over http. An empty
                     // response skips the task and the statistic without any message.
-                    string requestJsonString = PathNormalizer.GetInstance().DownloadString(string.Format("http://{0}/api/v2/download?type=song&id={1}", AppUtil.KeepVidSite, trackId));
+                    string requestJsonString = PathNormalizer.a().d(string.Format("http://{0}/api/v2/download?type=song&id={1}", AppUtil.KeepVidSite, trackId));
                     if (!string.IsNullOrEmpty(requestJsonString))
                     {
                         try

@@ -43,7 +43,7 @@ namespace NewTunesGo.MessageBoxes
         /// </summary>
         private void ApplyGuideImage()
         {
-            switch (LanguageProvider.GetLanguageCode())
+            switch (LanguageProvider.ac())
             {
                 case LanguageCode.Spanish:
                     this.imgGuide.Image = Resources.FlagSpain;

@@ -305,7 +305,7 @@ namespace NewTunesGo.OnlineMusic
             }
             if (string.IsNullOrEmpty(NormalizeUrl(txtkeyWord.Text)))
             {
-                MessageBoxHelper.smethod_5(this, WUL.Localization.ML.GetText("INF_URLError", "please enter a right url!"), WUL.Localization.ML.GetText("INF_Error", "Error"), MessageBoxButtons.OK);
+                MessageBoxHelper.Show(this, WUL.Localization.ML.GetText("INF_URLError", "please enter a right url!"), WUL.Localization.ML.GetText("INF_Error", "Error"), MessageBoxButtons.OK);
                 return;
             }
             // The raw box text, not this normalized form, is what gets passed on in most branches.

@@ -331,7 +331,7 @@ namespace NewTunesGo.OnlineMusic
 				});
 				return;
 			}
-			MessageBoxHelper.ShowInformationOwned(this, ML.GetText("INF_URLError", "please enter a right url!"));
+			MessageBoxHelper.Show(this, ML.GetText("INF_URLError", "please enter a right url!"));
 		}
 
 		private void LoadThumbnail()

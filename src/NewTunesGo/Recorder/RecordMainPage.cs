@@ -347,7 +347,7 @@ namespace NewTunesGo.Recorder
 			// playing.
 			if (AudioPlayControl.GetInstance().State == PlayerState.Playing)
 			{
-				flag = MessageBoxHelper.smethod_9(this, ML.GetText("INF_StopLocalPlaying", "The music is playing in TunesGo. Are you sure you want to stop it and start the recorder?"), ML.GetText("INF_Question", "Question"), MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == DialogResult.Yes;
+				flag = MessageBoxHelper.Show(this, ML.GetText("INF_StopLocalPlaying", "The music is playing in TunesGo. Are you sure you want to stop it and start the recorder?"), ML.GetText("INF_Question", "Question"), MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == DialogResult.Yes;
 				if (flag)
 				{
 					AudioPlayControl.GetInstance().Stop();
@@ -360,7 +360,7 @@ namespace NewTunesGo.Recorder
 			AVPlayForm avplayForm = AVPlayForm.smethod_2();
 			if (avplayForm.State == PlayerState.Playing)
 			{
-				flag = MessageBoxHelper.smethod_9(this, ML.GetText("INF_StopLocalPlaying", "The music is playing in TunesGo. Are you sure you want to stop it and start the recorder?"), ML.GetText("INF_Question", "Question"), MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == DialogResult.Yes;
+				flag = MessageBoxHelper.Show(this, ML.GetText("INF_StopLocalPlaying", "The music is playing in TunesGo. Are you sure you want to stop it and start the recorder?"), ML.GetText("INF_Question", "Question"), MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == DialogResult.Yes;
 				if (flag)
 				{
 					avplayForm.Stop();

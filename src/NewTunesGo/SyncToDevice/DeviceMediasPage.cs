@@ -410,7 +410,7 @@ namespace NewTunesGo.SyncToDevice
                         foreach (string child in Directory.GetFiles(f))
                         {
                             strExt = Path.GetExtension(child).ToUpper();
-                            if (!string.IsNullOrEmpty(strExt) && MediaExtensions.IsMediaType(strExt, showMediaEventArgs.GetMediaCategory()))
+                            if (!string.IsNullOrEmpty(strExt) && MediaExtensions.smethod_10(strExt, showMediaEventArgs.GetMediaCategory()))
                             {
                                 videoCount++;
                             }
@@ -419,7 +419,7 @@ namespace NewTunesGo.SyncToDevice
                     else
                     {
                         strExt = Path.GetExtension(f).ToUpper();
-                        if (!string.IsNullOrEmpty(strExt) && MediaExtensions.IsMediaType(strExt, showMediaEventArgs.GetMediaCategory()))
+                        if (!string.IsNullOrEmpty(strExt) && MediaExtensions.smethod_10(strExt, showMediaEventArgs.GetMediaCategory()))
                         {
                             videoCount++;
                         }

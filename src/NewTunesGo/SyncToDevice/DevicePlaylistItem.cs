@@ -145,7 +145,7 @@ namespace NewTunesGo.SyncToDevice
             }
             // The name is adjusted against every other playlist on the device, using the "{0}{1}"
             // pattern to build the adjusted name.
-            name = DpiScaler.ValidateFileName(name, names, "{0}{1}");
+            name = DpiScaler.smethod_30(name, names, "{0}{1}");
             return name;
         }
 
@@ -525,7 +525,7 @@ namespace NewTunesGo.SyncToDevice
                         foreach (string str in folderFiles)
                         {
                             string strExtName = Path.GetExtension(str).ToUpper();
-                            if (!string.IsNullOrEmpty(strExtName) && MediaExtensions.IsCategoryExtension(strExtName, MediaCategoryType))
+                            if (!string.IsNullOrEmpty(strExtName) && MediaExtensions.smethod_10(strExtName, MediaCategoryType))
                             {
                                 count++;
                             }
@@ -534,7 +534,7 @@ namespace NewTunesGo.SyncToDevice
                     else
                     {
                         string strExtName = Path.GetExtension(file).ToUpper();
-                        if (!string.IsNullOrEmpty(strExtName) && MediaExtensions.IsCategoryExtension(strExtName, MediaCategoryType))
+                        if (!string.IsNullOrEmpty(strExtName) && MediaExtensions.smethod_10(strExtName, MediaCategoryType))
                         {
                             count++;
                         }

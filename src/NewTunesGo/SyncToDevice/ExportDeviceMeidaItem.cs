@@ -504,7 +504,7 @@ namespace NewTunesGo.SyncToDevice
                     this.deleteItemHandler(this, e);
                 }
             }
-            else if (DialogResult.Yes == MessageBoxHelper.smethod_7(this, ML.GetText("INF_ASKCancel", "Are your Cancel?"), ML.GetText("INF_Information", "Information"), MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk))
+            else if (DialogResult.Yes == MessageBoxHelper.Show(this, ML.GetText("INF_ASKCancel", "Are your Cancel?"), ML.GetText("INF_Information", "Information"), MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk))
             {
                 this.exportTask.imethod_22();
             }

@@ -1140,7 +1140,7 @@ namespace NewTunesGo.SyncToDevice
 			List<ExportMediaItem> list = new List<ExportMediaItem>();
 			if (!MediaExtensions.smethod_2(targetFolder))
 			{
-				MessageBoxHelper.ShowMessage(this, ML.GetText("INF_NoAccessPermissions", "No access permissions"), ML.GetText("INF_Information", "Information"), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+				MessageBoxHelper.Show(this, ML.GetText("INF_NoAccessPermissions", "No access permissions"), ML.GetText("INF_Information", "Information"), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 				return;
 			}
 			long num = 0L;
@@ -1177,7 +1177,7 @@ namespace NewTunesGo.SyncToDevice
 			}
 			else
 			{
-				MessageBoxHelper.ShowMessage(this, ML.GetText("INF_DiskSpace", "Available free space is not enough! Please select other disk!"), ML.GetText("INF_Information", "Information"), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+				MessageBoxHelper.Show(this, ML.GetText("INF_DiskSpace", "Available free space is not enough! Please select other disk!"), ML.GetText("INF_Information", "Information"), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 			}
 		}
 

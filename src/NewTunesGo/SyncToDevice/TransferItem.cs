@@ -271,7 +271,7 @@ namespace NewTunesGo.SyncToDevice
 			{
 				if (importTask.Status() != SyncStatusType.Cancel)
 				{
-					if (MessageBoxHelper.ShowMessage(this, ML.GetText("INF_ASKCancel", "Are your Cancel?"), ML.GetText("INF_Information", "Information"), MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk) != DialogResult.Yes)
+					if (MessageBoxHelper.Show(this, ML.GetText("INF_ASKCancel", "Are your Cancel?"), ML.GetText("INF_Information", "Information"), MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk) != DialogResult.Yes)
 					{
 						// Answering anything but Yes leaves the transfer running.
 						return;

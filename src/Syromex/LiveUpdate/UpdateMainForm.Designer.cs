@@ -82,7 +82,7 @@ namespace Syromex.LiveUpdate
             for(int i = 0; i <= 100; i++)
             {
                 progressBar.Style = ProgressBarStyle.Blocks;
-                lblProgressMsg.Text = saveDownLoadingText + string.Format(saveDownLoadingPercent, FileSizeFormatter.FormatSize(i * fileInfo.Length / 100), FileSizeFormatter.FormatSize(fileInfo.Length));
+                lblProgressMsg.Text = saveDownLoadingText + string.Format(saveDownLoadingPercent, DpiScaler.smethod_16(i * fileInfo.Length / 100), DpiScaler.smethod_16(fileInfo.Length));
                 progressBar.Value = i;
             }
 
@@ -94,7 +94,7 @@ namespace Syromex.LiveUpdate
             if (e.ProgressPercentage > 0)
             {
                 this.progressBar.Style = ProgressBarStyle.Blocks;
-                this.lblProgressMsg.Text = this.saveDownLoadingText + string.Format(this.saveDownLoadingPercent, new object[] { FileSizeFormatter.FormatSize(e.BytesReceived), FileSizeFormatter.FormatSize(e.TotalBytesToReceive) });
+                this.lblProgressMsg.Text = this.saveDownLoadingText + string.Format(this.saveDownLoadingPercent, new object[] { DpiScaler.smethod_16(e.BytesReceived), DpiScaler.smethod_16(e.TotalBytesToReceive) });
             }
             this.progressBar.Value = e.ProgressPercentage;
         }
@@ -166,7 +166,7 @@ namespace Syromex.LiveUpdate
                 liveUpdateMgr.CheckForUpdates(arg, new LiveUpdateDownloader.UpdateCheckedHandler(this.OnUpdateXmlDownloaded));
                 return;
             }
-            MessageBoxHelper.ShowMessage(WUL.Localization.ML.GetText("INF_LiveUpdateConfigInvalid", "The LiveUpdate.ini config file is incorrect."), null, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+            MessageBoxHelper.Show(WUL.Localization.ML.GetText("INF_LiveUpdateConfigInvalid", "The LiveUpdate.ini config file is incorrect."), null, MessageBoxButtons.OK, MessageBoxIcon.Hand);
             base.Close();
         }
 
@@ -319,7 +319,7 @@ namespace Syromex.LiveUpdate
         {
             if (!string.IsNullOrEmpty(liveUpdateMgr.GetInfo().GetBuyUrl()))
             {
-                DpiScaler.OpenUrl(liveUpdateMgr.GetInfo().GetBuyUrl(), false);
+                DpiScaler.smethod_5(liveUpdateMgr.GetInfo().GetBuyUrl(), false);
             }
         }
 

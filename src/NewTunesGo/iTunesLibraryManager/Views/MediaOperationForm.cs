@@ -218,7 +218,7 @@ namespace NewTunesGo.iTunesLibraryManager.Views
 
                             // The English text counts exported files, and only when the task is an
                             // OverwriteConfirmTask; otherwise the label keeps its previous text.
-                            if (LanguageProvider.GetLanguageCode() == LanguageCode.English)
+                            if (LanguageProvider.ac() == LanguageCode.English)
                             {
                                 var item = task as OverwriteConfirmTask;
                                 if (item != null)
@@ -236,8 +236,8 @@ namespace NewTunesGo.iTunesLibraryManager.Views
                             // For example, at 96 DPI with width 402, Open 126 and Cancel 117,
                             // Open's Left is (402-126-117-10)/2 = 74 and Cancel's Left is
                             // 74+126+10 = 210.
-                            this.btnOpen.Left = (base.Width - this.btnOpen.Width - this.btnCancel.Width - DpiScaler.Scale(10)) / 2;
-                            this.btnCancel.Left = this.btnOpen.Right + DpiScaler.Scale(10);
+                            this.btnOpen.Left = (base.Width - this.btnOpen.Width - this.btnCancel.Width - DpiScaler.smethod_49(10)) / 2;
+                            this.btnCancel.Left = this.btnOpen.Right + DpiScaler.smethod_49(10);
                             break;
                         }
                     case Tier.Tier2:

@@ -459,7 +459,7 @@ namespace ZALRELIN.UI.Main
 
             string _url = "http://feedback.example/Message.php";
 
-            var web = PathNormalizer.Instance.HttpUploadFile(_url, mb);
+            var web = PathNormalizer.a().HttpUploadFile(_url, mb);
 
             var result = web;
 

@@ -70,9 +70,9 @@ namespace ZALRELIN.UI.DeviceResources.Musics
             item = detailList.Items.Add(ML.GetText("INF_Format", "Format"));
             item.SubItems.Add(media.GetExtension() + " (" + formatInfo.GetTypeName() + ")");
             item = detailList.Items.Add(ML.GetText("INF_MediaFileSize", "File Size"));
-            item.SubItems.Add(DpiScaler.FormatFileSize(media.GetFileSize()));
+            item.SubItems.Add(DpiScaler.smethod_16(media.GetFileSize()));
             item = detailList.Items.Add(ML.GetText("INF_TimeLength", "Time Length"));
-            item.SubItems.Add(DpiScaler.FormatDuration(media.GetDuration()));
+            item.SubItems.Add(DpiScaler.smethod_11(media.GetDuration()));
             item = detailList.Items.Add(ML.GetText("INF_MediaBitrate", "Bitrate"));
             item.SubItems.Add(ML.GetText("INF_Unknown", "Unknown"));
             // The video branch adds Channels and Sample Rate twice, once before and once after
@@ -217,7 +217,7 @@ namespace ZALRELIN.UI.DeviceResources.Musics
                 item = detailList.Items.Add(ML.GetText("INF_Format", "Format"));
                 item.SubItems.Add(media.GetExtension() + " (" + formatInfo.GetTypeName() + ")");
                 item = detailList.Items.Add(ML.GetText("INF_MediaFileSize", "File Size"));
-                item.SubItems.Add(DpiScaler.FormatFileSize(media.GetFileSize()));
+                item.SubItems.Add(DpiScaler.smethod_16(media.GetFileSize()));
                 // A duration of zero or less from the media item falls back to the analyzer's
                 // value when one exists.
                 double length = media.GetDuration();
@@ -226,7 +226,7 @@ namespace ZALRELIN.UI.DeviceResources.Musics
                     length = mediaInfo.GetDuration();
                 }
                 item = detailList.Items.Add(ML.GetText("INF_TimeLength", "Time Length"));
-                item.SubItems.Add(DpiScaler.FormatDuration(length));
+                item.SubItems.Add(DpiScaler.smethod_11(length));
 
 
                 VideoStreamInfo2 videoStream;

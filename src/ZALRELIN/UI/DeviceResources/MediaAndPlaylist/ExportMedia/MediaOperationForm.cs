@@ -233,8 +233,8 @@ namespace ZALRELIN.UI.DeviceResources.MediaAndPlaylist.ExportMedia
                 if (this.task is ITaggedNode)
                 {
                     this.btnOpen.Visible = true;
-                    this.btnOpen.Left = (base.Width - this.btnOpen.Width - this.btnCancel.Width - DpiScaler.Scale(10)) / 2;
-                    this.btnCancel.Left = this.btnOpen.Right + DpiScaler.Scale(10);
+                    this.btnOpen.Left = (base.Width - this.btnOpen.Width - this.btnCancel.Width - DpiScaler.smethod_49(10)) / 2;
+                    this.btnCancel.Left = this.btnOpen.Right + DpiScaler.smethod_49(10);
                 }
             }
             else
@@ -269,7 +269,7 @@ namespace ZALRELIN.UI.DeviceResources.MediaAndPlaylist.ExportMedia
                             if (deviceTask.GetDevice() != null)
                             {
                                 string mname2 = WUL.Localization.ML.GetText(MediaConstants.DbKey, MediaConstants.CannotReadIosDeviceText);
-                                MessageBoxHelper.ShowMessage(this, mname2, MediaConstants.InformationTitle, MessageBoxButtons.OK);
+                                MessageBoxHelper.Show(this, mname2, MediaConstants.InformationTitle, MessageBoxButtons.OK);
                             }
                             break;
                         // Both failures on the destination device share one connection message.
@@ -284,7 +284,7 @@ namespace ZALRELIN.UI.DeviceResources.MediaAndPlaylist.ExportMedia
                 {
                     string displayName = deviceTask.GetDevice().GetDeviceInfo().DisplayName;
                     string mname3 = WUL.Localization.ML.GetText(MediaConstants.DbKey, MediaConstants.CannotReadIosDeviceText);
-                    MessageBoxHelper.ShowMessage(this, mname3, MediaConstants.InformationTitle, MessageBoxButtons.OK);
+                    MessageBoxHelper.Show(this, mname3, MediaConstants.InformationTitle, MessageBoxButtons.OK);
                 }
                 base.Close();
             }
@@ -324,7 +324,7 @@ namespace ZALRELIN.UI.DeviceResources.MediaAndPlaylist.ExportMedia
             {
                 if (((ITaggedNode)this.task).OpenMode() == 1)
                 {
-                    DpiScaler.ShowInExplorer(((ITaggedNode)this.task).Length());
+                    DpiScaler.OpenInExplorer(((ITaggedNode)this.task).Length());
                 }
                 else
                 {
