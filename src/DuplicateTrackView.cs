@@ -451,7 +451,7 @@ public class DuplicateTrackView : AppleMusicViewBase
                 this.startButton.Enabled = false;
                 this.trackListView.ClearSelected();
             }
-            this.RaiseRequest<string>("SelectItemChaged", "");
+            this.Publish22222222222<string>("SelectItemChaged", "");
             this.trackListView.SelectedValueChanged += new EventHandler(this.trackListView_SelectedValueChanged);
         });
     }
@@ -490,7 +490,7 @@ public class DuplicateTrackView : AppleMusicViewBase
     {
         if (this.filterEventsEnabled)
         {
-            this.RaiseRequest<string>("RequestReload", "");
+            this.Publish22222222222<string>("RequestReload", "");
         }
     }
 
@@ -501,7 +501,7 @@ public class DuplicateTrackView : AppleMusicViewBase
 
     internal void CleanDuplicates()
     {
-        this.RaiseRequest<string>("RequestCleanDuplicate", "");
+        this.Publish22222222222<string>("RequestCleanDuplicate", "");
     }
 
     private void startButton_Click(object sender, EventArgs e)
@@ -509,7 +509,7 @@ public class DuplicateTrackView : AppleMusicViewBase
         // Deletion is requested only after the user confirms with OK.
         if (MessageBoxHelper.Show(this, ML.GetText("INF_DuplicateTrackDeleteAsk", "Are you sure you want to delete the selected duplicates?"), ML.GetText("INF_Question", "Question"), MessageBoxButtons.OKCancel) == DialogResult.OK)
         {
-            this.RaiseRequest<string>("RequestCleanDuplicate", "");
+            this.Publish22222222222<string>("RequestCleanDuplicate", "");
         }
     }
 
@@ -522,7 +522,7 @@ public class DuplicateTrackView : AppleMusicViewBase
         {
             // The host is told first, then the containing form is closed if the view is hosted in
             // one.
-            this.RaiseRequest<string>("Close", "");
+            this.Publish22222222222<string>("Close", "");
             Form form = base.FindForm();
             if (form != null)
             {
@@ -652,7 +652,7 @@ public class DuplicateTrackView : AppleMusicViewBase
             this.selectAllCheckBox.CheckState = CheckState.Unchecked;
             this.startButton.Enabled = false;
         }
-        this.RaiseRequest<string>("SelectItemChaged", "");
+        this.Publish22222222222<string>("SelectItemChaged", "");
     }
 
     private void ShowMask()
@@ -736,7 +736,7 @@ public class DuplicateTrackView : AppleMusicViewBase
 
     private void rescanButton_Click(object sender, EventArgs e)
     {
-        this.RaiseRequest<string>("Resacn", "");
+        this.Publish22222222222<string>("Resacn", "");
     }
 
     /// <summary>

@@ -1200,7 +1200,7 @@ public partial class ExportToDeviceTask : IExportTask
         }
         catch (Exception ex)
         {
-            Logger.a(string.Format("ExportToDeviceTask FixID3Info to File Error file:{0} Error:", filePath), ex);
+            Logger.b(string.Format("ExportToDeviceTask FixID3Info to File Error file:{0} Error:", filePath), ex);
         }
     }
 
@@ -1289,7 +1289,7 @@ public partial class ExportToDeviceTask : IExportTask
         }
         catch (Exception ex2)
         {
-            Logger.a(string.Format("ExportToDeviceTask FixID3Info befor add to device File Error file:{0} Error:", track.GetDescription()), ex2);
+            Logger.b(string.Format("ExportToDeviceTask FixID3Info befor add to device File Error file:{0} Error:", track.GetDescription()), ex2);
         }
     }
 

@@ -330,7 +330,7 @@ public class ExportToDeviceTask2 : IExportTask
 		}
 		catch (Exception ex)
 		{
-			Logger.a(string.Format("ExportToDeviceTask FixID3Info to File Error file:{0} Error:", exportFolderName), ex);
+			Logger.b(string.Format("ExportToDeviceTask FixID3Info to File Error file:{0} Error:", exportFolderName), ex);
 		}
 	}
 

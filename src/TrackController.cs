@@ -980,9 +980,9 @@ public partial class TrackController : PresenterBase<TrackModel, iTunesResources
 	protected override void OnBound()
 	{
 		base.OnBound();
-		base.GetView().SubscribeRequest<int>("EditMediaInfo", new EventHandler<ValueEventArgs<int>>(this.OnEditMediaInfo));
-		base.GetView().SubscribeRequest<int>("PlayTrack", new EventHandler<ValueEventArgs<int>>(this.OnPlayTrack));
-		base.GetView().SubscribeRequest<string>("BuildThumbnail", new EventHandler<ValueEventArgs<string>>(this.OnBuildThumbnail));
+		base.GetView().Subscribe<int>("EditMediaInfo", new EventHandler<ValueEventArgs<int>>(this.OnEditMediaInfo));
+		base.GetView().Subscribe<int>("PlayTrack", new EventHandler<ValueEventArgs<int>>(this.OnPlayTrack));
+		base.GetView().Subscribe<string>("BuildThumbnail", new EventHandler<ValueEventArgs<string>>(this.OnBuildThumbnail));
 		if (base.GetModel() != null && base.GetModel().iTunesResType == CategoryKind.const_17)
 		{
 			base.GetView().DoubleClick += this.method_35;
@@ -996,9 +996,9 @@ public partial class TrackController : PresenterBase<TrackModel, iTunesResources
 	protected override void OnUnbound()
 	{
 		base.OnUnbound();
-		base.GetView().UnsubscribeRequest<int>("EditMediaInfo", new EventHandler<ValueEventArgs<int>>(this.OnEditMediaInfo));
-		base.GetView().UnsubscribeRequest<int>("PlayTrack", new EventHandler<ValueEventArgs<int>>(this.OnPlayTrack));
-		base.GetView().UnsubscribeRequest<string>("BuildThumbnail", new EventHandler<ValueEventArgs<string>>(this.OnBuildThumbnail));
+		base.GetView().Unsubscribe<int>("EditMediaInfo", new EventHandler<ValueEventArgs<int>>(this.OnEditMediaInfo));
+		base.GetView().Unsubscribe<int>("PlayTrack", new EventHandler<ValueEventArgs<int>>(this.OnPlayTrack));
+		base.GetView().Unsubscribe<string>("BuildThumbnail", new EventHandler<ValueEventArgs<string>>(this.OnBuildThumbnail));
 		if (base.GetModel().iTunesResType == CategoryKind.const_17)
 		{
 			base.GetView().DoubleClick -= this.method_35;

@@ -16,7 +16,7 @@ namespace NewTunesGo.iTunesLibraryManager.Views
 	/// missing-file marker are created lazily on first use, so their setters do nothing until a
 	/// matching "Visible = true" setter has run.
 	/// </summary>
-	public class iTunesResourcesListItem : GPhotoItem, IListItemHost, ITrackListItem
+	public class iTunesResourcesListItem : GPhotoItem, IListItemHost, ITrackListItem, IEventBus
 	{
 		private IContainer components = null;
 
@@ -186,7 +186,7 @@ namespace NewTunesGo.iTunesLibraryManager.Views
 			// empty argument before the base build runs.
 			if (!File.Exists(base.FileName))
 			{
-				this.RaiseRequest<string>("BuildThumbnail", "");
+				this.Publish22222222222<string>("BuildThumbnail", "");
 			}
 			base.BuildThumbnail();
 		}
@@ -215,17 +215,17 @@ namespace NewTunesGo.iTunesLibraryManager.Views
 			base.InitLabelEditor(editor, subItem);
 		}
 
-		public void SubscribeRequest<T>(string eventName, EventHandler<ValueEventArgs<T>> eventHandler)
+		public void Subscribe<T>(string eventName, EventHandler<ValueEventArgs<T>> eventHandler)
 		{
 			this.m_RequestedEvents.Subscribe<T>(eventName, eventHandler);
 		}
 
-		public void UnsubscribeRequest<T>(string eventName, EventHandler<ValueEventArgs<T>> eventHandler)
+		public void Unsubscribe<T>(string eventName, EventHandler<ValueEventArgs<T>> eventHandler)
 		{
 			this.m_RequestedEvents.Unsubscribe<T>(eventName, eventHandler);
 		}
 
-		public void RaiseRequest<T>(string eventName, T e)
+		public void Publish22222222222<T>(string eventName, T e)
 		{
 			this.m_RequestedEvents.Raise<T>(eventName, e);
 		}
@@ -234,7 +234,7 @@ namespace NewTunesGo.iTunesLibraryManager.Views
 		{
 			DataCollectLogger.LogEmptyEvent("Music_Edit");
 			// The host receives the row index as the edit request's value.
-			this.RaiseRequest<int>("EditMediaInfo", base.Index);
+			this.Publish22222222222<int>("EditMediaInfo", base.Index);
 		}
 
 		string ITrackListItem.Name
@@ -471,7 +471,7 @@ namespace NewTunesGo.iTunesLibraryManager.Views
 		private void OnPlayClicked(object sender, EventArgs e)
 		{
 			// The host receives the row index as the play request's value.
-			this.RaiseRequest<int>("PlayTrack", base.Index);
+			this.Publish22222222222<int>("PlayTrack", base.Index);
 		}
 
 		void ITrackListItem.ShowPauseImage()
