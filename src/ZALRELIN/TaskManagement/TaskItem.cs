@@ -407,7 +407,7 @@ namespace ZALRELIN.TaskManagement
 			{
 				try
 				{
-					Thread.CurrentThread.TrySetApartmentState(ApartmentState.MTA);
+					try { Thread.CurrentThread.TrySetApartmentState(ApartmentState.MTA); } catch (ThreadStateException) { }
 					// Launching an already Finished task skips OnRun but still goes through
 					// Complete.
 					if (State != TaskState.Finished)
