@@ -1,6 +1,6 @@
+// The program's own flags about the system it runs on.
 using System;
 
-// The program's own flags about the system it runs on.
 public static class AppFlags
 {
     /// <summary>

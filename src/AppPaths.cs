@@ -1,10 +1,10 @@
+// The program's own settings and folders: where the program and its data live, and the settings
+// that the conversion code reads. AppServices is the program's settings object built on it.
 using System;
 using System.IO;
 using System.Windows.Forms;
 using WUL.Configuration;
 
-// The program's own settings and folders: where the program and its data live, and the settings
-// that the conversion code reads. AppServices is the program's settings object built on it.
 public class AppPaths
 {
     private readonly IniConfig store;

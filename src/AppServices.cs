@@ -1,9 +1,9 @@
+// The program's own settings: kept in an ini file in the data folder, in sections for the
+// program's configuration, logging, downloads, recording and conversion.
 using System;
 using System.IO;
 using WUL.Configuration;
 
-// The program's own settings: kept in an ini file in the data folder, in sections for the
-// program's configuration, logging, downloads, recording and conversion.
 public class AppServices : AppPaths
 {
     private readonly int productId;

@@ -1,3 +1,5 @@
+// The program's own application state and helpers: where iTunes and the caches are, the current
+// page, device and run mode, the web hosts from the program's config file, the last run's state.
 using System;
 using System.Collections.Generic;
 using System.Configuration;
@@ -11,8 +13,6 @@ using System.Windows.Forms;
 using Microsoft.Win32;
 using WUL.Configuration;
 
-// The program's own application state and helpers: where iTunes and the caches are, the current
-// page, device and run mode, the web hosts from the program's config file, the last run's state.
 public static class AppUtil
 {
     private static readonly object runStateLock = new object();

@@ -1,10 +1,10 @@
+// The program's own views: the base of the library views that talk to their presenters through an
+// event bus. It runs UI work on the control's thread and tells when the UI language changes.
 using System;
 using System.Windows.Forms;
 using WUL.Ctrls;
 using WUL.Localization;
 
-// The program's own views: the base of the library views that talk to their presenters through an
-// event bus. It runs UI work on the control's thread and tells when the UI language changes.
 public class AppleMusicViewBase : GUserControl, IEventBus
 {
     private readonly TypedEventHub eventHub;

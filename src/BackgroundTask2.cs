@@ -1,7 +1,7 @@
-using System;
-
 // The program's own task framework: an operation that runs in the background (a task of the
 // program, a task list item or a device operation), which can be waited on and cancelled.
+using System;
+
 public interface BackgroundTask2 : IAsyncResult, IDisposable, IProgressReporter
 {
     /// <summary>

@@ -1,6 +1,6 @@
+// The program's own task framework: an operation that reports its progress.
 using System.ComponentModel;
 
-// The program's own task framework: an operation that reports its progress.
 public interface IProgressReporter
 {
     /// <summary>

@@ -1,8 +1,8 @@
+// The program's own logging: writes lines with their level to the trace listeners, which the
+// program's start points at its log file.
 using System;
 using System.Diagnostics;
 
-// The program's own logging: writes lines with their level to the trace listeners, which the
-// program's start points at its log file.
 public static class Logger
 {
     public static void b(string message, ZALRELIN.Common.LogLevel level)

@@ -1,9 +1,9 @@
+// The program's own models: a model tells its property changes and publishes its events on a bus
+// of its own, to which its presenters subscribe.
 using System;
 using System.ComponentModel;
 using System.Reflection;
 
-// The program's own models: a model tells its property changes and publishes its events on a bus
-// of its own, to which its presenters subscribe.
 public abstract class ModelBase : INotifyPropertyChanged, IEventBus
 {
     private readonly TypedEventHub eventHub;

@@ -1,11 +1,11 @@
+// The program's own task framework: a task that runs its work on a thread of its own, reports
+// progress, can be cancelled and waited on, and tells how it ended to its TaskCompletedHandler
+// handlers.
 using System;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.Threading;
 
-// The program's own task framework: a task that runs its work on a thread of its own, reports
-// progress, can be cancelled and waited on, and tells how it ended to its TaskCompletedHandler
-// handlers.
 public abstract class TaskControl : BackgroundTask2
 {
     private readonly object syncRoot = new object();

@@ -1,8 +1,8 @@
+// The program's own task framework: what a completed task or device operation reports to its
+// TaskCompletedHandler: the caller's state, the result, error flags and error text.
 using System;
 using ZALRELIN.Device;
 
-// The program's own task framework: what a completed task or device operation reports to its
-// TaskCompletedHandler: the caller's state, the result, error flags and error text.
 public class TaskEventArgs3 : EventArgs, ICancellable, DeviceErrorFlags
 {
     private readonly object userState;

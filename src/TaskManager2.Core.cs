@@ -1,7 +1,7 @@
+// The program's own task framework: the other half of TaskManager2, the download task list.
 using System.Collections.Generic;
 using NewTunesGo.OnlineMusic;
 
-// The program's own task framework: the other half of TaskManager2, the download task list.
 public partial class TaskManager2
 {
     /// <summary>

@@ -1,6 +1,6 @@
+// The program's own event bus: the value that an event published on the bus carries.
 using System;
 
-// The program's own event bus: the value that an event published on the bus carries.
 public class ValueEventArgs<T> : EventArgs
 {
     private readonly T value;

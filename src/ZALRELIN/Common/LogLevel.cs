@@ -1,6 +1,6 @@
+// The program's own logging: the level a log line is written at.
 namespace ZALRELIN.Common
 {
-    // The program's own logging: the level a log line is written at.
     public enum LogLevel
     {
         All,

@@ -1,10 +1,10 @@
+// The program's own task framework: the other half of TaskItem, with its fields, its work
 using System;
 using System.ComponentModel;
 using System.Threading;
 
 namespace ZALRELIN.TaskManagement
 {
-    // The program's own task framework: the other half of TaskItem, with its fields, its work
     // (OnRun), waiting, stopping and removal from its manager.
     public abstract partial class TaskItem
     {
