@@ -42,14 +42,14 @@ public class DuplicateMediaScanner : BackgroundTask
     /// <summary>
     /// Starts a scan only from Option1 or Option6; in any other state only the base start runs.
     /// </summary>
-    protected override bool StartScan(object state)
+    protected override bool Execute(object state)
     {
         if (this.state == Option.Option1 || this.state == Option.Option6)
         {
             BackgroundTask scanTask = new BackgroundTask(ScanDuplicates, state, scanCompleted, null);
-            scanTask.Start();
+            scanTask.w();
         }
-        return base.StartScan(state);
+        return base.Execute(state);
     }
 
     /// <summary>
@@ -82,7 +82,7 @@ public class DuplicateMediaScanner : BackgroundTask
                     {
                         continue;
                     }
-                    if (base.IsCancelled())
+                    if (base.cl())
                     {
                         break;
                     }
@@ -94,7 +94,7 @@ public class DuplicateMediaScanner : BackgroundTask
                 }
                 return true;
             }
-            Logger.Write("ScranDuplicateMedias IOS Device");
+            Logger.b("ScranDuplicateMedias IOS Device", ZALRELIN.Common.LogLevel.Info);
             if (sourceDevice.GetMediaManager().GetSyncState() != ConnectionState.Loading)
             {
                 sourceDevice.GetMediaManager().Load();
@@ -102,11 +102,11 @@ public class DuplicateMediaScanner : BackgroundTask
             long num2 = 0L;
             while (sourceDevice.GetMediaManager().GetSyncState() == ConnectionState.Loading && num2 < 20000)
             {
-                Logger.Write("curDevice.MediaManager.SyncState == SyncState.Loading");
+                Logger.b("curDevice.MediaManager.SyncState == SyncState.Loading", ZALRELIN.Common.LogLevel.Info);
                 System.Threading.Thread.Sleep(500);
                 num2 += 500;
             }
-            Logger.Write("ScranDuplicateMedias IOS Device Dupicate Media");
+            Logger.b("ScranDuplicateMedias IOS Device Dupicate Media", ZALRELIN.Common.LogLevel.Info);
 
             foreach (MediaItem2 item2 in sourceDevice.GetMediaManager().GetAllMedias())
             {
@@ -114,7 +114,7 @@ public class DuplicateMediaScanner : BackgroundTask
                 {
                     continue;
                 }
-                if (base.IsCancelled())
+                if (base.cl())
                 {
                     break;
                 }

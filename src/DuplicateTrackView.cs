@@ -452,7 +452,7 @@ public class DuplicateTrackView : AppleMusicViewBase
                 this.startButton.Enabled = false;
                 this.trackListView.ClearSelected();
             }
-            this.RaiseRequest<string>("SelectItemChaged", "");
+            this.Publish22222222222<string>("SelectItemChaged", "");
             this.trackListView.SelectedValueChanged += new EventHandler(this.trackListView_SelectedValueChanged);
         });
     }
@@ -491,7 +491,7 @@ public class DuplicateTrackView : AppleMusicViewBase
     {
         if (this.filterEventsEnabled)
         {
-            this.RaiseRequest<string>("RequestReload", "");
+            this.Publish22222222222<string>("RequestReload", "");
         }
     }
 
@@ -502,15 +502,15 @@ public class DuplicateTrackView : AppleMusicViewBase
 
     internal void CleanDuplicates()
     {
-        this.RaiseRequest<string>("RequestCleanDuplicate", "");
+        this.Publish22222222222<string>("RequestCleanDuplicate", "");
     }
 
     private void startButton_Click(object sender, EventArgs e)
     {
         // Deletion is requested only after the user confirms with OK.
-        if (MessageBoxHelper.smethod_5(this, ML.GetText("INF_DuplicateTrackDeleteAsk", "Are you sure you want to delete the selected duplicates?"), ML.GetText("INF_Question", "Question"), MessageBoxButtons.OKCancel) == DialogResult.OK)
+        if (MessageBoxHelper.Show(this, ML.GetText("INF_DuplicateTrackDeleteAsk", "Are you sure you want to delete the selected duplicates?"), ML.GetText("INF_Question", "Question"), MessageBoxButtons.OKCancel) == DialogResult.OK)
         {
-            this.RaiseRequest<string>("RequestCleanDuplicate", "");
+            this.Publish22222222222<string>("RequestCleanDuplicate", "");
         }
     }
 
@@ -519,11 +519,11 @@ public class DuplicateTrackView : AppleMusicViewBase
         // Closing asks for confirmation only while the start button is disabled, which covers
         // loading, deleting and an empty or unselected list. While it is enabled the window closes
         // straight away.
-        if (this.startButton.Enabled || (MessageBoxHelper.smethod_3(ML.GetText("INF_FixCoverCloseAsk", "Are you sure you want to close the window ?"), ML.GetText("INF_Question", "Question"), MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes))
+        if (this.startButton.Enabled || (MessageBoxHelper.Show(ML.GetText("INF_FixCoverCloseAsk", "Are you sure you want to close the window ?"), ML.GetText("INF_Question", "Question"), MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes))
         {
             // The host is told first, then the containing form is closed if the view is hosted in
             // one.
-            this.RaiseRequest<string>("Close", "");
+            this.Publish22222222222<string>("Close", "");
             Form form = base.FindForm();
             if (form != null)
             {
@@ -653,7 +653,7 @@ public class DuplicateTrackView : AppleMusicViewBase
             this.selectAllCheckBox.CheckState = CheckState.Unchecked;
             this.startButton.Enabled = false;
         }
-        this.RaiseRequest<string>("SelectItemChaged", "");
+        this.Publish22222222222<string>("SelectItemChaged", "");
     }
 
     private void ShowMask()
@@ -737,7 +737,7 @@ public class DuplicateTrackView : AppleMusicViewBase
 
     private void rescanButton_Click(object sender, EventArgs e)
     {
-        this.RaiseRequest<string>("Resacn", "");
+        this.Publish22222222222<string>("Resacn", "");
     }
 
     /// <summary>

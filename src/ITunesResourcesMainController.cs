@@ -322,7 +322,7 @@ public partial class ITunesResourcesMainController : PresenterBase<TrackListMode
 			{
 				// The space check uses the summed total for all pending files before any copy
 				// starts.
-				if (MediaExtensions.HasEnoughSpace(targetPath, totalSize))
+				if (MediaExtensions.smethod_4(targetPath, totalSize))
 				{
 					GetView().SafeInvoke(delegate
 					{
@@ -361,7 +361,7 @@ public partial class ITunesResourcesMainController : PresenterBase<TrackListMode
 				}
 				catch (Exception exception)
 				{
-					Logger.Error("iTunesResourcesMainController iTunesResHeaderControllerRequestExportFileToDevice except:", exception);
+					Logger.b("iTunesResourcesMainController iTunesResHeaderControllerRequestExportFileToDevice except:", exception);
 				}
 			}
 			if (list.Count > 0)
@@ -466,7 +466,7 @@ public partial class ITunesResourcesMainController : PresenterBase<TrackListMode
 			// Changes are saved once the dialog closes, finished or not. If the task is still
 			// running, loading stays shown until OnDeleteCompleted reloads.
 			LibraryService.SaveChanges();
-			if (!deleteTask.IsCompleted)
+			if (!((IAsyncResult)deleteTask).IsCompleted)
 			{
 				GetView().ShowLoading();
 			}
@@ -476,7 +476,7 @@ public partial class ITunesResourcesMainController : PresenterBase<TrackListMode
 	private void OnDeleteCompleted(object sender, TaskStateWithDataEventArgs e)
 	{
 		GetView().ShowLoading();
-		new BackgroundTask(new JobCallback(listController.CompleteLoad), null, new TaskCompletedHandler(OnReloadCompleted), null).Start(true);
+		new BackgroundTask(new JobCallback(listController.CompleteLoad), null, new TaskCompletedHandler(OnReloadCompleted), null).w();
 	}
 
 	private void OnSharePlaylist(object sender, ValueEventArgs<string> e)
@@ -492,7 +492,7 @@ public partial class ITunesResourcesMainController : PresenterBase<TrackListMode
 			// refused even if fewer would be shared.
 			if (items.Count > 100)
 			{
-				MessageBoxHelper.ShowMessage(ML.GetText("INF_ShareTrackLimit"));
+				MessageBoxHelper.Show(ML.GetText("INF_ShareTrackLimit"));
 			}
 			else
 			{
@@ -773,7 +773,7 @@ public partial class ITunesResourcesMainController : PresenterBase<TrackListMode
 	private void OnTaskCompleted(object sender, TaskStateWithDataEventArgs e)
 	{
 		GetView().ShowLoading();
-		new BackgroundTask(new JobCallback(listController.CompleteLoad), null, new TaskCompletedHandler(OnReloadCompleted), null).Start(true);
+		new BackgroundTask(new JobCallback(listController.CompleteLoad), null, new TaskCompletedHandler(OnReloadCompleted), null).w();
 	}
 
 	internal override void OnBusyChanged(bool reload)
@@ -798,7 +798,7 @@ public partial class ITunesResourcesMainController : PresenterBase<TrackListMode
 				Trace.Flush();
 				// Set before the load starts so file requests arriving meanwhile are deferred.
 				isReloading = true;
-				new BackgroundTask(new JobCallback(listController.CompleteLoad), null, new TaskCompletedHandler(OnReloadCompleted), null).Execute();
+				new BackgroundTask(new JobCallback(listController.CompleteLoad), null, new TaskCompletedHandler(OnReloadCompleted), null).w();
 				GetView().ShowLoading();
 			}
 		}

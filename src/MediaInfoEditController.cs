@@ -63,7 +63,7 @@ public class MediaInfoEditController: PresenterBase<TrackModel, MediaInfoEditVie
             GetView().SafeInvoke(new MethodInvoker(() => GetView().ShowMissingTrack()));
             return;
         }
-        if (GetModel().iTunesResType != CategoryKind.Music && MediaExtensions.IsVideoFile(Path.GetExtension(GetModel().OriginalObj.GetDescription())))
+        if (GetModel().iTunesResType != CategoryKind.Music && MediaExtensions.smethod_13(Path.GetExtension(GetModel().OriginalObj.GetDescription())))
         {
             GetView().SafeInvoke(new MethodInvoker(() => GetView().ShowUnidentifiable()));
             return;
@@ -363,12 +363,12 @@ public class MediaInfoEditController: PresenterBase<TrackModel, MediaInfoEditVie
     {
         try
         {
-            Logger.Write(">>>>>>>>EditMusicInfo FixID3Info RequesAutoFixMediaInfo Start", LogLevel.Local);
+            Logger.b(">>>>>>>>EditMusicInfo FixID3Info RequesAutoFixMediaInfo Start", ZALRELIN.Common.LogLevel.Local);
             int netSatus;
             // With no connection, the user sees a message box and no task is started.
             if (!DpiScaler.InternetGetConnectedState(out netSatus, 0))
             {
-                MessageBoxHelper.ShowMessageBox(GetView(), WUL.Localization.ML.GetText("INF_ConnectNetFail", "Network failure! Please check your network and try again."), WUL.Localization.ML.GetText("INF_Information", "Information"), MessageBoxButtons.OK);
+                MessageBoxHelper.Show(GetView(), WUL.Localization.ML.GetText("INF_ConnectNetFail", "Network failure! Please check your network and try again."), WUL.Localization.ML.GetText("INF_Information", "Information"), MessageBoxButtons.OK);
                 return;
             }
            
@@ -386,20 +386,20 @@ public class MediaInfoEditController: PresenterBase<TrackModel, MediaInfoEditVie
             searchInfo.HasArtwork = GetModel().WrapperObj.HasArtwork;
 
             m_fixId3Requst = new MusicInfoLookupTask(searchInfo, AppUtil.ArtworkCacheDirectory(), GetModel().OriginalObj.GetId(), true, 3, false);
-            ((TaskControl)m_fixId3Requst).AddFinishedHandler(new TaskCompletedHandler(FixId3_Finished));
+            ((TaskControl)m_fixId3Requst).co(new TaskCompletedHandler(FixId3_Finished));
             GetView().ShowAccessingDatabase();
-            m_fixId3Requst.Work();
+            m_fixId3Requst.w();
             // SetIsUpdating(false) runs right after Work(). FixId3_Finished sets it back to true
             // only on failure, which OnModelAttached reads to decide which message to show.
             GetView().SetIsUpdating(false);
 
             this.Publish22222222222("AutoFixMediaInfoBegin", GetModel());
 
-            Logger.Write(">>>>>>>>EditMusicInfo FixID3Info RequesAutoFixMediaInfo end", LogLevel.Local);
+            Logger.b(">>>>>>>>EditMusicInfo FixID3Info RequesAutoFixMediaInfo end", ZALRELIN.Common.LogLevel.Local);
         }
         catch (Exception ex)
         {
-            Logger.Write(ex.ToString(), LogLevel.Local);
+            Logger.b(ex.ToString(), ZALRELIN.Common.LogLevel.Local);
         }
         
     }
@@ -419,12 +419,12 @@ public class MediaInfoEditController: PresenterBase<TrackModel, MediaInfoEditVie
         }
         
         // A cancelled lookup leaves the model and view unchanged and publishes no event.
-        if (((ICancellable)args).IsUserCancel())
+        if (((ICancellable)args).a6())
             return;
 
         Trace.WriteLine(fixID3RequestItem.GetTrackInfo().ToString());
 
-        if (args.GetResult() == SyncResult.Success)
+        if (args.e() == SyncResult.Success)
         {
 
             GetView().SafeInvoke(new MethodInvoker(delegate
@@ -450,7 +450,7 @@ public class MediaInfoEditController: PresenterBase<TrackModel, MediaInfoEditVie
 
                 }));
 
-            if (((ICancellable)args).IsUserCancel())
+            if (((ICancellable)args).a6())
                 return;
 
             this.Publish22222222222("AutoFixMediaInfoSuccess", GetModel());
@@ -458,13 +458,13 @@ public class MediaInfoEditController: PresenterBase<TrackModel, MediaInfoEditVie
         }
         else
         {
-            Trace.WriteLine(((DeviceErrorFlags)args).GetErrInfo());
+            Trace.WriteLine(((DeviceErrorFlags)args).j());
             GetView().SafeInvoke(new MethodInvoker(delegate
                 {
                     GetView().ShowIdentifyFailed();
                 }));
 
-            if (((ICancellable)args).IsUserCancel())
+            if (((ICancellable)args).a6())
                 return;
 
             GetView().SetIsUpdating(true);
@@ -507,7 +507,7 @@ public class MediaInfoEditController: PresenterBase<TrackModel, MediaInfoEditVie
         if (!File.Exists(GetModel().OriginalObj.GetDescription()))
         {
             if (fileNotExistInvoker == null)
-                fileNotExistInvoker = () => MessageBoxHelper.ShowMessage(WUL.Localization.ML.GetText("TransferErrorReason.FileNotExist", "File not exist"));
+                fileNotExistInvoker = () => MessageBoxHelper.Show(WUL.Localization.ML.GetText("TransferErrorReason.FileNotExist", "File not exist"));
 
             GetView().SafeInvoke(fileNotExistInvoker);
             return;
@@ -531,7 +531,7 @@ public class MediaInfoEditController: PresenterBase<TrackModel, MediaInfoEditVie
                 string filePath = GetModel().OriginalObj.GetDescription();
                 using (ArtworkWriter mf = ArtworkWriter.a(filePath))
                 {
-                    if (((TaskControl)task).IsCancelled())
+                    if (((TaskControl)task).cl())
                         return false;
 
                     MediaTags tagger = mf.d();
@@ -549,7 +549,7 @@ public class MediaInfoEditController: PresenterBase<TrackModel, MediaInfoEditVie
                     if (File.Exists(e.GetValue()))
                     {
                         Image image = Image.FromFile(e.GetValue());
-                        ArtworkImage album_cover = new ArtworkImage(DpiScaler.ImageToByte(image));
+                        ArtworkImage album_cover = new ArtworkImage(DpiScaler.smethod_48(image));
 
                         ArtworkPicture picture = null;
                         // A cover that fails ArtworkImage.check leaves the file's existing
@@ -570,17 +570,17 @@ public class MediaInfoEditController: PresenterBase<TrackModel, MediaInfoEditVie
                     }
 
 
-                    if (((TaskControl)task).IsCancelled())
+                    if (((TaskControl)task).cl())
                         return false;
 
                     GetModel().Save();
 
-                    if (((TaskControl)task).IsCancelled())
+                    if (((TaskControl)task).cl())
                         return false;
 
                     mf.a();
 
-                    if (((TaskControl)task).IsCancelled())
+                    if (((TaskControl)task).cl())
                         return false;
                 }
             }
@@ -600,10 +600,10 @@ public class MediaInfoEditController: PresenterBase<TrackModel, MediaInfoEditVie
             GetView().SafeInvoke(new MethodInvoker(delegate
             {
                 // A cancelled save shows no result and publishes no "MediaEditSaveInfoDone".
-                if (args.GetResult() == SyncResult.Cancelled)
+                if (args.e() == SyncResult.Cancelled)
                     return;
 
-                if (args.GetResult() == SyncResult.Success)
+                if (args.e() == SyncResult.Success)
                 {
 
                     iTunesResourcesListItem listItem = GetModel().Tag as iTunesResourcesListItem;
@@ -616,7 +616,7 @@ public class MediaInfoEditController: PresenterBase<TrackModel, MediaInfoEditVie
                     }
                     catch (Exception eee)
                     {
-                        Logger.Error("iTunesMediaEditController View_SaveMediaInfoRequest Except:", eee);
+                        Logger.b("iTunesMediaEditController View_SaveMediaInfoRequest Except:", eee);
                     }
                     GetView().ShowSaveResult(true);
                 }
@@ -629,7 +629,7 @@ public class MediaInfoEditController: PresenterBase<TrackModel, MediaInfoEditVie
             }));
 
         }, null);
-        m_saveItem.Work();
+        m_saveItem.w();
 
     }
 
@@ -640,9 +640,9 @@ public class MediaInfoEditController: PresenterBase<TrackModel, MediaInfoEditVie
     internal void CancelPendingTasks()
     {
         if (m_fixId3Requst != null)
-            ((TaskControl)m_fixId3Requst).CancelAsync();
+            ((TaskControl)m_fixId3Requst).f();
         if (m_saveItem != null)
-            ((TaskControl)m_saveItem).CancelAsync();
+            ((TaskControl)m_saveItem).f();
     }
     
 

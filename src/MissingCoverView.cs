@@ -359,13 +359,13 @@ public class MissingCoverView : AppleMusicViewBase
         // published without it.
         if(photoView.Items.Count > 0 && !DpiScaler.InternetGetConnectedState(out value, 0))
         {
-            MessageBoxHelper.smethod_5(this, ML.GetText("INF_ConnectNetFail", "Network failure! Please check your network and try again."), ML.GetText("INF_Information", "Information"), MessageBoxButtons.OK);
+            MessageBoxHelper.Show(this, ML.GetText("INF_ConnectNetFail", "Network failure! Please check your network and try again."), ML.GetText("INF_Information", "Information"), MessageBoxButtons.OK);
             return;
         }
         // The flag is cleared here so a later done state hides the search button again, unless a
         // cancel happened after this point.
         this.searchCancelled = false;
-        this.Publish<string>("RequestFixArtwork", "");
+        this.Publish22222222222<string>("RequestFixArtwork", "");
     }
 
     public GCustomListBox.SelectedObjectCollection GetSelectedItems()
@@ -435,7 +435,7 @@ public class MissingCoverView : AppleMusicViewBase
 
     private void saveButton_Click(object sender, EventArgs e)
     {
-        this.Publish<string>("RequestSaveArtwork", "");
+        this.Publish22222222222<string>("RequestSaveArtwork", "");
     }
 
     public bool GetSaveEnabled()
@@ -560,13 +560,13 @@ public class MissingCoverView : AppleMusicViewBase
     {
         if (cancelSaveButton.Visible || cancelSearchButton.Visible)
         {
-            DialogResult dialogResult = MessageBoxHelper.smethod_3(ML.GetText("INF_FixCoverCloseAsk", "Are you sure you want to close the window ?"), ML.GetText("INF_Question", "Question"), MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+            DialogResult dialogResult = MessageBoxHelper.Show(ML.GetText("INF_FixCoverCloseAsk", "Are you sure you want to close the window ?"), ML.GetText("INF_Question", "Question"), MessageBoxButtons.YesNo, MessageBoxIcon.Question);
             if (dialogResult != DialogResult.Yes)
                 return;
         }
         // The static call runs before "Close" is published and before the form is closed.
         DefaultArtworkSource.smethod_1();       
-        this.Publish<string>("Close", "");
+        this.Publish22222222222<string>("Close", "");
         Form form = this.FindForm();
         // When the view is not hosted on a form, only the "Close" message is sent.
         if (form != null)
@@ -675,10 +675,10 @@ public class MissingCoverView : AppleMusicViewBase
 
     private void cancelSearchButton_Click(object sender, EventArgs e)
     {
-        DialogResult dialogResult = MessageBoxHelper.smethod_3(ML.GetText("INF_FixCoverStopSerch", "Are you sure you want to stop? "), ML.GetText("INF_Question", "Question"), MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+        DialogResult dialogResult = MessageBoxHelper.Show(ML.GetText("INF_FixCoverStopSerch", "Are you sure you want to stop? "), ML.GetText("INF_Question", "Question"), MessageBoxButtons.YesNo, MessageBoxIcon.Question);
         if (dialogResult == DialogResult.Yes)
         {
-            this.Publish<string>("CancelSearch", "");
+            this.Publish22222222222<string>("CancelSearch", "");
         }
         // The flag is set whether or not the user confirmed. ApplyDoneState reads it to decide
         // whether the search button reappears.
@@ -723,10 +723,10 @@ public class MissingCoverView : AppleMusicViewBase
 
     private void cancelSaveButton_Click(object sender, EventArgs e)
     {
-        DialogResult dialogResult = MessageBoxHelper.smethod_3(ML.GetText("INF_FixCoverStopSerch", "Are you sure you want to stop? "), ML.GetText("INF_Question", "Question"), MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+        DialogResult dialogResult = MessageBoxHelper.Show(ML.GetText("INF_FixCoverStopSerch", "Are you sure you want to stop? "), ML.GetText("INF_Question", "Question"), MessageBoxButtons.YesNo, MessageBoxIcon.Question);
         if (dialogResult == DialogResult.Yes)
         {
-            this.Publish<string>("CancelSaving", "");
+            this.Publish22222222222<string>("CancelSaving", "");
         }
     }
 
@@ -742,12 +742,12 @@ public class MissingCoverView : AppleMusicViewBase
 
     internal void RequestFix()
     {
-        this.Publish<string>("RequestFixArtwork", "");
+        this.Publish22222222222<string>("RequestFixArtwork", "");
     }
 
     internal void RequestSave()
     {
-        this.Publish<string>("RequestSaveArtwork", "");
+        this.Publish22222222222<string>("RequestSaveArtwork", "");
     }
 
     internal void ShowSaveCompleted()

@@ -74,7 +74,7 @@ public class MissingTrackListView : AppleMusicViewBase
         // The flag is set before the host is asked to delete, so a close request from then on asks
         // for confirmation.
         this.isCleaning = true;
-        this.imethod_2<string>("DeleteAllMissingTrack", "");
+        this.Publish22222222222<string>("DeleteAllMissingTrack", "");
     }
 
     internal void InvokeStart()
@@ -94,13 +94,13 @@ public class MissingTrackListView : AppleMusicViewBase
     {
         // Confirmation is asked only while a clean-up is running; after FinishClean clears the
         // flag the window closes without asking.
-        if (this.isCleaning && (MessageBoxHelper.smethod_3(ML.GetText("INF_FixCoverCloseAsk", "Are you sure you want to close the window ?"), ML.GetText("INF_Question", "Question"), MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes))
+        if (this.isCleaning && (MessageBoxHelper.Show(ML.GetText("INF_FixCoverCloseAsk", "Are you sure you want to close the window ?"), ML.GetText("INF_Question", "Question"), MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes))
         {
             return;
         }
         // The host is told to close before the form itself is closed, so it still sees this view
         // when it handles the message.
-        this.imethod_2<string>("Close", "");
+        this.Publish22222222222<string>("Close", "");
         Form form = base.FindForm();
         if (form != null)
         {

@@ -578,7 +578,7 @@ public partial class TrackController : PresenterBase<TrackModel, iTunesResources
 	{
 		try
 		{
-			Logger.b("add File:" + path, LogLevel.const_2);
+			Logger.b("add File:" + path, ZALRELIN.Common.LogLevel.Info);
 			ItunesTrack track = ITunesMediaUtil.AddFileToLibraryTrack(path, ITunesMediaUtil.GetKindFlags(this.trackList.ItemSource()));
 			if (track != null)
 			{
@@ -980,9 +980,9 @@ public partial class TrackController : PresenterBase<TrackModel, iTunesResources
 	protected override void OnBound()
 	{
 		base.OnBound();
-		base.GetView().SubscribeRequest<int>("EditMediaInfo", new EventHandler<ValueEventArgs<int>>(this.OnEditMediaInfo));
-		base.GetView().SubscribeRequest<int>("PlayTrack", new EventHandler<ValueEventArgs<int>>(this.OnPlayTrack));
-		base.GetView().SubscribeRequest<string>("BuildThumbnail", new EventHandler<ValueEventArgs<string>>(this.OnBuildThumbnail));
+		base.GetView().Subscribe<int>("EditMediaInfo", new EventHandler<ValueEventArgs<int>>(this.OnEditMediaInfo));
+		base.GetView().Subscribe<int>("PlayTrack", new EventHandler<ValueEventArgs<int>>(this.OnPlayTrack));
+		base.GetView().Subscribe<string>("BuildThumbnail", new EventHandler<ValueEventArgs<string>>(this.OnBuildThumbnail));
 		if (base.GetModel() != null && base.GetModel().iTunesResType == CategoryKind.const_17)
 		{
 			base.GetView().DoubleClick += this.method_35;
@@ -996,9 +996,9 @@ public partial class TrackController : PresenterBase<TrackModel, iTunesResources
 	protected override void OnUnbound()
 	{
 		base.OnUnbound();
-		base.GetView().UnsubscribeRequest<int>("EditMediaInfo", new EventHandler<ValueEventArgs<int>>(this.OnEditMediaInfo));
-		base.GetView().UnsubscribeRequest<int>("PlayTrack", new EventHandler<ValueEventArgs<int>>(this.OnPlayTrack));
-		base.GetView().UnsubscribeRequest<string>("BuildThumbnail", new EventHandler<ValueEventArgs<string>>(this.OnBuildThumbnail));
+		base.GetView().Unsubscribe<int>("EditMediaInfo", new EventHandler<ValueEventArgs<int>>(this.OnEditMediaInfo));
+		base.GetView().Unsubscribe<int>("PlayTrack", new EventHandler<ValueEventArgs<int>>(this.OnPlayTrack));
+		base.GetView().Unsubscribe<string>("BuildThumbnail", new EventHandler<ValueEventArgs<string>>(this.OnBuildThumbnail));
 		if (base.GetModel().iTunesResType == CategoryKind.const_17)
 		{
 			base.GetView().DoubleClick -= this.method_35;
@@ -1019,12 +1019,12 @@ public partial class TrackController : PresenterBase<TrackModel, iTunesResources
 		{
 			this.ShowFixMediaInfoButton("EditId3", false, true);
 		}
-		this.Publish22222222222<int>("TrackControllerRequestEditMediaInfo", e.method_0());
+		this.Publish22222222222<int>("TrackControllerRequestEditMediaInfo", e.GetValue());
 	}
 
 	private void OnPlayTrack(object sender, ValueEventArgs<int> e)
 	{
-		this.Publish22222222222<int>("TrackControllerRequestPlayTrack", e.method_0());
+		this.Publish22222222222<int>("TrackControllerRequestPlayTrack", e.GetValue());
 	}
 
 	public EventHandler ExtraHandler { get; set; }

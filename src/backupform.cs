@@ -417,12 +417,12 @@ public partial class backupform : GHostForm
         this.ShowBusy();
         if ((this.backgroundTask != null) && !this.backgroundTask.IsDisposed())
         {
-            this.backgroundTask.Cancel();
+            this.backgroundTask.f();
             this.backgroundTask.Dispose();
         }
         this.btnBackup.Enabled = false;
         this.backgroundTask = new BackgroundTask(new JobCallback(this.CollectBackupInfo), null, new TaskCompletedHandler(this.OnCollectCompleted), null);
-        this.backgroundTask.Start();
+        this.backgroundTask.w();
     }
 
     private void ShowBusy()
@@ -451,7 +451,7 @@ public partial class backupform : GHostForm
         Dictionary<ItunesTrack, object> addedTracks = new Dictionary<ItunesTrack, object>();
         foreach (iTunesResListItem item in this.lvPlayList.Items)
         {
-            if (task.IsCancelled())
+            if (task.cl())
             {
                 break;
             }
@@ -460,7 +460,7 @@ public partial class backupform : GHostForm
                 this.selectedPlaylists.Add(item.Playlist);
                 foreach (TGPlaylistItem playlistItem in item.Playlist.GetItems())
                 {
-                    if (task.IsCancelled())
+                    if (task.cl())
                     {
                         break;
                     }
@@ -508,7 +508,7 @@ public partial class backupform : GHostForm
             // A cancelled task was replaced by a newer refresh, so its partial totals are not
             // shown. HideBusy still runs from the finally block, so the list is never left
             // disabled.
-            if ((this.backgroundTask != null) && this.backgroundTask.IsCancelled())
+            if ((this.backgroundTask != null) && this.backgroundTask.cl())
             {
                 return;
             }
@@ -600,18 +600,18 @@ public partial class backupform : GHostForm
                     method = new MethodInvoker(this.ShowCreateFailed);
                 }
                 base.SafeInvoke(method);
-                Logger.Save(exception);
+                Logger.a(exception);
                 return;
             }
         }
-        else if (!MediaExtensions.IsDicAccessControl(this.backupPath))
+        else if (!MediaExtensions.smethod_2(this.backupPath))
         {
             if (invoker2 == null)
             {
                 invoker2 = new MethodInvoker(this.ShowNoAccess);
             }
             base.SafeInvoke(invoker2);
-            Logger.ShowMsg("MediaConst.IsDicAccessControl return false", LogLevel.Warning);
+            Logger.b("MediaConst.IsDicAccessControl return false", ZALRELIN.Common.LogLevel.Warn);
             return;
         }
         else if (!MediaExtensions.IsDirCanRead(this.backupPath))
@@ -621,7 +621,7 @@ public partial class backupform : GHostForm
                 invoker3 = new MethodInvoker(this.ShowCannotRead);
             }
             base.SafeInvoke(invoker3);
-            Logger.ShowMsg("MediaConst.IsDirCanRead return false", LogLevel.Warning);
+            Logger.b("MediaConst.IsDirCanRead return false", ZALRELIN.Common.LogLevel.Warn);
             return;
         }
         // With no totals yet, only the folder tests apply. The FAT32 test runs before the
@@ -640,17 +640,17 @@ public partial class backupform : GHostForm
                     invoker5 = new MethodInvoker(this.ShowFat32Tips);
                 }
                 base.SafeInvoke(invoker5);
-                Logger.ShowMsg("MediaConst.IsFormatFAT32DriveAvailable return false", LogLevel.Warning);
+                Logger.b("MediaConst.IsFormatFAT32DriveAvailable return false", ZALRELIN.Common.LogLevel.Warn);
                 return;
             }
-            else if (!MediaExtensions.IsDriveAvailable(this.backupPath, this.backupDescribe.GetTotalSize() + this.reserveSize))
+            else if (!MediaExtensions.smethod_4(this.backupPath, this.backupDescribe.GetTotalSize() + this.reserveSize))
             {
                 if (invoker6 == null)
                 {
                     invoker6 = new MethodInvoker(this.ShowNotEnoughSpace);
                 }
                 base.SafeInvoke(invoker6);
-                Logger.ShowMsg("MediaConst.IsDriveAvailable return false", LogLevel.Warning);
+                Logger.b("MediaConst.IsDriveAvailable return false", ZALRELIN.Common.LogLevel.Warn);
                 return;
             }
         }
@@ -714,7 +714,7 @@ public partial class backupform : GHostForm
                 item.Completed += new CompletedEventHandler(this.OnTaskCompleted);
                 item.ProgressChanged += new ProgressChangedEventHandler(this.OnProgressChanged);
                 this.backupTaskItem = item;
-                TaskManager.Instance.GetTasks().Add(item);
+                TaskManager.Instance.GetTasks().AddItem(item);
                 this.backupTaskItem._StartTime = DateTime.Now;
                 this.backupTaskItem.Start();
                 // startTicks is in milliseconds from Environment.TickCount. HandleTaskCompleted
@@ -896,7 +896,7 @@ public partial class backupform : GHostForm
 
     private void OnOpenBackupFile(object sender, EventArgs e)
     {
-        DpiScaler.OpenFile(this.backupDescribe.GetFilePath());
+        DpiScaler.OpenFolder(this.backupDescribe.GetFilePath());
     }
 
     private void lvPlayList_ItemCheck(object sender, GCustomListItemCheckEventArgs e)
@@ -910,7 +910,7 @@ public partial class backupform : GHostForm
     /// </summary>
     private void lbBackuppath_SizeChanged(object sender, EventArgs e)
     {
-        this.txtPath.Left = this.lbBackuppath.Right + DpiScaler.Scale(3);
+        this.txtPath.Left = this.lbBackuppath.Right + DpiScaler.smethod_49(3);
         this.txtPath.Width = this.lvPlayList.Width - this.lbBackuppath.Width;
     }
 
@@ -931,7 +931,7 @@ public partial class backupform : GHostForm
 
     private void ShowTotalInfo()
     {
-        this.lbBackupFileinfo.Text = string.Format(ML.GetText("INF_Total", "Total:") + "({0})                                         {1}", this.backupDescribe.GetTotalCount(), DpiScaler.FormatSize(this.backupDescribe.GetTotalSize()));
+        this.lbBackupFileinfo.Text = string.Format(ML.GetText("INF_Total", "Total:") + "({0})                                         {1}", this.backupDescribe.GetTotalCount(), DpiScaler.smethod_16(this.backupDescribe.GetTotalSize()));
         // The total line is hidden when nothing is selected for backup.
         this.lbBackupFileinfo.Visible = this.backupDescribe.GetTotalCount() > 0;
     }
@@ -964,7 +964,7 @@ public partial class backupform : GHostForm
 
     private void ShowBackupSize()
     {
-        this.lbBackupFileinfo.Text = string.Format(ML.GetText("INF_Total", "Total:") + "({0})                                         {1}", this.backupDescribe.GetTotalCount(), DpiScaler.FormatSize(this.backupDescribe.GetTotalSize()));
+        this.lbBackupFileinfo.Text = string.Format(ML.GetText("INF_Total", "Total:") + "({0})                                         {1}", this.backupDescribe.GetTotalCount(), DpiScaler.smethod_16(this.backupDescribe.GetTotalSize()));
     }
 
     /// <summary>
@@ -973,11 +973,11 @@ public partial class backupform : GHostForm
     /// </summary>
     private void ShowFat32Tips()
     {
-        if (LanguageProvider.GetCurrentLanguageCode() == LanguageCode.EN)
+        if (LanguageProvider.ac() == LanguageCode.English)
         {
             this.pnlEnTips.Visible = true;
         }
-        else if (LanguageProvider.GetCurrentLanguageCode() == LanguageCode.JA_JP)
+        else if (LanguageProvider.ac() == LanguageCode.Japanese)
         {
             this.pnlJpTps.Visible = true;
         }

@@ -86,7 +86,7 @@ public partial class ArtworkQueryTask : TaskItem
 			{
 				return false;
 			}
-			string str = PathNormalizer.GetInstance().DownloadString(url);
+			string str = PathNormalizer.a().d(url);
 			JObject jObject = JObject.Parse(str);
 			if (jObject == null)
 			{
@@ -119,9 +119,9 @@ public partial class ArtworkQueryTask : TaskItem
 		{
 			// Exceptions are logged, and the result still depends on any URLs added before the
 			// failure.
-			Logger.Error(ex);
+			Logger.a(ex);
 		}
-		Logger.Write("***GetAlbumImageFromiTunesAPIByAlbum imageurllist.Count = " + urls.Count, LogLevel.Info);
+		Logger.b("***GetAlbumImageFromiTunesAPIByAlbum imageurllist.Count = " + urls.Count, ZALRELIN.Common.LogLevel.Info);
 		return urls.Count > 0;
 	}
 
@@ -138,7 +138,7 @@ public partial class ArtworkQueryTask : TaskItem
 			{
 				return false;
 			}
-			string str = PathNormalizer.GetInstance().DownloadString(url);
+			string str = PathNormalizer.a().d(url);
 			JObject jObject = JObject.Parse(str);
 			if (jObject == null)
 			{
@@ -167,9 +167,9 @@ public partial class ArtworkQueryTask : TaskItem
 		}
 		catch (System.Exception ex)
 		{
-			Logger.Error(ex);
+			Logger.a(ex);
 		}
-		Logger.Write("***GetAlbumImageFromiTunesAPIBySongName imageurllist.Count = " + urls.Count, LogLevel.Info);
+		Logger.b("***GetAlbumImageFromiTunesAPIBySongName imageurllist.Count = " + urls.Count, ZALRELIN.Common.LogLevel.Info);
 		return urls.Count > 0;
 	}
 
@@ -219,9 +219,9 @@ public partial class ArtworkQueryTask : TaskItem
 		}
 		catch (System.Exception ex)
 		{
-			Logger.Error(ex);
+			Logger.a(ex);
 		}
-		Logger.Write("***GetAlbumImgFromNetEasy imageurllist.Count = " + urls.Count, LogLevel.Info);
+		Logger.b("***GetAlbumImgFromNetEasy imageurllist.Count = " + urls.Count, ZALRELIN.Common.LogLevel.Info);
 		return urls.Count > 0;
 	}
 
@@ -300,7 +300,7 @@ public partial class ArtworkQueryTask : TaskItem
 			{
 				return false;
 			}
-			string str = PathNormalizer.GetInstance().DownloadString(url);
+			string str = PathNormalizer.a().d(url);
 			JObject jObject = JObject.Parse(str);
 			if (jObject == null)
 			{
@@ -346,9 +346,9 @@ public partial class ArtworkQueryTask : TaskItem
 		}
 		catch (System.Exception ex)
 		{
-			Logger.Error(ex);
+			Logger.a(ex);
 		}
-		Logger.Write("***GetImageFromLastFm imageurllist.Count = " + urls.Count, LogLevel.Info);
+		Logger.b("***GetImageFromLastFm imageurllist.Count = " + urls.Count, ZALRELIN.Common.LogLevel.Info);
 		return urls.Count > 0;
 	}
 
@@ -365,7 +365,7 @@ public partial class ArtworkQueryTask : TaskItem
 			{
 				return false;
 			}
-			string str = PathNormalizer.GetInstance().DownloadString(url);
+			string str = PathNormalizer.a().d(url);
 			JObject jObject = JObject.Parse(str);
 			if (jObject == null)
 			{
@@ -407,9 +407,9 @@ public partial class ArtworkQueryTask : TaskItem
 		}
 		catch (System.Exception ex)
 		{
-			Logger.Error(ex);
+			Logger.a(ex);
 		}
-		Logger.Write("***GetAlbumImageFromLastFm imageurllist.Count = " + urls.Count, LogLevel.Info);
+		Logger.b("***GetAlbumImageFromLastFm imageurllist.Count = " + urls.Count, ZALRELIN.Common.LogLevel.Info);
 		return urls.Count > 0;
 	}
 }
@@ -468,12 +468,12 @@ public partial class ExportToiTunesTask : ExportImportTaskBase<ExportItem, Media
 		items = exportItems;
 	}
 
-	protected override void Execute(object state)
+	protected override void OnRun(object state)
 	{
 		saveStateText = MediaConstants.ExportingLabel;
 		currentStep = MediaExportImportTaskStep.Exporting;
 		batchExportTask = new BatchExportTask(false, null, null);
-		((TaskControl)batchExportTask).AddProgressChanged(OnExportProgressChanged);
+		((TaskControl)batchExportTask).cm(OnExportProgressChanged);
 		foreach (IBatchExportItem item in items)
 		{
 			item.AddStateChanged(OnItemStateChanged);
@@ -481,10 +481,10 @@ public partial class ExportToiTunesTask : ExportImportTaskBase<ExportItem, Media
 		batchExportTask.Start(items);
 		// Success ends the task as Complete. Any other outcome records ExportToiTunesFail and
 		// cancels.
-		if (((TaskControl)batchExportTask).IsSucceeded())
+		if (((TaskControl)batchExportTask).a6())
 		{
 			currentStep = MediaExportImportTaskStep.ExportToDeviceCompleted;
-			Complete();
+			Complete(null);
 			return;
 		}
 		currentStep = MediaExportImportTaskStep.ExportToiTunesFail;
@@ -509,26 +509,26 @@ public partial class ExportToiTunesTask : ExportImportTaskBase<ExportItem, Media
 
 	private void OnExportProgressChanged(object sender, ProgressChangedEventArgs e)
 	{
-		OnEventRaised(new TaskEventArgs2(this));
+		OnStateTextChanged(new TaskEventArgs2(this));
 		base.OnProgressChanged(new ProgressWithFlagsEventArgs(e.ProgressPercentage, currentStep));
 	}
 
-	protected override void OnEventRaised(TaskEventArgs2 e)
+	protected override void OnStateTextChanged(TaskEventArgs2 e)
 	{
 		// Events are suppressed while the step still has its zero value, that is, before any step
 		// has been set.
 		if (currentStep != 0)
 		{
-			base.OnEventRaised(e);
+			base.OnStateTextChanged(e);
 		}
 	}
 
-	public override void Cancel()
+	public override void Stop()
 	{
-		base.Cancel();
+		base.Stop();
 		if (batchExportTask != null)
 		{
-			((TaskControl)batchExportTask).Cancel();
+			((TaskControl)batchExportTask).f();
 		}
 	}
 
@@ -566,12 +566,12 @@ public partial class ExportAllMediasToPCTask : ExportImportTaskBase<ExportAllMed
 		mediaCategory = category;
 	}
 
-	protected override void Execute(object state)
+	protected override void OnRun(object state)
 	{
 		// The handler and the progress listener are attached before Run. A Cancel that arrives
 		// during loading is seen by the useDeviceSync checks that follow.
 		IConnectionOperation = ((DeviceCapabilities)sourceDevice.GetLibrary()).LoadMedia(new TaskCompletedHandler(MarkCompleted), null);
-		((IProgressReporter)IConnectionOperation).AddProgressChanged(OnLoadProgressChanged);
+		((IProgressReporter)IConnectionOperation).cm(OnLoadProgressChanged);
 		if (useDeviceSync)
 		{
 			return;
@@ -681,7 +681,7 @@ public partial class ExportAllMediasToPCTask : ExportImportTaskBase<ExportAllMed
 		}
 		catch (System.Exception innerException)
 		{
-			Logger.Error(string.Format("ExportAllMediasToPCTask FixID3Info to File Error file:{0} Error:", outputFile), innerException);
+			Logger.b(string.Format("ExportAllMediasToPCTask FixID3Info to File Error file:{0} Error:", outputFile), innerException);
 		}
 	}
 
@@ -698,7 +698,7 @@ public partial class ExportAllMediasToPCTask : ExportImportTaskBase<ExportAllMed
 				List<object> mediaIds = item.Value as List<object>;
 				if (mediaIds.Contains(((IItemIdentity)mediaItem).GetId()))
 				{
-					string path = Path.Combine(targetName, DpiScaler.ReplaceInvalidChars(((NamedItem)playlist).GetName().ToString(), '_'));
+					string path = Path.Combine(targetName, DpiScaler.smethod_42(((NamedItem)playlist).GetName().ToString(), '_'));
 					if (!Directory.Exists(path))
 					{
 						Directory.CreateDirectory(path);
@@ -706,14 +706,14 @@ public partial class ExportAllMediasToPCTask : ExportImportTaskBase<ExportAllMed
 					// The file name comes from the item name plus the original extension, with
 					// invalid characters replaced by '_'. Two items with the same name in one
 					// playlist overwrite each other, because File.Copy overwrites.
-					exportFolderName = Path.Combine(path, DpiScaler.ReplaceInvalidChars(((NamedItem)mediaItem).GetName() + Path.GetExtension(((MediaFile2)mediaItem).GetFilePath()), '_'));
+					exportFolderName = Path.Combine(path, DpiScaler.smethod_42(((NamedItem)mediaItem).GetName() + Path.GetExtension(((MediaFile2)mediaItem).GetFilePath()), '_'));
 					File.Copy(sourceFile, exportFolderName, true);
 					flag = true;
 				}
 			}
 			catch (System.Exception innerException)
 			{
-				Logger.Warn("ExportAllMediasToPcTask CopyFileToPlaylistFolder except: ", innerException);
+				Logger.b("ExportAllMediasToPcTask CopyFileToPlaylistFolder except: ", innerException);
 			}
 		}
 		try
@@ -725,7 +725,7 @@ public partial class ExportAllMediasToPCTask : ExportImportTaskBase<ExportAllMed
 		}
 		catch (System.Exception innerException)
 		{
-			Logger.Warn("ExportAllMediasToPcTask CopyFileToPlaylistFolder delete except: ", innerException);
+			Logger.b("ExportAllMediasToPcTask CopyFileToPlaylistFolder delete except: ", innerException);
 		}
 	}
 
@@ -767,11 +767,11 @@ public partial class ExportAllMediasToPCTask : ExportImportTaskBase<ExportAllMed
 		}
 	}
 
-	protected override void OnEventRaised(TaskEventArgs2 e)
+	protected override void OnStateTextChanged(TaskEventArgs2 e)
 	{
 		if (currentStep != 0)
 		{
-			base.OnEventRaised(e);
+			base.OnStateTextChanged(e);
 		}
 	}
 
@@ -780,14 +780,14 @@ public partial class ExportAllMediasToPCTask : ExportImportTaskBase<ExportAllMed
 	/// cancel runs only after MarkCompleted has set useTargetName; before that, only the flag is
 	/// set.
 	/// </summary>
-	public override void Cancel()
+	public override void Stop()
 	{
 		useDeviceSync = true;
 		if (!useTargetName)
 		{
 			return;
 		}
-		base.Cancel();
+		base.Stop();
 		if (IConnectionOperation != null)
 		{
 			IConnectionOperation.Cancel();
@@ -940,7 +940,7 @@ internal partial class NormalTaskScheduler<T> : TaskEventListener where T : Task
 			}
 			catch (System.Exception ex)
 			{
-				Logger.Warn("NormalTaskItemTaskScheduler onSchedule Except:", ex);
+				Logger.b("NormalTaskItemTaskScheduler onSchedule Except:", ex);
 				break;
 			}
 		}

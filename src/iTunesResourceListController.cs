@@ -373,7 +373,7 @@ public class ITunesResourceListController : PresenterBase<TrackListModel, ITunes
 
     private void UpdateColumns()
     {
-        Dictionary<int, KeyValuePair<string, string>> dictionary_ = ColumnLayouts.GetColumns(base.GetModel().ItemSource());
+        Dictionary<int, KeyValuePair<string, string>> dictionary_ = ColumnLayouts.smethod_0(base.GetModel().ItemSource());
 
         this.GetView().SafeInvoke(delegate
         {
@@ -419,7 +419,7 @@ public class ITunesResourceListController : PresenterBase<TrackListModel, ITunes
         }
         catch (System.Exception ex)
         {
-            Logger.Error(ex);
+            Logger.a(ex);
         }
         finally
         {
@@ -1062,7 +1062,7 @@ public class ITunesResourceListController : PresenterBase<TrackListModel, ITunes
             args[1] = device.GetStorage().InternalMemory().Available();
             args[2] = device.GetStorage().ExternalCard().Total();
             args[3] = device.GetStorage().ExternalCard().Available();
-            Logger.Write(string.Format(format, args), LogLevel.All);
+            Logger.b(string.Format(format, args), ZALRELIN.Common.LogLevel.All);
             return device.GetStorage().InternalMemory().Available() + device.GetStorage().ExternalCard().Available();
         }
         return device.GetStorage().InternalMemory().Available() + device.GetStorage().SystemMemory().Available();
@@ -1199,7 +1199,7 @@ public class ITunesResourceListController : PresenterBase<TrackListModel, ITunes
         }
         else
         {
-            MessageBoxHelper.ShowInfo(this.GetView(), ML.GetText("TransferErrorReason.FileNotExist", "File not exist"));
+            MessageBoxHelper.Show(this.GetView(), ML.GetText("TransferErrorReason.FileNotExist", "File not exist"));
         }
     }
 
@@ -1338,7 +1338,7 @@ public class ITunesResourceListController : PresenterBase<TrackListModel, ITunes
         {
             searchCompletedHandler = new TaskCompletedHandler(OnSearchCompleted);
         }
-        new BackgroundTask(job, null, searchCompletedHandler, null).Start();
+        new BackgroundTask(job, null, searchCompletedHandler, null).w();
     }
 
     /// <summary>

@@ -104,12 +104,12 @@ namespace NewTunesGo
         protected override void OnLoad(EventArgs e)
         {
             base.OnLoad(e);
-            Height = DpiScaler.Scale(342);
-            Width = DpiScaler.Scale(342);
+            Height = DpiScaler.smethod_49(342);
+            Width = DpiScaler.smethod_49(342);
             // Uses the unscaled 342 for the base position but adds scaled offsets, so the label
             // placement depends on both.
-            labLoadInfo.Left = (342 - labLoadInfo.Width) / 2 + DpiScaler.Scale(10);
-            labLoadInfo.Top = 342 - DpiScaler.Scale(75);
+            labLoadInfo.Left = (342 - labLoadInfo.Width) / 2 + DpiScaler.smethod_49(10);
+            labLoadInfo.Top = 342 - DpiScaler.smethod_49(75);
             this.RefreshBitmap(0);
             timer1.Enabled = true;
         }
@@ -126,16 +126,16 @@ namespace NewTunesGo
         /// </summary>
         public void ScheduleClose(int delay)
         {
-            Logger.WriteLog("StartFlashForm CloseDelay", LogLevel.Info);
+            Logger.b("StartFlashForm CloseDelay", ZALRELIN.Common.LogLevel.Info);
             if (delay == 0)
             {
-                Logger.WriteLog("StartFlashForm CloseDelay", LogLevel.Info);
+                Logger.b("StartFlashForm CloseDelay", ZALRELIN.Common.LogLevel.Info);
                 Close();//delay is 0 close
                 return;
             }
             if (closeTimer == null)//delay>0,set delay min timer
             {
-                Logger.WriteLog("StartFlashForm CloseDelay delay >0", LogLevel.Info);
+                Logger.b("StartFlashForm CloseDelay delay >0", ZALRELIN.Common.LogLevel.Info);
                 closeTimer = new System.Windows.Forms.Timer();
                 closeTimer.Interval = delay;
                 closeTimer.Tick += closeTimer_Tick;
@@ -149,7 +149,7 @@ namespace NewTunesGo
         /// </summary>
         private void closeTimer_Tick(object sender, EventArgs e)
         {
-            Logger.WriteLog("StartFlashForm CloseFlashFormTick Close", LogLevel.Info);
+            Logger.b("StartFlashForm CloseFlashFormTick Close", ZALRELIN.Common.LogLevel.Info);
             if (closeTimer != null)
             {
                 closeTimer.Stop();

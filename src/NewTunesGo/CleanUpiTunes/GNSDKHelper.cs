@@ -42,7 +42,7 @@ namespace NewTunesGo.CleanUpiTunes
 		{
 			get
 			{
-				String dir = Path.Combine(AppPaths.GetConfigDirectory(), "GNSDK");
+				String dir = Path.Combine(AppPaths.b(), "GNSDK");
 				if (!Directory.Exists(dir))
 					Directory.CreateDirectory(dir);
 				return dir;
@@ -145,7 +145,7 @@ namespace NewTunesGo.CleanUpiTunes
 			{
 				Exception exception = ex;
 
-				Logger.LogException(exception);
+				Logger.a(exception);
 			}
 		}
 
@@ -294,7 +294,7 @@ namespace NewTunesGo.CleanUpiTunes
 
 		private static void Outlog(string text)
 		{
-			Logger.Log(text, ZALRELIN.Common.LogLevel.Info);
+			Logger.b(text, ZALRELIN.Common.LogLevel.Info);
 			Trace.Flush();
 		}
 
@@ -1128,7 +1128,7 @@ namespace NewTunesGo.CleanUpiTunes
 				switch (status)
 				{
 				case GnStatus.kStatusUnknown:
-					owner.UpdateProgress(Convert.ToInt32(percentComplete));
+					owner.ReportProgress(Convert.ToInt32(percentComplete));
 					break;
 				case GnStatus.kStatusBegin:
 					owner.ReportProgress(new ProgressChangedEventArgs(Convert.ToInt32(percentComplete), "Begin query GNSDK database"));
@@ -1205,7 +1205,7 @@ namespace NewTunesGo.CleanUpiTunes
 			/// </summary>
 			public bool cancel_check()
 			{
-				this.owner.CheckCancelled();
+				this.owner.cl();
 				return false;
 			}
 		}

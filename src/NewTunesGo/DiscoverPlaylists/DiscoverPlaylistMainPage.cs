@@ -74,11 +74,11 @@ namespace NewTunesGo.DiscoverPlaylists
                 this.webBrowser.Navigated += new WebBrowserNavigatedEventHandler(this.webBrowser_Navigated);
                 this.webBrowser.IsWebBrowserContextMenuEnabled = true;
                 this.webBrowser.WebBrowserShortcutsEnabled = true;
-                if (LanguageProvider.GetCurrentLanguage() != LanguageCode.ZH_CN)
+                if (LanguageProvider.ac() != LanguageCode.ZH_CN)
                 {
                     // Takes the first two letters of the language enum name, lowercased. "nl" is
                     // served the "en" catalogue, and ZH_CN is sent to the "ja" path.
-                    string lowerInvariant = LanguageProvider.GetCurrentLanguage().ToString().ToLower().Substring(0,2);
+                    string lowerInvariant = LanguageProvider.ac().ToString().ToLower().Substring(0,2);
                     if (lowerInvariant == "nl")
                     {
                         lowerInvariant="en";
@@ -136,7 +136,7 @@ namespace NewTunesGo.DiscoverPlaylists
 
         private void DoReceiveURLProtocolData(string data)
         {
-            Logger.Log("WAF START TG DoReceiveURLProtocolData: " + data, LogLevel.Trace);
+            Logger.b("WAF START TG DoReceiveURLProtocolData: " + data, ZALRELIN.Common.LogLevel.Trace);
             if (base.InvokeRequired)
             {
                 // Protocol data can arrive off the UI thread. Invoke blocks the caller until the
@@ -201,7 +201,7 @@ namespace NewTunesGo.DiscoverPlaylists
                             // but the statistic is still written.
                             if (page != null)
                             {
-                                page.SendToOffline(str8, str8, "", AppStartup.AppSettings.GetDownloadSettings().SavePath);
+                                page.SendToOffline(str8, str8, "", AppStartup.AppSettings.e().SavePath);
                             }
                             DataCollectLogger.WriteLog("Discover_Download ", new KeyValuePair<string, string>[] { DataCollectLogger.MakePair("Download_Type ", "Single") });
                         }
@@ -216,7 +216,7 @@ namespace NewTunesGo.DiscoverPlaylists
                     string trackId = data.Replace(str3, "");
                     // Fetches the song's JSON synchronously on the UI thread over http. An empty
                     // response skips the task and the statistic without any message.
-                    string requestJsonString = PathNormalizer.GetInstance().DownloadString(string.Format("http://{0}/api/v2/download?type=song&id={1}", AppUtil.KeepVidSite, trackId));
+                    string requestJsonString = PathNormalizer.a().d(string.Format("http://{0}/api/v2/download?type=song&id={1}", AppUtil.KeepVidSite, trackId));
                     if (!string.IsNullOrEmpty(requestJsonString))
                     {
                         try
@@ -228,7 +228,7 @@ namespace NewTunesGo.DiscoverPlaylists
                             DownLoadTaskPage page2 = DownLoadTaskPage.GetInstance();
                             if (page2 != null)
                             {
-                                page2.AddMusicTask(music, AppStartup.AppSettings.GetDownloadSettings().SavePath, string.Empty);
+                                page2.AddMusicTask(music, AppStartup.AppSettings.e().SavePath, string.Empty);
                             }
                             DataCollectLogger.WriteLog("Discover_Download ", new KeyValuePair<string, string>[] { DataCollectLogger.MakePair("Download_Type ", "Single") });
                         }
@@ -240,7 +240,7 @@ namespace NewTunesGo.DiscoverPlaylists
                 }
                 else if (data.StartsWith(str6))
                 {
-                    Logger.Log(string.Format("WAF START TG OpenURL: {0}", data), LogLevel.Trace);
+                    Logger.b(string.Format("WAF START TG OpenURL: {0}", data), ZALRELIN.Common.LogLevel.Trace);
                     DataCollectLogger.LogEmptyEvent("WAFStartTunesGo");
                     // Strips only the custom scheme prefix, leaving an http URL. It is navigated
                     // only when it parses as an absolute http or https URI whose authority matches
