@@ -10,7 +10,7 @@ using ZALRELIN.Device;
 
 public class Device3
 {
-    internal readonly string Folder;
+    internal readonly string RootPath;
     private readonly DeviceConnectionSource connection;
     private readonly DeviceDetails details;
     private readonly DeviceStorageInfo storage;
@@ -21,7 +21,7 @@ public class Device3
 
     internal Device3(string folder)
     {
-        Folder = Path.GetFullPath(folder);
+        RootPath = Path.GetFullPath(folder);
         details = new DeviceDetails(this);
         connection = new DeviceConnectionSource(this);
         storage = new DeviceStorageInfo(this);
@@ -105,7 +105,7 @@ public class Device3
         return connection.f() && !details.r();
     }
 
-    internal PlaylistCollection Playlists
+    internal PlaylistCollection AllPlaylists
     {
         get { return playlists; }
     }
@@ -130,7 +130,7 @@ public class Device3
         {
             path = path.Substring(DeviceRoot.Length);
         }
-        return Path.Combine(Folder, path.TrimStart('/').Replace('/', Path.DirectorySeparatorChar));
+        return Path.Combine(RootPath, path.TrimStart('/').Replace('/', Path.DirectorySeparatorChar));
     }
 
     /// <summary>
@@ -210,7 +210,7 @@ public class DeviceConnectionSource
     /// </summary>
     public BackgroundTask2 a(ConnectFlags flags, IntPtr window, ConnectOptions options, TaskCompletedHandler completed, object state)
     {
-        return DeviceCapabilities.Run(() => Directory.Exists(device.Folder) && f(), completed, state);
+        return DeviceCapabilities.Run(() => Directory.Exists(device.RootPath) && f(), completed, state);
     }
 
     internal void SetStatus(DeviceConnectionStatus value)
@@ -259,7 +259,7 @@ namespace ZALRELIN.Device
 
         public string DeviceName
         {
-            get { return Read("name", Path.GetFileName(device.Folder)); }
+            get { return Read("name", Path.GetFileName(device.RootPath)); }
         }
 
         /// <summary>
@@ -290,9 +290,16 @@ namespace ZALRELIN.Device
             get { return Read("manufacturer", x() == MobilePlatformID.Android ? string.Empty : "Apple"); }
         }
 
+        /// <summary>
+        /// The system version, always with a minor part (9 reads as 9.0).
+        /// </summary>
         public string OSVersion
         {
-            get { return Read("osversion", "1.0"); }
+            get
+            {
+                string value = Read("osversion", "1.0");
+                return value.Contains(".") ? value : value + ".0";
+            }
         }
 
         /// <summary>
@@ -300,7 +307,7 @@ namespace ZALRELIN.Device
         /// </summary>
         public string j()
         {
-            return Read("serial", Path.GetFileName(device.Folder));
+            return Read("serial", Path.GetFileName(device.RootPath));
         }
 
         /// <summary>
@@ -334,7 +341,7 @@ namespace ZALRELIN.Device
 
         private string IniPath
         {
-            get { return Path.Combine(device.Folder, "device.ini"); }
+            get { return Path.Combine(device.RootPath, "device.ini"); }
         }
 
         private string Read(string key, string fallback = "")
@@ -481,7 +488,7 @@ namespace ZALRELIN.Device
 
         public long c()
         {
-            string folder = subFolder == null ? device.Folder : Path.Combine(device.Folder, subFolder);
+            string folder = subFolder == null ? device.RootPath : Path.Combine(device.RootPath, subFolder);
             if (!Directory.Exists(folder))
             {
                 return 0L;

@@ -77,7 +77,7 @@ public abstract class AsyncPlaylistHost : IItemIdentity, IDeviceTransfer
 
     void IDeviceTransfer.f()
     {
-        Remove();
+        MarkDeleted();
     }
 
     public void MarkDirty()
@@ -90,12 +90,12 @@ public abstract class AsyncPlaylistHost : IItemIdentity, IDeviceTransfer
     /// </summary>
     public BackgroundTask2 d4(CommitOptions done, object userState)
     {
-        return DeviceCapabilities.Run(Commit, (s, e) => done?.Invoke(this, new PlaylistResult(e.a8(), e.e())), userState);
+        return DeviceCapabilities.Run(CommitChanges, (s, e) => done?.Invoke(this, new PlaylistResult(e.a8(), e.e())), userState);
     }
 
     internal abstract object Identity { get; }
 
-    internal bool Commit()
+    internal bool CommitChanges()
     {
         if (editing)
         {
@@ -106,12 +106,12 @@ public abstract class AsyncPlaylistHost : IItemIdentity, IDeviceTransfer
             return true;
         }
         dirty = false;
-        return Write();
+        return WriteChanges();
     }
 
-    internal abstract bool Write();
+    internal abstract bool WriteChanges();
 
-    internal abstract void Remove();
+    internal abstract void MarkDeleted();
 
     internal static long IdOf(string text)
     {
@@ -142,25 +142,25 @@ public abstract class NamedItem : AsyncPlaylistHost
 
 public class MediaInfo : NamedItem
 {
-    internal DeviceLibrary Library;
+    internal DeviceLibrary OwnerLibrary;
     internal string Relative;
-    internal MediaCategoryType Category;
+    internal MediaCategoryType AddedCategory;
     internal bool Added;
     internal bool Staged;
     private readonly List<Action<TagLib.File>> edits = new List<Action<TagLib.File>>();
     private TagLib.Tag tag;
     private TimeSpan duration;
 
-    internal Device3 Device
+    internal Device3 OwnerDevice
     {
-        get { return Library.device; }
+        get { return OwnerLibrary.device; }
     }
 
     internal string LocalFile
     {
         get
         {
-            string root = Staged ? ((DeviceSession)Library).StagingFolder : Device.Folder;
+            string root = Staged ? ((DeviceSession)OwnerLibrary).StagingFolder : OwnerDevice.RootPath;
             return Path.Combine(root, Relative.Replace('/', Path.DirectorySeparatorChar));
         }
     }
@@ -172,18 +172,18 @@ public class MediaInfo : NamedItem
 
     internal void Attach(DeviceLibrary library, string relative, MediaCategoryType category, bool added)
     {
-        Library = library;
+        OwnerLibrary = library;
         Relative = relative;
-        Category = category;
+        AddedCategory = category;
         Added = added;
         status = added ? EntryStatus.Syncing : EntryStatus.Local;
     }
 
     public MediaType bv()
     {
-        if (Category != MediaCategoryType.None)
+        if (AddedCategory != MediaCategoryType.None)
         {
-            return Library.FolderFor(Category, Relative) == "Videos" ? MediaType.Video : MediaType.Audio;
+            return OwnerLibrary.FolderFor(AddedCategory, Relative) == "Videos" ? MediaType.Video : MediaType.Audio;
         }
         return DeviceTrack.IsVideoFile(Relative) ? MediaType.Video : MediaType.Audio;
     }
@@ -198,7 +198,7 @@ public class MediaInfo : NamedItem
 
     public override string d1()
     {
-        string title = Tags.Title;
+        string title = TagData.Title;
         return string.IsNullOrEmpty(title) ? Path.GetFileNameWithoutExtension(Relative) : title;
     }
 
@@ -207,7 +207,7 @@ public class MediaInfo : NamedItem
         get { return IdOf(Relative); }
     }
 
-    internal TagLib.Tag Tags
+    internal TagLib.Tag TagData
     {
         get
         {
@@ -230,9 +230,9 @@ public class MediaInfo : NamedItem
         }
     }
 
-    internal TimeSpan Duration
+    internal TimeSpan PlayTime
     {
-        get { return Tags != null ? duration : TimeSpan.Zero; }
+        get { return TagData != null ? duration : TimeSpan.Zero; }
     }
 
     /// <summary>
@@ -268,11 +268,11 @@ public class MediaInfo : NamedItem
         dirty = true;
     }
 
-    internal override bool Write()
+    internal override bool WriteChanges()
     {
         if (status == EntryStatus.Deleted)
         {
-            Library.Delete((DeviceTrack)this, false);
+            OwnerLibrary.DeleteItem((DeviceTrack)this, false);
             return true;
         }
         if (pendingName != null)
@@ -290,10 +290,10 @@ public class MediaInfo : NamedItem
         return list.Count == 0 || EditTags(f => list.ForEach(edit => edit(f)));
     }
 
-    internal override void Remove()
+    internal override void MarkDeleted()
     {
         status = EntryStatus.Deleted;
-        Library.Delete((DeviceTrack)this, false);
+        OwnerLibrary.DeleteItem((DeviceTrack)this, false);
     }
 }
 
@@ -304,7 +304,7 @@ public class AudioInfo : MediaInfo
     /// </summary>
     public string b1()
     {
-        return Tags.FirstPerformer ?? string.Empty;
+        return TagData.FirstPerformer ?? string.Empty;
     }
 
     public void b2(string artist)
@@ -317,7 +317,7 @@ public class AudioInfo : MediaInfo
     /// </summary>
     public string b3()
     {
-        return Tags.Album ?? string.Empty;
+        return TagData.Album ?? string.Empty;
     }
 
     public void b4(string album)
@@ -330,7 +330,7 @@ public class AudioInfo : MediaInfo
     /// </summary>
     public string b5()
     {
-        return Tags.FirstGenre ?? string.Empty;
+        return TagData.FirstGenre ?? string.Empty;
     }
 
     public void b6(string genre)
@@ -343,7 +343,7 @@ public class AudioInfo : MediaInfo
     /// </summary>
     public int b7()
     {
-        return (int)Tags.Year;
+        return (int)TagData.Year;
     }
 
     public void b8(int year)
@@ -353,7 +353,7 @@ public class AudioInfo : MediaInfo
 
     public string GetAlbumArtist()
     {
-        return Tags.FirstAlbumArtist ?? string.Empty;
+        return TagData.FirstAlbumArtist ?? string.Empty;
     }
 }
 
@@ -364,7 +364,7 @@ public class ExtendedTags : AudioInfo
     /// </summary>
     public IMediaTagSet ah()
     {
-        return new TagSet(Tags, bv());
+        return new TagSet(TagData, bv());
     }
 
     /// <summary>
@@ -380,7 +380,7 @@ public class ExtendedTags : AudioInfo
     /// </summary>
     public bool ag()
     {
-        return Tags.Pictures.Length > 0;
+        return TagData.Pictures.Length > 0;
     }
 
     /// <summary>
@@ -388,7 +388,7 @@ public class ExtendedTags : AudioInfo
     /// </summary>
     public int w()
     {
-        return (int)Tags.Disc;
+        return (int)TagData.Disc;
     }
 
     /// <summary>
@@ -396,7 +396,7 @@ public class ExtendedTags : AudioInfo
     /// </summary>
     public DateTime x()
     {
-        return Tags.Year > 0 ? new DateTime((int)Tags.Year, 1, 1) : DateTime.MinValue;
+        return TagData.Year > 0 ? new DateTime((int)TagData.Year, 1, 1) : DateTime.MinValue;
     }
 
     /// <summary>
@@ -404,7 +404,7 @@ public class ExtendedTags : AudioInfo
     /// </summary>
     public string ae()
     {
-        return Tags.Comment ?? string.Empty;
+        return TagData.Comment ?? string.Empty;
     }
 
     /// <summary>
@@ -420,7 +420,7 @@ public class ExtendedTags : AudioInfo
     /// </summary>
     public string af()
     {
-        return Tags.FirstComposer ?? string.Empty;
+        return TagData.FirstComposer ?? string.Empty;
     }
 
     /// <summary>
@@ -428,7 +428,7 @@ public class ExtendedTags : AudioInfo
     /// </summary>
     public int m()
     {
-        return (int)Tags.Track;
+        return (int)TagData.Track;
     }
 
     public void f(int track)
@@ -441,7 +441,7 @@ public class ExtendedTags : AudioInfo
     /// </summary>
     public bool g()
     {
-        return Tags.AlbumArtists.Length > 0 && Tags.Performers.Any(p => !Tags.AlbumArtists.Contains(p));
+        return TagData.AlbumArtists.Length > 0 && TagData.Performers.Any(p => !TagData.AlbumArtists.Contains(p));
     }
 
     /// <summary>
@@ -449,7 +449,7 @@ public class ExtendedTags : AudioInfo
     /// </summary>
     public int l()
     {
-        return (int)Tags.BeatsPerMinute;
+        return (int)TagData.BeatsPerMinute;
     }
 
     /// <summary>
@@ -457,7 +457,7 @@ public class ExtendedTags : AudioInfo
     /// </summary>
     public int j()
     {
-        return (int)Duration.TotalMilliseconds;
+        return (int)PlayTime.TotalMilliseconds;
     }
 
     /// <summary>
@@ -465,7 +465,7 @@ public class ExtendedTags : AudioInfo
     /// </summary>
     public int n()
     {
-        return (int)Tags.TrackCount;
+        return (int)TagData.TrackCount;
     }
 
     /// <summary>
@@ -495,14 +495,6 @@ public class ExtendedTags : AudioInfo
     public int t()
     {
         return 0;
-    }
-
-    /// <summary>
-    /// True when the media is checked for playing.
-    /// </summary>
-    public bool z()
-    {
-        return true;
     }
 
     /// <summary>
@@ -560,7 +552,7 @@ public class MediaFile2 : ExtendedTags
     /// </summary>
     public string bn()
     {
-        return Device.DevicePath(Relative);
+        return OwnerDevice.DevicePath(Relative);
     }
 
     /// <summary>
@@ -580,7 +572,7 @@ public class MediaFile2 : ExtendedTags
         {
             using (FileStream source = File.OpenRead(LocalFile))
             {
-                target.Write(source.CopyTo);
+                target.WriteTo(source.CopyTo);
             }
             return true;
         }, completed, userState);
@@ -596,7 +588,7 @@ public class MediaFile2 : ExtendedTags
             bool ok = false;
             try
             {
-                Staged = Library.IsSession;
+                Staged = OwnerLibrary.IsSession;
                 Directory.CreateDirectory(Path.GetDirectoryName(LocalFile));
                 using (Stream input = source.OpenFile(FileOptions.SequentialScan))
                 using (FileStream output = File.Create(LocalFile))
@@ -614,7 +606,7 @@ public class MediaFile2 : ExtendedTags
                 {
                     File.Delete(LocalFile);
                 }
-                Device.OnContentChanged();
+                OwnerDevice.OnContentChanged();
             }
         }, completed, userState);
     }
@@ -640,7 +632,7 @@ public class DeviceTrack : MediaFile2, MediaItem2, IMediaCategory, IMediaDates, 
     /// </summary>
     public double GetDuration()
     {
-        return Duration.TotalSeconds;
+        return PlayTime.TotalSeconds;
     }
 
     public Stream OpenStream(IMediaLocator type, FileOptions options)
@@ -658,9 +650,9 @@ public class DeviceTrack : MediaFile2, MediaItem2, IMediaCategory, IMediaDates, 
     /// </summary>
     public MediaCategoryType bl()
     {
-        if (Category != MediaCategoryType.None)
+        if (AddedCategory != MediaCategoryType.None)
         {
-            return Category;
+            return AddedCategory;
         }
         switch (bo())
         {
@@ -713,7 +705,7 @@ public class DeviceTrack : MediaFile2, MediaItem2, IMediaCategory, IMediaDates, 
     {
         return DeviceCapabilities.Run(delegate
         {
-            TagLib.IPicture picture = Tags.Pictures.FirstOrDefault();
+            TagLib.IPicture picture = TagData.Pictures.FirstOrDefault();
             if (picture == null)
             {
                 return false;
@@ -721,7 +713,7 @@ public class DeviceTrack : MediaFile2, MediaItem2, IMediaCategory, IMediaDates, 
             using (Image image = Image.FromStream(new MemoryStream(picture.Data.Data)))
             using (Bitmap scaled = new Bitmap(image, size))
             {
-                target.Write(s => scaled.Save(s, ImageFormat.Png));
+                target.WriteTo(s => scaled.Save(s, ImageFormat.Png));
             }
             return true;
         }, completed, userState);
@@ -812,13 +804,13 @@ public class DeviceFolder : NamedItem
 
     internal void Refresh()
     {
-        string folder = Path.Combine(library.device.Folder, relative);
+        string folder = Path.Combine(library.device.RootPath, relative);
         items.Merge(new HashSet<string>(Directory.GetFiles(folder).Where(DeviceTrack.IsMediaFile).Select(p => relative + "/" + Path.GetFileName(p)), StringComparer.OrdinalIgnoreCase));
     }
 
-    internal override bool Write()
+    internal override bool WriteChanges()
     {
-        string folder = Path.Combine(library.device.Folder, relative);
+        string folder = Path.Combine(library.device.RootPath, relative);
         if (status == EntryStatus.Deleted && Directory.Exists(folder))
         {
             Directory.Delete(folder, true);
@@ -827,7 +819,7 @@ public class DeviceFolder : NamedItem
         return true;
     }
 
-    internal override void Remove()
+    internal override void MarkDeleted()
     {
         status = EntryStatus.Deleted;
         dirty = true;
@@ -855,7 +847,7 @@ public abstract class PlaylistInfo : NamedItem
 
     internal string FilePath
     {
-        get { return Path.Combine(owner.Folder, name + ".m3u"); }
+        get { return Path.Combine(owner.PlaylistPath, name + ".m3u"); }
     }
 
     public override string d1()
@@ -885,7 +877,7 @@ public abstract class PlaylistInfo : NamedItem
         pendingName = null;
     }
 
-    internal override void Remove()
+    internal override void MarkDeleted()
     {
         status = EntryStatus.Deleted;
         dirty = true;
@@ -951,7 +943,7 @@ public class DevicePlaylist2 : PlaylistInfo
         return EntryStatus.Folder_Playlist;
     }
 
-    internal Device3 Device
+    internal Device3 OwnerDevice
     {
         get { return Owner.device; }
     }
@@ -972,7 +964,7 @@ public class DevicePlaylist2 : PlaylistInfo
         }
     }
 
-    internal override bool Write()
+    internal override bool WriteChanges()
     {
         if (status == EntryStatus.Deleted)
         {
@@ -983,11 +975,11 @@ public class DevicePlaylist2 : PlaylistInfo
             return true;
         }
         Rename();
-        Directory.CreateDirectory(Owner.Folder);
+        Directory.CreateDirectory(Owner.PlaylistPath);
         StringBuilder text = new StringBuilder("#EXTM3U\n");
-        foreach (PlaylistEntry entry in entries.Where(x => x.i() != EntryStatus.Deleted && x.Path != null))
+        foreach (PlaylistEntry entry in entries.Where(x => x.i() != EntryStatus.Deleted && x.MediaPath != null))
         {
-            text.Append(entry.Path).Append('\n');
+            text.Append(entry.MediaPath).Append('\n');
         }
         File.WriteAllText(FilePath, text.ToString());
         Written = true;
@@ -1012,7 +1004,7 @@ public class EntryList : Collection<PlaylistEntry>
     /// </summary>
     public PlaylistEntry Add(object id)
     {
-        DeviceTrack media = id as DeviceTrack ?? playlist.Device.q().FindById(id);
+        DeviceTrack media = id as DeviceTrack ?? playlist.OwnerDevice.q().FindById(id);
         PlaylistEntry entry = new PlaylistEntry(media != null ? media.Relative : null, media != null ? ((IItemIdentity)media).b() : id);
         base.Add(entry);
         playlist.MarkDirty();
@@ -1033,12 +1025,12 @@ public class EntryList : Collection<PlaylistEntry>
 
 public class PlaylistEntry : AsyncPlaylistHost
 {
-    internal string Path;
+    internal string MediaPath;
     private object id;
 
     internal PlaylistEntry(string path, object id)
     {
-        Path = path;
+        MediaPath = path;
         this.id = id;
     }
 
@@ -1058,7 +1050,7 @@ public class PlaylistEntry : AsyncPlaylistHost
         DeviceTrack track = media as DeviceTrack;
         if (track != null)
         {
-            Path = track.Relative;
+            MediaPath = track.Relative;
             id = ((IItemIdentity)track).b();
         }
     }
@@ -1068,12 +1060,12 @@ public class PlaylistEntry : AsyncPlaylistHost
         get { return id; }
     }
 
-    internal override bool Write()
+    internal override bool WriteChanges()
     {
         return true;
     }
 
-    internal override void Remove()
+    internal override void MarkDeleted()
     {
         status = EntryStatus.Deleted;
     }

@@ -36,7 +36,7 @@ public class DeviceCapabilities
         {
             try
             {
-                return Load();
+                return LoadContent();
             }
             finally
             {
@@ -58,12 +58,12 @@ public class DeviceCapabilities
     {
         if (state == ConnectionState.const_0)
         {
-            Load();
+            LoadContent();
             state = ConnectionState.Loaded;
         }
     }
 
-    protected virtual bool Load()
+    protected virtual bool LoadContent()
     {
         return true;
     }
@@ -87,10 +87,10 @@ public class DeviceSyncOperation : DeviceCapabilities
 
     public BackgroundTask2 dx(TaskCompletedHandler completed, object userState)
     {
-        return Run(Save, completed, userState);
+        return Run(SaveChanges, completed, userState);
     }
 
-    internal virtual bool Save()
+    internal virtual bool SaveChanges()
     {
         return true;
     }
@@ -179,7 +179,7 @@ public class DeviceLibrary : DeviceMediaSource
     /// </summary>
     public PlaylistCollection p()
     {
-        return device.Playlists;
+        return device.AllPlaylists;
     }
 
     /// <summary>
@@ -244,7 +244,7 @@ public class DeviceLibrary : DeviceMediaSource
     /// Marks an item deleted: its file goes when the library is saved or the session committed,
     /// at once on a library that is neither.
     /// </summary>
-    internal void Delete(DeviceTrack item, bool now)
+    internal void DeleteItem(DeviceTrack item, bool now)
     {
         lock (deleted)
         {
@@ -260,22 +260,22 @@ public class DeviceLibrary : DeviceMediaSource
         }
     }
 
-    protected override bool Load()
+    protected override bool LoadContent()
     {
         stale = true;
         Refresh();
-        device.Playlists.EnsureLoaded();
+        device.AllPlaylists.EnsureLoaded();
         return true;
     }
 
-    internal override bool Save()
+    internal override bool SaveChanges()
     {
         ApplyDeletes();
         foreach (DeviceTrack item in items.ToList())
         {
-            item.Commit();
+            item.CommitChanges();
         }
-        device.Playlists.Save();
+        device.AllPlaylists.SaveChanges();
         device.OnContentChanged();
         return true;
     }
@@ -311,14 +311,14 @@ public class DeviceLibrary : DeviceMediaSource
             HashSet<string> files = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
             foreach (string root in roots)
             {
-                string folder = Path.Combine(device.Folder, root);
+                string folder = Path.Combine(device.RootPath, root);
                 if (Directory.Exists(folder))
                 {
                     foreach (string file in Directory.GetFiles(folder, "*", SearchOption.AllDirectories))
                     {
                         if (DeviceTrack.IsMediaFile(file))
                         {
-                            files.Add(file.Substring(device.Folder.Length + 1).Replace('\\', '/'));
+                            files.Add(file.Substring(device.RootPath.Length + 1).Replace('\\', '/'));
                         }
                     }
                 }
@@ -354,14 +354,14 @@ public class DeviceSession : DeviceLibrary
 
     internal string StagingFolder
     {
-        get { return Path.Combine(device.Folder, ".session"); }
+        get { return Path.Combine(device.RootPath, ".session"); }
     }
 
     /// <summary>
     /// Commits the session: staged media move into place, deleted media go, changed tags and
     /// playlists are written.
     /// </summary>
-    internal override bool Save()
+    internal override bool SaveChanges()
     {
         foreach (DeviceTrack item in n().Where(x => x.Staged).ToList())
         {
@@ -371,7 +371,7 @@ public class DeviceSession : DeviceLibrary
         {
             Directory.Delete(StagingFolder, true);
         }
-        return base.Save();
+        return base.SaveChanges();
     }
 }
 
@@ -433,7 +433,7 @@ public class MediaList<T> : Collection<T> where T : DeviceTrack, new()
     {
         T item = this[index];
         base.RemoveItem(index);
-        library.Delete(item, true);
+        library.DeleteItem(item, true);
     }
 
     internal void Detach(DeviceTrack item)
@@ -495,7 +495,7 @@ public class FolderList : Collection<DeviceFolder>
         DeviceFolder folder = o(name);
         if (folder == null)
         {
-            Directory.CreateDirectory(Path.Combine(library.device.Folder, library.roots[0], name));
+            Directory.CreateDirectory(Path.Combine(library.device.RootPath, library.roots[0], name));
             folder = new DeviceFolder(library, library.roots[0] + "/" + name);
             Items.Add(folder);
         }
@@ -504,7 +504,7 @@ public class FolderList : Collection<DeviceFolder>
 
     internal void Merge()
     {
-        string root = Path.Combine(library.device.Folder, library.roots[0]);
+        string root = Path.Combine(library.device.RootPath, library.roots[0]);
         string[] names = Directory.Exists(root) ? Directory.GetDirectories(root).Select(Path.GetFileName).ToArray() : new string[0];
         foreach (DeviceFolder folder in Items.ToList())
         {
@@ -540,9 +540,9 @@ public class PlaylistCollection : DeviceSyncOperation, IEnumerable<DevicePlaylis
     {
     }
 
-    internal string Folder
+    internal string PlaylistPath
     {
-        get { return Path.Combine(device.Folder, "Playlists"); }
+        get { return Path.Combine(device.RootPath, "Playlists"); }
     }
 
     /// <summary>
@@ -573,9 +573,9 @@ public class PlaylistCollection : DeviceSyncOperation, IEnumerable<DevicePlaylis
         return GetEnumerator();
     }
 
-    protected override bool Load()
+    protected override bool LoadContent()
     {
-        HashSet<string> names = new HashSet<string>(Directory.Exists(Folder) ? Directory.GetFiles(Folder, "*.m3u").Select(Path.GetFileNameWithoutExtension) : new string[0], StringComparer.OrdinalIgnoreCase);
+        HashSet<string> names = new HashSet<string>(Directory.Exists(PlaylistPath) ? Directory.GetFiles(PlaylistPath, "*.m3u").Select(Path.GetFileNameWithoutExtension) : new string[0], StringComparer.OrdinalIgnoreCase);
         lock (list)
         {
             list.RemoveAll(x => x.Written && !names.Contains(x.d1()));
@@ -595,7 +595,7 @@ public class PlaylistCollection : DeviceSyncOperation, IEnumerable<DevicePlaylis
     /// <summary>
     /// Writes the playlists that changed and deletes the deleted ones.
     /// </summary>
-    internal override bool Save()
+    internal override bool SaveChanges()
     {
         List<DevicePlaylist2> playlists;
         lock (list)
@@ -606,7 +606,7 @@ public class PlaylistCollection : DeviceSyncOperation, IEnumerable<DevicePlaylis
         bool result = true;
         foreach (DevicePlaylist2 playlist in playlists)
         {
-            result &= playlist.Commit();
+            result &= playlist.CommitChanges();
         }
         return result;
     }

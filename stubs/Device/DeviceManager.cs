@@ -106,7 +106,7 @@ public static class DeviceManager
     {
         lock (scanLock)
         {
-            ignored.Add(device.Folder);
+            ignored.Add(device.RootPath);
             devices.Remove(device);
         }
         device.a().SetStatus(DeviceConnectionStatus.Disconnected);
@@ -151,7 +151,7 @@ public static class DeviceManager
                 ignored.IntersectWith(present);
                 foreach (Device3 device in devices.ToList())
                 {
-                    if (!present.Contains(device.Folder))
+                    if (!present.Contains(device.RootPath))
                     {
                         devices.Remove(device);
                         removed.Add(device);
@@ -255,7 +255,7 @@ public class DeviceCollection : IEnumerable<Device3>
     {
         lock (list)
         {
-            return list.FirstOrDefault(x => string.Equals(x.Folder, folder, StringComparison.OrdinalIgnoreCase));
+            return list.FirstOrDefault(x => string.Equals(x.RootPath, folder, StringComparison.OrdinalIgnoreCase));
         }
     }
 }

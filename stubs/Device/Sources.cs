@@ -100,7 +100,7 @@ public static class StreamHelper
             this.leaveOpen = leaveOpen;
         }
 
-        internal override void Write(Action<Stream> writer)
+        internal override void WriteTo(Action<Stream> writer)
         {
             writer(stream);
             stream.Flush();
@@ -119,7 +119,7 @@ namespace ZALRELIN.Device
     /// </summary>
     public abstract class ExportTarget2
     {
-        internal abstract void Write(Action<Stream> writer);
+        internal abstract void WriteTo(Action<Stream> writer);
     }
 
     public class FileExportTarget : ExportTarget2
@@ -131,7 +131,7 @@ namespace ZALRELIN.Device
             this.path = path;
         }
 
-        internal override void Write(Action<Stream> writer)
+        internal override void WriteTo(Action<Stream> writer)
         {
             string folder = Path.GetDirectoryName(Path.GetFullPath(path));
             Directory.CreateDirectory(folder);
