@@ -192,10 +192,10 @@ public class DataCollectLogger
         {
             string collectDataBaseType = "TransferToiTunes";
             WriteLog(collectDataBaseType,
-                           MakePair("ToiTunes_FromType", controller.a().h().s().ToString()),
+                           MakePair("ToiTunes_FromType", controller.c().x().ToString()),
                            MakePair("ToiTunes_Status", status.ToString()),
                            MakePair("ToiTunes_FailType", failres.ToString()),
-                           MakePair("device_musiccount", controller.c().x() == MobilePlatformID.Android || controller.c().x() == MobilePlatformID.AndroidTablet ? ((System.Collections.ICollection)controller.q().n()).Count.ToString() : (((System.Collections.ICollection)controller.n().t()).Count + controller.o().g()).ToString())
+                           MakePair("device_musiccount", controller.c().x() == MobilePlatformID.Android || controller.c().x() == MobilePlatformID.AndroidTablet ? ((System.Collections.ICollection)controller.q().n()).Count.ToString() : (((System.Collections.ICollection)controller.n().n()).Count + ((System.Collections.ICollection)controller.o().n()).Count).ToString())
                             );
         }
         

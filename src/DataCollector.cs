@@ -100,9 +100,9 @@ public class DataCollector
         List<CollectDataBase> dataBaseList = new List<CollectDataBase>();
         // With no device given, the first connected device is used if one exists; with none
         // connected, sourceDevice stays null and the device block is skipped.
-        if (sourceDevice == null && DeviceManager.GetInstance().GetDevicesCount() > 0)
+        if (sourceDevice == null && DeviceManager.d().g() > 0)
         {
-            sourceDevice = DeviceManager.GetInstance().GetDeviceAt(0);
+            sourceDevice = DeviceManager.d()[0];
         }
         if (includePCInfo)
         {

@@ -32,7 +32,7 @@ internal class DeviceFileDeleter
 	{
 		// Runs only for Android 4.4 or later with a non-empty list; every other case returns false
 		// without starting work.
-		if (this.device != null && this.device.c() != null && this.device.c().x() == MobilePlatformID.Android && this.device.c().y() >= new Version("4.4") && this.paths.Count != 0)
+		if (this.device != null && this.device.c() != null && this.device.c().x() == MobilePlatformID.Android && new Version(this.device.c().OSVersion) >= new Version("4.4") && this.paths.Count != 0)
 		{
 			int i;
 			// Walks backwards so RemoveAt does not shift the indexes still to be visited. This
@@ -75,13 +75,13 @@ internal class DeviceFileDeleter
 			{
 				if (!string.IsNullOrEmpty(b))
 				{
-					aw0.a(null, $"shell rmdir \"{EscapeShellPath(b)}\"", device.a().h().j(), ref output);
+					aw0.a(null, $"shell rmdir \"{EscapeShellPath(b)}\"", device.c().j(), ref output);
 				}
 				b = text.Substring(0, text.LastIndexOf("/"));
 			}
 			// Entries reported as folders by j() get rmdir and all others get rm.
 			string cmd = flag ? "rmdir" : "rm";
-			bool flag2 = aw0.a(null, $"shell {cmd} \"{EscapeShellPath(text)}\"", device.a().h().j(), ref output);
+			bool flag2 = aw0.a(null, $"shell {cmd} \"{EscapeShellPath(text)}\"", device.c().j(), ref output);
 			if (flag2)
 			{
 				this.paths.RemoveAt(i);
@@ -93,7 +93,7 @@ internal class DeviceFileDeleter
 		if (string.IsNullOrEmpty(a)) {
 			if (!string.IsNullOrEmpty(b))
 			{
-				aw0.a(null, string.Format("shell rmdir \"{0}\"", EscapeShellPath(b)), this.device.a().h().j(), ref output);
+				aw0.a(null, string.Format("shell rmdir \"{0}\"", EscapeShellPath(b)), this.device.c().j(), ref output);
 			}
 			return true;
 		}

@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
-using IPodConnection;
-using IsoTransferTask;
 using KvAppCommon;
 using MediaBurner;
 using Utilities;
@@ -33,7 +31,7 @@ public partial class DeviceMediaExportTask : ExportImportTaskBase<DeviceMediaExp
 	/// Device sync is on by default, so Execute runs PrepareExport first and playlists are rebuilt
 	/// through SyncPlaylists.
 	/// </summary>
-	public DeviceMediaExportTask(IWin32Window owner, Device3 source, Device3 destination, int maxItems, MediaCategoryType category = MediaCategoryType.UnknowType)
+	public DeviceMediaExportTask(IWin32Window owner, Device3 source, Device3 destination, int maxItems, MediaCategoryType category = MediaCategoryType.None)
 		: base("ExportToOthderDevice", "DeviceToOtherDevice")
 	{
 		exportFolderName = MediaExtensions.smethod_17();
@@ -55,10 +53,10 @@ public partial class DeviceMediaExportTask : ExportImportTaskBase<DeviceMediaExp
 			ReleaseResources();
 			return;
 		}
-		if (!destinationDevice.Connection().IsConnected())
+		if (!destinationDevice.a().f())
 		{
 			currentStep = MediaExportImportTaskStep.BeginConnectDesDevice;
-			IConnectionOperation = destinationDevice.Connection().BeginConnect(ConnectFlags.Silent, IntPtr.Zero, ConnectOptions.None, null, null);
+			IConnectionOperation = destinationDevice.a().a(ConnectFlags.Silent, IntPtr.Zero, ConnectOptions.None, null, null);
 			if (IConnectionOperation.Succeeded())
 			{
 				if (!LoadDestinationMedia())
@@ -81,18 +79,18 @@ public partial class DeviceMediaExportTask : ExportImportTaskBase<DeviceMediaExp
 			return;
 		}
 		// Connection is checked again, since the device can drop while its media is loading.
-		if (destinationDevice.Connection().IsConnected())
+		if (destinationDevice.a().f())
 		{
 			ReportProgress(new ProgressWithFlagsEventArgs(0, null));
 			currentStep = MediaExportImportTaskStep.Exporting;
-			if (destinationDevice.Storage().MainVolume() != null)
+			if (destinationDevice.i().al() != null)
 			{
 				// Volume sizes stay unchanged when a volume is absent.
-				alTotalSize = destinationDevice.Storage().MainVolume().TotalSize();
+				alTotalSize = destinationDevice.i().al().a();
 			}
-			if (destinationDevice.Storage().ExtraVolume() != null)
+			if (destinationDevice.i().am() != null)
 			{
-				amTotalSize = destinationDevice.Storage().ExtraVolume().TotalSize();
+				amTotalSize = destinationDevice.i().am().a();
 			}
 			StartExport();
 		}
@@ -166,7 +164,7 @@ public partial class DeviceMediaExportTask : ExportImportTaskBase<DeviceMediaExp
 	{
 		if (((DeviceErrorFlags)args).k() != 0)
 		{
-			string deviceName = destinationDevice.Info().DisplayName;
+			string deviceName = destinationDevice.c().DisplayName;
 			string message = string.Empty;
 			// Bit 1 wins over bit 2. Any other nonzero flags still end the task, with an empty
 			// message.
@@ -229,19 +227,19 @@ public partial class DeviceMediaExportTask : ExportImportTaskBase<DeviceMediaExp
 	{
 		// Commits are grouped in a save session when the library supports it. EndSave runs in
 		// finally so the session closes even if a Commit throws.
-		if (destinationDevice.Library() is DeviceSession)
+		if (destinationDevice.q() is DeviceSession)
 		{
-			((DeviceSession)destinationDevice.Library()).BeginSave();
+			((DeviceSession)destinationDevice.q()).a();
 		}
 		List<DevicePlaylist2> list = new List<DevicePlaylist2>();
 		foreach (DevicePlaylist2 item in IMediaList)
 		{
 			DevicePlaylist2 playlist = null;
-			foreach (DevicePlaylist2 item2 in ((DeviceLibrary)destinationDevice.Library()).Playlists())
+			foreach (DevicePlaylist2 item2 in ((DeviceLibrary)destinationDevice.q()).p())
 			{
 				// Only non-smart playlists are matched, by exact name, and the first match is
 				// reused. Otherwise a new playlist is added.
-				if (!item2.IsSmart() && ((NamedItem)item2).Name() == ((NamedItem)item).Name())
+				if (!item2.f() && ((NamedItem)item2).d1() == ((NamedItem)item).d1())
 				{
 					playlist = item2;
 					break;
@@ -249,15 +247,15 @@ public partial class DeviceMediaExportTask : ExportImportTaskBase<DeviceMediaExp
 			}
 			if (playlist == null)
 			{
-				playlist = ((DeviceLibrary)destinationDevice.Library()).Playlists().Add(((NamedItem)item).Name());
+				playlist = ((DeviceLibrary)destinationDevice.q()).p().Add(((NamedItem)item).d1());
 			}
-			foreach (PlaylistEntry item3 in item.Items())
+			foreach (PlaylistEntry item3 in item.g())
 			{
 				// Entries whose key is missing from objectMap are skipped, so a rebuilt playlist
 				// only holds items present on the target.
-				if (objectMap.TryGetValue(item3.Key(), out var value))
+				if (objectMap.TryGetValue(item3.s(), out var value))
 				{
-					playlist.Items().Add(value);
+					playlist.g().Add(value);
 				}
 			}
 			list.Add(playlist);
@@ -266,14 +264,14 @@ public partial class DeviceMediaExportTask : ExportImportTaskBase<DeviceMediaExp
 		{
 			foreach (DevicePlaylist2 item4 in list)
 			{
-				((AsyncPlaylistHost)item4).Commit(null, null);
+				((AsyncPlaylistHost)item4).d4(null, null);
 			}
 		}
 		finally
 		{
-			if (destinationDevice.Library() is DeviceSession)
+			if (destinationDevice.q() is DeviceSession)
 			{
-				DeviceSessionHelper.EndSave((DeviceSession)destinationDevice.Library(), null, null);
+				DeviceSessionHelper.a((DeviceSession)destinationDevice.q(), null, null);
 			}
 		}
 	}
@@ -282,7 +280,7 @@ public partial class DeviceMediaExportTask : ExportImportTaskBase<DeviceMediaExp
 	{
 		switch (args.e())
 		{
-		case SyncResult.ASync_Completed:
+		case SyncResult.Success:
 			Complete(null);
 			break;
 		case SyncResult.Sync_Confirm:
@@ -294,7 +292,7 @@ public partial class DeviceMediaExportTask : ExportImportTaskBase<DeviceMediaExp
 				break;
 			}
 			string key = targetName;
-			pendingExports.Add(new PendingExport(key, ((IItemIdentity)mediaItem).Id()));
+			pendingExports.Add(new PendingExport(key, ((IItemIdentity)mediaItem).b()));
 			break;
 		}
 		}
@@ -334,9 +332,9 @@ public partial class DeviceMediaExportTask : ExportImportTaskBase<DeviceMediaExp
 				// exists, the items are dropped.
 				if (!useTargetName && string.IsNullOrEmpty(targetName))
 				{
-					foreach (DevicePlaylist2 item2 in ((DeviceLibrary)destinationDevice.Library()).Playlists())
+					foreach (DevicePlaylist2 item2 in ((DeviceLibrary)destinationDevice.q()).p())
 					{
-						if (((NamedItem)item2).Name() == item.Name2)
+						if (((NamedItem)item2).d1() == item.Name2)
 						{
 							playlist = item2;
 							dictionary.Add(item.Name2, playlist);
@@ -346,7 +344,7 @@ public partial class DeviceMediaExportTask : ExportImportTaskBase<DeviceMediaExp
 				}
 				else
 				{
-					playlist = ((DeviceLibrary)destinationDevice.Library()).Playlists().Add(item.Name2);
+					playlist = ((DeviceLibrary)destinationDevice.q()).p().Add(item.Name2);
 					dictionary.Add(item.Name2, playlist);
 				}
 			}
@@ -356,25 +354,25 @@ public partial class DeviceMediaExportTask : ExportImportTaskBase<DeviceMediaExp
 			}
 			if (playlist != null)
 			{
-				playlist.Items().Add(item.Value);
+				playlist.g().Add(item.Value);
 			}
 		}
-		if (destinationDevice.Library() is DeviceSession)
+		if (destinationDevice.q() is DeviceSession)
 		{
-			((DeviceSession)destinationDevice.Library()).BeginSave();
+			((DeviceSession)destinationDevice.q()).a();
 		}
 		try
 		{
 			foreach (DevicePlaylist2 value in dictionary.Values)
 			{
-				((AsyncPlaylistHost)value).Commit(null, null);
+				((AsyncPlaylistHost)value).d4(null, null);
 			}
 		}
 		finally
 		{
-			if (destinationDevice.Library() is DeviceSession)
+			if (destinationDevice.q() is DeviceSession)
 			{
-				DeviceSessionHelper.EndSave((DeviceSession)destinationDevice.Library(), null, null);
+				DeviceSessionHelper.a((DeviceSession)destinationDevice.q(), null, null);
 			}
 		}
 	}

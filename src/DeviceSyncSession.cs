@@ -620,7 +620,7 @@ public partial class DeviceSyncSession
 	{
 		if (this.device.c().x() == (ZALRELIN.Device.MobilePlatformID)1)
 		{
-			foreach (DeviceSong song in (IEnumerable)this.device.n().t())
+			foreach (DeviceSong song in (IEnumerable)this.device.n().n())
 			{
 				long size = ((MediaInfo)song).bw();
 				string key = size.ToString();
@@ -765,7 +765,7 @@ public partial class DeviceSyncSession
 						{
 							this.transferredCount++;
 							this.ReportProgress();
-							DataCollectLogger.LogTransferToDevice(this.device.a().h().s().ToString(), this.sourceName, ZALRELIN.UI.DataCollectUtil.TransferFinishedStatus.Fail, ZALRELIN.UI.DataCollectUtil.TransferFailType.ConvertFail, this.GetTransferSource(), "");
+							DataCollectLogger.LogTransferToDevice(this.device.c().x().ToString(), this.sourceName, ZALRELIN.UI.DataCollectUtil.TransferFinishedStatus.Fail, ZALRELIN.UI.DataCollectUtil.TransferFailType.ConvertFail, this.GetTransferSource(), "");
 							this.TransferNext(null, null);
 							return;
 						}
@@ -778,7 +778,7 @@ public partial class DeviceSyncSession
 				}
 				else
 				{
-					DataCollectLogger.LogTransferToDevice(this.device.a().h().s().ToString(), this.sourceName, ZALRELIN.UI.DataCollectUtil.TransferFinishedStatus.Fail, ZALRELIN.UI.DataCollectUtil.TransferFailType.FileNoExsits, this.GetTransferSource(), fileName);
+					DataCollectLogger.LogTransferToDevice(this.device.c().x().ToString(), this.sourceName, ZALRELIN.UI.DataCollectUtil.TransferFinishedStatus.Fail, ZALRELIN.UI.DataCollectUtil.TransferFailType.FileNoExsits, this.GetTransferSource(), fileName);
 					System.Diagnostics.Trace.WriteLine(string.Format("DragSync: {0} not exsist", fileName));
 					this.TransferNext(null, null);
 				}
@@ -821,7 +821,7 @@ public partial class DeviceSyncSession
 				if (MediaExtensions.string_0.ToUpper().Contains(extension.ToUpper()))
 				{
 					string songPath = this.BuildUniqueSongPath(folder, Path.GetFileName(filePath));
-					this.currentSong = this.device.n().t().Add(folder + "/" + Path.GetFileName(songPath));
+					this.currentSong = this.device.n().n().Add(folder + "/" + Path.GetFileName(songPath));
 					if (this.currentSong != null)
 					{
 						FileMediaSource source = new FileMediaSource(filePath);
@@ -868,7 +868,7 @@ public partial class DeviceSyncSession
 			this.syncedCount++;
 			this.transferredCount++;
 			this.ReportProgress();
-			DataCollectLogger.LogTransferToDevice(this.device.a().h().s().ToString(), this.sourceName, ZALRELIN.UI.DataCollectUtil.TransferFinishedStatus.Success, ZALRELIN.UI.DataCollectUtil.TransferFailType.None, this.GetTransferSource(), "");
+			DataCollectLogger.LogTransferToDevice(this.device.c().x().ToString(), this.sourceName, ZALRELIN.UI.DataCollectUtil.TransferFinishedStatus.Success, ZALRELIN.UI.DataCollectUtil.TransferFailType.None, this.GetTransferSource(), "");
 			this.TransferNext(null, null);
 		}
 	}
@@ -961,7 +961,7 @@ public partial class DeviceSyncSession
 				}
 				this.transferredBytes += this.currentFileSize;
 				this.syncedCount++;
-				DataCollectLogger.LogTransferToDevice(this.device.a().h().s().ToString(), this.sourceName, ZALRELIN.UI.DataCollectUtil.TransferFinishedStatus.Success, ZALRELIN.UI.DataCollectUtil.TransferFailType.None, this.GetTransferSource(), "");
+				DataCollectLogger.LogTransferToDevice(this.device.c().x().ToString(), this.sourceName, ZALRELIN.UI.DataCollectUtil.TransferFinishedStatus.Success, ZALRELIN.UI.DataCollectUtil.TransferFailType.None, this.GetTransferSource(), "");
 				this.RaiseSizesReported();
 				if (!RegistrationManager.smethod_1())
 				{
@@ -986,13 +986,13 @@ public partial class DeviceSyncSession
 				Trace.WriteLine(string.Format("Transfer failed file {0} Not EnoughSpace", this.currentFileName));
 				this.cancelReason = BackupStage.Backup1;
 				this.Status = NewTunesGo.DeviceManagerUI.SyncStatusType.Cancel;
-				DataCollectLogger.LogTransferToDevice(this.device.a().h().s().ToString(), this.sourceName, ZALRELIN.UI.DataCollectUtil.TransferFinishedStatus.Fail, ZALRELIN.UI.DataCollectUtil.TransferFailType.NotEnoughSpace, this.GetTransferSource(), "");
+				DataCollectLogger.LogTransferToDevice(this.device.c().x().ToString(), this.sourceName, ZALRELIN.UI.DataCollectUtil.TransferFinishedStatus.Fail, ZALRELIN.UI.DataCollectUtil.TransferFailType.NotEnoughSpace, this.GetTransferSource(), "");
 				this.failedCount++;
 			}
 			else if (((DeviceErrorFlags)args).k() == 3)
 			{
 				this.failedCount++;
-				DataCollectLogger.LogTransferToDevice(this.device.a().h().s().ToString(), this.sourceName, ZALRELIN.UI.DataCollectUtil.TransferFinishedStatus.Fail, ZALRELIN.UI.DataCollectUtil.TransferFailType.SizeMorethan2G, this.GetTransferSource(), "");
+				DataCollectLogger.LogTransferToDevice(this.device.c().x().ToString(), this.sourceName, ZALRELIN.UI.DataCollectUtil.TransferFinishedStatus.Fail, ZALRELIN.UI.DataCollectUtil.TransferFailType.SizeMorethan2G, this.GetTransferSource(), "");
 				Trace.WriteLine(string.Format("Transfer failed file {0} 2GB", this.currentFileName));
 			}
 		}
@@ -1060,7 +1060,7 @@ public partial class DeviceSyncSession
 				}
 				this.transferredBytes += this.currentFileSize;
 				this.syncedCount++;
-				DataCollectLogger.LogTransferToDevice(this.device.a().h().s().ToString(), this.sourceName, ZALRELIN.UI.DataCollectUtil.TransferFinishedStatus.Success, ZALRELIN.UI.DataCollectUtil.TransferFailType.None, this.GetTransferSource(), "");
+				DataCollectLogger.LogTransferToDevice(this.device.c().x().ToString(), this.sourceName, ZALRELIN.UI.DataCollectUtil.TransferFinishedStatus.Success, ZALRELIN.UI.DataCollectUtil.TransferFailType.None, this.GetTransferSource(), "");
 				this.RaiseSizesReported();
 				if (!RegistrationManager.smethod_1())
 				{
@@ -1072,20 +1072,20 @@ public partial class DeviceSyncSession
 		{
 			if (this.currentSong != null)
 			{
-				this.device.n().t().Remove(this.currentSong);
+				this.device.n().n().Remove(this.currentSong);
 			}
 			if (((DeviceErrorFlags)args).k() == 2)
 			{
 				Trace.WriteLine(string.Format("Drag failed Synced file {0} Not EnoughSpace", this.currentFileName));
 				this.cancelReason = BackupStage.Backup1;
 				this.Status = NewTunesGo.DeviceManagerUI.SyncStatusType.Cancel;
-				DataCollectLogger.LogTransferToDevice(this.device.a().h().s().ToString(), this.sourceName, ZALRELIN.UI.DataCollectUtil.TransferFinishedStatus.Fail, ZALRELIN.UI.DataCollectUtil.TransferFailType.NotEnoughSpace, this.GetTransferSource(), "");
+				DataCollectLogger.LogTransferToDevice(this.device.c().x().ToString(), this.sourceName, ZALRELIN.UI.DataCollectUtil.TransferFinishedStatus.Fail, ZALRELIN.UI.DataCollectUtil.TransferFailType.NotEnoughSpace, this.GetTransferSource(), "");
 				this.failedCount++;
 			}
 			else if (((DeviceErrorFlags)args).k() == 3)
 			{
 				this.failedCount++;
-				DataCollectLogger.LogTransferToDevice(this.device.a().h().s().ToString(), this.sourceName, ZALRELIN.UI.DataCollectUtil.TransferFinishedStatus.Fail, ZALRELIN.UI.DataCollectUtil.TransferFailType.SizeMorethan2G, this.GetTransferSource(), "");
+				DataCollectLogger.LogTransferToDevice(this.device.c().x().ToString(), this.sourceName, ZALRELIN.UI.DataCollectUtil.TransferFinishedStatus.Fail, ZALRELIN.UI.DataCollectUtil.TransferFailType.SizeMorethan2G, this.GetTransferSource(), "");
 				Trace.WriteLine(string.Format("Drag failed Synced file {0} 2GB", this.currentFileName));
 			}
 		}
@@ -1147,7 +1147,7 @@ public partial class DeviceSyncSession
 		{
 			index++;
 			bool taken = false;
-			foreach (DeviceSong song in (IEnumerable)this.device.n().t())
+			foreach (DeviceSong song in (IEnumerable)this.device.n().n())
 			{
 				if (((MediaFile2)song).bn() == path)
 				{
@@ -1252,7 +1252,7 @@ public partial class DeviceSyncSession
 			else
 			{
 				this.currentFileName = Path.GetFileName(filePath);
-				DataCollectLogger.LogTransferToDevice(this.device.a().h().s().ToString(), this.sourceName, ZALRELIN.UI.DataCollectUtil.TransferFinishedStatus.Success, ZALRELIN.UI.DataCollectUtil.TransferFailType.None, "Internal", "");
+				DataCollectLogger.LogTransferToDevice(this.device.c().x().ToString(), this.sourceName, ZALRELIN.UI.DataCollectUtil.TransferFinishedStatus.Success, ZALRELIN.UI.DataCollectUtil.TransferFailType.None, "Internal", "");
 				if (taskItem.ImportFileArgs.SourceItem != null && !this.trackIdToDeviceId.ContainsKey(taskItem.ImportFileArgs.SourceItem.TrackID))
 				{
 					this.trackIdToDeviceId.Add(taskItem.ImportFileArgs.SourceItem.TrackID, ((IItemIdentity)existing).b());
@@ -1479,7 +1479,7 @@ public partial class DeviceSyncSession
 			if (args.e() == (ZALRELIN.Device.SyncResult)1)
 			{
 				this.syncedCount++;
-				DataCollectLogger.LogTransferToDevice(this.device.a().h().s().ToString(), this.sourceName, ZALRELIN.UI.DataCollectUtil.TransferFinishedStatus.Success, ZALRELIN.UI.DataCollectUtil.TransferFailType.None, "Internal", "");
+				DataCollectLogger.LogTransferToDevice(this.device.c().x().ToString(), this.sourceName, ZALRELIN.UI.DataCollectUtil.TransferFinishedStatus.Success, ZALRELIN.UI.DataCollectUtil.TransferFailType.None, "Internal", "");
 				if (!RegistrationManager.smethod_1())
 				{
 					RegistrationManager.ConsumeCount("DropFilesToAndroid", 1);
@@ -1487,7 +1487,7 @@ public partial class DeviceSyncSession
 			}
 			else if (((ICancellable)args).a6())
 			{
-				DataCollectLogger.LogTransferToDevice(this.device.a().h().s().ToString(), this.sourceName, ZALRELIN.UI.DataCollectUtil.TransferFinishedStatus.Fail, ZALRELIN.UI.DataCollectUtil.TransferFailType.ManuCancel, "Internal", "");
+				DataCollectLogger.LogTransferToDevice(this.device.c().x().ToString(), this.sourceName, ZALRELIN.UI.DataCollectUtil.TransferFinishedStatus.Fail, ZALRELIN.UI.DataCollectUtil.TransferFailType.ManuCancel, "Internal", "");
 				// On a manual cancel, and on any other failure, the partly created device item is
 				// removed from the library.
 				this.device.q().n().Remove(item);
@@ -1503,7 +1503,7 @@ public partial class DeviceSyncSession
 					sender,
 					args
 				});
-				DataCollectLogger.LogTransferToDevice(this.device.a().h().s().ToString(), this.sourceName, ZALRELIN.UI.DataCollectUtil.TransferFinishedStatus.Fail, ZALRELIN.UI.DataCollectUtil.TransferFailType.NotEnoughSpace, "Internal", "");
+				DataCollectLogger.LogTransferToDevice(this.device.c().x().ToString(), this.sourceName, ZALRELIN.UI.DataCollectUtil.TransferFinishedStatus.Fail, ZALRELIN.UI.DataCollectUtil.TransferFailType.NotEnoughSpace, "Internal", "");
 			}
 			this.transferredCount++;
 			this.ReportProgress();

@@ -17,7 +17,7 @@ public class DeviceTrackIndex
     // Methods
     public void AddDeviceItem(MediaItem2 item)
     {
-        long num = ((MediaInfo)item).GetItemId();
+        long num = (long)((IItemIdentity)((MediaInfo)item)).b();
         string key = num.ToString();
         if(!objectMap.ContainsKey(key)) {
             objectMap.Add(key, item);
@@ -61,7 +61,7 @@ public class DeviceTrackIndex
             key = (item as ItunesTrack).GetTrackNumber().ToString();
         }
         if(item is MediaItem2) {
-            num = ((MediaInfo)(item as MediaItem2)).GetItemId();
+            num = (long)((IItemIdentity)((MediaInfo)(item as MediaItem2))).b();
             key = num.ToString();
         }
         objectMap.Remove(key);
@@ -73,22 +73,22 @@ public class DeviceTrackIndex
         objectMap.Clear();
         // iOS devices contribute songs and then playlist items; Android and BlackBerry contribute
         // the audio list; other platforms leave the map empty.
-        if(sourceDevice.GetDeviceInfo().GetPlatformId() == MobilePlatformID.IOS) {
+        if(sourceDevice.c().x() == MobilePlatformID.iOS) {
             long num;
             string str;
-            foreach(DeviceSong info in sourceDevice.GetMusicLibrary().GetTracks())
+            foreach(DeviceSong info in sourceDevice.n().n())
             {
-                num = ((MediaInfo)info).GetItemId();
+                num = (long)((IItemIdentity)((MediaInfo)info)).b();
                 str = num.ToString();
                 if(!objectMap.ContainsKey(str)) {
                     objectMap.Add(str, info);
                 }
             }
-            foreach(DeviceFolder info2 in sourceDevice.GetPlaylistLibrary().GetFolders())
+            foreach(DeviceFolder info2 in sourceDevice.o().f())
             {
-                foreach(DevicePlaylistItem2 info3 in info2.GetItems())
+                foreach(DevicePlaylistItem2 info3 in info2.j())
                 {
-                    num = ((MediaInfo)info3).GetItemId();
+                    num = (long)((IItemIdentity)((MediaInfo)info3)).b();
                     str = num.ToString();
                     if(!objectMap.ContainsKey(str)) {
                         objectMap.Add(str, info3);
@@ -96,10 +96,10 @@ public class DeviceTrackIndex
                 }
             }
         } else {
-            if(sourceDevice.GetDeviceInfo().GetPlatformId() == MobilePlatformID.ANDROID || sourceDevice.GetDeviceInfo().GetPlatformId() == MobilePlatformID.BLACKBERRY) {
-                foreach(MediaItem2 item in sourceDevice.GetAudioList().GetItems())
+            if(sourceDevice.c().x() == MobilePlatformID.Android || sourceDevice.c().x() == MobilePlatformID.BLACKBERRY) {
+                foreach(MediaItem2 item in sourceDevice.n().n())
                 {
-                    long ft = ((MediaInfo)item).GetItemId();
+                    long ft = (long)((IItemIdentity)((MediaInfo)item)).b();
                     string key = ft.ToString();
                     if(!objectMap.ContainsKey(key)) {
                         objectMap.Add(key, item);
@@ -198,16 +198,16 @@ public class DeviceTrackIndex
             using(ArtworkWriter writer = ArtworkWriter.a(filePath))
             {
                 MediaTags tags = writer.d();
-                tags.b(((NamedItem)item).GetName());
+                tags.b(((NamedItem)item).d1());
                 tags.b(new string[] {
-                    ((AudioInfo)item).GetArtist()
+                    ((AudioInfo)item).b1()
                 });
-                tags.e(((AudioInfo)item).GetAlbum());
+                tags.e(((AudioInfo)item).b3());
                 tags.a(new string[] {
-                    ((AudioInfo)item).GetGenre()
+                    ((AudioInfo)item).b5()
                 });
-                tags.a((uint)((AudioInfo)item).GetYear());
-                tags.b((uint)((ExtendedTags)(item as DeviceTrack)).GetTrackNumber());
+                tags.a((uint)((AudioInfo)item).b7());
+                tags.b((uint)((ExtendedTags)(item as DeviceTrack)).m());
                 writer.a();
             }
         } catch(Exception ex) {

@@ -62,23 +62,23 @@ public class DuplicateMediaScanner : BackgroundTask
         try
         {
             index.entriesByKey.Clear();
-            if (sourceDevice.GetInfo().GetDetails().GetPlatform() == MobilePlatformID.Cli)
+            if (sourceDevice.c().x() == MobilePlatformID.Android)
             {
-                if (sourceDevice.GetAndroidMediaManager().GetSyncState() != ConnectionState.Loading)
+                if (sourceDevice.n().cu() != ConnectionState.Loading)
                 {
-                    sourceDevice.GetAndroidMediaManager().Load();
+                    sourceDevice.n().f(null, null);
                 }
                 long num = 0L;
                 // Waits up to 20 seconds in 500 ms steps for loading to end, then proceeds with
                 // whatever media has loaded.
-                while (sourceDevice.GetAndroidMediaManager().GetSyncState() == ConnectionState.Loading && num < 20000)
+                while (sourceDevice.n().cu() == ConnectionState.Loading && num < 20000)
                 {
                     System.Threading.Thread.Sleep(500);
                     num += 500;
                 }
-                foreach (MediaItem2 item in sourceDevice.GetAndroidMediaManager().GetMedias())
+                foreach (MediaItem2 item in sourceDevice.n().n())
                 {
-                    if (item.GetCategory() != MediaCategoryType.Audio)
+                    if (((IMediaCategory)item).bl() != MediaCategoryType.Music)
                     {
                         continue;
                     }
@@ -89,18 +89,18 @@ public class DuplicateMediaScanner : BackgroundTask
                     // Key is name_artist_album_size, lowercased, with unselected or empty parts
                     // left blank. For example, name only gives "song_ _ _" without spaces, i.e.
                     // "song___".
-                    string text = string.Concat(string.Concat(string.Concat(string.Concat(string.Concat(string.Concat((!includeName || string.IsNullOrEmpty(item.GetName())) ? string.Empty : item.GetName().ToLower(), "_"), (!includeArtist || string.IsNullOrEmpty(item.GetArtist())) ? string.Empty : item.GetArtist().ToLower()), "_"), (!includeAlbum || string.IsNullOrEmpty(item.GetAlbum())) ? string.Empty : item.GetAlbum().ToLower()), "_"), includeSize ? item.GetSize().ToString() : string.Empty);
+                    string text = string.Concat(string.Concat(string.Concat(string.Concat(string.Concat(string.Concat((!includeName || string.IsNullOrEmpty(((NamedItem)item).d1())) ? string.Empty : ((NamedItem)item).d1().ToLower(), "_"), (!includeArtist || string.IsNullOrEmpty(((AudioInfo)item).b1())) ? string.Empty : ((AudioInfo)item).b1().ToLower()), "_"), (!includeAlbum || string.IsNullOrEmpty(((AudioInfo)item).b3())) ? string.Empty : ((AudioInfo)item).b3().ToLower()), "_"), includeSize ? ((MediaInfo)item).bw().ToString() : string.Empty);
                     index.AddToIndex(text, item);
                 }
                 return true;
             }
             Logger.b("ScranDuplicateMedias IOS Device", ZALRELIN.Common.LogLevel.Info);
-            if (sourceDevice.GetMediaManager().GetSyncState() != ConnectionState.Loading)
+            if (sourceDevice.q().cu() != ConnectionState.Loading)
             {
-                sourceDevice.GetMediaManager().Load();
+                sourceDevice.q().f(null, null);
             }
             long num2 = 0L;
-            while (sourceDevice.GetMediaManager().GetSyncState() == ConnectionState.Loading && num2 < 20000)
+            while (sourceDevice.q().cu() == ConnectionState.Loading && num2 < 20000)
             {
                 Logger.b("curDevice.MediaManager.SyncState == SyncState.Loading", ZALRELIN.Common.LogLevel.Info);
                 System.Threading.Thread.Sleep(500);
@@ -108,9 +108,9 @@ public class DuplicateMediaScanner : BackgroundTask
             }
             Logger.b("ScranDuplicateMedias IOS Device Dupicate Media", ZALRELIN.Common.LogLevel.Info);
 
-            foreach (MediaItem2 item2 in sourceDevice.GetMediaManager().GetAllMedias())
+            foreach (MediaItem2 item2 in sourceDevice.q().n())
             {
-                if (item2.GetCategory() != MediaCategoryType.Audio)
+                if (((IMediaCategory)item2).bl() != MediaCategoryType.Music)
                 {
                     continue;
                 }
@@ -118,7 +118,7 @@ public class DuplicateMediaScanner : BackgroundTask
                 {
                     break;
                 }
-                string text2 = string.Concat(string.Concat(string.Concat(string.Concat(string.Concat(string.Concat((!includeName || string.IsNullOrEmpty(item2.GetName())) ? string.Empty : item2.GetName().ToLower(), "_"), (!includeArtist || string.IsNullOrEmpty(item2.GetArtist())) ? string.Empty : item2.GetArtist().ToLower()), "_"), (!includeAlbum || string.IsNullOrEmpty(item2.GetAlbum())) ? string.Empty : item2.GetAlbum().ToLower()), "_"), includeSize ? item2.GetSize().ToString() : string.Empty);
+                string text2 = string.Concat(string.Concat(string.Concat(string.Concat(string.Concat(string.Concat((!includeName || string.IsNullOrEmpty(((NamedItem)item2).d1())) ? string.Empty : ((NamedItem)item2).d1().ToLower(), "_"), (!includeArtist || string.IsNullOrEmpty(((AudioInfo)item2).b1())) ? string.Empty : ((AudioInfo)item2).b1().ToLower()), "_"), (!includeAlbum || string.IsNullOrEmpty(((AudioInfo)item2).b3())) ? string.Empty : ((AudioInfo)item2).b3().ToLower()), "_"), includeSize ? ((MediaInfo)item2).bw().ToString() : string.Empty);
                 index.AddToIndex(text2, item2);
             }
         }

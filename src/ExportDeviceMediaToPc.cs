@@ -58,7 +58,7 @@ public partial class ExportDeviceMediaToPc : GHostForm
         {
             // When a playlist is given, files go into a subfolder named after it, with invalid
             // characters replaced by spaces.
-            string mp3OrPodcastExportPath = Path.Combine(this._targetDir, DpiScaler.smethod_42(this._descriptor.GetName(), ' '));
+            string mp3OrPodcastExportPath = Path.Combine(this._targetDir, DpiScaler.smethod_42(this._descriptor.d1(), ' '));
             if (!Directory.Exists(mp3OrPodcastExportPath))
             {
                 Directory.CreateDirectory(mp3OrPodcastExportPath);
@@ -71,7 +71,7 @@ public partial class ExportDeviceMediaToPc : GHostForm
     {
         foreach (MediaItem2 current in this.pendingExports)
         {
-            this.alTotalSize += current.GetSize();
+            this.alTotalSize += ((MediaInfo)current).bw();
         }
     }
 
@@ -88,10 +88,10 @@ public partial class ExportDeviceMediaToPc : GHostForm
         }
         this._curMedia = this.pendingExports[this._curMediaIndex];
         base.SafeInvoke(new MethodInvoker(this.ShowTipsLabelText));
-        string text = Path.Combine(this._targetDir, Path.GetFileNameWithoutExtension(DpiScaler.smethod_42(this._curMedia.GetName(), ' ')) + "." + this._curMedia.GetFormat());
+        string text = Path.Combine(this._targetDir, Path.GetFileNameWithoutExtension(DpiScaler.smethod_42(((NamedItem)this._curMedia).d1(), ' ')) + "." + ((MediaFile2)this._curMedia).bo());
         if (this.CanContinueExport(ref text))
         {
-            this._operationAsyncWork = ((MediaFile2)this._curMedia).ExportToPc(StreamHelper.a(text), new TaskCompletedHandler(this.TransferToPcFinished), null);
+            this._operationAsyncWork = ((MediaFile2)this._curMedia).bt(StreamHelper.a(text), new TaskCompletedHandler(this.TransferToPcFinished), null);
             if (this._operationAsyncWork != null)
             {
                 this._operationAsyncWork.cm(new ProgressChangedEventHandler(this.TransferProgressChanged));
@@ -102,7 +102,7 @@ public partial class ExportDeviceMediaToPc : GHostForm
             this._curMediaIndex++;
             // A skipped file still adds its full size, so the bar can reach 100% even when files
             // are skipped.
-            this._exportedSize += this._curMedia.GetSize();
+            this._exportedSize += ((MediaInfo)this._curMedia).bw();
             this.ProgressChanged(this._exportedSize);
             this.DoExportWork();
         }
@@ -165,7 +165,7 @@ public partial class ExportDeviceMediaToPc : GHostForm
         {
             // Turns the percentage into bytes for the current file. Multiplying before dividing
             // keeps the integer result exact, for example 4000 × 50 / 100 = 2000.
-            this.amTotalSize = this._curMedia.GetSize() * e.ProgressPercentage / 100L;
+            this.amTotalSize = ((MediaInfo)this._curMedia).bw() * e.ProgressPercentage / 100L;
             this.ProgressChanged(this._exportedSize + this.amTotalSize);
         }));
     }
@@ -202,12 +202,12 @@ public partial class ExportDeviceMediaToPc : GHostForm
 
     private void ShowTipsLabelText()
     {
-        this.lbContent.Text = string.Format("{0} {1}", ML.GetText("INF_ExportToPc", "Export to PC"), string.Format("{0}/{1}: {2}", this._curMediaIndex, this.pendingExports.Count, this._curMedia.GetName()));
+        this.lbContent.Text = string.Format("{0} {1}", ML.GetText("INF_ExportToPc", "Export to PC"), string.Format("{0}/{1}: {2}", this._curMediaIndex, this.pendingExports.Count, ((NamedItem)this._curMedia).d1()));
     }
 
     private void TransferToPcFinishedUI()
     {
-        this._exportedSize += this._curMedia.GetSize();
+        this._exportedSize += ((MediaInfo)this._curMedia).bw();
         this._curMediaIndex++;
         this.ProgressChanged(this._exportedSize);
         this.DoExportWork();

@@ -184,7 +184,7 @@ public partial class ExportToDeviceTask : IExportTask
     private bool PrepareTarget()
     {
         // iOS and iOS-error targets take the iOS path. Every other platform is treated as Android.
-        if (this.destinationDevice.c().x() == MobilePlatformID.IOSDevice || this.destinationDevice.c().x() == MobilePlatformID.IOSDeviceError)
+        if (this.destinationDevice.c().x() == MobilePlatformID.iOS || this.destinationDevice.c().x() == MobilePlatformID.iPod)
         {
             return this.PrepareIosTarget();
         }
@@ -194,7 +194,7 @@ public partial class ExportToDeviceTask : IExportTask
     private bool PrepareIosTarget()
     {
         bool result;
-        if (((DeviceCapabilities)this.destinationDevice.q()).cu() == ConnectionState.BuildIn || ((DeviceCapabilities)this.destinationDevice.q()).cu() == ConnectionState.USBMTP)
+        if (((DeviceCapabilities)this.destinationDevice.q()).cu() == ConnectionState.Loaded || ((DeviceCapabilities)this.destinationDevice.q()).cu() == ConnectionState.Loaded)
         {
             result = true;
         }
@@ -229,7 +229,7 @@ public partial class ExportToDeviceTask : IExportTask
     private bool PrepareAndroidTarget()
     {
         bool result = true;
-        if (((DeviceCapabilities)this.destinationDevice.n()).cu() != ConnectionState.BuildIn && ((DeviceCapabilities)this.destinationDevice.n()).cu() != ConnectionState.USBMTP)
+        if (((DeviceCapabilities)this.destinationDevice.n()).cu() != ConnectionState.Loaded && ((DeviceCapabilities)this.destinationDevice.n()).cu() != ConnectionState.Loaded)
         {
             // The result of this first connect is ignored. Only the following connects decide
             // whether preparation fails.
@@ -240,7 +240,7 @@ public partial class ExportToDeviceTask : IExportTask
             {
                 return false;
             }
-            if (((DeviceCapabilities)this.destinationDevice.o()).cu() != ConnectionState.BuildIn && ((DeviceCapabilities)this.destinationDevice.o()).cu() != ConnectionState.USBMTP)
+            if (((DeviceCapabilities)this.destinationDevice.o()).cu() != ConnectionState.Loaded && ((DeviceCapabilities)this.destinationDevice.o()).cu() != ConnectionState.Loaded)
             {
                 this.connectOperation = ((DeviceCapabilities)this.destinationDevice.o()).f(null, null);
                 if (!this.connectOperation.o())
@@ -297,7 +297,7 @@ public partial class ExportToDeviceTask : IExportTask
             Directory.CreateDirectory(MediaExtensions.smethod_17());
         }
         BackgroundTask task = null;
-        if (this.destinationDevice.c().x() == MobilePlatformID.IOSDevice || this.destinationDevice.c().x() == MobilePlatformID.IOSDeviceError)
+        if (this.destinationDevice.c().x() == MobilePlatformID.iOS || this.destinationDevice.c().x() == MobilePlatformID.iPod)
         {
             // Modes 4 to 7 read from the iTunes library. The others read from the source device.
             if (this.exportMode == ExportMode.const_5 || this.exportMode == ExportMode.const_6 || this.exportMode == ExportMode.const_7 || this.exportMode == ExportMode.const_4)
@@ -396,7 +396,7 @@ public partial class ExportToDeviceTask : IExportTask
                             {
                                 Trace.WriteLine(string.Format("Converter failed: {0}", text));
                                 DataCollectLogger.WriteLog("Library_ToDevice_Failed", new KeyValuePair<string, string>[] { DataCollectLogger.MakePair("Library_ToDeviceFail_Reason", "Converter failed") });
-                                DataCollectLogger.LogTransferToDevice(this.destinationDevice.a().h().s().ToString(), this.sourceDevice.a().h().s().ToString(), TransferFinishedStatus.Fail, TransferFailType.ConvertFail, this.GetSourceKind(), "");
+                                DataCollectLogger.LogTransferToDevice(this.destinationDevice.c().x().ToString(), this.sourceDevice.c().x().ToString(), TransferFinishedStatus.Fail, TransferFailType.ConvertFail, this.GetSourceKind(), "");
                                 this.failedCount++;
                                 this.processedCount++;
                                 this.RaiseProgress();
@@ -407,7 +407,7 @@ public partial class ExportToDeviceTask : IExportTask
                         {
                             Trace.WriteLine(string.Format("read failed: {0}", text));
                             DataCollectLogger.WriteLog("Library_ToDevice_Failed", new KeyValuePair<string, string>[] { DataCollectLogger.MakePair("Library_ToDeviceFail_Reason", "Read file failed") });
-                            DataCollectLogger.LogTransferToDevice(this.destinationDevice.a().h().s().ToString(), this.sourceDevice.a().h().s().ToString(), TransferFinishedStatus.Fail, TransferFailType.ReadFail, this.GetSourceKind(), "");
+                            DataCollectLogger.LogTransferToDevice(this.destinationDevice.c().x().ToString(), this.sourceDevice.c().x().ToString(), TransferFinishedStatus.Fail, TransferFailType.ReadFail, this.GetSourceKind(), "");
                             this.failedCount++;
                             this.processedCount++;
                             this.RaiseProgress();
@@ -420,7 +420,7 @@ public partial class ExportToDeviceTask : IExportTask
                         // to a local file first, so the tags can be rewritten from the device
                         // metadata before copying. All other items stream straight from the
                         // source.
-                        if (this.sourceDevice != null && (this.sourceDevice.c().x() == MobilePlatformID.IOSDevice || this.sourceDevice.c().x() == MobilePlatformID.IOSDeviceError) && MediaExtensions.smethod_8(item))
+                        if (this.sourceDevice != null && (this.sourceDevice.c().x() == MobilePlatformID.iOS || this.sourceDevice.c().x() == MobilePlatformID.iPod) && MediaExtensions.smethod_8(item))
                         {
                             string text2 = Path.Combine(MediaExtensions.smethod_17(), DpiScaler.smethod_42(((NamedItem)item).d1(), '_') + "." + ((MediaFile2)item).bo());
                             this.currentTask = ((MediaFile2)item).bt(StreamHelper.a(text2), null, null);
@@ -445,7 +445,7 @@ public partial class ExportToDeviceTask : IExportTask
                             {
                                 Trace.WriteLine(string.Format("read failed: {0}", text2));
                                 DataCollectLogger.WriteLog("Library_ToDevice_Failed", new KeyValuePair<string, string>[] { DataCollectLogger.MakePair("Library_ToDeviceFail_Reason", "Read file failed") });
-                                DataCollectLogger.LogTransferToDevice(this.destinationDevice.a().h().s().ToString(), this.sourceDevice.a().h().s().ToString(), TransferFinishedStatus.Fail, TransferFailType.ReadFail, this.GetSourceKind(), "");
+                                DataCollectLogger.LogTransferToDevice(this.destinationDevice.c().x().ToString(), this.sourceDevice.c().x().ToString(), TransferFinishedStatus.Fail, TransferFailType.ReadFail, this.GetSourceKind(), "");
                                 this.failedCount++;
                                 this.processedCount++;
                                 this.RaiseProgress();
@@ -519,7 +519,7 @@ public partial class ExportToDeviceTask : IExportTask
                     {
                         // Audio goes through the music library so it is indexed as a song. Other
                         // media is written into a plain folder below.
-                        MediaItem2 target = this.destinationDevice.n().t().Add(folder + "/" + DpiScaler.smethod_42(((NamedItem)item).d1(), ' ') + extension);
+                        MediaItem2 target = this.destinationDevice.n().n().Add(folder + "/" + DpiScaler.smethod_42(((NamedItem)item).d1(), ' ') + extension);
                         if (localPath != string.Empty && File.Exists(localPath))
                         {
                             source = new FileMediaSource(localPath);
@@ -551,7 +551,7 @@ public partial class ExportToDeviceTask : IExportTask
                             }
                             this.successCount++;
                             this.processedCount++;
-                            DataCollectLogger.LogTransferToDevice(this.destinationDevice.a().h().s().ToString(), this.sourceDevice.a().h().s().ToString(), TransferFinishedStatus.Success, TransferFailType.None, this.GetSourceKind(), "");
+                            DataCollectLogger.LogTransferToDevice(this.destinationDevice.c().x().ToString(), this.sourceDevice.c().x().ToString(), TransferFinishedStatus.Success, TransferFailType.None, this.GetSourceKind(), "");
                             this.RaiseProgress();
                             if (!RegistrationManager.smethod_1())
                             {
@@ -615,7 +615,7 @@ public partial class ExportToDeviceTask : IExportTask
                             }
                             this.successCount++;
                             this.processedCount++;
-                            DataCollectLogger.LogTransferToDevice(this.destinationDevice.a().h().s().ToString(), this.sourceDevice.a().h().s().ToString(), TransferFinishedStatus.Success, TransferFailType.None, this.GetSourceKind(), "");
+                            DataCollectLogger.LogTransferToDevice(this.destinationDevice.c().x().ToString(), this.sourceDevice.c().x().ToString(), TransferFinishedStatus.Success, TransferFailType.None, this.GetSourceKind(), "");
                             this.RaiseProgress();
                             if (!RegistrationManager.smethod_1())
                             {
@@ -633,7 +633,7 @@ public partial class ExportToDeviceTask : IExportTask
                             else
                             {
                                 DataCollectLogger.WriteLog("Library_ToDevice_Failed", new KeyValuePair<string, string>[] { DataCollectLogger.MakePair("Library_ToDeviceFail_Reason", "sync failed") });
-                                DataCollectLogger.LogTransferToDevice(this.destinationDevice.a().h().s().ToString(), this.sourceDevice.a().h().s().ToString(), TransferFinishedStatus.Fail, TransferFailType.WriteToDevice, this.GetSourceKind(), "");
+                                DataCollectLogger.LogTransferToDevice(this.destinationDevice.c().x().ToString(), this.sourceDevice.c().x().ToString(), TransferFinishedStatus.Fail, TransferFailType.WriteToDevice, this.GetSourceKind(), "");
                                 this.failedCount++;
                                 this.processedCount++;
                                 this.RaiseProgress();
@@ -646,7 +646,7 @@ public partial class ExportToDeviceTask : IExportTask
                 {
                     this.failedCount++;
                     this.processedCount++;
-                    DataCollectLogger.LogTransferToDevice(this.destinationDevice.a().h().s().ToString(), this.sourceDevice.a().h().s().ToString(), TransferFinishedStatus.Fail, TransferFailType.Exception, this.GetSourceKind(), "");
+                    DataCollectLogger.LogTransferToDevice(this.destinationDevice.c().x().ToString(), this.sourceDevice.c().x().ToString(), TransferFinishedStatus.Fail, TransferFailType.Exception, this.GetSourceKind(), "");
                     this.RaiseProgress();
                     this.ExportDeviceToAndroidNext(null, null);
                 }
@@ -660,7 +660,7 @@ public partial class ExportToDeviceTask : IExportTask
             }
             this.successCount++;
             this.processedCount++;
-            DataCollectLogger.LogTransferToDevice(this.destinationDevice.a().h().s().ToString(), this.sourceDevice.a().h().s().ToString(), TransferFinishedStatus.Success, TransferFailType.None, this.GetSourceKind(), "");
+            DataCollectLogger.LogTransferToDevice(this.destinationDevice.c().x().ToString(), this.sourceDevice.c().x().ToString(), TransferFinishedStatus.Success, TransferFailType.None, this.GetSourceKind(), "");
             this.RaiseProgress();
             this.ExportDeviceToAndroidNext(null, null);
         }
@@ -716,7 +716,7 @@ public partial class ExportToDeviceTask : IExportTask
                     {
                         Trace.WriteLine(string.Format("Converter failed: {0}", track.GetDescription()));
                         DataCollectLogger.WriteLog("Library_ToDevice_Failed", new KeyValuePair<string, string>[] { DataCollectLogger.MakePair("Library_ToDeviceFail_Reason", "Converter failed") });
-                        DataCollectLogger.LogTransferToDevice(this.destinationDevice.a().h().s().ToString(), "iTunes", TransferFinishedStatus.Fail, TransferFailType.ConvertFail, this.GetSourceKind(), "");
+                        DataCollectLogger.LogTransferToDevice(this.destinationDevice.c().x().ToString(), "iTunes", TransferFinishedStatus.Fail, TransferFailType.ConvertFail, this.GetSourceKind(), "");
                         this.failedCount++;
                         this.processedCount++;
                         this.RaiseProgress();
@@ -731,7 +731,7 @@ public partial class ExportToDeviceTask : IExportTask
             else
             {
                 Trace.WriteLine(string.Format("File {0} not exists", track.GetDescription()));
-                DataCollectLogger.LogTransferToDevice(this.destinationDevice.a().h().s().ToString(), "iTunes", TransferFinishedStatus.Fail, TransferFailType.FileNoExsits, this.GetSourceKind(), track.GetDescription());
+                DataCollectLogger.LogTransferToDevice(this.destinationDevice.c().x().ToString(), "iTunes", TransferFinishedStatus.Fail, TransferFailType.FileNoExsits, this.GetSourceKind(), track.GetDescription());
                 this.failedCount++;
                 this.processedCount++;
                 this.RaiseProgress();
@@ -790,7 +790,7 @@ public partial class ExportToDeviceTask : IExportTask
                     // the converted one.
                     if (MediaExtensions.smethod_12(Path.GetExtension(track.GetDescription())))
                     {
-                        MediaItem2 target = this.destinationDevice.n().t().Add(folder + "/" + Path.GetFileName(filePath));
+                        MediaItem2 target = this.destinationDevice.n().n().Add(folder + "/" + Path.GetFileName(filePath));
                         FileMediaSource source = new FileMediaSource(filePath);
                         this.connectOperation = ((MediaFile2)target).bu(source, new TaskCompletedHandler(this.OnCopyError), null);
                         this.trackIndex.AddDeviceItem(target);
@@ -815,7 +815,7 @@ public partial class ExportToDeviceTask : IExportTask
                             }
                             this.successCount++;
                             this.processedCount++;
-                            DataCollectLogger.LogTransferToDevice(this.destinationDevice.a().h().s().ToString(), "iTunes", TransferFinishedStatus.Success, TransferFailType.None, this.GetSourceKind(), "");
+                            DataCollectLogger.LogTransferToDevice(this.destinationDevice.c().x().ToString(), "iTunes", TransferFinishedStatus.Success, TransferFailType.None, this.GetSourceKind(), "");
                             this.RaiseProgress();
                             if (!RegistrationManager.smethod_1())
                             {
@@ -827,7 +827,7 @@ public partial class ExportToDeviceTask : IExportTask
                         {
                             // A failed audio copy removes the half-created library entry before
                             // deciding whether to continue or cancel.
-                            this.destinationDevice.n().t().Remove(target as DeviceSong);
+                            this.destinationDevice.n().n().Remove(target as DeviceSong);
                             if ((this.sourceDevice != null && !this.sourceDevice.a().f()) || (this.destinationDevice != null && !this.destinationDevice.a().f()))
                             {
                                 this.SetStatus(ExportStatusType.Cancel);
@@ -869,7 +869,7 @@ public partial class ExportToDeviceTask : IExportTask
                             }
                             this.successCount++;
                             this.processedCount++;
-                            DataCollectLogger.LogTransferToDevice(this.destinationDevice.a().h().s().ToString(), "iTunes", TransferFinishedStatus.Success, TransferFailType.None, this.GetSourceKind(), "");
+                            DataCollectLogger.LogTransferToDevice(this.destinationDevice.c().x().ToString(), "iTunes", TransferFinishedStatus.Success, TransferFailType.None, this.GetSourceKind(), "");
                             this.RaiseProgress();
                             if (!RegistrationManager.smethod_1())
                             {
@@ -903,7 +903,7 @@ public partial class ExportToDeviceTask : IExportTask
                 {
                     this.failedCount++;
                     DataCollectLogger.WriteLog("Library_ToDevice_Failed", new KeyValuePair<string, string>[] { DataCollectLogger.MakePair("Library_ToDeviceFail_Reason", "sync failed") });
-                    DataCollectLogger.LogTransferToDevice(this.destinationDevice.a().h().s().ToString(), "iTunes", TransferFinishedStatus.Fail, TransferFailType.Exception, this.GetSourceKind(), "");
+                    DataCollectLogger.LogTransferToDevice(this.destinationDevice.c().x().ToString(), "iTunes", TransferFinishedStatus.Fail, TransferFailType.Exception, this.GetSourceKind(), "");
                     this.processedCount++;
                     this.RaiseProgress();
                     this.ExportItunesToAndroidNext(null, null);
@@ -922,7 +922,7 @@ public partial class ExportToDeviceTask : IExportTask
             }
             this.successCount++;
             this.processedCount++;
-            DataCollectLogger.LogTransferToDevice(this.destinationDevice.a().h().s().ToString(), "iTunes", TransferFinishedStatus.Success, TransferFailType.None, this.GetSourceKind(), "");
+            DataCollectLogger.LogTransferToDevice(this.destinationDevice.c().x().ToString(), "iTunes", TransferFinishedStatus.Success, TransferFailType.None, this.GetSourceKind(), "");
             this.RaiseProgress();
             this.ExportItunesToAndroidNext(null, null);
         }
@@ -952,19 +952,19 @@ public partial class ExportToDeviceTask : IExportTask
     /// </summary>
     private void OnCopyError(object sender, TaskEventArgs3 e)
     {
-        if (e.e() != SyncResult.SUCCESS)
+        if (e.e() != SyncResult.Success)
         {
             if (((DeviceErrorFlags)e).k() == 2)
             {
-                DataCollectLogger.LogTransferToDevice(this.destinationDevice.a().h().s().ToString(), this.GetTargetName(), TransferFinishedStatus.Fail, TransferFailType.NotEnoughSpace, this.GetSourceKind(), "");
+                DataCollectLogger.LogTransferToDevice(this.destinationDevice.c().x().ToString(), this.GetTargetName(), TransferFinishedStatus.Fail, TransferFailType.NotEnoughSpace, this.GetSourceKind(), "");
                 return;
             }
             if (((DeviceErrorFlags)e).k() == 3)
             {
-                DataCollectLogger.LogTransferToDevice(this.destinationDevice.a().h().s().ToString(), this.GetTargetName(), TransferFinishedStatus.Fail, TransferFailType.SizeMorethan2G, this.GetSourceKind(), "");
+                DataCollectLogger.LogTransferToDevice(this.destinationDevice.c().x().ToString(), this.GetTargetName(), TransferFinishedStatus.Fail, TransferFailType.SizeMorethan2G, this.GetSourceKind(), "");
                 return;
             }
-            DataCollectLogger.LogTransferToDevice(this.destinationDevice.a().h().s().ToString(), this.GetTargetName(), TransferFinishedStatus.Fail, TransferFailType.WriteToDevice, this.GetSourceKind(), "");
+            DataCollectLogger.LogTransferToDevice(this.destinationDevice.c().x().ToString(), this.GetTargetName(), TransferFinishedStatus.Fail, TransferFailType.WriteToDevice, this.GetSourceKind(), "");
         }
     }
 
@@ -980,7 +980,7 @@ public partial class ExportToDeviceTask : IExportTask
         }
         if (this.exportMode != ExportMode.const_4)
         {
-            return this.sourceDevice.a().h().s().ToString();
+            return this.sourceDevice.c().x().ToString();
         }
         return "iTunes";
     }
@@ -1059,7 +1059,7 @@ public partial class ExportToDeviceTask : IExportTask
                             }
                             else
                             {
-                                DataCollectLogger.LogTransferToDevice(this.destinationDevice.a().h().s().ToString(), this.sourceDevice.a().h().s().ToString(), TransferFinishedStatus.Fail, TransferFailType.ConvertFail, "Internal", "");
+                                DataCollectLogger.LogTransferToDevice(this.destinationDevice.c().x().ToString(), this.sourceDevice.c().x().ToString(), TransferFinishedStatus.Fail, TransferFailType.ConvertFail, "Internal", "");
                                 this.failedCount++;
                                 this.processedCount++;
                                 this.RaiseProgress();
@@ -1067,7 +1067,7 @@ public partial class ExportToDeviceTask : IExportTask
                         }
                         else
                         {
-                            DataCollectLogger.LogTransferToDevice(this.destinationDevice.a().h().s().ToString(), this.sourceDevice.a().h().s().ToString(), TransferFinishedStatus.Fail, TransferFailType.ReadFail, "Internal", "");
+                            DataCollectLogger.LogTransferToDevice(this.destinationDevice.c().x().ToString(), this.sourceDevice.c().x().ToString(), TransferFinishedStatus.Fail, TransferFailType.ReadFail, "Internal", "");
                             this.failedCount++;
                             this.processedCount++;
                             this.RaiseProgress();
@@ -1092,7 +1092,7 @@ public partial class ExportToDeviceTask : IExportTask
                         }
                         else
                         {
-                            DataCollectLogger.LogTransferToDevice(this.destinationDevice.a().h().s().ToString(), this.sourceDevice.a().h().s().ToString(), TransferFinishedStatus.Fail, TransferFailType.ReadFail, "Internal", "");
+                            DataCollectLogger.LogTransferToDevice(this.destinationDevice.c().x().ToString(), this.sourceDevice.c().x().ToString(), TransferFinishedStatus.Fail, TransferFailType.ReadFail, "Internal", "");
                             this.failedCount++;
                             this.processedCount++;
                             this.RaiseProgress();
@@ -1169,7 +1169,7 @@ public partial class ExportToDeviceTask : IExportTask
     /// </summary>
     private void FixTagsFromItem(MediaItem2 item, string filePath)
     {
-        if (this.sourceDevice != null && this.sourceDevice.c().x() != MobilePlatformID.IOSDevice)
+        if (this.sourceDevice != null && this.sourceDevice.c().x() != MobilePlatformID.iOS)
         {
             return;
         }
@@ -1364,7 +1364,7 @@ public partial class ExportToDeviceTask : IExportTask
                 }
                 this.successCount++;
                 this.processedCount++;
-                DataCollectLogger.LogTransferToDevice(this.destinationDevice.a().h().s().ToString(), this.sourceDevice.a().h().s().ToString(), TransferFinishedStatus.Success, TransferFailType.None, "Internal", "");
+                DataCollectLogger.LogTransferToDevice(this.destinationDevice.c().x().ToString(), this.sourceDevice.c().x().ToString(), TransferFinishedStatus.Success, TransferFailType.None, "Internal", "");
                 this.RaiseProgress();
             }
         }
@@ -1372,7 +1372,7 @@ public partial class ExportToDeviceTask : IExportTask
         {
             this.failedCount++;
             this.processedCount++;
-            DataCollectLogger.LogTransferToDevice(this.destinationDevice.a().h().s().ToString(), this.sourceDevice.a().h().s().ToString(), TransferFinishedStatus.Fail, TransferFailType.WriteToDevice, "Internal", "");
+            DataCollectLogger.LogTransferToDevice(this.destinationDevice.c().x().ToString(), this.sourceDevice.c().x().ToString(), TransferFinishedStatus.Fail, TransferFailType.WriteToDevice, "Internal", "");
             this.RaiseProgress();
         }
     }
@@ -1390,7 +1390,7 @@ public partial class ExportToDeviceTask : IExportTask
             item = (((ICancellable)e).a8() as MediaItem2);
             this.currentItemName = ((NamedItem)item).d1();
         }
-        if (e.e() == SyncResult.SUCCESS)
+        if (e.e() == SyncResult.Success)
         {
             this.MarkDeviceChanged();
             if (this.sourcePlaylist != null)
@@ -1400,7 +1400,7 @@ public partial class ExportToDeviceTask : IExportTask
             }
             this.successCount++;
             this.processedCount++;
-            DataCollectLogger.LogTransferToDevice(this.destinationDevice.a().h().s().ToString(), this.sourceDevice.a().h().s().ToString(), TransferFinishedStatus.Success, TransferFailType.None, "Internal", "");
+            DataCollectLogger.LogTransferToDevice(this.destinationDevice.c().x().ToString(), this.sourceDevice.c().x().ToString(), TransferFinishedStatus.Success, TransferFailType.None, "Internal", "");
             this.RaiseProgress();
             if (!RegistrationManager.smethod_1())
             {
@@ -1413,13 +1413,13 @@ public partial class ExportToDeviceTask : IExportTask
             this.failedCount++;
             this.processedCount++;
             this.RaiseProgress();
-            if (e.e() == SyncResult.ERROR_CANCELED)
+            if (e.e() == SyncResult.Stopped)
             {
-                DataCollectLogger.LogTransferToDevice(this.destinationDevice.a().h().s().ToString(), this.sourceDevice.a().h().s().ToString(), TransferFinishedStatus.Fail, TransferFailType.ManuCancel, "Internal", "");
+                DataCollectLogger.LogTransferToDevice(this.destinationDevice.c().x().ToString(), this.sourceDevice.c().x().ToString(), TransferFinishedStatus.Fail, TransferFailType.ManuCancel, "Internal", "");
             }
             else
             {
-                DataCollectLogger.LogTransferToDevice(this.destinationDevice.a().h().s().ToString(), this.sourceDevice.a().h().s().ToString(), TransferFinishedStatus.Fail, TransferFailType.NotEnoughSpace, "Internal", "");
+                DataCollectLogger.LogTransferToDevice(this.destinationDevice.c().x().ToString(), this.sourceDevice.c().x().ToString(), TransferFinishedStatus.Fail, TransferFailType.NotEnoughSpace, "Internal", "");
             }
         }
         // If that copy used up the last quota unit, the run is marked Finished and the pending
@@ -1500,7 +1500,7 @@ public partial class ExportToDeviceTask : IExportTask
                             else
                             {
                                 DataCollectLogger.WriteLog("Library_ToDevice_Failed", new KeyValuePair<string, string>[] { DataCollectLogger.MakePair("Library_ToDeviceFail_Reason", "Converter failed") });
-                                DataCollectLogger.LogTransferToDevice(this.destinationDevice.a().h().s().ToString(), "iTunes", TransferFinishedStatus.Fail, TransferFailType.ConvertFail, "Internal", "");
+                                DataCollectLogger.LogTransferToDevice(this.destinationDevice.c().x().ToString(), "iTunes", TransferFinishedStatus.Fail, TransferFailType.ConvertFail, "Internal", "");
                                 this.failedCount++;
                                 this.processedCount++;
                                 this.RaiseProgress();
@@ -1517,7 +1517,7 @@ public partial class ExportToDeviceTask : IExportTask
                         this.processedCount++;
                         this.RaiseProgress();
                         Trace.WriteLine(string.Format("file {0} not exists", track.GetDescription()));
-                        DataCollectLogger.LogTransferToDevice(this.destinationDevice.a().h().s().ToString(), "iTunes", TransferFinishedStatus.Fail, TransferFailType.FileNoExsits, "Internal", track.GetDescription());
+                        DataCollectLogger.LogTransferToDevice(this.destinationDevice.c().x().ToString(), "iTunes", TransferFinishedStatus.Fail, TransferFailType.FileNoExsits, "Internal", track.GetDescription());
                     }
                     this.currentIndex++;
                     if (this.currentIndex > 0 && this.currentIndex % 10 == 0)
@@ -1602,9 +1602,9 @@ public partial class ExportToDeviceTask : IExportTask
                     }
                     // A category given at construction wins. Otherwise it is derived from the
                     // track.
-                    MediaCategoryType category = MediaCategoryType.UnKnownMediaType;
+                    MediaCategoryType category = MediaCategoryType.None;
                     category = this.mediaCategory;
-                    if (category == MediaCategoryType.UnKnownMediaType)
+                    if (category == MediaCategoryType.None)
                     {
                         category = MediaPathHelper.GetMediaCategory(track);
                     }
@@ -1635,7 +1635,7 @@ public partial class ExportToDeviceTask : IExportTask
                     }
                     this.successCount++;
                     this.processedCount++;
-                    DataCollectLogger.LogTransferToDevice(this.destinationDevice.a().h().s().ToString(), "iTunes", TransferFinishedStatus.Success, TransferFailType.None, "Internal", "");
+                    DataCollectLogger.LogTransferToDevice(this.destinationDevice.c().x().ToString(), "iTunes", TransferFinishedStatus.Success, TransferFailType.None, "Internal", "");
                     this.RaiseProgress();
                 }
             }
@@ -1644,7 +1644,7 @@ public partial class ExportToDeviceTask : IExportTask
                 Trace.WriteLine(string.Format("SynciTunesToIOSDevice:{0} except", filePath));
                 this.failedCount++;
                 this.processedCount++;
-                DataCollectLogger.LogTransferToDevice(this.destinationDevice.a().h().s().ToString(), "iTunes", TransferFinishedStatus.Fail, TransferFailType.WriteToDevice, "Internal", "");
+                DataCollectLogger.LogTransferToDevice(this.destinationDevice.c().x().ToString(), "iTunes", TransferFinishedStatus.Fail, TransferFailType.WriteToDevice, "Internal", "");
                 this.RaiseProgress();
             }
         }
@@ -1662,13 +1662,13 @@ public partial class ExportToDeviceTask : IExportTask
             item = (((ICancellable)e).a8() as MediaItem2);
             this.currentItemName = ((MediaFile2)item).bm();
         }
-        if (e.e() == SyncResult.SUCCESS)
+        if (e.e() == SyncResult.Success)
         {
             Trace.WriteLine(string.Format("SynciTunesToIOSDevice:{0} success", this.currentItemName));
             this.MarkDeviceChanged();
             this.successCount++;
             this.processedCount++;
-            DataCollectLogger.LogTransferToDevice(this.destinationDevice.a().h().s().ToString(), "iTunes", TransferFinishedStatus.Success, TransferFailType.None, "Internal", "");
+            DataCollectLogger.LogTransferToDevice(this.destinationDevice.c().x().ToString(), "iTunes", TransferFinishedStatus.Success, TransferFailType.None, "Internal", "");
             this.RaiseProgress();
             if (!RegistrationManager.smethod_1())
             {
@@ -1681,13 +1681,13 @@ public partial class ExportToDeviceTask : IExportTask
             this.failedCount++;
             this.processedCount++;
             this.RaiseProgress();
-            if (e.e() == SyncResult.ERROR_CANCELED)
+            if (e.e() == SyncResult.Stopped)
             {
-                DataCollectLogger.LogTransferToDevice(this.destinationDevice.a().h().s().ToString(), "iTunes", TransferFinishedStatus.Fail, TransferFailType.ManuCancel, "Internal", "");
+                DataCollectLogger.LogTransferToDevice(this.destinationDevice.c().x().ToString(), "iTunes", TransferFinishedStatus.Fail, TransferFailType.ManuCancel, "Internal", "");
             }
             else
             {
-                DataCollectLogger.LogTransferToDevice(this.destinationDevice.a().h().s().ToString(), "iTunes", TransferFinishedStatus.Fail, TransferFailType.NotEnoughSpace, "Internal", "");
+                DataCollectLogger.LogTransferToDevice(this.destinationDevice.c().x().ToString(), "iTunes", TransferFinishedStatus.Fail, TransferFailType.NotEnoughSpace, "Internal", "");
             }
         }
         if (!RegistrationManager.smethod_1())
@@ -1772,7 +1772,7 @@ public partial class ExportToDeviceTask : IExportTask
         if (playlist == null)
         {
             // Android keeps playlists in the music library from n(). iOS keeps them in q().
-            if (this.destinationDevice.c().x() != MobilePlatformID.IOSDevice && this.destinationDevice.c().x() != MobilePlatformID.IOSDeviceError)
+            if (this.destinationDevice.c().x() != MobilePlatformID.iOS && this.destinationDevice.c().x() != MobilePlatformID.iPod)
             {
                 playlist = ((DeviceLibrary)this.destinationDevice.n()).p().Add(((NamedItem)this.sourcePlaylist).d1());
             }
@@ -1866,7 +1866,7 @@ public partial class ExportToDeviceTask : IExportTask
         DevicePlaylist2 playlist = MediaPathHelper.FindChildByName(this.itunesPlaylist.method_0(), this.destinationDevice);
         if (playlist == null)
         {
-            if (this.destinationDevice.c().x() != MobilePlatformID.IOSDevice && this.destinationDevice.c().x() != MobilePlatformID.IOSDeviceError)
+            if (this.destinationDevice.c().x() != MobilePlatformID.iOS && this.destinationDevice.c().x() != MobilePlatformID.iPod)
             {
                 playlist = ((DeviceLibrary)this.destinationDevice.n()).p().Add(this.itunesPlaylist.method_0());
             }
@@ -1934,7 +1934,7 @@ public partial class ExportToDeviceTask : IExportTask
                 DevicePlaylist2 playlist = MediaPathHelper.FindChildByName(itunesList.method_0(), this.destinationDevice);
                 if (playlist == null)
                 {
-                    if (this.destinationDevice.c().x() != MobilePlatformID.IOSDevice && this.destinationDevice.c().x() != MobilePlatformID.IOSDeviceError)
+                    if (this.destinationDevice.c().x() != MobilePlatformID.iOS && this.destinationDevice.c().x() != MobilePlatformID.iPod)
                     {
                         playlist = ((DeviceLibrary)this.destinationDevice.n()).p().Add(itunesList.method_0());
                     }
@@ -2224,7 +2224,7 @@ public partial class ExportToDeviceTask : IExportTask
         bool result = false;
         switch (this.destinationDevice.c().x())
         {
-            case MobilePlatformID.AndroidDevice:
+            case MobilePlatformID.Android:
                 if (((MediaInfo)item).bv() == MediaType.Audio)
                 {
                     result = !AppUtil.ContainsIgnoreCase(((DeviceMediaSource)this.destinationDevice.n()).b(), ((MediaFile2)item).bo());
@@ -2234,8 +2234,8 @@ public partial class ExportToDeviceTask : IExportTask
                     result = !AppUtil.ContainsIgnoreCase(((DeviceMediaSource)this.destinationDevice.o()).b(), ((MediaFile2)item).bo());
                 }
                 break;
-            case MobilePlatformID.IOSDevice:
-            case MobilePlatformID.IOSDeviceError:
+            case MobilePlatformID.iOS:
+            case MobilePlatformID.iPod:
                 result = !AppUtil.ContainsIgnoreCase(((DeviceMediaSource)this.destinationDevice.q()).b(), ((MediaFile2)item).bo());
                 break;
         }

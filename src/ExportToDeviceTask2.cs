@@ -307,7 +307,7 @@ public class ExportToDeviceTask2 : IExportTask
 
 	private void FixId3Info(MediaItem2 media, string exportFolderName)
 	{
-		if (sourceDevice != null && sourceDevice.c().x() != MobilePlatformID.Mac_IOS)
+		if (sourceDevice != null && sourceDevice.c().x() != MobilePlatformID.iOS)
 		{
 			return;
 		}
@@ -338,7 +338,7 @@ public class ExportToDeviceTask2 : IExportTask
 	{
 		// Any result other than Finished deletes the partial target and counts the item as failed.
 		// A failed delete is only traced.
-		if (args.e() != SyncResult.Finished)
+		if (args.e() != SyncResult.Success)
 		{
 			try
 			{
@@ -489,9 +489,9 @@ public class ExportToDeviceTask2 : IExportTask
 		foreach (KeyValuePair<int, ItunesMediaItem> item in objectMap)
 		{
 			bool flag = false;
-			if (sourceDevice.c().x() != MobilePlatformID.Mac_IOS)
+			if (sourceDevice.c().x() != MobilePlatformID.iOS)
 			{
-				if (sourceDevice.c().x() != MobilePlatformID.Android_Mac)
+				if (sourceDevice.c().x() != MobilePlatformID.Android)
 				{
 					if (((MediaInfo)currentItem.Media).bv() == ZALRELIN.Device.MediaType.Video)
 					{
@@ -572,7 +572,7 @@ public class ExportToDeviceTask2 : IExportTask
 
 	public int TransferMedia(MediaItem2 media, string exportFolderName)
 	{
-		if (sourceDevice.c().x() == MobilePlatformID.Mac_IOS || sourceDevice.c().x() == MobilePlatformID.Android_Mac)
+		if (sourceDevice.c().x() == MobilePlatformID.iOS || sourceDevice.c().x() == MobilePlatformID.Android)
 		{
 			return SaveTrackRecord(media as DeviceTrack, exportFolderName);
 		}
@@ -586,13 +586,13 @@ public class ExportToDeviceTask2 : IExportTask
 		record.SetDescription(exportFolderName);
 		record.SetTrackNumber((int)((MediaInfo)deviceTrack).bw());
 		// bk() is multiplied by 1000 before the int cast, so a value of 3.5 is stored as 3500.
-		record.SetPlayCount((int)(((MediaItem2)deviceTrack).bk() * 1000.0));
-		record.SetTempo((short)(((ExtendedTags)deviceTrack).k() / 1000));
+		record.SetPlayCount((int)(((MediaItem2)deviceTrack).GetDuration() * 1000.0));
+		record.SetTempo((short)((((ExtendedTags)deviceTrack).l() * 1000) / 1000));
 		// Dividing j() by 1000 before the short cast means anything at or above 32,768,000 wraps
 		// around. For example, 40,000,000 becomes 40000, which wraps to -25536.
 		record.SetDuration((short)(((ExtendedTags)deviceTrack).j() / 1000));
 		record.SetVolume((short)((AudioInfo)deviceTrack).b7());
-		record.SetRating(((ExtendedTags)deviceTrack).aa());
+		record.SetRating(((ExtendedTags)deviceTrack).r());
 		record.SetComposer(((ExtendedTags)deviceTrack).af());
 
 		string tags = string.Empty;
@@ -667,7 +667,7 @@ public class ExportToDeviceTask2 : IExportTask
 		// fields from being written. The error is only traced.
 		try
 		{
-			record.SetTempo((short)(((ExtendedTags)deviceTrack).k() / 1000));
+			record.SetTempo((short)((((ExtendedTags)deviceTrack).l() * 1000) / 1000));
 			// The ushort cast wraps any value outside 0..65535. The short casts below keep only
 			// the low 16 bits the same way.
 			record.SetBeatsPerMinute((ushort)((ExtendedTags)deviceTrack).l());
@@ -694,7 +694,7 @@ public class ExportToDeviceTask2 : IExportTask
 			{
 				record.SetModified(((IMediaDates)deviceTrack).bx());
 			}
-			record.SetLastPlayed(((IMediaDates)deviceTrack).by());
+			record.SetLastPlayed(((IMediaDates)deviceTrack).GetLastPlayDate());
 			string tags3 = string.Empty;
 			if (((ExtendedTags)deviceTrack).ah().a(TagKey.Lyrics, out tags3) && tags3 != null)
 			{
@@ -715,15 +715,15 @@ public class ExportToDeviceTask2 : IExportTask
 			{
 				record.SetSortArtist(tags5);
 			}
-			record.SetReleased(((ExtendedTags)deviceTrack).y());
-			record.SetChecked(((ExtendedTags)deviceTrack).z());
-			record.SetBitrate(((ExtendedTags)deviceTrack).i());
-			record.SetSkipCount(((ExtendedTags)deviceTrack).h());
+			record.SetReleased(((ExtendedTags)deviceTrack).x());
+			record.SetChecked(((MediaItem2)((ExtendedTags)deviceTrack)).GetCreatedTime());
+			record.SetBitrate(deviceTrack.GetPlayCountUser());
+			record.SetSkipCount(((ExtendedTags)deviceTrack).t());
 			record.SetPurchased(((ExtendedTags)deviceTrack).v());
 			record.SetFlags((byte)((ExtendedTags)deviceTrack).r());
 			record.SetDuration((short)(((ExtendedTags)deviceTrack).j() / 1000));
 			record.SetPlays(((ExtendedTags)deviceTrack).w());
-			record.SetYear(((ExtendedTags)deviceTrack).s());
+			record.SetYear(((ExtendedTags)deviceTrack).b7());
 			record.SetScore(((ExtendedTags)deviceTrack).t());
 			record.SetDiscNumber(((ExtendedTags)deviceTrack).m());
 			record.SetVolume((short)((AudioInfo)deviceTrack).b7());
@@ -748,7 +748,7 @@ public class ExportToDeviceTask2 : IExportTask
 			}
 			record.SetLevel(((ExtendedTags)deviceTrack).q());
 			record.SetAdded(((ExtendedTags)deviceTrack).x());
-			record.SetRating(((ExtendedTags)deviceTrack).aa());
+			record.SetRating(((ExtendedTags)deviceTrack).r());
 		}
 		catch (Exception ex)
 		{
@@ -764,7 +764,7 @@ public class ExportToDeviceTask2 : IExportTask
 		record.SetTitle(((NamedItem)media).d1());
 		record.SetDescription(exportFolderName);
 		record.SetTrackNumber((int)((MediaInfo)media).bw());
-		record.SetPlayCount((int)(media.bk() * 1000.0));
+		record.SetPlayCount((int)(media.GetDuration() * 1000.0));
 		record.SetVolume((short)((AudioInfo)media).b7());
 		record.SetRating(kind);
 		record.SetAlbum(((AudioInfo)media).b5());
@@ -818,7 +818,7 @@ public class ExportToDeviceTask2 : IExportTask
 				playlist.method_1(exportToiTunesPlaylist.Key);
 				LibraryService.smethod_9(playlist);
 				DevicePlaylist2 devicePlaylist = null;
-				if (sourceDevice.c().x() == MobilePlatformID.Mac_IOS)
+				if (sourceDevice.c().x() == MobilePlatformID.iOS)
 				{
 					foreach (DevicePlaylist2 candidate in (IEnumerable)((DeviceLibrary)sourceDevice.q()).p())
 					{
@@ -1422,7 +1422,7 @@ public class ExportToDeviceTask2 : IExportTask
 			{
 				// Counts the items of device.q() on iOS or when the source is Android_Mac.
 				// Otherwise it adds the n().t() count to o().g(). Any exception yields 0.
-				result = ((device.c().x() != MobilePlatformID.Mac_IOS && sourceDevice.c().x() != MobilePlatformID.Android_Mac) ? (((ICollection)device.n().t()).Count + device.o().g()) : ((ICollection)device.q().n()).Count);
+				result = ((device.c().x() != MobilePlatformID.iOS && sourceDevice.c().x() != MobilePlatformID.Android) ? (((ICollection)device.n().n()).Count + ((System.Collections.ICollection)device.o().n()).Count) : ((ICollection)device.q().n()).Count);
 			}
 		}
 		catch

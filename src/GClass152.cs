@@ -75,7 +75,7 @@ public class TrackEntry
 			if (this.track != null)
 			{
 				// The track's identity is used as the key; -1 stands for an entry with no track.
-				return ((IItemIdentity)this.track).GetIdentity();
+				return ((IItemIdentity)this.track).b();
 			}
 			return -1;
 		}

@@ -71,27 +71,27 @@ public class ITunesMediaUtil
             // A category value of 0, which ToMediaCategoryType gives for unmapped kinds, is
             // checked like normal video.
             case 0:
-            case ZALRELIN.Device.MediaCategoryType.EM_MEDIACATEGORY_VIDEO_NORMAL:
+            case ZALRELIN.Device.MediaCategoryType.Video:
                 {
                     result = MediaConstants.AudioOpenFilter.IndexOf(extension, StringComparison.CurrentCultureIgnoreCase) > 0;
                     break;
                 }
             case ZALRELIN.Device.MediaCategoryType.EM_MEDIACATEGORY_VIDEO_BOOK:
-            case ZALRELIN.Device.MediaCategoryType.EM_MEDIACATEGORY_VIDEO_ITUNESTV:
-            case ZALRELIN.Device.MediaCategoryType.EM_MEDIACATEGORY_VIDEO_PODCAST:
+            case ZALRELIN.Device.MediaCategoryType.TVShow:
+            case ZALRELIN.Device.MediaCategoryType.VideoPodcast:
             case ZALRELIN.Device.MediaCategoryType.EM_MEDIACATEGORY_VIDEO_JUNK:
                 {
                     result = MediaConstants.ItunesVideoFilter.IndexOf(extension, StringComparison.CurrentCultureIgnoreCase) > 0;
                     break;
                 }
-            case ZALRELIN.Device.MediaCategoryType.EM_MEDIACATEGORY_VIDEO_RENT:
-            case ZALRELIN.Device.MediaCategoryType.EM_MEDIACATEGORY_VIDEO_MOVIES:
+            case ZALRELIN.Device.MediaCategoryType.MovieRental:
+            case ZALRELIN.Device.MediaCategoryType.Movie:
                 {
                     result = MediaConstants.ItunesAudioFilter.IndexOf(extension, StringComparison.CurrentCultureIgnoreCase) > 0 ||
                         MediaConstants.ItunesVideoFilter.IndexOf(extension, StringComparison.CurrentCultureIgnoreCase) > 0;
                     break;
                 }
-            case ZALRELIN.Device.MediaCategoryType.EM_MEDIACATEGORY_MUSIC_NORMAL:
+            case ZALRELIN.Device.MediaCategoryType.Music:
                 {
                     result = MediaConstants.ItunesAudioFilter.IndexOf(extension, StringComparison.CurrentCultureIgnoreCase) > 0;
                     break;
@@ -107,28 +107,28 @@ public class ITunesMediaUtil
         switch (kind)
         {
             case CategoryKind.const_0:
-                mediaCategoryType = ZALRELIN.Device.MediaCategoryType.EM_MEDIACATEGORY_VIDEO_NORMAL;
+                mediaCategoryType = ZALRELIN.Device.MediaCategoryType.Video;
                 break;
             case CategoryKind.const_1:
                 mediaCategoryType = ZALRELIN.Device.MediaCategoryType.EM_MEDIACATEGORY_VIDEO_BOOK;
                 break;
             case CategoryKind.const_2:
-                mediaCategoryType = ZALRELIN.Device.MediaCategoryType.EM_MEDIACATEGORY_VIDEO_PODCAST;
+                mediaCategoryType = ZALRELIN.Device.MediaCategoryType.VideoPodcast;
                 break;
             case CategoryKind.const_6:
-                mediaCategoryType = ZALRELIN.Device.MediaCategoryType.EM_MEDIACATEGORY_VIDEO_ITUNESTV;
+                mediaCategoryType = ZALRELIN.Device.MediaCategoryType.TVShow;
                 break;
             case CategoryKind.const_7:
                 mediaCategoryType = ZALRELIN.Device.MediaCategoryType.EM_MEDIACATEGORY_VIDEO_JUNK;
                 break;
             case CategoryKind.const_8:
-                mediaCategoryType = ZALRELIN.Device.MediaCategoryType.EM_MEDIACATEGORY_VIDEO_MOVIES;
+                mediaCategoryType = ZALRELIN.Device.MediaCategoryType.Movie;
                 break;
             case CategoryKind.const_9:
-                mediaCategoryType = ZALRELIN.Device.MediaCategoryType.EM_MEDIACATEGORY_VIDEO_RENT;
+                mediaCategoryType = ZALRELIN.Device.MediaCategoryType.MovieRental;
                 break;
             case CategoryKind.const_15:
-                mediaCategoryType = ZALRELIN.Device.MediaCategoryType.EM_MEDIACATEGORY_MUSIC_NORMAL;
+                mediaCategoryType = ZALRELIN.Device.MediaCategoryType.Music;
                 break;
             default:
                 mediaCategoryType = 0;

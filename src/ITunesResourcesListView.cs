@@ -704,7 +704,7 @@ public class ITunesResourcesListView : AppleMusicViewBase
 
     private bool SupportsCategory(Device3 sourceDevice, ZALRELIN.Device.MediaCategoryType mediaCategory)
     {
-        foreach (MediaCategoryProvider provider in sourceDevice.GetCapabilities().GetMediaCategories())
+        foreach (MediaCategoryProvider provider in sourceDevice.q().GetMediaCategories())
         {
             if (provider.GetCategoryType() == mediaCategory)
             {
@@ -793,12 +793,12 @@ public class ITunesResourcesListView : AppleMusicViewBase
         miAddToPlaylist.Enabled = HasTransferableSelection();
         miAddToPlaylist.DropDownItems.Clear();
         bool hasDevice = false;
-        foreach (Device3 device in DeviceManager.GetDevices())
+        foreach (Device3 device in DeviceManager.d())
         {
-            if (device.GetConnection().GetStatus() == ZALRELIN.Device.DeviceConnectionStatus.Connected
-                && device.GetConnection().GetInfo().GetPlatform() != ZALRELIN.Device.MobilePlatformID.Unknown)
+            if (device.a().c() == ZALRELIN.Device.DeviceConnectionStatus.Connected
+                && device.c().x() != ZALRELIN.Device.MobilePlatformID.Unknown)
             {
-                ZALRELIN.Device.MobilePlatformID platform = device.GetConnection().GetInfo().GetPlatform();
+                ZALRELIN.Device.MobilePlatformID platform = device.c().x();
                 // Books and audiobooks can be sent only to iOS and iPod devices.
                 if ((categoryKind != CategoryKind.Books && categoryKind != CategoryKind.Audiobook)
                     || platform == ZALRELIN.Device.MobilePlatformID.iOS || (int)platform == IPodPlatformId)
@@ -807,7 +807,7 @@ public class ITunesResourcesListView : AppleMusicViewBase
                     // source playlist.
                     if ((int)platform != IPodPlatformId || SupportsCategory(device, MediaPathHelper.GetCategoryForType(sourcePlaylist.GetMediaType())))
                     {
-                        ToolStripItem deviceItem = miAddToPlaylist.DropDownItems.Add(device.GetDeviceInfo().DisplayName, null, OnAddToItemClick);
+                        ToolStripItem deviceItem = miAddToPlaylist.DropDownItems.Add(device.c().DisplayName, null, OnAddToItemClick);
                         deviceItem.Tag = device;
                         hasDevice = true;
                     }
@@ -869,7 +869,7 @@ public class ITunesResourcesListView : AppleMusicViewBase
         {
             // An iPod whose media is not yet loaded shows a modal load dialog. The send is
             // abandoned unless that dialog returns OK.
-            if ((int)device.GetDeviceInfo().GetPlatformId() == IPodPlatformId && !EnsureIPodMediaLoaded(device))
+            if ((int)device.c().x() == IPodPlatformId && !EnsureIPodMediaLoaded(device))
             {
                 Logger.b("iPod media Load faild.", ZALRELIN.Common.LogLevel.All);
                 return;
@@ -881,7 +881,7 @@ public class ITunesResourcesListView : AppleMusicViewBase
     private bool EnsureIPodMediaLoaded(Device3 sourceDevice)
     {
         // Skips the load dialog when the device's media is already in the Ready state.
-        if (((DeviceCapabilities)sourceDevice.GetCapabilities()).GetLoadState() == ConnectionState.Ready)
+        if (((DeviceCapabilities)sourceDevice.q()).cu() == ConnectionState.Loaded)
         {
             return true;
         }
@@ -1017,7 +1017,7 @@ public class ITunesResourcesListView : AppleMusicViewBase
 
     public void PlayMedia(IPlaybackSource source, int index, MediaItem2 mediaItem)
     {
-        string extension = Path.GetExtension(((MediaFile2)mediaItem).GetPath());
+        string extension = Path.GetExtension(((MediaFile2)mediaItem).bn());
         // Audio is chosen by a substring test on the known-extension list, ignoring case. Any
         // other extension goes to the video player, which is shown only if playback started.
         if (MediaExtensions.AudioExtensions.ToUpper().Contains(extension.ToUpper()))

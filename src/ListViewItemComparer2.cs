@@ -147,7 +147,7 @@ public class ListViewItemComparer2 : IComparer
 			case MediaCategoryType.Music:
 			case MediaCategoryType.Podcast:
 			case MediaCategoryType.Video:
-			case MediaCategoryType.Audio_Book:
+			case MediaCategoryType.Audiobook:
 			case MediaCategoryType.Audio_Visual:
 			{
 				if (column == 4)
@@ -180,7 +180,7 @@ public class ListViewItemComparer2 : IComparer
 			case MediaCategoryType.Music:
 			case MediaCategoryType.Podcast:
 			case MediaCategoryType.Video:
-			case MediaCategoryType.Audio_Book:
+			case MediaCategoryType.Audiobook:
 			case MediaCategoryType.Audio_Visual:
 			{
 				if (column == 3)

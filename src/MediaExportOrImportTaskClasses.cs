@@ -52,11 +52,11 @@ public partial class DeviceTaskKind : ExportImportTaskBase<DeviceTaskKind, Media
 
     protected override void OnRun(object state)
     {
-        IConnectionOperation = sourceDevice.GetMediaLibrary().BeginLoad(OnLoadCompleted, null);
+        IConnectionOperation = sourceDevice.q().f(OnLoadCompleted, null);
         IConnectionOperation.AddProgressHandler(OnProgress);
         // Importing needs both a successful load and the Write bit in the library permissions.
         // Other permission bits are ignored.
-        if (IConnectionOperation.WaitSucceeded() && (sourceDevice.GetMediaLibrary().GetPermissions() & MediaAccessPermission.Write) == MediaAccessPermission.Write)
+        if (IConnectionOperation.WaitSucceeded() && (sourceDevice.q().cv() & NewTuneGoDeviceCapability.Write) == NewTuneGoDeviceCapability.Write)
         {
             currentStep = MediaExportImportTaskStep.Importing;
             ProcessItems();
@@ -158,10 +158,10 @@ public partial class DeviceTaskKind : ExportImportTaskBase<DeviceTaskKind, Media
         switch (sortOrder)
         {
             case SortOrder2.Ascending:
-                mediaItem = sourceDevice.GetMediaLibrary().GetItems().Add(text, MediaCategoryType.Music);
+                mediaItem = sourceDevice.q().n().Add(text, MediaCategoryType.Music);
                 break;
             case SortOrder2.Descending:
-                mediaItem = sourceDevice.GetMediaLibrary().GetItems().Add(text, MediaCategoryType.Video);
+                mediaItem = sourceDevice.q().n().Add(text, MediaCategoryType.Video);
                 break;
             // Other sort orders add nothing, and the method returns false.
             default:
@@ -170,9 +170,9 @@ public partial class DeviceTaskKind : ExportImportTaskBase<DeviceTaskKind, Media
         }
         if (mediaItem != null)
         {
-            IConnectionOperation = mediaItem.BeginImport(source, null, null);
+            IConnectionOperation = ((MediaFile2)mediaItem).bu(source, null, null);
             IConnectionOperation.AddProgressHandler(OnProgress);
-            mediaItem.Commit(null, null);
+            ((AsyncPlaylistHost)mediaItem).d4(null, null);
             if (IConnectionOperation.WaitSucceeded())
             {
                 result = true;
@@ -189,7 +189,7 @@ public partial class DeviceTaskKind : ExportImportTaskBase<DeviceTaskKind, Media
     private void OnLoadCompleted(object sender, TaskEventArgs3 args)
     {
         string text = string.Empty;
-        string name = sourceDevice.GetInfo().DisplayName;
+        string name = sourceDevice.c().DisplayName;
         if (args.k() != 0)
         {
             // Each test needs every bit of its mask set, and the first mask that matches wins.
@@ -275,10 +275,10 @@ public partial class DeviceTaskKind : ExportImportTaskBase<DeviceTaskKind, Media
         switch (sortOrder)
         {
             case SortOrder2.Ascending:
-                result = !DpiScaler.ContainsFile(sourceDevice.GetMediaLibrary().GetCategoryItems(MediaCategoryType.Music), fileName);
+                result = !DpiScaler.ContainsFile(sourceDevice.q().GetCategoryItems(MediaCategoryType.Music), fileName);
                 break;
             case SortOrder2.Descending:
-                result = !DpiScaler.ContainsFile(sourceDevice.GetMediaLibrary().GetCategoryItems(MediaCategoryType.Video), fileName);
+                result = !DpiScaler.ContainsFile(sourceDevice.q().GetCategoryItems(MediaCategoryType.Video), fileName);
                 break;
             default:
                 result = flag;
@@ -392,7 +392,7 @@ public class ExportItem : ExportImportTaskBase<ExportItem, MediaExportImportTask
     private void OnExportCompleted(object sender, TaskEventArgs3 args)
     {
         // A user cancellation does not set failure text.
-        if (args.e() != SyncResult.UserCancelled)
+        if (args.e() != SyncResult.Stopped)
         {
             saveStateText = string.Format
             (

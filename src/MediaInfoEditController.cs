@@ -600,7 +600,7 @@ public class MediaInfoEditController: PresenterBase<TrackModel, MediaInfoEditVie
             GetView().SafeInvoke(new MethodInvoker(delegate
             {
                 // A cancelled save shows no result and publishes no "MediaEditSaveInfoDone".
-                if (args.e() == SyncResult.Cancelled)
+                if (args.e() == SyncResult.Stopped)
                     return;
 
                 if (args.e() == SyncResult.Success)

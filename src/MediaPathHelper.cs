@@ -55,7 +55,7 @@ public class MediaPathHelper
 	public static bool IsMediaItemFiltered(MediaItem2 item, Device3 device = null)
 	{
 		bool filtered = false;
-		switch (device.a().h().s())
+		switch (device.c().x())
 		{
 		case (MobilePlatformID)1:
 			// On platform 1, items whose media type is neither 1 nor 2 are never filtered.
@@ -86,7 +86,7 @@ public class MediaPathHelper
 		{
 			extension = extension.Substring(1);
 		}
-		switch (device.a().h().s())
+		switch (device.c().x())
 		{
 		case (MobilePlatformID)1:
 			// A plain substring test on the filter text, so a short extension can also match
@@ -381,7 +381,7 @@ public class MediaPathHelper
 		{
 			index++;
 			exists = false;
-			foreach (DeviceSong song in (IEnumerable)device.n().t())
+			foreach (DeviceSong song in (IEnumerable)device.n().n())
 			{
 				if (((MediaFile2)song).bn() == text)
 				{

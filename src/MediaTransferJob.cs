@@ -270,7 +270,7 @@ public partial class MediaTransferJob
         string text = ((ICancellable)result).a8() as string;
         // Any result other than Completed removes the partial export file. A delete failure is
         // only traced, so the status still becomes failed.
-        if (result.e() != SyncResult.Completed)
+        if (result.e() != SyncResult.Success)
         {
             try
             {
@@ -349,7 +349,7 @@ public partial class MediaTransferJob
         FilePathSource fileSource = new FilePathSource(path);
         // A disconnected iOS target is reconnected first, and the code waits up to 60000 ms (60 s)
         // for that before adding the entry.
-        if (((DeviceCapabilities)this.targetDevice.q()).cu() == ConnectionState.NotConnected)
+        if (((DeviceCapabilities)this.targetDevice.q()).cu() == ConnectionState.const_0)
         {
             ((DeviceCapabilities)this.targetDevice.q()).f((TaskCompletedHandler)null, null).b(60000);
         }
@@ -495,7 +495,7 @@ public partial class MediaTransferJob
             // The title is sanitized with ' ' as the replacement character before the extension is
             // appended.
             string targetPath = MediaPathHelper.GetUniqueTargetPath(folder, DpiScaler.smethod_42(((NamedItem)item).d1(), ' ') + "." + ((MediaFile2)item).bo(), this.targetDevice);
-            DeviceSong song = this.targetDevice.n().t().Add(targetPath);
+            DeviceSong song = this.targetDevice.n().n().Add(targetPath);
             this.exportedMedia = song;
             if (song != null)
             {
@@ -543,7 +543,7 @@ public partial class MediaTransferJob
         if (MediaExtensions.string_0.ToUpper().Contains(extension.ToUpper()))
         {
             string targetPath = MediaPathHelper.GetUniqueTargetPath(folder, DpiScaler.smethod_42(((NamedItem)this.media).d1(), ' ') + extension, this.targetDevice);
-            DeviceSong song = this.targetDevice.n().t().Add(targetPath);
+            DeviceSong song = this.targetDevice.n().n().Add(targetPath);
             this.exportedMedia = song;
             if (song != null)
             {
@@ -586,7 +586,7 @@ public partial class MediaTransferJob
     {
         MediaStreamSource2 streamSource = new MediaStreamSource2((MediaFile2)item, false);
         // Same 60-second reconnect wait as CopyFileToIosTarget.
-        if (((DeviceCapabilities)this.targetDevice.q()).cu() == ConnectionState.NotConnected)
+        if (((DeviceCapabilities)this.targetDevice.q()).cu() == ConnectionState.const_0)
         {
             ((DeviceCapabilities)this.targetDevice.q()).f((TaskCompletedHandler)null, null).b(60000);
         }
@@ -616,7 +616,7 @@ public partial class MediaTransferJob
         {
             // An Error result still adds the target entry to the named playlist. A failed copy can
             // therefore leave a playlist entry on the target.
-            case SyncResult.Completed:
+            case SyncResult.Success:
             case SyncResult.Error:
                 if (!string.IsNullOrEmpty(this.playlistName))
                 {
@@ -772,7 +772,7 @@ public partial class MediaTransferJob
 
     private void OnFixCompleted(object sender, TaskEventArgs3 result)
     {
-        if (result.e() == SyncResult.Completed)
+        if (result.e() == SyncResult.Success)
         {
             DeviceTrack track = (DeviceTrack)(object)this.CurrentMedia;
             ((IDeviceTransfer)track).b();
@@ -957,7 +957,7 @@ public partial class MediaTransferJob
                             {
                                 this.exportCallback(this, null);
                             }
-                            DataCollectLogger.LogTransferToDevice(this.device.a().h().s().ToString(), this.source.ToString(), TransferFinishedStatus.Fail, TransferFailType.ConvertFail, "Internal", "");
+                            DataCollectLogger.LogTransferToDevice(this.device.c().x().ToString(), this.source.ToString(), TransferFinishedStatus.Fail, TransferFailType.ConvertFail, "Internal", "");
                         }
                     }
                     if (this.conversionTask != null)
@@ -981,7 +981,7 @@ public partial class MediaTransferJob
                 {
                     this.exportCallback(this, null);
                 }
-                DataCollectLogger.LogTransferToDevice(this.device.a().h().s().ToString(), this.source.ToString(), TransferFinishedStatus.Fail, TransferFailType.ConvertFail, "Internal", "");
+                DataCollectLogger.LogTransferToDevice(this.device.c().x().ToString(), this.source.ToString(), TransferFinishedStatus.Fail, TransferFailType.ConvertFail, "Internal", "");
                 // This flag lets RequestDelete drop the item at once, since there is no device
                 // entry to delete.
                 this.convertFailed = true;
@@ -989,7 +989,7 @@ public partial class MediaTransferJob
             case TaskCompletedStatus.Canceled:
                 this.RaiseDeleted();
                 // A cancelled conversion removes the item from the views before the callbacks run.
-                DataCollectLogger.LogTransferToDevice(this.device.a().h().s().ToString(), this.source.ToString(), TransferFinishedStatus.Fail, TransferFailType.ManuCancel, "Internal", "");
+                DataCollectLogger.LogTransferToDevice(this.device.c().x().ToString(), this.source.ToString(), TransferFinishedStatus.Fail, TransferFailType.ManuCancel, "Internal", "");
                 if (this.transferCompleted != null)
                 {
                     this.transferCompleted(this, new TaskEventArgs3(((ICancellable)result).a8(), SyncResult.Stopped, -1, ""));
@@ -1118,7 +1118,7 @@ public partial class MediaTransferJob
             string targetPath = MediaPathHelper.GetUniqueTargetPath(folder, Path.GetFileName(path), this.device);
             // The unique name is computed against the whole folder, but only its file name is
             // appended to folder. The stored path is always "folder/name".
-            DeviceSong song = this.device.n().t().Add(folder + "/" + Path.GetFileName(targetPath));
+            DeviceSong song = this.device.n().n().Add(folder + "/" + Path.GetFileName(targetPath));
             this.media = song;
             if (song != null)
             {
@@ -1166,7 +1166,7 @@ public partial class MediaTransferJob
         if (MediaExtensions.string_0.ToUpper().Contains(text.ToUpper()))
         {
             string targetPath = MediaPathHelper.GetUniqueTargetPath(folder, DpiScaler.smethod_42(((NamedItem)item).d1(), ' ') + "." + ((MediaFile2)item).bo(), this.device);
-            DeviceSong song = this.device.n().t().Add(targetPath);
+            DeviceSong song = this.device.n().n().Add(targetPath);
             this.media = song;
             if (song != null)
             {
@@ -1232,7 +1232,7 @@ public partial class MediaTransferJob
         this.operation = null;
         switch (result.e())
         {
-            case SyncResult.Completed:
+            case SyncResult.Success:
             case SyncResult.Error:
                 this.HandleTransferResult(sender, result);
                 // transferCompleted is invoked for both Completed and Error, after the status has
@@ -1241,14 +1241,14 @@ public partial class MediaTransferJob
                 {
                     this.transferCompleted(this, result);
                 }
-                if (result.e() == SyncResult.Completed)
+                if (result.e() == SyncResult.Success)
                 {
-                    DataCollectLogger.LogTransferToDevice(this.device.a().h().s().ToString(), this.source.ToString(), TransferFinishedStatus.Success, TransferFailType.None, this.StorageLocation, "");
+                    DataCollectLogger.LogTransferToDevice(this.device.c().x().ToString(), this.source.ToString(), TransferFinishedStatus.Success, TransferFailType.None, this.StorageLocation, "");
                     return;
                 }
                 // On failure the device's own error text is logged when present; otherwise the
                 // generic reason "WriteToDevice" is logged.
-                DataCollectLogger.LogTransferToDeviceRaw(this.device.a().h().s().ToString(), this.source.ToString(), TransferFinishedStatus.Fail, string.IsNullOrEmpty(((DeviceErrorFlags)result).j()) ? "WriteToDevice" : ((DeviceErrorFlags)result).j(), this.StorageLocation, "");
+                DataCollectLogger.LogTransferToDeviceRaw(this.device.c().x().ToString(), this.source.ToString(), TransferFinishedStatus.Fail, string.IsNullOrEmpty(((DeviceErrorFlags)result).j()) ? "WriteToDevice" : ((DeviceErrorFlags)result).j(), this.StorageLocation, "");
                 return;
             case SyncResult.Stopped:
                 // A Stopped result while the entry is still Syncing does not mean the item was
@@ -1260,7 +1260,7 @@ public partial class MediaTransferJob
                 }
                 this.RaiseDeleted();
                 // A cancel is always logged with storage "Internal", not StorageLocation.
-                DataCollectLogger.LogTransferToDevice(this.device.a().h().s().ToString(), this.source.ToString(), TransferFinishedStatus.Fail, TransferFailType.ManuCancel, "Internal", "");
+                DataCollectLogger.LogTransferToDevice(this.device.c().x().ToString(), this.source.ToString(), TransferFinishedStatus.Fail, TransferFailType.ManuCancel, "Internal", "");
                 break;
             default:
                 return;
@@ -1271,7 +1271,7 @@ public partial class MediaTransferJob
     {
         switch (result.e())
         {
-            case SyncResult.Completed:
+            case SyncResult.Success:
                 this.OnTransferSucceeded(sender, result);
                 return;
             case SyncResult.Error:
@@ -1300,7 +1300,7 @@ public partial class MediaTransferJob
     private void OnFinished(object sender, TaskEventArgs3 result)
     {
         // finishedHandler runs only on a completed result.
-        if (result.e() == SyncResult.Completed && this.finishedHandler != null)
+        if (result.e() == SyncResult.Success && this.finishedHandler != null)
         {
             this.finishedHandler(this, result);
         }
@@ -1332,7 +1332,7 @@ public partial class MediaTransferJob
         this.operation = null;
         switch (result.e())
         {
-            case SyncResult.Completed:
+            case SyncResult.Success:
                 // The temp copy written by ExportToTempAndConvert becomes the conversion input.
                 // sourcePath was set to that temp path beforehand.
                 this.ConvertAndTransfer(this.sourcePath, null);
@@ -1484,7 +1484,7 @@ public partial class MediaTransferJob
             EntryStatus status = ((IDeviceTransfer)this.media).i();
             // An item still uploading is deleted by cancelling its upload. Without a running
             // operation nothing happens.
-            if (status == EntryStatus.Transferring)
+            if (status == EntryStatus.Syncing)
             {
                 if (this.operation != null)
                 {
@@ -1499,7 +1499,7 @@ public partial class MediaTransferJob
                 // removing status is shown.
                 if (this.playlist == null)
                 {
-                    ((IDeviceTransfer)this.media).g();
+                    ((IDeviceTransfer)this.media).f();
                     this.SetState(MediaItemStatus.const_7, ML.GetText("INF_Deleting", "Deleting"), null);
                     return;
                 }
@@ -1717,7 +1717,7 @@ public partial class MediaTransferJob
             Layout layout;
             // Layout1 unless the entry is Ready and has active playlist info; then Layout3 while
             // pending, otherwise Layout2.
-            if (this.media != null && ((IDeviceTransfer)this.media).i() == EntryStatus.Ready && this.playlistInfo != null && this.playlistInfo.IsActive)
+            if (this.media != null && ((IDeviceTransfer)this.media).i() == EntryStatus.Local && this.playlistInfo != null && this.playlistInfo.IsActive)
             {
                 if (this.playlistInfo.IsPending)
                 {

@@ -54,7 +54,7 @@ public partial class PlaylistSyncTask : TaskItem
         iTunesPlaylistItem iTunesPlaylistItem = null;
 
         flag = TryFindItunesPlaylist(playlistSlots, playlist, out iTunesPlaylistItem);
-        playlist.GetName();
+        playlist.d1();
         if (flag && iTunesPlaylistItem != null)
         {
             var arrayList = new System.Collections.ArrayList();
@@ -74,11 +74,11 @@ public partial class PlaylistSyncTask : TaskItem
                     }
                 );
             }
-            foreach (PlaylistEntry playlistEntry in playlist.GetEntries())
+            foreach (PlaylistEntry playlistEntry in playlist.g())
             {
                 System.Collections.IEnumerator enumerator;
 
-                if (objectMap.TryGetValue(playlistEntry.GetKey(), out TrackEntry trackEntry))
+                if (objectMap.TryGetValue(playlistEntry.s(), out TrackEntry trackEntry))
                 {
                     if (trackEntry.IsActive)
                     {
@@ -125,9 +125,9 @@ public partial class PlaylistSyncTask : TaskItem
         {
             // Also covers a found result with a null item, so the group is reported as unmatched.
             flag = false;
-            foreach (PlaylistEntry playlistEntry2 in playlist.GetEntries())
+            foreach (PlaylistEntry playlistEntry2 in playlist.g())
             {
-                if (objectMap.TryGetValue(playlistEntry2.GetKey(), out TrackEntry trackEntry2))
+                if (objectMap.TryGetValue(playlistEntry2.s(), out TrackEntry trackEntry2))
                 {
                     list.Add(trackEntry2);
                 }
@@ -177,7 +177,7 @@ public partial class PlaylistSyncTask : TaskItem
             try
             {
                 iTunesPlaylistItem playlistInLoop = keyValuePair.Value.Value;
-                if (string.Equals(playlistInLoop.PlayListName, devicePlaylist.GetName()) && !playlistInLoop.IsSmart)
+                if (string.Equals(playlistInLoop.PlayListName, devicePlaylist.d1()) && !playlistInLoop.IsSmart)
                 {
                     playlist = playlistInLoop;
                     result = true;
@@ -214,9 +214,9 @@ public partial class PlaylistSyncTask : TaskItem
                 try
                 {
                     Playlist2 candidate = keyValuePair.Value.Value;
-                    if (string.Equals(candidate.GetName(), devicePlaylist.GetName()))
+                    if (string.Equals(candidate.GetName(), devicePlaylist.d1()))
                     {
-                        if (device.GetInfo().GetPlatform() != ZALRELIN.Device.MobilePlatformID.WindowsMedia && device.GetInfo().GetPlatform() != ZALRELIN.Device.MobilePlatformID.WindowsMediaPocket)
+                        if (device.c().x() != ZALRELIN.Device.MobilePlatformID.WindowsMedia && device.c().x() != ZALRELIN.Device.MobilePlatformID.WindowsMediaPocket)
                         {
                             foundPlaylist = candidate;
                             result = true;
@@ -322,16 +322,16 @@ public partial class PlaylistSyncTask : TaskItem
         bool result = false;
         try
         {
-            if (mediaItem.GetCategory() == MediaCategoryType.Video && device != null && device.GetInfo().GetPlatform() == MobilePlatformID.Apple)
+            if (((IMediaCategory)mediaItem).bl() == MediaCategoryType.Video && device != null && device.c().x() == MobilePlatformID.iOS)
             {
-                if (mediaItem.GetSize() == itunesMediaItem.Size)
+                if (((MediaInfo)mediaItem).bw() == itunesMediaItem.Size)
                 {
                     result = true;
                 }
             }
-            else if (string.Equals(mediaItem.GetName(), itunesMediaItem.MediaName, StringComparison.CurrentCulture))
+            else if (string.Equals(((NamedItem)mediaItem).d1(), itunesMediaItem.MediaName, StringComparison.CurrentCulture))
             {
-                if (mediaItem.GetSize() == itunesMediaItem.Size)
+                if (((MediaInfo)mediaItem).bw() == itunesMediaItem.Size)
                 {
                     result = true;
                 }
@@ -353,16 +353,16 @@ public partial class PlaylistSyncTask : TaskItem
         bool result = false;
         try
         {
-            if (mediaItem.GetCategory() == MediaCategoryType.Video && device != null && device.GetInfo().GetPlatform() == MobilePlatformID.Apple)
+            if (((IMediaCategory)mediaItem).bl() == MediaCategoryType.Video && device != null && device.c().x() == MobilePlatformID.iOS)
             {
-                if (mediaItem.GetSize() == itunesTrack.GetTrackNumber())
+                if (((MediaInfo)mediaItem).bw() == itunesTrack.GetTrackNumber())
                 {
                     result = true;
                 }
             }
-            else if (string.Equals(mediaItem.GetName(), itunesTrack.GetTitle(), StringComparison.CurrentCulture))
+            else if (string.Equals(((NamedItem)mediaItem).d1(), itunesTrack.GetTitle(), StringComparison.CurrentCulture))
             {
-                if (mediaItem.GetSize() == itunesTrack.GetTrackNumber())
+                if (((MediaInfo)mediaItem).bw() == itunesTrack.GetTrackNumber())
                 {
                     result = true;
                 }
@@ -379,7 +379,7 @@ public partial class PlaylistSyncTask : TaskItem
     {
         bool result = false;
         string mediaKind = string.Empty;
-        track.GetTags().GetTagValue(TagKey.MediaKind, out mediaKind);
+        track.ah().a(TagKey.MediaKind, out mediaKind);
         string text = string.Empty;
         // Dates are compared in UTC, so local and UTC values for the same instant compare equal.
         if
@@ -395,8 +395,8 @@ public partial class PlaylistSyncTask : TaskItem
                 itunesTrack.GetChecked().ToUniversalTime()
             )
             && track.GetPlayCountUser() == itunesTrack.GetSkipCount()
-            && track.GetSkipCountUser() == itunesTrack.GetYear()
-            && track.GetRating() == itunesTrack.GetFlags()
+            && track.t() == itunesTrack.GetYear()
+            && track.r() == itunesTrack.GetFlags()
         )
         {
             result = true;
@@ -405,7 +405,7 @@ public partial class PlaylistSyncTask : TaskItem
         {
             // On a mismatch, both sides are logged at DEBUG level with the same field layout so
             // they can be compared line by line.
-            Logger.b(track.GetName(), ZALRELIN.Common.LogLevel.Debug);
+            Logger.b(track.d1(), ZALRELIN.Common.LogLevel.Debug);
             string str = "median: LastPlayDate:{0} LastSkipDate{1} MediaKind:{2} PlayCountRecent:{3} PlayCountUser:{4} SkipCountUser:{5}  Rating:{6}";
             object[] array = new object[7];
             array[0] = ToIso8601String(track.GetLastPlayDate());
@@ -413,8 +413,8 @@ public partial class PlaylistSyncTask : TaskItem
             array[2] = mediaKind;
             array[3] = track.GetPlayCountRecent();
             array[4] = track.GetPlayCountUser();
-            array[5] = track.GetSkipCountUser();
-            array[6] = track.GetRating();
+            array[5] = track.t();
+            array[6] = track.r();
             Logger.b(string.Format(str, array), ZALRELIN.Common.LogLevel.Debug);
             string str2 = "TGTrack: LastPlayDate:{0} LastSkipDate{1} MediaKind:{2} PlayCountRecent:{3} PlayCountUser:{4} SkipCountUser:{5}  Rating:{6}";
             object[] array2 = new object[7];
@@ -455,7 +455,7 @@ public partial class PlaylistSyncTask : TaskItem
         // value.
         if (key == TagKey.MediaKind)
         {
-            track.GetTags().GetTagValue(key, out value);
+            track.ah().a(key, out value);
         }
         return string.Equals(value, expected);
     }

@@ -95,7 +95,7 @@ public partial class PlaylistTreeNode2 : GCustomTreeNode
     {
         // Dropping onto a System-kind playlist is refused by setting no effect. Other nodes,
         // including those with no playlist, defer to the media page.
-        if ((this.playlist != null) && (((PlaylistInfo) this.playlist).c() == PlaylistKindCode.System))
+        if ((this.playlist != null) && (((PlaylistInfo) this.playlist).GetKind() == PlaylistKindCode.System))
         {
             e.Effect = DragDropEffects.None;
             return;
@@ -129,7 +129,7 @@ public partial class PlaylistTreeNode2 : GCustomTreeNode
         // the pointer moved under 2 pixels in each axis from the drag start, so a short drag is
         // not taken as a click. Nodes whose playlist is of the System kind never enter rename this
         // way.
-        if ((((this.GetParentNode() != null) && (((PlaylistInfo) this.GetParentNode()).c() != PlaylistKindCode.System)) && (base.IsSelected && (handledMouseEventArgs_0.Button == MouseButtons.Left))) && ((handledMouseEventArgs_0.Clicks == 1) && ((Math.Abs((int) (handledMouseEventArgs_0.Location.X - dragStartLocation.X)) < 2) && (Math.Abs((int) (handledMouseEventArgs_0.Location.Y - dragStartLocation.Y)) < 2))))
+        if ((((this.GetParentNode() != null) && (((PlaylistInfo) this.GetParentNode()).GetKind() != PlaylistKindCode.System)) && (base.IsSelected && (handledMouseEventArgs_0.Button == MouseButtons.Left))) && ((handledMouseEventArgs_0.Clicks == 1) && ((Math.Abs((int) (handledMouseEventArgs_0.Location.X - dragStartLocation.X)) < 2) && (Math.Abs((int) (handledMouseEventArgs_0.Location.Y - dragStartLocation.Y)) < 2))))
         {
             if (base.IsEditing)
             {
@@ -240,12 +240,12 @@ public partial class PlaylistTreeNode2 : GCustomTreeNode
         PlaylistCollection playlists = null;
         switch (this.GetDevice().c().x())
         {
-            case MobilePlatformID.mpid_Android:
+            case MobilePlatformID.Android:
                 playlists = ((DeviceLibrary) this.GetDevice().n()).p();
                 break;
 
-            case MobilePlatformID.mpid_IOS:
-            case MobilePlatformID.mpid_WP:
+            case MobilePlatformID.iOS:
+            case MobilePlatformID.WindowsPhone:
                 playlists = ((DeviceLibrary) this.GetDevice().q()).p();
                 break;
         }

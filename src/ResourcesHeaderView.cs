@@ -636,13 +636,13 @@ public partial class ResourcesHeaderView : AppleMusicViewBase
 		{
 			// Devices with platform const_0 are skipped, as are devices whose connection status is
 			// not const_4.
-			if (item.c().x() == MobilePlatformID.const_0 || item.a().c() != DeviceConnectionStatus.const_4)
+			if (item.c().x() == MobilePlatformID.Unknown || item.a().c() != DeviceConnectionStatus.Connected)
 			{
 				continue;
 			}
 			// For categories const_15 and const_3, only platforms const_2 and const_8 are listed.
 			// Every other category lists all remaining devices.
-			if ((this.categoryKind != CategoryKind.const_15 && this.categoryKind != CategoryKind.const_3) || item.c().x() == MobilePlatformID.const_2 || item.c().x() == MobilePlatformID.const_8)
+			if ((this.categoryKind != CategoryKind.const_15 && this.categoryKind != CategoryKind.const_3) || item.c().x() == MobilePlatformID.iOS || item.c().x() == MobilePlatformID.iPod)
 			{
 				ToolStripItem toolStripItem = null;
 				// With the CHT language the device name comes before the "Export to" text.

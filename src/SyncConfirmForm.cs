@@ -111,7 +111,7 @@ internal class SyncConfirmForm : MessageForm
 		base.OnLoad(eventArgs_0);
 		// The sync starts only after base.OnLoad so the window handle exists for later
 		// SafeBeginInvoke calls.
-		this.syncTask = this.device.GetSyncInterface().ContentSyncDatabase(SubscriptionKind.ContentDatabase, ConnectOptions.None, new TaskCompletedHandler(this.OnSyncCompleted), null);
+		this.syncTask = this.device.q().dx(new TaskCompletedHandler(this.OnSyncCompleted), null);
 	}
 
 	private void OnSyncCompleted(object sender, TaskEventArgs3 args)

@@ -87,7 +87,7 @@ public partial class TrackController : PresenterBase<TrackModel, iTunesResources
 		this.mediaDirectory = Path.Combine(ITunesLibraryHelper.MediaFolder(), "GarbeMexMusic Medias");
 		// This is judged on the item's own path or extension. After export the same check runs
 		// again on the local copy in OnExportCompleted.
-		this.needsConversion = MediaPathHelper.IsSupportedExtension(mediaItem.bm());
+		this.needsConversion = MediaPathHelper.IsSupportedExtension(((MediaFile2)mediaItem).bm());
 		this.InitializeImportItem();
 		this.UpdateStatus(0);
 	}
@@ -309,14 +309,14 @@ public partial class TrackController : PresenterBase<TrackModel, iTunesResources
 		{
 			Directory.CreateDirectory(this.mediaDirectory);
 		}
-		this.filePath = Path.Combine(this.mediaDirectory, DpiScaler.smethod_42(this.mediaItem.d1() + Path.GetExtension(this.mediaItem.bn()), '_'));
+		this.filePath = Path.Combine(this.mediaDirectory, DpiScaler.smethod_42(((NamedItem)this.mediaItem).d1() + Path.GetExtension(((MediaFile2)this.mediaItem).bn()), '_'));
 		// An existing file of the same name is never overwritten; the helper picks a new name,
 		// starting from 1.
 		if (File.Exists(this.filePath))
 		{
 			this.filePath = MediaExtensions.smethod_11(this.filePath, 1);
 		}
-		BackgroundTask2 task = this.mediaItem.bt(new FileExportTarget(this.filePath), new TaskCompletedHandler(this.OnExportCompleted), null);
+		BackgroundTask2 task = ((MediaFile2)this.mediaItem).bt(new FileExportTarget(this.filePath), new TaskCompletedHandler(this.OnExportCompleted), null);
 		// The export can start without a task being returned. In that case no progress reaches the
 		// row, but the completion handler still runs.
 		if (task != null)
@@ -771,33 +771,33 @@ public partial class TrackController : PresenterBase<TrackModel, iTunesResources
 								if (text == "Size")
 								{
 									long num = 0L;
-									num = this.mediaItem.bw();
+									num = ((MediaInfo)this.mediaItem).bw();
 									result = DpiScaler.smethod_16(num);
 								}
 							}
 							else
 							{
-								result = this.mediaItem.b5();
+								result = ((AudioInfo)this.mediaItem).b5();
 							}
 						}
 						else
 						{
-							result = this.mediaItem.b3();
+							result = ((AudioInfo)this.mediaItem).b3();
 						}
 					}
 					else
 					{
-						result = this.mediaItem.b1();
+						result = ((AudioInfo)this.mediaItem).b1();
 					}
 				}
 				else
 				{
-					result = DpiScaler.smethod_11(this.mediaItem.bk());
+					result = DpiScaler.smethod_11(this.mediaItem.GetDuration());
 				}
 			}
 			else
 			{
-				result = this.mediaItem.d1();
+				result = ((NamedItem)this.mediaItem).d1();
 			}
 		}
 		return result;
@@ -1121,7 +1121,7 @@ public partial class TrackController : PresenterBase<TrackModel, iTunesResources
 				result = Path.GetFileNameWithoutExtension(this.filePath);
 				break;
 			case global::Status.Status2:
-				result = this.mediaItem.d1();
+				result = ((NamedItem)this.mediaItem).d1();
 				break;
 			case global::Status.Status3:
 				result = base.GetModel().OriginalObj.GetTitle();
@@ -1144,7 +1144,7 @@ public partial class TrackController : PresenterBase<TrackModel, iTunesResources
 				result = Path.GetExtension(this.filePath).Substring(1).ToUpper();
 				break;
 			case global::Status.Status2:
-				result = this.mediaItem.bo().ToUpper();
+				result = ((MediaFile2)this.mediaItem).bo().ToUpper();
 				break;
 			case global::Status.Status3:
 				result = Path.GetExtension(base.GetModel().OriginalObj.GetDescription()).Substring(1).ToUpper();
@@ -1168,7 +1168,7 @@ public partial class TrackController : PresenterBase<TrackModel, iTunesResources
 				break;
 			}
 			case global::Status.Status2:
-				result = DpiScaler.smethod_16(this.mediaItem.bw());
+				result = DpiScaler.smethod_16(((MediaInfo)this.mediaItem).bw());
 				break;
 			case global::Status.Status3:
 				result = DpiScaler.smethod_16(base.GetModel().OriginalObj.GetTrackNumber());

@@ -44,8 +44,8 @@ public partial class TrackSyncBatch
 	/// </summary>
 	private void StartTransfers()
 	{
-		MobilePlatformID platform = this.device.a().h().s();
-		if (platform != MobilePlatformID.IOS && (int)platform != 128)
+		MobilePlatformID platform = this.device.c().x();
+		if (platform != MobilePlatformID.iOS && (int)platform != 128)
 		{
 			this.RefreshStorageInfo(this.device);
 			this.TransferNext();
@@ -297,7 +297,7 @@ public partial class TrackSyncBatch
 		DevicePlaylist2 devicePlaylist = MediaPathHelper.FindChildByName(name, this.device);
 		if (devicePlaylist == null)
 		{
-			if (this.device.c().x() != MobilePlatformID.IOS && (int)this.device.c().x() != 128)
+			if (this.device.c().x() != MobilePlatformID.iOS && (int)this.device.c().x() != 128)
 			{
 				devicePlaylist = ((DeviceLibrary)this.device.n()).p().Add(name);
 			}

@@ -176,7 +176,7 @@ public partial class TrackTransfer2
 
     private void TransferFile(string path)
     {
-        if (this.Device().c().x() != MobilePlatformID.IOS && (int)this.Device().c().x() != 128)
+        if (this.Device().c().x() != MobilePlatformID.iOS && (int)this.Device().c().x() != 128)
         {
             this.TransferToStorage(path);
             return;
@@ -192,7 +192,7 @@ public partial class TrackTransfer2
         }
         // When the device is not connected, it connects first. The path travels as user state and
         // comes back in OnUploadResult.
-        if (((DeviceCapabilities)this.Device().q()).cu() == ConnectionState.None)
+        if (((DeviceCapabilities)this.Device().q()).cu() == ConnectionState.const_0)
         {
             BackgroundTask2 task = ((DeviceCapabilities)this.device.q()).f(new TaskCompletedHandler(this.OnUploadResult), path);
             ((IProgressReporter)task).cm(new ProgressChangedEventHandler(this.OnConnectProgress));
@@ -333,7 +333,7 @@ public partial class TrackTransfer2
         {
             // A unique name keeps an existing file on the device from being overwritten.
             string text = MediaPathHelper.GetUniqueTargetPath(file, Path.GetFileName(path), this.device);
-            DeviceSong deviceSong = this.device.n().t().Add(file + "/" + Path.GetFileName(text));
+            DeviceSong deviceSong = this.device.n().n().Add(file + "/" + Path.GetFileName(text));
             this.mediaItem = deviceSong;
             if (deviceSong != null)
             {

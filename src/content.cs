@@ -570,7 +570,7 @@ public partial class ExportAllMediasToPCTask : ExportImportTaskBase<ExportAllMed
 	{
 		// The handler and the progress listener are attached before Run. A Cancel that arrives
 		// during loading is seen by the useDeviceSync checks that follow.
-		IConnectionOperation = ((DeviceCapabilities)sourceDevice.GetLibrary()).LoadMedia(new TaskCompletedHandler(MarkCompleted), null);
+		IConnectionOperation = ((DeviceCapabilities)sourceDevice.q()).f(new TaskCompletedHandler(MarkCompleted), null);
 		((IProgressReporter)IConnectionOperation).cm(OnLoadProgressChanged);
 		if (useDeviceSync)
 		{
@@ -578,7 +578,7 @@ public partial class ExportAllMediasToPCTask : ExportImportTaskBase<ExportAllMed
 		}
 		if (IConnectionOperation.Run())
 		{
-			foreach (MediaItem2 medium in sourceDevice.GetLibrary().GetMedias())
+			foreach (MediaItem2 medium in sourceDevice.q().n())
 			{
 				if (useDeviceSync)
 				{
@@ -586,7 +586,7 @@ public partial class ExportAllMediasToPCTask : ExportImportTaskBase<ExportAllMed
 				}
 				// A medium is taken when it has every flag in mediaCategory, or when the category
 				// is All.
-				if ((((IMediaCategory)medium).GetCategory() & mediaCategory) == mediaCategory || mediaCategory == MediaCategoryType.All)
+				if ((((IMediaCategory)medium).bl() & mediaCategory) == mediaCategory || mediaCategory == MediaCategoryType.All)
 				{
 					pendingExports.Add(medium);
 				}
@@ -599,16 +599,16 @@ public partial class ExportAllMediasToPCTask : ExportImportTaskBase<ExportAllMed
 			}
 			else
 			{
-				foreach (DevicePlaylist2 playlist in ((DeviceLibrary)sourceDevice.GetLibrary()).GetPlaylists())
+				foreach (DevicePlaylist2 playlist in ((DeviceLibrary)sourceDevice.q()).p())
 				{
 					if (useDeviceSync)
 					{
 						return;
 					}
 					List<object> mediaIds = new List<object>();
-					foreach (PlaylistEntry playlistItem in playlist.GetItems())
+					foreach (PlaylistEntry playlistItem in playlist.g())
 					{
-						mediaIds.Add(playlistItem.GetMediaId());
+						mediaIds.Add(playlistItem.s());
 					}
 					// Each playlist maps to the ids of its entries. CopyFileToPlaylistFolders
 					// later places a file in every playlist whose list holds the item's id. Add
@@ -653,7 +653,7 @@ public partial class ExportAllMediasToPCTask : ExportImportTaskBase<ExportAllMed
 	private void FixId3Info(MediaItem2 mediaItem, string outputFile)
 	{
 		// Tags are rewritten only for iOS devices, or when no device is set.
-		if (sourceDevice != null && sourceDevice.GetDeviceInfo().GetPlatform() != MobilePlatformID.iOS)
+		if (sourceDevice != null && sourceDevice.c().x() != MobilePlatformID.iOS)
 		{
 			return;
 		}
@@ -666,16 +666,16 @@ public partial class ExportAllMediasToPCTask : ExportImportTaskBase<ExportAllMed
 			using (ArtworkWriter file = ArtworkWriter.a(outputFile))
 			{
 				MediaTags tags = file.d();
-				tags.b(((NamedItem)mediaItem).GetName());
-				string[] performers = new string[1] { ((AudioInfo)mediaItem).GetArtist() };
+				tags.b(((NamedItem)mediaItem).d1());
+				string[] performers = new string[1] { ((AudioInfo)mediaItem).b1() };
 				tags.b(performers);
-				tags.e(((AudioInfo)mediaItem).GetAlbum());
+				tags.e(((AudioInfo)mediaItem).b3());
 				string[] albumArtists = new string[1] { ((AudioInfo)mediaItem).GetAlbumArtist() };
 				tags.SetAlbumArtists(albumArtists);
 				// Year and track count are cast to uint, so a negative value wraps to a large
 				// number.
-				tags.a((uint)((AudioInfo)mediaItem).GetYear());
-				tags.SetTrackCount((uint)((ExtendedTags)(mediaItem as DeviceTrack)).GetTrackCount());
+				tags.a((uint)((AudioInfo)mediaItem).b7());
+				tags.SetTrackCount((uint)((ExtendedTags)(mediaItem as DeviceTrack)).n());
 				file.a();
 			}
 		}
@@ -696,9 +696,9 @@ public partial class ExportAllMediasToPCTask : ExportImportTaskBase<ExportAllMed
 			{
 				DevicePlaylist2 playlist = item.Key as DevicePlaylist2;
 				List<object> mediaIds = item.Value as List<object>;
-				if (mediaIds.Contains(((IItemIdentity)mediaItem).GetId()))
+				if (mediaIds.Contains(((IItemIdentity)mediaItem).b()))
 				{
-					string path = Path.Combine(targetName, DpiScaler.smethod_42(((NamedItem)playlist).GetName().ToString(), '_'));
+					string path = Path.Combine(targetName, DpiScaler.smethod_42(((NamedItem)playlist).d1().ToString(), '_'));
 					if (!Directory.Exists(path))
 					{
 						Directory.CreateDirectory(path);
@@ -706,7 +706,7 @@ public partial class ExportAllMediasToPCTask : ExportImportTaskBase<ExportAllMed
 					// The file name comes from the item name plus the original extension, with
 					// invalid characters replaced by '_'. Two items with the same name in one
 					// playlist overwrite each other, because File.Copy overwrites.
-					exportFolderName = Path.Combine(path, DpiScaler.smethod_42(((NamedItem)mediaItem).GetName() + Path.GetExtension(((MediaFile2)mediaItem).GetFilePath()), '_'));
+					exportFolderName = Path.Combine(path, DpiScaler.smethod_42(((NamedItem)mediaItem).d1() + Path.GetExtension(((MediaFile2)mediaItem).bn()), '_'));
 					File.Copy(sourceFile, exportFolderName, true);
 					flag = true;
 				}

@@ -18,7 +18,6 @@ using WSCommon.Text;
 using ZALRELIN.AppModel;
 using ZALRELIN.Common;
 using ZALRELIN.Device;
-using ZALRELIN.DeviceFramework;
 using ZALRELIN.Disc;
 using ZALRELIN.Libray;
 using ZALRELIN.ResourceSyncSubSystem;
@@ -584,7 +583,7 @@ public class ITunesResourceListController : PresenterBase<TrackListModel, ITunes
 
             // Device items are matched against the index by size alone, so two different items of
             // equal size count as duplicates.
-            if (trackIndex.TryFindTrack(obj.GetSize(), out obj_))
+            if (trackIndex.TryFindTrack(((MediaInfo)obj).bw(), out obj_))
             {
                 if (!duplicates.ContainsKey(obj))
                 {
@@ -1053,19 +1052,19 @@ public class ITunesResourceListController : PresenterBase<TrackListModel, ITunes
     /// <returns></returns>
     public long GetDeviceFreeSpace(Device3 device)
     {
-        var platform = device.GetConnection().GetDeviceInfo().GetPlatform();
-        if (platform != MobilePlatformID.iOS && platform != MobilePlatformID.iPadOS)
+        var platform = device.c().x();
+        if (platform != MobilePlatformID.iOS && platform != MobilePlatformID.iPod)
         {
             string format = "Andrice Device Memory.Total ={0}; Memory.Available = {1}; ExternalCard.Total = {2},ExternalCard.Available = {3}";
             object[] args = new object[4];
-            args[0] = device.GetStorage().InternalMemory().Total();
-            args[1] = device.GetStorage().InternalMemory().Available();
-            args[2] = device.GetStorage().ExternalCard().Total();
-            args[3] = device.GetStorage().ExternalCard().Available();
+            args[0] = device.i().al().a();
+            args[1] = device.i().al().b();
+            args[2] = device.i().am().a();
+            args[3] = device.i().am().b();
             Logger.b(string.Format(format, args), ZALRELIN.Common.LogLevel.All);
-            return device.GetStorage().InternalMemory().Available() + device.GetStorage().ExternalCard().Available();
+            return device.i().al().b() + device.i().am().b();
         }
-        return device.GetStorage().InternalMemory().Available() + device.GetStorage().SystemMemory().Available();
+        return device.i().al().b() + device.i().am().b();
     }
 
     public void OnDeviceChanged(Device3 device, DevicePlaylist2 playlist)
@@ -1102,7 +1101,7 @@ public class ITunesResourceListController : PresenterBase<TrackListModel, ITunes
                 result = MediaCategoryType.Movie;
                 break;
             case CategoryKind.TvShows:
-                result = MediaCategoryType.TvShow;
+                result = MediaCategoryType.TVShow;
                 break;
             case CategoryKind.MusicVideos:
                 result = MediaCategoryType.MusicVideo;
@@ -1111,7 +1110,7 @@ public class ITunesResourceListController : PresenterBase<TrackListModel, ITunes
                 result = MediaCategoryType.Podcast;
                 break;
             case CategoryKind.ITunesU:
-                result = MediaCategoryType.ITunesU;
+                result = MediaCategoryType.iTunesU;
                 break;
             case CategoryKind.Audiobooks:
                 result = MediaCategoryType.Audiobook;

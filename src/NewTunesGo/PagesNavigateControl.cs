@@ -142,7 +142,7 @@ namespace NewTunesGo
                             // only the first, so it never shows stale device state.
                             this.deviceNavigatePage.ResetPage();
                             this.NavigatePages.ActivePage = this.deviceNavigatePage;
-                            DeviceManager.LoadDevices(null, null);
+                            DeviceManager.a(null, null);
                             break;
                         case PageType.CleanUpiTunesNavigatePage:
                             if (this.cleanUpController == null)
@@ -221,7 +221,7 @@ namespace NewTunesGo
                             // Devices are loaded here before ResetPage, the reverse of the
                             // DeviceNavigatePage case above; keep each order as it stands unless
                             // both pages are checked.
-                            DeviceManager.LoadDevices(null, null);
+                            DeviceManager.a(null, null);
                             this.deviceNavigatePage.ResetPage();
                             this.NavigatePages.ActivePage = this.deviceNavigatePage;
                             break;
@@ -247,7 +247,7 @@ namespace NewTunesGo
                     this.curDevice = value;
                     // Assigning null here throws, because the connection is read whenever the
                     // value differs from the current one.
-                    DeviceConnectionStatus connectionStatus = this.curDevice.GetConnection().GetStatus();
+                    DeviceConnectionStatus connectionStatus = this.curDevice.a().c();
                 }
             }
         }

@@ -31,11 +31,7 @@ public static class DeviceManager
         string root = Environment.GetEnvironmentVariable("GARBEMEX_DEVICE_ROOT");
         if (string.IsNullOrEmpty(root))
         {
-            string data = AppStartup.DataDirectory;
-            if (string.IsNullOrEmpty(data))
-            {
-                data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "GarbeMexMusic");
-            }
+            string data = AppPaths.b();
             root = Path.Combine(data, "Devices");
         }
         return root;

@@ -84,9 +84,9 @@ namespace NewTunesGo.Controls
         {
             this.Dock = System.Windows.Forms.DockStyle.Fill;
             this.CurrentDevice = sourceDevice;
-            this.lbText.Text = CurrentDevice.GetConnection().GetDeviceInfo().GetName() != string.Empty ? CurrentDevice.GetConnection().GetDeviceInfo().GetName() : CurrentDevice.GetDevice().CustomName;
+            this.lbText.Text = CurrentDevice.c().DeviceName != string.Empty ? CurrentDevice.c().DeviceName : CurrentDevice.c().CustomName;
             // apple的设备id是2   
-            this.isiPhone = CurrentDevice.GetDevice().GetPlatformId() == ZALRELIN.Device.MobilePlatformID.aOS_ID || ((int)CurrentDevice.GetDevice().GetPlatformId()) == 128;
+            this.isiPhone = CurrentDevice.c().x() == ZALRELIN.Device.MobilePlatformID.iOS || ((int)CurrentDevice.c().x()) == 128;
             // The icon skin chosen here must match the pair used by the hover handlers, or leaving
             // the row would switch to the other platform's icon.
             if (isiPhone)

@@ -1,8 +1,5 @@
 using ZALRELIN.UI.DataCollectUtil;
-using MobileDevice;
 using ZALRELIN.Device;
-using DeviceConnection;
-using DeviceManagement;
 using WsConverter;
 using ZALRELIN.Common;
 
@@ -35,36 +32,36 @@ namespace NewTunesGo.DataCollectUtil
             // null versions and a count of 0.
             if (device != null)
             {
-                connect_State = device.DeviceConnect.ConnectState.ToString();
-                deviceTypeUnique = device.Device.Model;
+                connect_State = device.a().c().ToString();
+                deviceTypeUnique = device.c().Model;
                 // IKE devices are treated as Apple, the same as iOS, both for the brand and for
                 // the version field below.
-                if (device.DeviceConnect.DeviceEntry.Platform == MobilePlatformID.iOS ||
-                    device.DeviceConnect.DeviceEntry.Platform == MobilePlatformID.IKE)
+                if (device.c().x() == MobilePlatformID.iOS ||
+                    device.c().x() == MobilePlatformID.iPod)
                 {
                     deviceBrand = "Apple";
                 }
                 else
                 {
-                    deviceBrand = device.DeviceConnect.DeviceEntry.ManufactoryName;
+                    deviceBrand = device.c().Manufacturer;
                 }
-                deviceSystem = device.DeviceConnect.DeviceEntry.Platform.ToString();
+                deviceSystem = device.c().x().ToString();
                 // Holds the same value as DeviceSystem.
-                iOSORAndroid = device.DeviceConnect.DeviceEntry.Platform.ToString();
+                iOSORAndroid = device.c().x().ToString();
                 // Counts every device the manager holds, not just this one.
-                deviceCount = DeviceManager.Singleton.GetDevicesCount();
+                deviceCount = DeviceManager.d().g();
                
                 // At most one of iosVersion and androidVersion is set and the other stays null. On
                 // any other platform both stay null.
-                if (device.DeviceConnect.DeviceEntry.Platform == MobilePlatformID.iOS || device.DeviceConnect.DeviceEntry.Platform==MobilePlatformID.IKE)
+                if (device.c().x() == MobilePlatformID.iOS || device.c().x()==MobilePlatformID.iPod)
                 {
-                    iosVersion = device.Device.OSVersion;
+                    iosVersion = device.c().OSVersion;
                 }
-                if (device.DeviceConnect.DeviceEntry.Platform == MobilePlatformID.Android)
+                if (device.c().x() == MobilePlatformID.Android)
                 {
-                    androidVersion = device.Device.OSVersion;
+                    androidVersion = device.c().OSVersion;
                 }
-                deviceModel = device.DeviceConnect.DeviceEntry.ManufactoryModelName;
+                deviceModel = device.c().Model;
                 return true;
             }
             return false;

@@ -50,7 +50,7 @@ namespace NewTunesGo.DeviceManagerUI
         void setBtnLocation()
         {
             //user can't choose don't convert
-            if(device == null || device != null && ((device.Info.PlatformId == ZALRELIN.Device.MobilePlatformID.ContentSync) || device.Info.PlatformId == ZALRELIN.Device.MobilePlatformID.PhotoSync))
+            if(device == null || device != null && ((device.c().x() == ZALRELIN.Device.MobilePlatformID.iOS) || device.c().x() == ZALRELIN.Device.MobilePlatformID.iPod))
             {
                 btnDonotConvert.Visible = false;
                 btnConvert.Left = (Width - btnConvert.Width) / 2;
@@ -67,13 +67,13 @@ namespace NewTunesGo.DeviceManagerUI
             {
                 // Passthrough, other devices and no device each use their own text key. The
                 // English fallback is the same for all.
-                switch (device.Info.PlatformId)
+                switch (device.c().x())
                 {
-                    case ZALRELIN.Device.MobilePlatformID.Passthrough:
+                    case ZALRELIN.Device.MobilePlatformID.Android:
                         labinfo.Text = ML.GetText("INF_ConvertGuideInfoExEx", "Your device does not support this format, you need convert it. Those not convert files will add as original files.");
                         break;
-                    case ZALRELIN.Device.MobilePlatformID.ContentSync:
-                    case ZALRELIN.Device.MobilePlatformID.PhotoSync:
+                    case ZALRELIN.Device.MobilePlatformID.iOS:
+                    case ZALRELIN.Device.MobilePlatformID.iPod:
                         labinfo.Text = ML.GetText("INF_ConvertGuideInfo", "Your device does not support this format, you need convert it. Those not convert files will add as original files.");
                         break;
                     default:

@@ -62,12 +62,12 @@ namespace NewTunesGo.DeviceManagerUI
 
 		private void ShowMediaInfo()
 		{
-			((GControl)this.sbName).Text = this.media.Name;
-			((GControl)this.sbArtist).Text = this.media.Artist;
-			((GControl)this.sbAlbum).Text = this.media.Album;
-			((GControl)this.sbFormat).Text = this.media.Format;
-			((GControl)this.sbSize).Text = DpiScaler.smethod_16(this.media.Size);
-			((GControl)this.sbDuration).Text = DpiScaler.smethod_11(this.media.Duration);
+			((GControl)this.sbName).Text = ((NamedItem)this.media).d1();
+			((GControl)this.sbArtist).Text = ((AudioInfo)this.media).b1();
+			((GControl)this.sbAlbum).Text = ((AudioInfo)this.media).b3();
+			((GControl)this.sbFormat).Text = ((MediaFile2)this.media).bo();
+			((GControl)this.sbSize).Text = DpiScaler.smethod_16(((MediaInfo)this.media).bw());
+			((GControl)this.sbDuration).Text = DpiScaler.smethod_11(this.media.GetDuration());
 			// Sync media can never be selected here, so its checkbox is disabled and left
 			// unchecked.
 			if (MediaExtensions.IsExcluded(this.media))

@@ -75,9 +75,9 @@ namespace NewTunesGo.DeviceManagerUI
 			// Subscribed before InitPages so a disconnect during setup still reaches the form; it
 			// is removed only in OnTransferPageClose, so closing the form another way leaves this
 			// handler attached.
-			DeviceManager.DeviceDisconnectEvent += new DeviceAction(this.OnDeviceDisconnected);
+			DeviceManager.b(new DeviceAction(this.OnDeviceDisconnected));
 			this.device = sourceDevice;
-			((DeviceConnectionSource)sourceDevice.GetAdvancedMediaDevice()).MediaDeviceConnectEvent += new DeviceStatusHandler(this.OnDeviceConnectionChanged);
+			((DeviceConnectionSource)sourceDevice.a()).cy(new DeviceStatusHandler(this.OnDeviceConnectionChanged));
 			this.InitPages();
 			if (ItunesLibraryLoader.IsItunesInstalled())
 			{
@@ -91,7 +91,7 @@ namespace NewTunesGo.DeviceManagerUI
 		{
 			// Only the Connected status moves on; any other status change leaves the connecting
 			// page showing.
-			if (this.device != null && this.device.GetAdvancedMediaDevice().curDeviceConnectionStatus == DeviceConnectionStatus.MediaDevice_Connected)
+			if (this.device != null && this.device.a().c() == DeviceConnectionStatus.Connected)
 			{
 				// Connection events can arrive off the UI thread, so the page switch is marshalled
 				// to it.
@@ -117,7 +117,7 @@ namespace NewTunesGo.DeviceManagerUI
 			// The transfer page is always added, but it is made active only when the device is
 			// already connected; otherwise ShowTransferPage activates it later on the connect
 			// event.
-			if (this.device.GetAdvancedMediaDevice().curDeviceConnectionStatus != DeviceConnectionStatus.MediaDevice_Connected)
+			if (this.device.a().c() != DeviceConnectionStatus.Connected)
 			{
 				DevicePageType pageType = DevicePageType.Connecting;
 				BackgroundTask2 connectTask = null;
@@ -144,7 +144,7 @@ namespace NewTunesGo.DeviceManagerUI
 		private void OnTransferPageClose(object sender, EventArgs e)
 		{
 			// Unsubscribed here so the static device manager stops calling into a closed form.
-			DeviceManager.DeviceDisconnectEvent -= new DeviceAction(this.OnDeviceDisconnected);
+			DeviceManager.a(new DeviceAction(this.OnDeviceDisconnected));
 			base.Close();
 		}
 

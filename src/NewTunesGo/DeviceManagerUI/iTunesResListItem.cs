@@ -128,7 +128,7 @@ namespace NewTunesGo.DeviceManagerUI
 		private bool LoadDeviceData()
 		{
 			bool result = true;
-			if (this.destDevice.a().h().s() == MobilePlatformID.Android)
+			if (this.destDevice.c().x() == MobilePlatformID.Android)
 			{
 				if (((DeviceCapabilities)this.destDevice.n()).cu() == ConnectionState.const_0)
 				{
@@ -263,7 +263,7 @@ namespace NewTunesGo.DeviceManagerUI
 					this.SyncTrack(track);
 					this.needCommitCunt++;
 					int num = MediaConstants.DefaultBatchSize;
-					if (ItunesLibraryLoader.IsItunesInstalled() || this.destDevice.a().h().s() == MobilePlatformID.iOS_Video)
+					if (ItunesLibraryLoader.IsItunesInstalled() || this.destDevice.c().x() == MobilePlatformID.iPod)
 					{
 						num = 10;
 					}
@@ -332,7 +332,7 @@ namespace NewTunesGo.DeviceManagerUI
 					this.dvplaylist = MediaPathHelper.FindChildByName(text, this.destDevice);
 					if (this.dvplaylist == null)
 					{
-						if (this.destDevice.a().h().s() != MobilePlatformID.iOS && this.destDevice.a().h().s() != MobilePlatformID.iOS_Video)
+						if (this.destDevice.c().x() != MobilePlatformID.iOS && this.destDevice.c().x() != MobilePlatformID.iPod)
 						{
 							this.dvplaylist = ((DeviceLibrary)this.destDevice.n()).p().Add(text);
 						}
@@ -387,7 +387,7 @@ namespace NewTunesGo.DeviceManagerUI
 							this.SyncTrack(track);
 							this.needCommitCunt++;
 							int num = MediaConstants.DefaultBatchSize;
-							if (ItunesLibraryLoader.IsItunesInstalled() || this.destDevice.a().h().s() == MobilePlatformID.iOS_Video)
+							if (ItunesLibraryLoader.IsItunesInstalled() || this.destDevice.c().x() == MobilePlatformID.iPod)
 							{
 								num = 10;
 							}
@@ -462,7 +462,7 @@ namespace NewTunesGo.DeviceManagerUI
 		}
 		private bool SyncTrack(ItunesTrack track)
 		{
-			if (this.destDevice.c().x() == MobilePlatformID.iOS || this.destDevice.c().x() == MobilePlatformID.iOS_Video)
+			if (this.destDevice.c().x() == MobilePlatformID.iOS || this.destDevice.c().x() == MobilePlatformID.iPod)
 			{
 				return this.SyncTrackToIos(track);
 			}
@@ -564,7 +564,7 @@ namespace NewTunesGo.DeviceManagerUI
 					ContentSource source = null;
 					if (MediaExtensions.smethod_12(Path.GetExtension(filePath)))
 					{
-						MediaItem2 mediaItem = this.destDevice.n().t().Add(text + "/" + Path.GetFileName(filePath));
+						MediaItem2 mediaItem = this.destDevice.n().n().Add(text + "/" + Path.GetFileName(filePath));
 						source = new FileMediaSource(filePath);
 						this.currentlyTask = ((MediaFile2)mediaItem).bu(source, null, null);
 						this.mediaDpUtil.AddDeviceItem(mediaItem);
@@ -590,7 +590,7 @@ namespace NewTunesGo.DeviceManagerUI
 								ek.h(source);
 							}
 							iTunesResListItem.RestoreQuota();
-							this.destDevice.n().t().Remove(mediaItem as DeviceSong);
+							this.destDevice.n().n().Remove(mediaItem as DeviceSong);
 							// Only failures that task.m() does not flag count as failed. A failed
 							// copy also removes its half-created device entry.
 							if (!this.currentlyTask.m())
@@ -604,7 +604,7 @@ namespace NewTunesGo.DeviceManagerUI
 						DeviceFolder folder = this.destDevice.o().f().o(text);
 						if (folder == null)
 						{
-							folder = this.destDevice.o().f().Add(text, ContainerKind.const_1);
+							folder = this.destDevice.o().f().Add(text, ContainerKind.Folder);
 						}
 						// If the folder cannot be found or created, the first existing folder is
 						// used.
@@ -794,7 +794,7 @@ namespace NewTunesGo.DeviceManagerUI
 				{
 					this.plMedia.Add(mediaItem);
 				}
-				DataCollectLogger.LogTransferToDevice(this.destDevice.a().h().s().ToString(), "FromiTunes", TransferFinishedStatus.Success, TransferFailType.None, this.CardType, "");
+				DataCollectLogger.LogTransferToDevice(this.destDevice.c().x().ToString(), "FromiTunes", TransferFinishedStatus.Success, TransferFailType.None, this.CardType, "");
 			}
 			else
 			{
@@ -805,7 +805,7 @@ namespace NewTunesGo.DeviceManagerUI
 				{
 					this.faileCount++;
 				}
-				DataCollectLogger.LogTransferToDeviceRaw(this.destDevice.a().h().s().ToString(), "FromiTunes", TransferFinishedStatus.Fail, (!string.IsNullOrEmpty(((DeviceErrorFlags)e).j())) ? ((DeviceErrorFlags)e).j() : "WriteToDevice", this.CardType, "");
+				DataCollectLogger.LogTransferToDeviceRaw(this.destDevice.c().x().ToString(), "FromiTunes", TransferFinishedStatus.Fail, (!string.IsNullOrEmpty(((DeviceErrorFlags)e).j())) ? ((DeviceErrorFlags)e).j() : "WriteToDevice", this.CardType, "");
 			}
 			this.ReportProgress();
 		}
@@ -828,7 +828,7 @@ namespace NewTunesGo.DeviceManagerUI
 					}
 					break;
 				case MobilePlatformID.iOS:
-				case MobilePlatformID.iOS_Video:
+				case MobilePlatformID.iPod:
 					if (this.playlist.method_25() != Syromex.iTunes.PlaylistKind.Library && this.playlist.method_25() != Syromex.iTunes.PlaylistKind.Unknown)
 					{
 						result = true;

@@ -165,7 +165,7 @@ namespace NewTunesGo.Navigate
 			device = sourceDevice;
 			// Both Apple platform IDs get the iOS icon. Every other platform falls back to the
 			// Android icon.
-			if (sourceDevice.a().h().s() == MobilePlatformID.Apple || sourceDevice.a().h().s() == MobilePlatformID.AppleIDevice)
+			if (sourceDevice.c().x() == MobilePlatformID.iOS || sourceDevice.c().x() == MobilePlatformID.iPod)
 			{
 				imgType.SkinName = "imgIOSBLogoEx";
 			}
@@ -352,7 +352,7 @@ namespace NewTunesGo.Navigate
 			// If the user submits an empty name, the custom name is cleared and the edit shows the
 			// device's own name instead of a blank.
 			device.c().CustomName = string.Empty;
-			labelEditEventArgs.Label = device.a().h().m();
+			labelEditEventArgs.Label = device.c().DeviceName;
 		}
 
 		protected override void OnAfterCollapse(EventArgs e)
@@ -368,7 +368,7 @@ namespace NewTunesGo.Navigate
 				lblDeviceName.ForeColor = Color.FromArgb(35, 215, 81);
 				// The "(1)" skin variants are the highlighted icons used while the node is
 				// selected.
-				if (device.c().x() == MobilePlatformID.Apple || device.c().x() == MobilePlatformID.AppleIDevice)
+				if (device.c().x() == MobilePlatformID.iOS || device.c().x() == MobilePlatformID.iPod)
 				{
 					imgType.SkinName = "imgIOSBLogoEx(1)";
 				}
@@ -380,7 +380,7 @@ namespace NewTunesGo.Navigate
 			else
 			{
 				lblDeviceName.ForeColor = Color.FromArgb(140, 140, 140);
-				if (device.c().x() == MobilePlatformID.Apple || device.c().x() == MobilePlatformID.AppleIDevice)
+				if (device.c().x() == MobilePlatformID.iOS || device.c().x() == MobilePlatformID.iPod)
 				{
 					imgType.SkinName = "imgIOSBLogoEx";
 				}

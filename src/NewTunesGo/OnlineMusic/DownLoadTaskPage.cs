@@ -984,7 +984,7 @@ namespace NewTunesGo.OnlineMusic
 			if (mediaDownLoadTaskItem != null && mediaDownLoadTaskItem.TaskItem != null && mediaDownLoadTaskItem.TaskItem.DownloadStatus == DownloadStatusType.SuccessComplete)
 			{
 				DataCollectLogger.LogEmptyEvent("TaskCenter_download_doubleclk");
-				if (mediaDownLoadTaskItem.TaskItem.MediaType == MediaType.Song)
+				if (mediaDownLoadTaskItem.TaskItem.MediaType == MediaType.Audio)
 				{
 					AudioPlayControl audioPlayControl = AudioPlayControl.GetInstance();
 					DownloadTask taskItem = mediaDownLoadTaskItem.TaskItem;

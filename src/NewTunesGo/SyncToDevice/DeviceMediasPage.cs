@@ -78,7 +78,7 @@ namespace NewTunesGo.SyncToDevice
             playlist = e.GetTaskOwner();
             // Header text falls back in order: the playlist name, then the category provider name,
             // then a localized Videos or Musics label chosen by media type.
-            labPlaylistName.Text = e.GetTaskOwner() != null ? e.GetTaskOwner().GetName() : e.GetCategoryProvider() != null ? e.GetCategoryProvider().GetName() : e.GetMediaType() == MediaType.Movie ? ML.GetText("INF_MovieCategory", " Videos") : ML.GetText("INF_MusicCategory", "Musics");
+            labPlaylistName.Text = e.GetTaskOwner() != null ? e.GetTaskOwner().d1() : e.GetCategoryProvider() != null ? e.GetCategoryProvider().GetName() : e.GetMediaType() == MediaType.Video ? ML.GetText("INF_MovieCategory", " Videos") : ML.GetText("INF_MusicCategory", "Musics");
 
             // The handler is detached while items are added so each Add does not trigger a
             // recount; the counts are built in the loop instead.
@@ -379,9 +379,9 @@ namespace NewTunesGo.SyncToDevice
         private void imgBk_DragEnter(object sender, DragEventArgs e)
         {
             TunesGoForm.Instance.Activate();
-            if (curDevice.GetDeviceInfo().GetPlatformId() == MobilePlatformID.iOS || (int)curDevice.GetDeviceInfo().GetPlatformId() == 128)
+            if (curDevice.c().x() == MobilePlatformID.iOS || (int)curDevice.c().x() == 128)
             {
-                if (((int)curDevice.GetIosLibrary().GetCapabilities() & 2) != 2)
+                if (((int)curDevice.q().cv() & 2) != 2)
                 {
                     e.Effect = DragDropEffects.None;
                     return;
@@ -389,7 +389,7 @@ namespace NewTunesGo.SyncToDevice
             }
             if (e.Data.GetDataPresent(DataFormats.FileDrop))
             {
-                if (!curDevice.CanSync())
+                if (!curDevice.IsReady())
                 {
                     e.Effect = DragDropEffects.None;
                     return;
@@ -511,14 +511,14 @@ namespace NewTunesGo.SyncToDevice
             this.miAddtoPlaylist.TextImageRelation = System.Windows.Forms.TextImageRelation.TextBeforeImage;
 
             PlaylistCollection playlists = null;
-            switch (curDevice.GetDeviceInfo().GetPlatformId())
+            switch (curDevice.c().x())
             {
                 case MobilePlatformID.Android:
-                    playlists = curDevice.GetAudioLibrary().GetPlaylists();
+                    playlists = curDevice.n().p();
                     break;
                 case MobilePlatformID.iOS:
                 case (MobilePlatformID)128:
-                    playlists = curDevice.GetIosLibrary().GetPlaylists();
+                    playlists = curDevice.q().p();
                     break;
             }
             if (playlists != null)
@@ -526,7 +526,7 @@ namespace NewTunesGo.SyncToDevice
                 {
                     if (pl.GetKind() != PlaylistKindCode.Smart)
                     {
-                        ToolStripMenuItem tsmi = new ToolStripMenuItem(pl.GetName());
+                        ToolStripMenuItem tsmi = new ToolStripMenuItem(pl.d1());
                         tsmi.ForeColor = Color.FromArgb(81, 81, 81);
                         tsmi.AutoSize = false;
                         tsmi.Width = exportMenu.Width;
@@ -552,7 +552,7 @@ namespace NewTunesGo.SyncToDevice
             miExportToiTunes.Enabled = lvDeviceMedias.SelectedItems.Count > 0;
             // Remove is shown only inside a non-smart playlist with a selection; the separator
             // appears only when both it and Add to Playlist are visible.
-            miRemove.Visible = playlist != null && lvDeviceMedias.SelectedItems.Count > 0 && !playlist.IsSmart();
+            miRemove.Visible = playlist != null && lvDeviceMedias.SelectedItems.Count > 0 && !playlist.f();
             toolStripSeparator2.Visible = miRemove.Visible && miAddtoPlaylist.Visible;
 
             miDelete.Width = miExportPC.Width = miExportToiTunes.Width = miRemove.Width = miAddtoPlaylist.Width = exportMenu.Width;
@@ -574,7 +574,7 @@ namespace NewTunesGo.SyncToDevice
                     if (isDelAndroidOrIOSFile)
                     {
                         msg = ML.GetText(MediaConstants.DeleteSingleMusicKey, MediaConstants.DeleteSingleMusicPrompt);
-                        msg = string.Format(msg, curDevice.GetDeviceInfo().DisplayName);
+                        msg = string.Format(msg, curDevice.c().DisplayName);
                     }
                     else
                     {
@@ -587,7 +587,7 @@ namespace NewTunesGo.SyncToDevice
                     if (isDelAndroidOrIOSFile)
                     {
                         msg = ML.GetText(MediaConstants.DeleteMusicsKey, MediaConstants.DeleteMusicsPrompt);
-                        msg = string.Format(msg, itemCount, curDevice.GetDeviceInfo().DisplayName);
+                        msg = string.Format(msg, itemCount, curDevice.c().DisplayName);
                     }
                     else
                     {
@@ -635,7 +635,7 @@ namespace NewTunesGo.SyncToDevice
                     {
                         if (isDelOriginalFile && !isFromCopyveDir(dmi.Media))
                         {
-                            delAndroidOriMedias.Add(dmi.Media.GetFullName());
+                            delAndroidOriMedias.Add(((MediaFile2)dmi.Media).bn());
                         }
                     }
 
@@ -647,7 +647,7 @@ namespace NewTunesGo.SyncToDevice
                 {
                     if (!isFromCopyveDir(dmi.Media))
                     {
-                        delAndroidOriMedias.Add(dmi.Media.GetFullName());
+                        delAndroidOriMedias.Add(((MediaFile2)dmi.Media).bn());
                     }
                 }
             }
@@ -687,26 +687,26 @@ namespace NewTunesGo.SyncToDevice
                         // deletes entries only in the open playlist.
                         if (isDelOriginalFile)
                         {
-                            ((IDeviceTransfer)dmi.Media).Delete();
+                            ((IDeviceTransfer)dmi.Media).f();
                             allMedias.Remove(dmi.Media);
-                            foreach (DevicePlaylist2 p in curDevice.GetAudioLibrary().GetPlaylists())
+                            foreach (DevicePlaylist2 p in curDevice.n().p())
                             {
-                                foreach (PlaylistEntry pi in p.GetEntries())
+                                foreach (PlaylistEntry pi in p.g())
                                 {
-                                    if (pi.GetFileId().Equals(((IItemIdentity)dmi.Media).GetId()))
+                                    if (pi.s().Equals(((IItemIdentity)dmi.Media).b()))
                                     {
-                                        ((IDeviceTransfer)pi).Delete();
+                                        ((IDeviceTransfer)pi).f();
                                     }
                                 }
                             }
                         }
                         else
                         {
-                            foreach (PlaylistEntry pi in playlist.GetEntries())
+                            foreach (PlaylistEntry pi in playlist.g())
                             {
-                                if (pi.GetFileId().Equals(((IItemIdentity)dmi.Media).GetId()))
+                                if (pi.s().Equals(((IItemIdentity)dmi.Media).b()))
                                 {
-                                    ((IDeviceTransfer)pi).Delete();
+                                    ((IDeviceTransfer)pi).f();
                                 }
 
                             }
@@ -716,26 +716,26 @@ namespace NewTunesGo.SyncToDevice
 
                 // Both branches save all playlists once after the loop, so entry deletions are
                 // written in a single batch.
-                curDevice.GetAudioLibrary().GetPlaylists().Save(null, null);
+                curDevice.n().p().dx(null, null);
             }
             else
             {
                 foreach (DeviceMediaItem dmi in lvDeviceMedias.SelectedItems)
                 {
-                    ((IDeviceTransfer)dmi.Media).Delete();
+                    ((IDeviceTransfer)dmi.Media).f();
                     allMedias.Remove(dmi.Media);
-                    foreach (DevicePlaylist2 p in curDevice.GetAudioLibrary().GetPlaylists())
+                    foreach (DevicePlaylist2 p in curDevice.n().p())
                     {
-                        foreach (PlaylistEntry pi in p.GetEntries())
+                        foreach (PlaylistEntry pi in p.g())
                         {
-                            if (pi.GetFileId().Equals(((IItemIdentity)dmi.Media).GetId()))
+                            if (pi.s().Equals(((IItemIdentity)dmi.Media).b()))
                             {
-                                ((IDeviceTransfer)pi).Delete();
+                                ((IDeviceTransfer)pi).f();
                             }
                         }
                     }
                 }
-                curDevice.GetAudioLibrary().GetPlaylists().Save(null, null);
+                curDevice.n().p().dx(null, null);
             }
 
             // The library save, and with it the list refresh in vchkOperaEndExecWork, happens only
@@ -746,11 +746,11 @@ namespace NewTunesGo.SyncToDevice
                 {
                     if (this.MediaCategoryType == MediaCategoryType.Movie)
                     {
-                        curDevice.GetVideoLibrary().Save(new TaskCompletedHandler(vchkOperaEndExecWork), isDelOriginalFile);
+                        curDevice.o().dx(new TaskCompletedHandler(vchkOperaEndExecWork), isDelOriginalFile);
                     }
                     else
                     {
-                        curDevice.GetAudioLibrary().Save(new TaskCompletedHandler(vchkOperaEndExecWork), isDelOriginalFile);
+                        curDevice.n().dx(new TaskCompletedHandler(vchkOperaEndExecWork), isDelOriginalFile);
                     }
                 }
             }
@@ -763,9 +763,9 @@ namespace NewTunesGo.SyncToDevice
         /// </summary>
         private bool isFromCopyveDir(MediaItem2 m)
         {
-            if (!string.IsNullOrEmpty(curDevice.GetPhoneInfo().GetCopyDirectory().GetSubPath()))
+            if (!string.IsNullOrEmpty(curDevice.n().c().GetSubPath()))
             {
-                if (!m.GetFullName().Contains(curDevice.GetPhoneInfo().GetCopyDirectory().GetSubPath()))
+                if (!((MediaFile2)m).bn().Contains(curDevice.n().c().GetSubPath()))
                 {
                     return true;
                 }
@@ -782,7 +782,7 @@ namespace NewTunesGo.SyncToDevice
         {
             SafeInvoke(new MethodInvoker(() =>
             {
-                if (e.e() == SyncResult.Succ)
+                if (e.e() == SyncResult.Success)
                 {
                     try
                     {
@@ -803,16 +803,16 @@ namespace NewTunesGo.SyncToDevice
                         this.lvDeviceMedias.EndUpdate();
                     }
 
-                    foreach (DevicePlaylist2 p in curDevice.GetAudioLibrary().GetPlaylists())
+                    foreach (DevicePlaylist2 p in curDevice.n().p())
                     {
                         // Walks backwards so removing entries marked Deleted does not shift the
                         // indexes still to be visited.
-                        for (int i = p.GetEntries().Count - 1; i >= 0; i--)
+                        for (int i = p.g().Count - 1; i >= 0; i--)
                         {
-                            PlaylistEntry pi = p.GetEntries()[i];
-                            if (((IDeviceTransfer)pi).GetStatus() == EntryStatus.Deleted)
+                            PlaylistEntry pi = p.g()[i];
+                            if (((IDeviceTransfer)pi).i() == EntryStatus.Deleted)
                             {
-                                p.GetEntries().Remove(pi);
+                                p.g().Remove(pi);
                             }
                         }
                     }
@@ -882,13 +882,13 @@ namespace NewTunesGo.SyncToDevice
                 // saveRequired is reset on every loop turn, so MarkDirty is called once for each
                 // removed entry rather than once per playlist. This path assumes playlist is not
                 // null.
-                for (int i = playlist.GetEntries().Count - 1; i >= 0; i--)
+                for (int i = playlist.g().Count - 1; i >= 0; i--)
                 {
-                    PlaylistEntry pi = playlist.GetEntries()[i];
+                    PlaylistEntry pi = playlist.g()[i];
                     bool saveRequired = false;
-                    if (((IDeviceTransfer)pi).GetStatus() == EntryStatus.Deleted)
+                    if (((IDeviceTransfer)pi).i() == EntryStatus.Deleted)
                     {
-                        playlist.GetEntries().Remove(pi);
+                        playlist.g().Remove(pi);
                         saveRequired = true;
                     }
                     if (saveRequired)
@@ -915,7 +915,7 @@ namespace NewTunesGo.SyncToDevice
         private void miDelete_Click(object sender, EventArgs e)
         {
             DataCollectLogger.LogEmptyEvent("Delete_Music");
-            switch (curDevice.GetDeviceInfo().GetPlatformId())
+            switch (curDevice.c().x())
             {
                 case MobilePlatformID.Android:
                     {
@@ -937,7 +937,7 @@ namespace NewTunesGo.SyncToDevice
 
         private void miRemove_Click(object sender, EventArgs e)
         {
-            switch (curDevice.GetDeviceInfo().GetPlatformId())
+            switch (curDevice.c().x())
             {
                 case MobilePlatformID.Android:
                     DeleteMusicItems(false);
@@ -957,7 +957,7 @@ namespace NewTunesGo.SyncToDevice
         private void miAddtoPlaylist_DropDownItemClicked(object sender, ToolStripItemClickedEventArgs e)
         {
             DataCollectLogger.LogEmptyEvent("AddtoPlaylist");
-            switch (curDevice.GetDeviceInfo().GetPlatformId())
+            switch (curDevice.c().x())
             {
                 case MobilePlatformID.Android:
                     AddMusicItemsToAndroidPlaylist(sender, e);
@@ -980,7 +980,7 @@ namespace NewTunesGo.SyncToDevice
                 {
 
                     // Returning false cancels the whole add, before any batch is opened.
-                    if (!MediaExtensions.ProcessIOSPlaylistDupMediasFile(this, pl.GetName(), lvDeviceMedias.SelectedItems.Count))
+                    if (!MediaExtensions.ProcessIOSPlaylistDupMediasFile(this, pl.d1(), lvDeviceMedias.SelectedItems.Count))
                     {
                         return;
                     }
@@ -989,9 +989,9 @@ namespace NewTunesGo.SyncToDevice
                     try
                     {
 
-                        if (curDevice.GetIosLibrary() is DeviceSession)
+                        if (curDevice.q() is DeviceSession)
                         {
-                            ((DeviceSession)curDevice.GetIosLibrary()).BeginBatch();
+                            ((DeviceSession)curDevice.q()).a();
                         }
 
                         foreach (DeviceMediaItem dmi in lvDeviceMedias.SelectedItems)
@@ -999,21 +999,21 @@ namespace NewTunesGo.SyncToDevice
                             if (!MediaExtensions.IsExcluded(dmi.Media))
                             {
                                 bool isDup = false;
-                                foreach (PlaylistEntry pi in pl.GetEntries())
+                                foreach (PlaylistEntry pi in pl.g())
                                 {
                                     // Non-audio media are treated like duplicates and never added,
                                     // though for such an item this check runs only when the
                                     // playlist already has at least one entry. Only items whose
                                     // status is Local are added.
-                                    if (pi.GetFileId().Equals(((IItemIdentity)dmi.Media).GetId()) || dmi.Media.GetMediaType() != MediaType.Audio)
+                                    if (pi.s().Equals(((IItemIdentity)dmi.Media).b()) || ((MediaInfo)dmi.Media).bv() != MediaType.Audio)
                                     {
                                         isDup = true;
                                         break;
                                     }
                                 }
-                                if (!isDup && ((IDeviceTransfer)dmi.Media).GetStatus() == EntryStatus.Local)
+                                if (!isDup && ((IDeviceTransfer)dmi.Media).i() == EntryStatus.Local)
                                 {
-                                    PlaylistEntry pi = pl.GetEntries().Add(((IItemIdentity)dmi.Media).GetId());
+                                    PlaylistEntry pi = pl.g().Add(((IItemIdentity)dmi.Media).b());
                                     pi.AddMedia(dmi.Media);
                                 }
                             }
@@ -1021,13 +1021,13 @@ namespace NewTunesGo.SyncToDevice
 
                         // new_playlist receives the playlist back as the user state and refreshes
                         // it once the commit succeeds.
-                        pl.Commit(new CommitOptions(new_playlist), pl);
+                        pl.d4(new CommitOptions(new_playlist), pl);
                     }
                     finally
                     {
-                        if (curDevice.GetIosLibrary() is DeviceSession)
+                        if (curDevice.q() is DeviceSession)
                         {
-                            DeviceSessionHelper.EndBatch((DeviceSession)curDevice.GetIosLibrary(), null, null);
+                            DeviceSessionHelper.a((DeviceSession)curDevice.q(), null, null);
                         }
                     }
                 }
@@ -1047,22 +1047,22 @@ namespace NewTunesGo.SyncToDevice
                         foreach (DeviceMediaItem dmi in lvDeviceMedias.SelectedItems)
                         {
                             bool isDup = false;
-                            foreach (PlaylistEntry pi in pl.GetEntries())
+                            foreach (PlaylistEntry pi in pl.g())
                             {
-                                if (pi.GetFileId().Equals(((IItemIdentity)dmi.Media).GetId()) || dmi.Media.GetMediaType() != MediaType.Audio)
+                                if (pi.s().Equals(((IItemIdentity)dmi.Media).b()) || ((MediaInfo)dmi.Media).bv() != MediaType.Audio)
                                 {
                                     isDup = true;
                                     break;
                                 }
                             }
-                            if (!isDup && ((IDeviceTransfer)dmi.Media).GetStatus() == EntryStatus.Local)
+                            if (!isDup && ((IDeviceTransfer)dmi.Media).i() == EntryStatus.Local)
                             {
-                                pl.GetEntries().Add(((IItemIdentity)dmi.Media).GetId());
+                                pl.g().Add(((IItemIdentity)dmi.Media).b());
                             }
                         }
                     }
                     // Commits even when nothing was selected or nothing new was added.
-                    pl.Commit(new CommitOptions(new_playlist), pl);
+                    pl.d4(new CommitOptions(new_playlist), pl);
                 }
             }
         }
@@ -1077,12 +1077,12 @@ namespace NewTunesGo.SyncToDevice
                 if (itemCount == 1)
                 {
                     msg = ML.GetText(MediaConstants.DeleteSingleMediaKey, MediaConstants.DeleteSingleMediaPrompt);
-                    msg = string.Format(msg, PlaylistName, curDevice.GetDeviceInfo().DisplayName);
+                    msg = string.Format(msg, PlaylistName, curDevice.c().DisplayName);
                 }
                 else
                 {
                     msg = ML.GetText(MediaConstants.DeleteMediasKey, MediaConstants.DeleteMediasPrompt);
-                    msg = string.Format(msg, itemCount, PlaylistName, curDevice.GetDeviceInfo().DisplayName);
+                    msg = string.Format(msg, itemCount, PlaylistName, curDevice.c().DisplayName);
                 }
             }
             else
@@ -1106,9 +1106,9 @@ namespace NewTunesGo.SyncToDevice
                 try
                 {
                     lvChkChange();
-                    if (curDevice.GetIosLibrary() is DeviceSession)
+                    if (curDevice.q() is DeviceSession)
                     {
-                        ((DeviceSession)curDevice.GetIosLibrary()).BeginBatch();
+                        ((DeviceSession)curDevice.q()).a();
                     }
 
 
@@ -1121,21 +1121,21 @@ namespace NewTunesGo.SyncToDevice
                         {
                             if (isDelAndroidMusicFile)
                             {
-                                ((IDeviceTransfer)dmi.Media).Delete();
+                                ((IDeviceTransfer)dmi.Media).f();
                                 allMedias.Remove(dmi.Media);
-                                foreach (DevicePlaylist2 p in curDevice.GetIosLibrary().GetPlaylists())
+                                foreach (DevicePlaylist2 p in curDevice.q().p())
                                 {
                                     if (p.GetKind() != PlaylistKindCode.Smart && !MediaConstants.IsFlagged(curDevice))
                                     {
                                         // Indexes run from the end so Remove does not skip the
                                         // entry after one that was just removed, which matters
                                         // when the same file appears twice.
-                                        for (int i = p.GetEntries().Count - 1; i >= 0; i--)
+                                        for (int i = p.g().Count - 1; i >= 0; i--)
                                         {
-                                            PlaylistEntry pi = p.GetEntries()[i];
-                                            if (pi.GetFileId().Equals(((IItemIdentity)dmi.Media).GetId()))
+                                            PlaylistEntry pi = p.g()[i];
+                                            if (pi.s().Equals(((IItemIdentity)dmi.Media).b()))
                                             {
-                                                p.GetEntries().Remove(pi);
+                                                p.g().Remove(pi);
                                             }
                                         }
                                     }
@@ -1143,12 +1143,12 @@ namespace NewTunesGo.SyncToDevice
                             }
                             else
                             {
-                                for (int i = playlist.GetEntries().Count - 1; i >= 0; i--)
+                                for (int i = playlist.g().Count - 1; i >= 0; i--)
                                 {
-                                    PlaylistEntry pi = playlist.GetEntries()[i];
-                                    if (pi.GetFileId().Equals(((IItemIdentity)dmi.Media).GetId()))
+                                    PlaylistEntry pi = playlist.g()[i];
+                                    if (pi.s().Equals(((IItemIdentity)dmi.Media).b()))
                                     {
-                                        playlist.GetEntries().Remove(pi);
+                                        playlist.g().Remove(pi);
                                     }
                                 }
                             }
@@ -1157,8 +1157,8 @@ namespace NewTunesGo.SyncToDevice
                     // Playlists are saved before the library, and both run inside the batch opened
                     // above. EndBatch in the finally block is what triggers
                     // vchkOperaEndExecWorkIOS.
-                    curDevice.GetIosLibrary().GetPlaylists().Save(null, null);
-                    curDevice.GetIosLibrary().Save(null, isDelAndroidMusicFile);
+                    curDevice.q().p().dx(null, null);
+                    curDevice.q().dx(null, isDelAndroidMusicFile);
                 }
                 catch (Exception ex)
                 {
@@ -1168,9 +1168,9 @@ namespace NewTunesGo.SyncToDevice
                 {
                     // If the library is not a DeviceSession, no completion callback is registered,
                     // so the list never refreshes after the delete.
-                    if (curDevice.GetIosLibrary() is DeviceSession)
+                    if (curDevice.q() is DeviceSession)
                     {
-                        DeviceSessionHelper.EndBatch((DeviceSession)curDevice.GetIosLibrary(), new TaskCompletedHandler(vchkOperaEndExecWorkIOS), null);
+                        DeviceSessionHelper.a((DeviceSession)curDevice.q(), new TaskCompletedHandler(vchkOperaEndExecWorkIOS), null);
                     }
                 }
             }
@@ -1189,7 +1189,7 @@ namespace NewTunesGo.SyncToDevice
                 {
                     // EndUpdate in the finally block runs even when BeginUpdate was skipped
                     // because the result failed.
-                    if (e.e() == SyncResult.Succ)
+                    if (e.e() == SyncResult.Success)
                     {
                         this.lvDeviceMedias.BeginUpdate();
                         foreach (DeviceMediaItem dmi in lvDeviceMedias.SelectedItems)
@@ -1202,15 +1202,15 @@ namespace NewTunesGo.SyncToDevice
                             }
                         }
 
-                        foreach (DevicePlaylist2 p in curDevice.GetIosLibrary().GetPlaylists())
+                        foreach (DevicePlaylist2 p in curDevice.q().p())
                         {
                             bool saveRequired = false;
-                            for (int i = p.GetEntries().Count - 1; i >= 0; i--)
+                            for (int i = p.g().Count - 1; i >= 0; i--)
                             {
-                                PlaylistEntry pi = p.GetEntries()[i];
-                                if (((IDeviceTransfer)pi).GetStatus() == EntryStatus.Deleted)
+                                PlaylistEntry pi = p.g()[i];
+                                if (((IDeviceTransfer)pi).i() == EntryStatus.Deleted)
                                 {
-                                    p.GetEntries().Remove(pi);
+                                    p.g().Remove(pi);
                                     saveRequired = true;
                                 }
                             }
@@ -1261,7 +1261,7 @@ namespace NewTunesGo.SyncToDevice
             DataCollectLogger.LogEmptyEvent("New_Playlist");
             SafeInvoke(new MethodInvoker(() =>
             {
-                if (e.e() == SyncResult.Succ)
+                if (e.e() == SyncResult.Success)
                 {
                     DevicePlaylist2 pl = ((ICancellable)e).a8() as DevicePlaylist2;
                     if (refreshPlaylistMedias != null)

@@ -52,7 +52,7 @@ namespace NewTunesGo.SyncToDevice
             this.mediaCategory = category;
             this.curDevice = sourceDevice;
             // Category rows have no playlist, so they take their label from the category provider.
-            NameItem.Text = (CurPlaylist == null) ? category.ToLabelName() : cur.GetName();
+            NameItem.Text = (CurPlaylist == null) ? category.GetName() : cur.d1();
             curPlaylistMedias = new Dictionary<MediaItem2, bool>();
             ReloadPlaylistMedias();
         }
@@ -68,9 +68,9 @@ namespace NewTunesGo.SyncToDevice
             switch (type)
             {
                 case MediaType.AndroidPlaylist:
-                    NameItem.Text = cur.GetName();
+                    NameItem.Text = cur.d1();
                     break;
-                case MediaType.Music:
+                case MediaType.Audio:
                     NameItem.Text = WUL.Localization.ML.GetText("INF_MusicCategory", "Musics");
                     break;
                 case MediaType.Video:
@@ -97,7 +97,7 @@ namespace NewTunesGo.SyncToDevice
             // was already selected when the button went down. The first click selects the row and
             // the second one edits it. Playlists reported as EmptyPlaylist and category rows,
             // which have no playlist, are never renamed.
-            if (Playlist != null && Playlist.IsEmptyPlaylist() != PlaylistKindCode.EmptyPlaylist && isMouseDownSelected && Selected
+            if (Playlist != null && Playlist.GetKind() != PlaylistKindCode.EmptyPlaylist && isMouseDownSelected && Selected
                 && e.Button == MouseButtons.Left && e.Clicks == 1)
             {
                 // A pointer that moved 2 pixels or more since the press counts as a drag, so no
@@ -119,14 +119,14 @@ namespace NewTunesGo.SyncToDevice
         {
             List<string> names = new List<string>();
             PlaylistCollection storage = null;
-            switch (this.curDevice.GetDeviceType().ToPlatformId())
+            switch (this.curDevice.c().x())
             {
                 case MobilePlatformID.Android:
-                    storage = ((DeviceLibrary)this.curDevice.GetAndroidDevice()).GetPlaylists();
+                    storage = ((DeviceLibrary)this.curDevice.n()).p();
                     break;
-                case MobilePlatformID.IOS:
-                case MobilePlatformID.MTP:
-                    storage = ((DeviceLibrary)this.curDevice.GetIOSDevice()).GetPlaylists();
+                case MobilePlatformID.iOS:
+                case MobilePlatformID.iPod:
+                    storage = ((DeviceLibrary)this.curDevice.q()).p();
                     break;
                 default:
                     break;
@@ -138,9 +138,9 @@ namespace NewTunesGo.SyncToDevice
             foreach (DevicePlaylist2 list in (System.Collections.IEnumerable)storage)
             {
                 //itselft
-                if (!((object)list.Playlistpid()).Equals((object)Playlist.Playlistpid()))
+                if (!((object)((IItemIdentity)list).b()).Equals((object)((IItemIdentity)Playlist).b()))
                 {
-                    names.Add(list.GetName());
+                    names.Add(list.d1());
                 }
             }
             // The name is adjusted against every other playlist on the device, using the "{0}{1}"
@@ -165,14 +165,14 @@ namespace NewTunesGo.SyncToDevice
                 string newName = ValidatePlaylistName(e.Label);
 
                 //playlist 和 smart playlist 可以更改
-                if (Playlist.GetCnenType() == EntryStatus.Folder_Playlist || (Playlist.GetCnenType() == EntryStatus.NormalPlaylist_Smart && e.Label != Playlist.GetName()))
+                if (Playlist.GetCnenType() == EntryStatus.Folder_Playlist || (Playlist.GetCnenType() == EntryStatus.NormalPlaylist_Smart && e.Label != Playlist.d1()))
                 {
                     // StartWrite runs before SetName, and the change is committed asynchronously
                     // afterwards. The label is updated at once without waiting for the commit.
-                    Playlist.StartWrite();
-                    Playlist.SetName(newName);
+                    ((IDeviceTransfer)Playlist).b();
+                    Playlist.dt(newName);
                     NameItem.Text = newName;
-                    ((AsyncPlaylistHost)Playlist).BeginCommit(null, null);
+                    ((AsyncPlaylistHost)Playlist).d4(null, null);
                 } 
 
             }
@@ -225,13 +225,13 @@ namespace NewTunesGo.SyncToDevice
             curPlaylistMedias.Clear();
             selectCount = 0;
             mediaCount = 0;
-            switch (curDevice.GetDeviceType().ToPlatformId())
+            switch (curDevice.c().x())
             {
                 case MobilePlatformID.Android:
                     InitAndroidPlaylistMedias();
                     break;
-                case MobilePlatformID.IOS:
-                case MobilePlatformID.MTP:
+                case MobilePlatformID.iOS:
+                case MobilePlatformID.iPod:
                     InitIOSPlaylistMedias();
                     break;
                 default:
@@ -253,24 +253,24 @@ namespace NewTunesGo.SyncToDevice
                     // Medias are indexed by Playlistpid so each playlist entry is resolved by
                     // lookup instead of a scan. The device's media count only sets the starting
                     // capacity.
-                    SortedList<object, MediaItem2> sList = new SortedList<object, MediaItem2>(((System.Collections.ICollection)curDevice.GetAndroidDevice().GetMedias()).Count);
+                    SortedList<object, MediaItem2> sList = new SortedList<object, MediaItem2>(((System.Collections.ICollection)curDevice.n().n()).Count);
                     foreach (KeyValuePair<MediaItem2, bool> item in AllMedias)
                     {
                         try
                         {
                             // If two medias share a Playlistpid, the first one added is kept and
                             // later ones are skipped.
-                            sList.Add(item.Key.Playlistpid(), item.Key);
+                            sList.Add(((IItemIdentity)item.Key).b(), item.Key);
                         }
                         catch (ArgumentException) { }
                     }
 
-                    foreach (PlaylistEntry entry in (System.Collections.IEnumerable)CurPlaylist.GetEntries())
+                    foreach (PlaylistEntry entry in (System.Collections.IEnumerable)CurPlaylist.g())
                     {
                         MediaItem2 found;
                         // Entries whose identifier matches no known media leave found null and are
                         // dropped.
-                        sList.TryGetValue(entry.MediaIdentifier(), out found);
+                        sList.TryGetValue(entry.s(), out found);
                         // A media that already appears in the list is not added again, so a
                         // playlist that references the same media several times counts it once.
                         if (found != null && !IsExistTransferMedia(found))
@@ -286,7 +286,7 @@ namespace NewTunesGo.SyncToDevice
                     {
                         // Category rows for Android take every media of the row's MediaType, in
                         // AllMedias order.
-                        if (item.Key.GetMediaType() == mediaType)
+                        if (((MediaInfo)item.Key).bv() == mediaType)
                         {
                             curPlaylistMedias.Add(item.Key, false);
                         }
@@ -310,7 +310,7 @@ namespace NewTunesGo.SyncToDevice
 
             foreach (KeyValuePair<MediaItem2, bool> item in curPlaylistMedias)//2.7加入传输列表后，左侧传输列表有项目在播放列表中出现多次
             {
-                if (((object)item.Key.Playlistpid()).Equals((object)media.Playlistpid()))
+                if (((object)((IItemIdentity)item.Key).b()).Equals((object)((IItemIdentity)media).b()))
                 {
                     isExist = true;
                     break;
@@ -326,20 +326,20 @@ namespace NewTunesGo.SyncToDevice
             {
                 if (CurPlaylist != null)
                 {
-                    SortedList<object, MediaItem2> sList = new SortedList<object, MediaItem2>(((System.Collections.ICollection)curDevice.GetIOSDevice().GetMedias()).Count);
+                    SortedList<object, MediaItem2> sList = new SortedList<object, MediaItem2>(((System.Collections.ICollection)curDevice.q().n()).Count);
                     foreach (KeyValuePair<MediaItem2, bool> item in AllMedias)
                     {
                         try
                         {
-                            sList.Add(item.Key.Playlistpid(), item.Key);
+                            sList.Add(((IItemIdentity)item.Key).b(), item.Key);
                         }
                         catch (ArgumentException) { }
                     }
 
-                    foreach (PlaylistEntry entry in (System.Collections.IEnumerable)CurPlaylist.GetEntries())
+                    foreach (PlaylistEntry entry in (System.Collections.IEnumerable)CurPlaylist.g())
                     {
                         MediaItem2 found;
-                        sList.TryGetValue(entry.MediaIdentifier(), out found);
+                        sList.TryGetValue(entry.s(), out found);
                         if (found != null && !IsExistTransferMedia(found))
                         {
                             curPlaylistMedias.Add(found, false);
@@ -352,7 +352,7 @@ namespace NewTunesGo.SyncToDevice
                     {
                         // Category rows for IOS and MTP match on the category type of the provider
                         // passed in. Only the first constructor sets that provider.
-                        if (item.Key.GetCategoryType() == mediaCategory.ToType())
+                        if (((IMediaCategory)item.Key).bl() == mediaCategory.GetCategoryType())
                         {
                             curPlaylistMedias.Add(item.Key, false);
                         }
@@ -428,17 +428,17 @@ namespace NewTunesGo.SyncToDevice
                 MediaCategoryType category = default(MediaCategoryType);
                 if (mediaCategory != null)
                 {
-                    category = mediaCategory.ToType();
+                    category = mediaCategory.GetCategoryType();
                 }
                 else
                 {
                     switch (mediaType)
                     {
-                        case MediaType.Music:
-                            category = MediaCategoryType.Musics;
+                        case MediaType.Audio:
+                            category = MediaCategoryType.Music;
                             break;
                         case MediaType.Video:
-                            category = MediaCategoryType.Videos;
+                            category = MediaCategoryType.Video;
                             break;
                     }
                 }
@@ -496,9 +496,9 @@ namespace NewTunesGo.SyncToDevice
             TunesGoForm.Instance.Activate();
             // IOS and MTP devices without the writable access bit refuse every drop before the
             // data is even inspected.
-            if (curDevice.GetDeviceType().ToPlatformId() == MobilePlatformID.IOS || curDevice.GetDeviceType().ToPlatformId() == MobilePlatformID.MTP)
+            if (curDevice.c().x() == MobilePlatformID.iOS || curDevice.c().x() == MobilePlatformID.iPod)
             {
-                if (((int)((DeviceCapabilities)curDevice.GetIOSDevice()).GetAccessFlags() & WritableFlag) != WritableFlag)
+                if (((int)((DeviceCapabilities)curDevice.q()).cv() & WritableFlag) != WritableFlag)
                 {
                     e.Effect = DragDropEffects.None;
                     return;

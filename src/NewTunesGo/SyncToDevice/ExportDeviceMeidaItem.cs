@@ -9,6 +9,7 @@ using NewTunesGo.DeviceManagerUI;
 using NewTunesGo.SyncToDevice;
 
 using ZALRELIN;
+using Device = ZALRELIN.Device;
 
 using WUL.Ctrls;
 using WUL.Ctrls.Html;

@@ -1,4 +1,3 @@
-using DeviceManagement;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -625,7 +624,7 @@ namespace NewTunesGo.SyncToDevice
 		{
 			// On these two platform IDs, drops are refused unless the device reports the
 			// playlist-upload capability bit.
-			if (this.device.c().x() == MobilePlatformID.IPOD_15000_MCPS || this.device.c().x() == MobilePlatformID.iPhone_IPOD_15000_MCPS)
+			if (this.device.c().x() == MobilePlatformID.iPod || this.device.c().x() == MobilePlatformID.iOS)
 			{
 				if ((((DeviceCapabilities)this.device.q()).cv() & NewTuneGoDeviceCapability.RelatedToPlaylist_UploadPlaylistToDevice) != NewTuneGoDeviceCapability.RelatedToPlaylist_UploadPlaylistToDevice)
 				{
@@ -636,7 +635,7 @@ namespace NewTunesGo.SyncToDevice
 			if (e.Data.GetDataPresent(DataFormats.FileDrop))
 			{
 				// A drop is refused while the device's h() check is false.
-				if (!this.device.h())
+				if (!this.device.IsReady())
 				{
 					e.Effect = DragDropEffects.None;
 					return;
@@ -658,7 +657,7 @@ namespace NewTunesGo.SyncToDevice
 							// The extension includes its dot and is upper-cased before matching.
 							// Files with no extension give an empty string and are never counted.
 							string text3 = Path.GetExtension(text2).ToUpper();
-							if (!string.IsNullOrEmpty(text3) && MediaExtensions.smethod_10(text3, MediaCategoryType.CONST_MEDIACATEGORY_PODCAST | MediaCategoryType.CONST_MEDIACATEGORY_AUDIOBOOK | MediaCategoryType.CONST_MEDIACATEGORY_HOME_VIDEO | MediaCategoryType.CONST_MEDIACATEGORY_VIDEOPODCAST | MediaCategoryType.CONST_MEDIACATEGORY_MOVIE | MediaCategoryType.CONST_MEDIACATEGORY_MUSIC | MediaCategoryType.CONST_MEDIACATEGORY_MOVIERENTAL))
+							if (!string.IsNullOrEmpty(text3) && MediaExtensions.smethod_10(text3, MediaCategoryType.Podcast | MediaCategoryType.Audiobook | MediaCategoryType.HomeVideo | MediaCategoryType.VideoPodcast | MediaCategoryType.Movie | MediaCategoryType.Music | MediaCategoryType.MovieRental))
 							{
 								num++;
 							}
@@ -667,7 +666,7 @@ namespace NewTunesGo.SyncToDevice
 					else
 					{
 						string text3 = Path.GetExtension(text).ToUpper();
-						if (!string.IsNullOrEmpty(text3) && MediaExtensions.smethod_10(text3, MediaCategoryType.CONST_MEDIACATEGORY_PODCAST | MediaCategoryType.CONST_MEDIACATEGORY_AUDIOBOOK | MediaCategoryType.CONST_MEDIACATEGORY_HOME_VIDEO | MediaCategoryType.CONST_MEDIACATEGORY_VIDEOPODCAST | MediaCategoryType.CONST_MEDIACATEGORY_MOVIE | MediaCategoryType.CONST_MEDIACATEGORY_MUSIC | MediaCategoryType.CONST_MEDIACATEGORY_MOVIERENTAL))
+						if (!string.IsNullOrEmpty(text3) && MediaExtensions.smethod_10(text3, MediaCategoryType.Podcast | MediaCategoryType.Audiobook | MediaCategoryType.HomeVideo | MediaCategoryType.VideoPodcast | MediaCategoryType.Movie | MediaCategoryType.Music | MediaCategoryType.MovieRental))
 						{
 							num++;
 						}
@@ -689,7 +688,7 @@ namespace NewTunesGo.SyncToDevice
 		{
 			// Loading runs in two steps. n() loads first, and its callback then starts the o()
 			// load, so loadDataFinished becomes true only after the second one finishes.
-			if (reload && ((DeviceCapabilities)this.device.n()).cu() != ConnectionState.Finished)
+			if (reload && ((DeviceCapabilities)this.device.n()).cu() != ConnectionState.Loaded)
 			{
 				this.loadDataFinished = false;
 				if (((DeviceLibrary)this.device.n()).p() != null)
@@ -704,7 +703,7 @@ namespace NewTunesGo.SyncToDevice
 		{
 			// If o() is already Finished, the second load is not started, so loadDataFinished
 			// stays false and the queue is not kicked from here.
-			if (((DeviceCapabilities)this.device.o()).cu() != ConnectionState.Finished)
+			if (((DeviceCapabilities)this.device.o()).cu() != ConnectionState.Loaded)
 			{
 				this.loadDataFinished = false;
 				((DeviceCapabilities)this.device.o()).f(new TaskCompletedHandler(this.OnSecondLoadFinished), null);

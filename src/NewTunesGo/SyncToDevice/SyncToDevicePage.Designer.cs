@@ -594,9 +594,9 @@ namespace NewTunesGo.SyncToDevice
 			SDStorageBar.SetMinimumTotalWeight(totalSize);
 			if (SDStorageBar.GetTotalWeight() > 0.0)
 			{
-				otherSize = usedSize - device.g().m().d() - device.g().j().d();
-				MoviceSize = device.g().m().d();
-				musicSize = device.g().j().d();
+				otherSize = usedSize - device.g().m().c() - device.g().j().c();
+				MoviceSize = device.g().m().c();
+				musicSize = device.g().j().c();
 				long value = totalSize - usedSize;
 				if (value < 0)
 				{
@@ -840,7 +840,7 @@ namespace NewTunesGo.SyncToDevice
 			string text = string.Empty;
 			switch (mediaCategory)
 			{
-			case MediaCategoryType.RingTone:
+			case MediaCategoryType.Ringtone:
 			case MediaCategoryType.Podcast:
 				text = string.Format(MediaConstants.AudioOpenFilter, ML.GetText(MediaConstants.MusicFilesKey, MediaConstants.MusicFilesLabel));
 				break;
@@ -859,7 +859,7 @@ namespace NewTunesGo.SyncToDevice
 
 		private MediaCategoryType GetCurrentCategory(out DevicePlaylist2 playlist)
 		{
-			MediaCategoryType result = MediaCategoryType.MusicTrack;
+			MediaCategoryType result = MediaCategoryType.Music;
 			playlist = null;
 			if (curControl is DevicePlaylistPage)
 			{
@@ -1215,19 +1215,19 @@ namespace NewTunesGo.SyncToDevice
 					}
 					if (categoryProvider != null)
 					{
-						item2.InPlaylists.Add(playlistName, categoryProvider.at());
+						item2.InPlaylists.Add(playlistName, categoryProvider.GetCategoryType());
 					}
 					else
 					{
 					    switch (mediaType)
 					    {
-					        case MediaType.Music:
-					            item2.InPlaylists.Add(playlistName, MediaCategoryType.MusicTrack);
+					        case MediaType.Audio:
+					            item2.InPlaylists.Add(playlistName, MediaCategoryType.Music);
 					            break;
 					        case MediaType.RingTone:
-					            item2.InPlaylists.Add(playlistName, MediaCategoryType.RingTone);
+					            item2.InPlaylists.Add(playlistName, MediaCategoryType.Ringtone);
 					            break;
-					        case MediaType.Movie:
+					        case MediaType.Video:
 					            item2.InPlaylists.Add(playlistName, MediaCategoryType.Movie);
 					            break;
                         }
@@ -1241,23 +1241,23 @@ namespace NewTunesGo.SyncToDevice
 				var exportMediaItem = new ExportMediaItem(item.Key, path, priority, playlistName);
 				if (categoryProvider != null)
 				{
-					exportMediaItem.InPlaylists.Add(playlistName, categoryProvider.at());
+					exportMediaItem.InPlaylists.Add(playlistName, categoryProvider.GetCategoryType());
 				}
 				else if (mediaType == MediaType.None)
 				{
-					exportMediaItem.InPlaylists.Add(playlistName, MediaCategoryType.MusicTrack);
+					exportMediaItem.InPlaylists.Add(playlistName, MediaCategoryType.Music);
 				}
 				else
 				{
 				    switch (mediaType)
 				    {
-				        case MediaType.Music:
-				            exportMediaItem.InPlaylists.Add(playlistName, MediaCategoryType.MusicTrack);
+				        case MediaType.Audio:
+				            exportMediaItem.InPlaylists.Add(playlistName, MediaCategoryType.Music);
 				            break;
 				        case MediaType.RingTone:
-				            exportMediaItem.InPlaylists.Add(playlistName, MediaCategoryType.RingTone);
+				            exportMediaItem.InPlaylists.Add(playlistName, MediaCategoryType.Ringtone);
 				            break;
-				        case MediaType.Movie:
+				        case MediaType.Video:
 				            exportMediaItem.InPlaylists.Add(playlistName, MediaCategoryType.Movie);
 				            break;
 				    }

@@ -178,7 +178,7 @@ namespace NewTunesGo.SyncToDevice
 							{
 								((GControl)labStatusInfo).Text = string.Format(MediaConstants.SyncingToAndroidText, (current < total) ? (current + 1) : current, total);
 							}
-							else if (importTask.Device().c().x() == MobilePlatformID.iPhone || (int)importTask.Device().c().x() == 128)
+							else if (importTask.Device().c().x() == MobilePlatformID.iOS || (int)importTask.Device().c().x() == 128)
 							{
 								((GControl)labStatusInfo).Text = string.Format(MediaConstants.SyncingToIosText, (current < total) ? (current + 1) : current, total);
 							}
@@ -187,7 +187,7 @@ namespace NewTunesGo.SyncToDevice
 						{
 							((GControl)labStatusInfo).Text = string.Format("{0}: {1}", string.Format(MediaConstants.SyncingToAndroidText, (current < total) ? (current + 1) : current, total), Path.GetFileNameWithoutExtension(importTask.CurrentFileName()));
 						}
-						else if (importTask.Device().c().x() == MobilePlatformID.iPhone || (int)importTask.Device().c().x() == 128)
+						else if (importTask.Device().c().x() == MobilePlatformID.iOS || (int)importTask.Device().c().x() == 128)
 						{
 							((GControl)labStatusInfo).Text = string.Format("{0}: {1}", string.Format(MediaConstants.SyncingToIosText, (current < total) ? (current + 1) : current, total), Path.GetFileNameWithoutExtension(importTask.CurrentFileName()));
 						}
@@ -369,7 +369,7 @@ namespace NewTunesGo.SyncToDevice
 			{
 				((GControl)labStatusInfo).Text = string.Format(MediaConstants.SyncedToAndroidText, importTask.SyncedCount(), importTask.TotalFileCount());
 			}
-			else if (importTask.Device().c().x() == MobilePlatformID.iPhone || (int)importTask.Device().c().x() == 128)
+			else if (importTask.Device().c().x() == MobilePlatformID.iOS || (int)importTask.Device().c().x() == 128)
 			{
 				global::System.Diagnostics.Trace.WriteLine(string.Format("iOS CancelTransferFileUpdateUI transferSuccessFiles = {0}", importTask.SyncedCount()));
 				((GControl)labStatusInfo).Text = string.Format(MediaConstants.SyncedToIosText, importTask.SyncedCount(), importTask.TotalFileCount());
@@ -413,7 +413,7 @@ namespace NewTunesGo.SyncToDevice
 					{
 						((GControl)labStatusInfo).Text = string.Format(MediaConstants.SyncingToAndroidText, (num < num2) ? (num + 1) : num, num2);
 					}
-					else if (importTask.Device().c().x() == MobilePlatformID.iPhone || (int)importTask.Device().c().x() == 128)
+					else if (importTask.Device().c().x() == MobilePlatformID.iOS || (int)importTask.Device().c().x() == 128)
 					{
 						((GControl)labStatusInfo).Text = string.Format(MediaConstants.SyncingToIosText, (num < num2) ? (num + 1) : num, num2);
 					}
@@ -422,7 +422,7 @@ namespace NewTunesGo.SyncToDevice
 				{
 					((GControl)labStatusInfo).Text = string.Format("{0}: {1}", string.Format(MediaConstants.SyncingToAndroidText, (num < num2) ? (num + 1) : num, num2), Path.GetFileNameWithoutExtension(importTask.CurrentFileName()));
 				}
-				else if (importTask.Device().c().x() == MobilePlatformID.iPhone || (int)importTask.Device().c().x() == 128)
+				else if (importTask.Device().c().x() == MobilePlatformID.iOS || (int)importTask.Device().c().x() == 128)
 				{
 					((GControl)labStatusInfo).Text = string.Format("{0}: {1}", string.Format(MediaConstants.SyncingToIosText, (num < num2) ? (num + 1) : num, num2), Path.GetFileNameWithoutExtension(importTask.CurrentFileName()));
 				}
@@ -445,7 +445,7 @@ namespace NewTunesGo.SyncToDevice
 			{
 				((GControl)labStatusInfo).Text = string.Format(MediaConstants.SyncedToAndroidText, importTask.SyncedCount(), importTask.TotalFileCount());
 			}
-			else if (importTask.Device().c().x() == MobilePlatformID.iPhone || (int)importTask.Device().c().x() == 128)
+			else if (importTask.Device().c().x() == MobilePlatformID.iOS || (int)importTask.Device().c().x() == 128)
 			{
 				((GControl)labStatusInfo).Text = string.Format(MediaConstants.SyncedToIosText, importTask.SyncedCount(), importTask.TotalFileCount());
 			}
@@ -463,7 +463,7 @@ namespace NewTunesGo.SyncToDevice
 			{
 				((GControl)labStatusInfo).Text = string.Format(MediaConstants.WaitToAndroidText, importTask.TotalFileCount());
 			}
-			else if (importTask.Device().c().x() == MobilePlatformID.iPhone || (int)importTask.Device().c().x() == 128)
+			else if (importTask.Device().c().x() == MobilePlatformID.iOS || (int)importTask.Device().c().x() == 128)
 			{
 				((GControl)labStatusInfo).Text = string.Format(MediaConstants.WaitToIosText, importTask.TotalFileCount());
 			}

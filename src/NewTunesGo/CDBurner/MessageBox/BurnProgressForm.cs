@@ -199,7 +199,7 @@ public class BurnProgressForm : GHostForm
         SyncResult syncResult = e.e();
         switch (syncResult)
         {
-        case SyncResult.OK:
+        case SyncResult.Success:
             this.ImgConvert.SkinName = "imgBurnFinish";
             using (BurnSuccessForm burnSuccessForm = new BurnSuccessForm(true))
             {
@@ -210,7 +210,7 @@ public class BurnProgressForm : GHostForm
                 this.SafeInvoke(method);
             }
             break;
-        case SyncResult.Failed:
+        case SyncResult.Error:
             // A failure after a user cancel shows no failure dialog.
             if (!this.burnerTask.cl())
             {

@@ -103,9 +103,9 @@ namespace NewTunesGo.iTunesLibraryManager.Views
 
             // The copy starts only for model family 128 when the playlist manager is not yet
             // Loaded. Otherwise nothing starts and nothing here closes the dialog.
-            if ((int)sourceDevice.GetModelNumber().GetFamily() == 128 && ((DeviceCapabilities)sourceDevice.GetPlaylistManager()).GetLoadType() != ConnectionState.Loaded)
+            if ((int)sourceDevice.c().x() == 128 && ((DeviceCapabilities)sourceDevice.q()).cu() != ConnectionState.Loaded)
 			{
-				var downloadTask = ((DeviceCapabilities)sourceDevice.GetPlaylistManager()).FileSystemCopyFromDevice(new TaskCompletedHandler(OnSyncCompleted), null);
+				var downloadTask = ((DeviceCapabilities)sourceDevice.q()).f(new TaskCompletedHandler(OnSyncCompleted), null);
 				task = downloadTask;
 				((IProgressReporter)downloadTask).AddProgressChanged(new ProgressChangedEventHandler(HandleProgressChanged));
 			}

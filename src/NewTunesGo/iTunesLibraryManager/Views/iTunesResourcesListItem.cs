@@ -302,7 +302,7 @@ namespace NewTunesGo.iTunesLibraryManager.Views
 
 		MediaType ITrackListItem.GetMediaType()
 		{
-			return MediaType.Music;
+			return MediaType.Audio;
 		}
 
 		protected override void OnMouseHover(EventArgs eventArgs)
@@ -877,7 +877,7 @@ namespace NewTunesGo.iTunesLibraryManager.Views
 						IMediaInfo mediaInfo = analyzer.Analyze(this.GetPath(), ReadMode.Default, AnalysisKind.Full);
 						if (mediaInfo != null && mediaInfo.GetAudioStream() != null)
 						{
-							result = MediaType.Music;
+							result = MediaType.Audio;
 						}
 						else if (mediaInfo != null)
 						{

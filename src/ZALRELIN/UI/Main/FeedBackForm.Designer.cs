@@ -414,20 +414,20 @@ namespace ZALRELIN.UI.Main
             FeedbackPayload _feedBack = new FeedbackPayload();
             string phoneModel = string.Empty;
             string phoneOSVersion = string.Empty;
-            if (DeviceManager.Instance.Count > 0)
+            if (DeviceManager.d().g() > 0)
             {
-                Device3 _device = DeviceManager.Instance[0];
-                foreach (Device3 item in DeviceManager.Instance)
+                Device3 _device = DeviceManager.d()[0];
+                foreach (Device3 item in DeviceManager.d())
                 {
-                    if (item.AMDevice.SupportDeviceByProductVersion)
+                    if (item.a().SupportDeviceByProductVersion)
                         continue;
                     _device = item;
                     break;
                 }
-                if (_device.AFCConn != null)
+                if (_device.c() != null)
                 {
-                    phoneModel = _device.AFCConn.Model;
-                    phoneOSVersion = _device.AFCConn.OSVersion;
+                    phoneModel = _device.c().Model;
+                    phoneOSVersion = _device.c().OSVersion;
                 }
             }
             _feedBack.Email2 = txtEmail.Text.Trim();

@@ -450,11 +450,11 @@ namespace ZALRELIN.UI.DeviceResources.MediaAndPlaylist
             {
                 switch (this.mediaCategory)
                 {
-                    case MediaCategoryType.Audio:
+                    case MediaCategoryType.Music:
                         CreateSubItems(MediaConstants.MusicColumns);
                         break;
 
-                    case MediaCategoryType.Music:
+                    case MediaCategoryType.iTunesU:
                         CreateSubItems(MediaConstants.AudiobookColumns);
                         break;
 
@@ -484,11 +484,11 @@ namespace ZALRELIN.UI.DeviceResources.MediaAndPlaylist
             string a = string.Empty;
             switch (this.mediaCategory)
             {
-                case MediaCategoryType.Audio:
+                case MediaCategoryType.Music:
                     a = "MusicIcon";
                     break;
 
-                case MediaCategoryType.Music:
+                case MediaCategoryType.iTunesU:
                     a = "iTunesUImg";
                     break;
 
@@ -558,12 +558,12 @@ namespace ZALRELIN.UI.DeviceResources.MediaAndPlaylist
                 MediaCategoryType mediaCategory = this.mediaCategory;
                 switch (mediaCategory)
                 {
-                    case MediaCategoryType.Audio:
+                    case MediaCategoryType.Music:
                         FillSubItems(MediaConstants.MusicColumns);
                         RaiseID3InfoChanged();
                         return;
 
-                    case MediaCategoryType.Music:
+                    case MediaCategoryType.iTunesU:
                         FillSubItems(MediaConstants.AudiobookColumns);
                         return;
 
@@ -646,9 +646,9 @@ namespace ZALRELIN.UI.DeviceResources.MediaAndPlaylist
                     case "Time":
                         // A zero or negative length leaves the cell null rather than showing a
                         // zero time.
-                        if (mediaController.CurrentMedia.bk() > 0.0)
+                        if (mediaController.CurrentMedia.GetDuration() > 0.0)
                         {
-                            empty = DpiScaler.smethod_11(mediaController.CurrentMedia.bk());
+                            empty = DpiScaler.smethod_11(mediaController.CurrentMedia.GetDuration());
                         }
                         break;
                     case "Size":
@@ -747,7 +747,7 @@ namespace ZALRELIN.UI.DeviceResources.MediaAndPlaylist
                         else
                         {
                             DeviceTrack playTrack = mediaController.CurrentMedia as DeviceTrack;
-                            empty = Convert.ToString(((ExtendedTags)playTrack).i());
+                            empty = Convert.ToString(playTrack.GetPlayCountUser());
                         }
                         break;
                     case "SkipCounts":
@@ -828,7 +828,7 @@ namespace ZALRELIN.UI.DeviceResources.MediaAndPlaylist
                         obj = ((NamedItem)this.mediaController.CurrentMedia).d1();
                         break;
                     case "Time":
-                        obj = this.mediaController.CurrentMedia.bk();
+                        obj = this.mediaController.CurrentMedia.GetDuration();
                         break;
                     case "Size":
                         obj = ((MediaInfo)this.mediaController.CurrentMedia).bw();
@@ -1212,7 +1212,7 @@ namespace ZALRELIN.UI.DeviceResources.MediaAndPlaylist
 
         double IPlayableItem.GetTotalTime()
         {
-            return this.mediaController.CurrentMedia.bk();
+            return this.mediaController.CurrentMedia.GetDuration();
         }
 
         bool IPlayableItem.IsFlagged()

@@ -46,7 +46,7 @@ namespace ZALRELIN.UI.DeviceResources.Musics
             Text = ML.GetText("INF_InformationEx", "Informations");
             // The title label is built from the name and extension joined by a dot, so an empty
             // extension still leaves a trailing dot.
-            labDeviceName.Text = media.GetName().ToString()+'.'+media.GetExtension();
+            labDeviceName.Text = ((NamedItem)media).d1().ToString()+'.'+((MediaFile2)media).bo();
             if (!isConverter)
             {
                 imgWait.Visible = true;
@@ -65,19 +65,19 @@ namespace ZALRELIN.UI.DeviceResources.Musics
         {
             imgWait.Visible = false;
             GListViewItem item = detailList.Items.Add(ML.GetText("INF_MediaPath", "Path"));
-            item.SubItems.Add(media.GetPath());
-            FileIconInfo formatInfo = FileTypeRegistry.GetFileIconInfo("." + media.GetExtension(), IconSize.Large,false);
+            item.SubItems.Add(((MediaFile2)media).bn());
+            FileIconInfo formatInfo = FileTypeRegistry.GetFileIconInfo("." + ((MediaFile2)media).bo(), IconSize.Large,false);
             item = detailList.Items.Add(ML.GetText("INF_Format", "Format"));
-            item.SubItems.Add(media.GetExtension() + " (" + formatInfo.GetTypeName() + ")");
+            item.SubItems.Add(((MediaFile2)media).bo() + " (" + formatInfo.GetTypeName() + ")");
             item = detailList.Items.Add(ML.GetText("INF_MediaFileSize", "File Size"));
-            item.SubItems.Add(DpiScaler.smethod_16(media.GetFileSize()));
+            item.SubItems.Add(DpiScaler.smethod_16(((MediaInfo)media).bw()));
             item = detailList.Items.Add(ML.GetText("INF_TimeLength", "Time Length"));
             item.SubItems.Add(DpiScaler.smethod_11(media.GetDuration()));
             item = detailList.Items.Add(ML.GetText("INF_MediaBitrate", "Bitrate"));
             item.SubItems.Add(ML.GetText("INF_Unknown", "Unknown"));
             // The video branch adds Channels and Sample Rate twice, once before and once after
             // Audio Format, so the list holds duplicate rows.
-            if (media.GetMediaType() == MediaType.Video)
+            if (((MediaInfo)media).bv() == MediaType.Video)
             {
                 item = detailList.Items.Add(ML.GetText("INF_VideoFormat", "Video Format"));
                 item.SubItems.Add(ML.GetText("INF_Unknown", "Unknown"));
@@ -98,14 +98,14 @@ namespace ZALRELIN.UI.DeviceResources.Musics
                 item = detailList.Items.Add(ML.GetText("INF_SampleRate", "Sample Rate"));
                 item.SubItems.Add(ML.GetText("INF_Unknown", "Unknown"));
             }
-            else if (media.GetMediaType() == MediaType.Audio)
+            else if (((MediaInfo)media).bv() == MediaType.Audio)
             {
                 item = detailList.Items.Add(ML.GetText("INF_Album", "Album"));
                 // The double cast through object and DeviceSong compiles for any MediaItem2 but
                 // throws InvalidCastException at run time if the item is not a DeviceSong.
-                if (!string.IsNullOrEmpty((((AudioInfo)(DeviceSong)(object)media).GetAlbum())))
+                if (!string.IsNullOrEmpty((((AudioInfo)(DeviceSong)(object)media).b3())))
                 {
-                    item.SubItems.Add( ((AudioInfo)(DeviceSong)(object)media).GetAlbum());
+                    item.SubItems.Add( ((AudioInfo)(DeviceSong)(object)media).b3());
                 }
                 else
                 {
@@ -114,9 +114,9 @@ namespace ZALRELIN.UI.DeviceResources.Musics
                 item = detailList.Items.Add(ML.GetText("INF_Track", "Track"));
                 item.SubItems.Add(ML.GetText("INF_Unknown", "Unknown"));
                 item = detailList.Items.Add(ML.GetText("INF_Artist", "Artist"));
-                if (!string.IsNullOrEmpty((((AudioInfo)(DeviceSong)(object)media).GetArtist())))
+                if (!string.IsNullOrEmpty((((AudioInfo)(DeviceSong)(object)media).b1())))
                 {
-                    item.SubItems.Add(((AudioInfo)(DeviceSong)(object)media).GetArtist());
+                    item.SubItems.Add(((AudioInfo)(DeviceSong)(object)media).b1());
                 }
                 else
                 {
@@ -134,7 +134,7 @@ namespace ZALRELIN.UI.DeviceResources.Musics
             item = detailList.Items.Add(ML.GetText("INF_CreateTime", "Added Date"));
             // DateTime.MinValue marks an absent added date and is shown as Unknown rather than as
             // year one.
-            item.SubItems.Add(media.GetAddedDate() == DateTime.MinValue ? ML.GetText("INF_Unknown", "Unknown") : media.GetAddedDate().ToString());
+            item.SubItems.Add(media.GetCreatedTime() == DateTime.MinValue ? ML.GetText("INF_Unknown", "Unknown") : media.GetCreatedTime().ToString());
         }
         /// <summary>
         /// Runs on a thread-pool thread; every failure is traced and swallowed so RefreshInfo is
@@ -145,7 +145,7 @@ namespace ZALRELIN.UI.DeviceResources.Musics
             IMediaInfo mediaInfo = null;
             try
             {
-                string extName = Path.GetFileName(media.GetPath());
+                string extName = Path.GetFileName(((MediaFile2)media).bn());
 
                 using (Stream stream = new MediaStream(media.OpenStream(IMediaLocator.Read, FileOptions.RandomAccess)))
                 {
@@ -211,13 +211,13 @@ namespace ZALRELIN.UI.DeviceResources.Musics
             try
             {
                 GListViewItem item = detailList.Items.Add(ML.GetText("INF_MediaPath", "Path"));
-                item.SubItems.Add(media.GetPath());
+                item.SubItems.Add(((MediaFile2)media).bn());
 
-                FileIconInfo formatInfo = FileTypeRegistry.GetFileIconInfo("." + media.GetExtension(), IconSize.Large,false);
+                FileIconInfo formatInfo = FileTypeRegistry.GetFileIconInfo("." + ((MediaFile2)media).bo(), IconSize.Large,false);
                 item = detailList.Items.Add(ML.GetText("INF_Format", "Format"));
-                item.SubItems.Add(media.GetExtension() + " (" + formatInfo.GetTypeName() + ")");
+                item.SubItems.Add(((MediaFile2)media).bo() + " (" + formatInfo.GetTypeName() + ")");
                 item = detailList.Items.Add(ML.GetText("INF_MediaFileSize", "File Size"));
-                item.SubItems.Add(DpiScaler.smethod_16(media.GetFileSize()));
+                item.SubItems.Add(DpiScaler.smethod_16(((MediaInfo)media).bw()));
                 // A duration of zero or less from the media item falls back to the analyzer's
                 // value when one exists.
                 double length = media.GetDuration();
@@ -244,7 +244,7 @@ namespace ZALRELIN.UI.DeviceResources.Musics
                     // kbps".
                     item.SubItems.Add((mediaInfo.GetBitrate() / 1000).ToString("0.#") + " kbps");
 
-                    if (media.GetMediaType() == MediaType.Video)
+                    if (((MediaInfo)media).bv() == MediaType.Video)
                     {
                         videoStream = mediaInfo.GetVideoStream();
                         if (videoStream != null)
@@ -295,12 +295,12 @@ namespace ZALRELIN.UI.DeviceResources.Musics
                             item.SubItems.Add(sampleRate.ToString() + " KHz");
                         }
                     }
-                    else if (media.GetMediaType() == MediaType.Audio)
+                    else if (((MediaInfo)media).bv() == MediaType.Audio)
                     {
                         item = detailList.Items.Add(ML.GetText("INF_Album", "Album"));
                         // Unlike the converter path this cast is direct, so media must itself be
                         // an AudioInfo here.
-                        item.SubItems.Add(((AudioInfo)media).GetAlbum());
+                        item.SubItems.Add(((AudioInfo)media).b3());
                         audioStream = mediaInfo.GetAudioStream();
                         if (audioStream != null)
                         {
@@ -312,7 +312,7 @@ namespace ZALRELIN.UI.DeviceResources.Musics
                                 item.SubItems.Add(Convert.ToString(tabMediaInfo.d().m()));
                             }
                             item = detailList.Items.Add(ML.GetText("INF_Artist", "Artist"));
-                            item.SubItems.Add(((AudioInfo)media).GetArtist());
+                            item.SubItems.Add(((AudioInfo)media).b1());
                             item = detailList.Items.Add(ML.GetText("INF_Genre", "Genre"));
                             if (tabMediaInfo != null)
                             {
@@ -337,9 +337,9 @@ namespace ZALRELIN.UI.DeviceResources.Musics
                 item = detailList.Items.Add(ML.GetText("INF_CreateTime", "Added Date"));
                 // Without a value cell the row copies out as an empty value through the SubItems
                 // count check in Copy.
-                if (media.GetAddedDate() != DateTime.MinValue)
+                if (media.GetCreatedTime() != DateTime.MinValue)
                 {
-                    item.SubItems.Add(media.GetAddedDate().ToString());
+                    item.SubItems.Add(media.GetCreatedTime().ToString());
                 }
             }
             finally

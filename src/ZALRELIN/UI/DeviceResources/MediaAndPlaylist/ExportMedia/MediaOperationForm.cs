@@ -3,18 +3,15 @@ using System.Windows.Forms;
 using ZALRELIN.TaskManagement;
 using VirtualfileSystem;
 using VLPlayer;
-using ZALRELIN.Device.MD;
 using ZALRELIN.Lyric;
 using System.ComponentModel;
 using iTunesLib;
-using BaseDevice.MD;
 using Newtonsoft.Json;
 using System.IO;
 using Utilities;
 using ZALRELIN.Utils;
 using ZALRELIN.Multimedia;
 using System.Drawing;
-using ZALRELIN.Device.Manager;
 using WUL.Ctrls;
 
 namespace ZALRELIN.UI.DeviceResources.MediaAndPlaylist.ExportMedia
@@ -282,7 +279,7 @@ namespace ZALRELIN.UI.DeviceResources.MediaAndPlaylist.ExportMedia
                 }
                 if (this.task is ExportImportTaskBase<DeviceTaskKind, MediaExportImportTaskStep> && deviceTask.GetDevice() != null)
                 {
-                    string displayName = deviceTask.GetDevice().GetDeviceInfo().DisplayName;
+                    string displayName = deviceTask.GetDevice().c().DisplayName;
                     string mname3 = WUL.Localization.ML.GetText(MediaConstants.DbKey, MediaConstants.CannotReadIosDeviceText);
                     MessageBoxHelper.Show(this, mname3, MediaConstants.InformationTitle, MessageBoxButtons.OK);
                 }

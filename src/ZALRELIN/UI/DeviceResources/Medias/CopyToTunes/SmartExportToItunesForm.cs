@@ -25,16 +25,16 @@ namespace ZALRELIN.UI.DeviceResources.Medias.CopyToTunes
         {
             InitializeComponent();
             this.Icon = base.GetAppIcon();
-            DeviceManager.DeviceRemoved += new DeviceAction(this.Singleton_WatcherDisconnect);
+            DeviceManager.b(new DeviceAction(this.Singleton_WatcherDisconnect));
             this.device = ios;
-            ((DeviceConnectionSource)this.device.MobileDevice).DeviceStateChanged += new DeviceStatusHandler(this.device_StateChanged);
+            ((DeviceConnectionSource)this.device.a()).cy(new DeviceStatusHandler(this.device_StateChanged));
 
             this.device = ios;
             // Apple devices show the user-set name, falling back to the device name when there is
             // none. Other platforms always use the device name.
-            this.startControl = new StartControl(ios.DeviceInfo.DeviceType == MobilePlatformID.iOS || ios.DeviceInfo.DeviceType == MobilePlatformID.iPadOS
-                ? ios.DeviceInfo.CustomName ?? ios.MobileDevice.DeviceName
-                : ios.MobileDevice.DeviceName, isAutoStart);
+            this.startControl = new StartControl(ios.c().x() == MobilePlatformID.iOS || ios.c().x() == MobilePlatformID.iPod
+                ? ios.c().CustomName ?? ios.c().DeviceName
+                : ios.c().DeviceName, isAutoStart);
             this.startControl.OkClick += new EventHandler(this.startControl_OkClick);
             this.startControl.DeviceChanged += new EventHandler(this.startControl_DeviceChanged);
             this.matchCopyControl.Close += new EventHandler(this.matchCopyControl_Close);
@@ -46,7 +46,7 @@ namespace ZALRELIN.UI.DeviceResources.Medias.CopyToTunes
             // Both the start and transfer pages are added first. The connect page is added on top
             // only while the device is not Running, and device_StateChanged moves to the start
             // page once it is.
-            if (this.device.MobileDevice.ConnectionStatus != DeviceConnectionStatus.Running)
+            if (this.device.a().c() != DeviceConnectionStatus.Connected)
             {
                 CreateConnectPage();
             }
@@ -97,13 +97,13 @@ namespace ZALRELIN.UI.DeviceResources.Medias.CopyToTunes
         /// </summary>
         private void startControl_DeviceChanged(object sender, EventArgs e)
         {
-            ((DeviceConnectionSource)device.MobileDevice).DeviceStateChanged -= new DeviceStatusHandler(device_StateChanged2);
+            ((DeviceConnectionSource)device.a()).cz(new DeviceStatusHandler(device_StateChanged2));
             device = (sender as Device3);
-            ((DeviceConnectionSource)device.MobileDevice).DeviceStateChanged += new DeviceStatusHandler(device_StateChanged2);
+            ((DeviceConnectionSource)device.a()).cy(new DeviceStatusHandler(device_StateChanged2));
         }
         private void device_StateChanged(object sender, EventArgs e)
         {
-            if (device != null && device.MobileDevice.ConnectionStatus == DeviceConnectionStatus.Running)
+            if (device != null && device.a().c() == DeviceConnectionStatus.Connected)
             {
                 this.SafeInvoke(delegate()
                 {
@@ -118,7 +118,7 @@ namespace ZALRELIN.UI.DeviceResources.Medias.CopyToTunes
         /// </summary>
         private void device_StateChanged2(object sender, EventArgs e)
         {
-            if (device != null && device.MobileDevice.ConnectionStatus == DeviceConnectionStatus.Running)
+            if (device != null && device.a().c() == DeviceConnectionStatus.Connected)
             {
                 this.SafeInvoke(() =>
                 {
@@ -156,7 +156,7 @@ namespace ZALRELIN.UI.DeviceResources.Medias.CopyToTunes
 
             // The DeviceRemoved handler is removed even when the close was cancelled above. After
             // that, unplugging the device no longer closes this form.
-            DeviceManager.DeviceRemoved -= new DeviceAction(this.Singleton_WatcherDisconnect);
+            DeviceManager.a(new DeviceAction(this.Singleton_WatcherDisconnect));
         }
 
         private void matchCopyControl_Close(object sender, EventArgs e)
@@ -170,7 +170,7 @@ namespace ZALRELIN.UI.DeviceResources.Medias.CopyToTunes
         /// </summary>
         private void startControl_OkClick(object sender, EventArgs e)
         {
-            if (device.MobileDevice.ConnectionStatus != DeviceConnectionStatus.Running)
+            if (device.a().c() != DeviceConnectionStatus.Connected)
             {
                 CreateConnectPage();
             }

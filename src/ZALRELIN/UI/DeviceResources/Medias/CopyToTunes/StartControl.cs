@@ -120,7 +120,7 @@ namespace ZALRELIN.UI.DeviceResources.Medias.CopyToTunes
             // WINMOBILE and Symbian devices show their custom name when one is set. Every other
             // device shows a().h().m().
             deviceName = mobileDevice.c().x() == Device.MobilePlatformID.WINMOBILE || mobileDevice.c().x() == Device.MobilePlatformID.Symbian ?
-                (mobileDevice.c().CustomName != null ? mobileDevice.c().CustomName : mobileDevice.a().h().m()) : mobileDevice.a().h().m();
+                (mobileDevice.c().CustomName != null ? mobileDevice.c().CustomName : mobileDevice.c().DeviceName) : mobileDevice.c().DeviceName;
             // Always uses the iTunes-installed key, unlike UpdateTitle.
             lnkTitle.Text = string.Format(ML.GetText(MediaConstants.CopyYourIDeviceToItunesKey, MediaConstants.CopyDeviceToItunesText), deviceName);
             if (DeviceChanged != null)
