@@ -43,6 +43,9 @@ namespace WUL.Ctrls.GHeader
 
         internal GCustomListView ListView { get; set; }
 
+        /// <summary>The column's position in its list view's columns; -1 when in none.</summary>
+        public int Index => ListView == null ? -1 : ListView.Columns.IndexOf(this);
+
         protected override void OnMouseDown(MouseEventArgs e)
         {
             resizing = AllowResize && e.Button == MouseButtons.Left && e.X >= Width - 4;
