@@ -4,7 +4,7 @@ using System.ComponentModel;
 /// <summary>
 /// Reads tags from a file and searches covers online, reporting progress in fixed bands.
 /// </summary>
-public class CoverArtDownloader : BackgroundTask
+public partial class CoverArtDownloader : BackgroundTask
 {
 	private string filePath;
 

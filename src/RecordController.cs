@@ -664,7 +664,7 @@ public partial class RecordController
 		{
 			if (TrackInfo.IsDifferentTrack(this.saveTrackInfo, null) && !string.IsNullOrEmpty(this.saveTrackInfo.GetTitle()))
 			{
-				string text2 = NameSanitizer.smethod_8(this.saveTrackInfo.GetTitle());
+				string text2 = NameSanitizer.ReplaceInvalidFileNameChars(this.saveTrackInfo.GetTitle());
 				// The file is renamed only when the sanitized title passes the lossy-encoding
 				// check. Otherwise it keeps its recording path and name.
 				if (!AppUtil.HasLossyEncoding(text2))

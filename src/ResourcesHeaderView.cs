@@ -704,6 +704,7 @@ public partial class ResourcesHeaderView : AppleMusicViewBase
 
 	private void BtnBurnCD_Click(object sender, EventArgs e)
 	{
+		NewTunesGo.CDBurner.CDBurnMainPage.ShowBurnWindow(base.FindForm());
 	}
 
 	private void BtnCreateCarPlaylist_Click(object sender, EventArgs e)

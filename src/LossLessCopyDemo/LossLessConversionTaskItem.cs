@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Diagnostics;
 using System.Threading;
+using ZALRELIN.Conversion;
 
 namespace LossLessCopyDemo
 {

@@ -93,6 +93,9 @@ public class RenderLock : IDisposable
         }
     }
 
+    /// <summary>Whether there is a sound input to record from: the source file.</summary>
+    public static bool HasInput() => File.Exists(Environment.GetEnvironmentVariable("GARBEMEX_RECORD_SOURCE") ?? string.Empty);
+
     /// <summary>The input to record from: the stand-in has one, the source file.</summary>
     public void a(int deviceIndex, bool inputEnabled)
     {

@@ -1,11 +1,9 @@
 // Stand-in for the Syromex.Burner CD-burning library: the disc is a folder (setting GARBEMEX_DISC_DIR, else
 // a folder in the temp folder); burning converts the tracks to audio-CD WAV with the conversion stand-in and
-// writes them into it as Track01.wav, Track02.wav, ...
+// writes them into it as Track01.wav, Track02.wav, ... The burn task derives from the program's BackgroundTask.
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.IO;
-using System.Threading;
 using ZALRELIN.Conversion;
 
 namespace Syromex.Burner
@@ -104,39 +102,24 @@ namespace Syromex.Burner
         }
     }
 
-    /// <summary>Burns burnFileList as an audio CD: convert, erase (rewritable discs), write. Start returns at once.</summary>
-    public class MediaBurnerTaskItem
+    /// <summary>
+    /// Burns burnFileList as an audio CD: convert, erase (rewritable discs), write. It is the program's
+    /// background task: w() starts it, f() cancels it, co() adds a completion handler.
+    /// </summary>
+    public class MediaBurnerTaskItem : BackgroundTask
     {
         public List<string> burnFileList;
         public ConvertProgressHandler ConvertProgressChanged;
         public EraseProgressHandler EraseProgressChanged;
         public BurnProgressHandler BurnProgressChanged;
-        private volatile bool cancelled;
-        private ConversionTaskItem conversion;
 
         public MediaBurnerTaskItem(List<string> files)
         {
             this.burnFileList = new List<string>(files);
         }
 
-        public event AsyncCompletedEventHandler Completed;
-
-        public bool IsCancelRequested => this.cancelled;
-
-        public void Start()
+        protected override bool Execute(object state)
         {
-            new Thread(this.Run) { IsBackground = true }.Start();
-        }
-
-        public void Cancel()
-        {
-            this.cancelled = true;
-            this.conversion?.Cancel();
-        }
-
-        private void Run()
-        {
-            Exception error = null;
             string work = Path.Combine(Path.GetTempPath(), "GarbeMexBurn", Guid.NewGuid().ToString("N"));
             try
             {
@@ -144,15 +127,22 @@ namespace Syromex.Burner
                 foreach (string file in this.burnFileList)
                 {
                     var options = new AudioConverterOptions { Container = CodecNames.Get("WAV "), AudioCodec = CodecNames.Get("PCM "), SampleRate = 44100, Channels = 2, OutputFolder = work };
-                    this.conversion = new ConversionTaskItem(file, options);
-                    this.conversion.ProgressChanged += (s, e) => this.ConvertProgressChanged?.Invoke(e.ProgressPercentage);
-                    this.ConvertProgressChanged?.Invoke(0);
-                    if (!this.conversion.StartAndWaitForFinish())
+                    var conversion = new ConversionTaskItem(file, options);
+                    conversion.ProgressChanged += (s, e) =>
                     {
-                        throw this.cancelled ? new OperationCanceledException() : (Exception)new IOException("Could not convert " + file);
+                        if (this.cl())
+                        {
+                            conversion.Cancel();
+                        }
+                        this.ConvertProgressChanged?.Invoke(e.ProgressPercentage);
+                    };
+                    this.ConvertProgressChanged?.Invoke(0);
+                    if (this.cl() || !conversion.StartAndWaitForFinish())
+                    {
+                        return false;
                     }
                     this.ConvertProgressChanged?.Invoke(100);
-                    wavs.Add(this.conversion.OutputFile);
+                    wavs.Add(conversion.OutputFile);
                 }
                 DiscManager disc = DiscManager.d();
                 if (!disc.l() && !disc.Rewritable)
@@ -160,24 +150,21 @@ namespace Syromex.Burner
                     throw new IOException("The disc is not blank.");
                 }
                 this.Erase(disc.DiscFolder);
-                this.Write(wavs, disc.DiscFolder);
+                return this.Write(wavs, disc.DiscFolder);
             }
-            catch (Exception ex)
+            finally
             {
-                error = ex;
+                try
+                {
+                    Directory.Delete(work, true);
+                }
+                catch (IOException)
+                {
+                }
+                catch (UnauthorizedAccessException)
+                {
+                }
             }
-            try
-            {
-                Directory.Delete(work, true);
-            }
-            catch (IOException)
-            {
-            }
-            catch (UnauthorizedAccessException)
-            {
-            }
-            bool cancelled = this.cancelled;
-            this.Completed?.Invoke(this, new AsyncCompletedEventArgs(cancelled ? null : error, cancelled, null));
         }
 
         private void Erase(string folder)
@@ -193,7 +180,7 @@ namespace Syromex.Burner
             this.EraseProgressChanged?.Invoke(100);
         }
 
-        private void Write(List<string> wavs, string folder)
+        private bool Write(List<string> wavs, string folder)
         {
             long position = 0;
             byte[] buffer = new byte[176400];
@@ -208,9 +195,9 @@ namespace Syromex.Burner
                     int read;
                     while ((read = source.Read(buffer, 0, buffer.Length)) > 0)
                     {
-                        if (this.cancelled)
+                        if (this.cl())
                         {
-                            throw new OperationCanceledException();
+                            return false;
                         }
                         target.Write(buffer, 0, read);
                         position += read;
@@ -218,6 +205,7 @@ namespace Syromex.Burner
                     }
                 }
             }
+            return true;
         }
     }
 }

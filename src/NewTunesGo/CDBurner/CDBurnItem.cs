@@ -104,16 +104,16 @@ namespace NewTunesGo.CDBurner
         {
             // HandleDrop runs for every drop, before this item decides whether the drop is a
             // reorder.
-            DragDropHelper.HandleDrop(e.Data, Cursor.Position, e.Effect);
+            DragDropHelper.Drop(e.Data, Cursor.Position, e.Effect);
             DragContext dragDropEvent = (DragContext)e.Data.GetData(typeof(DragContext));
             if (dragDropEvent != null)
             {
-                ValueHolder drag = dragDropEvent.Data() as ValueHolder;
+                ValueHolder drag = dragDropEvent.Data as ValueHolder;
                 if (drag != null)
                 {
                     // The source index was captured when the drag began, so it is only right if
                     // the list has not changed since then.
-                    int sourceIndex = drag.Value();                    
+                    int sourceIndex = drag.Value;                    
 
                     // BeginUpdate and EndUpdate bracket the move so the list repaints once. The
                     // finally restores painting even if MoveItem throws.
@@ -147,8 +147,8 @@ namespace NewTunesGo.CDBurner
             // Only the current index is carried, not the item, so a drop elsewhere relies on the
             // order staying fixed during the drag.
             ValueHolder dragInfo = new ValueHolder(this.Index);
-            dragClipboard.Data(dragInfo);
-            FileDragDropHelper.Instance().StartDrag(dragClipboard);
+            dragClipboard.Data = dragInfo;
+            FileDragDropHelper.Instance.StartDrag(dragClipboard);
         }
 
         /// <summary>

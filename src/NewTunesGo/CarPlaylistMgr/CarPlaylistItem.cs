@@ -131,7 +131,7 @@ namespace NewTunesGo.CarPlaylistMgr
             // nIndex now points past the track being started, ready for the next call.
             nIndex++;
             SyncingFileName = Path.GetFileNameWithoutExtension(tki.GetDescription());
-            TrackTransfer transfer = new TrackTransfer(tki.GetDescription(), carPlaylist.GetMediaDir());
+            TrackTransfer transfer = new TrackTransfer(this.ToCarFormat(tki.GetDescription()), carPlaylist.GetMediaDir());
             carPlaylist.AddTransferItem(transfer);
             transfer.Start(new ProgressChangedEventHandler(OnProgressChanged), new TaskCompletedHandler(OnTrackSynced), false);
         }

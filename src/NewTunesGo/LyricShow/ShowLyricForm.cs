@@ -7,7 +7,7 @@ namespace NewTunesGo.LyricShow
     using System.Windows.Forms;
     using WUL.Ctrls;
 
-    public class ShowLyricForm : GHostForm
+    public partial class ShowLyricForm : GHostForm
     {
         private static ShowLyricForm instance;
         private Bitmap bitmap;

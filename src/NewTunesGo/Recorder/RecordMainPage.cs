@@ -138,7 +138,7 @@ namespace NewTunesGo.Recorder
 		{
 			// The recording view is refreshed only when recording becomes active. The record
 			// animation on the main form is hidden in both cases.
-			if (e.Active())
+			if (e.Active)
 			{
 				this.UpdateRecordingState();
 			}
@@ -149,7 +149,7 @@ namespace NewTunesGo.Recorder
 		{
 			base.SafeInvoke(delegate
 			{
-				this.imgArtWork.Image = e.Thumbnail();
+				this.imgArtWork.Image = e.Thumbnail;
 			});
 		}
 
@@ -169,10 +169,10 @@ namespace NewTunesGo.Recorder
 			base.SafeInvoke(delegate
 			{
 				// Level is cut to whole seconds before formatting, so 12.9 shows as "00:12".
-				this.labDuration.Text = this.FormatDuration((int)e.Level());
+				this.labDuration.Text = this.FormatDuration((int)e.Level);
 				// The first positive level ends the waiting state. It stops the blink timer and
 				// swaps the hint panel for the track info panel.
-				if (e.Level() > 0.0)
+				if (e.Level > 0.0)
 				{
 					this.showWaitRecordStatus = false;
 					this.pnlRecordingInfo.Visible = true;
@@ -224,17 +224,17 @@ namespace NewTunesGo.Recorder
 
 		private void imgWave_Paint(object sender, SkinPaintEventArgs e)
 		{
-			if (this.recordController != null && this.recordController.Recorder() != null && this.recordController.Thumbnail() != null)
+			if (this.recordController != null && this.recordController.Recorder != null && this.recordController.Thumbnail != null)
 			{
 				Rectangle clientRectangle;
 				// Drawing holds the recorder's lock so the thumbnail bitmap is not redrawn while
 				// this copies it. Any code that updates the thumbnail must lock the same object.
-				lock (this.recordController.Recorder())
+				lock (this.recordController.Recorder)
 				{
 					clientRectangle = this.imgWave.ClientRectangle;
 					// The whole thumbnail is stretched into the control, so its pixel size need
 					// not match imgWave.
-					e.Graphics.DrawImage(this.recordController.Thumbnail(), clientRectangle, new Rectangle(0, 0, this.recordController.Thumbnail().Width, this.recordController.Thumbnail().Height), GraphicsUnit.Pixel);
+					e.Graphics.DrawImage(this.recordController.Thumbnail, clientRectangle, new Rectangle(0, 0, this.recordController.Thumbnail.Width, this.recordController.Thumbnail.Height), GraphicsUnit.Pixel);
 				}
 			}
 		}
@@ -263,7 +263,7 @@ namespace NewTunesGo.Recorder
 		{
 			base.SafeInvoke(delegate
 			{
-				this.labsongName.Text = Path.GetFileNameWithoutExtension(e.SourcePath());
+				this.labsongName.Text = Path.GetFileNameWithoutExtension(e.SourcePath);
 				this.imgArtWork.Image = null;
 				this.imgArtWork.SkinName = "imgDefaultArtWork_V80";
 				TunesGoForm.Instance.method_48("imgRecordAnimating_v80", true);
@@ -277,10 +277,10 @@ namespace NewTunesGo.Recorder
 		{
 			base.SafeInvoke(delegate
 			{
-				this.imgArtWork.Image = e.Artwork();
+				this.imgArtWork.Image = e.Artwork;
 				// The file name stays as the title unless the processed track reports a non-empty
 				// artist.
-				this.labsongName.Text = (string.IsNullOrEmpty(e.Artist()) ? this.labsongName.Text : e.Artist());
+				this.labsongName.Text = (string.IsNullOrEmpty(e.Artist) ? this.labsongName.Text : e.Artist);
 			});
 		}
 
@@ -290,7 +290,7 @@ namespace NewTunesGo.Recorder
 			// stopped without asking.
 			if (this.method_19() && this.ConfirmStopLocalPlayback())
 			{
-				if (!this.recordController.IsRecording())
+				if (!this.recordController.IsRecording)
 				{
 					this.method_17();
 					return;
@@ -568,7 +568,7 @@ namespace NewTunesGo.Recorder
 		{
 			// While recording, the wait blink is armed and the layout is left unchanged. When
 			// recording stops, the idle hint comes back.
-			if (this.recordController.IsRecording())
+			if (this.recordController.IsRecording)
 			{
 				this.showWaitRecordStatus = true;
 				this.timer1.Enabled = true;

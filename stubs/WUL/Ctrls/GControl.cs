@@ -413,11 +413,15 @@ namespace WUL.Ctrls
             OnPaintBackground(new SkinPaintEventArgs(e.Graphics));
         }
 
-        /// <summary>Paints foreground and border in turn.</summary>
+        /// <summary>Raised after the control's own painting, to draw over it.</summary>
+        public new event SkinPaintEventHandler Paint;
+
+        /// <summary>Paints foreground and border in turn, then raises Paint.</summary>
         protected virtual void OnSkinPaint(SkinPaintEventArgs e)
         {
             OnPaintForeground(e);
             OnPaintBorder(e);
+            Paint?.Invoke(this, e);
         }
 
         protected virtual void OnPaintBackground(SkinPaintEventArgs e)

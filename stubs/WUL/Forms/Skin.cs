@@ -1,4 +1,4 @@
-// Stand-in for the WUL UI library: skin painting (SkinPaintEventArgs, SkinItemState, skin helpers, SkinUtils, GPTextRenderer).
+// Stand-in for the WUL UI library: skin painting (SkinPaintEventArgs, SkinPaintEventHandler, SkinItemState, skin helpers, SkinUtils, GPTextRenderer).
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -68,6 +68,8 @@ namespace WUL.Forms
             }
         }
     }
+
+    public delegate void SkinPaintEventHandler(object sender, SkinPaintEventArgs e);
 
     public class SkinPaintEventArgs : EventArgs
     {
