@@ -62,6 +62,8 @@ public partial class RecordController
 		{
 			this.coverLookupTimer.Enabled = false;
 			this.recordingActiveChanged?.Invoke(null, new RecordController.RecordingStateEventArgs(false));
+			// The page goes back to its idle view, ready for the next recording.
+			this.recordingStarted?.Invoke(null, EventArgs.Empty);
 		}
 	}
 
