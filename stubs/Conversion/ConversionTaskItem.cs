@@ -37,33 +37,6 @@ namespace ZALRELIN.Conversion
 
         /// <summary>Where ffmpeg writes while it runs; the finished file is moved into OutputFolder.</summary>
         public string TempFolder { get; set; }
-
-        /// <summary>The same folder under its other name.</summary>
-        public string TempDir
-        {
-            get => TempFolder;
-            set => TempFolder = value;
-        }
-
-        /// <summary>The output format set field by field; each value lands in these options.</summary>
-        public FormatParameters FormatPara => new FormatParameters(this);
-    }
-
-    public class FormatParameters
-    {
-        private readonly ConversionOptions options;
-
-        internal FormatParameters(ConversionOptions options)
-        {
-            this.options = options;
-        }
-
-        public string MediaType { get => options.Container; set => options.Container = value; }
-        public string ConvertFormat { get => options.AudioCodec; set => options.AudioCodec = value; }
-        public int SampleRate { get => options.SampleRate; set => options.SampleRate = value; }
-        public int Channels { get => options.Channels; set => options.Channels = value; }
-        public int Bitrate { get => options.AudioBitrate; set => options.AudioBitrate = value; }
-        public string OutputDir { get => options.OutputFolder; set => options.OutputFolder = value; }
     }
 
     public class AudioConverterOptions : ConversionOptions

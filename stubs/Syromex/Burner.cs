@@ -1,5 +1,5 @@
 // Stand-in for the Syromex.Burner CD-burning library: the disc is a folder (setting GARBEMEX_DISC_DIR, else
-// a folder in the temp folder); burning converts the tracks to audio-CD WAV with the conversion stand-in and
+// a folder in the temp folder); burning converts the tracks to audio-CD WAV with the conversion stand-in's ffmpeg and
 // writes them into it as Track01.wav, Track02.wav, ... The burn task derives from the program's BackgroundTask.
 using System;
 using System.Collections.Generic;
@@ -123,26 +123,24 @@ namespace Syromex.Burner
             string work = Path.Combine(Path.GetTempPath(), "GarbeMexBurn", Guid.NewGuid().ToString("N"));
             try
             {
+                Directory.CreateDirectory(work);
                 var wavs = new List<string>();
-                foreach (string file in this.burnFileList)
+                for (int n = 0; n < this.burnFileList.Count; n++)
                 {
-                    var options = new AudioConverterOptions { Container = CodecNames.Get("WAV "), AudioCodec = CodecNames.Get("PCM "), SampleRate = 44100, Channels = 2, OutputFolder = work };
-                    var conversion = new ConversionTaskItem(file, options);
-                    conversion.ProgressChanged += (s, e) =>
-                    {
-                        if (this.cl())
-                        {
-                            conversion.Cancel();
-                        }
-                        this.ConvertProgressChanged?.Invoke(e.ProgressPercentage);
-                    };
+                    // Each track becomes audio-CD WAV (16-bit PCM, 44100 Hz, stereo) by the conversion stand-in's ffmpeg.
+                    string wav = Path.Combine(work, (n + 1).ToString("00") + ".wav");
+                    string args = "-hide_banner -nostdin -y -i \"" + this.burnFileList[n] + "\" -vn -c:a pcm_s16le -ar 44100 -ac 2 \"" + wav + "\"";
                     this.ConvertProgressChanged?.Invoke(0);
-                    if (this.cl() || !conversion.StartAndWaitForFinish())
+                    if (this.cl())
                     {
                         return false;
                     }
+                    if (FFmpeg.Run(args, null, percent => this.ConvertProgressChanged?.Invoke(percent)) != 0 || !File.Exists(wav))
+                    {
+                        throw new IOException("Could not convert " + this.burnFileList[n]);
+                    }
                     this.ConvertProgressChanged?.Invoke(100);
-                    wavs.Add(conversion.OutputFile);
+                    wavs.Add(wav);
                 }
                 DiscManager disc = DiscManager.d();
                 if (!disc.l() && !disc.Rewritable)
