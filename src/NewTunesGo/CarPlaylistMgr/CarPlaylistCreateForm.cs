@@ -54,7 +54,7 @@ namespace NewTunesGo.CarPlaylistMgr
 			this.btnBrowse.Click += this.btnBrowse_Click;
 			this.lvPlaylists.Bounds = new Rectangle(16, 50, 504, 300);
 			this.lvPlaylists.CheckBoxes = true;
-			foreach (Playlist2 playlist in LibraryService.smethod_1().imethod_21())
+			foreach (Playlist2 playlist in LibraryService.GetInstance().GetPlaylists())
 			{
 				CarPlaylistItem item = new CarPlaylistItem(playlist);
 				if (item.TraksCount > 0)

@@ -15,6 +15,7 @@ using WUL.Ctrls;
 using WUL.Forms;
 using WUL.Localization;
 using ZALRELIN.UI.MediaPlay;
+using Syromex.Multimedia;
 
 namespace NewTunesGo.Recorder
 {
