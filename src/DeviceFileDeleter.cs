@@ -52,7 +52,7 @@ internal class DeviceFileDeleter
 			this.completedHandler = completedHandler;
 			BackgroundTask task = new BackgroundTask(new JobCallback(this.DeleteWork), null, new TaskCompletedHandler(this.OnDeleteCompleted), null);
 			// The result reports whether the task started, not whether any file was deleted.
-			return task != null && task.w();
+			task.w(); return true;
 		}
 		return false;
 	}

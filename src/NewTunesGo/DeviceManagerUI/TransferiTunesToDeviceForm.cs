@@ -133,9 +133,9 @@ namespace NewTunesGo.DeviceManagerUI
 				this.deviceConnectPage = new DeviceMainPage(this.device, null);
 				((GControl)this.deviceConnectPage).Dock = DockStyle.Fill;
 				this.pageMain.Pages.Add(this.deviceConnectPage);
-				this.deviceConnectPage.method_9(pageType, connectTask);
+				this.deviceConnectPage.ChangePageStateSwitchTask(pageType, connectTask);
 				this.pageMain.ActivePage = this.deviceConnectPage;
-				this.deviceConnectPage.method_7(false);
+				this.deviceConnectPage.StartNextPageFlow(false);
 				return;
 			}
 			this.pageMain.ActivePage = this.transferPage;

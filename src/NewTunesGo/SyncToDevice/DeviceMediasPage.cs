@@ -449,9 +449,9 @@ namespace NewTunesGo.SyncToDevice
             if (lvDeviceMedias.SelectedIndex >= 0)
             {
                 DragContext dra = new DragContext();
-                dra.Handler(new StringActionHandler(TunesGoDragDrop_PlaylistCallBack2));
+                dra.Handler = new StringActionHandler(TunesGoDragDrop_PlaylistCallBack2);
 
-                FileDragDropHelper.Instance().StartDrag(dra);
+                FileDragDropHelper.Instance.StartDrag(dra);
             }
         }
 

@@ -549,7 +549,7 @@ namespace NewTunesGo.SyncToDevice
 		private void UpdateTotalSize()
 		{
 			DeviceStorageInfo storage = device.i();
-			SDStorageBar.GetSegments().method_0();
+			SDStorageBar.GetSegments().Clear();
 			totalSize = storage.al().a();
 			if (storage.am().f() == StorageKind.External)
 			{
@@ -583,7 +583,7 @@ namespace NewTunesGo.SyncToDevice
 		public void UpdateStorageBar()
 		{
 			DeviceStorageInfo storage = device.i();
-			SDStorageBar.GetSegments().method_0();
+			SDStorageBar.GetSegments().Clear();
 			totalSize = storage.al().a();
 			usedSize = storage.al().c();
 			if (storage.am().f() == StorageKind.External)
@@ -622,7 +622,7 @@ namespace NewTunesGo.SyncToDevice
 			    {
 			        return;
 			    }
-			    SDStorageBar.GetSegments().method_0();
+			    SDStorageBar.GetSegments().Clear();
 			    MoviceSize += progress.GetOffset();
 			    musicSize += progress.GetTotalBytes();
 			    otherSize += progress.GetTransferred();
@@ -655,7 +655,7 @@ namespace NewTunesGo.SyncToDevice
 			deviceMediasPage1.Location = new Point(DpiScaler.smethod_49(320), DpiScaler.smethod_49(44));
 			SyncPages.Location = pnlBotton.Location;
 			SyncPages.Width = deviceMediasPage1.Width;
-			SDStorageBar.GetSegments().method_0();
+			SDStorageBar.GetSegments().Clear();
 			base.Text = string.Empty;
 			MoviceSize = 0L;
 			musicSize = 0L;

@@ -108,6 +108,16 @@ namespace WUL.Ctrls
 
         internal GPhotoView PhotoView => Owner as GPhotoView;
 
+        /// <summary>Where the item draws its icon (the thumbnail; empty outside the icon views), else the whole item.</summary>
+        public Rectangle GetPortionRect(ItemBoundsPortion portion)
+        {
+            if (portion != ItemBoundsPortion.Icon)
+            {
+                return new Rectangle(0, 0, Width, Height);
+            }
+            return View == View.LargeIcon || View == View.Tile ? new Rectangle(0, 0, Width, Math.Min(Height, PhotoView?.ThumbSize.Height ?? Height)) : Rectangle.Empty;
+        }
+
         /// <summary>Builds the thumbnail from the file.</summary>
         protected virtual void BuildThumbnail()
         {

@@ -107,7 +107,7 @@ namespace NewTunesGo.iTunesLibraryManager.Views
 			{
 				var downloadTask = ((DeviceCapabilities)sourceDevice.q()).f(new TaskCompletedHandler(OnSyncCompleted), null);
 				task = downloadTask;
-				((IProgressReporter)downloadTask).AddProgressChanged(new ProgressChangedEventHandler(HandleProgressChanged));
+				((IProgressReporter)downloadTask).cm(new ProgressChangedEventHandler(HandleProgressChanged));
 			}
 		}
 

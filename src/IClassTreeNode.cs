@@ -1,0 +1,14 @@
+/// <summary>
+/// A device tree node that holds category rows; it is told when one of its rows is selected.
+/// </summary>
+public interface IClassTreeNode
+{
+    void imethod_24();
+}
+
+/// <summary>
+/// What a node factory hands back for a class node's child.
+/// </summary>
+public interface IChildHandle
+{
+}
