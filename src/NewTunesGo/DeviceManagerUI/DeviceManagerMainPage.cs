@@ -161,7 +161,7 @@ namespace NewTunesGo.DeviceManagerUI
             {
                 return;
             }
-            DevicePlaylist2 playlist = CreatePlaylist(CurDevice, ML.GetText("INF_NewPlayList", "New playlist"));
+            DevicePlaylist2 playlist = DevicePlaylists.CreatePlaylist(CurDevice, ML.GetText("INF_NewPlayList", "New playlist"));
             method_9(true, false);
             PlaylistTreeNode2 node = deviceItem.Nodes.OfType<PlaylistTreeNode2>().FirstOrDefault(x => x.GetParentNode() != null && x.GetParentNode().d1() == playlist.d1());
             if (node != null)
@@ -186,7 +186,7 @@ namespace NewTunesGo.DeviceManagerUI
             {
                 return;
             }
-            if (DeletePlaylist(CurDevice, playlist))
+            if (DevicePlaylists.DeletePlaylist(CurDevice, playlist))
             {
                 MediaShowPage page = node.GetMediaPage();
                 pages.Pages.Remove(page);
@@ -274,53 +274,6 @@ namespace NewTunesGo.DeviceManagerUI
             }
         }
 
-        /// <summary>
-        /// Makes a playlist named after name (with a number added when the name is taken) and
-        /// writes it to the device; on iOS inside a session.
-        /// </summary>
-        public static DevicePlaylist2 CreatePlaylist(Device3 device, string name)
-        {
-            PlaylistCollection playlists = PlaylistsOf(device);
-            name = DpiScaler.smethod_30(name, playlists.Select(x => x.d1()).ToList(), "{0}{1}");
-            DevicePlaylist2 playlist = playlists.Add(name);
-            Commit(device, playlist);
-            return playlist;
-        }
-
-        /// <summary>
-        /// Deletes a playlist from the device (its media stay).
-        /// </summary>
-        public static bool DeletePlaylist(Device3 device, DevicePlaylist2 playlist)
-        {
-            ((IDeviceTransfer)playlist).f();
-            return Commit(device, playlist);
-        }
-
-        internal static PlaylistCollection PlaylistsOf(Device3 device)
-        {
-            return device.c().x() == MobilePlatformID.Android ? device.n().p() : device.q().p();
-        }
-
-        private static bool Commit(Device3 device, DevicePlaylist2 playlist)
-        {
-            DeviceSession session = device.c().x() == MobilePlatformID.Android ? null : device.q() as DeviceSession;
-            if (session != null)
-            {
-                session.a();
-            }
-            try
-            {
-                return ((AsyncPlaylistHost)playlist).d4(null, null).o();
-            }
-            finally
-            {
-                if (session != null)
-                {
-                    DeviceSessionHelper.a(session, null, null).o();
-                }
-            }
-        }
-
         private void OnConnected(object sender, EventArgs e)
         {
             if (syncPage == null)
@@ -349,7 +302,7 @@ namespace NewTunesGo.DeviceManagerUI
                 deviceItem.Nodes.Clear();
                 AddNode(ML.GetText("INF_MusicCategory", "Musics"), "imgMusicNode", MediaType.Audio, MediaCategoryType.Music, null);
                 AddNode(ML.GetText("INF_MovieCategory", "Videos").Trim(), "imgVideoNode", MediaType.Video, MediaCategoryType.Video, null);
-                foreach (DevicePlaylist2 playlist in PlaylistsOf(device))
+                foreach (DevicePlaylist2 playlist in DevicePlaylists.PlaylistsOf(device))
                 {
                     AddNode(playlist.d1(), "imgPlaylistNode", android ? MediaType.AndroidPlaylist : MediaType.Audio, MediaCategoryType.Music, playlist);
                 }

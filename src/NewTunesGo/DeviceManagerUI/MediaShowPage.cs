@@ -88,7 +88,7 @@ namespace NewTunesGo.DeviceManagerUI
             DevicePlaylist2 playlist = node.GetParentNode();
             if (!string.IsNullOrEmpty(playlistName))
             {
-                playlist = DeviceManagerMainPage.PlaylistsOf(device).FirstOrDefault(x => x.d1() == playlistName) ?? DeviceManagerMainPage.CreatePlaylist(device, playlistName);
+                playlist = DevicePlaylists.PlaylistsOf(device).FirstOrDefault(x => x.d1() == playlistName) ?? DevicePlaylists.CreatePlaylist(device, playlistName);
             }
             node.GetDeviceItem().DeviceMainPage.AddFilesToDevice(files, node.GetCategoryType(), playlist);
         }

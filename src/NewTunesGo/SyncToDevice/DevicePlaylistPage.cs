@@ -295,7 +295,7 @@ namespace NewTunesGo.SyncToDevice
 
         private void NewPlaylist()
         {
-            if (device != null && DeviceManagerMainPage.CreatePlaylist(device, ML.GetText("INF_NewPlayList", "New playlist")) != null)
+            if (device != null && DevicePlaylists.CreatePlaylist(device, ML.GetText("INF_NewPlayList", "New playlist")) != null)
             {
                 method_33(true);
             }
@@ -309,7 +309,7 @@ namespace NewTunesGo.SyncToDevice
                 return;
             }
             string text = string.Format(ML.GetText("INF_DeletePlaylistConfirm", "Delete the playlist \"{0}\" from {1}?"), item.Playlist.d1(), device.c().DisplayName);
-            if (MessageBoxHelper.Show(this, text, ML.GetText("INF_Question", "Question"), MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes && DeviceManagerMainPage.DeletePlaylist(device, item.Playlist))
+            if (MessageBoxHelper.Show(this, text, ML.GetText("INF_Question", "Question"), MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes && DevicePlaylists.DeletePlaylist(device, item.Playlist))
             {
                 method_33(true);
             }

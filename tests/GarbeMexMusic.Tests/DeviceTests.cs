@@ -1,0 +1,144 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using NewTunesGo.Connection;
+using NewTunesGo.DeviceManagerUI;
+using NewTunesGo.iTunesLibraryManager.Views;
+using NewTunesGo.SyncToDevice;
+using Xunit;
+using ZALRELIN.Device;
+
+/// <summary>
+/// Devices are folders under GARBEMEX_DEVICE_ROOT that each test makes; the tests of this class run
+/// one after another, each with a root of its own.
+/// </summary>
+public class DeviceTests : IDisposable
+{
+    private readonly string root = Path.Combine(Path.GetTempPath(), "gmx-devices-" + Guid.NewGuid().ToString("N"));
+
+    public DeviceTests()
+    {
+        Directory.CreateDirectory(root);
+        Environment.SetEnvironmentVariable("GARBEMEX_DEVICE_ROOT", root);
+    }
+
+    public void Dispose()
+    {
+        Environment.SetEnvironmentVariable("GARBEMEX_DEVICE_ROOT", null);
+        try
+        {
+            Directory.Delete(root, true);
+        }
+        catch (IOException)
+        {
+        }
+    }
+
+    [Fact]
+    public void AnAppearingDeviceFolderConnectsAndLeadsToItsPagesAndGoesWithTheFolder()
+    {
+        List<string> connected = new List<string>();
+        List<Device3> gone = new List<Device3>();
+        DeviceManager.d(d => { lock (connected) connected.Add(d.c().DeviceName); });
+        DeviceManager.b(d => { lock (gone) gone.Add(d); });
+        string iphone = MakeDevice("iPhone", "iOS", false, "Music/a.mp3");
+        MakeDevice("Pixel", "Android", true);
+
+        WaitFor(() => { lock (connected) return connected.Contains("iPhone") && connected.Contains("Pixel") ? "connected" : null; });
+        Device3 ios = DeviceManager.d().First(x => x.c().DeviceName == "iPhone");
+        Device3 android = DeviceManager.d().First(x => x.c().DeviceName == "Pixel");
+        bool shown = false;
+        DeviceMainPage iosPage = new DeviceMainPage(ios, (s, e) => shown = true);
+        DeviceMainPage androidPage = new DeviceMainPage(android, null);
+        iosPage.StartNextPageFlow(true);
+        androidPage.StartNextPageFlow(true);
+        WaitFor(() => iosPage.CurPageType != DevicePageType.Connecting && androidPage.CurPageType != DevicePageType.Connecting ? "done" : null);
+
+        Assert.Equal(DevicePageType.Connected, iosPage.CurPageType);
+        Assert.True(shown);
+        Assert.Equal(DevicePageType.Password, androidPage.CurPageType);
+
+        Directory.Delete(iphone, true);
+        WaitFor(() => { lock (gone) return gone.Contains(ios) ? "gone" : null; });
+        Assert.DoesNotContain(ios, DeviceManager.d());
+        Assert.Contains(android, DeviceManager.d());
+    }
+
+    [Fact]
+    public void AniPodsMediaLoadAndListByCategoryAndItsPlaylistHoldsItsEntry()
+    {
+        MakeDevice("Nano", "iPod", false, "Music/Song A.mp3", "Music/Song B.mp3", "Videos/Clip.mp4");
+        File.WriteAllText(Path.Combine(root, "Nano", "Playlists", "Mix.m3u"), "#EXTM3U\nMusic/Song A.mp3\n");
+        Device3 ipod = WaitFor(() => DeviceManager.d().FirstOrDefault(x => x.c().DeviceName == "Nano"));
+
+        iPodMediaLoadForm form = new iPodMediaLoadForm();
+        form.LoadDevice(ipod);
+        WaitFor(() => form.DialogResult == System.Windows.Forms.DialogResult.OK ? "loaded" : null);
+        List<DeviceMediaItem> rows = ipod.q().n().Select(x => new DeviceMediaItem(x, false)).ToList();
+
+        Assert.Equal(new[] { "Clip", "Song A", "Song B" }, rows.Select(x => x.Text).OrderBy(x => x));
+        Assert.Equal(MediaCategoryType.Movie, ((IMediaCategory)rows.Single(x => x.Text == "Clip").Media).bl());
+        DevicePlaylist2 mix = DevicePlaylists.PlaylistsOf(ipod).Single();
+        Assert.Equal("Mix", mix.d1());
+        Assert.Equal(((IItemIdentity)rows.Single(x => x.Text == "Song A").Media).b(), mix.g().Single().s());
+    }
+
+    [Fact]
+    public void PlaylistsAreMadeAndDeletedOnAnIPhoneAndADuplicateIsFoundAndDeletedOnAnAndroid()
+    {
+        string iphone = MakeDevice("iPhone", "iOS", false);
+        string phone = MakeDevice("Galaxy", "Android", false, "Music/Song.mp3", "Music/Copy/Song.mp3");
+        Device3 ios = WaitFor(() => DeviceManager.d().FirstOrDefault(x => x.c().DeviceName == "iPhone"));
+        Device3 android = WaitFor(() => DeviceManager.d().FirstOrDefault(x => x.c().DeviceName == "Galaxy"));
+
+        DevicePlaylist2 road = DevicePlaylists.CreatePlaylist(ios, "Road");
+        DevicePlaylist2 road1 = DevicePlaylists.CreatePlaylist(ios, "Road");
+        Assert.Equal("Road1", road1.d1());
+        Assert.True(File.Exists(Path.Combine(iphone, "Playlists", "Road.m3u")));
+        Assert.True(DevicePlaylists.DeletePlaylist(ios, road));
+        Assert.False(File.Exists(Path.Combine(iphone, "Playlists", "Road.m3u")));
+        Assert.Equal(new[] { "Road1" }, DevicePlaylists.PlaylistsOf(ios).Select(x => x.d1()));
+
+        ManualResetEvent scanned = new ManualResetEvent(false);
+        DuplicateMediaScanner scanner = new DuplicateMediaScanner(android, null, false, false, false, (s, e) => scanned.Set(), null);
+        scanner.w();
+        Assert.True(scanned.WaitOne(10000));
+        List<MediaItem2> twins = scanner.GetIndex().Values.Single(x => x.Count > 1);
+        ManualResetEvent deleted = new ManualResetEvent(false);
+        string copy = twins.Cast<MediaFile2>().Single(x => x.bn().Contains("/Copy/")).bn();
+        Assert.True(DeviceFileDeleter.DeleteFiles(android, new List<string> { copy }, (s, e) => deleted.Set()));
+        Assert.True(deleted.WaitOne(10000));
+        Assert.False(File.Exists(Path.Combine(phone, "Music", "Copy", "Song.mp3")));
+        Assert.True(File.Exists(Path.Combine(phone, "Music", "Song.mp3")));
+    }
+
+    private string MakeDevice(string name, string platform, bool locked, params string[] media)
+    {
+        string folder = Path.Combine(root, name);
+        Directory.CreateDirectory(Path.Combine(folder, "Playlists"));
+        foreach (string file in media)
+        {
+            string path = Path.Combine(folder, file.Replace('/', Path.DirectorySeparatorChar));
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllBytes(path, new byte[2048]);
+        }
+        File.WriteAllText(Path.Combine(folder, "device.ini"), $"name={name}\nplatform={platform}\ncapacity=8GB\nosversion=9\nserial={name}1\nlocked={(locked ? 1 : 0)}\n");
+        return folder;
+    }
+
+    private static T WaitFor<T>(Func<T> probe) where T : class
+    {
+        for (int i = 0; i < 100; i++)
+        {
+            T value = probe();
+            if (value != null)
+            {
+                return value;
+            }
+            Thread.Sleep(100);
+        }
+        throw new TimeoutException();
+    }
+}
