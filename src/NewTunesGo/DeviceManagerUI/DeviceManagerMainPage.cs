@@ -134,7 +134,7 @@ namespace NewTunesGo.DeviceManagerUI
         /// </summary>
         public void method_9(bool reload, bool force)
         {
-            labDeviceName.Text = CurDevice.c().DisplayName;
+            method_84();
             if (syncPage == null)
             {
                 return;
