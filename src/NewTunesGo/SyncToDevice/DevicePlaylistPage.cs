@@ -32,7 +32,11 @@ namespace NewTunesGo.SyncToDevice
         public DevicePlaylistPage()
         {
             labTitle = new GLabel { Dock = DockStyle.Top, Height = 32, Padding = new Padding(12, 0, 0, 0), TextAlign = ContentAlignment.MiddleLeft, Font = new Font("Segoe UI", 14f, FontStyle.Bold, GraphicsUnit.Pixel), ForeColor = Color.FromArgb(81, 81, 81) };
-            lvDeviceList = new GPhotoView { Dock = DockStyle.Fill, CheckBoxes = true, FixedItemSize = 40, BorderStyle = BorderStyle.None, View = View.Details, AllowDrop = true };
+            lvDeviceList = new GPhotoView { Dock = DockStyle.Fill, CheckBoxes = true, FixedItemSize = 40, BorderStyle = BorderStyle.None, View = View.Details, AllowDrop = true, HeaderStyle = ColumnHeaderStyle.None };
+            foreach (int width in new[] { 31, 34, 139, 68, 21 })
+            {
+                lvDeviceList.Columns.Add(new WUL.Ctrls.GHeader.GHeaderItem { Width = width });
+            }
             miNewPlaylist = new ToolStripMenuItem(string.Empty, null, (s, e) => NewPlaylist());
             miDeletePlaylist = new ToolStripMenuItem(string.Empty, null, (s, e) => DeleteSelectedPlaylist());
             miExportPC = new ToolStripMenuItem(string.Empty, null, (s, e) => exportPC?.Invoke(this, e));
