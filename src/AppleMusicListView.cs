@@ -583,10 +583,10 @@ public class AppleMusicListView : AppleMusicViewBase
         // Disable the button before handing off, so a second click cannot queue the same tracks
         // twice.
         this.btnStart.Enabled = false;
-		DownLoadTaskPage downLoadTaskPage = DownLoadTaskPage.smethod_0();
+		DownLoadTaskPage downLoadTaskPage = DownLoadTaskPage.GetInstance();
 		if (downLoadTaskPage != null)
 		{
-			downLoadTaskPage.method_14(dictionary, true, MediaConstants.DrmMusicFreeLabel, false);
+			downLoadTaskPage.AddSourcedDownloads(dictionary, true, MediaConstants.DrmMusicFreeLabel, false);
 		}
         DataCollectLogger.LogEmptyEvent("AppleMusic_Download");
         // The list is cleared before publishing Close and closing the host form.

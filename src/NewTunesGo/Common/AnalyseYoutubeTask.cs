@@ -182,7 +182,7 @@ namespace NewTunesGo.Common
 						num++;
 						// Progress is reported only for kept streams, as a share of all streams
 						// seen; for example the third of four streams gives 75.
-						if (!this.filterStreams || (current.method_0() != Density.Density2 && (current.method_22() == ".mp4" || current.method_22() == ".3gp") && current.method_18() != 0))
+						if (!this.filterStreams || (current.GetDelivery() != Density.Density2 && (current.VideoExtension() == ".mp4" || current.VideoExtension() == ".3gp") && current.GetResolution() != 0))
 						{
 							this.videoPlayUrls.Add(current);
 							this.OnProgressChanged(new ProgressWithFlagsEventArgs((int)((double)num * 1.0 / (double)list.Count * 100.0), ""));

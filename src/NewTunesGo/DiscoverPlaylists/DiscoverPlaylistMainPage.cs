@@ -201,7 +201,7 @@ namespace NewTunesGo.DiscoverPlaylists
                             // but the statistic is still written.
                             if (page != null)
                             {
-                                page.SendToOffline(str8, str8, "", AppStartup.AppSettings.e().SavePath);
+                                page.AddDownloadFromSettings(str8, str8, "");
                             }
                             DataCollectLogger.WriteLog("Discover_Download ", new KeyValuePair<string, string>[] { DataCollectLogger.MakePair("Download_Type ", "Single") });
                         }
@@ -228,7 +228,7 @@ namespace NewTunesGo.DiscoverPlaylists
                             DownLoadTaskPage page2 = DownLoadTaskPage.GetInstance();
                             if (page2 != null)
                             {
-                                page2.AddMusicTask(music, AppStartup.AppSettings.e().SavePath, string.Empty);
+                                page2.AddMusicDownload(music, true, string.Empty);
                             }
                             DataCollectLogger.WriteLog("Discover_Download ", new KeyValuePair<string, string>[] { DataCollectLogger.MakePair("Download_Type ", "Single") });
                         }

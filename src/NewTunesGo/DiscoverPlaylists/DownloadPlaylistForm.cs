@@ -1006,10 +1006,10 @@ namespace NewTunesGo.DiscoverPlaylists
 			base.Enabled = false;
 			// The list is reversed after the quota cut, so the kept tracks are queued last-first.
 			list.Reverse();
-			DownLoadTaskPage downLoadTaskPage = DownLoadTaskPage.smethod_0();
+			DownLoadTaskPage downLoadTaskPage = DownLoadTaskPage.GetInstance();
 			if (downLoadTaskPage != null)
 			{
-				downLoadTaskPage.method_8(list);
+				downLoadTaskPage.AddTrackDownloads(list);
 			}
 			base.Enabled = true;
 			this.LogDownloadStart(list.Count);
@@ -1042,12 +1042,12 @@ namespace NewTunesGo.DiscoverPlaylists
 			}
 			base.Enabled = false;
 			list.Reverse();
-			DownLoadTaskPage downLoadTaskPage = DownLoadTaskPage.smethod_0();
+			DownLoadTaskPage downLoadTaskPage = DownLoadTaskPage.GetInstance();
 			if (downLoadTaskPage != null)
 			{
 				// Passes the MP3/MP4 choice as a bool (true = audio) together with the playlist
 				// name.
-				downLoadTaskPage.method_12(list, this.radAudio.Checked, this.playlistName, false);
+				downLoadTaskPage.AddSearchResultDownloads(list, this.radAudio.Checked, this.playlistName, false);
 			}
 			base.Enabled = true;
 			this.LogDownloadStart(list.Count);

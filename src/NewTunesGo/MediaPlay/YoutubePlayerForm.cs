@@ -259,7 +259,7 @@ namespace NewTunesGo.MediaPlay
 			{
 				// Nothing is queued when no download page instance exists, but the download event
 				// is logged either way.
-				downloadPage.AddDownloadTask(_youtubePageUrl, _youtubePageUrl, 720, LibraryService.GetInstance().GetDownloadFolder());
+				downloadPage.AddDownloadWithFormat(_youtubePageUrl, _youtubePageUrl, 720, null);
 			}
 			DataCollectLogger.LogEmptyEvent("RecommendMV_Download");
 		}

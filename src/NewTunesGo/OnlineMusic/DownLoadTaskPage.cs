@@ -361,7 +361,7 @@ namespace NewTunesGo.OnlineMusic
 			// Returns as soon as loading starts. Tracks then arrive one by one through
 			// OnSpotifyTrackLoaded. A second call replaces the reference held here.
 			this.analyeSpotifyTracksTask = new TrackLoadTask(url);
-			this.analyeSpotifyTracksTask.gdelegate17_0 += new ObjectActionHandler(this.OnSpotifyTrackLoaded);
+			this.analyeSpotifyTracksTask.TrackLoaded += new ObjectActionHandler(this.OnSpotifyTrackLoaded);
 			this.analyeSpotifyTracksTask.w();
 			return true;
 		}
@@ -972,7 +972,7 @@ namespace NewTunesGo.OnlineMusic
 				MediaDownLoadTaskItem mediaDownLoadTaskItem = this.lvDownloadlist.SelectedItem as MediaDownLoadTaskItem;
 				if (mediaDownLoadTaskItem != null)
 				{
-					mediaDownLoadTaskItem.method_19();
+					mediaDownLoadTaskItem.DeleteTask();
 				}
 			}
 		}

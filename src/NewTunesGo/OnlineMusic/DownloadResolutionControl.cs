@@ -288,15 +288,15 @@ namespace NewTunesGo.OnlineMusic
 				this.SortVideoInfos(this._videoInfos, true);
 				foreach (VideoStreamInfo current in this._videoInfos)
 				{
-					if (current.method_0() != Density.Density2)
+					if (current.GetDelivery() != Density.Density2)
 					{
 						// Only .mp4 and .3gp streams pass, since a stream passes if its extension
 						// equals either one.
-						if (!(current.method_22() != ".mp4") || !(current.method_22() != ".3gp"))
+						if (!(current.VideoExtension() != ".mp4") || !(current.VideoExtension() != ".3gp"))
 						{
 							// Streams whose method_18() is 0 would show as "0P", so they are left
 							// out.
-							if (current.method_18() != 0)
+							if (current.GetResolution() != 0)
 							{
 								this.AddResolutionOption(current, true);
 							}
@@ -310,7 +310,7 @@ namespace NewTunesGo.OnlineMusic
 				foreach (VideoStreamInfo current2 in this._videoInfos)
 				{
 					// Audio entries need a positive method_2() and must not be .webm.
-					if (current2.method_2() > 0 && !(current2.method_22() == ".webm"))
+					if (current2.GetAudioBitrate() > 0 && !(current2.VideoExtension() == ".webm"))
 					{
 						this.AddResolutionOption(current2, false);
 					}
@@ -335,11 +335,11 @@ namespace NewTunesGo.OnlineMusic
 			DownloadResolutionControl.ResolutionOption option = null;
 			if (isVideo)
 			{
-				option = new DownloadResolutionControl.ResolutionOption(videoInfo, videoInfo.method_18().ToString() + "P");
+				option = new DownloadResolutionControl.ResolutionOption(videoInfo, videoInfo.GetResolution().ToString() + "P");
 			}
 			else
 			{
-				option = new DownloadResolutionControl.ResolutionOption(videoInfo, videoInfo.method_2() + "Kbps");
+				option = new DownloadResolutionControl.ResolutionOption(videoInfo, videoInfo.GetAudioBitrate() + "Kbps");
 			}
 			// Streams with the same display text collapse into one entry. The first one met in
 			// sorted order is kept.
@@ -380,13 +380,13 @@ namespace NewTunesGo.OnlineMusic
 					int num2 = 0;
 					if (byResolution)
 					{
-						num = infos[j].method_18();
-						num2 = infos[j + 1].method_18();
+						num = infos[j].GetResolution();
+						num2 = infos[j + 1].GetResolution();
 					}
 					else
 					{
-						num = infos[j].method_2();
-						num2 = infos[j + 1].method_2();
+						num = infos[j].GetAudioBitrate();
+						num2 = infos[j + 1].GetAudioBitrate();
 					}
 					if (num > num2)
 					{
@@ -421,15 +421,15 @@ namespace NewTunesGo.OnlineMusic
 			// is expected.
 			if (this._analyseYoutubeTask != null)
 			{
-				this._analyseYoutubeTask.Dispose();
-				this._analyseYoutubeTask.CancelAsync();
+				this._analyseYoutubeTask.Remove();
+				this._analyseYoutubeTask.RequestStop();
 			}
 			this._analyseYoutubeTask = new AnalyseYoutubeTask(this.YoutubeUrl, false);
 			TaskManager.Instance.GetTasks().AddItem(this._analyseYoutubeTask);
 			// The handler is attached before method_7() starts the task, so the completion cannot
 			// be missed.
 			this._analyseYoutubeTask.Completed += new CompletedEventHandler(this.OnAnalyseCompleted);
-			this._analyseYoutubeTask.method_7();
+			this._analyseYoutubeTask.Start();
 		}
 
 		private void OnAnalyseCompleted(object sender, TaskStateWithDataEventArgs e)
@@ -480,13 +480,13 @@ namespace NewTunesGo.OnlineMusic
 			VideoStreamInfo videoInfo = (this.cbResolution.SelectedItem as DownloadResolutionControl.ResolutionOption).VideoInfo();
 			// Audio downloads take the extension from method_4(), video downloads from
 			// method_22().
-			string extension = this.radMp3.Checked ? videoInfo.method_4() : videoInfo.method_22();
-			DownLoadTaskPage downLoadTaskPage = DownLoadTaskPage.smethod_0();
+			string extension = this.radMp3.Checked ? videoInfo.AudioExtension() : videoInfo.VideoExtension();
+			DownLoadTaskPage downLoadTaskPage = DownLoadTaskPage.GetInstance();
 			// If the download page is unavailable, nothing is queued, but the event is still
 			// logged.
 			if (downLoadTaskPage != null)
 			{
-				downLoadTaskPage.method_4(videoInfo.method_10(), videoInfo.method_8(), videoInfo.method_20(), extension, this.radMp3.Checked, videoInfo.method_2(), default(System.TimeSpan), videoInfo.method_18(), videoInfo.method_16(), videoInfo.method_25());
+				downLoadTaskPage.AddTimedDownload(videoInfo.GetUrl(), videoInfo.GetSignature(), videoInfo.GetTitle(), extension, this.radMp3.Checked, videoInfo.GetAudioBitrate(), default(System.TimeSpan), videoInfo.GetResolution(), videoInfo.GetIsEncrypted(), videoInfo.GetDescription());
 			}
 			DataCollectLogger.LogEmptyEvent("YouTube_Download");
 		}

@@ -11,7 +11,6 @@ using WUL.Ctrls;
 using WUL.Localization;
 using NewTunesGo.NewNavigate;
 using NewTunesGo.TaskManagement;
-using GarbeMex_ZALRELIN;
 namespace NewTunesGo.OnlineMusic
 {
 	public partial class MediaDownLoadTaskItem : GCustomListViewItem
@@ -355,7 +354,7 @@ namespace NewTunesGo.OnlineMusic
 					return;
 				}
 				Logger.b("===downTask_Completed StartDownloadNext", ZALRELIN.Common.LogLevel.Debug);
-				DownLoadTaskPage.smethod_0().method_18();
+				DownLoadTaskPage.GetInstance().StartNextDownloads();
 			});
 		}
 		private void ConsumeDownloadQuota()
@@ -620,7 +619,7 @@ namespace NewTunesGo.OnlineMusic
 			{
 				AppUtil.DeleteFileWithRetry(this.downTask.DownloadFileName);
 			}
-			DownLoadTaskPage.smethod_0().method_18();
+			DownLoadTaskPage.GetInstance().StartNextDownloads();
 		}
 		private void LogRestart()
 		{
@@ -665,13 +664,13 @@ namespace NewTunesGo.OnlineMusic
 				if (this.IsRunning)
 				{
 					this.StopTask(true);
-					DownLoadTaskPage.smethod_0().method_18();
+					DownLoadTaskPage.GetInstance().StartNextDownloads();
 				}
 				else
 				{
 					this.RestartTask();
 				}
-				DownLoadTaskPage.smethod_0().method_32();
+				DownLoadTaskPage.GetInstance().RefreshTaskForm();
 			}
 			finally
 			{

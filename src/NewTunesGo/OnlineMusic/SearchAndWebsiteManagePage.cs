@@ -321,10 +321,10 @@ namespace NewTunesGo.OnlineMusic
                 }
                 else
                 {
-                    DownLoadTaskPage downLoadTaskPage = DownLoadTaskPage.smethod_0();
+                    DownLoadTaskPage downLoadTaskPage = DownLoadTaskPage.GetInstance();
                     if (downLoadTaskPage != null)
                     {
-                        downLoadTaskPage.method_9(txtkeyWord.Text.Trim());
+                        downLoadTaskPage.AddSpotifyDownload(txtkeyWord.Text.Trim());
                     }
                 }
             }
@@ -362,7 +362,7 @@ namespace NewTunesGo.OnlineMusic
             }
             else
             {
-                DownLoadTaskPage downLoadTaskPage = DownLoadTaskPage.smethod_0();
+                DownLoadTaskPage downLoadTaskPage = DownLoadTaskPage.GetInstance();
                 if (downLoadTaskPage != null)
                 {
                     try
@@ -372,7 +372,7 @@ namespace NewTunesGo.OnlineMusic
                         CookieContainer cookieContainer = new CookieContainer();
                         cookieContainer.GetCookieHeader(new Uri(tempUrl));
                         cookieContainer.GetCookies(new Uri(tempUrl));
-                        downLoadTaskPage.method_16(txtkeyWord.Text.Trim(), txtkeyWord.Text.Trim(), "", gRbtnMp3.Checked);
+                        downLoadTaskPage.AddDownloadWithOptions(txtkeyWord.Text.Trim(), txtkeyWord.Text.Trim(), "", gRbtnMp3.Checked);
                     }
                     catch (Exception exception)
                     {

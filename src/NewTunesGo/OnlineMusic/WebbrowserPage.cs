@@ -531,13 +531,13 @@ namespace NewTunesGo.OnlineMusic
         {
             if (webBrowser.Document != null)
             {
-                var downLoadPage = DownLoadTaskPage.Current;
+                var downLoadPage = DownLoadTaskPage.GetInstance();
                 if (downLoadPage != null)
                 {
                     // The current page URL is passed as both the first and second arguments,
                     // together with the page cookies. Nothing is queued when no download page
                     // exists.
-                    downLoadPage.AddTask(webBrowser.Url.AbsoluteUri, webBrowser.Url.AbsoluteUri, webBrowser.Document.Cookie);
+                    downLoadPage.AddDownloadFromSettings(webBrowser.Url.AbsoluteUri, webBrowser.Url.AbsoluteUri, string.Empty);
                 }
 
                 #region add DataCollector

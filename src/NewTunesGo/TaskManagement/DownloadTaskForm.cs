@@ -335,7 +335,7 @@ namespace NewTunesGo.TaskManagement
         public void ReloadTaskPage()
         {
             // Requires InitTaskPage to have run; the constructor does this.
-            this._downLoadTaskPage.RefreshTask();
+            this._downLoadTaskPage.ReloadTasks();
         }
 
         public DownloadTaskForm()
@@ -381,7 +381,7 @@ namespace NewTunesGo.TaskManagement
         {
             if (_downLoadTaskPage != null)
             {
-                this._downLoadTaskPage.InitTaskList();
+                this._downLoadTaskPage.ReloadTasks();
             }
             this._downLoadTaskPage.BringToFront();
         }
@@ -391,7 +391,7 @@ namespace NewTunesGo.TaskManagement
             DataCollectLogger.LogEmptyEvent("Task_RemoveFinished");
             this.isControlingAll = true;
             // Mode 3 removes finished tasks; the false argument keeps their files.
-            this._downLoadTaskPage.ControlAllTasks(3, false);
+            this._downLoadTaskPage.ExecuteTaskAction(3, false);
             this.UpdateButtonStates();
         }
 
@@ -400,14 +400,14 @@ namespace NewTunesGo.TaskManagement
             this.isControlingAll = true;
             // Mode 1 pauses every task. Buttons are not refreshed here, so they stay as they are
             // until UpdateButtonStates or SetPauseResumeEnabled is called.
-            this._downLoadTaskPage.ControlAllTasks(1, false);
+            this._downLoadTaskPage.ExecuteTaskAction(1, false);
         }
 
         private void btnResumeAll_Click(object sender, System.EventArgs e)
         {
             this.isControlingAll = true;
             // Mode 0 resumes every task.
-            this._downLoadTaskPage.ControlAllTasks(0, false);
+            this._downLoadTaskPage.ExecuteTaskAction(0, false);
         }
 
         private void btnClearAll_Click(object sender, EventArgs e)
@@ -427,7 +427,7 @@ namespace NewTunesGo.TaskManagement
                 {
                     DataCollectLogger.LogEmptyEvent("Task_RemoveAll");
                     this.isControlingAll = true;
-                    _downLoadTaskPage.ControlAllTasks(2, checkBoxConfirmForm.IsCheck);
+                    _downLoadTaskPage.ExecuteTaskAction(2, checkBoxConfirmForm.IsCheck);
                 }
             }
             UpdateButtonStates();
@@ -480,7 +480,7 @@ namespace NewTunesGo.TaskManagement
             this.btnPauseAll.Enabled = flag;
             this.btnResumeAll.Enabled = b;
             this.btnClearAll.Enabled = (DownLoadTaskPage.GetInstance().AllTaskItem.Count > 0);
-            DownLoadTaskPage.GetInstance().RefreshTaskStatus();
+            DownLoadTaskPage.GetInstance().RefreshTaskForm();
         }
 
         public void SetWaitingPanelVisible(bool isShow)

@@ -1,0 +1,7 @@
+// The program's own task framework: a download run as a TaskItem (discover page, Apple Music replacements).
+namespace ZALRELIN.UI.Download
+{
+    public class DownloadTaskItem : ZALRELIN.TaskManagement.TaskItem
+    {
+    }
+}

@@ -1,0 +1,109 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Threading;
+using System.Xml;
+using NewTunesGo.OnlineMusic;
+using StandIn.Web;
+using Xunit;
+
+// The online music jobs against the in-process web stand-in, with the download folder and the
+// iTunes library in a temp folder.
+public class OnlineMusicFixture : IDisposable
+{
+    public readonly string Root = Path.Combine(Path.GetTempPath(), "gmx-online-" + Guid.NewGuid().ToString("N"));
+    public readonly StandInServer Server;
+
+    public OnlineMusicFixture()
+    {
+        Directory.CreateDirectory(Root);
+        string dir = AppDomain.CurrentDomain.BaseDirectory;
+        while (!Directory.Exists(Path.Combine(dir, "stubs", "catalogue")))
+        {
+            dir = Path.GetDirectoryName(dir);
+        }
+        Server = new StandInServer(Path.Combine(dir, "stubs", "catalogue"), Path.Combine(Root, "web"), 0);
+        Server.Start();
+        WebRequest.DefaultWebProxy = new WebProxy(Server.BaseUrl);
+        ServicePointManager.ServerCertificateValidationCallback = (sender, cert, chain, errors) => true;
+        Environment.SetEnvironmentVariable("GARBEMEX_ITUNES_LIBRARY", Path.Combine(Root, "iTunes"));
+        AppServices.a = new AppServices(Path.Combine(Root, "Settings.ini"), 1, "key", "test");
+        AppServices.Settings.WriteValue("Download", "SavePath", Path.Combine(Root, "Downloads"));
+    }
+
+    public string SavePath
+    {
+        get { return AppServices.a.e().SavePath; }
+    }
+
+    public static void RunToEnd(DownloadTask task)
+    {
+        ManualResetEvent done = new ManualResetEvent(false);
+        task.Completed += (sender, e) => done.Set();
+        task.method_37();
+        Assert.True(done.WaitOne(60000), "the download did not end");
+    }
+
+    public static string[] PlaylistNames(string name)
+    {
+        var itunes = new iTunesLib.iTunesAppClass();
+        var playlist = itunes.LibrarySource.Playlists.Cast<iTunesLib.IITPlaylist>().First(p => p.Name == name);
+        return playlist.Tracks.Cast<iTunesLib.IITTrack>().Select(t => t.Name).ToArray();
+    }
+
+    public void Dispose()
+    {
+        Server.Stop();
+    }
+}
+
+public class OnlineMusicTests : IClassFixture<OnlineMusicFixture>
+{
+    private readonly OnlineMusicFixture web;
+
+    public OnlineMusicTests(OnlineMusicFixture web)
+    {
+        this.web = web;
+    }
+
+    // Job 27: a video link downloads as MP3 into the download folder and joins "Downloaded".
+    [Fact]
+    public void ALinkDownloadsIntoTheDownloadFolderAndTheDownloadedPlaylist()
+    {
+        DownloadTask task = new DownloadTask("https://www.youtube.com/watch?v=v0000001003", null, "Mozilla/5.0", string.Empty, string.Empty);
+
+        OnlineMusicFixture.RunToEnd(task);
+
+        Assert.Equal(DownloadStatusType.SuccessComplete, task.DownloadStatus);
+        Assert.Equal(web.SavePath, Path.GetDirectoryName(task.DownloadFileName));
+        Assert.Equal(".mp3", Path.GetExtension(task.DownloadFileName));
+        using (TagLib.File file = TagLib.File.Create(task.DownloadFileName))
+        {
+            Assert.Equal("The Lanterns - Night Train", file.Tag.Title);
+        }
+        Assert.Contains("The Lanterns - Night Train", OnlineMusicFixture.PlaylistNames("Downloaded"));
+    }
+
+    // Job 28: the unfinished tasks are saved, come back at the next start, and resume to the end.
+    [Fact]
+    public void UnfinishedTasksAreKeptAcrossARestartAndResume()
+    {
+        string saved = Path.Combine(web.Root, "Tasks.xml");
+        DownloadTask waiting = new DownloadTask("https://www.youtube.com/watch?v=v0000001005", "Blue Hour", 360, "Mozilla/5.0", string.Empty, string.Empty, null);
+        TaskManager2.gclass70_0.GetTasks().Add(waiting);
+        TaskManager2.gclass70_0.SaveToXml(saved);
+        TaskManager2.gclass70_0.GetTasks().Clear();
+
+        Assert.True(TaskManager2.gclass70_0.LoadFromXml(saved));
+        DownloadTask back = TaskManager2.gclass70_0.GetTasks().Single();
+        Assert.Equal(waiting.PageUrl, back.PageUrl);
+        Assert.Equal(DownloadStatusType.Wait, back.DownloadStatus);
+        OnlineMusicFixture.RunToEnd(back);
+
+        Assert.Equal(DownloadStatusType.SuccessComplete, back.DownloadStatus);
+        Assert.Equal(".mp4", Path.GetExtension(back.DownloadFileName));
+        Assert.True(File.Exists(back.DownloadFileName));
+        TaskManager2.gclass70_0.GetTasks().Clear();
+    }
+}
