@@ -129,7 +129,7 @@ public class AppleMusicSearchPresenter : PresenterBase<AppleMusicModel, AppleMus
                 string songName = System.Web.HttpUtility.UrlEncode(keyValuePair.Value.GetTitle());
                 // Only the first result is used (page 1, one item). The query is the encoded title
                 // plus the track format.
-                List<MediaItem> mvTrackList = MediaSearchService.smethod_0().imethod_4(songName + ' ' + keyValuePair.Value.GetFormat(), "", 1,1);
+                List<MediaItem> mvTrackList = MediaSearchService.smethod_0().SearchPage(songName + ' ' + keyValuePair.Value.GetFormat(), "", 1,1);
                 if (mvTrackList.Count > 0 && !lst_me.Contains(mvTrackList[0].get_Attributes()[0].method_2()))
                 {
                     base.GetView().UpdateTrack(keyValuePair.Value.GetId(), mvTrackList[0].get_Attributes()[0].method_2(),true);

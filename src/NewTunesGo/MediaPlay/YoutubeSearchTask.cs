@@ -38,7 +38,7 @@ namespace NewTunesGo.MediaPlay
 			{
 				// The keyword is URL-encoded before the call; on failure MediaTracks stays null
 				// and the task is marked failed.
-				this.mediaTracks = MediaSearchService.smethod_0().imethod_4(System.Web.HttpUtility.UrlEncode(this.keyword), "", 10, 1);
+				this.mediaTracks = MediaSearchService.smethod_0().SearchPage(System.Web.HttpUtility.UrlEncode(this.keyword), "", 10, 1);
 			}
 			catch
 			{

@@ -211,7 +211,7 @@ namespace NewTunesGo.OnlineMusic
                 if (frm.ShowDialog(this) == DialogResult.OK)
                 {
                     websiteItem.Website = frm.Website;
-                    websiteItem.method_1(true);
+                    websiteItem.UpdateDisplay(true);
                 }
                 DataCollectLogger.LogEmptyEvent("Online_New");
             }
