@@ -24,7 +24,7 @@ public class DownloadConcurrencyLimiter : TaskEventListener
 					if (downloadItem != null && item.IsRunningOrPaused)
 					{
 						num++;
-						if (downloadItem.imethod_2() == DownloadTaskStep.Analyse || downloadItem.NeedAnalyseUrl)
+						if (downloadItem.GetCurrentStep() == DownloadTaskStep.Analyse || downloadItem.NeedAnalyseUrl)
 						{
 							analysing++;
 						}

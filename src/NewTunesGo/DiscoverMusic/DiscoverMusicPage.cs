@@ -301,7 +301,7 @@ namespace NewTunesGo.DiscoverMusic
                 {
                     // Delete key removes only the selected row; the removed handler then updates
                     // the watermark.
-                    selectedItem.Remove();
+                    selectedItem.RemoveItem();
                 }
             }
         }

@@ -247,12 +247,12 @@ namespace NewTunesGo.DiscoverMusic
 
 		private void HandleTaskStepChanged(object sender, EventArgs e)
 		{
-			this.UpdateStatusView(this.taskItem.imethod_2(), this.taskItem.StateText, 0);
+			this.UpdateStatusView(this.taskItem.GetCurrentStep(), this.taskItem.StateText, 0);
 		}
 
 		private void HandleTaskEvent(object sender, TaskEventArgs2 e)
 		{
-			this.UpdateStatusView(this.taskItem.imethod_2(), this.taskItem.StateText, 0);
+			this.UpdateStatusView(this.taskItem.GetCurrentStep(), this.taskItem.StateText, 0);
 		}
 
 		private void SetStatusText(string status, TaskEventArgs2 taskEventArgs = null)
@@ -291,7 +291,7 @@ namespace NewTunesGo.DiscoverMusic
 
 		private void UpdateProgressText(ProgressChangedEventArgs e)
 		{
-			TimeSpan timeSpan = this.taskItem.method_60();
+			TimeSpan timeSpan = this.taskItem.GetRemainingTime();
 			string remaining = " ";
 			// TimeSpan.MaxValue means there is no estimate, so the remaining text stays a single
 			// space.
@@ -299,7 +299,7 @@ namespace NewTunesGo.DiscoverMusic
 			{
 				remaining = DpiScaler.smethod_20(timeSpan);
 			}
-			switch (this.taskItem.imethod_2())
+			switch (this.taskItem.GetCurrentStep())
 			{
 			case DownloadTaskStep.Download:
 				this.UpdateDownloadText(remaining);
@@ -367,7 +367,7 @@ namespace NewTunesGo.DiscoverMusic
 
 		protected void RefreshTaskStatus(object sender, TaskStateChangedEventArgs e)
 		{
-			this.UpdateStatusView(this.taskItem.imethod_2(), this.taskItem.StateText, 0);
+			this.UpdateStatusView(this.taskItem.GetCurrentStep(), this.taskItem.StateText, 0);
 		}
 
 		/// <summary>
@@ -467,7 +467,7 @@ namespace NewTunesGo.DiscoverMusic
 		{
 			if (this.taskItem != null)
 			{
-				this.taskItem.vmethod_6();
+				this.taskItem.RequestPause();
 			}
 			DataCollectLogger.WriteLog("DownloadPause", new KeyValuePair<string, string>[]
 			{
@@ -482,7 +482,7 @@ namespace NewTunesGo.DiscoverMusic
 				this.TrackRestartDownload();
 				if (this.taskItem.IsFailed)
 				{
-					DownloadTaskStep downloadTaskStep = this.taskItem.imethod_2();
+					DownloadTaskStep downloadTaskStep = this.taskItem.GetCurrentStep();
 					if (downloadTaskStep != DownloadTaskStep.Transfer)
 					{
 						switch (downloadTaskStep)
@@ -490,7 +490,7 @@ namespace NewTunesGo.DiscoverMusic
 						}
 					}
 				}
-				this.taskItem.method_7();
+				this.taskItem.Restart();
 			}
 		}
 
@@ -503,17 +503,17 @@ namespace NewTunesGo.DiscoverMusic
 		{
 			if (this.taskItem.State == TaskState.Running)
 			{
-				this.taskItem.vmethod_7();
+				this.taskItem.RequestStop();
 			}
 			if (this.taskItem.State != TaskState.Finished)
 			{
-				this.taskItem.__n59d53b15fa96993e0fbfa11d();
+				this.taskItem.Cancel();
 			}
 			if (deleteFile)
 			{
-				this.taskItem.method_61();
+				this.taskItem.DeleteFile();
 			}
-			this.taskItem.vmethod_11();
+			this.taskItem.Remove();
 			base.Owner.Items.Remove(this);
 		}
 
@@ -643,8 +643,8 @@ namespace NewTunesGo.DiscoverMusic
 				}
 				if (this.taskItem != null)
 				{
-					this.taskItem.imethod_2();
-					DownloadTaskStep downloadTaskStep = this.taskItem.imethod_2();
+					this.taskItem.GetCurrentStep();
+					DownloadTaskStep downloadTaskStep = this.taskItem.GetCurrentStep();
 					// Failures are only considered in the Analyse, Request or Download steps.
 					if (downloadTaskStep != DownloadTaskStep.Analyse && downloadTaskStep != DownloadTaskStep.Request && downloadTaskStep != DownloadTaskStep.Download)
 					{
@@ -764,7 +764,7 @@ namespace NewTunesGo.DiscoverMusic
 		{
 			if (AppUtil.RunModel == RunModel.FormModel)
 			{
-				using (FrmCheckBoxConfirmForm checkBoxConfirmForm = new FrmCheckBoxConfirmForm(ML.GetText("INF_DownloadDeletAllTask", "Are you sure you want to delete all of the items from the list?"), ML.GetText("INF_DownloadConfirmDeleteFile", "Delete original file as well"), MediaConstants.InformationTitle, ML.GetText("INF_DownloadDelete", "Delete"), ML.GetText("INF_ConfirmCancelBtn", "Cancel"), false, true))
+				using (NewTunesGo.OnlineMusic.CheckBoxConfirmForm checkBoxConfirmForm = new NewTunesGo.OnlineMusic.CheckBoxConfirmForm(ML.GetText("INF_DownloadDeletAllTask", "Are you sure you want to delete all of the items from the list?"), ML.GetText("INF_DownloadConfirmDeleteFile", "Delete original file as well"), MediaConstants.InformationTitle, ML.GetText("INF_DownloadDelete", "Delete"), ML.GetText("INF_ConfirmCancelBtn", "Cancel"), false, true))
 				{
 					DialogResult dialogResult = checkBoxConfirmForm.ShowDialog(TunesGoForm.Instance);
 					// The delete-all handlers run only when the user confirms with Yes and at
@@ -779,7 +779,7 @@ namespace NewTunesGo.DiscoverMusic
 			}
 			else
 			{
-				CheckBoxConfirmForm checkBoxConfirmForm2 = new CheckBoxConfirmForm(ML.GetText("INF_DownloadDeletAllTask", "Are you sure you want to delete all of the items from the list?"), ML.GetText("INF_DownloadConfirmDeleteFile", "Delete original file as well"), MediaConstants.InformationTitle, ML.GetText("INF_DownloadDelete", "Delete"), ML.GetText("INF_ConfirmCancelBtn", "Cancel"), false, true);
+				NewTunesGo.OnlineMusic.CheckBoxConfirmForm checkBoxConfirmForm2 = new NewTunesGo.OnlineMusic.CheckBoxConfirmForm(ML.GetText("INF_DownloadDeletAllTask", "Are you sure you want to delete all of the items from the list?"), ML.GetText("INF_DownloadConfirmDeleteFile", "Delete original file as well"), MediaConstants.InformationTitle, ML.GetText("INF_DownloadDelete", "Delete"), ML.GetText("INF_ConfirmCancelBtn", "Cancel"), false, true);
 				DialogResult dialogResult;
 				try
 				{
