@@ -87,7 +87,7 @@ public class AppleMusicSearchPresenter : PresenterBase<AppleMusicModel, AppleMus
     {
         // The count is refreshed before the row is added, so it reflects the model including the
         // new track.
-        base.GetView().CountText(base.GetModel().method_10().ToString());
+        base.GetView().CountText = base.GetModel().method_10().ToString();
         base.GetView().AddTrack(e.GetValue().GetId(), e.GetValue());
     }
     private void OnSearchOnYoutube(object sender, ValueEventArgs<string> e)
@@ -100,8 +100,8 @@ public class AppleMusicSearchPresenter : PresenterBase<AppleMusicModel, AppleMus
 
     private bool SearchOnYoutube(BackgroundTask task, object state)
     {
-        base.GetView().StatusText(ML.GetText("INF_ScanningAppleMusic", "Scanning Apple Music in your library…"));
-        base.GetView().SearchText(ML.GetText("INF_Cancel"));
+        base.GetView().StatusText = ML.GetText("INF_ScanningAppleMusic", "Scanning Apple Music in your library…");
+        base.GetView().SearchText = ML.GetText("INF_Cancel");
         int Num = base.GetModel().method_10();//获取列表中m4p的数量
         int num = 0;//记录已经完成的数量
 
@@ -124,22 +124,22 @@ public class AppleMusicSearchPresenter : PresenterBase<AppleMusicModel, AppleMus
             if (searchTask.cl()) return false;
             try
             {
-                base.GetView().StatusText(string.Format(ML.GetText("INF_SearshMusicFromYoutube", "Search music from YouTube:\"{0}\""), keyValuePair.Value.GetTitle()));
+                base.GetView().StatusText = string.Format(ML.GetText("INF_SearshMusicFromYoutube", "Search music from YouTube:\"{0}\""), keyValuePair.Value.GetTitle());
                 //开始搜索在优兔上可以下载的资源
                 string songName = System.Web.HttpUtility.UrlEncode(keyValuePair.Value.GetTitle());
                 // Only the first result is used (page 1, one item). The query is the encoded title
                 // plus the track format.
                 List<MediaItem> mvTrackList = MediaSearchService.smethod_0().SearchPage(songName + ' ' + keyValuePair.Value.GetFormat(), "", 1,1);
-                if (mvTrackList.Count > 0 && !lst_me.Contains(mvTrackList[0].get_Attributes()[0].method_2()))
+                if (mvTrackList.Count > 0 && !lst_me.Contains(mvTrackList[0].Attributes[0].Value))
                 {
-                    base.GetView().UpdateTrack(keyValuePair.Value.GetId(), mvTrackList[0].get_Attributes()[0].method_2(),true);
+                    base.GetView().UpdateTrack(keyValuePair.Value.GetId(), mvTrackList[0].Attributes[0].Value,true);
                     // Each track id keeps its first URL. A repeated id does not replace it.
                     if (!youtubeUrls.ContainsKey(keyValuePair.Value.GetId()))
                     {
-                        youtubeUrls.Add(keyValuePair.Value.GetId(), mvTrackList[0].get_Attributes()[0].method_2());
+                        youtubeUrls.Add(keyValuePair.Value.GetId(), mvTrackList[0].Attributes[0].Value);
                     }
                 }
-                else if (mvTrackList.Count > 0 && lst_me.Contains(mvTrackList[0].get_Attributes()[0].method_2()))
+                else if (mvTrackList.Count > 0 && lst_me.Contains(mvTrackList[0].Attributes[0].Value))
                 {
                     //在正在下载的链接中，将这个UI提示为"This track already is added to download list."
                     base.GetView().UpdateTrack(keyValuePair.Value.GetId(), ML.GetText("INF_TrackAlreadyAdded", "This track already added to download list."), false);//提示这个歌已经是在下载中了
@@ -151,7 +151,7 @@ public class AppleMusicSearchPresenter : PresenterBase<AppleMusicModel, AppleMus
                 // A track whose lookup throws is not counted here, so the counter and progress can
                 // end below the total.
                 num++;
-                base.GetView().CountText(num.ToString());
+                base.GetView().CountText = num.ToString();
                 // Progress is floored. For example, 3 of 8 done gives floor(37.5) = 37.
                 base.GetView().SetProgress((int)Math.Floor((double)num / Convert.ToDouble(Num) * 100.0));
             }
@@ -171,18 +171,18 @@ public class AppleMusicSearchPresenter : PresenterBase<AppleMusicModel, AppleMus
         base.GetView().SetYoutubeMatches(this.youtubeUrls);
         if (this.youtubeUrls.Count <= 0)
         {
-            base.GetView().CountText(this.youtubeUrls.Count.ToString());
-            base.GetView().Caption("");
-            base.GetView().StatusText(ML.GetText("INF_NoAvailableInYouTube", "No track is available in YouTube."));
-            base.GetView().SearchEnabled(false);
+            base.GetView().CountText = this.youtubeUrls.Count.ToString();
+            base.GetView().Caption = "";
+            base.GetView().StatusText = ML.GetText("INF_NoAvailableInYouTube", "No track is available in YouTube.");
+            base.GetView().SearchEnabled = false;
         }
         else
         {
             //可以下载
-            base.GetView().CountText(this.youtubeUrls.Count.ToString());
-            base.GetView().Caption("");
-            base.GetView().StatusText(string.Format(ML.GetText("INF_AvailAndDownloadFromYoutube", "{0} are available in YouTube. One-click to download all music and add to Apple Music-Free Playlist."), this.youtubeUrls.Count));
-            base.GetView().SearchEnabled(true);
+            base.GetView().CountText = this.youtubeUrls.Count.ToString();
+            base.GetView().Caption = "";
+            base.GetView().StatusText = string.Format(ML.GetText("INF_AvailAndDownloadFromYoutube", "{0} are available in YouTube. One-click to download all music and add to Apple Music-Free Playlist."), this.youtubeUrls.Count);
+            base.GetView().SearchEnabled = true;
         }
         int countMusic = 0;
         // Counts library tracks whose file exists. This is the denominator for the percentage
@@ -217,8 +217,8 @@ public class AppleMusicSearchPresenter : PresenterBase<AppleMusicModel, AppleMus
         dictionary.Add(3, new KeyValuePair<string, string>("GCustomListViewSubItem", "Album"));
         dictionary.Add(4, new KeyValuePair<string, string>("GCustomListViewSubItem", "YouTube Url"));
         base.GetView().ConfigureColumns(dictionary);
-        base.GetView().CountText("0");
-        base.GetView().StatusText(ML.GetText("INF_FixCoversLoading", "loading..."));
+        base.GetView().CountText = "0";
+        base.GetView().StatusText = ML.GetText("INF_FixCoversLoading", "loading...");
     }
 
     protected override void OnModelPropertyChanged(object sender, PropertyChangedEventArgs e)
@@ -235,7 +235,7 @@ public class AppleMusicSearchPresenter : PresenterBase<AppleMusicModel, AppleMus
             return;
         }
         base.GetView().ShowSearchButton();
-        base.GetView().StatusText(string.Format(ML.GetText("INF_FoundAppleMusic", "{0} found as Apple Music. Search free music from YouTube."), base.GetModel().method_10()));
+        base.GetView().StatusText = string.Format(ML.GetText("INF_FoundAppleMusic", "{0} found as Apple Music. Search free music from YouTube."), base.GetModel().method_10());
     }
     /// <summary>
     /// Runs on the scan task. Cancellation is checked before and during each item, so the playlist
@@ -282,7 +282,7 @@ public class AppleMusicSearchPresenter : PresenterBase<AppleMusicModel, AppleMus
                     if (!flag)
                     {
                         this.GetModel().method_22(gclass);
-                        this.GetView().CountText(this.GetModel().method_10().ToString());
+                        this.GetView().CountText = this.GetModel().method_10().ToString();
                     }
                 }
 
@@ -340,7 +340,7 @@ public class AppleMusicSearchPresenter : PresenterBase<AppleMusicModel, AppleMus
     private void ShowTracks()
     {
         // Cleared first so redrawing does not duplicate rows already shown.
-        this.GetView().PhotoItems().Clear();
+        this.GetView().PhotoItems.Clear();
         foreach (KeyValuePair<int, ItunesTrack> keyValuePair in this.GetModel().method_9())
         {
             this.GetView().AddTrack(keyValuePair.Value.GetId(), keyValuePair.Value);

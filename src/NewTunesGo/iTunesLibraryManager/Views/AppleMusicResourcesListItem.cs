@@ -258,14 +258,14 @@ namespace NewTunesGo.iTunesLibraryManager.Views
                 // for a finished task so its finished output is not touched.
                 if (this.taskItem.State == TaskState.Running)
                 {
-                    this.taskItem.Pause();
+                    this.taskItem.RequestPause();
                 }
                 if (this.taskItem.State != TaskState.Finished)
                 {
                     this.taskItem.ReleaseResources();
-                    this.taskItem.Cleanup();
+                    this.taskItem.DeleteFile();
                 }
-                this.taskItem.Release();
+                this.taskItem.Remove();
                 // Always removed from the global task list, whatever state the task reached.
                 TaskManager.Instance.GetTasks().RemoveItem(this.taskItem);
             }
