@@ -1,4 +1,8 @@
 using System;
+using System.Collections.Generic;
+using System.Configuration;
+using System.Reflection;
+using System.Runtime.InteropServices;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -30,6 +34,26 @@ public class OnlineMusicFixture : IDisposable
         Environment.SetEnvironmentVariable("GARBEMEX_ITUNES_LIBRARY", Path.Combine(Root, "iTunes"));
         AppServices.a = new AppServices(Path.Combine(Root, "Settings.ini"), 1, "key", "test");
         AppServices.Settings.WriteValue("Download", "SavePath", Path.Combine(Root, "Downloads"));
+    }
+
+    // The program's own site is a setting of its config file: point it at the stand-in (in the
+    // configuration that Mono's config system has loaded now).
+    public void UseStandInSite()
+    {
+        string site = new Uri(Server.BaseUrl).Authority;
+        object system = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        FieldInfo loaded = system.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance).FirstOrDefault(f => f.FieldType == typeof(Configuration));
+        if (loaded != null)
+        {
+            KeyValueConfigurationCollection settings = ((AppSettingsSection)((Configuration)loaded.GetValue(system)).GetSection("appSettings")).Settings;
+            settings.Remove("GarbeMexSite");
+            settings.Add("GarbeMexSite", site);
+            return;
+        }
+        // Once System.Web's config system has taken over, the settings collection is kept.
+        System.Collections.Specialized.NameValueCollection kept = ConfigurationManager.AppSettings;
+        typeof(System.Collections.Specialized.NameObjectCollectionBase).GetProperty("IsReadOnly", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(kept, false);
+        kept.Set("GarbeMexSite", site);
     }
 
     public string SavePath
@@ -105,5 +129,59 @@ public class OnlineMusicTests : IClassFixture<OnlineMusicFixture>
         Assert.Equal(".mp4", Path.GetExtension(back.DownloadFileName));
         Assert.True(File.Exists(back.DownloadFileName));
         TaskManager2.gclass70_0.GetTasks().Clear();
+    }
+
+    // Job 29: a keyword search gives the matching videos, with their watch links.
+    [Fact]
+    public void ASearchGivesTheMatchingVideos()
+    {
+        var search = new NewTunesGo.MediaPlay.YoutubeSearchTask("Lanterns");
+        TaskManager.Instance.GetTasks().AddItem(search);
+        search.Start();
+
+        Assert.True(search.WaitForCompletion(30000));
+        Assert.Equal(new[] { "The Lanterns - Night Train", "The Lanterns - Slow River" }, search.MediaTracks.Select(m => m.Title).OrderBy(t => t).ToArray());
+        Assert.All(search.MediaTracks, m => Assert.StartsWith("https://www.youtube.com/watch?v=", m.Attributes[0].Value));
+    }
+
+    // Job 30: the site tiles are kept; a site's tile picture and title come from its page.
+    [Fact]
+    public void SiteTilesAreKeptAndASiteGivesItsPicture()
+    {
+        List<Website> sites = WebsiteRepository.smethod_0();
+        Assert.Equal(7, sites.Count);
+        string picture = ThumbnailService.smethod_1("http://music.example/", 130, 80, out string title);
+        sites[5] = new Website("http://music.example/", title) { ThumbnailFilePath = picture };
+        WebsiteRepository.smethod_2(sites);
+
+        Website kept = WebsiteRepository.smethod_0()[5];
+        Assert.Equal("music.example", kept.Name);
+        Assert.Equal("http://music.example/", kept.Url);
+        using (var image = System.Drawing.Image.FromFile(kept.ThumbnailFilePath))
+        {
+            Assert.Equal(130, image.Width);
+        }
+        File.Delete(WebsiteRepository.FilePath);
+    }
+
+    // Job 31: a Spotify playlist's tracks load, each finds its video, and downloads into the
+    // library playlist of the list's name.
+    [Fact]
+    public void ASpotifyPlaylistDownloadsIntoAPlaylistOfItsName()
+    {
+        web.UseStandInSite();
+        List<SpotifyTrack> tracks = new List<SpotifyTrack>();
+        TrackLoadTask load = new TrackLoadTask("https://open.spotify.com/playlist/2002");
+        load.TrackLoaded = track => tracks.Add((SpotifyTrack)track);
+        Assert.True(load.c(30000));
+        Assert.Equal(new[] { "Blue Hour", "Paper Boats", "Hello Again" }, tracks.Select(t => t.string_0).ToArray());
+
+        SpotifyTrack first = tracks[0];
+        first.string_6 = Marshal.PtrToStringAnsi(MusicSearchApi.SearchMusic(first.string_0, first.string_2, "3"));
+        DownloadTask task = new DownloadTask(first, first.string_6, first.string_5);
+        OnlineMusicFixture.RunToEnd(task);
+
+        Assert.Equal(DownloadStatusType.SuccessComplete, task.DownloadStatus);
+        Assert.Contains("Blue Hour", OnlineMusicFixture.PlaylistNames("Quiet Evening"));
     }
 }
