@@ -48,6 +48,7 @@ namespace NewTunesGo.OnlineMusic
         private DateTime startTime;
         private long startBytes;
         private string streamUrl;
+        private string thumbnailUrl;
 
         public string PageUrl;
         public string SourceUrl;
@@ -82,12 +83,13 @@ namespace NewTunesGo.OnlineMusic
         public event EventHandler UpdateMediaThumbnailCompeleted;
         public event TaskCompletedHandler Completed;
 
-        /// <summary>A stream chosen in the resolution list (see DownloadResolutionControl).</summary>
-        public DownloadTask(string url, string signature, string title, string userAgent, string extension, bool isAudio, int audioBitrate, TimeSpan start, int resolution, bool encrypted, string pageUrl)
+        /// <summary>A stream chosen in the resolution list (see DownloadResolutionControl); the
+        /// description is the video's thumbnail link.</summary>
+        public DownloadTask(string title, string url, string signature, string userAgent, string extension, bool isAudio, int audioBitrate, TimeSpan start, int resolution, bool encrypted, string description)
         {
             this.SourceUrl = url;
-            this.PageUrl = pageUrl;
             this.FileName = title;
+            this.thumbnailUrl = description;
             this.MediaType = isAudio ? MediaType.Audio : MediaType.Video;
             this.AudioBitrate = audioBitrate > 0 ? audioBitrate : 128;
             this.IVideoQuality = resolution;
@@ -358,14 +360,10 @@ namespace NewTunesGo.OnlineMusic
                 return;
             }
             string page = string.IsNullOrEmpty(this.PageUrl) ? this.SourceUrl : this.PageUrl;
-            if (!string.IsNullOrEmpty(this.SourceUrl) && this.SourceUrl != page)
-            {
-                this.streamUrl = this.SourceUrl;
-                return;
-            }
             if (!YoutubeUrlHelper.smethod_3(page, out string watch))
             {
                 this.streamUrl = page;
+                this.LoadThumbnail(this.thumbnailUrl);
                 return;
             }
             System.Collections.Generic.List<VideoStreamInfo> streams = YoutubeUrlHelper.smethod_2(watch, false);
