@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using ZALRELIN.UI.Main;
-using NewTunesGo.Download.UI;
 using NewTunesGo.UI;
 using WUL.Ctrls;
 using WUL.Localization;
