@@ -79,6 +79,13 @@ public class OnlineMusicFixture : IDisposable
     public void Dispose()
     {
         Server.Stop();
+        try
+        {
+            Directory.Delete(Root, true);
+        }
+        catch (IOException)
+        {
+        }
     }
 }
 
