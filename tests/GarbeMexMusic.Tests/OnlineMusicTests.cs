@@ -1,0 +1,194 @@
+using System;
+using System.Collections.Generic;
+using System.Configuration;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Threading;
+using System.Xml;
+using NewTunesGo.OnlineMusic;
+using StandIn.Web;
+using Xunit;
+
+// The online music jobs against the in-process web stand-in, with the download folder and the
+// iTunes library in a temp folder.
+public class OnlineMusicFixture : IDisposable
+{
+    public readonly string Root = Path.Combine(Path.GetTempPath(), "gmx-online-" + Guid.NewGuid().ToString("N"));
+    public readonly StandInServer Server;
+
+    public OnlineMusicFixture()
+    {
+        Directory.CreateDirectory(Root);
+        string dir = AppDomain.CurrentDomain.BaseDirectory;
+        while (!Directory.Exists(Path.Combine(dir, "stubs", "catalogue")))
+        {
+            dir = Path.GetDirectoryName(dir);
+        }
+        Server = new StandInServer(Path.Combine(dir, "stubs", "catalogue"), Path.Combine(Root, "web"), 0);
+        Server.Start();
+        WebRequest.DefaultWebProxy = new WebProxy(Server.BaseUrl);
+        ServicePointManager.ServerCertificateValidationCallback = (sender, cert, chain, errors) => true;
+        Environment.SetEnvironmentVariable("GARBEMEX_ITUNES_LIBRARY", Path.Combine(Root, "iTunes"));
+        AppServices.a = new AppServices(Path.Combine(Root, "Settings.ini"), 1, "key", "test");
+        AppServices.Settings.WriteValue("Download", "SavePath", Path.Combine(Root, "Downloads"));
+    }
+
+    // The program's own site is a setting of its config file: point it at the stand-in (in the
+    // configuration that Mono's config system has loaded now).
+    public void UseStandInSite()
+    {
+        string site = new Uri(Server.BaseUrl).Authority;
+        object system = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        FieldInfo loaded = system.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance).FirstOrDefault(f => f.FieldType == typeof(Configuration));
+        if (loaded != null)
+        {
+            KeyValueConfigurationCollection settings = ((AppSettingsSection)((Configuration)loaded.GetValue(system)).GetSection("appSettings")).Settings;
+            settings.Remove("GarbeMexSite");
+            settings.Add("GarbeMexSite", site);
+            return;
+        }
+        // Once System.Web's config system has taken over, the settings collection is kept.
+        System.Collections.Specialized.NameValueCollection kept = ConfigurationManager.AppSettings;
+        typeof(System.Collections.Specialized.NameObjectCollectionBase).GetProperty("IsReadOnly", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(kept, false);
+        kept.Set("GarbeMexSite", site);
+    }
+
+    public string SavePath
+    {
+        get { return AppServices.a.e().SavePath; }
+    }
+
+    public static void RunToEnd(DownloadTask task)
+    {
+        ManualResetEvent done = new ManualResetEvent(false);
+        task.Completed += (sender, e) => done.Set();
+        task.method_37();
+        Assert.True(done.WaitOne(60000), "the download did not end");
+    }
+
+    public static string[] PlaylistNames(string name)
+    {
+        var itunes = new iTunesLib.iTunesAppClass();
+        var playlist = itunes.LibrarySource.Playlists.Cast<iTunesLib.IITPlaylist>().First(p => p.Name == name);
+        return playlist.Tracks.Cast<iTunesLib.IITTrack>().Select(t => t.Name).ToArray();
+    }
+
+    public void Dispose()
+    {
+        Server.Stop();
+        try
+        {
+            Directory.Delete(Root, true);
+        }
+        catch (IOException)
+        {
+        }
+    }
+}
+
+public class OnlineMusicTests : IClassFixture<OnlineMusicFixture>
+{
+    private readonly OnlineMusicFixture web;
+
+    public OnlineMusicTests(OnlineMusicFixture web)
+    {
+        this.web = web;
+    }
+
+    // Job 27: a video link downloads as MP3 into the download folder and joins "Downloaded".
+    [Fact]
+    public void ALinkDownloadsIntoTheDownloadFolderAndTheDownloadedPlaylist()
+    {
+        DownloadTask task = new DownloadTask("https://www.youtube.com/watch?v=v0000001003", null, "Mozilla/5.0", string.Empty, string.Empty);
+
+        OnlineMusicFixture.RunToEnd(task);
+
+        Assert.Equal(DownloadStatusType.SuccessComplete, task.DownloadStatus);
+        Assert.Equal(web.SavePath, Path.GetDirectoryName(task.DownloadFileName));
+        Assert.Equal(".mp3", Path.GetExtension(task.DownloadFileName));
+        using (TagLib.File file = TagLib.File.Create(task.DownloadFileName))
+        {
+            Assert.Equal("The Lanterns - Night Train", file.Tag.Title);
+        }
+        Assert.Contains("The Lanterns - Night Train", OnlineMusicFixture.PlaylistNames("Downloaded"));
+    }
+
+    // Job 28: the unfinished tasks are saved, come back at the next start, and resume to the end.
+    [Fact]
+    public void UnfinishedTasksAreKeptAcrossARestartAndResume()
+    {
+        string saved = Path.Combine(web.Root, "Tasks.xml");
+        DownloadTask waiting = new DownloadTask("https://www.youtube.com/watch?v=v0000001005", "Blue Hour", 360, "Mozilla/5.0", string.Empty, string.Empty, null);
+        TaskManager2.gclass70_0.GetTasks().Add(waiting);
+        TaskManager2.gclass70_0.SaveToXml(saved);
+        TaskManager2.gclass70_0.GetTasks().Clear();
+
+        Assert.True(TaskManager2.gclass70_0.LoadFromXml(saved));
+        DownloadTask back = TaskManager2.gclass70_0.GetTasks().Single();
+        Assert.Equal(waiting.PageUrl, back.PageUrl);
+        Assert.Equal(DownloadStatusType.Wait, back.DownloadStatus);
+        OnlineMusicFixture.RunToEnd(back);
+
+        Assert.Equal(DownloadStatusType.SuccessComplete, back.DownloadStatus);
+        Assert.Equal(".mp4", Path.GetExtension(back.DownloadFileName));
+        Assert.True(File.Exists(back.DownloadFileName));
+        TaskManager2.gclass70_0.GetTasks().Clear();
+    }
+
+    // Job 29: a keyword search gives the matching videos, with their watch links.
+    [Fact]
+    public void ASearchGivesTheMatchingVideos()
+    {
+        var search = new NewTunesGo.MediaPlay.YoutubeSearchTask("Lanterns");
+        TaskManager.Instance.GetTasks().AddItem(search);
+        search.Start();
+
+        Assert.True(search.WaitForCompletion(30000));
+        Assert.Equal(new[] { "The Lanterns - Night Train", "The Lanterns - Slow River" }, search.MediaTracks.Select(m => m.Title).OrderBy(t => t).ToArray());
+        Assert.All(search.MediaTracks, m => Assert.StartsWith("https://www.youtube.com/watch?v=", m.Attributes[0].Value));
+    }
+
+    // Job 30: the site tiles are kept; a site's tile picture and title come from its page.
+    [Fact]
+    public void SiteTilesAreKeptAndASiteGivesItsPicture()
+    {
+        List<Website> sites = WebsiteRepository.smethod_0();
+        Assert.Equal(7, sites.Count);
+        string picture = ThumbnailService.smethod_1("http://music.example/", 130, 80, out string title);
+        sites[5] = new Website("http://music.example/", title) { ThumbnailFilePath = picture };
+        WebsiteRepository.smethod_2(sites);
+
+        Website kept = WebsiteRepository.smethod_0()[5];
+        Assert.Equal("music.example", kept.Name);
+        Assert.Equal("http://music.example/", kept.Url);
+        using (var image = System.Drawing.Image.FromFile(kept.ThumbnailFilePath))
+        {
+            Assert.Equal(130, image.Width);
+        }
+        File.Delete(WebsiteRepository.FilePath);
+    }
+
+    // Job 31: a Spotify playlist's tracks load, each finds its video, and downloads into the
+    // library playlist of the list's name.
+    [Fact]
+    public void ASpotifyPlaylistDownloadsIntoAPlaylistOfItsName()
+    {
+        web.UseStandInSite();
+        List<SpotifyTrack> tracks = new List<SpotifyTrack>();
+        TrackLoadTask load = new TrackLoadTask("https://open.spotify.com/playlist/2002");
+        load.TrackLoaded = track => tracks.Add((SpotifyTrack)track);
+        Assert.True(load.c(30000));
+        Assert.Equal(new[] { "Blue Hour", "Paper Boats", "Hello Again" }, tracks.Select(t => t.string_0).ToArray());
+
+        SpotifyTrack first = tracks[0];
+        first.string_6 = Marshal.PtrToStringAnsi(MusicSearchApi.SearchMusic(first.string_0, first.string_2, "3"));
+        DownloadTask task = new DownloadTask(first, first.string_6, first.string_5);
+        OnlineMusicFixture.RunToEnd(task);
+
+        Assert.Equal(DownloadStatusType.SuccessComplete, task.DownloadStatus);
+        Assert.Contains("Blue Hour", OnlineMusicFixture.PlaylistNames("Quiet Evening"));
+    }
+}
