@@ -199,7 +199,7 @@ public class CleanUpController
     /// </summary>
     private void startAnalyzeiTunesWorkderThread(object obj)
     {
-        m_AnalyzeWorker.i(true);
+        m_AnalyzeWorker.c(-1);
     }
 
     private CleanUpBasePage m_OriginalPage;
