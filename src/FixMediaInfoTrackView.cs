@@ -43,14 +43,14 @@ public class FixMediaInfoTrackView : GPhotoItem
         {
             if (this.track != null)
             {
-                this.track.StateChanged3(new EventHandler(this.Track_Changed));
-                this.track.EnabledChanged3(new EventHandler(this.Track_Changed));
-                this.track.LoadingChanged3(new EventHandler(this.Track_Changed));
+                this.track.StateChanged2 -= new EventHandler(this.Track_Changed);
+                this.track.EnabledChanged2 -= new EventHandler(this.Track_Changed);
+                this.track.LoadingChanged2 -= new EventHandler(this.Track_Changed);
             }
             this.track = value;
-            this.track.StateChanged2(new EventHandler(this.Track_Changed));
-            this.track.EnabledChanged2(new EventHandler(this.Track_Changed));
-            this.track.LoadingChanged2(new EventHandler(this.Track_Changed));
+            this.track.StateChanged2 += new EventHandler(this.Track_Changed);
+            this.track.EnabledChanged2 += new EventHandler(this.Track_Changed);
+            this.track.LoadingChanged2 += new EventHandler(this.Track_Changed);
             this.UpdateView();
         }
     }
@@ -290,27 +290,27 @@ public class FixMediaInfoTrackView : GPhotoItem
     {
         // SubItems[0] is siSelect, so indices 1 to 5 follow the Name, Artist, Album, Genre, Year
         // order in which InitializeComponent adds them.
-        this.ShowComboBox(base.SubItems[1], this.Track.Candidates.list_0);
+        this.ShowComboBox(base.SubItems[1], this.Track.Candidates.ExtensionList);
     }
 
     private void siArtist_MouseEnter(object sender, EventArgs e)
     {
-        this.ShowComboBox(base.SubItems[2], this.Track.Candidates.list_1);
+        this.ShowComboBox(base.SubItems[2], this.Track.Candidates.KeywordList);
     }
 
     private void siAlbum_MouseEnter(object sender, EventArgs e)
     {
-        this.ShowComboBox(base.SubItems[3], this.Track.Candidates.list_2);
+        this.ShowComboBox(base.SubItems[3], this.Track.Candidates.TagList);
     }
 
     private void siGenre_MouseEnter(object sender, EventArgs e)
     {
-        this.ShowComboBox(base.SubItems[4], this.Track.Candidates.list_3);
+        this.ShowComboBox(base.SubItems[4], this.Track.Candidates.GenreList);
     }
 
     private void siYear_MouseEnter(object sender, EventArgs e)
     {
-        this.ShowComboBox(base.SubItems[5], this.Track.Candidates.list_4);
+        this.ShowComboBox(base.SubItems[5], this.Track.Candidates.ArtistList);
     }
 
     private void FixMediaInfoTrackView_MouseDown(object sender, MouseEventArgs e)

@@ -427,7 +427,7 @@ public partial class MediaFixController
         if (flag)
         {
             QueryId3Task queryId3Task;
-            bool flag2 = (queryId3Task = (e.TaskItem as QueryId3Task)) != null && queryId3Task.MediaId3InfoList.Count > 0;
+            bool flag2 = (queryId3Task = (e.TaskItem() as QueryId3Task)) != null && queryId3Task.MediaId3InfoList.Count > 0;
             if (flag2)
             {
                 this.CollectCandidates(queryId3Task.MediaId3InfoList);

@@ -44,12 +44,12 @@ public partial class TrackArtworkPresenter : PresenterBase<TrackModel, iTunesRes
      {
           // The chosen file is appended, so the list is never empty afterwards and the count check
           // below always passes here.
-          this.GetModel().WrapperObj.GetArtworkPaths().Add(e.GetValue());
-          if (this.GetModel().WrapperObj.GetArtworkPaths().Count > 0)
+          this.GetModel().WrapperObj.LoadArtworkPaths().Add(e.GetValue());
+          if (this.GetModel().WrapperObj.LoadArtworkPaths().Count > 0)
           {
                // The tile shows the first path in the list, not the one just added, unless the
                // list was empty before.
-               this.GetView().FileName = this.GetModel().WrapperObj.GetArtworkPaths()[0];
+               this.GetView().FileName = this.GetModel().WrapperObj.LoadArtworkPaths()[0];
                // Raised after the path is stored, so receivers see the model with the new artwork
                // already in its list.
                base.Publish22222222222<TrackModel>("AddedNewArtWark", this.GetModel());
@@ -77,7 +77,7 @@ public partial class TrackArtworkPresenter : PresenterBase<TrackModel, iTunesRes
           closure.presenter = this;
           // A path not in the list (for example the default cover) gives -1 and the request is
           // ignored.
-          closure.ArtworkIndex = this.GetModel().WrapperObj.GetArtworkPaths().IndexOf(e.GetValue());
+          closure.ArtworkIndex = this.GetModel().WrapperObj.LoadArtworkPaths().IndexOf(e.GetValue());
           if (closure.ArtworkIndex != -1)
           {
                // Steps one back; on reaching index 0 there is no earlier cover, so Previous hides
@@ -100,12 +100,12 @@ public partial class TrackArtworkPresenter : PresenterBase<TrackModel, iTunesRes
           var closure = new ArtworkAtIndexWithPreButton();
           closure.presenter = this;
           // Same lookup as the Previous request; -1 means the shown file is not in the list.
-          closure.ArtworkIndex = this.GetModel().WrapperObj.GetArtworkPaths().IndexOf(e.GetValue());
+          closure.ArtworkIndex = this.GetModel().WrapperObj.LoadArtworkPaths().IndexOf(e.GetValue());
           if (closure.ArtworkIndex != -1)
           {
                // Steps one forward; with 4 paths, moving from index 2 to 3 reaches Count - 1 and
                // hides Next.
-               if ((closure.ArtworkIndex = closure.ArtworkIndex + 1) == (this.GetModel().WrapperObj.GetArtworkPaths().Count - 1))
+               if ((closure.ArtworkIndex = closure.ArtworkIndex + 1) == (this.GetModel().WrapperObj.LoadArtworkPaths().Count - 1))
                {
                     iTunesResourcesImageViewItem iTunesResourcesImageViewItem = this.GetView();
                     iTunesResourcesImageViewItem.SafeInvoke(new MethodInvoker(this.HideNextButton));
@@ -203,7 +203,7 @@ public partial class TrackArtworkPresenter : PresenterBase<TrackModel, iTunesRes
 
           public void ShowArtwork()
           {
-               this.presenter.GetView().LoadArtwork(this.presenter.GetModel().WrapperObj.GetArtworkPaths()[this.ArtworkIndex]);
+               this.presenter.GetView().LoadArtwork(this.presenter.GetModel().WrapperObj.LoadArtworkPaths()[this.ArtworkIndex]);
           }
      }
 
@@ -216,7 +216,7 @@ public partial class TrackArtworkPresenter : PresenterBase<TrackModel, iTunesRes
           public void ShowArtworkWithPreButton()
           {
                this.presenter.GetView().PreBtn.Visible = true;
-               this.presenter.GetView().LoadArtwork(this.presenter.GetModel().WrapperObj.GetArtworkPaths()[this.ArtworkIndex]);
+               this.presenter.GetView().LoadArtwork(this.presenter.GetModel().WrapperObj.LoadArtworkPaths()[this.ArtworkIndex]);
           }
      }
 }

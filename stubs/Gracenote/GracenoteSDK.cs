@@ -1,5 +1,6 @@
-// Stand-in for the Gracenote SDK (GracenoteSDK namespace): the online service can't be had here, so a
-// query's match is the file's own tags, read with TagLibSharp from the WAV audio the caller feeds in.
+// Stand-in for the Gracenote SDK (GracenoteSDK namespace): a query's tags (read with TagLibSharp from the
+// WAV the caller feeds in) are looked up in the web stand-in's catalogue, whose album, artist, title,
+// genre, year and track number make the answer.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -359,21 +360,52 @@ namespace GracenoteSDK
                 albumTitle = tag.Album ?? (info == null ? null : string.Join("", info.GetValuesAsStrings("IPRD")));
                 artist = tag.FirstPerformer ?? tag.FirstAlbumArtist;
             }
-            if (string.IsNullOrEmpty(tag.Title) && string.IsNullOrEmpty(artist) && string.IsNullOrEmpty(albumTitle))
+            this.status = GnMusicIdFileInfoStatus.kStatusResultNone;
+            if (string.IsNullOrEmpty(tag.Title))
             {
-                this.status = GnMusicIdFileInfoStatus.kStatusResultNone;
                 return;
             }
-            var album = new GnAlbum { Year = tag.Year == 0 ? string.Empty : tag.Year.ToString(), GenreName = tag.FirstGenre ?? string.Empty };
-            album.Title.Display = albumTitle ?? string.Empty;
-            album.Artist.Name.Display = tag.FirstAlbumArtist ?? artist ?? string.Empty;
-            var track = new GnTrack { TrackNumber = tag.Track == 0 ? string.Empty : tag.Track.ToString() };
-            track.Title.Display = tag.Title ?? string.Empty;
-            track.Artist.Name.Display = artist ?? string.Empty;
-            album.TracksMatched.Items.Add(track);
-            album.Tracks.Items.Add(track);
-            this.AlbumResponse.Albums.Items.Add(album);
-            this.status = GnMusicIdFileInfoStatus.kStatusResultSingle;
+            foreach (Newtonsoft.Json.Linq.JToken hit in Catalogue(tag.Title + " " + (artist ?? string.Empty)))
+            {
+                // A hit must carry the same title, and the artist when the query has one.
+                if (!string.Equals((string)hit["trackName"], tag.Title.Trim(), StringComparison.OrdinalIgnoreCase)
+                    || (!string.IsNullOrEmpty(artist) && !string.Equals((string)hit["artistName"], artist.Trim(), StringComparison.OrdinalIgnoreCase)))
+                {
+                    continue;
+                }
+                var album = new GnAlbum { Year = ((string)hit["releaseDate"] ?? string.Empty).Split('-')[0], GenreName = (string)hit["primaryGenreName"] ?? string.Empty };
+                album.Title.Display = (string)hit["collectionName"] ?? string.Empty;
+                album.Artist.Name.Display = (string)hit["artistName"] ?? string.Empty;
+                var track = new GnTrack { TrackNumber = (string)hit["trackNumber"] ?? string.Empty };
+                track.Title.Display = (string)hit["trackName"] ?? string.Empty;
+                track.Artist.Name.Display = album.Artist.Name.Display;
+                album.TracksMatched.Items.Add(track);
+                album.Tracks.Items.Add(track);
+                this.AlbumResponse.Albums.Items.Add(album);
+            }
+            int count = this.AlbumResponse.Albums.Items.Count;
+            this.status = count == 0 ? GnMusicIdFileInfoStatus.kStatusResultNone : count == 1 ? GnMusicIdFileInfoStatus.kStatusResultSingle : GnMusicIdFileInfoStatus.kStatusResultMultiple;
+        }
+
+        /// <summary>
+        /// The service's song search (GARBEMEX_GRACENOTE_URL, else its own host through the proxy).
+        /// </summary>
+        private static Newtonsoft.Json.Linq.JArray Catalogue(string term)
+        {
+            string root = Environment.GetEnvironmentVariable("GARBEMEX_GRACENOTE_URL") ?? "http://c.web.cddbp.net";
+            try
+            {
+                using (var client = new System.Net.WebClient { Encoding = Encoding.UTF8 })
+                {
+                    string json = client.DownloadString(root.TrimEnd('/') + "/search?entity=song&limit=10&term=" + Uri.EscapeDataString(term.Trim()));
+                    return (Newtonsoft.Json.Linq.JArray)Newtonsoft.Json.Linq.JObject.Parse(json)["results"] ?? new Newtonsoft.Json.Linq.JArray();
+                }
+            }
+            catch (Exception ex)
+            {
+                GnLog.Warning("catalogue not reached: " + ex.Message);
+                return new Newtonsoft.Json.Linq.JArray();
+            }
         }
     }
 

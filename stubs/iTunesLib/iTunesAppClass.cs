@@ -54,7 +54,7 @@ namespace iTunesLib
 
         ITTrackKind Kind { get; }
 
-        string Name { get; }
+        string Name { get; set; }
 
         string Artist { get; set; }
 
@@ -434,6 +434,7 @@ namespace iTunesLib
         public string Name
         {
             get { return LibraryStore.Str(Data, "Name") ?? ""; }
+            set { Edit("Name", value, tag => tag.Title = value); }
         }
 
         public string Artist

@@ -1131,34 +1131,34 @@ namespace NewTunesGo.CleanUpiTunes
 					owner.ReportProgress(Convert.ToInt32(percentComplete));
 					break;
 				case GnStatus.kStatusBegin:
-					owner.ReportProgress(new ProgressChangedEventArgs(Convert.ToInt32(percentComplete), "Begin query GNSDK database"));
+					owner.OnProgress(new ProgressChangedEventArgs(Convert.ToInt32(percentComplete), "Begin query GNSDK database"));
 					break;
 				case GnStatus.kStatusProgress:
-					owner.ReportProgress(new ProgressChangedEventArgs(Convert.ToInt32(percentComplete), "gnsdk_status_progress"));
+					owner.OnProgress(new ProgressChangedEventArgs(Convert.ToInt32(percentComplete), "gnsdk_status_progress"));
 					break;
 				case GnStatus.kStatusComplete:
-					owner.ReportProgress(new ProgressChangedEventArgs(Convert.ToInt32(percentComplete), "query GNSDK database complete"));
+					owner.OnProgress(new ProgressChangedEventArgs(Convert.ToInt32(percentComplete), "query GNSDK database complete"));
 					break;
 				case  GnStatus.kStatusErrorInfo:
-					owner.ReportProgress(new ProgressChangedEventArgs(Convert.ToInt32(percentComplete), "gnsdk_status_error_info"));
+					owner.OnProgress(new ProgressChangedEventArgs(Convert.ToInt32(percentComplete), "gnsdk_status_error_info"));
 					break;
 				case  GnStatus.kStatusConnecting:
-					owner.ReportProgress(new ProgressChangedEventArgs(Convert.ToInt32(percentComplete), "connectiong GNSDK database"));
+					owner.OnProgress(new ProgressChangedEventArgs(Convert.ToInt32(percentComplete), "connectiong GNSDK database"));
 					break;
 				case  GnStatus.kStatusSending:
-					owner.ReportProgress(new ProgressChangedEventArgs(Convert.ToInt32(percentComplete), "gnsdk_status_sending"));
+					owner.OnProgress(new ProgressChangedEventArgs(Convert.ToInt32(percentComplete), "gnsdk_status_sending"));
 					break;
 				case  GnStatus.kStatusReceiving:
-					owner.ReportProgress(new ProgressChangedEventArgs(Convert.ToInt32(percentComplete), "gnsdk_status_receiving"));
+					owner.OnProgress(new ProgressChangedEventArgs(Convert.ToInt32(percentComplete), "gnsdk_status_receiving"));
 					break;
 				case  GnStatus.kStatusDisconnected:
-					owner.ReportProgress(new ProgressChangedEventArgs(Convert.ToInt32(percentComplete), "disconnected"));
+					owner.OnProgress(new ProgressChangedEventArgs(Convert.ToInt32(percentComplete), "disconnected"));
 					break;
 				case  GnStatus.kStatusReading:
-					owner.ReportProgress(new ProgressChangedEventArgs(Convert.ToInt32(percentComplete), "gnsdk_status_reading"));
+					owner.OnProgress(new ProgressChangedEventArgs(Convert.ToInt32(percentComplete), "gnsdk_status_reading"));
 					break;
 				case  GnStatus.kStatusWriting:
-					owner.ReportProgress(new ProgressChangedEventArgs(Convert.ToInt32(percentComplete), "gnsdk_status_writing"));
+					owner.OnProgress(new ProgressChangedEventArgs(Convert.ToInt32(percentComplete), "gnsdk_status_writing"));
 					return;
 				default:
 					break;

@@ -1,0 +1,20 @@
+using System.Collections.Generic;
+using NewTunesGo.iTunesLibraryManager.Models;
+
+/// <summary>
+/// The fix-artwork tab's model: the library tracks without a cover, and those the user picked.
+/// </summary>
+public class ArtworkTrackSource : ModelBase
+{
+    /// <summary>Tracks without a cover, by track ID.</summary>
+    public Dictionary<int, TrackModel> dictionary_0 = new Dictionary<int, TrackModel>();
+
+    /// <summary>Picked tracks, by track ID.</summary>
+    public Dictionary<int, TrackModel> dictionary_1 = new Dictionary<int, TrackModel>();
+
+    public void method_3(int id, TrackModel track)
+    {
+        dictionary_0[id] = track;
+        Publish22222222222<TrackModel>("AddNewNoneArtwork", track);
+    }
+}

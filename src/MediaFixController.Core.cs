@@ -1,0 +1,5 @@
+// The other half of MediaFixController: the running tag query.
+public partial class MediaFixController
+{
+    private QueryId3Task queryTask;
+}
