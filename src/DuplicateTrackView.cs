@@ -10,7 +10,7 @@ using GHeader = WUL.Ctrls.GHeader;
 using WUL.Localization;
 
 [ToolboxItem(true)]
-public class DuplicateTrackView : AppleMusicViewBase
+public partial class DuplicateTrackView : AppleMusicViewBase
 {
     private IContainer components;
     private GPanel contextPanel;
