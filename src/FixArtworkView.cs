@@ -401,7 +401,7 @@ public class ArtworkFixPage : PresenterBase<ArtworkTrackSource, MissingCoverView
             // Success is counted over every scanned track, not only the ones searched in this run.
             foreach (KeyValuePair<int, TrackModel> kvp in GetModel().dictionary_0)
             {
-                if (kvp.Value.WrapperObj.method_0())
+                if (kvp.Value.WrapperObj.HasArtwork())
                 {
                     successfinds++;
                 }
@@ -502,7 +502,7 @@ public class ArtworkFixPage : PresenterBase<ArtworkTrackSource, MissingCoverView
                         }
                         // Tracks for which method_0() returns true are skipped, and so are IDs
                         // that were already added.
-                        if ((!currItemMthModel.WrapperObj.method_0()) && (!GetModel().dictionary_0.ContainsKey(currItemMthModel.ID)))
+                        if ((!currItemMthModel.WrapperObj.HasArtwork()) && (!GetModel().dictionary_0.ContainsKey(currItemMthModel.ID)))
                         {
                             if (bw.cl())
                             {

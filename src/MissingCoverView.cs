@@ -565,7 +565,7 @@ public class MissingCoverView : AppleMusicViewBase
                 return;
         }
         // The static call runs before "Close" is published and before the form is closed.
-        DefaultArtworkSource.smethod_1();       
+        DefaultArtworkSource.CancelAllTasks();       
         this.Publish22222222222<string>("Close", "");
         Form form = this.FindForm();
         // When the view is not hosted on a form, only the "Close" message is sent.
