@@ -398,7 +398,9 @@ namespace GracenoteSDK
                 using (var client = new System.Net.WebClient { Encoding = Encoding.UTF8 })
                 {
                     string json = client.DownloadString(root.TrimEnd('/') + "/search?entity=song&limit=10&term=" + Uri.EscapeDataString(term.Trim()));
-                    return (Newtonsoft.Json.Linq.JArray)Newtonsoft.Json.Linq.JObject.Parse(json)["results"] ?? new Newtonsoft.Json.Linq.JArray();
+                    // Dates stay text, so a release date gives its year as written.
+                    var reader = new Newtonsoft.Json.JsonTextReader(new StringReader(json)) { DateParseHandling = Newtonsoft.Json.DateParseHandling.None };
+                    return (Newtonsoft.Json.Linq.JArray)Newtonsoft.Json.Linq.JObject.Load(reader)["results"] ?? new Newtonsoft.Json.Linq.JArray();
                 }
             }
             catch (Exception ex)
