@@ -173,10 +173,10 @@ public class ITunesFixMediaInfoController
         scanDone?.Invoke(this, EventArgs.Empty);
     }
 
-    /// <summary>Identifies every listed track and, for the one-key page, saves what was found.</summary>
+    /// <summary>Shows how many tracks wait for the fix.</summary>
     public void ShowProgressbar()
     {
-        Identify(true);
+        ShowIdle(string.Format(ML.GetText("INF_FixMediaInfoFound", "{0} tracks with incomplete tags."), fixes.Count));
     }
 
     private void Identify(bool save)
@@ -185,7 +185,6 @@ public class ITunesFixMediaInfoController
         List<MediaFixController> chosen = fixes.FindAll(f => f.IsEnabled);
         if (chosen.Count == 0)
         {
-            taskDone?.Invoke(this, EventArgs.Empty);
             return;
         }
         SetBusy(true);
@@ -266,7 +265,10 @@ public class ITunesFixMediaInfoController
         SetBusy(false);
     }
 
-    /// <summary>Drops the lookups' results: every row shows its file's tags again.</summary>
+    /// <summary>
+    /// The one-key fix: every row starts again from its file's tags, is looked up, and what was
+    /// found is written into the files and the library.
+    /// </summary>
     public void Reset()
     {
         StopAllTasks();
@@ -275,7 +277,7 @@ public class ITunesFixMediaInfoController
             fix.Reset();
         }
         identified = false;
-        btnFix.Text = ML.GetText("INF_Identify", "Identify");
+        Identify(true);
     }
 
     public void ReleaseResources()
