@@ -7,7 +7,7 @@ using ZALRELIN.Common;
 /// Background task that finds cover art for one library track and reports progress in fixed bands
 /// of the overall percentage.
 /// </summary>
-public class MusicInfoLookupTask : BackgroundTask
+public partial class MusicInfoLookupTask : BackgroundTask
 {
     private ItunesMediaItem mediaItem;
 

@@ -40,6 +40,15 @@ public class QueryId3Task : TaskItem
             reason = "File not found";
             return new List<TrackInfo>();
         }
+        using (MemoryStream wav = OpenQuery(path, ref reason))
+        {
+            return GNSDKHelper.QueryAllMatchMediaInfo(wav, ref reason, count);
+        }
+    }
+
+    /// <summary>The WAV that the recognition service is asked about for the file.</summary>
+    public static MemoryStream OpenQuery(string path, ref string reason)
+    {
         string title = null, artist = null, album = null;
         try
         {
@@ -64,10 +73,7 @@ public class QueryId3Task : TaskItem
                 artist = name.Substring(0, dash);
             }
         }
-        using (MemoryStream wav = QueryWave(title, artist, album))
-        {
-            return GNSDKHelper.QueryAllMatchMediaInfo(wav, ref reason, count);
-        }
+        return QueryWave(title, artist, album);
     }
 
     private static MemoryStream QueryWave(params string[] tags)
