@@ -199,7 +199,10 @@ public class ITunesFixMediaInfoController
 
     private void OnQueryCompleted(object sender, TaskStateWithDataEventArgs e)
     {
-        if (System.Threading.Interlocked.Decrement(ref pendingQueries) != 0)
+        int remaining = System.Threading.Interlocked.Decrement(ref pendingQueries);
+        // The count left to fix, as the other clean-up steps report theirs while they work.
+        fixMusicTagCount?.Invoke(this, remaining);
+        if (remaining != 0)
         {
             return;
         }
