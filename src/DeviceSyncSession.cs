@@ -1682,7 +1682,7 @@ public partial class DeviceSyncSession
 		{
 			this.currentTask.n();
 		}
-		if (this.conversionTask != null && !((IBusyCheckable)this.conversionTask).bo())
+		if (this.conversionTask != null && !this.conversionTask.bo())
 		{
 			((TaskControl)this.conversionTask).f();
 		}

@@ -98,21 +98,21 @@ public partial class DeviceTaskKind : ExportImportTaskBase<DeviceTaskKind, Media
         bool result = false;
         outputPath = string.Empty;
         ConversionOptions options = new AudioConverterOptions();
-        options.GetAudioSettings().SetCodec(CodecNames.ToFourCC("MP3 "));
+        options.a().a(CodecNames.e("MP3 "));
         // Fixed target is 44100 Hz, 2 channels, 128000 bit/s, MP3 in an MP3 container, written to
         // the user cache directory.
-        options.GetAudioSettings().SetSampleRate(44100);
-        options.GetAudioSettings().SetChannels(2);
-        options.GetAudioSettings().SetBitRate(128000);
-        options.GetAudioSettings().SetContainer(CodecNames.ToFourCC("MP3 "));
-        options.GetAudioSettings().SetBitRateName(((AppPaths)AppServices.a).m().f());
-        options.SetOutputDirectory(AppUtil.UserCacheDirectory());
+        options.a().e(44100);
+        options.a().f(2);
+        options.a().d(128000);
+        options.a().c(CodecNames.e("MP3 "));
+        options.a().a(((AppPaths)AppServices.a).m().f());
+        options.a(AppUtil.UserCacheDirectory());
         ConversionTaskItem conversionTaskItem = new ConversionTaskItem(filePath, options);
         // Stored so Abort can cancel the conversion in progress.
         IConnectionOperation = conversionTaskItem;
-        conversionTaskItem.AddProgressHandler(OnProgress);
-        conversionTaskItem.Start();
-        if (!conversionTaskItem.Succeeded())
+        conversionTaskItem.cm(OnProgress);
+        conversionTaskItem.w();
+        if (!conversionTaskItem.a6())
         {
             result = false;
             DataCollectLogger.WriteLog
@@ -123,7 +123,7 @@ public partial class DeviceTaskKind : ExportImportTaskBase<DeviceTaskKind, Media
         }
         else
         {
-            outputPath = conversionTaskItem.GetOutputPath();
+            outputPath = conversionTaskItem.q();
             result = true;
             DataCollectLogger.WriteLog
             (

@@ -43,21 +43,21 @@ public partial class Mp3ConversionTask : TaskItem
             // success.
             outputPath = string.Empty;
             ConversionOptions audioInfo = new AudioConverterOptions();
-            audioInfo.AudioFormat.Codec = CodecNames.FromTag("MP3 ");
-            audioInfo.AudioFormat.SampleRate = 44100;
-            audioInfo.AudioFormat.Channels = 2;
-            audioInfo.EncoderSettings.Bitrate = 128000;
-            audioInfo.EncoderSettings.Codec = CodecNames.FromTag("MP3 ");
+            audioInfo.a().a(CodecNames.e("MP3 "));
+            audioInfo.a().e(44100);
+            audioInfo.a().f(2);
+            audioInfo.a().d(128000);
+            audioInfo.a().c(CodecNames.e("MP3 "));
             // Encoder parameters come from the application settings, while codec, rate, channels
             // and bitrate are fixed here.
-            audioInfo.EncoderSettings.Parameters = ((AppPaths)AppServices.a).m().f();
-            audioInfo.OutputFolder = GetConvertFolder();
+            audioInfo.a().a(((AppPaths)AppServices.a).m().f());
+            audioInfo.a(GetConvertFolder());
             // Start is awaited synchronously; Succeeded is read right after it, and the field is
             // kept so ReleaseResources can free it.
             conversionTask = new ConversionTaskItem(filePath, audioInfo);
-            conversionTask.ProgressChanged += OnConversionProgressChanged;
-            conversionTask.Start();
-            if (!conversionTask.Succeeded)
+            conversionTask.cm(OnConversionProgressChanged);
+            conversionTask.w();
+            if (!conversionTask.a6())
             {
                 b = false;
                 string logKey = string.Format("{0}{1}", "Convert_Music_", "Complete");
@@ -65,7 +65,7 @@ public partial class Mp3ConversionTask : TaskItem
             }
             else
             {
-                outputPath = conversionTask.OutputFile;
+                outputPath = conversionTask.q();
                 b = true;
                 string logKey = string.Format("{0}{1}", "Convert_Music_", "Complete");
                 DataCollectLogger.WriteLog(logKey, DataCollectLogger.MakePair("Convert_Music_State", "Converter Success"));
@@ -104,7 +104,7 @@ public partial class Mp3ConversionTask : TaskItem
 	{
 		if (conversionTask != null)
 		{
-			conversionTask.ReleaseResources();
+			conversionTask.Dispose();
 		}
 		base.ReleaseResources();
 	}

@@ -5,7 +5,6 @@ using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Text.RegularExpressions;
-using System.Threading;
 
 namespace ZALRELIN.Conversion
 {
@@ -15,28 +14,100 @@ namespace ZALRELIN.Conversion
     }
 
     /// <summary>
-    /// What the output is to be. Codec and container values come from CodecNames.Get. Unset
-    /// values leave ffmpeg's defaults for the output type.
+    /// What the output is to be: a() the format settings, a(folder) where the output goes, TempDir
+    /// where ffmpeg writes while it runs (the finished file is moved into the output folder).
+    /// Unset values leave ffmpeg's defaults for the output type.
     /// </summary>
     public class ConversionOptions
     {
-        public string Container { get; set; }
-        public string AudioCodec { get; set; }
-        public string VideoCodec { get; set; }
-        public int SampleRate { get; set; }
-        public int Channels { get; set; }
-        public int AudioBitrate { get; set; }
-        public int VideoBitrate { get; set; }
-        public double FrameRate { get; set; }
-        public VideoProfile? Profile { get; set; }
+        private readonly FormatSettings format = new FormatSettings();
 
-        /// <summary>The output file type by extension name (mp3, wav, m4a, mp4); overrides Container.</summary>
-        public string OutputFormat { get; set; }
+        internal string OutputFolder;
 
-        public string OutputFolder { get; set; }
+        public string TempDir { get; set; }
 
-        /// <summary>Where ffmpeg writes while it runs; the finished file is moved into OutputFolder.</summary>
-        public string TempFolder { get; set; }
+        public FormatSettings a()
+        {
+            return this.format;
+        }
+
+        public void a(string outputFolder)
+        {
+            this.OutputFolder = outputFolder;
+        }
+    }
+
+    /// <summary>
+    /// Codecs, rates and the output type. Codec and container names come from CodecNames.e.
+    /// </summary>
+    public class FormatSettings
+    {
+        internal string Container;
+        internal string AudioCodec;
+        internal string VideoCodec;
+        internal string AudioBitrate;
+        internal int SampleRate;
+        internal int Channels;
+        internal int VideoBitrate;
+        internal double FrameRate;
+        internal VideoProfile? Profile;
+
+        /// <summary>
+        /// The output type (mp3, wav, mp4, m4a; any case) or, for a rate such as "128k", the audio
+        /// bit rate; other encoder presets (video quality names) keep ffmpeg's defaults.
+        /// </summary>
+        public void a(string value)
+        {
+            string v = (value ?? string.Empty).Trim().ToLowerInvariant();
+            if (Regex.IsMatch(v, @"^\d+k?$"))
+            {
+                this.AudioBitrate = v;
+            }
+            else if (Regex.IsMatch(v, "^(mp3|wav|mp4|m4a|aac|pcm|h264|m4v|mov|flac|ogg)$"))
+            {
+                this.Container = v;
+            }
+        }
+
+        public void a(double frameRate)
+        {
+            this.FrameRate = frameRate;
+        }
+
+        public void a(VideoProfile profile)
+        {
+            this.Profile = profile;
+        }
+
+        public void b(string videoCodec)
+        {
+            this.VideoCodec = videoCodec;
+        }
+
+        public void c(string audioCodec)
+        {
+            this.AudioCodec = audioCodec;
+        }
+
+        public void c(int videoBitrate)
+        {
+            this.VideoBitrate = videoBitrate;
+        }
+
+        public void d(int audioBitrate)
+        {
+            this.AudioBitrate = audioBitrate.ToString(CultureInfo.InvariantCulture);
+        }
+
+        public void e(int sampleRate)
+        {
+            this.SampleRate = sampleRate;
+        }
+
+        public void f(int channels)
+        {
+            this.Channels = channels;
+        }
     }
 
     public class AudioConverterOptions : ConversionOptions
@@ -92,25 +163,22 @@ namespace ZALRELIN.Conversion
     }
 
     /// <summary>
-    /// Converts one file. OutputFile is known from the start. Start runs on a worker thread and
-    /// returns at once; StartAndWaitForFinish runs in the caller's thread.
+    /// Converts one file as one of the program's background tasks: q() is the output path, known
+    /// from the start; w() starts it, a6() waits, c(timeout) does both, f() cancels, cm and co add
+    /// progress and completion handlers.
     /// </summary>
-    public class ConversionTaskItem
+    public class ConversionTaskItem : BackgroundTask
     {
         private readonly string source;
         private readonly ConversionOptions options;
-        private Process process;
-        private volatile bool cancelled;
+        private readonly string output;
 
         public ConversionTaskItem(string sourceFile, ConversionOptions options)
         {
             this.source = sourceFile;
             this.options = options;
-            string ext = options.OutputFormat;
-            if (string.IsNullOrEmpty(ext))
-            {
-                ext = options.Container == null ? Path.GetExtension(sourceFile).TrimStart('.') : CodecNames.Extension(options.Container);
-            }
+            FormatSettings o = options.a();
+            string ext = o.Container == null ? Path.GetExtension(sourceFile).TrimStart('.') : CodecNames.Extension(o.Container);
             string folder = string.IsNullOrEmpty(options.OutputFolder) ? Path.Combine(Path.GetTempPath(), "Converted") : options.OutputFolder;
             string name = Path.GetFileNameWithoutExtension(sourceFile);
             string path = Path.Combine(folder, name + "." + ext.ToLowerInvariant());
@@ -118,69 +186,43 @@ namespace ZALRELIN.Conversion
             {
                 path = Path.Combine(folder, name + " (" + i + ")." + ext.ToLowerInvariant());
             }
-            this.OutputFile = path;
+            this.output = path;
         }
 
-        public event ProgressChangedEventHandler ProgressChanged;
-
-        public event AsyncCompletedEventHandler Completed;
-
-        public string OutputFile { get; }
-
-        public bool IsFinished { get; private set; }
-
-        public void Start()
+        public string q()
         {
-            new Thread(() => this.StartAndWaitForFinish()) { IsBackground = true }.Start();
+            return this.output;
         }
 
-        public bool StartAndWaitForFinish()
+        protected override bool Execute(object state)
         {
-            Exception error = null;
-            string work = this.OutputFile;
+            string work = this.output;
             try
             {
-                Directory.CreateDirectory(Path.GetDirectoryName(this.OutputFile));
-                if (!string.IsNullOrEmpty(this.options.TempFolder))
+                Directory.CreateDirectory(Path.GetDirectoryName(this.output));
+                if (!string.IsNullOrEmpty(this.options.TempDir))
                 {
-                    Directory.CreateDirectory(this.options.TempFolder);
-                    work = Path.Combine(this.options.TempFolder, Guid.NewGuid().ToString("N") + Path.GetExtension(this.OutputFile));
+                    Directory.CreateDirectory(this.options.TempDir);
+                    work = Path.Combine(this.options.TempDir, Guid.NewGuid().ToString("N") + Path.GetExtension(this.output));
                 }
                 this.Run(work);
-                if (work != this.OutputFile)
+                if (work != this.output)
                 {
-                    File.Move(work, this.OutputFile);
+                    File.Move(work, this.output);
                 }
+                return true;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                error = ex;
                 TryDelete(work);
-            }
-            this.IsFinished = true;
-            this.Completed?.Invoke(this, new AsyncCompletedEventArgs(this.cancelled ? null : error, this.cancelled, null));
-            return error == null && !this.cancelled;
-        }
-
-        public void Cancel()
-        {
-            this.cancelled = true;
-            try
-            {
-                if (this.process != null && !this.process.HasExited)
-                {
-                    this.process.Kill();
-                }
-            }
-            catch (InvalidOperationException)
-            {
+                throw;
             }
         }
 
         private void Run(string target)
         {
             var a = new System.Text.StringBuilder("-hide_banner -nostdin -y -i \"" + this.source + "\"");
-            ConversionOptions o = this.options;
+            FormatSettings o = this.options.a();
             if (o.VideoCodec != null)
             {
                 a.Append(" -c:v " + CodecNames.Encoder(o.VideoCodec));
@@ -205,7 +247,7 @@ namespace ZALRELIN.Conversion
             {
                 a.Append(" -c:a " + CodecNames.Encoder(o.AudioCodec));
             }
-            if (o.AudioBitrate > 0 && o.AudioCodec != "pcm")
+            if (o.AudioBitrate != null && o.AudioCodec != "pcm" && o.Container != "wav")
             {
                 a.Append(" -b:a " + o.AudioBitrate);
             }
@@ -218,8 +260,8 @@ namespace ZALRELIN.Conversion
                 a.Append(" -ac " + o.Channels);
             }
             a.Append(" \"" + target + "\"");
-            int code = FFmpeg.Run(a.ToString(), p => this.process = p, percent => this.ProgressChanged?.Invoke(this, new ConversionProgressArgs(percent, this.source)));
-            if (this.cancelled)
+            int code = FFmpeg.Run(a.ToString(), this.cl, percent => this.ReportProgress(percent));
+            if (this.cl())
             {
                 throw new OperationCanceledException();
             }
@@ -266,7 +308,7 @@ namespace ZALRELIN.Conversion
         }
 
         /// <summary>"MP3 " gives mp3, "AAC " aac, "PCM " pcm, "WAV " wav, "H264" h264, "AVC " mp4.</summary>
-        public static string Get(string fourCC)
+        public static string e(string fourCC)
         {
             string tag = fourCC.Trim().ToLowerInvariant();
             return tag == "avc" ? "mp4" : tag;
@@ -294,7 +336,8 @@ namespace ZALRELIN.Conversion
     {
         private static readonly Regex DurationPattern = new Regex(@"Duration: (\d+):(\d+):(\d+(?:\.\d+)?)");
 
-        public static int Run(string arguments, Action<Process> started, Action<int> progress)
+        /// <summary>Runs to the end, or kills ffmpeg once cancelled() says so.</summary>
+        public static int Run(string arguments, Func<bool> cancelled, Action<int> progress)
         {
             var info = new ProcessStartInfo(CodecNames.FFmpegPath, "-progress pipe:1 -nostats " + arguments)
             {
@@ -337,9 +380,15 @@ namespace ZALRELIN.Conversion
                     }
                 };
                 p.Start();
-                started?.Invoke(p);
                 p.BeginErrorReadLine();
                 p.BeginOutputReadLine();
+                while (!p.WaitForExit(200))
+                {
+                    if (cancelled())
+                    {
+                        p.Kill();
+                    }
+                }
                 p.WaitForExit();
                 return p.ExitCode;
             }

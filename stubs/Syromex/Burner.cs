@@ -131,7 +131,7 @@ namespace Syromex.Burner
         public void Cancel()
         {
             this.cancelled = true;
-            this.conversion?.Cancel();
+            this.conversion?.f();
         }
 
         private void Run()
@@ -143,16 +143,21 @@ namespace Syromex.Burner
                 var wavs = new List<string>();
                 foreach (string file in this.burnFileList)
                 {
-                    var options = new AudioConverterOptions { Container = CodecNames.Get("WAV "), AudioCodec = CodecNames.Get("PCM "), SampleRate = 44100, Channels = 2, OutputFolder = work };
+                    var options = new AudioConverterOptions();
+                    options.a().a(CodecNames.e("WAV "));
+                    options.a().c(CodecNames.e("PCM "));
+                    options.a().e(44100);
+                    options.a().f(2);
+                    options.a(work);
                     this.conversion = new ConversionTaskItem(file, options);
-                    this.conversion.ProgressChanged += (s, e) => this.ConvertProgressChanged?.Invoke(e.ProgressPercentage);
+                    this.conversion.cm((s, e) => this.ConvertProgressChanged?.Invoke(e.ProgressPercentage));
                     this.ConvertProgressChanged?.Invoke(0);
-                    if (!this.conversion.StartAndWaitForFinish())
+                    if (!this.conversion.c(-1))
                     {
                         throw this.cancelled ? new OperationCanceledException() : (Exception)new IOException("Could not convert " + file);
                     }
                     this.ConvertProgressChanged?.Invoke(100);
-                    wavs.Add(this.conversion.OutputFile);
+                    wavs.Add(this.conversion.q());
                 }
                 DiscManager disc = DiscManager.d();
                 if (!disc.l() && !disc.Rewritable)

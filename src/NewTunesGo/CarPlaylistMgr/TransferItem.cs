@@ -65,17 +65,17 @@ namespace NewTunesGo.CarPlaylistMgr
                 if (File.Exists(srcFile))
                 {
                     ConversionOptions para = new AudioConverterOptions();
-                    para.FormatPara.MediaType = CodecNames.Get("MP3 ");
-                    para.FormatPara.SampleRate = 44100;
-                    para.FormatPara.Channels = 2;
-                    para.FormatPara.Bitrate = 128000;
-                    para.FormatPara.ConvertFormat = CodecNames.Get("MP3 ");
-                    para.FormatPara.OutputDir = ((AppPaths)AppServices.a).m().a();
+                    para.a().a(CodecNames.e("MP3 "));
+                    para.a().e(44100);
+                    para.a().f(2);
+                    para.a().d(128000);
+                    para.a().c(CodecNames.e("MP3 "));
+                    para.a(((AppPaths)AppServices.a).m().a());
                     para.TempDir = ConvertTempDir;
                     ConversionTaskItem task = new ConversionTaskItem(srcFile, para);
-                    if (task.StartAndWaitForFinish())
+                    if (task.c(-1))
                     {
-                        outFile = task.OutputFile;
+                        outFile = task.q();
                         if (File.Exists(outFile))
                         {
                             return true;
