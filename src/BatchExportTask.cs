@@ -45,7 +45,7 @@ public class BatchExportTask : BackgroundTask
 				// A failing item is logged and counted as processed, so the batch carries on.
 				try
 				{
-					item.imethod_0(this);
+					item.Execute(this);
 				}
 				catch (System.Exception obj)
 				{

@@ -377,12 +377,12 @@ public partial class DeviceMediaExportTask : ExportImportTaskBase<DeviceMediaExp
 		}
 	}
 
-	Device3 IDeviceTask.SourceDevice()
+	Device3 IDeviceTask.GetDevice()
 	{
 		return sourceDevice;
 	}
 
-	int IDeviceTask.CurrentStepIndex()
+	int IDeviceTask.GetCompletedCount()
 	{
 		return currentStepIndex;
 	}

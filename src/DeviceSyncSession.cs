@@ -248,7 +248,7 @@ public partial class DeviceSyncSession
 		this.fileBytes = 0L;
 		this.musicBytes = 0L;
 		this.collectDropStats = collectStats;
-		this.Status = NewTunesGo.DeviceManagerUI.SyncStatusType.Waiting;
+		this.Status = NewTunesGo.DeviceManagerUI.SyncStatusType.Wait;
 	}
 
 	public DeviceSyncSession(string[] paths, Device3 targetDevice, ItunesLibraryLoader loader, ZALRELIN.Device.MediaCategoryType category, DevicePlaylist2 playlist, bool collectStats)
@@ -266,7 +266,7 @@ public partial class DeviceSyncSession
 		this.mediaCategory = category;
 		this.targetPlaylist = playlist;
 		this.collectDropStats = collectStats;
-		this.Status = NewTunesGo.DeviceManagerUI.SyncStatusType.Waiting;
+		this.Status = NewTunesGo.DeviceManagerUI.SyncStatusType.Wait;
 	}
 
 	public DeviceSyncSession(List<ZALRELIN.Common.iTunesPlaylistItem> playlistItems, Device3 targetDevice, ItunesLibraryLoader loader, bool collectStats)
@@ -282,7 +282,7 @@ public partial class DeviceSyncSession
 		this.fileBytes = 0L;
 		this.musicBytes = 0L;
 		this.collectDropStats = collectStats;
-		this.Status = NewTunesGo.DeviceManagerUI.SyncStatusType.Waiting;
+		this.Status = NewTunesGo.DeviceManagerUI.SyncStatusType.Wait;
 		this.sourceName = "iTunes";
 	}
 
@@ -321,7 +321,7 @@ public partial class DeviceSyncSession
 	{
 		this.initCompleted = true;
 		AppUtil.DiscardMessage("InitSyncDataFinished IsCompleted");
-		this.Status = NewTunesGo.DeviceManagerUI.SyncStatusType.Waiting;
+		this.Status = NewTunesGo.DeviceManagerUI.SyncStatusType.Wait;
 		AppUtil.DiscardMessage(" >><<InitSyncDataFinished 1 " + this.Status.ToString());
 		if (this.waitingItems.Count > 0)
 		{

@@ -9,7 +9,7 @@ using WUL.Localization;
 /// Lookup of library tracks and device items keyed by ID as a string. Library tracks use their
 /// track number, so they can collide with device item IDs; the first entry added for a key wins.
 /// </summary>
-public class DeviceTrackIndex
+public partial class DeviceTrackIndex
 {
     private Device3 sourceDevice;
     private Dictionary<string, object> objectMap = new Dictionary<string, object>();

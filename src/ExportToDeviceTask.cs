@@ -134,7 +134,7 @@ public partial class ExportToDeviceTask : IExportTask
 
     public void Start()
     {
-        this.SetStatus(ExportStatusType.Waiting);
+        this.SetStatus(ExportStatusType.Wait);
         BackgroundTask task = new BackgroundTask(new JobCallback(this.Prepare), null, new TaskCompletedHandler(this.OnPrepared), null);
         this.currentTask = task;
         task.w();

@@ -18,7 +18,7 @@ using WUL.Localization;
 using File = System.IO.File;
 using Path = System.IO.Path;
 
-public class ExportToDeviceTask2 : IExportTask
+public partial class ExportToDeviceTask2 : IExportTask
 {
 	private Dictionary<int, ItunesMediaItem> objectMap = new Dictionary<int, ItunesMediaItem>();
 

@@ -302,7 +302,7 @@ public partial class DeviceTaskKind : ExportImportTaskBase<DeviceTaskKind, Media
 
     [System.Runtime.CompilerServices.SpecialName]
     int
-        IMediaFailureTask.GetFailedCount()
+        IMediaFailureTask.FailedCount()
     {
         return itemCount;
     }
@@ -430,7 +430,7 @@ public class ExportItem : ExportImportTaskBase<ExportItem, MediaExportImportTask
 
     [System.Runtime.CompilerServices.SpecialName]
     int
-        IDeviceTask.GetCurrentIndex()
+        IDeviceTask.GetCompletedCount()
     {
         return currentStepIndex;
     }

@@ -7,7 +7,7 @@ using ZALRELIN.Device;
 /// branching on the device platform; platforms other than 1, 2 and 128 fall through every switch
 /// and get the default result.
 /// </summary>
-public class MediaPathHelper
+public partial class MediaPathHelper
 {
 	/// <summary>
 	/// Returns true when the device's media source does not list the track's extension; the

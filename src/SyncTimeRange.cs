@@ -1,6 +1,6 @@
 using ZALRELIN.Device;
 
-public class SyncTimeRange
+public partial class SyncTimeRange
 {
     long startTime;
     long endTime;

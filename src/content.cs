@@ -476,7 +476,7 @@ public partial class ExportToiTunesTask : ExportImportTaskBase<ExportItem, Media
 		((TaskControl)batchExportTask).cm(OnExportProgressChanged);
 		foreach (IBatchExportItem item in items)
 		{
-			item.AddStateChanged(OnItemStateChanged);
+			item.Complete += OnItemStateChanged;
 		}
 		batchExportTask.Start(items);
 		// Success ends the task as Complete. Any other outcome records ExportToiTunesFail and
@@ -495,7 +495,7 @@ public partial class ExportToiTunesTask : ExportImportTaskBase<ExportItem, Media
 	{
 		// Repeat0 adds to the completed count reported through IDeviceTask. Repeat1 and Repeat2
 		// add to the count returned by Length.
-		switch ((sender as IBatchExportItem).GetResult())
+		switch ((sender as IBatchExportItem).Result)
 		{
 		case RepeatMode.Repeat0:
 			totalStepCount++;

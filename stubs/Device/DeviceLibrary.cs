@@ -401,12 +401,14 @@ public class MediaList<T> : Collection<T> where T : DeviceTrack, new()
     }
 
     /// <summary>
-    /// Adds an item by its file name (a path under the library's folder may be given). Its content
-    /// comes with MediaFile2.bu.
+    /// Adds an item by its file name (a path under the library's folder, or a whole device path
+    /// such as /sdcard/Music/a.mp3, may be given). Its content comes with MediaFile2.bu.
     /// </summary>
     public T Add(string name, MediaCategoryType category = MediaCategoryType.None)
     {
-        string relative = (folder ?? library.FolderFor(category, name)) + "/" + name.Replace('\\', '/').TrimStart('/');
+        string path = name.Replace('\\', '/');
+        string root = library.device.DeviceRoot + "/";
+        string relative = path.StartsWith(root, StringComparison.Ordinal) ? path.Substring(root.Length) : (folder ?? library.FolderFor(category, name)) + "/" + path.TrimStart('/');
         T item = Items.FirstOrDefault(x => string.Equals(x.Relative, relative, StringComparison.OrdinalIgnoreCase));
         if (item == null)
         {

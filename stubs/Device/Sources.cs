@@ -22,7 +22,7 @@ public abstract class ContentSource : IFileSource
 /// <summary>
 /// Content from a file, or from a stream given with a().
 /// </summary>
-public class FileMediaSource : ContentSource
+public class FileMediaSource : ContentSource, bl1
 {
     private readonly string path;
     private readonly Stream stream;
@@ -61,6 +61,14 @@ public class FileMediaSource : ContentSource
     public override long ar()
     {
         return stream != null ? stream.Length : (File.Exists(path) ? new FileInfo(path).Length : 0L);
+    }
+
+    /// <summary>
+    /// Releases the stream the content came from.
+    /// </summary>
+    public void j()
+    {
+        stream?.Dispose();
     }
 }
 

@@ -34,9 +34,9 @@ namespace NewTunesGo.SyncToDevice
             this.exportTask = task;
             // The handlers are hooked up before any text is set. They can fire on the task's
             // thread, which is why each one marshals through SafeInvoke.
-            this.exportTask.imethod_11(new ProgressChangedHandler(this.OnProgressChanged));
+            this.exportTask.AddProgressChangedHandler(new ProgressChangedHandler(this.OnProgressChanged));
             this.exportTask.imethod_19(new EventHandler(this.OnInitDataFinished));
-            this.exportTask.imethod_13(new ExportStatusChangedHandler(this.OnExportStatusChanged));
+            this.exportTask.AddStatusChangedHandler(new ExportStatusChangedHandler(this.OnExportStatusChanged));
             this.labStatusInfo.Text = ML.GetText("INF_Loading", "Loading...");
             // The form run model swaps in the delete skin at 22x22, shows the divider line and
             // moves the controls left. The button's final Left is width minus 40; the minus-50
@@ -233,7 +233,7 @@ namespace NewTunesGo.SyncToDevice
 
             set
             {
-                this.exportTask.imethod_7(value);
+                this.exportTask.SetStatus(value);
             }
         }
 
@@ -477,7 +477,7 @@ namespace NewTunesGo.SyncToDevice
                 case ExportStatusType.Finished:
                     this.SafeInvoke(new MethodInvoker(this.ShowFinished));
                     break;
-                case ExportStatusType.Waiting:
+                case ExportStatusType.Wait:
                 case ExportStatusType.Loading:
                     break;
                 // Cancel and Faild share ShowStopped. The step text there chooses between

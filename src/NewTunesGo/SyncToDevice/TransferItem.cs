@@ -232,7 +232,7 @@ namespace NewTunesGo.SyncToDevice
 			{
 				switch (status)
 				{
-				case SyncStatusType.Waiting:
+				case SyncStatusType.Wait:
 					((GControl)this).SafeInvoke((MethodInvoker)InvokeWaitingUI);
 					break;
 				case SyncStatusType.Syncing:
