@@ -166,7 +166,7 @@ namespace NewTunesGo.DeviceManagerUI
             }
 
             DeviceSyncSession refsync = new DeviceSyncSession(playlists, deviceEntry, this.itunesXML, type, playlist, isFromOtherPlaylist);
-            refsync.Tag(device);
+            refsync.Tag = device;
             refsync.AddCompleted(new System.EventHandler(endCall.Invoke));
             // Sync end and item start both call DoNextTransTask, and that is what moves the queue
             // on after each task.

@@ -95,7 +95,7 @@ namespace NewTunesGo.SyncToDevice
 		{
 			get
 			{
-				return importTask.InitCompleted2();
+				return importTask.InitCompleted2;
 			}
 		}
 
@@ -103,11 +103,11 @@ namespace NewTunesGo.SyncToDevice
 		{
 			get
 			{
-				return importTask.Status();
+				return importTask.Status;
 			}
 			set
 			{
-				importTask.Status(value);
+				importTask.Status = value;
 			}
 		}
 
@@ -157,7 +157,7 @@ namespace NewTunesGo.SyncToDevice
 				{
 					// Progress events that arrive after a cancel are dropped, so they cannot
 					// overwrite the cancelled summary.
-					if (importTask.Status() != SyncStatusType.Cancel)
+					if (importTask.Status != SyncStatusType.Cancel)
 					{
 						// Counts below Maximum are shown as they are; any count at or past Maximum
 						// shows total instead, so a full 10-of-10 run fills the bar at 10.
@@ -174,22 +174,22 @@ namespace NewTunesGo.SyncToDevice
 						// leaves the label unchanged.
 						if (AppUtil.RunModel == RunModel.FormModel)
 						{
-							if (importTask.Device().c().x() == MobilePlatformID.Android)
+							if (importTask.Device.c().x() == MobilePlatformID.Android)
 							{
 								((GControl)labStatusInfo).Text = string.Format(MediaConstants.SyncingToAndroidText, (current < total) ? (current + 1) : current, total);
 							}
-							else if (importTask.Device().c().x() == MobilePlatformID.iOS || (int)importTask.Device().c().x() == 128)
+							else if (importTask.Device.c().x() == MobilePlatformID.iOS || (int)importTask.Device.c().x() == 128)
 							{
 								((GControl)labStatusInfo).Text = string.Format(MediaConstants.SyncingToIosText, (current < total) ? (current + 1) : current, total);
 							}
 						}
-						else if (importTask.Device().c().x() == MobilePlatformID.Android)
+						else if (importTask.Device.c().x() == MobilePlatformID.Android)
 						{
-							((GControl)labStatusInfo).Text = string.Format("{0}: {1}", string.Format(MediaConstants.SyncingToAndroidText, (current < total) ? (current + 1) : current, total), Path.GetFileNameWithoutExtension(importTask.CurrentFileName()));
+							((GControl)labStatusInfo).Text = string.Format("{0}: {1}", string.Format(MediaConstants.SyncingToAndroidText, (current < total) ? (current + 1) : current, total), Path.GetFileNameWithoutExtension(importTask.CurrentFileName));
 						}
-						else if (importTask.Device().c().x() == MobilePlatformID.iOS || (int)importTask.Device().c().x() == 128)
+						else if (importTask.Device.c().x() == MobilePlatformID.iOS || (int)importTask.Device.c().x() == 128)
 						{
-							((GControl)labStatusInfo).Text = string.Format("{0}: {1}", string.Format(MediaConstants.SyncingToIosText, (current < total) ? (current + 1) : current, total), Path.GetFileNameWithoutExtension(importTask.CurrentFileName()));
+							((GControl)labStatusInfo).Text = string.Format("{0}: {1}", string.Format(MediaConstants.SyncingToIosText, (current < total) ? (current + 1) : current, total), Path.GetFileNameWithoutExtension(importTask.CurrentFileName));
 						}
 					}
 				}
@@ -257,7 +257,7 @@ namespace NewTunesGo.SyncToDevice
 		{
 			global::System.Diagnostics.Trace.WriteLine(" >><<StartTransfer");
 			// The session reads Syncing before the transfer is started.
-			importTask.Status(SyncStatusType.Syncing);
+			importTask.Status = SyncStatusType.Syncing;
 			importTask.StartTransfer();
 		}
 
@@ -267,9 +267,9 @@ namespace NewTunesGo.SyncToDevice
 		/// </summary>
 		private void btnCancel_Click(object sender, EventArgs e)
 		{
-			if (importTask.Status() != SyncStatusType.Finished)
+			if (importTask.Status != SyncStatusType.Finished)
 			{
-				if (importTask.Status() != SyncStatusType.Cancel)
+				if (importTask.Status != SyncStatusType.Cancel)
 				{
 					if (MessageBoxHelper.Show(this, ML.GetText("INF_ASKCancel", "Are your Cancel?"), ML.GetText("INF_Information", "Information"), MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk) != DialogResult.Yes)
 					{
@@ -363,20 +363,20 @@ namespace NewTunesGo.SyncToDevice
 		/// </summary>
 		private void UpdateCancelledUI()
 		{
-			global::System.Diagnostics.Trace.WriteLine(string.Format("CancelTransferFileUpdateUI transferSuccessFiles = {0}", importTask.SyncedCount()));
+			global::System.Diagnostics.Trace.WriteLine(string.Format("CancelTransferFileUpdateUI transferSuccessFiles = {0}", importTask.SyncedCount));
 			((GControl)pgTransferProgress).Visible = false;
-			if (importTask.Device().c().x() == MobilePlatformID.Android)
+			if (importTask.Device.c().x() == MobilePlatformID.Android)
 			{
-				((GControl)labStatusInfo).Text = string.Format(MediaConstants.SyncedToAndroidText, importTask.SyncedCount(), importTask.TotalFileCount());
+				((GControl)labStatusInfo).Text = string.Format(MediaConstants.SyncedToAndroidText, importTask.SyncedCount, importTask.TotalFileCount);
 			}
-			else if (importTask.Device().c().x() == MobilePlatformID.iOS || (int)importTask.Device().c().x() == 128)
+			else if (importTask.Device.c().x() == MobilePlatformID.iOS || (int)importTask.Device.c().x() == 128)
 			{
-				global::System.Diagnostics.Trace.WriteLine(string.Format("iOS CancelTransferFileUpdateUI transferSuccessFiles = {0}", importTask.SyncedCount()));
-				((GControl)labStatusInfo).Text = string.Format(MediaConstants.SyncedToIosText, importTask.SyncedCount(), importTask.TotalFileCount());
+				global::System.Diagnostics.Trace.WriteLine(string.Format("iOS CancelTransferFileUpdateUI transferSuccessFiles = {0}", importTask.SyncedCount));
+				((GControl)labStatusInfo).Text = string.Format(MediaConstants.SyncedToIosText, importTask.SyncedCount, importTask.TotalFileCount);
 			}
 			((GControl)labStatusInfo).Visible = true;
 			// Backup2 gets the manual-stop text; every other reason is reported as lack of space.
-			if (importTask.CancelReason() == BackupStage.Backup2)
+			if (importTask.CancelReason == BackupStage.Backup2)
 			{
 				((GControl)labStepInfo).Text = ML.GetText("INF_ManualStop", "Synchronization has been canceled!");
 			}
@@ -393,9 +393,9 @@ namespace NewTunesGo.SyncToDevice
 			{
 				// Counts are read before the cancel check, but nothing is drawn once the status is
 				// Cancel.
-				int num = importTask.TransferredCount();
-				int num2 = importTask.TotalFileCount();
-				if (importTask.Status() == SyncStatusType.Cancel)
+				int num = importTask.TransferredCount;
+				int num2 = importTask.TotalFileCount;
+				if (importTask.Status == SyncStatusType.Cancel)
 				{
 					return;
 				}
@@ -409,22 +409,22 @@ namespace NewTunesGo.SyncToDevice
 				}
 				if (AppUtil.RunModel == RunModel.FormModel)
 				{
-					if (importTask.Device().c().x() == MobilePlatformID.Android)
+					if (importTask.Device.c().x() == MobilePlatformID.Android)
 					{
 						((GControl)labStatusInfo).Text = string.Format(MediaConstants.SyncingToAndroidText, (num < num2) ? (num + 1) : num, num2);
 					}
-					else if (importTask.Device().c().x() == MobilePlatformID.iOS || (int)importTask.Device().c().x() == 128)
+					else if (importTask.Device.c().x() == MobilePlatformID.iOS || (int)importTask.Device.c().x() == 128)
 					{
 						((GControl)labStatusInfo).Text = string.Format(MediaConstants.SyncingToIosText, (num < num2) ? (num + 1) : num, num2);
 					}
 				}
-				else if (importTask.Device().c().x() == MobilePlatformID.Android)
+				else if (importTask.Device.c().x() == MobilePlatformID.Android)
 				{
-					((GControl)labStatusInfo).Text = string.Format("{0}: {1}", string.Format(MediaConstants.SyncingToAndroidText, (num < num2) ? (num + 1) : num, num2), Path.GetFileNameWithoutExtension(importTask.CurrentFileName()));
+					((GControl)labStatusInfo).Text = string.Format("{0}: {1}", string.Format(MediaConstants.SyncingToAndroidText, (num < num2) ? (num + 1) : num, num2), Path.GetFileNameWithoutExtension(importTask.CurrentFileName));
 				}
-				else if (importTask.Device().c().x() == MobilePlatformID.iOS || (int)importTask.Device().c().x() == 128)
+				else if (importTask.Device.c().x() == MobilePlatformID.iOS || (int)importTask.Device.c().x() == 128)
 				{
-					((GControl)labStatusInfo).Text = string.Format("{0}: {1}", string.Format(MediaConstants.SyncingToIosText, (num < num2) ? (num + 1) : num, num2), Path.GetFileNameWithoutExtension(importTask.CurrentFileName()));
+					((GControl)labStatusInfo).Text = string.Format("{0}: {1}", string.Format(MediaConstants.SyncingToIosText, (num < num2) ? (num + 1) : num, num2), Path.GetFileNameWithoutExtension(importTask.CurrentFileName));
 				}
 			}
 			catch (Exception ex)
@@ -440,14 +440,14 @@ namespace NewTunesGo.SyncToDevice
 		private void UpdateFinishedUI()
 		{
 			((GControl)pgTransferProgress).Visible = false;
-			global::System.Diagnostics.Trace.WriteLine(string.Format("FinishedUpdateUI transferSuccessFiles = {0}", importTask.SyncedCount()));
-			if (importTask.Device().c().x() == MobilePlatformID.Android)
+			global::System.Diagnostics.Trace.WriteLine(string.Format("FinishedUpdateUI transferSuccessFiles = {0}", importTask.SyncedCount));
+			if (importTask.Device.c().x() == MobilePlatformID.Android)
 			{
-				((GControl)labStatusInfo).Text = string.Format(MediaConstants.SyncedToAndroidText, importTask.SyncedCount(), importTask.TotalFileCount());
+				((GControl)labStatusInfo).Text = string.Format(MediaConstants.SyncedToAndroidText, importTask.SyncedCount, importTask.TotalFileCount);
 			}
-			else if (importTask.Device().c().x() == MobilePlatformID.iOS || (int)importTask.Device().c().x() == 128)
+			else if (importTask.Device.c().x() == MobilePlatformID.iOS || (int)importTask.Device.c().x() == 128)
 			{
-				((GControl)labStatusInfo).Text = string.Format(MediaConstants.SyncedToIosText, importTask.SyncedCount(), importTask.TotalFileCount());
+				((GControl)labStatusInfo).Text = string.Format(MediaConstants.SyncedToIosText, importTask.SyncedCount, importTask.TotalFileCount);
 			}
 			((GControl)labStatusInfo).Visible = true;
 			((GControl)labStepInfo).Text = ML.GetText("INF_SyncFinished", "Synchronization is complete!");
@@ -459,13 +459,13 @@ namespace NewTunesGo.SyncToDevice
 		/// </summary>
 		private void UpdateWaitingUI()
 		{
-			if (importTask.Device().c().x() == MobilePlatformID.Android)
+			if (importTask.Device.c().x() == MobilePlatformID.Android)
 			{
-				((GControl)labStatusInfo).Text = string.Format(MediaConstants.WaitToAndroidText, importTask.TotalFileCount());
+				((GControl)labStatusInfo).Text = string.Format(MediaConstants.WaitToAndroidText, importTask.TotalFileCount);
 			}
-			else if (importTask.Device().c().x() == MobilePlatformID.iOS || (int)importTask.Device().c().x() == 128)
+			else if (importTask.Device.c().x() == MobilePlatformID.iOS || (int)importTask.Device.c().x() == 128)
 			{
-				((GControl)labStatusInfo).Text = string.Format(MediaConstants.WaitToIosText, importTask.TotalFileCount());
+				((GControl)labStatusInfo).Text = string.Format(MediaConstants.WaitToIosText, importTask.TotalFileCount);
 			}
 		}
 
@@ -475,7 +475,7 @@ namespace NewTunesGo.SyncToDevice
 		/// </summary>
 		private void UpdateInitCompletedUI()
 		{
-			pgTransferProgress.Maximum = importTask.TotalFileCount();
+			pgTransferProgress.Maximum = importTask.TotalFileCount;
 			pgTransferProgress.Value = 0;
 			if (startSyncHandler != null)
 			{
