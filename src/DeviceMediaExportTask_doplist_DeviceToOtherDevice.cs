@@ -6,13 +6,8 @@ using System.Windows.Forms;
 using KvAppCommon;
 using MediaBurner;
 using Utilities;
-using ZALRELIN.Data;
 using ZALRELIN.Device;
-using ZALRELIN.Media;
-using ZALRELIN.MediaDB.Music;
-using ZALRELIN.Task;
 using ZALRELIN.UI;
-using ZALRELIN.UI.DeviceResources.Device;
 using ZALRELIN.UI.DeviceResources.MediaAndPlaylist.ExportMedia;
 using WUL.Localization;
 

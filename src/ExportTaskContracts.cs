@@ -154,3 +154,12 @@ public enum DeviceDataKind
 public enum DeviceWriteKind
 {
 }
+
+// Imported by the device export task and the operation dialog; no names are taken from them.
+namespace Utilities
+{
+}
+
+namespace VirtualfileSystem
+{
+}

@@ -102,7 +102,7 @@ namespace NewTunesGo.RebuildiTunes
             if (CurrentActivePage != null)
             {
                 NavigatePages.ActivePage = CurrentActivePage;
-                (CurrentActivePage as ZALRELIN.UI.DeviceResources.Medias.CopyToTunes.MatchCopyControl)?.method_17(AppUtil.CurrentDevice);
+                (CurrentActivePage as ZALRELIN.UI.DeviceResources.Medias.CopyToTunes.MatchCopyControl)?.RefreshDeviceAppInfo(AppUtil.CurrentDevice);
                 // When no device is connected, this can ask the outer navigation to move to the
                 // device page even though the page above is already active.
                 CurrentActivePage.CheckDeviceSelected();

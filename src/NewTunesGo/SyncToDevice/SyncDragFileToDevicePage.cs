@@ -9,7 +9,6 @@ using NewTunesGo.DeviceManagerUI;
 using ZALRELIN;
 using ZALRELIN.Common;
 using ZALRELIN.Device;
-using ZALRELIN.UI.Device;
 using ZALRELIN.UI.Main;
 using WUL.Ctrls;
 

@@ -3,14 +3,11 @@ using System.Windows.Forms;
 using ZALRELIN.TaskManagement;
 using VirtualfileSystem;
 using VLPlayer;
-using ZALRELIN.Lyric;
 using System.ComponentModel;
 using iTunesLib;
 using Newtonsoft.Json;
 using System.IO;
 using Utilities;
-using ZALRELIN.Utils;
-using ZALRELIN.Multimedia;
 using System.Drawing;
 using WUL.Ctrls;
 

@@ -6,7 +6,6 @@ using WUL.Ctrls;
 using ZALRELIN;
 using ZALRELIN.Device;
 using ZALRELIN.UI;
-using ZALRELIN.Tools;
 using WUL.Localization;
 using NewTunesGo.NewLibrary;
 namespace ZALRELIN.UI.DeviceResources.Medias.CopyToTunes

@@ -221,7 +221,7 @@ namespace ZALRELIN.UI.DeviceResources.Medias.CopyToTunes
             this.dtDevices.BackgroundSkin = "TBToDeviceTootpis";
             this.dtDevices.Location = new System.Drawing.Point(277, 201);
             this.dtDevices.Name = "dtDevices";
-            this.dtDevices.DisplayMode = Step.Compact;
+            this.dtDevices.DisplayMode = Step.Step1;
             this.dtDevices.Padding = new System.Windows.Forms.Padding(9, 3, 9, 12);
             this.dtDevices.Size = new System.Drawing.Size(280, 108);
             this.dtDevices.TabStop = true;

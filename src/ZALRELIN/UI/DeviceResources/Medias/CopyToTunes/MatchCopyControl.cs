@@ -1,0 +1,126 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
+using NewTunesGo.DeviceManagerUI;
+using NewTunesGo.RebuildiTunes;
+using WUL.Localization;
+using ZALRELIN.Device;
+
+namespace ZALRELIN.UI.DeviceResources.Medias.CopyToTunes
+{
+    /// <summary>
+    /// Copies a device's media into the library: every song and video of the device with the
+    /// device playlists it is in. Media the library already has are not copied again, only added
+    /// to their playlists (ExportToDeviceTask2 matches them). Close is raised by the Close button.
+    /// </summary>
+    public class MatchCopyControl : RebuildiTunesBasePage
+    {
+        private readonly Label labInfo = new Label();
+        private readonly ProgressBar progress = new ProgressBar();
+        private readonly Button btnStart = new Button();
+        private readonly Button btnClose = new Button();
+        private Device3 device;
+        private ExportToDeviceTask2 task;
+
+        public MatchCopyControl()
+        {
+            Panel panel = new Panel { Dock = DockStyle.Fill };
+            labInfo.SetBounds(16, 16, 600, 60);
+            progress.SetBounds(16, 84, 600, 20);
+            btnStart.SetBounds(420, 120, 96, 28);
+            btnClose.SetBounds(520, 120, 96, 28);
+            btnStart.Text = ML.GetText("INF_Start", "Start");
+            btnClose.Text = ML.GetText("INF_Close", "Close");
+            btnStart.Click += (s, e) => StartCopy();
+            btnClose.Click += (s, e) => Close?.Invoke(this, EventArgs.Empty);
+            panel.Controls.AddRange(new Control[] { labInfo, progress, btnStart, btnClose });
+            Controls.Add(panel);
+            panel.BringToFront();
+        }
+
+        public event EventHandler Close;
+
+        /// <summary>
+        /// False while a copy runs.
+        /// </summary>
+        public bool IsCanClose()
+        {
+            ExportStatusType status = task == null ? ExportStatusType.Finished : ((IExportTask)task).imethod_6();
+            return status == ExportStatusType.Finished || status == ExportStatusType.Cancel || status == ExportStatusType.Faild;
+        }
+
+        /// <summary>
+        /// Takes the device to copy from and shows what it holds.
+        /// </summary>
+        public void RefreshDeviceAppInfo(Device3 device)
+        {
+            this.device = device;
+            if (device == null)
+            {
+                labInfo.Text = ML.GetText("INF_NoDevice", "Connect a device.");
+                btnStart.Enabled = false;
+                return;
+            }
+            labInfo.Text = string.Format(ML.GetText("INF_MatchCopyInfo", "{0} holds {1} media. Those the library lacks are copied into it, with their playlists."), device.c().DisplayName, device.n().n().Count + device.o().n().Count);
+            btnStart.Enabled = IsCanClose();
+        }
+
+        /// <summary>
+        /// The copy list: each device media once, with the device playlists it is in.
+        /// </summary>
+        public static List<ExportMediaItem> CollectDeviceMedia(Device3 device, string folder)
+        {
+            Dictionary<object, ExportMediaItem> items = new Dictionary<object, ExportMediaItem>();
+            foreach (DeviceLibrary library in new DeviceLibrary[] { device.n(), device.o() })
+            {
+                foreach (MediaItem2 media in library.n())
+                {
+                    object id = ((IItemIdentity)media).b();
+                    if (!items.ContainsKey(id))
+                    {
+                        items.Add(id, new ExportMediaItem(media, folder, Priority.Normal, string.Empty));
+                    }
+                }
+            }
+            foreach (DevicePlaylist2 playlist in device.n().p())
+            {
+                foreach (PlaylistEntry entry in playlist.g())
+                {
+                    ExportMediaItem item;
+                    if (items.TryGetValue(entry.s(), out item) && !item.InPlaylists.ContainsKey(playlist.d1()))
+                    {
+                        item.InPlaylists.Add(playlist.d1(), MediaCategoryType.Music);
+                    }
+                }
+            }
+            return new List<ExportMediaItem>(items.Values);
+        }
+
+        private void StartCopy()
+        {
+            if (device == null || !IsCanClose())
+            {
+                return;
+            }
+            string folder = ITunesLibraryHelper.MediaFolder();
+            List<ExportMediaItem> items = CollectDeviceMedia(device, folder);
+            btnStart.Enabled = false;
+            task = new ExportToDeviceTask2(device, items, folder);
+            task.AddProgressChangedHandler((current, total) => SafeInvoke(new MethodInvoker(() =>
+            {
+                progress.Maximum = Math.Max(1, total);
+                progress.Value = Math.Min(progress.Maximum, current);
+            })));
+            task.AddStatusChangedHandler(status => SafeInvoke(new MethodInvoker(() =>
+            {
+                if (status == ExportStatusType.Finished || status == ExportStatusType.Cancel || status == ExportStatusType.Faild)
+                {
+                    labInfo.Text = string.Format(ML.GetText("INF_MatchCopyDone", "Done: {0} of {1} media copied or matched."), ((IExportTask)task).imethod_1() - ((IExportTask)task).imethod_4(), ((IExportTask)task).imethod_1());
+                    btnStart.Enabled = true;
+                }
+            })));
+            task.Start();
+        }
+    }
+}
