@@ -52,7 +52,7 @@ public partial class DeviceMediaExportTask : ExportImportTaskBase<DeviceMediaExp
 		{
 			currentStep = MediaExportImportTaskStep.BeginConnectDesDevice;
 			IConnectionOperation = destinationDevice.a().a(ConnectFlags.Silent, IntPtr.Zero, ConnectOptions.None, null, null);
-			if (IConnectionOperation.Succeeded())
+			if (IConnectionOperation.o())
 			{
 				if (!LoadDestinationMedia())
 				{
@@ -309,7 +309,7 @@ public partial class DeviceMediaExportTask : ExportImportTaskBase<DeviceMediaExp
 		{
 			// Cancels a connection attempt that may still be pending, so a failed or aborted run
 			// does not leave it open.
-			IConnectionOperation.Cancel();
+			IConnectionOperation.n();
 		}
 	}
 

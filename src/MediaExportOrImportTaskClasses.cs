@@ -53,10 +53,10 @@ public partial class DeviceTaskKind : ExportImportTaskBase<DeviceTaskKind, Media
     protected override void OnRun(object state)
     {
         IConnectionOperation = sourceDevice.q().f(OnLoadCompleted, null);
-        IConnectionOperation.AddProgressHandler(OnProgress);
+        IConnectionOperation.cm(OnProgress);
         // Importing needs both a successful load and the Write bit in the library permissions.
         // Other permission bits are ignored.
-        if (IConnectionOperation.WaitSucceeded() && (sourceDevice.q().cv() & NewTuneGoDeviceCapability.Write) == NewTuneGoDeviceCapability.Write)
+        if (IConnectionOperation.o() && (sourceDevice.q().cv() & NewTuneGoDeviceCapability.Write) == NewTuneGoDeviceCapability.Write)
         {
             currentStep = MediaExportImportTaskStep.Importing;
             ProcessItems();
@@ -171,9 +171,9 @@ public partial class DeviceTaskKind : ExportImportTaskBase<DeviceTaskKind, Media
         if (mediaItem != null)
         {
             IConnectionOperation = ((MediaFile2)mediaItem).bu(source, null, null);
-            IConnectionOperation.AddProgressHandler(OnProgress);
+            IConnectionOperation.cm(OnProgress);
             ((AsyncPlaylistHost)mediaItem).d4(null, null);
-            if (IConnectionOperation.WaitSucceeded())
+            if (IConnectionOperation.o())
             {
                 result = true;
             }
@@ -260,7 +260,7 @@ public partial class DeviceTaskKind : ExportImportTaskBase<DeviceTaskKind, Media
         base.Stop();
         if (IConnectionOperation != null)
         {
-            IConnectionOperation.Cancel();
+            IConnectionOperation.n();
         }
     }
 
@@ -367,7 +367,7 @@ public class ExportItem : ExportImportTaskBase<ExportItem, MediaExportImportTask
         // The operation is cancelled only while it is still running.
         if (!((IAsyncResult)IConnectionOperation).IsCompleted)
         {
-            IConnectionOperation.Cancel();
+            IConnectionOperation.n();
         }
     }
 

@@ -576,7 +576,7 @@ public partial class ExportAllMediasToPCTask : ExportImportTaskBase<ExportAllMed
 		{
 			return;
 		}
-		if (IConnectionOperation.Run())
+		if (IConnectionOperation.o())
 		{
 			foreach (MediaItem2 medium in sourceDevice.q().n())
 			{
@@ -790,7 +790,7 @@ public partial class ExportAllMediasToPCTask : ExportImportTaskBase<ExportAllMed
 		base.Stop();
 		if (IConnectionOperation != null)
 		{
-			IConnectionOperation.Cancel();
+			IConnectionOperation.n();
 		}
 	}
 

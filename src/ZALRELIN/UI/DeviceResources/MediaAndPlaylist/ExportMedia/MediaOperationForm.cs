@@ -242,12 +242,12 @@ namespace ZALRELIN.UI.DeviceResources.MediaAndPlaylist.ExportMedia
                     if (this.task is ExportImportTaskBase<ExportAllMediasToPCTask, MediaExportImportTaskStep>)
                     {
                         ExportImportTaskBase<ExportAllMediasToPCTask, MediaExportImportTaskStep> exportAllTask = (ExportImportTaskBase<ExportAllMediasToPCTask, MediaExportImportTaskStep>)this.task;
-                        mediaExportImportTaskStep = exportAllTask.CurrentStep();
+                        mediaExportImportTaskStep = exportAllTask.GetStep();
                     }
                     else
                     {
                         ExportImportTaskBase<DeviceMediaExportTask, MediaExportImportTaskStep> deviceExportTask = (ExportImportTaskBase<DeviceMediaExportTask, MediaExportImportTaskStep>)this.task;
-                        mediaExportImportTaskStep = deviceExportTask.CurrentStep();
+                        mediaExportImportTaskStep = deviceExportTask.GetStep();
                     }
                     string text3 = string.Empty;
                     switch (mediaExportImportTaskStep)
@@ -287,9 +287,9 @@ namespace ZALRELIN.UI.DeviceResources.MediaAndPlaylist.ExportMedia
             if (this.task is DeviceMediaExportTask)
             {
                 DeviceMediaExportTask exportTask = this.task as DeviceMediaExportTask;
-                if (exportTask.GetCategory() == ZALRELIN.Device.MediaCategoryType.Music)
+                if (exportTask.GetMediaCategory() == ZALRELIN.Device.MediaCategoryType.Music)
                 {
-                    MediaOperationForm.HandleExportCompleted(e, exportTask.GetSourceDevice());
+                    MediaOperationForm.HandleExportCompleted(e, ((IDeviceTask)exportTask).GetDevice());
                 }
             }
         }
@@ -316,7 +316,7 @@ namespace ZALRELIN.UI.DeviceResources.MediaAndPlaylist.ExportMedia
         {
             if (this.task is ITaggedNode)
             {
-                if (((ITaggedNode)this.task).OpenMode() == 1)
+                if (Directory.Exists(((ITaggedNode)this.task).Length()))
                 {
                     DpiScaler.OpenInExplorer(((ITaggedNode)this.task).Length());
                 }
@@ -353,7 +353,7 @@ namespace ZALRELIN.UI.DeviceResources.MediaAndPlaylist.ExportMedia
         /// </summary>
         private void MediaOperationForm_FormClosing(object sender, FormClosingEventArgs e)
         {
-            if (this.task != null && !this.task.IsCompleted)
+            if (this.task != null && !((System.IAsyncResult)this.task).IsCompleted)
             {
                 this.task.Cancel();
                 e.Cancel = true;
