@@ -8,11 +8,6 @@ public abstract partial class ExportImportTaskBase<T, U>
     protected U currentStep;
 
     /// <summary>
-    /// A state text that replaces the step name (an error message, or what is being done).
-    /// </summary>
-    protected string saveStateText;
-
-    /// <summary>
     /// The device operation running for the task (connect, load, copy, convert), kept so that
     /// stopping the task stops it.
     /// </summary>
