@@ -583,7 +583,7 @@ public class ITunesResourceListController : PresenterBase<TrackListModel, ITunes
 
             // Device items are matched against the index by size alone, so two different items of
             // equal size count as duplicates.
-            if (trackIndex.TryFindTrack(((MediaInfo)obj).bw(), out obj_))
+            if (trackIndex.method_1(((MediaInfo)obj).bw(), out obj_))
             {
                 if (!duplicates.ContainsKey(obj))
                 {
@@ -851,7 +851,7 @@ public class ITunesResourceListController : PresenterBase<TrackListModel, ITunes
             var obj2_ = (object)null;
             // Matching on the device uses GetTrackNumber as the lookup key. A match marks the
             // transfer Active and tags it with the device-side object, for the replace prompt.
-            if (System.IO.File.Exists(trackinfo.GetDescription()) && device_SubmitDB.TryFindTrack(trackinfo.GetTrackNumber(), out obj2_))
+            if (System.IO.File.Exists(trackinfo.GetDescription()) && device_SubmitDB.method_1(trackinfo.GetTrackNumber(), out obj2_))
             {
                 obj.SetIsActive(true);
                 obj.SetTag(obj2_);

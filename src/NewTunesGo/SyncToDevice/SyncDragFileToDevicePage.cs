@@ -313,7 +313,7 @@ namespace NewTunesGo.SyncToDevice
 							if (transferItem.SyncStatus == SyncStatusType.Wait && transferItem.InitDataFinished)
 							{
 								Trace.WriteLine(string.Format("DragSync: SyncNext Files = {0}", transferItem.SyncStatus));
-								transferItem.method_8();
+								transferItem.StartTransfer();
 								this.currTransferItem = transferItem;
 								break;
 							}
