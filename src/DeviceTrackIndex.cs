@@ -220,7 +220,7 @@ public partial class DeviceTrackIndex
     /// </summary>
     public static DialogResult ConfirmOverwrite(string filePath, bool showCheckBox)
     {
-        using(Files.CopyFileConfirmForm form = new Files.CopyFileConfirmForm(string.Format(ML.GetText("INF_FileExists", "This file already contains a file named {0}. Do you want to overwrite the existing file?"), System.IO.Path.GetFileName(filePath)))) {
+        using(ZALRELIN.UI.DeviceResources.Files.CopyFileConfirmForm form = new ZALRELIN.UI.DeviceResources.Files.CopyFileConfirmForm(string.Format(ML.GetText("INF_FileExists", "This file already contains a file named {0}. Do you want to overwrite the existing file?"), System.IO.Path.GetFileName(filePath)))) {
             form.ShowCheckBox = showCheckBox;
             return form.ShowDialog(NewTunesGo.TunesGoForm.Instance);
         }

@@ -309,7 +309,7 @@ public partial class DeviceTaskKind : ExportImportTaskBase<DeviceTaskKind, Media
     #endregion
 }
 
-public class ExportItem : ExportImportTaskBase<ExportItem, MediaExportImportTaskStep>, ITaggedNode, ICountable
+public partial class ExportItem : ExportImportTaskBase<ExportItem, MediaExportImportTaskStep>, ITaggedNode, ICountable
 {
     private Device3 sourceDevice;
     private int totalStepCount;
