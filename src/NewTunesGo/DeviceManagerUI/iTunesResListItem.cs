@@ -587,7 +587,7 @@ namespace NewTunesGo.DeviceManagerUI
 							result = false;
 							if (source != null)
 							{
-								ek.h(source);
+								(source as bl1)?.j();
 							}
 							iTunesResListItem.RestoreQuota();
 							this.destDevice.n().n().Remove(mediaItem as DeviceSong);
