@@ -6,13 +6,8 @@ using System.Windows.Forms;
 using KvAppCommon;
 using MediaBurner;
 using Utilities;
-using ZALRELIN.Data;
 using ZALRELIN.Device;
-using ZALRELIN.Media;
-using ZALRELIN.MediaDB.Music;
-using ZALRELIN.Task;
 using ZALRELIN.UI;
-using ZALRELIN.UI.DeviceResources.Device;
 using ZALRELIN.UI.DeviceResources.MediaAndPlaylist.ExportMedia;
 using WUL.Localization;
 
@@ -57,7 +52,7 @@ public partial class DeviceMediaExportTask : ExportImportTaskBase<DeviceMediaExp
 		{
 			currentStep = MediaExportImportTaskStep.BeginConnectDesDevice;
 			IConnectionOperation = destinationDevice.a().a(ConnectFlags.Silent, IntPtr.Zero, ConnectOptions.None, null, null);
-			if (IConnectionOperation.Succeeded())
+			if (IConnectionOperation.o())
 			{
 				if (!LoadDestinationMedia())
 				{
@@ -314,7 +309,7 @@ public partial class DeviceMediaExportTask : ExportImportTaskBase<DeviceMediaExp
 		{
 			// Cancels a connection attempt that may still be pending, so a failed or aborted run
 			// does not leave it open.
-			IConnectionOperation.Cancel();
+			IConnectionOperation.n();
 		}
 	}
 
@@ -377,12 +372,12 @@ public partial class DeviceMediaExportTask : ExportImportTaskBase<DeviceMediaExp
 		}
 	}
 
-	Device3 IDeviceTask.SourceDevice()
+	Device3 IDeviceTask.GetDevice()
 	{
 		return sourceDevice;
 	}
 
-	int IDeviceTask.CurrentStepIndex()
+	int IDeviceTask.GetCompletedCount()
 	{
 		return currentStepIndex;
 	}
