@@ -604,7 +604,7 @@ public class VideoStreamFinder
     {
         // When the component check fails, parser stays null, so each FindStreams call tries to
         // create it again.
-        if (!ComponentChecker.smethod_2())
+        if (!ComponentChecker.EnsureDownloadPackageReady())
         {
             return false;
         }

@@ -13,6 +13,7 @@ using NewTunesGo.BackupiTunesLibrary;
 using NewTunesGo.Models;
 using ZALRELIN.Common;
 using ZALRELIN.TaskManagement;
+using NewTunesGo.DeviceManagerUI;
 using WUL.Ctrls;
 using WUL.Localization;
 using Syromex.CBS;

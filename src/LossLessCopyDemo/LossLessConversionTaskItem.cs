@@ -244,7 +244,7 @@ namespace LossLessCopyDemo
 
         protected override bool Execute(object param)
         {
-            if (!EnvironmentCheck.IsValid())
+            if (!EnvironmentCheck.EnsureLossLessCopyPackageReady())
             {
                 return false;
             }

@@ -86,7 +86,7 @@ namespace NewTunesGo.BackupiTunesLibrary
             this._backUpFileDescribe = describe;
             // The remaining time estimate divides the total length by 36700160 bytes, which is 35
             // MiB; for example 70 MiB gives 2.0.
-            this._RemainTime = (double)this._backUpFileDescribe.method_12() / 36700160.0;
+            this._RemainTime = (double)this._backUpFileDescribe.GetTotalSize() / 36700160.0;
             this._PlayListIds = playListIds;
         }
 
@@ -96,8 +96,8 @@ namespace NewTunesGo.BackupiTunesLibrary
         /// </summary>
         protected override void OnRun(object state)
         {
-            this._BackUpLibrary.__nbf1bf6106df25eb086dec139();
-            switch (base.imethod_2())
+            this._BackUpLibrary.Save();
+            switch (base.GetStep())
             {
                 case BackUpTaskStep.None:
                 case BackUpTaskStep.ReadyBackUpdata:
@@ -146,7 +146,7 @@ namespace NewTunesGo.BackupiTunesLibrary
                         FileInfo fileInfo = new FileInfo(zipFilePath);
                         // Estimates the file index from the written share of the total length; for
                         // example 50 MB of 100 MB with 40 files gives 20.
-                        int num = (int)((double)fileInfo.Length * 1.0 / (double)this._backUpFileDescribe.method_12() * (double)this._backUpFileDescribe.method_2());
+                        int num = (int)((double)fileInfo.Length * 1.0 / (double)this._backUpFileDescribe.GetTotalSize() * (double)this._backUpFileDescribe.GetTotalCount());
                         // The index is kept at least 1 and at most the last list entry so the name
                         // lookup stays in range.
                         if (num <= 0)
@@ -169,8 +169,8 @@ namespace NewTunesGo.BackupiTunesLibrary
                             num = this.listfileNames.Count - 1;
                         }
                         text = this.listfileNames[num];
-                        string message = string.Format(WUL.Localization.ML.GetText("INF_Backupingprogress", "BackUp...{0}/{1}({2})"), num, this._backUpFileDescribe.method_2(), text);
-                        this.OnProgressChanged(new ProgressWithFlagsEventArgs((int)((double)fileInfo.Length * 1.0 / (double)this._backUpFileDescribe.method_12() * 100.0), message));
+                        string message = string.Format(WUL.Localization.ML.GetText("INF_Backupingprogress", "BackUp...{0}/{1}({2})"), num, this._backUpFileDescribe.GetTotalCount(), text);
+                        this.OnProgressChanged(new ProgressWithFlagsEventArgs((int)((double)fileInfo.Length * 1.0 / (double)this._backUpFileDescribe.GetTotalSize() * 100.0), message));
                     }
                     catch
                     {
@@ -237,12 +237,12 @@ namespace NewTunesGo.BackupiTunesLibrary
             }
             xmlElement.AppendChild(xmlElement2);
             XmlElement xmlElement4 = xmlDocument.CreateElement("BackUpFileDescribe");
-            xmlElement4.SetAttribute("MusicCount", this._backUpFileDescribe.method_4().ToString());
-            xmlElement4.SetAttribute("VideoCount", this._backUpFileDescribe.method_6().ToString());
-            xmlElement4.SetAttribute("OtherCount", this._backUpFileDescribe.method_8().ToString());
+            xmlElement4.SetAttribute("MusicCount", this._backUpFileDescribe.GetMusicCount().ToString());
+            xmlElement4.SetAttribute("VideoCount", this._backUpFileDescribe.GetMovieCount().ToString());
+            xmlElement4.SetAttribute("OtherCount", this._backUpFileDescribe.GetOtherCount().ToString());
             // The attribute name "FileLenght" is part of the stored format, so renaming it would
             // break reading older backups.
-            xmlElement4.SetAttribute("FileLenght", this._backUpFileDescribe.method_12().ToString());
+            xmlElement4.SetAttribute("FileLenght", this._backUpFileDescribe.GetTotalSize().ToString());
             xmlElement.AppendChild(xmlElement4);
             xmlDocument.AppendChild(xmlElement);
             return this.XmlToString(xmlDocument);

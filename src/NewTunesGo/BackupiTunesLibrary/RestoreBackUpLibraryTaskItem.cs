@@ -53,7 +53,7 @@ namespace NewTunesGo.BackupiTunesLibrary
             // The remaining time estimate uses 20971520 bytes, which is 20 MiB, per unit; for
             // example a 40 MiB archive gives 2.0.
             this._RemainTime = (double)fileInfo.Length * 1.0 / 20971520.0;
-            switch (base.imethod_2())
+            switch (base.GetStep())
             {
                 case RestoreBackUpTaskStep.None:
                 case RestoreBackUpTaskStep.ReadyBackUpdata:

@@ -18,7 +18,7 @@ namespace NewTunesGo.DeviceManagerUI
 	/// row is cancelled.
 	/// </summary>
 	[ToolboxItem(true)]
-	public class iTunesResListItem : WUL.Ctrls.GCustomListViewItem
+	public partial class iTunesResListItem : WUL.Ctrls.GCustomListViewItem
 	{
 		private Playlist2 playlist;
 		private DeviceTrackIndex mediaDpUtil;

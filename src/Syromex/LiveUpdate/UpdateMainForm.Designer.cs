@@ -181,7 +181,7 @@ namespace Syromex.LiveUpdate
             {
                 text = UpdateChecker.IniSettings.ReadValue(UpdateConfigKeys.SystemSection, UpdateConfigKeys.UpdateUrlKey, string.Empty);
             }
-            return text;
+            return string.IsNullOrEmpty(text) ? System.Configuration.ConfigurationManager.AppSettings[UpdateConfigKeys.UpdateUrlKey] : text;
         }
 
         private void PromptInstall(string fileName)
@@ -234,7 +234,7 @@ namespace Syromex.LiveUpdate
             UpdateInfo info = (UpdateInfo)state;
 
             this.btnSetUp.Enabled = (!string.IsNullOrEmpty(info.GetExeUrl()) || !string.IsNullOrEmpty(info.GetExeTrialUrl()));
-            if (this.CheckUpdateMethod == Marker.Automatic)
+            if (this.CheckUpdateMethod == Marker.Marker0)
             {
                 if (UpdateChecker.IniSettings.ReadBool(UpdateConfigKeys.SystemSection, UpdateConfigKeys.SkipCheckKey, false))
                 {
