@@ -172,8 +172,17 @@ namespace WUL.Ctrls
         }
     }
 
-    public class GWizardControl : GPageControl
+    public class GWizardControl : GPageControl, ISupportInitialize
     {
+        void ISupportInitialize.BeginInit()
+        {
+            SuspendLayout();
+        }
+
+        void ISupportInitialize.EndInit()
+        {
+            ResumeLayout(false);
+        }
     }
 
     public class GWizardPage : GPanel

@@ -1,0 +1,44 @@
+using System;
+using System.IO;
+using System.IO.Compression;
+using System.Threading;
+using StandIn.Web;
+using Xunit;
+
+public class LiveUpdateTests
+{
+    [Fact]
+    public void ANewerVersionIsFoundAndItsSetupFileDownloadedToTheTemporaryFolder()
+    {
+        StandInServer server = StandInWeb.Start();
+        try
+        {
+            LiveUpdateDownloader downloader = new LiveUpdateDownloader();
+            ManualResetEvent checkedEvent = new ManualResetEvent(false);
+            bool failed = true;
+            downloader.CheckForUpdates(string.Format("{0}liveupdate?pid={1}&ver={2}&email={3}", server.BaseUrl, 2323, "1.0.0.0", "user@mail.example"), (sender, f, info) => { failed = f; checkedEvent.Set(); });
+            Assert.True(checkedEvent.WaitOne(30000));
+            Assert.False(failed);
+            Assert.Equal("1.2.0.0", downloader.GetInfo().GetLatestVersion());
+            Assert.Contains("Car playlists keep their order", downloader.GetInfo().BuildWhatsNewHtml());
+
+            ManualResetEvent doneEvent = new ManualResetEvent(false);
+            Exception error = null;
+            downloader.DownloadUpdate((sender, e) => { }, (sender, e) => { error = e.Error; doneEvent.Set(); });
+            Assert.True(doneEvent.WaitOne(30000));
+            Assert.Null(error);
+            string setup = downloader.GetFileName();
+            Assert.Equal(Path.GetFullPath(Path.GetTempPath()).TrimEnd(Path.DirectorySeparatorChar), Path.GetDirectoryName(setup));
+            using (ZipArchive zip = ZipFile.OpenRead(setup))
+            using (StreamReader reader = new StreamReader(zip.GetEntry("version.txt").Open()))
+            {
+                Assert.Equal("1.2.0.0", reader.ReadToEnd());
+            }
+            File.Delete(setup);
+        }
+        finally
+        {
+            server.Stop();
+        }
+    }
+}
