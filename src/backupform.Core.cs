@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Windows.Forms;
 using NewTunesGo.BackupiTunesLibrary;
 using WUL.Ctrls;
@@ -6,7 +7,8 @@ using WUL.Localization;
 using ZALRELIN.TaskManagement;
 
 // The other half of backupform: its running backup, its three views (choosing, backing up,
-// done), the FAT32 help link and closing while a backup runs.
+// done), the FAT32 help link and closing while a backup runs; and the restore of a backup that
+// the Toolbox offers beside it.
 public partial class backupform
 {
     private BackUpLibraryTaskItem backupTaskItem;
@@ -58,5 +60,44 @@ public partial class backupform
         {
             backgroundTask.f();
         }
+    }
+
+    /// <summary>
+    /// Asks for a backup zip and restores it into the library: its files go to the "Restored"
+    /// folder beside the library's media, its tracks and playlists into the library. Tells the
+    /// result when done.
+    /// </summary>
+    public static void ShowRestore(IWin32Window owner)
+    {
+        string zipFile;
+        using (OpenFileDialog dialog = new OpenFileDialog())
+        {
+            dialog.Filter = ML.GetText("INF_BackupFiles", "Backup files") + " (*.zip)|*.zip";
+            if (dialog.ShowDialog(owner) != DialogResult.OK)
+            {
+                return;
+            }
+            zipFile = dialog.FileName;
+        }
+        LibraryService.EnsureLoaded();
+        FileLibrary library = LibraryService.GetLibrary();
+        string folder = Path.Combine(Path.Combine(Path.Combine(Path.GetDirectoryName(library.GetFullFilePath()), "iTunes Media"), "Restored"), Path.GetFileNameWithoutExtension(zipFile));
+        RestoreBackUpLibraryTaskItem task = new RestoreBackUpLibraryTaskItem(zipFile, folder, library);
+        task.Completed += delegate(object sender, TaskStateWithDataEventArgs e)
+        {
+            string text = e.TaskItem().State == TaskState.Finished ? ML.GetText("INF_Restorefinished", "Your iTunes library is restored.") : ML.GetText("INF_RestoreFailed", "The backup could not be restored.");
+            MethodInvoker show = delegate { MessageBoxHelper.Show(owner, text, ML.GetText("INF_Information", "Information"), MessageBoxButtons.OK, MessageBoxIcon.Asterisk); };
+            Control control = owner as Control;
+            if (control != null && control.IsHandleCreated)
+            {
+                control.BeginInvoke(show);
+            }
+            else
+            {
+                show();
+            }
+        };
+        TaskManager.Instance.GetTasks().AddItem(task);
+        task.Start();
     }
 }

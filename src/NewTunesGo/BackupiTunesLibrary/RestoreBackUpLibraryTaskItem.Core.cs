@@ -1,14 +1,24 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
+using NewTunesGo.Models;
+using iTunesLib;
+using Syromex.iTunes;
+using ZALRELIN.TaskManagement;
 
 namespace NewTunesGo.BackupiTunesLibrary
 {
     // The other half of RestoreBackUpLibraryTaskItem: the restore itself. The backup's files are
-    // unpacked into the restore folder, its library XML is read as a library, and its tracks
-    // (pointing at the unpacked files) and playlists are merged into the library given to the
-    // task.
+    // unpacked into the restore folder and its library XML is read; each track whose file came
+    // back is added to the library given to the task (pointing at the unpacked file), and each
+    // playlist gets those of its tracks, a user playlist the library lacks being made anew.
     public partial class RestoreBackUpLibraryTaskItem
     {
+        private bool IsCancelRequested
+        {
+            get { return IsStopped || RequestedState == TaskState.Cancelled || State == TaskState.Cancelled; }
+        }
+
         private bool method_24()
         {
             SetStep(RestoreBackUpTaskStep.ReadyBackUpdata);
@@ -18,33 +28,58 @@ namespace NewTunesGo.BackupiTunesLibrary
             {
                 return false;
             }
+            string mediaDir = Path.Combine(_RestroeBackUpDir, BackUpLibraryTaskItem.MediaFolderName);
             ExtractBackUpFolder(_BackUpFilename, BackUpLibraryTaskItem.MediaFolderName, _RestroeBackUpDir);
             SetStep(RestoreBackUpTaskStep.RestoreBackUpWorking);
-            FileLibrary target = _BackUpLibrary as FileLibrary;
-            FileLibrary backup = new FileLibrary(libraryXml);
-            _BackUpLibrary = backup;
-            CollectCurrentLibrary(backup);
-            // Only tracks whose file came back are merged; playlists keep only those tracks.
-            HashSet<int> restoredIds = new HashSet<int>();
-            foreach (KeyValuePair<string, ItunesTrack> pair in new List<KeyValuePair<string, ItunesTrack>>(_CurrTracks))
+            FileLibrary target = (FileLibrary)_BackUpLibrary;
+            ITunesLibrary backup = new ITunesLibrary(libraryXml);
+            Dictionary<int, int> newIds = new Dictionary<int, int>();
+            foreach (ItemSource source in backup.m())
             {
-                string name;
-                string file = _Dicfilenames.TryGetValue(pair.Value.GetDescription() ?? string.Empty, out name) ? Path.Combine(Path.Combine(_RestroeBackUpDir, BackUpLibraryTaskItem.MediaFolderName), name) : null;
-                if (file == null || !File.Exists(file))
+                if (IsCancelRequested)
                 {
-                    _CurrTracks.Remove(pair.Key);
+                    return true;
+                }
+                ItunesTrack track = new ItunesTrack(source, target);
+                string name;
+                if (!_Dicfilenames.TryGetValue(track.GetDescription() ?? string.Empty, out name) || !File.Exists(Path.Combine(mediaDir, name)))
+                {
                     continue;
                 }
-                pair.Value.SetDescription(file);
-                restoredIds.Add(pair.Value.GetId());
+                int oldId = track.GetId();
+                track.SetDescription(Path.Combine(mediaDir, name));
+                track.SetId(-1);
+                track.SetModified(DateTime.Now);
+                newIds[oldId] = target.IndexOf(track);
+                _CurrTracks[track.GetTitle() + "@" + track.GetTrackNumber()] = track;
             }
-            foreach (Playlist2 playlist in _CurrPlaylists.Values)
+            foreach (Playlist3 source in backup.t())
             {
-                playlist.method_18().RemoveAll(item => !restoredIds.Contains(item.Id));
+                Playlist2 playlist = new Playlist2(source);
+                PlaylistKind kind = playlist.method_25();
+                Playlist2 restored = kind == PlaylistKind.Library ? target.GetLibraryPlaylist() : target.GetByName(playlist.method_0());
+                if (restored == null && (kind == PlaylistKind.User || kind == PlaylistKind.Smart))
+                {
+                    restored = new Playlist2();
+                    restored.method_1(playlist.method_0());
+                    target.Attach(restored);
+                }
+                if (restored == null || kind == PlaylistKind.Folder)
+                {
+                    continue;
+                }
+                _CurrPlaylists[restored.method_6()] = restored;
+                foreach (TGPlaylistItem item in playlist.method_18())
+                {
+                    int id;
+                    if (newIds.TryGetValue(item.Id, out id))
+                    {
+                        LibraryService.smethod_7(restored, id);
+                    }
+                }
             }
-            MergeLibrary(target, _CurrTracks);
             target.Save();
-            return _CurrTracks.Count > 0;
+            return newIds.Count > 0;
         }
     }
 }
