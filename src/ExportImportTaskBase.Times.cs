@@ -1,15 +1,8 @@
 using System;
 
-// The other half of ExportImportTaskBase: the current step, its change handlers, and the times
-// that the task's window shows.
+// Part of ExportImportTaskBase: the times that the backup and restore tasks and their window keep.
 public abstract partial class ExportImportTaskBase<T, U>
 {
-    protected U currentStep;
-
-    private bool startNotified;
-
-    private StepChangedHandler<T, U> stepChanged;
-
     /// <summary>
     /// When the task was started.
     /// </summary>
