@@ -360,7 +360,7 @@ public partial class backupform : GHostForm
             string path = this.GetBackupDrive();
             if (!string.IsNullOrEmpty(path))
             {
-                this.txtPath.Text = Path.Combine(path, @"GarbeMex Music\BackUp");
+                this.txtPath.Text = Path.Combine(path, "GarbeMex Music", "BackUp");
                 this.backupPath = this.txtPath.Text;
             }
             this.LoadPlaylists();
