@@ -84,11 +84,13 @@ internal static partial class AppStartup
 
 	{
 
-		// The task is only built and given a completion handler here; nothing in this method
-		// starts it.
+		// The task is built, given a completion handler and started here; it ends in that
+		// handler whether or not a server answers.
 		ResPackageUpdateTask updateTask = new ResPackageUpdateTask(ResPackageType.IncUpdatePackage);
 
 		updateTask.co(new TaskCompletedHandler(OnResourceUpdateCompleted));
+
+		updateTask.w();
 
 		Logger.b("updateTask start", ZALRELIN.Common.LogLevel.All);
 

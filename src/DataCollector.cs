@@ -25,7 +25,7 @@ public class DataCollector
     /// <summary>
     /// 通知队列
     /// </summary>
-    private static CollectQueue<CollectEntry> pendingEntries = null;
+    private static CollectQueue<CollectEntry> pendingEntries = new CollectQueue<CollectEntry>();
 
     /// <summary>
     /// 软件版本号

@@ -17,6 +17,7 @@ using ZALRELIN.UI.DeviceResources.Files;
 using WUL.Localization;
 using File = System.IO.File;
 using Path = System.IO.Path;
+using DataCollectUtil = ZALRELIN.UI.DataCollectUtil;
 
 public class ExportToDeviceTask2 : IExportTask
 {

@@ -193,7 +193,7 @@ namespace NewTunesGo
                         case PageType.RebuildiTunesPage:
                             if (AppUtil.CurrentDevice != null)
                             {
-                                if (AppUtil.CurrentDevice != null && AppUtil.CurrentDevice.GetConnection().GetStatus() == ZALRELIN.Device.DeviceConnectionStatus.Connected)
+                                if (AppUtil.CurrentDevice != null && AppUtil.CurrentDevice.a().c() == ZALRELIN.Device.DeviceConnectionStatus.Connected)
                                 {
                                     if (this.rebuildiTunesPage == null)
                                     {

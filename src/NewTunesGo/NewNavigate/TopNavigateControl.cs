@@ -1203,10 +1203,10 @@ namespace NewTunesGo.NewNavigate {
             // pgTopPages
             // 
             this.pgTopPages.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
-            this.pgTopPages.Location = new Point(0, 0);
+            this.pgTopPages.Location = new Point(0, 78);
             this.pgTopPages.Margin = new Padding(0);
             this.pgTopPages.Name = "pgTopPages";
-            this.pgTopPages.Size = new Size(989, 558);
+            this.pgTopPages.Size = new Size(989, 479);
             this.pgTopPages.TabStop = false;
             this.pgTopPages.PageChanged += new EventHandler(this.pgTopPages_PageChanged);
             // 
@@ -1216,6 +1216,7 @@ namespace NewTunesGo.NewNavigate {
             this.AutoScaleMode = AutoScaleMode.Dpi;
             this.GControls.Add(this.PnlBottom);
             this.GControls.Add(this.pgTopPages);
+            this.GControls.AddRange(new Control[] { this.BtnGetMusic, this.BtnMusicLib, this.btnDeviceMgr, this.BtnToolBoxs });
             this.Margin = new Padding(0);
             this.Name = "TopNavigateControl";
             this.Size = new Size(989, 615);

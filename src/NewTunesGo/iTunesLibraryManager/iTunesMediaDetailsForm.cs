@@ -203,7 +203,7 @@ namespace NewTunesGo.iTunesLibraryManager
 			this.imgWait.Visible = false;
 			GListViewItem gListViewItem = this.detailList.Items.Add(ML.GetText("INF_MediaPath", "Path"));
 			gListViewItem.SubItems.Add(this.media.GetDescription());
-			FileIconInfo iconInfo = FileTypeRegistry.GetFileIcon("." + System.IO.Path.GetExtension(this.media.GetDescription()), IconSize.Large, false);
+			FileIconInfo iconInfo = FileTypeRegistry.GetIcon("." + System.IO.Path.GetExtension(this.media.GetDescription()), IconSize.Large, false);
 			gListViewItem = this.detailList.Items.Add(ML.GetText("INF_Format", "Format"));
 			gListViewItem.SubItems.Add(System.IO.Path.GetExtension(this.media.GetDescription()) + " (" + iconInfo.GetTypeName() + ")");
 			gListViewItem = this.detailList.Items.Add(ML.GetText("INF_MediaFileSize", "File Size"));
@@ -334,7 +334,7 @@ namespace NewTunesGo.iTunesLibraryManager
 			{
 				GListViewItem gListViewItem = this.detailList.Items.Add(ML.GetText("INF_MediaPath", "Path"));
 				gListViewItem.SubItems.Add(this.media.GetDescription());
-				FileIconInfo iconRet = FileTypeRegistry.GetFileIcon('.' + System.IO.Path.GetExtension(this.media.GetDescription()), IconSize.Large, false);
+				FileIconInfo iconRet = FileTypeRegistry.GetIcon('.' + System.IO.Path.GetExtension(this.media.GetDescription()), IconSize.Large, false);
 				gListViewItem = this.detailList.Items.Add(ML.GetText("INF_Format", "Format"));
 				gListViewItem.SubItems.Add(System.IO.Path.GetExtension(this.media.GetDescription()) + " (" + iconRet.GetTypeName() + ")");
 				gListViewItem = this.detailList.Items.Add(ML.GetText("INF_MediaFileSize", "File Size"));

@@ -66,7 +66,7 @@ namespace ZALRELIN.UI.DeviceResources.Musics
             imgWait.Visible = false;
             GListViewItem item = detailList.Items.Add(ML.GetText("INF_MediaPath", "Path"));
             item.SubItems.Add(((MediaFile2)media).bn());
-            FileIconInfo formatInfo = FileTypeRegistry.GetFileIconInfo("." + ((MediaFile2)media).bo(), IconSize.Large,false);
+            FileIconInfo formatInfo = FileTypeRegistry.GetIcon("." + ((MediaFile2)media).bo(), IconSize.Large,false);
             item = detailList.Items.Add(ML.GetText("INF_Format", "Format"));
             item.SubItems.Add(((MediaFile2)media).bo() + " (" + formatInfo.GetTypeName() + ")");
             item = detailList.Items.Add(ML.GetText("INF_MediaFileSize", "File Size"));
@@ -213,7 +213,7 @@ namespace ZALRELIN.UI.DeviceResources.Musics
                 GListViewItem item = detailList.Items.Add(ML.GetText("INF_MediaPath", "Path"));
                 item.SubItems.Add(((MediaFile2)media).bn());
 
-                FileIconInfo formatInfo = FileTypeRegistry.GetFileIconInfo("." + ((MediaFile2)media).bo(), IconSize.Large,false);
+                FileIconInfo formatInfo = FileTypeRegistry.GetIcon("." + ((MediaFile2)media).bo(), IconSize.Large,false);
                 item = detailList.Items.Add(ML.GetText("INF_Format", "Format"));
                 item.SubItems.Add(((MediaFile2)media).bo() + " (" + formatInfo.GetTypeName() + ")");
                 item = detailList.Items.Add(ML.GetText("INF_MediaFileSize", "File Size"));
