@@ -1,0 +1,102 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Newtonsoft.Json.Linq;
+using Xunit;
+#if MAIN_WINDOW_BUILDS
+using NewTunesGo;
+using NewTunesGo.Register;
+#endif
+
+public class StartTests
+{
+    /// <summary>The start's usage records (the Start record with the PC's data, the other players found) reach the uploader's file.</summary>
+    [Fact]
+    public void StartUsageRecordsReachTheUploaderFile()
+    {
+        string folder = Path.Combine(Path.GetTempPath(), "gm-usage-" + Guid.NewGuid().ToString("N"));
+        Environment.SetEnvironmentVariable("GARBEMEX_DATA_DIR", folder);
+        try
+        {
+            CollectUploader.Init("com.syromex.tunesgo", 2323, "1.0");
+            var pcInfo = new PCInfo("Start");
+            DataCollectLogger.WriteLog("Start", DataCollectLogger.MakePair("Start_way", "TunesGo"), DataCollectLogger.MakePair("System", pcInfo.SysOS));
+            var players = new MediaPlayCollect("OtherPlayer");
+            Assert.True(players.LoadData());
+            DataCollectLogger.WriteDeviceData("OtherPlayer", players);
+
+            JObject[] records = File.ReadAllLines(Path.Combine(folder, "usage-records.jsonl")).Select(JObject.Parse).ToArray();
+            JObject start = records.Single(r => (string)r["action"] == "Start");
+            Assert.Equal("Start", (string)start["data"]["Name"]);
+            Assert.Equal(pcInfo.SysOS, (string)start["data"]["Values"]["System"]);
+            Assert.Equal("TunesGo", (string)start["data"]["Values"]["Start_way"]);
+            Assert.Contains(records, r => (string)r["action"] == "OtherPlayer" && r["data"]["Values"]["Players_Found"] != null);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("GARBEMEX_DATA_DIR", null);
+            Directory.Delete(folder, true);
+        }
+    }
+
+#if MAIN_WINDOW_BUILDS
+    /// <summary>The main window is built on the page that a page argument names (here AboutPage).</summary>
+    [Fact]
+    public void MainWindowOpensOnThePageTheArgumentNames()
+    {
+        AppUtil.CurrentPage = PageType.AboutPage;
+        try
+        {
+            using (var form = new TunesGoForm())
+            {
+                Assert.Same(form, TunesGoForm.Instance);
+                Assert.Same(form.PagesNavigate, form.ActiveHost);
+                Assert.Equal(PageType.AboutPage, form.PagesNavigate.ActivePageType);
+            }
+        }
+        finally
+        {
+            AppUtil.CurrentPage = PageType.MainNavigatePage;
+        }
+    }
+
+    /// <summary>Uses past the trial count are refused: the count stops at 0 and the feature is closed.</summary>
+    [Fact]
+    public void TrialCountRefusesUsesPastTheCount()
+    {
+        const string feature = "DownMp3FromYoutube";
+        int total, before;
+        RegistrationManager.GetLimits(feature, out total, out before);
+        try
+        {
+            LicenseStore.SetRemainingCount(feature, 2);
+            RegistrationManager.ConsumeCount(feature, 5);
+            int remaining;
+            RegistrationManager.GetLimits(feature, out total, out remaining);
+            Assert.Equal(0, remaining);
+            Assert.False(RegistrationManager.IsRegistered());
+            Assert.False(LicenseGate.CanUseFeature(feature));
+        }
+        finally
+        {
+            LicenseStore.SetRemainingCount(feature, before);
+        }
+    }
+
+    /// <summary>The register dialog passes the code to the licence checker, which refuses it; the dialog stays open.</summary>
+    [Fact]
+    public void RegisterDialogRefusesAnActivation()
+    {
+        using (var form = new RegisterForm(RegType.None, Anchor.Anchor2, ""))
+        {
+            form.Email = "user@example.com";
+            form.Code = "ABCD-EFGH-1234";
+            Assert.False(form.Activate());
+            Assert.NotEqual(DialogResult.OK, form.DialogResult);
+            Assert.NotEmpty(form.ErrorText);
+            Assert.False(RegistrationManager.IsRegistered());
+        }
+    }
+#endif
+}
