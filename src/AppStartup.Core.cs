@@ -19,6 +19,8 @@ internal static partial class AppStartup
 
     private static TcpListener instanceListener;
 
+    private static bool exited;
+
     [STAThread]
     public static int Main(string[] args)
     {
@@ -53,7 +55,16 @@ internal static partial class AppStartup
         {
             flashForm = new StartFlashForm();
             flashForm.Show();
-            StartFlashForm.WatchLibrarySync(new SyncLibraryTaskItem(LibraryService.GetMusicLibraryNoLoad()));
+            try
+            {
+                StartFlashForm.WatchLibrarySync(new SyncLibraryTaskItem(LibraryService.GetMusicLibraryNoLoad()));
+            }
+            catch (Exception ex)
+            {
+                // Without a library the flash form must not wait for one.
+                Logger.b("Program library sync", ex);
+                StartFlashForm.libraryLoaded = true;
+            }
             StartResourceUpdate();
             WaitFlashForm(flashForm);
         }
@@ -63,9 +74,8 @@ internal static partial class AppStartup
             new TunesWindowDocker(MainForm).Start();
         }
         StartFlashForm.CloseWithDelay(0);
-        AppUtil.SetAppRunState(AppRunState.Common);
         Application.Run(MainForm);
-        ReleaseGlobalMutex();
+        OnApplicationExit(null, EventArgs.Empty);
         ExitAppDataCollect();
         return 0;
     }
@@ -90,6 +100,7 @@ internal static partial class AppStartup
             catch (SocketException)
             {
                 instanceListener = null;
+                globalMutex.ReleaseMutex();
             }
         }
         globalMutex.Close();
@@ -141,8 +152,14 @@ internal static partial class AppStartup
         }
     }
 
+    /// <summary>Runs once, from Application.ApplicationExit or after the message loop, whichever comes first.</summary>
     private static void OnApplicationExit(object sender, EventArgs e)
     {
+        if (exited)
+        {
+            return;
+        }
+        exited = true;
         Trace.WriteLine("Program.OnApplicationExit");
         try
         {
