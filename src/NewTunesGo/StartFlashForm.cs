@@ -176,8 +176,8 @@ namespace NewTunesGo
         public static void WatchLibrarySync(SyncLibraryTaskItem taskItem)
         {
             TaskItem = taskItem;
-            TaskItem.TaskFinished += TaskFinished;
-            TaskItem.SyncLibrary();
+            TaskItem.co(TaskFinished);
+            TaskItem.w();
         }
         private static void TaskFinished(object sender, TaskEventArgs3 e)
         {
