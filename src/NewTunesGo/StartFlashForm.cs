@@ -176,8 +176,8 @@ namespace NewTunesGo
         public static void WatchLibrarySync(SyncLibraryTaskItem taskItem)
         {
             TaskItem = taskItem;
-            TaskItem.co(TaskFinished);
-            TaskItem.w();
+            TaskItem.TaskFinished += TaskFinished;
+            TaskItem.SyncLibrary();
         }
         private static void TaskFinished(object sender, TaskEventArgs3 e)
         {
