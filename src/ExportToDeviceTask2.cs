@@ -19,7 +19,7 @@ using File = System.IO.File;
 using Path = System.IO.Path;
 using DataCollectUtil = ZALRELIN.UI.DataCollectUtil;
 
-public class ExportToDeviceTask2 : IExportTask
+public partial class ExportToDeviceTask2 : IExportTask
 {
 	private Dictionary<int, ItunesMediaItem> objectMap = new Dictionary<int, ItunesMediaItem>();
 

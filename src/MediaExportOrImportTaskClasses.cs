@@ -53,10 +53,10 @@ public partial class DeviceTaskKind : ExportImportTaskBase<DeviceTaskKind, Media
     protected override void OnRun(object state)
     {
         IConnectionOperation = sourceDevice.q().f(OnLoadCompleted, null);
-        IConnectionOperation.AddProgressHandler(OnProgress);
+        IConnectionOperation.cm(OnProgress);
         // Importing needs both a successful load and the Write bit in the library permissions.
         // Other permission bits are ignored.
-        if (IConnectionOperation.WaitSucceeded() && (sourceDevice.q().cv() & NewTuneGoDeviceCapability.Write) == NewTuneGoDeviceCapability.Write)
+        if (IConnectionOperation.o() && (sourceDevice.q().cv() & NewTuneGoDeviceCapability.Write) == NewTuneGoDeviceCapability.Write)
         {
             currentStep = MediaExportImportTaskStep.Importing;
             ProcessItems();
@@ -98,21 +98,21 @@ public partial class DeviceTaskKind : ExportImportTaskBase<DeviceTaskKind, Media
         bool result = false;
         outputPath = string.Empty;
         ConversionOptions options = new AudioConverterOptions();
-        options.GetAudioSettings().SetCodec(CodecNames.ToFourCC("MP3 "));
+        options.a().a(CodecNames.e("MP3 "));
         // Fixed target is 44100 Hz, 2 channels, 128000 bit/s, MP3 in an MP3 container, written to
         // the user cache directory.
-        options.GetAudioSettings().SetSampleRate(44100);
-        options.GetAudioSettings().SetChannels(2);
-        options.GetAudioSettings().SetBitRate(128000);
-        options.GetAudioSettings().SetContainer(CodecNames.ToFourCC("MP3 "));
-        options.GetAudioSettings().SetBitRateName(((AppPaths)AppServices.a).m().f());
-        options.SetOutputDirectory(AppUtil.UserCacheDirectory());
+        options.a().e(44100);
+        options.a().f(2);
+        options.a().d(128000);
+        options.a().c(CodecNames.e("MP3 "));
+        options.a().a(((AppPaths)AppServices.a).m().f());
+        options.a(AppUtil.UserCacheDirectory());
         ConversionTaskItem conversionTaskItem = new ConversionTaskItem(filePath, options);
         // Stored so Abort can cancel the conversion in progress.
         IConnectionOperation = conversionTaskItem;
-        conversionTaskItem.AddProgressHandler(OnProgress);
-        conversionTaskItem.Start();
-        if (!conversionTaskItem.Succeeded())
+        conversionTaskItem.cm(OnProgress);
+        conversionTaskItem.w();
+        if (!conversionTaskItem.a6())
         {
             result = false;
             DataCollectLogger.WriteLog
@@ -123,7 +123,7 @@ public partial class DeviceTaskKind : ExportImportTaskBase<DeviceTaskKind, Media
         }
         else
         {
-            outputPath = conversionTaskItem.GetOutputPath();
+            outputPath = conversionTaskItem.q();
             result = true;
             DataCollectLogger.WriteLog
             (
@@ -171,9 +171,9 @@ public partial class DeviceTaskKind : ExportImportTaskBase<DeviceTaskKind, Media
         if (mediaItem != null)
         {
             IConnectionOperation = ((MediaFile2)mediaItem).bu(source, null, null);
-            IConnectionOperation.AddProgressHandler(OnProgress);
+            IConnectionOperation.cm(OnProgress);
             ((AsyncPlaylistHost)mediaItem).d4(null, null);
-            if (IConnectionOperation.WaitSucceeded())
+            if (IConnectionOperation.o())
             {
                 result = true;
             }
@@ -260,7 +260,7 @@ public partial class DeviceTaskKind : ExportImportTaskBase<DeviceTaskKind, Media
         base.Stop();
         if (IConnectionOperation != null)
         {
-            IConnectionOperation.Cancel();
+            IConnectionOperation.n();
         }
     }
 
@@ -302,14 +302,14 @@ public partial class DeviceTaskKind : ExportImportTaskBase<DeviceTaskKind, Media
 
     [System.Runtime.CompilerServices.SpecialName]
     int
-        IMediaFailureTask.GetFailedCount()
+        IMediaFailureTask.FailedCount()
     {
         return itemCount;
     }
     #endregion
 }
 
-public class ExportItem : ExportImportTaskBase<ExportItem, MediaExportImportTaskStep>, ITaggedNode, ICountable
+public partial class ExportItem : ExportImportTaskBase<ExportItem, MediaExportImportTaskStep>, ITaggedNode, ICountable
 {
     private Device3 sourceDevice;
     private int totalStepCount;
@@ -367,7 +367,7 @@ public class ExportItem : ExportImportTaskBase<ExportItem, MediaExportImportTask
         // The operation is cancelled only while it is still running.
         if (!((IAsyncResult)IConnectionOperation).IsCompleted)
         {
-            IConnectionOperation.Cancel();
+            IConnectionOperation.n();
         }
     }
 
@@ -430,7 +430,7 @@ public class ExportItem : ExportImportTaskBase<ExportItem, MediaExportImportTask
 
     [System.Runtime.CompilerServices.SpecialName]
     int
-        IDeviceTask.GetCurrentIndex()
+        IDeviceTask.GetCompletedCount()
     {
         return currentStepIndex;
     }

@@ -9,7 +9,6 @@ using NewTunesGo.DeviceManagerUI;
 using ZALRELIN;
 using ZALRELIN.Common;
 using ZALRELIN.Device;
-using ZALRELIN.UI.Device;
 using ZALRELIN.UI.Main;
 using WUL.Ctrls;
 
@@ -314,7 +313,7 @@ namespace NewTunesGo.SyncToDevice
 							if (transferItem.SyncStatus == SyncStatusType.Wait && transferItem.InitDataFinished)
 							{
 								Trace.WriteLine(string.Format("DragSync: SyncNext Files = {0}", transferItem.SyncStatus));
-								transferItem.method_8();
+								transferItem.StartTransfer();
 								this.currTransferItem = transferItem;
 								break;
 							}
