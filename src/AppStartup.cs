@@ -26,6 +26,8 @@ using NewTunesGo.Util;
 
 using ZALRELIN.Common;
 
+using ZALRELIN.Conversion;
+
 using ZALRELIN.UI.DataCollectUtil;
 
 using WUL.Engine;
