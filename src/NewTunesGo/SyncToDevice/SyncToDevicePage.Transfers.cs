@@ -25,7 +25,7 @@ namespace NewTunesGo.SyncToDevice
                 dialog.Filter = GetOpenFilter(category);
                 if (dialog.ShowDialog(this) == DialogResult.OK && dialog.FileNames.Length > 0)
                 {
-                    syncDragFileToDevicePage.AddDroppedFiles(dialog.FileNames, category, playlist, true);
+                    AddFilesToDevice(dialog.FileNames, category, playlist);
                 }
             }
         }
@@ -37,6 +37,7 @@ namespace NewTunesGo.SyncToDevice
                 dialog.Description = ML.GetText("INF_SelectExportFolder", "Select the folder to export to");
                 if (dialog.ShowDialog(this) == DialogResult.OK)
                 {
+                    EnsureSyncPages();
                     ExportSelectedTo(GetExportFolder(dialog.SelectedPath));
                 }
             }
@@ -67,6 +68,7 @@ namespace NewTunesGo.SyncToDevice
                 MediaExportHelper.ShowSmartExportToItunes(this, device, deviceMediasPage1.MediaCategoryType);
                 return;
             }
+            EnsureSyncPages();
             syncDragFileToDevicePage.AddExportTask(list, folder);
         }
     }
