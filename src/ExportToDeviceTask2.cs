@@ -462,9 +462,9 @@ public class ExportToDeviceTask2 : IExportTask
 				currentItem.ExportToiTunesPlaylist.Add(inPlaylist.Key, inPlaylist.Value);
 			}
 		}
-		foreach (TGPlaylistItem item in LibraryService.smethod_1().imethod_4().method_18())
+		foreach (TGPlaylistItem item in LibraryService.smethod_1().GetRoot().method_18())
 		{
-			ItunesTrack track = LibraryService.smethod_1().imethod_26(item.Id);
+			ItunesTrack track = LibraryService.smethod_1().GetAt(item.Id);
 			// A match requires the stored track number to equal the device item's bw() and the
 			// file in the description to still exist on disk. Records whose file was deleted are
 			// not counted as duplicates.
@@ -610,12 +610,12 @@ public class ExportToDeviceTask2 : IExportTask
 		record.SetLabel(tags3);
 		// imethod_23 returns the id for the new record, so this must run before the id is used for
 		// category membership or playlists.
-		record.SetId(LibraryService.smethod_1().imethod_23(record));
+		record.SetId(LibraryService.smethod_1().IndexOf(record));
 		WriteTrackExtendedInfo(deviceTrack, record);
 		int trackId = record.GetId();
 		// Every saved track is added to the imethod_4 collection first. FindInLibrary searches
 		// this same collection for duplicates.
-		LibraryService.smethod_7(LibraryService.smethod_1().imethod_4(), trackId);
+		LibraryService.smethod_7(LibraryService.smethod_1().GetRoot(), trackId);
 		string tags4 = string.Empty;
 		switch (((IMediaCategory)deviceTrack).bl())
 		{
@@ -625,36 +625,36 @@ public class ExportToDeviceTask2 : IExportTask
 			if (((ExtendedTags)deviceTrack).ah().a(TagKey.Kind, out tags4))
 			{
 				record.SetKind(tags4);
-				LibraryService.smethod_1().imethod_24(record);
+				LibraryService.smethod_1().Remove(record);
 			}
-			LibraryService.smethod_7(LibraryService.smethod_1().imethod_14(), trackId);
+			LibraryService.smethod_7(LibraryService.smethod_1().GetSeptenary(), trackId);
 			break;
 		case MediaCategoryType.Podcast:
 			if (((ExtendedTags)deviceTrack).ah().a(TagKey.Kind, out tags4))
 			{
 				record.SetKind(tags4);
-				LibraryService.smethod_1().imethod_24(record);
+				LibraryService.smethod_1().Remove(record);
 			}
-			LibraryService.smethod_7(LibraryService.smethod_1().imethod_15(), trackId);
+			LibraryService.smethod_7(LibraryService.smethod_1().GetOctonary(), trackId);
 			break;
 		case MediaCategoryType.Music:
-			LibraryService.smethod_7(LibraryService.smethod_1().imethod_5(), trackId);
+			LibraryService.smethod_7(LibraryService.smethod_1().GetCurrent(), trackId);
 			break;
 		case MediaCategoryType.Movie:
-			LibraryService.smethod_7(LibraryService.smethod_1().imethod_6(), trackId);
+			LibraryService.smethod_7(LibraryService.smethod_1().GetSelected(), trackId);
 			break;
 		case MediaCategoryType.TVShow:
-			LibraryService.smethod_7(LibraryService.smethod_1().imethod_7(), trackId);
+			LibraryService.smethod_7(LibraryService.smethod_1().GetDefault(), trackId);
 			break;
 		case MediaCategoryType.MusicVideo:
-			LibraryService.smethod_7(LibraryService.smethod_1().imethod_5(), trackId);
-			LibraryService.smethod_7(LibraryService.smethod_1().imethod_11(), trackId);
+			LibraryService.smethod_7(LibraryService.smethod_1().GetCurrent(), trackId);
+			LibraryService.smethod_7(LibraryService.smethod_1().GetQuaternary(), trackId);
 			break;
 		case MediaCategoryType.HomeVideo:
-			LibraryService.smethod_7(LibraryService.smethod_1().imethod_12(), trackId);
+			LibraryService.smethod_7(LibraryService.smethod_1().GetQuinary(), trackId);
 			break;
 		case MediaCategoryType.Audiobook:
-			LibraryService.smethod_7(LibraryService.smethod_1().imethod_13(), trackId);
+			LibraryService.smethod_7(LibraryService.smethod_1().GetSenary(), trackId);
 			break;
 		}
 		AddToPlaylists(record.GetId());
@@ -770,16 +770,16 @@ public class ExportToDeviceTask2 : IExportTask
 		record.SetAlbum(((AudioInfo)media).b5());
 		record.SetGenre(((AudioInfo)media).b3());
 		record.SetFormat(((AudioInfo)media).b1());
-		record.SetId(LibraryService.smethod_1().imethod_23(record));
+		record.SetId(LibraryService.smethod_1().IndexOf(record));
 		int trackId = record.GetId();
-		LibraryService.smethod_7(LibraryService.smethod_1().imethod_4(), trackId);
+		LibraryService.smethod_7(LibraryService.smethod_1().GetRoot(), trackId);
 		switch (((MediaInfo)media).bv())
 		{
 		case ZALRELIN.Device.MediaType.Audio:
-			LibraryService.smethod_7(LibraryService.smethod_1().imethod_5(), trackId);
+			LibraryService.smethod_7(LibraryService.smethod_1().GetCurrent(), trackId);
 			break;
 		case ZALRELIN.Device.MediaType.Video:
-			LibraryService.smethod_7(LibraryService.smethod_1().imethod_6(), trackId);
+			LibraryService.smethod_7(LibraryService.smethod_1().GetSelected(), trackId);
 			break;
 		}
 		AddToPlaylists(record.GetId());
@@ -800,7 +800,7 @@ public class ExportToDeviceTask2 : IExportTask
 		foreach (KeyValuePair<string, MediaCategoryType> exportToiTunesPlaylist in currentItem.ExportToiTunesPlaylist)
 		{
 			Playlist2 playlist = null;
-			using (List<Playlist2>.Enumerator enumerator2 = LibraryService.smethod_1().imethod_21().GetEnumerator())
+			using (List<Playlist2>.Enumerator enumerator2 = LibraryService.smethod_1().ListAll().GetEnumerator())
 			{
 				while (enumerator2.MoveNext())
 				{

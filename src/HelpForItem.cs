@@ -251,8 +251,8 @@ public class ITunesMediaUtil
         if (playlist == null) return false;
 
         // Compares by reference against the playlists the library returns.
-        return playlist == LibraryService.smethod_1().imethod_5() ||
-                playlist == LibraryService.smethod_1().imethod_11() ||
+        return playlist == LibraryService.smethod_1().GetCurrent() ||
+                playlist == LibraryService.smethod_1().GetQuaternary() ||
                 playlist.method_25() == PlaylistKind.const_2 ||
                 playlist.method_25() == PlaylistKind.const_4 ||
                 playlist.method_25() == PlaylistKind.const_3;
@@ -306,7 +306,7 @@ public class ITunesMediaUtil
         if (playlist == null) return false;
 
         return playlist.method_25() == PlaylistKind.const_1 &&
-                playlist == LibraryService.smethod_1().imethod_5();
+                playlist == LibraryService.smethod_1().GetCurrent();
     }
 
     public static bool IsCustomPlaylist(Playlist2 playlist)
@@ -317,7 +317,7 @@ public class ITunesMediaUtil
         // const_0 otherwise return false.
         if (playlist.method_25() == PlaylistKind.const_1)
         {
-            if (playlist == LibraryService.smethod_1().imethod_5())
+            if (playlist == LibraryService.smethod_1().GetCurrent())
             {
                 return true;
             }
@@ -529,8 +529,8 @@ public class ITunesMediaUtil
                 track.SetDiscNumber((int)tags.m());
                 // The id returned by the library must be on the track before smethod_7 links it
                 // into the playlist from imethod_4.
-                track.SetId(LibraryService.smethod_1().imethod_23(track));
-                LibraryService.smethod_7(LibraryService.smethod_1().imethod_4(), track.GetId());
+                track.SetId(LibraryService.smethod_1().IndexOf(track));
+                LibraryService.smethod_7(LibraryService.smethod_1().GetRoot(), track.GetId());
                 string genre = tags.p() == null ? "" : tags.p();
                 string label = string.Empty;
                 if (tags.o() != null && tags.o().Length > 0)
@@ -539,7 +539,7 @@ public class ITunesMediaUtil
                 }
                 track.SetGenre(genre);
                 track.SetLabel(label);
-                LibraryService.smethod_1().imethod_24(track);
+                LibraryService.smethod_1().Remove(track);
                 return track.GetId();
             }
         }
@@ -594,8 +594,8 @@ public class ITunesMediaUtil
                 track.SetChecked(tags.ba());
                 track.SetDuration((short)(writer.b().c() / 1000));
                 track.SetDiscNumber((int)tags.m());
-                track.SetId(LibraryService.smethod_1().imethod_23(track));
-                LibraryService.smethod_7(LibraryService.smethod_1().imethod_4(), track.GetId());
+                track.SetId(LibraryService.smethod_1().IndexOf(track));
+                LibraryService.smethod_7(LibraryService.smethod_1().GetRoot(), track.GetId());
                 string genre = tags.p() == null ? "" : tags.p();
                 string label = string.Empty;
                 if (tags.o() != null && tags.o().Length > 0)
@@ -604,7 +604,7 @@ public class ITunesMediaUtil
                 }
                 track.SetGenre(genre);
                 track.SetLabel(label);
-                LibraryService.smethod_1().imethod_24(track);
+                LibraryService.smethod_1().Remove(track);
                 return track;
             }
         }
@@ -667,8 +667,8 @@ public class ITunesMediaUtil
             track.SetAlbum(mediaInfo.m());
             track.SetGenre(mediaInfo.k());
             track.SetFormat(mediaInfo.j());
-            track.SetId(LibraryService.smethod_1().imethod_23(track));
-            LibraryService.smethod_7(LibraryService.smethod_1().imethod_4(), track.GetId());
+            track.SetId(LibraryService.smethod_1().IndexOf(track));
+            LibraryService.smethod_7(LibraryService.smethod_1().GetRoot(), track.GetId());
             return track.GetId();
         }
         catch (Exception ex)
@@ -730,8 +730,8 @@ public class ITunesMediaUtil
             track.SetAlbum(mediaInfo.m());
             track.SetGenre(mediaInfo.k());
             track.SetFormat(mediaInfo.j());
-            track.SetId(LibraryService.smethod_1().imethod_23(track));
-            LibraryService.smethod_7(LibraryService.smethod_1().imethod_4(), track.GetId());
+            track.SetId(LibraryService.smethod_1().IndexOf(track));
+            LibraryService.smethod_7(LibraryService.smethod_1().GetRoot(), track.GetId());
             return track;
         }
         catch (Exception ex)
@@ -755,7 +755,7 @@ public class ITunesMediaUtil
     private static ArtistSyncItem FindOrCreateArtist(ItunesTrack track, string artistName, string albumArtistName)
     {
         ArtistSyncItem artist = null;
-        foreach (ArtistSyncItem i in LibraryService.smethod_1().imethod_38())
+        foreach (ArtistSyncItem i in LibraryService.smethod_1().ListTypes())
         {
             if (!string.IsNullOrEmpty(i.method_6()) && (string.Equals(i.method_6(), artistName) || (!string.IsNullOrEmpty(albumArtistName) && string.Equals(i.method_6(), albumArtistName))))
             {
@@ -774,7 +774,7 @@ public class ITunesMediaUtil
                 }
                 artist = new ArtistSyncItem();
                 artist.method_7(artistName);
-                artist.method_3(LibraryService.smethod_1().imethod_39(artist));
+                artist.method_3(LibraryService.smethod_1().CountOfType(artist));
             }
         }
         return artist;

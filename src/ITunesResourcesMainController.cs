@@ -285,11 +285,11 @@ public partial class ITunesResourcesMainController : PresenterBase<TrackListMode
 		// -1 means the file was not added. The list still refreshes either way.
 		if (trackId != -1)
 		{
-			LibraryService.AddTrackToPlaylist(GetModel().Playlist(), trackId);
+			LibraryService.smethod_7(GetModel().Playlist(), trackId);
 			// A track added to a music playlist is also added to the library playlist.
 			if (GetModel().Playlist().GetKind() == PlaylistKind.PlaylistKindMusic)
 			{
-				LibraryService.AddTrackToPlaylist(LibraryService.GetInstance().GetLibraryPlaylist(), trackId);
+				LibraryService.smethod_7(LibraryService.GetInstance().GetLibraryPlaylist(), trackId);
 			}
 		}
 		listController.OnBusyChanged(true);
@@ -465,7 +465,7 @@ public partial class ITunesResourcesMainController : PresenterBase<TrackListMode
 			mediaOperationForm.ShowDialog(GetView());
 			// Changes are saved once the dialog closes, finished or not. If the task is still
 			// running, loading stays shown until OnDeleteCompleted reloads.
-			LibraryService.SaveChanges();
+			LibraryService.smethod_4();
 			if (!((IAsyncResult)deleteTask).IsCompleted)
 			{
 				GetView().ShowLoading();

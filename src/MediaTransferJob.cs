@@ -373,7 +373,7 @@ public partial class MediaTransferJob
         Playlist2 libraryPlaylist = null;
         // The library playlist is found by exact, case-sensitive name. A new one is created only
         // when no match exists.
-        foreach (Playlist2 existing in LibraryService.smethod_1().imethod_21())
+        foreach (Playlist2 existing in LibraryService.smethod_1().ListAll())
         {
             if (existing.method_0() == this.playlistName)
             {
@@ -416,35 +416,35 @@ public partial class MediaTransferJob
     private Playlist2 GetLibraryPlaylist(MediaCategoryType category)
     {
         // Music's playlist is the default for any category not listed, including None.
-        Playlist2 libraryPlaylist = LibraryService.smethod_1().imethod_5();
+        Playlist2 libraryPlaylist = LibraryService.smethod_1().GetCurrent();
         switch (category)
         {
             case MediaCategoryType.MusicVideo:
-                libraryPlaylist = LibraryService.smethod_1().imethod_15();
+                libraryPlaylist = LibraryService.smethod_1().GetOctonary();
                 break;
             case MediaCategoryType.Music:
-                libraryPlaylist = LibraryService.smethod_1().imethod_5();
+                libraryPlaylist = LibraryService.smethod_1().GetCurrent();
                 break;
             case MediaCategoryType.Movie:
-                libraryPlaylist = LibraryService.smethod_1().imethod_6();
+                libraryPlaylist = LibraryService.smethod_1().GetSelected();
                 break;
             case MediaCategoryType.TVShow:
-                libraryPlaylist = LibraryService.smethod_1().imethod_11();
+                libraryPlaylist = LibraryService.smethod_1().GetQuaternary();
                 break;
             case MediaCategoryType.Podcast:
-                libraryPlaylist = LibraryService.smethod_1().imethod_14();
+                libraryPlaylist = LibraryService.smethod_1().GetSeptenary();
                 break;
             case MediaCategoryType.Audiobook:
-                libraryPlaylist = LibraryService.smethod_1().imethod_13();
+                libraryPlaylist = LibraryService.smethod_1().GetSenary();
                 break;
             case MediaCategoryType.HomeVideo:
-                libraryPlaylist = LibraryService.smethod_1().imethod_7();
+                libraryPlaylist = LibraryService.smethod_1().GetDefault();
                 break;
             case MediaCategoryType.iTunesU:
-                libraryPlaylist = LibraryService.smethod_1().imethod_8();
+                libraryPlaylist = LibraryService.smethod_1().GetPrimary();
                 break;
             case MediaCategoryType.VideoPodcast:
-                libraryPlaylist = LibraryService.smethod_1().imethod_12();
+                libraryPlaylist = LibraryService.smethod_1().GetQuinary();
                 break;
         }
         return libraryPlaylist;

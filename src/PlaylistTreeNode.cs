@@ -299,7 +299,7 @@ public partial class PlaylistTreeNode : global::WUL.Ctrls.GCustomTreeNode, IEqua
         {
             foreach (ItunesTrack track in source.Tracks)
             {
-                LibraryService.AddTrackToPlaylist(this.playlist, track.GetId());
+                LibraryService.smethod_7(this.playlist, track.GetId());
             }
         }
         else if (source.Items != null && source.Items.Count > 0 && source.SourceNode != null)
@@ -466,7 +466,7 @@ public partial class PlaylistTreeNode : global::WUL.Ctrls.GCustomTreeNode, IEqua
             string text2 = this.nameEdit.Text.Trim();
             this.playlist.PlaylistName = text2;
             gLabel.Text = text2;
-            LibraryService.UpdatePlaylist(this.playlist);
+            LibraryService.smethod_10(this.playlist);
         }
         else
         {

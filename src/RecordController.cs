@@ -706,7 +706,7 @@ public partial class RecordController
 				result = null;
 				return result;
 			}
-			System.Collections.Generic.List<ItunesTrack> list = LibraryService.smethod_1().imethod_28();
+			System.Collections.Generic.List<ItunesTrack> list = LibraryService.smethod_1().ListRoots();
 			if (list != null)
 			{
 				track = new ItunesTrack();
@@ -720,7 +720,7 @@ public partial class RecordController
 				track.SetTempo((short)(info.SampleRate2 * 1000));
 				track.SetVolume((short)info.Year);
 				track.SetRating(info.Channels2);
-				track.SetId(LibraryService.smethod_1().imethod_23(track));
+				track.SetId(LibraryService.smethod_1().IndexOf(track));
 				if (TrackInfo.IsDifferentTrack(this.saveTrackInfo, null))
 				{
 					if (!string.IsNullOrEmpty(this.saveTrackInfo.GetArtist()))
@@ -758,18 +758,18 @@ public partial class RecordController
 			}
 			// The track is added to the two built-in lists when they exist, and always to the
 			// "recorded" playlist, which is created on first use.
-			if (LibraryService.smethod_1().imethod_28() != null)
+			if (LibraryService.smethod_1().ListRoots() != null)
 			{
-				if (LibraryService.smethod_1().imethod_4() != null)
+				if (LibraryService.smethod_1().GetRoot() != null)
 				{
-					LibraryService.smethod_7(LibraryService.smethod_1().imethod_4(), track.GetId());
+					LibraryService.smethod_7(LibraryService.smethod_1().GetRoot(), track.GetId());
 				}
-				if (LibraryService.smethod_1().imethod_5() != null)
+				if (LibraryService.smethod_1().GetCurrent() != null)
 				{
-					LibraryService.smethod_7(LibraryService.smethod_1().imethod_5(), track.GetId());
+					LibraryService.smethod_7(LibraryService.smethod_1().GetCurrent(), track.GetId());
 				}
 				Playlist2 playlist = null;
-				playlist = LibraryService.smethod_1().imethod_31(MediaConstants.RecordedLabel);
+				playlist = LibraryService.smethod_1().GetByName(MediaConstants.RecordedLabel);
 				if (playlist == null)
 				{
 					playlist = new Playlist2();
@@ -782,7 +782,7 @@ public partial class RecordController
 			// committed.
 			this.AddAlbumIfMissing(track);
 			this.AddArtistIfMissing(track);
-			LibraryService.smethod_1().imethod_24(track);
+			LibraryService.smethod_1().Remove(track);
 			LibraryService.smethod_4();
 		}
 		catch (Exception ex)
@@ -801,7 +801,7 @@ public partial class RecordController
 		}
 		if (!string.IsNullOrEmpty(this.saveTrackInfo.GetAlbum()) || !string.IsNullOrEmpty(this.saveTrackInfo.GetAlbumArtist()))
 		{
-			foreach (AlbumSyncItem current in LibraryService.smethod_1().imethod_32())
+			foreach (AlbumSyncItem current in LibraryService.smethod_1().ListGroups())
 			{
 				// An album matches only when both album name and album artist are equal, with a
 				// case-sensitive comparison.
@@ -818,7 +818,7 @@ public partial class RecordController
 			album.method_7(this.saveTrackInfo.GetAlbum());
 			album.method_11(this.saveTrackInfo.GetAlbumArtist());
 			album.method_9(this.saveTrackInfo.GetArtist());
-			LibraryService.smethod_1().imethod_37(album);
+			LibraryService.smethod_1().CountInGroup(album);
 		}
 	}
 
@@ -831,7 +831,7 @@ public partial class RecordController
 		}
 		if (!string.IsNullOrEmpty(this.saveTrackInfo.GetAlbumArtist()) || !string.IsNullOrEmpty(this.saveTrackInfo.GetArtist()))
 		{
-			foreach (ArtistSyncItem current in LibraryService.smethod_1().imethod_38())
+			foreach (ArtistSyncItem current in LibraryService.smethod_1().ListTypes())
 			{
 				// An existing artist matching either the artist or the album artist counts as
 				// present.
@@ -852,7 +852,7 @@ public partial class RecordController
 			}
 			ArtistSyncItem artist = new ArtistSyncItem();
 			artist.method_7(this.saveTrackInfo.GetArtist());
-			LibraryService.smethod_1().imethod_39(artist);
+			LibraryService.smethod_1().CountOfType(artist);
 		}
 	}
 

@@ -375,7 +375,7 @@ public partial class TrackController : PresenterBase<TrackModel, iTunesResources
 			// returns.
 			if (this.trackList.Playlist().method_25() == PlaylistKind.const_4)
 			{
-				LibraryService.smethod_7(LibraryService.smethod_1().imethod_5(), track.GetId());
+				LibraryService.smethod_7(LibraryService.smethod_1().GetCurrent(), track.GetId());
 			}
 			this.AddToTargetPlaylist(track.GetId());
 			this.status = ImportStatus.const_12;
@@ -410,7 +410,7 @@ public partial class TrackController : PresenterBase<TrackModel, iTunesResources
 			return;
 		}
 		Playlist2 playlist = null;
-		using (List<Playlist2>.Enumerator enumerator = LibraryService.smethod_1().imethod_21().GetEnumerator())
+		using (List<Playlist2>.Enumerator enumerator = LibraryService.smethod_1().ListAll().GetEnumerator())
 		{
 			while (enumerator.MoveNext())
 			{
@@ -590,7 +590,7 @@ public partial class TrackController : PresenterBase<TrackModel, iTunesResources
 				LibraryService.smethod_7(this.trackList.Playlist(), track.GetId());
 				if (this.trackList.Playlist().method_25() == PlaylistKind.const_4)
 				{
-					LibraryService.smethod_7(LibraryService.smethod_1().imethod_5(), track.GetId());
+					LibraryService.smethod_7(LibraryService.smethod_1().GetCurrent(), track.GetId());
 				}
 				this.status = ImportStatus.const_12;
 				this.UpdateStatus(0);

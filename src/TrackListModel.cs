@@ -71,7 +71,7 @@ public class TrackListModel : ModelBase
                 // Duplicate playlist item ids are kept once, first occurrence wins.
                 if (!tracks.ContainsKey(item.Id))
                 {
-                    ItunesTrack track = LibraryService.smethod_1().imethod_26(item.Id);
+                    ItunesTrack track = LibraryService.smethod_1().GetAt(item.Id);
                     // Skips tracks that are not found, tracks with an empty description, and
                     // tracks whose description starts with "http" or ends in ".pdf" in any case.
                     if (track != null && !string.IsNullOrEmpty(track.GetDescription()) && !track.GetDescription().StartsWith("http") && !track.GetDescription().EndsWith(".pdf", System.StringComparison.OrdinalIgnoreCase))

@@ -778,7 +778,7 @@ public class ITunesResourceListController : PresenterBase<TrackListModel, ITunes
 
             var controller = this.controllers[item_.ID];
 
-            LibraryService.AddToPlaylist(e.GetValue(), controller.GetModel().OriginalObj.GetId());
+            LibraryService.smethod_7(e.GetValue(), controller.GetModel().OriginalObj.GetId());
         }
     }
 

@@ -57,6 +57,11 @@ namespace Syromex.iTunes
             store = LibraryStore.Open(xmlPath);
         }
 
+        internal ITunesLibrary(LibraryStore store)
+        {
+            this.store = store;
+        }
+
         public void Save()
         {
             store.Save();

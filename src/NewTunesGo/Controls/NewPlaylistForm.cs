@@ -99,7 +99,7 @@ namespace NewTunesGo.Controls
 
         private void btnOk_Click(object sender, EventArgs e)
         {
-            Playlist2 playInfo = LibraryService.smethod_1().imethod_31(this.tbPlaylistName.Text.Trim());
+            Playlist2 playInfo = LibraryService.smethod_1().GetByName(this.tbPlaylistName.Text.Trim());
             // A match means the name is taken, so the dialog stays open with focus back in the
             // box.
             if (playInfo != null)

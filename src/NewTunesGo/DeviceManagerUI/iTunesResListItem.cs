@@ -94,7 +94,7 @@ namespace NewTunesGo.DeviceManagerUI
 			long num2 = 0L;
 			foreach (TGPlaylistItem current in this.playlist.method_18())
 			{
-				ItunesTrack track = LibraryService.smethod_1().imethod_26(current.Id);
+				ItunesTrack track = LibraryService.smethod_1().GetAt(current.Id);
 				if (track != null && !string.IsNullOrEmpty(track.GetDescription()) && !track.GetDescription().StartsWith("http") && !track.GetDescription().EndsWith(".pdf", StringComparison.OrdinalIgnoreCase) && File.Exists(track.GetDescription()))
 				{
 					this.Tracks.Add(track);

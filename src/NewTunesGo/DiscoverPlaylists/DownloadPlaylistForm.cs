@@ -433,11 +433,11 @@ namespace NewTunesGo.DiscoverPlaylists
 			}
 			// Tracks count as already downloaded only when a library playlist with this exact name
 			// exists and has items. Otherwise every row is added unchecked-as-new.
-			Playlist2 libraryPlaylist = LibraryService.smethod_1().imethod_31(this.playlistName);
+			Playlist2 libraryPlaylist = LibraryService.smethod_1().GetByName(this.playlistName);
 			context.ExistingItems = null;
 			if (libraryPlaylist != null)
 			{
-				context.ExistingItems = LibraryService.smethod_1().imethod_27(libraryPlaylist.method_6());
+				context.ExistingItems = LibraryService.smethod_1().ListChildren(libraryPlaylist.method_6());
 			}
 			if (libraryPlaylist != null && context.ExistingItems != null && context.ExistingItems.Count > 0)
 			{
@@ -578,11 +578,11 @@ namespace NewTunesGo.DiscoverPlaylists
 			{
 				this.totalTracks = list.Count;
 				this.UpdateSearchStatus(true);
-				Playlist2 libraryPlaylist = LibraryService.smethod_1().imethod_31(this.playlistName);
+				Playlist2 libraryPlaylist = LibraryService.smethod_1().GetByName(this.playlistName);
 				context.ExistingItems = null;
 				if (libraryPlaylist != null)
 				{
-					context.ExistingItems = LibraryService.smethod_1().imethod_27(libraryPlaylist.method_6());
+					context.ExistingItems = LibraryService.smethod_1().ListChildren(libraryPlaylist.method_6());
 				}
 				if (libraryPlaylist != null && context.ExistingItems != null && context.ExistingItems.Count > 0)
 				{
@@ -716,11 +716,11 @@ namespace NewTunesGo.DiscoverPlaylists
 				Playlist playlist = (Playlist)JsonConvert.DeserializeObject(jObject.ToString(), typeof(Playlist));
 				this._Playlist = playlist;
 				this.playlistName = this._Playlist.title;
-				Playlist2 libraryPlaylist = LibraryService.smethod_1().imethod_31(this._Playlist.title);
+				Playlist2 libraryPlaylist = LibraryService.smethod_1().GetByName(this._Playlist.title);
 				context.ExistingItems = null;
 				if (libraryPlaylist != null)
 				{
-					context.ExistingItems = LibraryService.smethod_1().imethod_27(libraryPlaylist.method_6());
+					context.ExistingItems = LibraryService.smethod_1().ListChildren(libraryPlaylist.method_6());
 				}
 				if (libraryPlaylist != null && context.ExistingItems != null && context.ExistingItems.Count > 0)
 				{

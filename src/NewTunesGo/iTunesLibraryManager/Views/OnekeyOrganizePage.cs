@@ -45,7 +45,7 @@ namespace NewTunesGo.iTunesLibraryManager.Views
             // computation later reads the library track count.
             btnOrganize.Enabled = false;
             string starInfo = ML.GetText("INF_LibraryEmpty", "You have an empty library. Go to download or transfer music to your library first.");
-            if (LibraryService.Instance().Library != null && LibraryService.Instance().Library.GetTrackIDs().Count > 0)
+            if (LibraryService.GetLibrary() != null && LibraryService.GetLibrary().GetTrackIDs().Count > 0)
             {
                 btnOrganize.Enabled = true;
                 starInfo = ML.GetText("INF_OneClickScanLib", "Scan the library to find out how many tracks need to be fixed.");
@@ -224,7 +224,7 @@ namespace NewTunesGo.iTunesLibraryManager.Views
                         DurationParser.ParseInt(this.btnMissCovers.Tag.ToString()),
                         DurationParser.ParseInt(this.btnMissTracks.Tag.ToString()),
                         DurationParser.ParseInt(this.btnDuplicateTrack.Tag.ToString()),
-                        LibraryService.Instance().Library.GetTrackIDs().Count
+                        LibraryService.GetLibrary().GetTrackIDs().Count
                         );
 
                     if (messLevel < 6)
