@@ -736,20 +736,20 @@ public class ITunesResourcesListView : AppleMusicViewBase
         {
             switch (CurrentPlaylist.GetKind())
             {
-                case Syromex.iTunes.PlaylistKind.Library:
+                case PlaylistKind.Library:
                     // Edit stays available in a library playlist only when its media type is 4.
                     if (CurrentPlaylist.GetMediaType() != 4)
                     {
                         contextMenu.Items.Remove(miEditID3);
                     }
                     break;
-                case Syromex.iTunes.PlaylistKind.None:
-                case Syromex.iTunes.PlaylistKind.Smart:
-                case Syromex.iTunes.PlaylistKind.Folder:
+                case PlaylistKind.None:
+                case PlaylistKind.Smart:
+                case PlaylistKind.Folder:
                     contextMenu.Items.Remove(miDelete);
                     contextMenu.Items.Remove(miEditID3);
                     break;
-                case Syromex.iTunes.PlaylistKind.User:
+                case PlaylistKind.User:
                     // In user playlists, editing is kept only for the Downloaded and Recorded
                     // playlists.
                     if (CurrentPlaylist.GetName() != MediaConstants.DownloadedLabel && CurrentPlaylist.GetName() != MediaConstants.RecordedLabel)
@@ -822,7 +822,7 @@ public class ITunesResourcesListView : AppleMusicViewBase
         {
             // Only user playlists other than this one and the special playlists are offered as
             // targets.
-            if (target.GetKind() == Syromex.iTunes.PlaylistKind.User && !CurrentPlaylist.Equals(target) && !ITunesMediaUtil.IsSpecialPlaylist(target))
+            if (target.GetKind() == PlaylistKind.User && !CurrentPlaylist.Equals(target) && !ITunesMediaUtil.IsSpecialPlaylist(target))
             {
                 ToolStripItem playlistItem = miAddToPlaylist.DropDownItems.Add(target.GetName(), null, OnAddToItemClick);
                 hasPlaylist = true;
@@ -1044,8 +1044,8 @@ public class ITunesResourcesListView : AppleMusicViewBase
         {
             return;
         }
-        IPlayableItem first = listView.Items[0] as IPlayableItem;
-        string extension = Path.GetExtension(first.GetFilePath());
+        ITrackListItem first = listView.Items[0] as ITrackListItem;
+        string extension = Path.GetExtension(first.GetPath());
         if (MediaExtensions.AudioExtensions.ToUpper().Contains(extension.ToUpper()))
         {
             AudioPlayControl audioPlayer = AudioPlayControl.GetInstance();
@@ -1065,14 +1065,14 @@ public class ITunesResourcesListView : AppleMusicViewBase
         {
             return;
         }
-        IPlayableItem selected = listView.SelectedItem as IPlayableItem;
+        ITrackListItem selected = listView.SelectedItem as ITrackListItem;
         try
         {
             if (selected == null)
             {
                 return;
             }
-            string extension = Path.GetExtension(selected.GetFilePath());
+            string extension = Path.GetExtension(selected.GetPath());
             if (MediaExtensions.AudioExtensions.ToUpper().Contains(extension.ToUpper()))
             {
                 AudioPlayControl audioPlayer = AudioPlayControl.GetInstance();
@@ -1110,16 +1110,16 @@ public class ITunesResourcesListView : AppleMusicViewBase
         {
             return;
         }
-        IPlayableItem selected = listView.SelectedItem as IPlayableItem;
+        ITrackListItem selected = listView.SelectedItem as ITrackListItem;
         try
         {
             if (selected == null)
             {
                 return;
             }
-            if (File.Exists(selected.GetFilePath()))
+            if (File.Exists(selected.GetPath()))
             {
-                PlayMedia(new PlaylistItemsAdapter(listView.Items), listView.SelectedIndex, selected.GetMediaItem());
+                PlayMedia(new PlaylistItemsAdapter(listView.Items), listView.SelectedIndex, selected.CreateMediaSource());
             }
             else
             {
@@ -1267,16 +1267,16 @@ public class ITunesResourcesListView : AppleMusicViewBase
             {
                 return;
             }
-            IPlayableItem playable = item;
+            ITrackListItem playable = item;
             try
             {
                 if (playable == null)
                 {
                     return;
                 }
-                if (File.Exists(playable.GetFilePath()))
+                if (File.Exists(playable.GetPath()))
                 {
-                    PlayMedia(new PlaylistItemsAdapter(listView.Items), item.Index, playable.GetMediaItem());
+                    PlayMedia(new PlaylistItemsAdapter(listView.Items), item.Index, playable.CreateMediaSource());
                 }
                 else
                 {

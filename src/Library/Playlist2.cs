@@ -76,6 +76,7 @@ public class Playlist2
     public string PlaylistName
     {
         get { return method_0(); }
+        set { method_1(value); }
     }
 
     /// <summary>

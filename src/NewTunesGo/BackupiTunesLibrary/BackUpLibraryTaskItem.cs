@@ -96,7 +96,7 @@ namespace NewTunesGo.BackupiTunesLibrary
         /// </summary>
         protected override void OnRun(object state)
         {
-            this._BackUpLibrary.__nbf1bf6106df25eb086dec139();
+            this._BackUpLibrary.Save();
             switch (base.imethod_2())
             {
                 case BackUpTaskStep.None:

@@ -202,7 +202,7 @@ namespace NewTunesGo.BackupiTunesLibrary
                 current.SetTotalTracks(-1);
                 current.SetTotalDiscs(-1);
                 current.SetModified(DateTime.Now);
-                int num = library.__n2dac357de51c035f01da31cd(current);
+                int num = library.IndexOf(current);
                 this.ReplaceTrackId(oldId, num);
             }
             library.ListAll();
@@ -228,13 +228,13 @@ namespace NewTunesGo.BackupiTunesLibrary
                 }
                 else if (current2.method_25() == PlaylistKind.itlPlaylistKindMusic)
                 {
-                    Playlist2 musicPlaylist = library.__n8f42f2652c9f6a004c29c79b(current2.method_0());
+                    Playlist2 musicPlaylist = library.GetByName(current2.method_0());
                     if (musicPlaylist == null)
                     {
                         // A music playlist that does not exist yet gets a zero id before it is
                         // added.
                         current2.method_7(0uL);
-                        library.__n1cce4c6a1010a46c4604d7ff(current2);
+                        library.Attach(current2);
                     }
                     else
                     {

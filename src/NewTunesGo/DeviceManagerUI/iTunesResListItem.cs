@@ -829,7 +829,7 @@ namespace NewTunesGo.DeviceManagerUI
 					break;
 				case MobilePlatformID.iOS:
 				case MobilePlatformID.iPod:
-					if (this.playlist.method_25() != Syromex.iTunes.PlaylistKind.Library && this.playlist.method_25() != Syromex.iTunes.PlaylistKind.Unknown)
+					if (this.playlist.method_25() != PlaylistKind.Library && this.playlist.method_25() != PlaylistKind.Unknown)
 					{
 						result = true;
 					}

@@ -1,0 +1,33 @@
+// The program's own contract of a row in a device media list that a MediaTransferJob drives.
+using System;
+using System.ComponentModel;
+
+public interface IListItem
+{
+    WUL.Ctrls.GCustomListViewItem.GCustomListViewSubItemCollection SubItems { get; }
+    bool Selected { get; set; }
+    int Index { get; }
+    Layout IniTunesState { set; }
+
+    MediaTransferJob imethod_0();
+    int imethod_1();
+    bool imethod_2();
+    void imethod_3(bool value);
+    bool imethod_4();
+    void imethod_5(bool quiet);
+    Layout imethod_6();
+    PlaylistEntry imethod_7();
+    void imethod_8();
+    void imethod_9(EventHandler value);
+    void imethod_10(EventHandler value);
+    void imethod_11(EventHandler value);
+    void imethod_12(EventHandler value);
+    void imethod_13(EventHandler value);
+    void imethod_15(EventHandler value);
+    void imethod_16(EventHandler value);
+    void imethod_17(EventHandler value);
+    void imethod_18(EventHandler value);
+    void imethod_19(EventHandler value);
+    void SetStatus(MediaItemStatus status, string statusText, bool forbidEdit = false, ProgressChangedEventArgs progressArgs = null);
+    MediaItem2 GetMediaItem();
+}
