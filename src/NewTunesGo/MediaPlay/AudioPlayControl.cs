@@ -1,0 +1,222 @@
+// The program's own player bar: plays the files of a track list (or one file) with the media
+// player, shows the title, artist, cover, position and time, and raises stop/pause/resume.
+using System;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Syromex.Multimedia;
+using WUL.Ctrls;
+
+public class AudioPlayControl : GPanel
+{
+    private static AudioPlayControl instance;
+
+    private readonly MediaPlayer player = new MediaPlayer();
+    private readonly Button btnPrev = new Button { Text = "|<", Width = 36, Dock = DockStyle.Left };
+    private readonly Button btnPlay = new Button { Text = ">", Width = 36, Dock = DockStyle.Left };
+    private readonly Button btnNext = new Button { Text = ">|", Width = 36, Dock = DockStyle.Left };
+    private readonly PictureBox picCover = new PictureBox { Width = 48, Dock = DockStyle.Left, SizeMode = PictureBoxSizeMode.Zoom };
+    private readonly Label lblTitle = new Label { Dock = DockStyle.Top, Height = 20 };
+    private readonly Label lblTime = new Label { Dock = DockStyle.Right, Width = 90, TextAlign = ContentAlignment.MiddleRight };
+    private readonly TrackBar trkPosition = new TrackBar { Dock = DockStyle.Fill, TickStyle = TickStyle.None, Maximum = 1000 };
+    private readonly Timer timer = new Timer { Interval = 500 };
+    private IPlaybackSource source;
+    private int index = -1;
+
+    public event EventHandler StopEventHandler;
+    public event EventHandler PauseEventHandler;
+    public event EventHandler ResumeEventHandler;
+
+    private AudioPlayControl()
+    {
+        Height = 56;
+        Panel info = new Panel { Dock = DockStyle.Fill };
+        info.Controls.Add(trkPosition);
+        info.Controls.Add(lblTime);
+        info.Controls.Add(lblTitle);
+        Controls.Add(info);
+        Controls.Add(picCover);
+        Controls.Add(btnNext);
+        Controls.Add(btnPlay);
+        Controls.Add(btnPrev);
+        btnPlay.Click += (s, e) => TogglePlay();
+        btnPrev.Click += (s, e) => PlayAt(index - 1);
+        btnNext.Click += (s, e) => PlayAt(index + 1);
+        trkPosition.Scroll += (s, e) => player.Position = TimeSpan.FromMilliseconds(player.Duration.TotalMilliseconds * trkPosition.Value / 1000);
+        player.MediaEnded += (s, e) => BeginInvokeSafe(() => PlayAt(index + 1));
+        timer.Tick += (s, e) => ShowPosition();
+    }
+
+    public static AudioPlayControl GetInstance()
+    {
+        return instance ?? (instance = new AudioPlayControl());
+    }
+
+    public PlayerState State
+    {
+        get { return player.State; }
+    }
+
+    /// <summary>
+    /// The file being played, "" when none.
+    /// </summary>
+    public string CurrentPalyFilePath
+    {
+        get { return player.FileName ?? ""; }
+    }
+
+    /// <summary>
+    /// Plays the list from the entry at index.
+    /// </summary>
+    public void SetPlaylist(IPlaybackSource playlist, int start, Image cover)
+    {
+        source = playlist;
+        picCover.Image = cover;
+        PlayAt(start);
+    }
+
+    public void LoadPlaylist(IPlaybackSource playlist, int start, Image cover)
+    {
+        SetPlaylist(playlist, start, cover);
+    }
+
+    /// <summary>
+    /// Plays one file with its title, singer and cover.
+    /// </summary>
+    public void PlayFileWithInfo(string path, string title, string singer, Image cover)
+    {
+        source = null;
+        index = -1;
+        picCover.Image = cover;
+        Play(path, title, singer);
+    }
+
+    /// <summary>
+    /// Plays a device's media file when it is on this machine's disk.
+    /// </summary>
+    public void PlayMediaIfAllowed(Device3 device, MediaItem2 media)
+    {
+        MediaFile2 file = media as MediaFile2;
+        if (device != null && file != null && File.Exists(file.bn()))
+        {
+            PlayFileWithInfo(file.bn(), Path.GetFileNameWithoutExtension(file.bn()), "", null);
+        }
+    }
+
+    public void SetCurrentIndex(int value)
+    {
+        index = value;
+    }
+
+    /// <summary>
+    /// The library track being played, or null.
+    /// </summary>
+    public ItunesTrack GetCurrentFile()
+    {
+        string path = CurrentPalyFilePath;
+        return path.Length == 0 ? null : LibraryService.GetLibrary().ListRoots().FirstOrDefault(t => t.GetDescription() == path);
+    }
+
+    /// <summary>
+    /// Stops when the file being played is gone (removed from the library or disk).
+    /// </summary>
+    public void RefreshFiles()
+    {
+        if (CurrentPalyFilePath.Length > 0 && !File.Exists(CurrentPalyFilePath))
+        {
+            Stop();
+        }
+    }
+
+    /// <summary>
+    /// Stops and lets go of the file, so that it can be written.
+    /// </summary>
+    public void ClearFile()
+    {
+        Stop();
+        source = null;
+        index = -1;
+        lblTitle.Text = "";
+    }
+
+    public void Stop()
+    {
+        player.Stop();
+        timer.Stop();
+        ShowState();
+        StopEventHandler?.Invoke(this, EventArgs.Empty);
+    }
+
+    private void TogglePlay()
+    {
+        if (player.State == PlayerState.Playing)
+        {
+            player.Pause();
+            PauseEventHandler?.Invoke(this, EventArgs.Empty);
+        }
+        else if (player.FileName != null)
+        {
+            player.Play();
+            ResumeEventHandler?.Invoke(this, EventArgs.Empty);
+        }
+        ShowState();
+    }
+
+    private void PlayAt(int at)
+    {
+        if (source == null || at < 0 || at >= source.Count)
+        {
+            if (source != null)
+            {
+                Stop();
+            }
+            return;
+        }
+        index = at;
+        Play(source.GetPath(at), source.GetTitle(at), source.GetArtist(at));
+    }
+
+    private void Play(string path, string title, string artist)
+    {
+        if (!File.Exists(path))
+        {
+            return;
+        }
+        player.Open(path);
+        player.Play();
+        lblTitle.Text = string.IsNullOrEmpty(artist) ? title : title + " - " + artist;
+        timer.Start();
+        ShowState();
+        ResumeEventHandler?.Invoke(this, EventArgs.Empty);
+    }
+
+    private void ShowState()
+    {
+        btnPlay.Text = player.State == PlayerState.Playing ? "||" : ">";
+        if (source != null)
+        {
+            source.ShowPlaying(player.State == PlayerState.Stopped ? -1 : index, player.State == PlayerState.Playing);
+        }
+        ShowPosition();
+    }
+
+    private void ShowPosition()
+    {
+        double total = player.Duration.TotalMilliseconds;
+        trkPosition.Value = total <= 0 ? 0 : (int)Math.Min(1000, player.Position.TotalMilliseconds * 1000 / total);
+        lblTime.Text = string.Format("{0:mm\\:ss} / {1:mm\\:ss}", player.Position, player.Duration);
+    }
+
+    private void BeginInvokeSafe(Action action)
+    {
+        if (IsHandleCreated)
+        {
+            BeginInvoke(action);
+        }
+        else
+        {
+            action();
+        }
+    }
+}
