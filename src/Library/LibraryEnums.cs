@@ -84,6 +84,7 @@ public enum CategoryKind
     Apps,
     Tones,
     Genius,
+    const_17,
     const_0 = Music,
     const_1 = Movie,
     const_2 = TvShow,
@@ -99,7 +100,6 @@ public enum CategoryKind
     const_12 = SmartPlaylist,
     const_15 = MusicFiles,
     const_16 = Recordings,
-    const_17 = ReadOnlyList,
     const_18 = Library,
 }
 
