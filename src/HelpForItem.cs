@@ -57,7 +57,7 @@ public static class CloneHelper
 /// <summary>
 /// Static helpers that map media kinds, classify playlists and add files to the iTunes library.
 /// </summary>
-public class ITunesMediaUtil
+public partial class ITunesMediaUtil
 {
     /// <summary>
     /// The extension is searched case-insensitively as a substring of the filter text, so it

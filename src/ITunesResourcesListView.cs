@@ -1134,7 +1134,7 @@ public class ITunesResourcesListView : AppleMusicViewBase
 
     private void btnEmptyAddItem_Click(object sender, EventArgs e)
     {
-        string[] files = ITunesMediaUtil.SelectFilesToAdd(categoryKind);
+        string[] files = ITunesMediaUtil.smethod_0(categoryKind);
         if (files != null)
         {
             this.Publish22222222222<string[]>("RequestAddFiles", files);

@@ -136,9 +136,9 @@ public class Playlist2
     /// <summary>
     /// The built-in kind number (4 music, 2 movies, 3 TV shows, 10 podcasts, ...), 0 for others.
     /// </summary>
-    public int method_16()
+    public byte method_16()
     {
-        return (int)LibraryStore.Long(Data, "Distinguished Kind");
+        return (byte)LibraryStore.Long(Data, "Distinguished Kind");
     }
 
     public int GetMediaType()
