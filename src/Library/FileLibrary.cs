@@ -268,22 +268,13 @@ public class FileLibrary : ILibraryService
         {
             data["Location"] = LibraryStore.ToUrl(track.GetDescription());
         }
-        if (track.GetTrackNumber() > 0)
-        {
-            data["Size"] = (long)track.GetTrackNumber();
-        }
-        if (track.GetPlayCount() > 0)
-        {
-            data["Total Time"] = (long)track.GetPlayCount();
-        }
-        data["Track Number"] = (long)track.GetDiscNumber();
-        data["Year"] = (long)track.GetVolume();
-        data["Bit Rate"] = (long)track.GetTempo();
-        data["Rating"] = (long)track.GetFlags();
-        if (track.GetRating() > 0)
-        {
-            data["Media Kind"] = (long)track.GetRating();
-        }
+        LibraryStore.Set(data, "Size", (long)track.GetTrackNumber());
+        LibraryStore.Set(data, "Total Time", (long)track.GetPlayCount());
+        LibraryStore.Set(data, "Track Number", (long)track.GetDiscNumber());
+        LibraryStore.Set(data, "Year", (long)track.GetVolume());
+        LibraryStore.Set(data, "Bit Rate", (long)track.GetTempo());
+        LibraryStore.Set(data, "Rating", (long)track.GetFlags());
+        LibraryStore.Set(data, "Media Kind", (long)track.GetRating());
     }
 
     public bool HasIndex(int index)

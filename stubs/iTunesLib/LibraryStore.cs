@@ -614,6 +614,8 @@ namespace iTunesLib
                 Write(writer, root);
                 writer.WriteEndElement();
             }
+            // iTunes ends the file with a line break, which readers rely on.
+            File.AppendAllText(temp, "\n");
             if (File.Exists(path))
             {
                 File.Delete(path);

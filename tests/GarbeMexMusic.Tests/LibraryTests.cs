@@ -1,0 +1,125 @@
+using System;
+using System.IO;
+using System.Linq;
+using Xunit;
+using ZALRELIN.Common;
+
+/// <summary>
+/// The music library jobs on a library made in a temporary folder (the iTunes stand-in keeps it
+/// there). The tests share one library, because the program reads its path once.
+/// </summary>
+public class LibraryTests
+{
+    private static readonly string Root = Path.Combine(Path.GetTempPath(), "gmx-library-" + Guid.NewGuid().ToString("N"));
+
+    static LibraryTests()
+    {
+        Environment.SetEnvironmentVariable("GARBEMEX_ITUNES_LIBRARY", Path.Combine(Root, "iTunes"));
+    }
+
+    /// <summary>
+    /// A one-second tagged WAV file outside the library.
+    /// </summary>
+    private static string MakeSong(string title, string artist, string album)
+    {
+        string dir = Path.Combine(Root, "in");
+        Directory.CreateDirectory(dir);
+        string path = Path.Combine(dir, title + ".wav");
+        using (BinaryWriter w = new BinaryWriter(File.Create(path)))
+        {
+            int samples = 8000;
+            w.Write("RIFF".ToCharArray());
+            w.Write(36 + samples * 2);
+            w.Write("WAVEfmt ".ToCharArray());
+            w.Write(16);
+            w.Write((short)1);
+            w.Write((short)1);
+            w.Write(8000);
+            w.Write(16000);
+            w.Write((short)2);
+            w.Write((short)16);
+            w.Write("data".ToCharArray());
+            w.Write(samples * 2);
+            w.Write(new byte[samples * 2]);
+        }
+        using (TagLib.File file = TagLib.File.Create(path))
+        {
+            file.Tag.Title = title;
+            file.Tag.Performers = new[] { artist };
+            file.Tag.Album = album;
+            file.Save();
+        }
+        return path;
+    }
+
+    private static ItunesMediaItem Read(int trackId)
+    {
+        ItunesLibraryLoader loader = new ItunesLibraryLoader();
+        loader.ParseTracksAndPlaylists(null);
+        return loader.GetMediaItems().Values.FirstOrDefault(m => m.TrackID == trackId);
+    }
+
+    [Fact]
+    public void Job3BrowseListsTheLibrarysSongsInTheMusicPlaylistAndTheLoaderReadsThem()
+    {
+        int id = ITunesHelper.AddTrackFromFile(MakeSong("Browse Song", "Browse Artist", "Browse Album"));
+
+        ItunesTrack track = LibraryService.GetLibrary().GetCurrent().GetItems().Select(i => LibraryService.GetLibrary().GetAt(i.Id)).Single(t => t.GetId() == id);
+        Assert.Equal("Browse Song", track.GetTitle());
+        Assert.Equal("Browse Artist", track.GetFormat());
+        Assert.Equal("Browse Album", track.GetGenre());
+        Assert.Equal("Browse Artist", Read(id).Artist);
+    }
+
+    [Fact]
+    public void Job4AddCopiesTheFileIntoTheMediaFolderAndTheLibraryKeepsIt()
+    {
+        string song = MakeSong("Added Song", "Add Artist", "Add Album");
+
+        int id = ITunesHelper.AddTrackFromFile(song);
+
+        string stored = LibraryService.GetLibrary().GetAt(id).GetDescription();
+        Assert.StartsWith(ITunesLibraryHelper.MediaFolder(), stored);
+        Assert.True(File.Exists(stored));
+        Assert.Equal("Added Song", Read(id).MediaName);
+    }
+
+    [Fact]
+    public void Job5PlaylistsAreMadeFilledRenamedEmptiedAndDeletedInTheLibraryFile()
+    {
+        int first = ITunesHelper.AddTrackFromFile(MakeSong("List One", "A", "B"));
+        int second = ITunesHelper.AddTrackFromFile(MakeSong("List Two", "A", "B"));
+        Playlist2 playlist = new Playlist2();
+        playlist.method_1("Road Trip");
+        LibraryService.smethod_9(playlist);
+        LibraryService.smethod_7(playlist, first);
+        LibraryService.smethod_7(playlist, second);
+        playlist.PlaylistName = "Long Road Trip";
+        LibraryService.smethod_10(playlist);
+        LibraryService.RemoveFromPlaylist(playlist, first);
+
+        iTunesPlaylistItem saved = ITunesHelper.GetAllPlaylists().Single(p => p.PlayListName == "Long Road Trip");
+        Assert.Equal(new[] { second }, saved.TrackIDs);
+
+        LibraryService.GetLibrary().Detach(playlist);
+        LibraryService.smethod_4();
+        Assert.DoesNotContain(ITunesHelper.GetAllPlaylists(), p => p.PlayListName == "Long Road Trip");
+    }
+
+    [Fact]
+    public void Job7EditedTagsAreWrittenToTheLibraryUnderTheCrossedNames()
+    {
+        int id = ITunesHelper.AddTrackFromFile(MakeSong("Old Title", "Old Artist", "Old Album"));
+        ItunesTrack track = LibraryService.GetInstance().GetTrack(id);
+
+        track.SetTitle("New Title");
+        track.SetFormat("New Artist");
+        track.SetGenre("New Album");
+        LibraryService.GetInstance().UpdateId3Info(track);
+
+        ItunesMediaItem read = Read(id);
+        Assert.Equal("New Title", read.MediaName);
+        Assert.Equal("New Artist", read.Artist);
+        Assert.Equal("New Album", read.Album);
+    }
+}
