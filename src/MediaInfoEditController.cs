@@ -383,7 +383,7 @@ public class MediaInfoEditController: PresenterBase<TrackModel, MediaInfoEditVie
             searchInfo.TrackNumber = GetModel().TrackNumber == 0 ? "" : GetModel().TrackNumber.ToString();
             searchInfo.LocationPath = GetModel().OriginalObj.GetDescription();
 
-            searchInfo.HasArtwork = GetModel().WrapperObj.HasArtwork;
+            searchInfo.HasArtwork = GetModel().WrapperObj.HasArtwork();
 
             m_fixId3Requst = new MusicInfoLookupTask(searchInfo, AppUtil.ArtworkCacheDirectory(), GetModel().OriginalObj.GetId(), true, 3, false);
             ((TaskControl)m_fixId3Requst).co(new TaskCompletedHandler(FixId3_Finished));

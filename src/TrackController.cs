@@ -281,7 +281,7 @@ public partial class TrackController : PresenterBase<TrackModel, iTunesResources
 			// them.
 			if (fileInfo.Length != 0L)
 			{
-				if (this.NeedsConversion)
+				if (this.NeedsConversion())
 				{
 					this.ConvertToMp3(this.filePath);
 				}
@@ -1065,46 +1065,26 @@ public partial class TrackController : PresenterBase<TrackModel, iTunesResources
 		}));
 	}
 
-	public ImportStatus Status
+	public ImportStatus Status()
 	{
-		get
-		{
-			return this.status;
-		}
-		set
-		{
-			this.status = value;
-		}
+		return this.status;
 	}
 
-	public bool IsLibraryTrack
+	public bool IsLibraryTrack()
 	{
-		get
-		{
-			// False when there is no list. Otherwise true for the main library source or for the
-			// Downloaded or Recorded playlists.
-			return !(this.trackList == null) && (this.trackList.ItemSource() == CategoryKind.const_0 || (this.trackList.Playlist() != null && (this.trackList.Playlist().method_0() == MediaConstants.DownloadedLabel || this.trackList.Playlist().method_0() == MediaConstants.RecordedLabel)));
-		}
+		// False when there is no list. Otherwise true for the main library source or for the
+		// Downloaded or Recorded playlists.
+		return !(this.trackList == null) && (this.trackList.ItemSource() == CategoryKind.const_0 || (this.trackList.Playlist() != null && (this.trackList.Playlist().method_0() == MediaConstants.DownloadedLabel || this.trackList.Playlist().method_0() == MediaConstants.RecordedLabel)));
 	}
 
-	public bool IsTransferable
+	public bool IsTransferable()
 	{
-		get
-		{
-			return this.trackList == null || (this.trackList.ItemSource() != CategoryKind.const_15 && !(this.trackList.ItemSource() == CategoryKind.const_3));
-		}
+		return this.trackList == null || (this.trackList.ItemSource() != CategoryKind.const_15 && !(this.trackList.ItemSource() == CategoryKind.const_3));
 	}
 
-	public bool NeedsConversion
+	public bool NeedsConversion()
 	{
-		get
-		{
-			return this.needsConversion;
-		}
-		set
-		{
-			this.needsConversion = value;
-		}
+		return this.needsConversion;
 	}
 
 	/// <summary>
@@ -1178,16 +1158,9 @@ public partial class TrackController : PresenterBase<TrackModel, iTunesResources
 		}
 	}
 
-	public Status Origin
+	public Status Origin()
 	{
-		get
-		{
-			return this.origin;
-		}
-		set
-		{
-			this.origin = value;
-		}
+		return this.origin;
 	}
 
 	private void BuildAllSubItems()

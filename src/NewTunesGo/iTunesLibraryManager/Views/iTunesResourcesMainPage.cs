@@ -322,7 +322,7 @@ public class PendingFileRequest
 /// Tag values are copied once in the constructor. Later changes to Track show up only through Track
 /// itself.
 /// </summary>
-public class ThumbnailFinder
+public partial class ThumbnailFinder
 {
     public string Name;
     public string Artist;
