@@ -367,21 +367,17 @@ public class ITunesResourcesListView : AppleMusicViewBase
         listView.Items.Add(item);
     }
 
-    public System.Windows.Forms.View ViewMode
+    public void ViewMode(System.Windows.Forms.View value)
     {
-        get { return listView.View; }
-        set
+        System.Windows.Forms.View targetView = value;
+        // Setting the view from a worker thread is passed to the UI thread. The value is
+        // captured first for the lambda.
+        if (InvokeRequired)
         {
-            System.Windows.Forms.View targetView = value;
-            // Setting the view from a worker thread is passed to the UI thread. The value is
-            // captured first for the lambda.
-            if (InvokeRequired)
-            {
-                SafeInvoke(new MethodInvoker(() => listView.View = targetView));
-                return;
-            }
-            listView.View = targetView;
+            SafeInvoke(new MethodInvoker(() => listView.View = targetView));
+            return;
         }
+        listView.View = targetView;
     }
 
     public void RemoveItem(iTunesResourcesListItem item)
@@ -389,9 +385,9 @@ public class ITunesResourcesListView : AppleMusicViewBase
         listView.Items.Remove(item);
     }
 
-    public GCheckBox SelectAllCheckBox
+    public GCheckBox SelectAllCheckBox()
     {
-        get { return selectAllCheckBox; }
+        return selectAllCheckBox;
     }
 
     public void AddColumns(Dictionary<int, KeyValuePair<string, string>> columns)
@@ -653,14 +649,14 @@ public class ITunesResourcesListView : AppleMusicViewBase
         }
     }
 
-    public GPhotoView.GPhotoItemCollection PhotoItems
+    public GPhotoView.GPhotoItemCollection PhotoItems()
     {
-        get { return listView.Items; }
+        return listView.Items;
     }
 
-    public GCustomListBox.SelectedObjectCollection SelectedEntries
+    public GCustomListBox.SelectedObjectCollection SelectedEntries()
     {
-        get { return listView.SelectedItems; }
+        return listView.SelectedItems;
     }
 
     private void listView_ViewChanged(object sender, EventArgs e)
@@ -677,9 +673,9 @@ public class ITunesResourcesListView : AppleMusicViewBase
         selectAllCheckBox.Visible = false;
     }
 
-    public GCustomListBox.SelectedObjectCollection SelectedItems
+    public GCustomListBox.SelectedObjectCollection SelectedItems()
     {
-        get { return listView.SelectedItems; }
+        return listView.SelectedItems;
     }
 
     private void listView_KeyDown(object sender, KeyEventArgs e)
@@ -1163,7 +1159,7 @@ public class ITunesResourcesListView : AppleMusicViewBase
         {
             // Falls back to the list view when items exist, so callers can use this after any
             // change to the item count.
-            if (PhotoItems.Count <= 0)
+            if (PhotoItems().Count <= 0)
             {
                 plEmpty.Visible = true;
                 listView.Visible = false;
@@ -1305,9 +1301,9 @@ public class ITunesResourcesListView : AppleMusicViewBase
         DragDropHelper.DragLeave();
     }
 
-    public System.Windows.Forms.View DisplayView
+    public System.Windows.Forms.View DisplayView()
     {
-        get { return listView.View; }
+        return listView.View;
     }
 
     private void miSearchMV_Click(object sender, EventArgs e)

@@ -33,4 +33,14 @@ public partial class TrackController
             AudioPlayControl.GetInstance().PlayFileWithInfo(track.GetDescription(), track.GetTitle(), track.GetFormat(), null);
         }
     }
+
+    public void Origin(global::Status value)
+    {
+        this.origin = value;
+    }
+
+    public void NeedsConversion(bool value)
+    {
+        this.needsConversion = value;
+    }
 }

@@ -817,7 +817,7 @@ public class ITunesResourceListController : PresenterBase<TrackListModel, ITunes
     {
         // The batch collects one transfer for each selected row whose source file exists on disk.
         // Rows with a missing file are silently left out.
-        var deviceAddTrackList = new TrackSyncBatch(device, base.GetView().CurrentPlaylist());
+        var deviceAddTrackList = new TrackSyncBatch(device, base.GetView().CurrentPlaylist);
         var device_SubmitDB = TopNavigateControl.Instance.FindDeviceMediaUtil(device);
         foreach (object obj in base.GetView().SelectedItems())
         {
@@ -833,7 +833,7 @@ public class ITunesResourceListController : PresenterBase<TrackListModel, ITunes
             TrackTransfer2 ctrlitem_trackadd = new TrackTransfer2(
                 device,
                 controller,
-                base.GetView().CurrentPlaylist());
+                base.GetView().CurrentPlaylist);
             ctrlitem_trackadd.SetPlaylistWriter(device_SubmitDB);
             // Two-step means the file's extension is filtered for this device, so the file must be
             // converted before it is copied.
