@@ -340,9 +340,12 @@ public class FileLibrary : ILibraryService
         return ListAll().FirstOrDefault(p => p.method_0() == name);
     }
 
-    public Playlist2 GetPlaylistById(ulong id)
+    /// <summary>
+    /// The built-in playlist of this kind (4 music, 2 movies, ...).
+    /// </summary>
+    public Playlist2 GetPlaylistById(int kind)
     {
-        return FindById(id);
+        return ListAll().FirstOrDefault(p => p.method_16() == kind);
     }
 
     public Playlist2 GetPlaylistByKey(string key)

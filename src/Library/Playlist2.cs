@@ -118,9 +118,12 @@ public class Playlist2
         return method_6();
     }
 
-    public ulong GetPlaylistId()
+    /// <summary>
+    /// The built-in kind (0 for a playlist of the user, found by its key instead).
+    /// </summary>
+    public int GetPlaylistId()
     {
-        return method_6();
+        return method_16();
     }
 
     public ulong PlaylistId

@@ -45,10 +45,10 @@ public partial class ThumbnailFinder
     /// <summary>
     /// The year (kept in Rating).
     /// </summary>
-    public int Year
+    public short Year
     {
         get { return Rating; }
-        set { Rating = (short)value; }
+        set { Rating = value; }
     }
 
     public List<string> Artworks
