@@ -253,9 +253,12 @@ public class Playlist2
         return method_25();
     }
 
+    /// <summary>
+    /// The kind as the playlist tree reads it: a user's own playlist is Normal there.
+    /// </summary>
     public PlaylistKind PlaylistKind
     {
-        get { return method_25(); }
+        get { return method_25() == PlaylistKind.User ? PlaylistKind.Normal : method_25(); }
     }
 
     /// <summary>
