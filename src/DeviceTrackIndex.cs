@@ -9,7 +9,7 @@ using WUL.Localization;
 /// Lookup of library tracks and device items keyed by ID as a string. Library tracks use their
 /// track number, so they can collide with device item IDs; the first entry added for a key wins.
 /// </summary>
-public class DeviceTrackIndex
+public partial class DeviceTrackIndex
 {
     private Device3 sourceDevice;
     private Dictionary<string, object> objectMap = new Dictionary<string, object>();
@@ -220,7 +220,7 @@ public class DeviceTrackIndex
     /// </summary>
     public static DialogResult ConfirmOverwrite(string filePath, bool showCheckBox)
     {
-        using(Files.CopyFileConfirmForm form = new Files.CopyFileConfirmForm(string.Format(ML.GetText("INF_FileExists", "This file already contains a file named {0}. Do you want to overwrite the existing file?"), System.IO.Path.GetFileName(filePath)))) {
+        using(ZALRELIN.UI.DeviceResources.Files.CopyFileConfirmForm form = new ZALRELIN.UI.DeviceResources.Files.CopyFileConfirmForm(string.Format(ML.GetText("INF_FileExists", "This file already contains a file named {0}. Do you want to overwrite the existing file?"), System.IO.Path.GetFileName(filePath)))) {
             form.ShowCheckBox = showCheckBox;
             return form.ShowDialog(NewTunesGo.TunesGoForm.Instance);
         }

@@ -393,7 +393,7 @@ public class ITunesResourceListController : PresenterBase<TrackListModel, ITunes
 
         try
         {
-            foreach (var lvi in base.GetView().PhotoItems())
+            foreach (NewTunesGo.iTunesLibraryManager.Views.iTunesResourcesListItem lvi in base.GetView().PhotoItems())
             {
                 // Every row's status text colour is reset to grey before the refresh.
                 lvi.labStatus1ForeColor = lvi.labStatusForeColor = Color.FromArgb(140, 140, 140);
@@ -1149,19 +1149,19 @@ public class ITunesResourceListController : PresenterBase<TrackListModel, ITunes
 
         // The playlist is attached to the drag only when the model is Available, otherwise null is
         // passed.
-        var filetransfer_preparation = (this.GetModel().Availability == Availability.Available) ? new DragSourceNode(this, collection_track, base.GetModel().Playlist(), GetMediaCategory()) : new DragSourceNode(this, collection_track, null, GetMediaCategory());
+        var filetransfer_preparation = (this.GetModel().SourceAvailability == Availability.Available) ? new DragSourceNode(this, collection_track, base.GetModel().Playlist(), GetMediaCategory()) : new DragSourceNode(this, collection_track, null, GetMediaCategory());
         var stream_file_export = new DragContext();
-        stream_file_export.Data(filetransfer_preparation);
+        stream_file_export.Data = filetransfer_preparation;
 
         // The export is published only when the drop target supplies a path, so the copy to the PC
         // happens after the drag ends.
-        stream_file_export.Handler((text_) =>
+        stream_file_export.Handler = ((text_) =>
         {
             //拷贝到电脑本地-目标-这事件与选中拖拽最相关..
             this.Publish22222222222<string>("RequestExportFileToPc", text_);
         });
 
-        FileDragDropHelper.Instance().StartDrag(stream_file_export);
+        FileDragDropHelper.Instance.StartDrag(stream_file_export);
     }
 
     /// <summary>
