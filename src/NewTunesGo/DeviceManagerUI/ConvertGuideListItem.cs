@@ -14,6 +14,7 @@ namespace NewTunesGo.DeviceManagerUI
         private GCustomListViewSubItem lstSubFormat;
         private GCustomListViewSubItem lstSubSize; 
         private GButton btnDelete;
+        public ConvertGuideListItem() { this.InitializeComponent(); }
 
         protected override void Dispose(bool disposing)
         {
