@@ -7,7 +7,7 @@ using WUL.Forms;
 /// <summary>
 /// Selectable image box. It paints a skinned frame around an image area inset by BorderWidth.
 /// </summary>
-public class CoverImageBox : GImage
+public partial class CoverImageBox : GImage
 {
     private GSmartSkinHelper skinHelper;
     private string caption;

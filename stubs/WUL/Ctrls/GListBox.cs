@@ -80,6 +80,14 @@ namespace WUL.Ctrls
                 return items.Add(item);
             }
 
+            public void AddRange(object[] range)
+            {
+                foreach (object item in range)
+                {
+                    items.Add(item);
+                }
+            }
+
             public void Insert(int index, object item)
             {
                 items.Insert(index, item);
