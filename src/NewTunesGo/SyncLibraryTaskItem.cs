@@ -11,7 +11,7 @@ using iTunesLib;
 
 namespace NewTunesGo
 {
-    public class SyncLibraryTaskItem : BackgroundTask
+    public partial class SyncLibraryTaskItem : BackgroundTask
     {
         private int libraryFileNum;
         /// <summary>
@@ -274,7 +274,7 @@ namespace NewTunesGo
             // Each step restarts the progress at 0. Progress is computed as (int)(done / count *
             // 100), using a double so the division is not truncated to 0. For example, 3 of 8
             // gives 37. An empty queue never divides, because the loop body does not run.
-            ReportProgress(new ProgressWithFlagsEventArgs(0, null));//同步开始记录0
+            OnProgress(new ProgressWithFlagsEventArgs(0, null));//同步开始记录0
             int totalCount = NeedSyncArtists.Count;
             double currentNumIncrease = 0;
             foreach (ArtistSyncItem artist in NeedSyncArtists)
@@ -293,14 +293,14 @@ namespace NewTunesGo
                         DicArtistIdTracks.Add(artist.method_2(), iTunesArtist.c());
                     }
                     currentNumIncrease++;
-                    ReportProgress(new ProgressWithFlagsEventArgs((int)(currentNumIncrease / totalCount * 100), null));//刷新进度
+                    OnProgress(new ProgressWithFlagsEventArgs((int)(currentNumIncrease / totalCount * 100), null));//刷新进度
                 }
             }
         }
 
         private void SyncAlbum()
         {
-            ReportProgress(new ProgressWithFlagsEventArgs(0, null));//同步开始记录0
+            OnProgress(new ProgressWithFlagsEventArgs(0, null));//同步开始记录0
             int totalCount = NeedSyncAlbums.Count;
             double currentNumIncrease = 0;
             foreach (AlbumSyncItem album in NeedSyncAlbums)
@@ -316,14 +316,14 @@ namespace NewTunesGo
                         DicAlbumIdTracks.Add(album.method_2(), iTunesAlbum.g());
                     }
                     currentNumIncrease++;
-                    ReportProgress(new ProgressWithFlagsEventArgs((int)(currentNumIncrease / totalCount * 100), null));//刷新进度
+                    OnProgress(new ProgressWithFlagsEventArgs((int)(currentNumIncrease / totalCount * 100), null));//刷新进度
                 }
             }
         }
 
         private void SyncTrack()
         {
-            ReportProgress(new ProgressWithFlagsEventArgs(0, null));//同步开始记录0
+            OnProgress(new ProgressWithFlagsEventArgs(0, null));//同步开始记录0
             int totalCount = NeedSyncTracks.Count;
             double currentNumIncrease = 0;
             ItemSource iTunesTrack;
@@ -402,7 +402,7 @@ namespace NewTunesGo
                         Trace.TraceError("SyncLibraryTaskItem SyncTrack add Exception:" + modifyEx.ToString());
                     }
                     currentNumIncrease++;
-                    ReportProgress(new ProgressWithFlagsEventArgs((int)(currentNumIncrease / totalCount * 100), null));//刷新进度
+                    OnProgress(new ProgressWithFlagsEventArgs((int)(currentNumIncrease / totalCount * 100), null));//刷新进度
                 }
                 else if (tgTrack.GetStatus() == OperatorState.Modify.ToString())
                 {
@@ -503,7 +503,7 @@ namespace NewTunesGo
                             Trace.TraceError("SyncLibraryTaskItem SyncTrack Modify Exception:" + modifyEx.ToString());
                         }
                         currentNumIncrease++;
-                        ReportProgress(new ProgressWithFlagsEventArgs((int)(currentNumIncrease / totalCount * 100), null));//刷新进度
+                        OnProgress(new ProgressWithFlagsEventArgs((int)(currentNumIncrease / totalCount * 100), null));//刷新进度
                     }
                 }
                 else if (tgTrack.GetStatus() == OperatorState.Delete.ToString())
@@ -515,7 +515,7 @@ namespace NewTunesGo
                         TargetLibrary.m().b(tgTrack.GetId());
                     }
                     currentNumIncrease++;
-                    ReportProgress(new ProgressWithFlagsEventArgs((int)(currentNumIncrease / totalCount * 100), null));//刷新进度
+                    OnProgress(new ProgressWithFlagsEventArgs((int)(currentNumIncrease / totalCount * 100), null));//刷新进度
                 }
             }
             // Adds every enabled source track to the favourites list in iTunes, using the new id
@@ -859,7 +859,7 @@ namespace NewTunesGo
         /// </summary>
         private void SyncPlaylist()
         {
-            ReportProgress(new ProgressWithFlagsEventArgs(0, null));//同步开始记录0
+            OnProgress(new ProgressWithFlagsEventArgs(0, null));//同步开始记录0
             int totalCount = NeedSyncPlaylists.Count;
             double currentNumIncrease = 0;
             foreach (Playlist2 playlist in NeedSyncPlaylists)
@@ -876,7 +876,7 @@ namespace NewTunesGo
                             showPlaylist.c(playlist.method_20());
                         }
                         currentNumIncrease++;
-                        ReportProgress(new ProgressWithFlagsEventArgs((int)(currentNumIncrease / totalCount * 100), null));//刷新进度
+                        OnProgress(new ProgressWithFlagsEventArgs((int)(currentNumIncrease / totalCount * 100), null));//刷新进度
                     }
                     else if (playlist.method_2() == OperatorState.Modify.ToString())
                     {
@@ -888,7 +888,7 @@ namespace NewTunesGo
                                 showPlaylist.d(playlist.method_0());
                             }
                             currentNumIncrease++;
-                            ReportProgress(new ProgressWithFlagsEventArgs((int)(currentNumIncrease / totalCount * 100), null));//刷新进度
+                            OnProgress(new ProgressWithFlagsEventArgs((int)(currentNumIncrease / totalCount * 100), null));//刷新进度
                         }
                     }
                     else if (playlist.method_2() == OperatorState.Delete.ToString())
@@ -900,7 +900,7 @@ namespace NewTunesGo
                             TargetLibrary.t().a(playlist.method_6());
                         }
                         currentNumIncrease++;
-                        ReportProgress(new ProgressWithFlagsEventArgs((int)(currentNumIncrease / totalCount * 100), null));//刷新进度
+                        OnProgress(new ProgressWithFlagsEventArgs((int)(currentNumIncrease / totalCount * 100), null));//刷新进度
                     }
                     if (showPlaylist != null)
                     {
