@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using Microsoft.Win32;
 using Xunit;
 using ZALRELIN.Common;
 
@@ -12,9 +13,21 @@ public class LibraryTests
 {
     private static readonly string Root = Path.Combine(Path.GetTempPath(), "gmx-library-" + Guid.NewGuid().ToString("N"));
 
+    /// <summary>
+    /// Installs the iTunes stand-in as the README says: a library folder, and the registry's
+    /// App Paths entry (Mono keeps the registry under MONO_REGISTRY_PATH) naming an existing file.
+    /// </summary>
     static LibraryTests()
     {
         Environment.SetEnvironmentVariable("GARBEMEX_ITUNES_LIBRARY", Path.Combine(Root, "iTunes"));
+        Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Root, "registry"));
+        string exe = Path.Combine(Root, "iTunes.exe");
+        Directory.CreateDirectory(Root);
+        File.WriteAllText(exe, "");
+        using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\App Paths\iTunes.exe"))
+        {
+            key.SetValue("", exe);
+        }
     }
 
     /// <summary>
@@ -62,6 +75,7 @@ public class LibraryTests
     [Fact]
     public void Job3BrowseListsTheLibrarysSongsInTheMusicPlaylistAndTheLoaderReadsThem()
     {
+        Assert.True(ItunesLibraryLoader.IsItunesInstalled());
         int id = ITunesHelper.AddTrackFromFile(MakeSong("Browse Song", "Browse Artist", "Browse Album"));
 
         ItunesTrack track = LibraryService.GetLibrary().GetCurrent().GetItems().Select(i => LibraryService.GetLibrary().GetAt(i.Id)).Single(t => t.GetId() == id);
