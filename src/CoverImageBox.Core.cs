@@ -1,8 +1,8 @@
-// The other half of CoverImageBox: the picture file it shows (kept as its caption), its index in
-// the list of covers, and its frame width.
 using System.Drawing;
 using System.IO;
 
+// The names under which the tag editor drives CoverImageBox: the frame width, the shown image's
+// file and its index in the cover list.
 public partial class CoverImageBox
 {
     public int int_0
@@ -11,17 +11,13 @@ public partial class CoverImageBox
         set { BorderWidth = value; }
     }
 
-    /// <summary>
-    /// The file of the picture shown, "" or null for none.
-    /// </summary>
+    /// <summary>The shown image's file, empty when none.</summary>
     public string method_1()
     {
-        return GetCaption();
+        return GetCaption() ?? string.Empty;
     }
 
-    /// <summary>
-    /// Shows the picture of this file (none for an empty path).
-    /// </summary>
+    /// <summary>Shows the image of that file; an empty or missing path clears the box.</summary>
     public void method_2(string path)
     {
         SetCaption(path);
@@ -29,11 +25,8 @@ public partial class CoverImageBox
         Image = null;
         if (!string.IsNullOrEmpty(path) && File.Exists(path))
         {
-            // Read through a copy, so that the file is not held open.
-            using (Image loaded = Image.FromFile(path))
-            {
-                Image = new Bitmap(loaded);
-            }
+            // Loaded from a copy so the file stays free to be replaced or deleted.
+            Image = Image.FromStream(new MemoryStream(File.ReadAllBytes(path)));
         }
         if (old != null)
         {

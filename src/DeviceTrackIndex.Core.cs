@@ -1,19 +1,28 @@
-// The other half of DeviceTrackIndex: looking up a file or an item by its size, the index's key.
-using System.IO;
-
 public partial class DeviceTrackIndex
 {
-    public bool TryFindTrack(long size, out object found)
+    /// <summary>
+    /// The track or device item indexed under key, if any.
+    /// </summary>
+    public bool method_1(long key, out object item)
     {
-        return objectMap.TryGetValue(size.ToString(), out found);
+        return objectMap.TryGetValue(key.ToString(), out item);
     }
 
     /// <summary>
-    /// The indexed track or item of the same size as the file, if any.
+    /// The indexed library track whose file is path, if any.
     /// </summary>
-    public bool TryFindFile(string path, out object found)
+    public bool TryFindFile(string path, out object item)
     {
-        found = null;
-        return File.Exists(path) && TryFindTrack(new FileInfo(path).Length, out found);
+        foreach (object value in objectMap.Values)
+        {
+            ItunesTrack track = value as ItunesTrack;
+            if (track != null && string.Equals(track.GetDescription(), path, System.StringComparison.OrdinalIgnoreCase))
+            {
+                item = track;
+                return true;
+            }
+        }
+        item = null;
+        return false;
     }
 }

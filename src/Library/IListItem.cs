@@ -1,6 +1,7 @@
 // The program's own contract of a row in a device media list that a MediaTransferJob drives.
 using System;
 using System.ComponentModel;
+using ZALRELIN.UI.DeviceResources.MediaAndPlaylist;
 
 public interface IListItem
 {
