@@ -430,21 +430,21 @@ public class MediaInfoEditController: PresenterBase<TrackModel, MediaInfoEditVie
             GetView().SafeInvoke(new MethodInvoker(delegate
                 {
 
-                    GetModel().Name = fixID3RequestItem.GetTrackInfo().MediaName;
-                    GetModel().Artist = fixID3RequestItem.GetTrackInfo().Artist;
-                    GetModel().Album = fixID3RequestItem.GetTrackInfo().Album;
-                    GetModel().Genre = fixID3RequestItem.GetTrackInfo().Genre;
+                    GetModel().Name = fixID3RequestItem.GetTrackInfo().GetTitle();
+                    GetModel().Artist = fixID3RequestItem.GetTrackInfo().GetArtist();
+                    GetModel().Album = fixID3RequestItem.GetTrackInfo().GetAlbum();
+                    GetModel().Genre = fixID3RequestItem.GetTrackInfo().GetGenre();
                     short year;
                     // A year or track number that does not parse leaves TryParse's output at 0,
                     // the unset value. Years above 32767 do not fit in a short and also become 0.
-                    short.TryParse(fixID3RequestItem.GetTrackInfo().Year, out year);
+                    short.TryParse(fixID3RequestItem.GetTrackInfo().GetYear(), out year);
                     GetModel().Year = year;
                     int num;
-                    int.TryParse(fixID3RequestItem.GetTrackInfo().TrackNumber, out num);
+                    int.TryParse(fixID3RequestItem.GetTrackInfo().GetTrackNumber(), out num);
                     GetModel().TrackNumber = num;
                     // Covers found online are appended after the existing ones, and the view then
                     // shows index 0, which is still the track's own first cover if it had one.
-                    GetModel().WrapperObj.Artworks.AddRange(fixID3RequestItem.GetTrackInfo().artworks);
+                    GetModel().WrapperObj.Artworks.AddRange(fixID3RequestItem.GetTrackInfo().coverFiles);
                     GetView().SetCoverImages(GetModel().WrapperObj.Artworks, 0, false);
                     GetView().ShowSaveOrIgnore();
 
