@@ -13,6 +13,7 @@ using NewTunesGo.BackupiTunesLibrary;
 using NewTunesGo.Models;
 using ZALRELIN.Common;
 using ZALRELIN.TaskManagement;
+using NewTunesGo.DeviceManagerUI;
 using WUL.Ctrls;
 using WUL.Localization;
 using Syromex.CBS;
@@ -359,7 +360,7 @@ public partial class backupform : GHostForm
             string path = this.GetBackupDrive();
             if (!string.IsNullOrEmpty(path))
             {
-                this.txtPath.Text = Path.Combine(path, @"GarbeMex Music\BackUp");
+                this.txtPath.Text = Path.Combine(path, "GarbeMex Music", "BackUp");
                 this.backupPath = this.txtPath.Text;
             }
             this.LoadPlaylists();

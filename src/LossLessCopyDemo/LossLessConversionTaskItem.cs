@@ -245,7 +245,7 @@ namespace LossLessCopyDemo
 
         protected override bool Execute(object param)
         {
-            if (!EnvironmentCheck.IsValid())
+            if (!EnvironmentCheck.EnsureLossLessCopyPackageReady())
             {
                 return false;
             }
