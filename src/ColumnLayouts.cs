@@ -24,7 +24,7 @@ public static class ColumnLayouts
     /// </summary>
     public static Dictionary<int, KeyValuePair<string, string>> smethod_0(Enum kind)
     {
-        string name = kind == null ? string.Empty : kind.ToString();
+        string name = kind == null ? string.Empty : kind is CategoryKind ? CategoryKinds.Name((CategoryKind)kind) : kind.ToString();
         if (name == "ReadOnlyList")
         {
             return Columns(null, TextCell, "Name", "Time", "Artist", "Album");

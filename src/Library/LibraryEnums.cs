@@ -1,4 +1,6 @@
 // The program's own kinds for the iTunes library pages: playlist and category kinds, list states.
+using System;
+
 namespace NewTunesGo
 {
     /// <summary>What has happened to a library entry since it was read.</summary>
@@ -167,4 +169,22 @@ public enum ByteOrder
 {
     LittleEndian,
     BigEndian,
+}
+
+public static class CategoryKinds
+{
+    /// <summary>
+    /// The kind's readable name (ToString may give its const_N alias instead).
+    /// </summary>
+    public static string Name(CategoryKind kind)
+    {
+        foreach (string name in Enum.GetNames(typeof(CategoryKind)))
+        {
+            if (!name.StartsWith("const_") && (CategoryKind)Enum.Parse(typeof(CategoryKind), name) == kind)
+            {
+                return name;
+            }
+        }
+        return kind.ToString();
+    }
 }
