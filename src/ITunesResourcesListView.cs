@@ -367,21 +367,17 @@ public class ITunesResourcesListView : AppleMusicViewBase
         listView.Items.Add(item);
     }
 
-    public System.Windows.Forms.View ViewMode
+    public void ViewMode(System.Windows.Forms.View value)
     {
-        get { return listView.View; }
-        set
+        System.Windows.Forms.View targetView = value;
+        // Setting the view from a worker thread is passed to the UI thread. The value is
+        // captured first for the lambda.
+        if (InvokeRequired)
         {
-            System.Windows.Forms.View targetView = value;
-            // Setting the view from a worker thread is passed to the UI thread. The value is
-            // captured first for the lambda.
-            if (InvokeRequired)
-            {
-                SafeInvoke(new MethodInvoker(() => listView.View = targetView));
-                return;
-            }
-            listView.View = targetView;
+            SafeInvoke(new MethodInvoker(() => listView.View = targetView));
+            return;
         }
+        listView.View = targetView;
     }
 
     public void RemoveItem(iTunesResourcesListItem item)
@@ -389,9 +385,9 @@ public class ITunesResourcesListView : AppleMusicViewBase
         listView.Items.Remove(item);
     }
 
-    public GCheckBox SelectAllCheckBox
+    public GCheckBox SelectAllCheckBox()
     {
-        get { return selectAllCheckBox; }
+        return selectAllCheckBox;
     }
 
     public void AddColumns(Dictionary<int, KeyValuePair<string, string>> columns)
@@ -653,14 +649,14 @@ public class ITunesResourcesListView : AppleMusicViewBase
         }
     }
 
-    public GPhotoView.GPhotoItemCollection PhotoItems
+    public GPhotoView.GPhotoItemCollection PhotoItems()
     {
-        get { return listView.Items; }
+        return listView.Items;
     }
 
-    public GCustomListBox.SelectedObjectCollection SelectedEntries
+    public GCustomListBox.SelectedObjectCollection SelectedEntries()
     {
-        get { return listView.SelectedItems; }
+        return listView.SelectedItems;
     }
 
     private void listView_ViewChanged(object sender, EventArgs e)
@@ -677,9 +673,9 @@ public class ITunesResourcesListView : AppleMusicViewBase
         selectAllCheckBox.Visible = false;
     }
 
-    public GCustomListBox.SelectedObjectCollection SelectedItems
+    public GCustomListBox.SelectedObjectCollection SelectedItems()
     {
-        get { return listView.SelectedItems; }
+        return listView.SelectedItems;
     }
 
     private void listView_KeyDown(object sender, KeyEventArgs e)
@@ -736,20 +732,20 @@ public class ITunesResourcesListView : AppleMusicViewBase
         {
             switch (CurrentPlaylist.GetKind())
             {
-                case Syromex.iTunes.PlaylistKind.Library:
+                case PlaylistKind.Library:
                     // Edit stays available in a library playlist only when its media type is 4.
                     if (CurrentPlaylist.GetMediaType() != 4)
                     {
                         contextMenu.Items.Remove(miEditID3);
                     }
                     break;
-                case Syromex.iTunes.PlaylistKind.None:
-                case Syromex.iTunes.PlaylistKind.Smart:
-                case Syromex.iTunes.PlaylistKind.Folder:
+                case PlaylistKind.None:
+                case PlaylistKind.Smart:
+                case PlaylistKind.Folder:
                     contextMenu.Items.Remove(miDelete);
                     contextMenu.Items.Remove(miEditID3);
                     break;
-                case Syromex.iTunes.PlaylistKind.User:
+                case PlaylistKind.User:
                     // In user playlists, editing is kept only for the Downloaded and Recorded
                     // playlists.
                     if (CurrentPlaylist.GetName() != MediaConstants.DownloadedLabel && CurrentPlaylist.GetName() != MediaConstants.RecordedLabel)
@@ -822,7 +818,7 @@ public class ITunesResourcesListView : AppleMusicViewBase
         {
             // Only user playlists other than this one and the special playlists are offered as
             // targets.
-            if (target.GetKind() == Syromex.iTunes.PlaylistKind.User && !CurrentPlaylist.Equals(target) && !ITunesMediaUtil.IsSpecialPlaylist(target))
+            if (target.GetKind() == PlaylistKind.User && !CurrentPlaylist.Equals(target) && !ITunesMediaUtil.IsSpecialPlaylist(target))
             {
                 ToolStripItem playlistItem = miAddToPlaylist.DropDownItems.Add(target.GetName(), null, OnAddToItemClick);
                 hasPlaylist = true;
@@ -1044,8 +1040,8 @@ public class ITunesResourcesListView : AppleMusicViewBase
         {
             return;
         }
-        IPlayableItem first = listView.Items[0] as IPlayableItem;
-        string extension = Path.GetExtension(first.GetFilePath());
+        ITrackListItem first = listView.Items[0] as ITrackListItem;
+        string extension = Path.GetExtension(first.GetPath());
         if (MediaExtensions.AudioExtensions.ToUpper().Contains(extension.ToUpper()))
         {
             AudioPlayControl audioPlayer = AudioPlayControl.GetInstance();
@@ -1065,14 +1061,14 @@ public class ITunesResourcesListView : AppleMusicViewBase
         {
             return;
         }
-        IPlayableItem selected = listView.SelectedItem as IPlayableItem;
+        ITrackListItem selected = listView.SelectedItem as ITrackListItem;
         try
         {
             if (selected == null)
             {
                 return;
             }
-            string extension = Path.GetExtension(selected.GetFilePath());
+            string extension = Path.GetExtension(selected.GetPath());
             if (MediaExtensions.AudioExtensions.ToUpper().Contains(extension.ToUpper()))
             {
                 AudioPlayControl audioPlayer = AudioPlayControl.GetInstance();
@@ -1110,16 +1106,16 @@ public class ITunesResourcesListView : AppleMusicViewBase
         {
             return;
         }
-        IPlayableItem selected = listView.SelectedItem as IPlayableItem;
+        ITrackListItem selected = listView.SelectedItem as ITrackListItem;
         try
         {
             if (selected == null)
             {
                 return;
             }
-            if (File.Exists(selected.GetFilePath()))
+            if (File.Exists(selected.GetPath()))
             {
-                PlayMedia(new PlaylistItemsAdapter(listView.Items), listView.SelectedIndex, selected.GetMediaItem());
+                PlayMedia(new PlaylistItemsAdapter(listView.Items), listView.SelectedIndex, selected.CreateMediaSource());
             }
             else
             {
@@ -1134,7 +1130,7 @@ public class ITunesResourcesListView : AppleMusicViewBase
 
     private void btnEmptyAddItem_Click(object sender, EventArgs e)
     {
-        string[] files = ITunesMediaUtil.SelectFilesToAdd(categoryKind);
+        string[] files = ITunesMediaUtil.smethod_0(categoryKind);
         if (files != null)
         {
             this.Publish22222222222<string[]>("RequestAddFiles", files);
@@ -1163,7 +1159,7 @@ public class ITunesResourcesListView : AppleMusicViewBase
         {
             // Falls back to the list view when items exist, so callers can use this after any
             // change to the item count.
-            if (PhotoItems.Count <= 0)
+            if (PhotoItems().Count <= 0)
             {
                 plEmpty.Visible = true;
                 listView.Visible = false;
@@ -1267,16 +1263,16 @@ public class ITunesResourcesListView : AppleMusicViewBase
             {
                 return;
             }
-            IPlayableItem playable = item;
+            ITrackListItem playable = item;
             try
             {
                 if (playable == null)
                 {
                     return;
                 }
-                if (File.Exists(playable.GetFilePath()))
+                if (File.Exists(playable.GetPath()))
                 {
-                    PlayMedia(new PlaylistItemsAdapter(listView.Items), item.Index, playable.GetMediaItem());
+                    PlayMedia(new PlaylistItemsAdapter(listView.Items), item.Index, playable.CreateMediaSource());
                 }
                 else
                 {
@@ -1305,9 +1301,9 @@ public class ITunesResourcesListView : AppleMusicViewBase
         DragDropHelper.DragLeave();
     }
 
-    public System.Windows.Forms.View DisplayView
+    public System.Windows.Forms.View DisplayView()
     {
-        get { return listView.View; }
+        return listView.View;
     }
 
     private void miSearchMV_Click(object sender, EventArgs e)
