@@ -182,20 +182,16 @@ public static class AppUtil
         Trace.WriteLine(string.Format("StartProcess: {0}", step));
     }
 
-    public static bool ContainsIgnoreCase(IEnumerable<string> values, string value)
+    /// <summary>
+    /// Whether a list of patterns such as "*.mp3;*.m4a" names the extension, in any case.
+    /// </summary>
+    public static bool ContainsIgnoreCase(string values, string value)
     {
-        if (values == null)
+        if (string.IsNullOrEmpty(values) || string.IsNullOrEmpty(value))
         {
             return false;
         }
-        foreach (string item in values)
-        {
-            if (string.Equals(item, value, StringComparison.OrdinalIgnoreCase))
-            {
-                return true;
-            }
-        }
-        return false;
+        return values.IndexOf(value.TrimStart('.', '*'), StringComparison.OrdinalIgnoreCase) >= 0;
     }
 
     /// <summary>

@@ -720,9 +720,9 @@ public class VideoStreamFinder
                             int innerFormatCode = int.Parse(str2);
                             VideoStreamInfo info = null;
                             // 匹配existsInfo
-                            foreach (VideoStreamInfo exists in VideoStreamInfo.ienumerable_0)
+                            foreach (VideoStreamInfo exists in VideoStreamInfo.KnownStreams)
                             {
-                                if (exists.method_12() == innerFormatCode)
+                                if (exists.GetItag() == innerFormatCode)
                                 {
                                     info = exists;
                                     break;
@@ -734,15 +734,15 @@ public class VideoStreamFinder
                             if (info != null)
                             {
                                 VideoStreamInfo info3 = new VideoStreamInfo(info);
-                                info3.method_9(order.InnerText.ToString());
-                                info3.method_21(title);
-                                info3.method_17(false);
+                                info3.SetUrl(order.InnerText.ToString());
+                                info3.SetTitle(title);
+                                info3.SetIsEncrypted(false);
                                 info = info3;
                             }
                             else
                             {
                                 VideoStreamInfo info2 = new VideoStreamInfo(innerFormatCode);
-                                info2.method_9(order.InnerText.ToString());
+                                info2.SetUrl(order.InnerText.ToString());
                                 info = info2;
                             }
                             this.streams.Add(info);

@@ -759,7 +759,7 @@ public partial class ITunesResourcesMainController : PresenterBase<TrackListMode
 			// Read and cleared on the UI thread, so a deferred request runs once.
 			if (pendingRequest != null)
 			{
-				listController.AddFilesToDevice(pendingRequest.GetFiles(), pendingRequest.GetDevice(), pendingRequest.GetTargetPath());
+				listController.AddFilesToDevice(pendingRequest.GetCollection(), pendingRequest.GetKind(), pendingRequest.GetName());
 				pendingRequest = null;
 			}
 		});

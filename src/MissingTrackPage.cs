@@ -154,7 +154,7 @@ public class MissingTrackPage : PresenterBase<AppleMusicModel, MissingTrackListV
         listController = new ITunesResourceListController(trackListModel, listView);
         listView.ShowListView();
         ((GControl)listController.GetView()).Dock = DockStyle.Fill;
-        listController.GetView().ViewMode = View.Details;
+        listController.GetView().ViewMode(View.Details);
         GetView().GetContextPanel().GControls.Add((GControl)listController.GetView());
         GetView().SetCountText("0");
         GetView().SetStateText(ML.GetText("INF_FixCoversLoading", "Loading..."));

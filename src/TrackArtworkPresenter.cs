@@ -140,7 +140,7 @@ public partial class TrackArtworkPresenter : PresenterBase<TrackModel, iTunesRes
           }
           // A new task replaces the field, so StopArtworkSearch only cancels the latest task.
           this.artworkTask = new ArtworkQueryTask(this.GetModel().Artist, this.GetModel().Album, this.GetModel().Name,
-               AppUtil.ArtworkCacheDirectory(), this.GetModel().OriginalObj.GetLocation(), 3, false, true);
+               AppUtil.ArtworkCacheDirectory(), this.GetModel().OriginalObj.GetId(), 3, false, true);
           this.artworkTask.Completed += new CompletedEventHandler(this.OnArtworkTaskCompleted);
           TaskManager.Instance.GetTasks().AddItem(this.artworkTask);
           this.artworkTask.Start();

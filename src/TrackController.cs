@@ -1070,6 +1070,11 @@ public partial class TrackController : PresenterBase<TrackModel, iTunesResources
 		return this.status;
 	}
 
+	public void Status(ImportStatus value)
+	{
+		this.status = value;
+	}
+
 	public bool IsLibraryTrack()
 	{
 		// False when there is no list. Otherwise true for the main library source or for the

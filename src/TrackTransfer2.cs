@@ -32,7 +32,7 @@ public partial class TrackTransfer2
     /// </summary>
     public void MarkWaiting()
     {
-        this.controller.Status = ImportStatus.Waiting;
+        this.controller.Status(ImportStatus.Waiting);
         this.controller.GetView().ItemStatus = ImportStatus.Waiting;
         this.controller.GetView().labStatusVisible = true;
         this.controller.GetView().labStatus1Visible = true;
@@ -69,7 +69,7 @@ public partial class TrackTransfer2
     private void ConvertAndTransfer(string path)
     {
         iTunesResourcesListItem itunesResourcesListItem = this.controller.GetView();
-        this.controller.Status = ImportStatus.Transfering;
+        this.controller.Status(ImportStatus.Transfering);
         itunesResourcesListItem.ItemStatus = ImportStatus.Transfering;
         // Media category values pick the route. Categories 0, 128 and 256 choose by file
         // extension. An unlisted category starts nothing, so the completion handler never fires.
@@ -138,7 +138,7 @@ public partial class TrackTransfer2
                     else
                     {
                         iTunesResourcesListItem itunesResourcesListItem = this.controller.GetView();
-                        this.controller.Status = ImportStatus.TransferError;
+                        this.controller.Status(ImportStatus.TransferError);
                         itunesResourcesListItem.ItemStatus = ImportStatus.TransferError;
                         this.SetItemBusy(false);
                         if (this.completedHandler != null)
@@ -165,7 +165,7 @@ public partial class TrackTransfer2
             return;
         }
         iTunesResourcesListItem itunesResourcesListItem2 = this.controller.GetView();
-        this.controller.Status = ImportStatus.TransferError;
+        this.controller.Status(ImportStatus.TransferError);
         itunesResourcesListItem2.ItemStatus = ImportStatus.TransferError;
         this.SetItemBusy(false);
         if (this.completedHandler != null)
@@ -254,7 +254,7 @@ public partial class TrackTransfer2
             if (args.e() == SyncResult.Success)
             {
                 iTunesResourcesListItem itunesResourcesListItem = this.controller.GetView();
-                this.controller.Status = ImportStatus.TransferSuccess;
+                this.controller.Status(ImportStatus.TransferSuccess);
                 itunesResourcesListItem.ItemStatus = ImportStatus.TransferSuccess;
                 // Only successful transfers are recorded in the playlist writer.
                 this.playlistWriter.AddDeviceItem(this.mediaItem);
@@ -262,7 +262,7 @@ public partial class TrackTransfer2
             else
             {
                 iTunesResourcesListItem itunesResourcesListItem2 = this.controller.GetView();
-                this.controller.Status = ImportStatus.TransferElse;
+                this.controller.Status(ImportStatus.TransferElse);
                 itunesResourcesListItem2.ItemStatus = ImportStatus.TransferElse;
             }
             this.SetItemBusy(false);
@@ -294,7 +294,7 @@ public partial class TrackTransfer2
             }
             else
             {
-                if (this.controller.Status != ImportStatus.TransferSuccess)
+                if (this.controller.Status() != ImportStatus.TransferSuccess)
                 {
                     this.controller.GetView().labStatus1Text = (this.controller.GetView().labStatusText = MediaConstants.FailedText);
                     this.controller.GetView().labStatusVisible = (this.controller.GetView().labStatus1Visible = true);
@@ -314,7 +314,7 @@ public partial class TrackTransfer2
     {
         TrackController trackController = this.controller;
         this.controller.GetView().ItemStatus = ImportStatus.TransferElse;
-        trackController.Status = ImportStatus.TransferElse;
+        trackController.Status(ImportStatus.TransferElse);
     }
 
     private void TransferToStorage(string path)
@@ -464,7 +464,7 @@ public partial class TrackTransfer2
 
     public string TrackName()
     {
-        return this.controller.GetModel().OriginalObj.method_43();
+        return this.controller.GetModel().OriginalObj.GetTitle();
     }
 
     public MediaCategoryType MediaCategory()
@@ -485,7 +485,7 @@ public partial class TrackTransfer2
     private void ReportFailure()
     {
         iTunesResourcesListItem itunesResourcesListItem = this.controller.GetView();
-        this.controller.Status = ImportStatus.TransferElse;
+        this.controller.Status(ImportStatus.TransferElse);
         itunesResourcesListItem.ItemStatus = ImportStatus.TransferElse;
         this.SetItemBusy(false);
         if (this.completedHandler != null)

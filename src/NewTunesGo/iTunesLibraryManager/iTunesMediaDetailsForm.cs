@@ -205,7 +205,7 @@ namespace NewTunesGo.iTunesLibraryManager
 			gListViewItem.SubItems.Add(this.media.GetDescription());
 			FileIconInfo iconInfo = FileTypeRegistry.GetIcon("." + System.IO.Path.GetExtension(this.media.GetDescription()), IconSize.Large, false);
 			gListViewItem = this.detailList.Items.Add(ML.GetText("INF_Format", "Format"));
-			gListViewItem.SubItems.Add(System.IO.Path.GetExtension(this.media.GetDescription()) + " (" + iconInfo.GetTypeName() + ")");
+			gListViewItem.SubItems.Add(System.IO.Path.GetExtension(this.media.GetDescription()) + " (" + iconInfo.DisplayName() + ")");
 			gListViewItem = this.detailList.Items.Add(ML.GetText("INF_MediaFileSize", "File Size"));
 			gListViewItem.SubItems.Add(DpiScaler.smethod_16(this.media.GetTrackNumber()));
 			gListViewItem = this.detailList.Items.Add(ML.GetText("INF_TimeLength", "Time Length"));
@@ -336,7 +336,7 @@ namespace NewTunesGo.iTunesLibraryManager
 				gListViewItem.SubItems.Add(this.media.GetDescription());
 				FileIconInfo iconRet = FileTypeRegistry.GetIcon('.' + System.IO.Path.GetExtension(this.media.GetDescription()), IconSize.Large, false);
 				gListViewItem = this.detailList.Items.Add(ML.GetText("INF_Format", "Format"));
-				gListViewItem.SubItems.Add(System.IO.Path.GetExtension(this.media.GetDescription()) + " (" + iconRet.GetTypeName() + ")");
+				gListViewItem.SubItems.Add(System.IO.Path.GetExtension(this.media.GetDescription()) + " (" + iconRet.DisplayName() + ")");
 				gListViewItem = this.detailList.Items.Add(ML.GetText("INF_MediaFileSize", "File Size"));
 				gListViewItem.SubItems.Add(DpiScaler.smethod_16(this.media.GetTrackNumber()));
 				gListViewItem = this.detailList.Items.Add(ML.GetText("INF_TimeLength", "Time Length"));

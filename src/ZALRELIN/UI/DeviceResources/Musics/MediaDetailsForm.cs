@@ -68,7 +68,7 @@ namespace ZALRELIN.UI.DeviceResources.Musics
             item.SubItems.Add(((MediaFile2)media).bn());
             FileIconInfo formatInfo = FileTypeRegistry.GetIcon("." + ((MediaFile2)media).bo(), IconSize.Large,false);
             item = detailList.Items.Add(ML.GetText("INF_Format", "Format"));
-            item.SubItems.Add(((MediaFile2)media).bo() + " (" + formatInfo.GetTypeName() + ")");
+            item.SubItems.Add(((MediaFile2)media).bo() + " (" + formatInfo.DisplayName() + ")");
             item = detailList.Items.Add(ML.GetText("INF_MediaFileSize", "File Size"));
             item.SubItems.Add(DpiScaler.smethod_16(((MediaInfo)media).bw()));
             item = detailList.Items.Add(ML.GetText("INF_TimeLength", "Time Length"));
@@ -215,7 +215,7 @@ namespace ZALRELIN.UI.DeviceResources.Musics
 
                 FileIconInfo formatInfo = FileTypeRegistry.GetIcon("." + ((MediaFile2)media).bo(), IconSize.Large,false);
                 item = detailList.Items.Add(ML.GetText("INF_Format", "Format"));
-                item.SubItems.Add(((MediaFile2)media).bo() + " (" + formatInfo.GetTypeName() + ")");
+                item.SubItems.Add(((MediaFile2)media).bo() + " (" + formatInfo.DisplayName() + ")");
                 item = detailList.Items.Add(ML.GetText("INF_MediaFileSize", "File Size"));
                 item.SubItems.Add(DpiScaler.smethod_16(((MediaInfo)media).bw()));
                 // A duration of zero or less from the media item falls back to the analyzer's
