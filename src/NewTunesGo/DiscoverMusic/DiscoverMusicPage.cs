@@ -57,7 +57,7 @@ namespace NewTunesGo.DiscoverMusic
         public void PasteUrlFromClipboard()
         {
             IDataObject dataObject = Clipboard.GetDataObject();
-            if (dataObject.GetDataPresent(DataFormats.Text))
+            if (dataObject != null && dataObject.GetDataPresent(DataFormats.Text))
             {
                 string url = (String)dataObject.GetData(DataFormats.Text);
                 // Non-URL clipboard text leaves the box and the button as they were.
@@ -114,7 +114,7 @@ namespace NewTunesGo.DiscoverMusic
         private void ClearClipboardUrl()
         {
             IDataObject dataObject = Clipboard.GetDataObject();
-            if (dataObject.GetDataPresent(DataFormats.Text))
+            if (dataObject != null && dataObject.GetDataPresent(DataFormats.Text))
             {
                 String url = (String)dataObject.GetData(DataFormats.Text);
                 if (!string.IsNullOrEmpty(url) && !string.IsNullOrEmpty(this.tboxOnlineMusicUrl.Text))

@@ -230,7 +230,7 @@ namespace NewTunesGo.OnlineMusic
             // Only fills the box when the clipboard text matches as a URL or a Spotify URI; other
             // text is left out.
             IDataObject iData = Clipboard.GetDataObject();
-            if (iData.GetDataPresent(DataFormats.Text))
+            if (iData != null && iData.GetDataPresent(DataFormats.Text))
             {
                 string temp = (string)iData.GetData(DataFormats.Text);
                 if (!string.IsNullOrEmpty(temp) && !string.IsNullOrEmpty(NormalizeUrl(temp)))

@@ -480,7 +480,7 @@ namespace NewTunesGo.TaskManagement
             this.btnPauseAll.Enabled = flag;
             this.btnResumeAll.Enabled = b;
             this.btnClearAll.Enabled = (DownLoadTaskPage.GetInstance().AllTaskItem.Count > 0);
-            DownLoadTaskPage.GetInstance().RefreshTaskForm();
+            DownLoadTaskPage.GetInstance().UpdatePlaceholderVisibility();
         }
 
         public void SetWaitingPanelVisible(bool isShow)

@@ -95,9 +95,19 @@ namespace WUL.Ctrls
     }
 
     /// <summary>Shows one of its pages at a time, each filling the control.</summary>
-    public class GPageControl : GScrollableControl
+    public class GPageControl : GScrollableControl, ISupportInitialize
     {
         private GControl activePage;
+
+        void ISupportInitialize.BeginInit()
+        {
+            SuspendLayout();
+        }
+
+        void ISupportInitialize.EndInit()
+        {
+            ResumeLayout(false);
+        }
 
         public GPageControl()
         {
@@ -172,17 +182,8 @@ namespace WUL.Ctrls
         }
     }
 
-    public class GWizardControl : GPageControl, ISupportInitialize
+    public class GWizardControl : GPageControl
     {
-        void ISupportInitialize.BeginInit()
-        {
-            SuspendLayout();
-        }
-
-        void ISupportInitialize.EndInit()
-        {
-            ResumeLayout(false);
-        }
     }
 
     public class GWizardPage : GPanel

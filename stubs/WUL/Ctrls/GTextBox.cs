@@ -46,8 +46,14 @@ namespace WUL.Ctrls
 
         public override string Text
         {
-            get => Box.Text;
-            set => Box.Text = value;
+            get => Box == null ? string.Empty : Box.Text;
+            set
+            {
+                if (Box != null)
+                {
+                    Box.Text = value;
+                }
+            }
         }
 
         public override Font Font
