@@ -104,7 +104,9 @@ public static class AppUtil
 
     private static string ReadHost(string key)
     {
-        string value = ConfigurationManager.AppSettings[key];
+        // Mono: once System.Web has loaded, AppSettings reads its web configuration; read the program's own file.
+        ExeConfigurationFileMap map = new ExeConfigurationFileMap { ExeConfigFilename = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile };
+        string value = ConfigurationManager.OpenMappedExeConfiguration(map, ConfigurationUserLevel.None).AppSettings.Settings[key]?.Value;
         return string.IsNullOrEmpty(value) ? "127.0.0.1" : value;
     }
 

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Configuration;
-using System.Reflection;
 using System.Runtime.InteropServices;
 using System.IO;
 using System.Linq;
@@ -27,33 +25,14 @@ public class OnlineMusicFixture : IDisposable
         {
             dir = Path.GetDirectoryName(dir);
         }
-        Server = new StandInServer(Path.Combine(dir, "stubs", "catalogue"), Path.Combine(Root, "web"), 0);
+        // The test project's App.config gives this port as the program's own sites.
+        Server = new StandInServer(Path.Combine(dir, "stubs", "catalogue"), Path.Combine(Root, "web"), 28765);
         Server.Start();
         WebRequest.DefaultWebProxy = new WebProxy(Server.BaseUrl);
         ServicePointManager.ServerCertificateValidationCallback = (sender, cert, chain, errors) => true;
         Environment.SetEnvironmentVariable("GARBEMEX_ITUNES_LIBRARY", Path.Combine(Root, "iTunes"));
         AppServices.a = new AppServices(Path.Combine(Root, "Settings.ini"), 1, "key", "test");
         AppServices.Settings.WriteValue("Download", "SavePath", Path.Combine(Root, "Downloads"));
-    }
-
-    // The program's own site is a setting of its config file: point it at the stand-in (in the
-    // configuration that Mono's config system has loaded now).
-    public void UseStandInSite()
-    {
-        string site = new Uri(Server.BaseUrl).Authority;
-        object system = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-        FieldInfo loaded = system.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance).FirstOrDefault(f => f.FieldType == typeof(Configuration));
-        if (loaded != null)
-        {
-            KeyValueConfigurationCollection settings = ((AppSettingsSection)((Configuration)loaded.GetValue(system)).GetSection("appSettings")).Settings;
-            settings.Remove("GarbeMexSite");
-            settings.Add("GarbeMexSite", site);
-            return;
-        }
-        // Once System.Web's config system has taken over, the settings collection is kept.
-        System.Collections.Specialized.NameValueCollection kept = ConfigurationManager.AppSettings;
-        typeof(System.Collections.Specialized.NameObjectCollectionBase).GetProperty("IsReadOnly", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(kept, false);
-        kept.Set("GarbeMexSite", site);
     }
 
     public string SavePath
@@ -176,7 +155,6 @@ public class OnlineMusicTests : IClassFixture<OnlineMusicFixture>
     [Fact]
     public void ASpotifyPlaylistDownloadsIntoAPlaylistOfItsName()
     {
-        web.UseStandInSite();
         List<SpotifyTrack> tracks = new List<SpotifyTrack>();
         TrackLoadTask load = new TrackLoadTask("https://open.spotify.com/playlist/2002");
         load.TrackLoaded = track => tracks.Add((SpotifyTrack)track);
