@@ -45,7 +45,10 @@ namespace NewTunesGo
             this.BuildTopBar();
             this.Controls.Add(this.mainPages);
             this.Controls.Add(this.topBar);
+            // The download list kept from the last run comes back before its page is built.
+            TaskManager2.gclass70_0.LoadFromXml(DownloadTasksFile);
             this.taskManagePage = new DownloadTaskForm();
+            this.taskManagePage.ReloadTaskPage();
             this.topNavigate = new TopNavigateControl(this.taskManagePage);
             this.pagesNavigate = new PagesNavigateControl(this.topBar);
             string[] areas = { "BtnGetMusic", "INF_GetMusic", "Get Music", "BtnMusicLib", "INF_MusicLibrary", "Music Library", "btnDeviceMgr", "INF_DeviceManager", "Device Manager", "BtnToolBoxs", "INF_Toolbox", "Toolbox" };
@@ -61,6 +64,19 @@ namespace NewTunesGo
             this.mainPages.Pages.Add(this.pagesNavigate);
             this.mainPages.PageChanged += delegate { this.method_41(); };
             this.ShowStartPage();
+        }
+
+        /// <summary>The file that keeps the download list between runs.</summary>
+        public static string DownloadTasksFile
+        {
+            get { return System.IO.Path.Combine(AppPaths.b(), "DownloadTasks.xml"); }
+        }
+
+        /// <summary>On close the unfinished downloads are kept for the next start.</summary>
+        protected override void OnFormClosed(FormClosedEventArgs e)
+        {
+            TaskManager2.gclass70_0.SaveToXml(DownloadTasksFile);
+            base.OnFormClosed(e);
         }
 
         public static TunesGoForm Instance

@@ -114,6 +114,11 @@ namespace WUL.Ctrls
     /// <summary>Resizes the docked control before it, as WinForms' Splitter does.</summary>
     public class GSplitter : Splitter
     {
+        public GSplitter()
+        {
+            // The pages give their splitters a transparent background.
+            this.SetStyle(ControlStyles.SupportsTransparentBackColor, true);
+        }
     }
 
     public class GToolTip : ToolTip
