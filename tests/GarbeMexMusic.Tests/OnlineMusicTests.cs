@@ -169,4 +169,47 @@ public class OnlineMusicTests : IClassFixture<OnlineMusicFixture>
         Assert.Equal(DownloadStatusType.SuccessComplete, task.DownloadStatus);
         Assert.Contains("Blue Hour", OnlineMusicFixture.PlaylistNames("Quiet Evening"));
     }
+
+    // Job 14: a protected track's replacement is found by the search the presenter runs (title,
+    // then artist) and downloads into the library's "DRM Music-Free" playlist.
+    [Fact]
+    public void AProtectedTrackIsReplacedFromTheSearch()
+    {
+        ItunesTrack protectedTrack = new ItunesTrack();
+        protectedTrack.SetTitle("Slow River");
+        protectedTrack.SetFormat("The Lanterns");
+        List<MediaItem> found = MediaSearchService.smethod_0().SearchPage(System.Web.HttpUtility.UrlEncode(protectedTrack.GetTitle()) + ' ' + protectedTrack.GetFormat(), "", 1, 1);
+        DownloadTask task = new DownloadTask(found[0].Attributes[0].Value, true, MediaConstants.DrmMusicFreeLabel, protectedTrack);
+
+        OnlineMusicFixture.RunToEnd(task);
+
+        Assert.Equal(DownloadStatusType.SuccessComplete, task.DownloadStatus);
+        Assert.Contains("Slow River", OnlineMusicFixture.PlaylistNames(MediaConstants.DrmMusicFreeLabel));
+    }
+
+    // The quota: with the DownMp3FromYoutube count used up, a link download is refused (the buy
+    // prompt, cancelled) and no task is added.
+    [Fact]
+    public void ADownloadPastTheTrialCountAddsNoTask()
+    {
+        int total, before;
+        RegistrationManager.GetLimits("DownMp3FromYoutube", out total, out before);
+        var closer = new System.Windows.Forms.Timer { Interval = 300 };
+        closer.Tick += (sender, e) => System.Windows.Forms.Application.OpenForms.OfType<NewTunesGo.Register.RegisterForm>().ToList().ForEach(f => f.Close());
+        try
+        {
+            LicenseStore.SetRemainingCount("DownMp3FromYoutube", 0);
+            DownLoadTaskPage page = new DownLoadTaskPage();
+            closer.Start();
+
+            Assert.False(page.AddDownloadWithOptions("https://www.youtube.com/watch?v=v0000001001", "https://www.youtube.com/watch?v=v0000001001", "", true));
+            Assert.Empty(TaskManager2.gclass70_0.GetTasks());
+            Assert.Empty(page.AllTaskItem);
+        }
+        finally
+        {
+            closer.Dispose();
+            LicenseStore.SetRemainingCount("DownMp3FromYoutube", before);
+        }
+    }
 }
