@@ -284,7 +284,8 @@ namespace NewTunesGo.OnlineMusic
                 OnLoadProgressChanged.Invoke(webBrowser, new ProgressChangedEventArgs(100, null));
             }
 
-            HtmlElementCollection metas = webBrowser.Document.GetElementsByTagName("meta");
+            // Mono: no MSHTML document behind the browser.
+            HtmlElementCollection metas = webBrowser.Document?.GetElementsByTagName("meta");
 
             // Title is updated only when someone subscribes to OnTitleChanged. Without a
             // subscriber the comparison keeps failing on every load.
@@ -380,6 +381,11 @@ namespace NewTunesGo.OnlineMusic
 
         private bool DomParser(HtmlDocument htmlDocument)
         {
+            if (htmlDocument == null)
+            {
+                // Mono: no MSHTML document to scan for players.
+                return false;
+            }
             HtmlElementCollection hec = htmlDocument.GetElementsByTagName("object");
             foreach (HtmlElement h in hec)
             {
