@@ -218,6 +218,11 @@ public static class WebBrowserHelper
     /// </summary>
     public static void AppendUserAgent(string suffix)
     {
+        if (Type.GetType("Mono.Runtime") != null)
+        {
+            // Mono: no urlmon or MSHTML to ask or set; the browser keeps its own agent.
+            return;
+        }
         // On the first call defaultUserAgent is null, which gives an empty builder of capacity
         // 1024. The capacity is also the buffer length passed to urlmon.
         System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder(defaultUserAgent, 1024);
