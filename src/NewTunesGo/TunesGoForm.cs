@@ -155,7 +155,8 @@ namespace NewTunesGo
                 case PageType.DiscoverPlaylistsPage:
                     this.ShowTopNavigation();
                     this.topNavigate.CurTopPage = TopPagesType.GetMusicPage;
-                    GetMusicNavigateControl.Instance.OpenPlaylistLink(AppUtil.WorkingDirectory);
+                    // The playlist page sets its address when it loads: the link opens once the window shows.
+                    this.Shown += delegate { GetMusicNavigateControl.Instance.OpenPlaylistLink(AppUtil.WorkingDirectory); };
                     break;
                 default:
                     this.ShowPage(AppUtil.CurrentPage);
