@@ -525,12 +525,19 @@ namespace NewTunesGo.OnlineMusic
         /// Adds the file to the library and to its playlist ("Downloaded" unless the task came
         /// from a named list), made when missing.
         /// </summary>
+        private static readonly object PlaylistLock = new object();
+
         private void AddToPlaylist()
         {
             iTunesLib.iTunesAppClass itunes = new iTunesLib.iTunesAppClass();
             string name = string.IsNullOrEmpty(this.DownloadPlaylistName) ? MediaConstants.DownloadedLabel : this.DownloadPlaylistName;
-            iTunesLib.IITPlaylist playlist = itunes.LibrarySource.Playlists.Cast<iTunesLib.IITPlaylist>().FirstOrDefault(p => p.Name == name) ?? itunes.CreatePlaylist(name);
-            iTunesLib.IITOperationStatus added = ((iTunesLib.IITUserPlaylist)playlist).AddFile(this.DownloadFileName);
+            iTunesLib.IITOperationStatus added;
+            // Downloads of one list end together: one finds or makes the playlist at a time.
+            lock (PlaylistLock)
+            {
+                iTunesLib.IITPlaylist playlist = itunes.LibrarySource.Playlists.Cast<iTunesLib.IITPlaylist>().FirstOrDefault(p => p.Name == name) ?? itunes.CreatePlaylist(name);
+                added = ((iTunesLib.IITUserPlaylist)playlist).AddFile(this.DownloadFileName);
+            }
             if (added.Tracks.Count > 0)
             {
                 this.int_4 = added.Tracks[1].TrackDatabaseID;
