@@ -37,6 +37,9 @@ namespace WUL.Ctrls
         {
             Load?.Invoke(this, e);
         }
+
+        /// <summary>Focused while focus is in one of its parts (the search boxes ask it of their text box).</summary>
+        public override bool Focused => ContainsFocus;
     }
 
     /// <summary>Lays its controls out in rows, left to right, wrapping at the right edge unless told not to.</summary>
