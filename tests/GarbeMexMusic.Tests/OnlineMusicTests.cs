@@ -200,10 +200,11 @@ public class OnlineMusicTests : IClassFixture<OnlineMusicFixture>
         {
             LicenseStore.SetRemainingCount("DownMp3FromYoutube", 0);
             DownLoadTaskPage page = new DownLoadTaskPage();
+            int tasks = TaskManager2.gclass70_0.GetTasks().Count;
             closer.Start();
 
             Assert.False(page.AddDownloadWithOptions("https://www.youtube.com/watch?v=v0000001001", "https://www.youtube.com/watch?v=v0000001001", "", true));
-            Assert.Empty(TaskManager2.gclass70_0.GetTasks());
+            Assert.Equal(tasks, TaskManager2.gclass70_0.GetTasks().Count);
             Assert.Empty(page.AllTaskItem);
         }
         finally
