@@ -384,7 +384,13 @@ public static class WebBrowserHelper
     {
         // Reads the file version of mshtml.dll in the system folder on every call. Nothing is
         // cached.
-        System.Diagnostics.FileVersionInfo versionInfo = System.Diagnostics.FileVersionInfo.GetVersionInfo(System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.System), "mshtml.dll"));
+        string mshtml = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.System), "mshtml.dll");
+        if (!System.IO.File.Exists(mshtml))
+        {
+            // Mono: no MSHTML, so no browser version to emulate or report.
+            return new Version(0, 0);
+        }
+        System.Diagnostics.FileVersionInfo versionInfo = System.Diagnostics.FileVersionInfo.GetVersionInfo(mshtml);
         return new Version(versionInfo.FileMajorPart, versionInfo.FileMinorPart, versionInfo.FileBuildPart, versionInfo.FilePrivatePart);
     }
 
