@@ -30,11 +30,11 @@ public class ListViewItemComparer2 : IComparer
 			IListItem other = y as IListItem;
 			// The column kind is decided from the second item only; both rows are assumed to share
 			// one category.
-			if (!this.IsDurationColumn(this.columnIndex, other.GetMediaItem().GetCategory()))
+			if (!this.IsDurationColumn(this.columnIndex, ((IMediaCategory)other.GetMediaItem()).bl()))
 			{
-				if (!this.IsSizeColumn(this.columnIndex, other.GetMediaItem().GetCategory()))
+				if (!this.IsSizeColumn(this.columnIndex, ((IMediaCategory)other.GetMediaItem()).bl()))
 				{
-					if (!this.IsDateColumn(this.columnIndex, other.GetMediaItem().GetCategory()))
+					if (!this.IsDateColumn(this.columnIndex, ((IMediaCategory)other.GetMediaItem()).bl()))
 					{
 						// Columns 1 and 2 sort by their Tag text rather than the shown text.
 						if (this.columnIndex != 1 && this.columnIndex != 2)

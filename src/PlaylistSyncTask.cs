@@ -222,7 +222,7 @@ public partial class PlaylistSyncTask : TaskItem
                             result = true;
                             break;
                         }
-                        if (BuffersEqual(candidate.GetPersistentId(), devicePlaylist.GetPersistentId()))
+                        if (BuffersEqual(BitConverter.GetBytes(candidate.GetPersistentId()), devicePlaylist.GetPersistentId()))
                         {
                             foundPlaylist = candidate;
                             result = true;

@@ -592,6 +592,13 @@ namespace WUL.Ctrls
                 this.owner = owner;
             }
 
+            /// <summary>Adds the item at the end and gives its index.</summary>
+            public new int Add(GCustomListItem item)
+            {
+                base.Add(item);
+                return Count - 1;
+            }
+
             public void AddRange(IEnumerable<GCustomListItem> items)
             {
                 owner.BeginUpdate();

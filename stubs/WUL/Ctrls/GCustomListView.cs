@@ -698,6 +698,12 @@ namespace WUL.Ctrls
             Text = text;
         }
 
+        /// <summary>Makes the cell tall enough for its text in its font.</summary>
+        protected void AdjustSize()
+        {
+            Height = Math.Max(Height, TextRenderer.MeasureText(Text, Font).Height + Padding.Vertical);
+        }
+
         /// <summary>The client area less the padding.</summary>
         [Browsable(false)]
         public Rectangle PaddingClientRectangle => GetClientRectangle();

@@ -178,7 +178,7 @@ namespace Syromex.Multimedia.Ctrls
 				}
 				this.view = this.player.s().a(hostHandle, new ViewBounds(bounds));
 				this.isSourceView = this.view.e();
-				this.method_0(this.view.c(), false);
+				this.AssignWindowHandle(this.view.c(), false);
 				this.UpdateWindowStyle();
 
 				if (!base.Visible)
