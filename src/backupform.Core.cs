@@ -81,7 +81,7 @@ public partial class backupform
         }
         LibraryService.EnsureLoaded();
         FileLibrary library = LibraryService.GetLibrary();
-        string folder = Path.Combine(Path.Combine(Path.Combine(Path.GetDirectoryName(library.GetFullFilePath()), "iTunes Media"), "Restored"), Path.GetFileNameWithoutExtension(zipFile));
+        string folder = Path.Combine(Path.Combine(Path.Combine(Path.GetDirectoryName(library.targetName), "iTunes Media"), "Restored"), Path.GetFileNameWithoutExtension(zipFile));
         RestoreBackUpLibraryTaskItem task = new RestoreBackUpLibraryTaskItem(zipFile, folder, library);
         task.Completed += delegate(object sender, TaskStateWithDataEventArgs e)
         {

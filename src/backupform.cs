@@ -449,7 +449,7 @@ public partial class backupform : GHostForm
         this.selectedPlaylists.Clear();
         // A track in several checked playlists is counted once, because tracks are keyed here
         // across all playlists.
-        Dictionary<ItunesTrack, object> addedTracks = new Dictionary<ItunesTrack, object>();
+        Dictionary<int, object> addedTracks = new Dictionary<int, object>();
         foreach (iTunesResListItem item in this.lvPlayList.Items)
         {
             if (task.cl())
@@ -469,9 +469,9 @@ public partial class backupform : GHostForm
                     // Tracks are skipped if their description is empty, starts with "http", or
                     // ends with ".pdf" (in any letter case). Skipped tracks add nothing to the
                     // size or the counts.
-                    if (((track != null) && !addedTracks.ContainsKey(track)) && !string.IsNullOrEmpty(track.GetDescription()) && !track.GetDescription().StartsWith("http") && !track.GetDescription().EndsWith(".pdf", StringComparison.OrdinalIgnoreCase))
+                    if (((track != null) && !addedTracks.ContainsKey(track.GetId())) && !string.IsNullOrEmpty(track.GetDescription()) && !track.GetDescription().StartsWith("http") && !track.GetDescription().EndsWith(".pdf", StringComparison.OrdinalIgnoreCase))
                     {
-                        addedTracks.Add(track, null);
+                        addedTracks.Add(track.GetId(), null);
                         this.selectedTracks.Add(track);
                         // The total size is built from GetTrackNumber, one track at a time.
                         describe.SetTotalSize(describe.GetTotalSize() + track.GetTrackNumber());

@@ -73,7 +73,7 @@ namespace NewTunesGo
         public event PageActionHandler pageChangeEventHandle;
     }
 
-    /// <summary>The About page: the program's name and version, and the home page.</summary>
+    /// <summary>The About page: the program's name and version, the home page and the update check.</summary>
     public class AboutPage : TitledPage
     {
         public AboutPage() : base(ML.GetText("INF_About", "About"))
@@ -81,6 +81,7 @@ namespace NewTunesGo
             this.Body.Controls.Add(new GLabel { Name = "labName", Text = Application.ProductName, AutoSize = true, Location = new Point(24, 24), Font = new Font(FontFamily.GenericSansSerif, 16f, FontStyle.Bold) });
             this.Body.Controls.Add(new GLabel { Name = "labVersion", Text = string.Format(ML.GetText("INF_Version", "Version: {0}"), Application.ProductVersion), AutoSize = true, Location = new Point(24, 64) });
             this.AddButton(ML.GetText("INF_Homepage", "Home page"), 24, 100, delegate { new AboutForm().ShowDialog(this); });
+            this.AddButton(ML.GetText("INF_CheckUpdate", "Check for Updates"), 160, 100, delegate { UpdateChecker.CheckForUpdates(this.FindForm(), Marker.Marker1, ((AppPaths.IAppConfigValues)AppServices.a.GetConfig()).GetPid().ToString(), LicenseChecker.GetRegisteredEmail()); });
         }
     }
 }

@@ -66,7 +66,7 @@ namespace NewTunesGo.BackupiTunesLibrary
             List<KeyValuePair<string, string>> texts = new List<KeyValuePair<string, string>>
             {
                 new KeyValuePair<string, string>(FileDictionaryXmlName, BuildDescribeXml()),
-                new KeyValuePair<string, string>(LibraryXmlName, File.ReadAllText(_BackUpLibrary.GetFullFilePath()))
+                new KeyValuePair<string, string>(LibraryXmlName, File.ReadAllText(_BackUpLibrary.targetName))
             };
             StartZipProgressTimer(zipPath);
             try

@@ -393,7 +393,8 @@ namespace NewTunesGo.NewNavigate
 
     /// <summary>
     /// The Toolbox area: one button per tool; each opens its page in the main window (clean-up,
-    /// rebuild, transfer to a device, discover, preferences, feedback, about).
+    /// rebuild, transfer to a device, discover, preferences, feedback, about); back up and restore
+    /// open their forms.
     /// </summary>
     public class ToolBoxControl : GUserControl
     {
@@ -415,6 +416,18 @@ namespace NewTunesGo.NewNavigate
                 PageType page = tools[i].Value;
                 var button = new GButton { Text = tools[i].Key, Name = "btn" + page, Bounds = new Rectangle(40 + (i % 4) * 200, 40 + (i / 4) * 130, 180, 110), UseSysBackground = true };
                 button.Click += delegate { TunesGoForm.Instance.ShowPage(page); };
+                this.Controls.Add(button);
+            }
+            var forms = new[]
+            {
+                new KeyValuePair<string, EventHandler>(ML.GetText("INF_BackupFormTitle", "Backup iTunesLibrary"), delegate { using (var form = new backupform()) { form.ShowDialog(this.FindForm()); } }),
+                new KeyValuePair<string, EventHandler>(ML.GetText("INF_RestoreiTunesLibrary", "Restore iTunes Library"), delegate { backupform.ShowRestore(this.FindForm()); })
+            };
+            for (int i = 0; i < forms.Length; i++)
+            {
+                int n = tools.Length + i;
+                var button = new GButton { Text = forms[i].Key, Name = i == 0 ? "btnBackup" : "btnRestore", Bounds = new Rectangle(40 + (n % 4) * 200, 40 + (n / 4) * 130, 180, 110), UseSysBackground = true };
+                button.Click += forms[i].Value;
                 this.Controls.Add(button);
             }
         }

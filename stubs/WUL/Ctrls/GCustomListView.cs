@@ -618,11 +618,14 @@ namespace WUL.Ctrls
             LayoutSubItems();
         }
 
-        /// <summary>In Details view each sub-item takes the place and width of its column.</summary>
+        /// <summary>
+        /// In Details view each sub-item takes the place and width of its column; in a list without
+        /// columns the sub-items stand side by side, each as wide as it is set.
+        /// </summary>
         internal void LayoutSubItems()
         {
             GCustomListView list = ListView;
-            if (view != View.Details || list == null || list.Columns.Count == 0)
+            if (view != View.Details || list == null)
             {
                 return;
             }
@@ -630,9 +633,9 @@ namespace WUL.Ctrls
             for (int i = 0; i < SubItems.Count; i++)
             {
                 GCustomListViewSubItem subItem = SubItems[i];
-                if (i < list.Columns.Count)
+                if (i < list.Columns.Count || list.Columns.Count == 0)
                 {
-                    int width = list.Columns[i].Width;
+                    int width = list.Columns.Count == 0 ? subItem.Width : list.Columns[i].Width;
                     subItem.SetBounds(x, 0, width, Height);
                     x += width;
                 }
@@ -662,6 +665,8 @@ namespace WUL.Ctrls
                 {
                     owner.Controls.Add(subItem);
                 }
+                // Cells are the row's background: controls put on the row itself stand over them.
+                subItem.SendToBack();
                 owner.LayoutSubItems();
             }
 
