@@ -213,7 +213,15 @@ namespace Syromex.LiveUpdate
             {
                 WUL.Forms.Win32NativeMethods.MoveFileEx(updateFileName, null, 4u);  //While the system restarts
                 string arg = string.Format("/SP- /SILENT /LiveUpdate /LANG={0} /DIR=\"{1:s}\"", WUL.Localization.ML.ActiveLanguageId, Path.GetDirectoryName(Application.ExecutablePath));
-                System.Diagnostics.Process.Start(updateFileName, arg);
+                try
+                {
+                    System.Diagnostics.Process.Start(updateFileName, arg);
+                }
+                catch (System.ComponentModel.Win32Exception ex)
+                {
+                    // A Windows setup program does not start under Mono: the program still exits.
+                    System.Diagnostics.Trace.WriteLine("Live update.RunInstaller " + ex.Message);
+                }
             }
         }
 
