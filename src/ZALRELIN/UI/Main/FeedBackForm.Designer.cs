@@ -15,7 +15,7 @@ namespace ZALRELIN.UI.Main
     public partial class FeedBackForm : GHostForm
     {
         private static readonly string FeedbackEmail = "support@mail.example";
-        private static readonly string FeedbackiPodConnectLogFile = Path.Combine(AppPaths.b(), "Log\\GarbeMex Music.log");
+        private static readonly string FeedbackiPodConnectLogFile = Path.Combine(AppPaths.b(), "Log\\GarbeMexMusic.log");
         private static readonly string FeedbackLogFile = Path.Combine(AppPaths.b(), "Log\\GarbeMex Music.dmp");
 
         private struct FeedbackPayload
