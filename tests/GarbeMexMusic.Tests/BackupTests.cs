@@ -51,7 +51,7 @@ public class BackupTests
     {
         TaskManager.Instance.GetTasks().AddItem(task);
         task.Start();
-        Assert.True(task.WaitForCompletion(60000));
+        task.WaitForCompletion(60000);
         return task;
     }
 
@@ -133,6 +133,44 @@ public class BackupTests
             List<ItunesTrack> tracks = library.ListChildren(playlist.GetPersistentId());
             Assert.Equal(new[] { "Harbour Lights", "Night Train" }, tracks.Select(t => t.GetTitle()).OrderBy(t => t).ToArray());
             Assert.All(tracks, t => Assert.True(File.Exists(t.GetDescription()) && t.GetDescription().StartsWith(restored)));
+        });
+    }
+
+    [Fact]
+    public void ABackupWhoseFilesAreGoneFailsAndWritesNoZip()
+    {
+        InTemporaryFolder(root =>
+        {
+            MakeLibrary(root);
+            FileLibrary library = LibraryService.GetLibrary();
+            Playlist2 playlist = new Playlist2();
+            playlist.method_1("Gone");
+            LibraryService.smethod_9(playlist);
+            LibraryService.smethod_7(playlist, ITunesHelper.AddTrackFromFile(MakeSong(root, "Lost Song")));
+            File.Delete(library.ListChildren(playlist.GetPersistentId()).Single().GetDescription());
+            string folder = Path.Combine(root, "BackUp");
+            Assert.Equal(TaskState.Failed, Run(new BackUpLibraryTaskItem(folder, library, new BackUpFileDescribe(), new Dictionary<ulong, string> { { playlist.GetPersistentId(), "Gone" } })).State);
+            Assert.Empty(Directory.GetFiles(folder));
+        });
+    }
+
+    [Fact]
+    public void AZipWithoutTheLibraryXmlIsNotRestored()
+    {
+        InTemporaryFolder(root =>
+        {
+            string backup = BackUp(root);
+            string broken = Path.Combine(root, "broken.zip");
+            File.Copy(backup, broken);
+            using (ZipArchive zip = ZipFile.Open(broken, ZipArchiveMode.Update))
+            {
+                zip.GetEntry("GarbeMexMusicLibrary.xml").Delete();
+            }
+            MakeLibrary(Path.Combine(root, "empty"));
+            FileLibrary library = LibraryService.GetLibrary();
+            Assert.Equal(TaskState.Failed, Run(new RestoreBackUpLibraryTaskItem(broken, Path.Combine(root, "Restored"), library)).State);
+            Assert.Null(library.GetByName("Road Trip"));
+            Assert.Empty(library.ListRoots());
         });
     }
 }

@@ -41,4 +41,25 @@ public class LiveUpdateTests
             server.Stop();
         }
     }
+
+    [Fact]
+    public void TheLatestVersionFindsNoSetupFile()
+    {
+        StandInServer server = StandInWeb.Start();
+        try
+        {
+            LiveUpdateDownloader downloader = new LiveUpdateDownloader();
+            ManualResetEvent checkedEvent = new ManualResetEvent(false);
+            UpdateInfo found = null;
+            downloader.CheckForUpdates(string.Format("{0}liveupdate?pid={1}&ver={2}&email=", server.BaseUrl, 2323, "1.2.0.0"), (sender, f, info) => { found = f ? null : info; checkedEvent.Set(); });
+            Assert.True(checkedEvent.WaitOne(30000));
+            Assert.NotNull(found);
+            Assert.True(string.IsNullOrEmpty(found.GetExeUrl()) && string.IsNullOrEmpty(found.GetExeTrialUrl()));
+            Assert.Empty(found.GetVersionItems());
+        }
+        finally
+        {
+            server.Stop();
+        }
+    }
 }
