@@ -24,32 +24,16 @@ internal static partial class AppStartup
     [STAThread]
     public static int Main(string[] args)
     {
-        StartTime = DateTime.Now;
-        StartTickCount = Environment.TickCount;
         if (!TakeGlobalMutex())
         {
             return 0;
         }
-        InitDirectories();
-        InitLog();
-        ReadDeviceId();
-        ReadLastShowPage();
-        RepairPluginRunWithITunes();
-        AppUtil.RunModel = GetRunModel();
-        bool restart = IsRestartRequested();
-        CheckLastAppRunState();
-        InitDataCollect();
-        CollectStartData();
-        InitRegisterModule();
-        CheckActivation();
-        if (!InitAppAndWaf(null, null))
+        if (!InitBeforeMainWindow())
         {
             ReleaseGlobalMutex();
             return 1;
         }
-        // The UI settings (visual styles, skins, languages, exit handlers) must be in place
-        // before the first form, the flash form, is created.
-        InitUi();
+        bool restart = IsRestartRequested();
         StartFlashForm flashForm = null;
         if (!restart)
         {
@@ -78,6 +62,32 @@ internal static partial class AppStartup
         OnApplicationExit(null, EventArgs.Empty);
         ExitAppDataCollect();
         return 0;
+    }
+
+    /// <summary>The start-up steps before the flash form and the main window; false when the account service has exited.</summary>
+    internal static bool InitBeforeMainWindow()
+    {
+        StartTime = DateTime.Now;
+        StartTickCount = Environment.TickCount;
+        InitDirectories();
+        InitLog();
+        ReadDeviceId();
+        ReadLastShowPage();
+        RepairPluginRunWithITunes();
+        AppUtil.RunModel = GetRunModel();
+        CheckLastAppRunState();
+        InitDataCollect();
+        CollectStartData();
+        InitRegisterModule();
+        CheckActivation();
+        if (!InitAppAndWaf(null, null))
+        {
+            return false;
+        }
+        // The UI settings (visual styles, skins, languages, exit handlers) must be in place
+        // before the first form, the flash form, is created.
+        InitUi();
+        return true;
     }
 
     /// <summary>

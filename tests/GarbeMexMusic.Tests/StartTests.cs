@@ -4,10 +4,8 @@ using System.Linq;
 using System.Windows.Forms;
 using Newtonsoft.Json.Linq;
 using Xunit;
-#if MAIN_WINDOW_BUILDS
 using NewTunesGo;
 using NewTunesGo.Register;
-#endif
 
 public class StartTests
 {
@@ -40,14 +38,19 @@ public class StartTests
         }
     }
 
-#if MAIN_WINDOW_BUILDS
-    /// <summary>The main window is built on the page that a page argument names (here AboutPage).</summary>
+    /// <summary>The start-up steps, then the main window built on the page that a page argument names (here AboutPage).</summary>
     [Fact]
     public void MainWindowOpensOnThePageTheArgumentNames()
     {
-        AppUtil.CurrentPage = PageType.AboutPage;
+        string folder = Path.Combine(Path.GetTempPath(), "gm-start-" + Guid.NewGuid().ToString("N"));
+        string directory = Environment.CurrentDirectory;
+        Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", folder);
+        Environment.SetEnvironmentVariable("GARBEMEX_DATA_DIR", folder);
         try
         {
+            Assert.True(AppStartup.InitBeforeMainWindow());
+            Assert.StartsWith(folder, AppStartup.DataDirectory);
+            AppUtil.CurrentPage = PageType.AboutPage;
             using (var form = new TunesGoForm())
             {
                 Assert.Same(form, TunesGoForm.Instance);
@@ -58,6 +61,9 @@ public class StartTests
         finally
         {
             AppUtil.CurrentPage = PageType.MainNavigatePage;
+            Environment.CurrentDirectory = directory;
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", null);
+            Environment.SetEnvironmentVariable("GARBEMEX_DATA_DIR", null);
         }
     }
 
@@ -98,5 +104,4 @@ public class StartTests
             Assert.False(RegistrationManager.IsRegistered());
         }
     }
-#endif
 }
