@@ -114,6 +114,11 @@ namespace WUL.Ctrls
     /// <summary>Resizes the docked control before it, as WinForms' Splitter does.</summary>
     public class GSplitter : Splitter
     {
+        public GSplitter()
+        {
+            // Callers give it a transparent background, which WinForms' Splitter refuses unless allowed.
+            this.SetStyle(ControlStyles.SupportsTransparentBackColor, true);
+        }
     }
 
     public class GToolTip : ToolTip
