@@ -5,7 +5,7 @@ using ZALRELIN.UI.DataCollectUtil;
 /// One queued analytics event: its action name, the data items sent with it, and whether an upload
 /// pass has claimed it.
 /// </summary>
-public class CollectEntry
+public class CollectEntry : IStatusSource
 {
     private string actionName; // 消息名称
     /// <summary>
@@ -42,5 +42,11 @@ public class CollectEntry
     public void SetIsDone(bool done)
     {
         this.isDone = done;
+    }
+
+    /// <summary>An entry is queued once its action's data is collected: its collection has ended.</summary>
+    public ProcessState GetState()
+    {
+        return ProcessState.End;
     }
 }

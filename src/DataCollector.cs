@@ -77,7 +77,7 @@ public class DataCollector
         notification.SetDataItems(dataBaseList);
         // New entries go to index 0, so the queue holds newest first; the upload walks from the
         // end to send the oldest first.
-        pendingEntries.Insert(0, notification);
+        Enqueue(notification);
     } 
     #endregion
 
@@ -135,10 +135,17 @@ public class DataCollector
         CollectEntry notification = new CollectEntry();
         notification.SetActionName(actionKey);
         notification.SetDataItems(dataBaseList);
-        pendingEntries.Insert(0, notification);
+        Enqueue(notification);
     }
 
     #region 提交队列
+    /// <summary>Queues a recorded action, whose data is now collected, and has the queue uploaded.</summary>
+    private static void Enqueue(CollectEntry notification)
+    {
+        pendingEntries.Insert(0, notification);
+        DataCollector_ActionDataCollected(null, notification);
+    }
+
     private static void UploadPending(object state)
     {
         try
@@ -458,7 +465,7 @@ public class DataCollector
         CollectEntry notification = new CollectEntry();
         notification.SetActionName(action.ToString());
         notification.SetDataItems(dataBaseList);
-        pendingEntries.Insert(0, notification);
+        Enqueue(notification);
     }
 
 
@@ -482,7 +489,7 @@ public class DataCollector
         CollectEntry notification = new CollectEntry();
         notification.SetActionName(actionName);
         notification.SetDataItems(dataBaseList);
-        pendingEntries.Insert(0, notification);
+        Enqueue(notification);
     }
     /// <summary>
     /// 设备管理界面 ，点击应用管理中导入按钮统计
@@ -500,7 +507,7 @@ public class DataCollector
         CollectEntry notification = new CollectEntry();
         notification.SetActionName(actionName);
         notification.SetDataItems(dataBaseList);
-        pendingEntries.Insert(0, notification);
+        Enqueue(notification);
     }
     /// <summary>
     /// 记录点击截图技巧
@@ -560,7 +567,7 @@ public class DataCollector
         CollectEntry notification = new CollectEntry();
         notification.SetActionName(CollectAction.ClickExamination.ToString());
         notification.SetDataItems(dataBaseList);
-        pendingEntries.Insert(0, notification);
+        Enqueue(notification);
     }
     /// <summary>
     /// 设备管理界面下：短信界面点击“发送”
@@ -580,6 +587,6 @@ public class DataCollector
         // This action name is a fixed string, not taken from CollectAction.
         notification.SetActionName("SendSMS");
         notification.SetDataItems(dataBaseList);
-        pendingEntries.Insert(0, notification);
+        Enqueue(notification);
     }
 }
