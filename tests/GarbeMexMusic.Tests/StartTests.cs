@@ -90,18 +90,40 @@ public class StartTests
         }
     }
 
-    /// <summary>The register dialog passes the code to the licence checker, which refuses it; the dialog stays open.</summary>
+    /// <summary>
+    /// The register dialog passes the code to the licence checker, which refuses it; the dialog
+    /// stays open, and its usage records (register, register failed) reach the uploader's file.
+    /// </summary>
     [Fact]
     public void RegisterDialogRefusesAnActivation()
     {
-        using (var form = new RegisterForm(RegType.None, Anchor.Anchor2, ""))
+        string folder = Path.Combine(Path.GetTempPath(), "gm-register-" + Guid.NewGuid().ToString("N"));
+        Environment.SetEnvironmentVariable("GARBEMEX_DATA_DIR", folder);
+        try
         {
-            form.Email = "user@example.com";
-            form.Code = "ABCD-EFGH-1234";
-            Assert.False(form.Activate());
-            Assert.NotEqual(DialogResult.OK, form.DialogResult);
-            Assert.NotEmpty(form.ErrorText);
-            Assert.False(RegistrationManager.IsRegistered());
+            CollectUploader.Init("com.syromex.tunesgo", 2323, "1.0");
+            using (var form = new RegisterForm(RegType.None, Anchor.Anchor2, ""))
+            {
+                form.Email = "user@example.com";
+                form.Code = "ABCD-EFGH-1234";
+                Assert.False(form.Activate());
+                Assert.NotEqual(DialogResult.OK, form.DialogResult);
+                Assert.NotEmpty(form.ErrorText);
+                Assert.False(RegistrationManager.IsRegistered());
+            }
+            string file = Path.Combine(folder, "usage-records.jsonl");
+            string[] actions = new string[0];
+            for (int i = 0; i < 50 && !actions.Contains("Register_RegisterFail"); i++)
+            {
+                System.Threading.Thread.Sleep(100);
+                actions = File.Exists(file) ? File.ReadAllLines(file).Select(l => (string)JObject.Parse(l)["action"]).ToArray() : actions;
+            }
+            Assert.Contains("Register", actions);
+            Assert.Contains("Register_RegisterFail", actions);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("GARBEMEX_DATA_DIR", null);
         }
     }
 }

@@ -1,0 +1,134 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Xml;
+using Microsoft.Win32;
+using Xunit;
+using ZALRELIN.TaskManagement;
+
+/// <summary>
+/// The task framework as the program runs it: the program's Mp3ConversionTask (adding files to
+/// the library through the iTunes stand-in) run, stopped and saved through TaskManager.
+/// </summary>
+public class TaskTests
+{
+    private static readonly string Root = Path.Combine(Path.GetTempPath(), "gmx-tasks-" + Guid.NewGuid().ToString("N"));
+
+    static TaskTests()
+    {
+        Environment.SetEnvironmentVariable("GARBEMEX_ITUNES_LIBRARY", Path.Combine(Root, "iTunes"));
+        Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Root, "registry"));
+        string exe = Path.Combine(Root, "iTunes.exe");
+        Directory.CreateDirectory(Root);
+        File.WriteAllText(exe, "");
+        using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\App Paths\iTunes.exe"))
+        {
+            key.SetValue("", exe);
+        }
+    }
+
+    /// <summary>Silent one-second WAV files, which the library takes without conversion.</summary>
+    private static string[] MakeSongs(string name, int count)
+    {
+        string dir = Path.Combine(Root, name);
+        Directory.CreateDirectory(dir);
+        return Enumerable.Range(1, count).Select(i =>
+        {
+            string path = Path.Combine(dir, name + " " + i + ".wav");
+            using (BinaryWriter w = new BinaryWriter(File.Create(path)))
+            {
+                w.Write("RIFF".ToCharArray());
+                w.Write(36 + 16000);
+                w.Write("WAVEfmt ".ToCharArray());
+                w.Write(16);
+                w.Write((short)1);
+                w.Write((short)1);
+                w.Write(8000);
+                w.Write(16000);
+                w.Write((short)2);
+                w.Write((short)16);
+                w.Write("data".ToCharArray());
+                w.Write(16000);
+                w.Write(new byte[16000]);
+            }
+            return path;
+        }).ToArray();
+    }
+
+    private static string LibraryXml()
+    {
+        return File.ReadAllText(Path.Combine(Root, "iTunes", "iTunes Library.xml"));
+    }
+
+    [Fact]
+    public void ATaskRunThroughTheManagerFinishesAndReportsProgress()
+    {
+        var task = new Mp3ConversionTask(MakeSongs("Run", 2), null);
+        var progress = new List<int>();
+        task.ProgressChanged += (sender, e) => progress.Add(e.ProgressPercentage);
+        TaskManager.Instance.GetTasks().AddItem(task);
+        task.Start();
+
+        Assert.True(task.WaitForCompletion(30000));
+        Assert.Equal(TaskState.Finished, task.State);
+        Assert.Equal(new[] { 50, 100 }, progress.Where(p => p > 0).Distinct().ToArray());
+        Assert.Contains("<string>Run 1</string>", LibraryXml());
+        Assert.Contains("<string>Run 2</string>", LibraryXml());
+    }
+
+    [Fact]
+    public void AStoppedTaskStops()
+    {
+        var task = new Mp3ConversionTask(MakeSongs("Stop", 10), null);
+        task.ProgressChanged += (sender, e) =>
+        {
+            if (e.ProgressPercentage > 0)
+            {
+                task.Stop();
+            }
+        };
+        TaskManager.Instance.GetTasks().AddItem(task);
+        task.Start();
+
+        Assert.False(task.WaitForCompletion(30000));
+        Assert.Equal(TaskState.Stopped, task.State);
+        Assert.Contains("<string>Stop 1</string>", LibraryXml());
+        Assert.DoesNotContain("<string>Stop 2</string>", LibraryXml());
+    }
+
+    /// <summary>
+    /// The manager writes each task as a Task element that its load reads; a task read from that
+    /// element is the same task. (No task type of the program has the XmlElement constructor that
+    /// the manager's load needs to rebuild it, so the load adds none of them.)
+    /// </summary>
+    [Fact]
+    public void TheManagerSavesItsTasksAndTheyLoadBackAsTheSameTasks()
+    {
+        var task = new Mp3ConversionTask(MakeSongs("Save", 4), null);
+        task.ProgressChanged += (sender, e) =>
+        {
+            if (e.ProgressPercentage > 0)
+            {
+                task.Stop();
+            }
+        };
+        TaskManager.Instance.GetTasks().AddItem(task);
+        task.Start();
+        task.WaitForCompletion(30000);
+        string file = Path.Combine(Root, "Tasks.xml");
+
+        Assert.True(TaskManager.Instance.SaveToXml(file));
+        XmlDocument doc = new XmlDocument();
+        doc.Load(file);
+        XmlElement saved = doc.SelectNodes("/TaskManagement/Tasks/Task").Cast<XmlElement>().Single(e => e.GetAttribute("Id") == task.Id.ToString());
+        Assert.Equal(typeof(Mp3ConversionTask).FullName, saved.GetAttribute("ClassName"));
+        var back = new Mp3ConversionTask(new string[0], null);
+        Assert.True(back.LoadFromXml(saved));
+        Assert.Equal(new object[] { task.Id, task.TaskType ?? string.Empty, TaskState.Stopped, 25 }, new object[] { back.Id, back.TaskType, back.State, back.ProgressPercentage });
+
+        int before = TaskManager.Instance.GetTasks().Count;
+        Assert.True(TaskManager.Instance.Load(file));
+        Assert.Equal(before, TaskManager.Instance.GetTasks().Count);
+    }
+}
