@@ -38,19 +38,40 @@ public class StartTests
         }
     }
 
-    /// <summary>The start-up steps, then the main window built on the page that a page argument names (here AboutPage).</summary>
+    private static readonly string StartFolder = Path.Combine(Path.GetTempPath(), "gm-start-" + Guid.NewGuid().ToString("N"));
+    private static bool started;
+
+    /// <summary>The start-up steps before the main window, once, with the data folder in a temp folder.</summary>
+    private static void StartUp()
+    {
+        if (!started)
+        {
+            string directory = Environment.CurrentDirectory;
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", StartFolder);
+            Environment.SetEnvironmentVariable("GARBEMEX_DATA_DIR", StartFolder);
+            try
+            {
+                Assert.True(AppStartup.InitBeforeMainWindow());
+                Assert.StartsWith(StartFolder, AppStartup.DataDirectory);
+                started = true;
+            }
+            finally
+            {
+                Environment.CurrentDirectory = directory;
+                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", null);
+                Environment.SetEnvironmentVariable("GARBEMEX_DATA_DIR", null);
+            }
+        }
+    }
+
+    /// <summary>Job 1: the start-up steps, then the main window built on the page that a page argument names (here AboutPage).</summary>
     [Fact]
     public void MainWindowOpensOnThePageTheArgumentNames()
     {
-        string folder = Path.Combine(Path.GetTempPath(), "gm-start-" + Guid.NewGuid().ToString("N"));
-        string directory = Environment.CurrentDirectory;
-        Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", folder);
-        Environment.SetEnvironmentVariable("GARBEMEX_DATA_DIR", folder);
+        StartUp();
+        AppUtil.CurrentPage = PageType.AboutPage;
         try
         {
-            Assert.True(AppStartup.InitBeforeMainWindow());
-            Assert.StartsWith(folder, AppStartup.DataDirectory);
-            AppUtil.CurrentPage = PageType.AboutPage;
             using (var form = new TunesGoForm())
             {
                 Assert.Same(form, TunesGoForm.Instance);
@@ -61,10 +82,57 @@ public class StartTests
         finally
         {
             AppUtil.CurrentPage = PageType.MainNavigatePage;
-            Environment.CurrentDirectory = directory;
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", null);
-            Environment.SetEnvironmentVariable("GARBEMEX_DATA_DIR", null);
         }
+    }
+
+    /// <summary>Job 2: Home shows the four areas, and each area button shows its area's page.</summary>
+    [Fact]
+    public void TopButtonsShowTheirPages()
+    {
+        StartUp();
+        AppUtil.CurrentPage = PageType.PreferencesPage;
+        using (var form = new TunesGoForm())
+        {
+            AppUtil.CurrentPage = PageType.MainNavigatePage;
+            ((IButtonControl)FindByText(form, "Home")).PerformClick();
+            Assert.NotSame(form.PagesNavigate, form.ActiveHost);
+            var pages = (WUL.Ctrls.GPageControl)form.Controls.Find("pgTopPages", true).Single();
+            var areas = new[] { ("BtnMusicLib", typeof(NewTunesGo.NewNavigate.MusicLibraryNavigateControl)), ("btnDeviceMgr", typeof(NewTunesGo.NewNavigate.WelcomePage)), ("BtnToolBoxs", typeof(NewTunesGo.NewNavigate.ToolBoxControl)), ("BtnGetMusic", typeof(NewTunesGo.NewNavigate.GetMusicNavigateControl)) };
+            foreach (var (button, page) in areas)
+            {
+                ((IButtonControl)form.Controls.Find(button, true).Single()).PerformClick();
+                Assert.IsType(page, pages.ActivePage);
+            }
+        }
+    }
+
+    private static Control FindByText(Control parent, string text)
+    {
+        foreach (Control child in parent.Controls)
+        {
+            Control found = child.Text == text && child is IButtonControl ? child : FindByText(child, text);
+            if (found != null)
+            {
+                return found;
+            }
+        }
+        return null;
+    }
+
+    /// <summary>Job 39: Preferences writes its fields to the program's settings file, where the settings read them.</summary>
+    [Fact]
+    public void PreferencesSavesTheSettings()
+    {
+        StartUp();
+        string downloads = Path.Combine(StartFolder, "Elsewhere");
+        var page = new NewTunesGo.Preferences.PreferencesPage();
+        page.Controls.Find("txtDownloadPath", true).Single().Text = downloads;
+        ((CheckBox)page.Controls.Find("chkMp3", true).Single()).Checked = false;
+        ((IButtonControl)FindByText(page, "Save")).PerformClick();
+
+        var read = new AppServices(Path.Combine(AppStartup.DataDirectory, Path.GetFileNameWithoutExtension(Application.ExecutablePath) + ".ini"), 2323, "key", "test");
+        Assert.Equal(downloads, read.e().SavePath);
+        Assert.False(read.e().c());
     }
 
     /// <summary>Uses past the trial count are refused: the count stops at 0 and the feature is closed.</summary>
