@@ -139,7 +139,8 @@ namespace NewTunesGo
                 case PageType.DiscoverPlaylistsPage:
                     this.ShowTopNavigation();
                     this.topNavigate.CurTopPage = TopPagesType.GetMusicPage;
-                    GetMusicNavigateControl.Instance.OpenPlaylistLink(AppUtil.WorkingDirectory);
+                    // The playlist page loads (and builds its address) once the window shows.
+                    this.Shown += delegate { GetMusicNavigateControl.Instance.OpenPlaylistLink(AppUtil.WorkingDirectory); };
                     break;
                 default:
                     this.ShowPage(AppUtil.CurrentPage);

@@ -139,6 +139,8 @@ namespace NewTunesGo.NewNavigate
                         this.discoverPage = new DiscoverPlaylistMainPage();
                     }
                     this.pages.ActivePage = this.discoverPage;
+                    // Its load builds the page's address, which the navigation state compares with.
+                    this.discoverPage.CreateControl();
                     this.discoverPage.UpdateNavigationState();
                     break;
             }
