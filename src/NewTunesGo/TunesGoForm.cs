@@ -155,7 +155,7 @@ namespace NewTunesGo
                 case PageType.DiscoverPlaylistsPage:
                     this.ShowTopNavigation();
                     this.topNavigate.CurTopPage = TopPagesType.GetMusicPage;
-                    // The playlist page sets its address when it loads: the link opens once the window shows.
+                    // The playlist page loads (and builds its address) once the window shows.
                     this.Shown += delegate { GetMusicNavigateControl.Instance.OpenPlaylistLink(AppUtil.WorkingDirectory); };
                     break;
                 default:

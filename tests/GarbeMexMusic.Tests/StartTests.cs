@@ -4,10 +4,8 @@ using System.Linq;
 using System.Windows.Forms;
 using Newtonsoft.Json.Linq;
 using Xunit;
-#if MAIN_WINDOW_BUILDS
 using NewTunesGo;
 using NewTunesGo.Register;
-#endif
 
 public class StartTests
 {
@@ -40,11 +38,37 @@ public class StartTests
         }
     }
 
-#if MAIN_WINDOW_BUILDS
-    /// <summary>The main window is built on the page that a page argument names (here AboutPage).</summary>
+    private static readonly string StartFolder = Path.Combine(Path.GetTempPath(), "gm-start-" + Guid.NewGuid().ToString("N"));
+    private static bool started;
+
+    /// <summary>The start-up steps before the main window, once, with the data folder in a temp folder.</summary>
+    private static void StartUp()
+    {
+        if (!started)
+        {
+            string directory = Environment.CurrentDirectory;
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", StartFolder);
+            Environment.SetEnvironmentVariable("GARBEMEX_DATA_DIR", StartFolder);
+            try
+            {
+                Assert.True(AppStartup.InitBeforeMainWindow());
+                Assert.StartsWith(StartFolder, AppStartup.DataDirectory);
+                started = true;
+            }
+            finally
+            {
+                Environment.CurrentDirectory = directory;
+                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", null);
+                Environment.SetEnvironmentVariable("GARBEMEX_DATA_DIR", null);
+            }
+        }
+    }
+
+    /// <summary>Job 1: the start-up steps, then the main window built on the page that a page argument names (here AboutPage).</summary>
     [Fact]
     public void MainWindowOpensOnThePageTheArgumentNames()
     {
+        StartUp();
         AppUtil.CurrentPage = PageType.AboutPage;
         try
         {
@@ -59,6 +83,56 @@ public class StartTests
         {
             AppUtil.CurrentPage = PageType.MainNavigatePage;
         }
+    }
+
+    /// <summary>Job 2: Home shows the four areas, and each area button shows its area's page.</summary>
+    [Fact]
+    public void TopButtonsShowTheirPages()
+    {
+        StartUp();
+        AppUtil.CurrentPage = PageType.PreferencesPage;
+        using (var form = new TunesGoForm())
+        {
+            AppUtil.CurrentPage = PageType.MainNavigatePage;
+            ((IButtonControl)FindByText(form, "Home")).PerformClick();
+            Assert.NotSame(form.PagesNavigate, form.ActiveHost);
+            var pages = (WUL.Ctrls.GPageControl)form.Controls.Find("pgTopPages", true).Single();
+            var areas = new[] { ("BtnMusicLib", typeof(NewTunesGo.NewNavigate.MusicLibraryNavigateControl)), ("btnDeviceMgr", typeof(NewTunesGo.NewNavigate.WelcomePage)), ("BtnToolBoxs", typeof(NewTunesGo.NewNavigate.ToolBoxControl)), ("BtnGetMusic", typeof(NewTunesGo.NewNavigate.GetMusicNavigateControl)) };
+            foreach (var (button, page) in areas)
+            {
+                ((IButtonControl)form.Controls.Find(button, true).Single()).PerformClick();
+                Assert.IsType(page, pages.ActivePage);
+            }
+        }
+    }
+
+    private static Control FindByText(Control parent, string text)
+    {
+        foreach (Control child in parent.Controls)
+        {
+            Control found = child.Text == text && child is IButtonControl ? child : FindByText(child, text);
+            if (found != null)
+            {
+                return found;
+            }
+        }
+        return null;
+    }
+
+    /// <summary>Job 39: Preferences writes its fields to the program's settings file, where the settings read them.</summary>
+    [Fact]
+    public void PreferencesSavesTheSettings()
+    {
+        StartUp();
+        string downloads = Path.Combine(StartFolder, "Elsewhere");
+        var page = new NewTunesGo.Preferences.PreferencesPage();
+        page.Controls.Find("txtDownloadPath", true).Single().Text = downloads;
+        ((CheckBox)page.Controls.Find("chkMp3", true).Single()).Checked = false;
+        ((IButtonControl)FindByText(page, "Save")).PerformClick();
+
+        var read = new AppServices(Path.Combine(AppStartup.DataDirectory, Path.GetFileNameWithoutExtension(Application.ExecutablePath) + ".ini"), 2323, "key", "test");
+        Assert.Equal(downloads, read.e().SavePath);
+        Assert.False(read.e().c());
     }
 
     /// <summary>Uses past the trial count are refused: the count stops at 0 and the feature is closed.</summary>
@@ -84,19 +158,40 @@ public class StartTests
         }
     }
 
-    /// <summary>The register dialog passes the code to the licence checker, which refuses it; the dialog stays open.</summary>
+    /// <summary>
+    /// The register dialog passes the code to the licence checker, which refuses it; the dialog
+    /// stays open, and its usage records (register, register failed) reach the uploader's file.
+    /// </summary>
     [Fact]
     public void RegisterDialogRefusesAnActivation()
     {
-        using (var form = new RegisterForm(RegType.None, Anchor.Anchor2, ""))
+        string folder = Path.Combine(Path.GetTempPath(), "gm-register-" + Guid.NewGuid().ToString("N"));
+        Environment.SetEnvironmentVariable("GARBEMEX_DATA_DIR", folder);
+        try
         {
-            form.Email = "user@example.com";
-            form.Code = "ABCD-EFGH-1234";
-            Assert.False(form.Activate());
-            Assert.NotEqual(DialogResult.OK, form.DialogResult);
-            Assert.NotEmpty(form.ErrorText);
-            Assert.False(RegistrationManager.IsRegistered());
+            CollectUploader.Init("com.syromex.tunesgo", 2323, "1.0");
+            using (var form = new RegisterForm(RegType.None, Anchor.Anchor2, ""))
+            {
+                form.Email = "user@example.com";
+                form.Code = "ABCD-EFGH-1234";
+                Assert.False(form.Activate());
+                Assert.NotEqual(DialogResult.OK, form.DialogResult);
+                Assert.NotEmpty(form.ErrorText);
+                Assert.False(RegistrationManager.IsRegistered());
+            }
+            string file = Path.Combine(folder, "usage-records.jsonl");
+            string[] actions = new string[0];
+            for (int i = 0; i < 50 && !actions.Contains("Register_RegisterFail"); i++)
+            {
+                System.Threading.Thread.Sleep(100);
+                actions = File.Exists(file) ? File.ReadAllLines(file).Select(l => (string)JObject.Parse(l)["action"]).ToArray() : actions;
+            }
+            Assert.Contains("Register", actions);
+            Assert.Contains("Register_RegisterFail", actions);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("GARBEMEX_DATA_DIR", null);
         }
     }
-#endif
 }

@@ -116,7 +116,7 @@ namespace WUL.Ctrls
     {
         public GSplitter()
         {
-            // The pages give their splitters a transparent background.
+            // Callers give it a transparent background, which WinForms' Splitter refuses unless allowed.
             this.SetStyle(ControlStyles.SupportsTransparentBackColor, true);
         }
     }
