@@ -1,0 +1,158 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Microsoft.Win32;
+using NewTunesGo.DeviceManagerUI;
+using NewTunesGo.Register;
+using NewTunesGo.SyncToDevice;
+using Xunit;
+using ZALRELIN.Device;
+
+/// <summary>
+/// The transfer jobs between a temporary library, a temporary PC folder and temporary device
+/// folders. The register prompt that every trial use shows is answered "continue trial", as a
+/// user does; the trial count is set before each test and put back after it.
+/// </summary>
+public class TransferTests : IDisposable
+{
+    private readonly string root = Path.Combine(Path.GetTempPath(), "gmx-transfer-" + Guid.NewGuid().ToString("N"));
+    private readonly int trialLeft = LicenseStore.GetRemainingCount("DropFilesToAndroid");
+    private readonly Timer prompt = new Timer { Interval = 200 };
+
+    static TransferTests()
+    {
+        if (Environment.GetEnvironmentVariable("GARBEMEX_ITUNES_LIBRARY") == null)
+        {
+            // The iTunes stand-in installed as the README says (LibraryTests does the same when it runs first).
+            string lib = Path.Combine(Path.GetTempPath(), "gmx-transfer-lib-" + Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("GARBEMEX_ITUNES_LIBRARY", Path.Combine(lib, "iTunes"));
+            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(lib, "registry"));
+            Directory.CreateDirectory(lib);
+            File.WriteAllText(Path.Combine(lib, "iTunes.exe"), "");
+            using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\App Paths\iTunes.exe"))
+            {
+                key.SetValue("", Path.Combine(lib, "iTunes.exe"));
+            }
+        }
+    }
+
+    public TransferTests()
+    {
+        Directory.CreateDirectory(root);
+        Environment.SetEnvironmentVariable("GARBEMEX_DEVICE_ROOT", Path.Combine(root, "devices"));
+        LicenseStore.SetRemainingCount("DropFilesToAndroid", 10);
+        prompt.Tick += (s, e) =>
+        {
+            foreach (RegisterForm form in Application.OpenForms.OfType<RegisterForm>().ToList())
+            {
+                form.DialogResult = DialogResult.OK;
+            }
+        };
+        prompt.Start();
+    }
+
+    public void Dispose()
+    {
+        prompt.Dispose();
+        LicenseStore.SetRemainingCount("DropFilesToAndroid", trialLeft);
+        Environment.SetEnvironmentVariable("GARBEMEX_DEVICE_ROOT", null);
+        try
+        {
+            Directory.Delete(root, true);
+        }
+        catch (IOException)
+        {
+        }
+    }
+
+    [Fact]
+    public void Job22PcFilesDroppedOnAnAndroidLandInItsMusicFolderAndPlaylist()
+    {
+        Device3 phone = MakeDevice("Galaxy", "Android");
+        DevicePlaylist2 road = DevicePlaylists.CreatePlaylist(phone, "Road");
+        SyncDragFileToDevicePage page = Host(new SyncDragFileToDevicePage(phone));
+
+        page.AddDroppedFiles(new[] { Tone("Pc Song", "mp3") }, MediaCategoryType.Music, road, true);
+
+        string copied = Path.Combine(root, "devices", "Galaxy", "Music", "Pc Song.mp3");
+        Pump(() => File.Exists(copied) && page.IsIdle());
+        Assert.Contains("Music/Pc Song.mp3", File.ReadAllText(Path.Combine(root, "devices", "Galaxy", "Playlists", "Road.m3u")));
+        Assert.Equal(9, LicenseStore.GetRemainingCount("DropFilesToAndroid"));
+    }
+
+    [Fact]
+    public void Job23DeviceMediaExportedToAPcFolderKeepTheirFileAndTags()
+    {
+        Device3 phone = MakeDevice("Pixel", "Android", Tone("Dev Song", "mp3"));
+        string pc = Path.Combine(root, "pc");
+        Directory.CreateDirectory(pc);
+        SyncDragFileToDevicePage page = Host(new SyncDragFileToDevicePage(phone));
+        MediaItem2 song = phone.q().n().Single();
+
+        page.AddExportTask(new List<ExportMediaItem> { new ExportMediaItem(song, pc, Priority.Low, string.Empty) }, pc);
+
+        Pump(() => Directory.GetFiles(pc, "*.mp3", SearchOption.AllDirectories).Any() && page.IsIdle());
+        string exported = Directory.GetFiles(pc, "*.mp3", SearchOption.AllDirectories).Single();
+        using (TagLib.File file = TagLib.File.Create(exported))
+        {
+            Assert.Equal("Dev Song", file.Tag.Title);
+        }
+    }
+
+    /// <summary>A device folder with the given files in Music/, seen connected and loaded.</summary>
+    private Device3 MakeDevice(string name, string platform, params string[] media)
+    {
+        string folder = Path.Combine(root, "devices", name);
+        Directory.CreateDirectory(Path.Combine(folder, "Music"));
+        Directory.CreateDirectory(Path.Combine(folder, "Playlists"));
+        foreach (string file in media)
+        {
+            File.Copy(file, Path.Combine(folder, "Music", Path.GetFileName(file)));
+        }
+        File.WriteAllText(Path.Combine(folder, "device.ini"), $"name={name}\nplatform={platform}\ncapacity=8GB\nosversion=12\nserial={name}1\n");
+        Device3 device = null;
+        Pump(() => (device = DeviceManager.d().FirstOrDefault(x => x.c().DeviceName == name)) != null);
+        device.q().n();
+        return device;
+    }
+
+    /// <summary>A three-second tagged tone made by ffmpeg in the test's PC folder.</summary>
+    private string Tone(string title, string extension)
+    {
+        string dir = Path.Combine(root, "in");
+        Directory.CreateDirectory(dir);
+        string path = Path.Combine(dir, title + "." + extension);
+        using (Process ffmpeg = Process.Start(new ProcessStartInfo("ffmpeg", $"-loglevel error -y -f lavfi -i sine=frequency=440:duration=3 -metadata title=\"{title}\" -metadata artist=Tester \"{path}\"") { UseShellExecute = false }))
+        {
+            ffmpeg.WaitForExit();
+        }
+        return path;
+    }
+
+    private static T Host<T>(T control) where T : Control
+    {
+        Form form = new Form();
+        form.Controls.Add(control);
+        form.CreateControl();
+        control.CreateControl();
+        return control;
+    }
+
+    /// <summary>Runs the message loop (the tasks report through it) until the probe holds.</summary>
+    private static void Pump(Func<bool> probe)
+    {
+        Stopwatch watch = Stopwatch.StartNew();
+        while (!probe())
+        {
+            if (watch.Elapsed.TotalSeconds > 30)
+            {
+                throw new TimeoutException();
+            }
+            Application.DoEvents();
+            System.Threading.Thread.Sleep(50);
+        }
+    }
+}
