@@ -24,6 +24,11 @@ public class TransferTests : IDisposable
 
     static TransferTests()
     {
+        if (AppServices.a == null)
+        {
+            // The program's settings, as the start sets them (the conversion settings are read from them).
+            AppServices.a = new AppServices(Path.Combine(Path.GetTempPath(), "gmx-transfer-settings.ini"), 1, "key", "test");
+        }
         if (Environment.GetEnvironmentVariable("GARBEMEX_ITUNES_LIBRARY") == null)
         {
             // The iTunes stand-in installed as the README says (LibraryTests does the same when it runs first).
@@ -52,6 +57,7 @@ public class TransferTests : IDisposable
             }
         };
         prompt.Start();
+        Trace.Listeners.Add(new TextWriterTraceListener("/tmp/f3-trace.txt")); Trace.AutoFlush = true; //DBG
     }
 
     public void Dispose()
@@ -100,6 +106,23 @@ public class TransferTests : IDisposable
         {
             Assert.Equal("Dev Song", file.Tag.Title);
         }
+    }
+
+    [Fact]
+    public void Job24DeviceMediaExportedToITunesAreConvertedWhereNeededAndJoinTheirPlaylist()
+    {
+        Device3 phone = MakeDevice("Moto", "Android", Tone("Moto Flac", "flac"));
+        SyncDragFileToDevicePage page = Host(new SyncDragFileToDevicePage(phone));
+        ExportMediaItem item = new ExportMediaItem(phone.q().n().Single(), ITunesLibraryHelper.MediaFolder(), Priority.Normal, "Moto List");
+        item.InPlaylists.Add("Moto List", MediaCategoryType.Playlist);
+
+        page.AddExportTask(new List<ExportMediaItem> { item }, ITunesLibraryHelper.MediaFolder());
+
+        ZALRELIN.Common.ItunesMediaItem added = null;
+        Pump(() => page.IsIdle() && (added = ITunesHelper.GetAllMedia().FirstOrDefault(m => m.MediaName == "Moto Flac")) != null);
+        Assert.NotEqual(".flac", Path.GetExtension(added.LocationPath).ToLowerInvariant());
+        Assert.True(File.Exists(added.LocationPath));
+        Assert.Contains(added.TrackID, ITunesHelper.GetAllPlaylists().Single(p => p.PlayListName == "Moto List").TrackIDs);
     }
 
     /// <summary>A device folder with the given files in Music/, seen connected and loaded.</summary>
