@@ -55,6 +55,14 @@ public class TransferTests : IDisposable
             {
                 form.DialogResult = DialogResult.OK;
             }
+            // The operation dialog of a finished task is closed with its OK button.
+            foreach (var form in Application.OpenForms.OfType<ZALRELIN.UI.DeviceResources.MediaAndPlaylist.ExportMedia.MediaOperationForm>().ToList())
+            {
+                if (((IAsyncResult)form.Task).IsCompleted)
+                {
+                    form.Close();
+                }
+            }
         };
         prompt.Start();
         Trace.Listeners.Add(new TextWriterTraceListener("/tmp/f3-trace.txt")); Trace.AutoFlush = true; //DBG
@@ -123,6 +131,21 @@ public class TransferTests : IDisposable
         Assert.NotEqual(".flac", Path.GetExtension(added.LocationPath).ToLowerInvariant());
         Assert.True(File.Exists(added.LocationPath));
         Assert.Contains(added.TrackID, ITunesHelper.GetAllPlaylists().Single(p => p.PlayListName == "Moto List").TrackIDs);
+    }
+
+    [Fact]
+    public void Job25DeviceToDeviceCopiesTheMusicTheOtherLacksAndRebuildsItsPlaylists()
+    {
+        // Unregistered, one use of the trial copies one media (DropFilesToDevice asks for one).
+        Device3 source = MakeDevice("Xperia", "Android", Tone("Only Here", "mp3"));
+        File.WriteAllText(Path.Combine(root, "devices", "Xperia", "Playlists", "Trip.m3u"), "#EXTM3U\nMusic/Only Here.mp3\n");
+        Device3 target = MakeDevice("Nexus", "Android", Tone("Both Song", "mp3"));
+
+        MediaExportHelper.DropFilesToDevice(null, source, target);
+
+        string music = Path.Combine(root, "devices", "Nexus", "Music");
+        Assert.Equal(new[] { "Both Song.mp3", "Only Here.mp3" }, Directory.GetFiles(music).Select(Path.GetFileName).OrderBy(x => x));
+        Assert.Contains("Only Here.mp3", File.ReadAllText(Path.Combine(root, "devices", "Nexus", "Playlists", "Trip.m3u")));
     }
 
     /// <summary>A device folder with the given files in Music/, seen connected and loaded.</summary>
