@@ -49,7 +49,7 @@ public class PlistDictionary : Dictionary<string, object>
             case "dict":
                 return new PlistDictionary(node);
             case "array":
-                List<object> list = new List<object>();
+                System.Collections.ArrayList list = new System.Collections.ArrayList();
                 foreach (XmlNode child in node.ChildNodes)
                 {
                     if (child.NodeType == XmlNodeType.Element)

@@ -9,6 +9,7 @@ using NewTunesGo.DeviceManagerUI;
 using NewTunesGo.Register;
 using NewTunesGo.SyncToDevice;
 using Xunit;
+using ZALRELIN.Common;
 using ZALRELIN.Device;
 
 /// <summary>
@@ -80,6 +81,30 @@ public class TransferTests : IDisposable
         catch (IOException)
         {
         }
+    }
+
+    [Fact]
+    public void Job21AnITunesPlaylistSyncedToAnIPhoneIsCopiedAndThePlaylistMadeThere()
+    {
+        int mp3 = ITunesHelper.AddTrackFromFile(Tone("Gym Mp3", "mp3"));
+        int wav = ITunesHelper.AddTrackFromFile(Tone("Gym Wav", "wav"));
+        Playlist2 gym = new Playlist2();
+        gym.method_1("Gym");
+        LibraryService.smethod_9(gym);
+        LibraryService.smethod_7(gym, mp3);
+        LibraryService.smethod_7(gym, wav);
+        LibraryService.smethod_4();
+        Device3 iphone = MakeDevice("iPhone", "iOS");
+        SyncDragFileToDevicePage page = Host(new SyncDragFileToDevicePage(iphone));
+        ItunesLibraryLoader loader = new ItunesLibraryLoader();
+        loader.ParseTracksAndPlaylists(null);
+
+        page.AddSyncTask(loader.GetPlaylists().Where(p => p.PlayListName == "Gym").ToList(), loader, false);
+
+        string music = Path.Combine(root, "devices", "iPhone", "Music");
+        Pump(() => page.IsIdle() && Directory.Exists(music) && Directory.GetFiles(music).Length == 2);
+        Assert.Equal(new[] { "Gym Mp3.mp3", "Gym Wav.wav" }, Directory.GetFiles(music).Select(Path.GetFileName).OrderBy(x => x));
+        Assert.Equal(2, File.ReadAllLines(Path.Combine(root, "devices", "iPhone", "Playlists", "Gym.m3u")).Count(l => l.StartsWith("Music/")));
     }
 
     [Fact]
