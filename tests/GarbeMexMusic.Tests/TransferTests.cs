@@ -108,18 +108,21 @@ public class TransferTests : IDisposable
     }
 
     [Fact]
-    public void Job22PcFilesDroppedOnAnAndroidLandInItsMusicFolderAndPlaylist()
+    public void Job22PcFilesDroppedOnAnIPhoneLandInItsMusicAndPlaylistWithTheFlacConverted()
     {
-        Device3 phone = MakeDevice("Galaxy", "Android");
-        DevicePlaylist2 road = DevicePlaylists.CreatePlaylist(phone, "Road");
-        SyncDragFileToDevicePage page = Host(new SyncDragFileToDevicePage(phone));
+        Device3 iphone = MakeDevice("iPad", "iOS");
+        DevicePlaylist2 road = DevicePlaylists.CreatePlaylist(iphone, "Road");
+        SyncDragFileToDevicePage page = Host(new SyncDragFileToDevicePage(iphone));
 
-        page.AddDroppedFiles(new[] { Tone("Pc Song", "mp3") }, MediaCategoryType.Music, road, true);
+        page.AddDroppedFiles(new[] { Tone("Pc Song", "mp3"), Tone("Pc Flac", "flac") }, MediaCategoryType.Music, road, true);
 
-        string copied = Path.Combine(root, "devices", "Galaxy", "Music", "Pc Song.mp3");
-        Pump(() => File.Exists(copied) && page.IsIdle());
-        Assert.Contains("Music/Pc Song.mp3", File.ReadAllText(Path.Combine(root, "devices", "Galaxy", "Playlists", "Road.m3u")));
-        Assert.Equal(9, LicenseStore.GetRemainingCount("DropFilesToAndroid"));
+        string music = Path.Combine(root, "devices", "iPad", "Music");
+        Pump(() => page.IsIdle() && Directory.GetFiles(music).Length == 2);
+        Assert.Equal(new[] { ".mp3", ".mp3" }, Directory.GetFiles(music).Select(Path.GetExtension));
+        Assert.Contains(Directory.GetFiles(music), f => Path.GetFileName(f).StartsWith("Pc Flac"));
+        Assert.Equal(2, File.ReadAllLines(Path.Combine(root, "devices", "iPad", "Playlists", "Road.m3u")).Count(l => l.StartsWith("Music/")));
+        // Each copied file uses one of the trial's ten.
+        Assert.Equal(8, LicenseStore.GetRemainingCount("DropFilesToAndroid"));
     }
 
     [Fact]

@@ -568,15 +568,13 @@ namespace NewTunesGo.SyncToDevice
 			DeviceSyncSession syncSession = new DeviceSyncSession(files, this.device, this.itunesXML, mediaCategory, playlist, flag);
 			syncSession.AddSyncEnded(new StatusEventHandler(this.OnTransferStatusChanged));
 			syncSession.AddSizesReported(new DataEventHandler(this.OnSizesReported));
-			// Init starts before the node exists. The session's events are already wired, so an
-			// early status callback still reaches this page.
-			syncSession.StartInitSync();
 			TransferItem transferItem = new TransferItem(syncSession);
 			transferItem.DeleteItemEventHandle += new EventHandler(this.OnDeleteItem);
 			transferItem.StartSync += new EventHandler(this.OnStartTask);
 			this.tvTransfers.BeginUpdate();
 			this.tvTransfers.Nodes.Insert(0, transferItem);
 			this.tvTransfers.EndUpdate();
+			syncSession.StartInitSync();
 			this.tvTransfers.Visible = true;
 			this.pnlTips.Visible = false;
 			base.SafeInvoke(new MethodInvoker(this.NotifyTaskCount));
@@ -604,10 +602,10 @@ namespace NewTunesGo.SyncToDevice
 			ExportDeviceMeidaItem exportDeviceMeidaItem = new ExportDeviceMeidaItem(exportTask);
 			exportDeviceMeidaItem.StartExportEvent += new EventHandler(this.OnStartTask);
 			exportDeviceMeidaItem.DeleteItemEventHandle += new EventHandler(this.OnDeleteItem);
-			exportTask.Start();
 			this.tvTransfers.BeginUpdate();
 			this.tvTransfers.Nodes.Insert(0, exportDeviceMeidaItem);
 			this.tvTransfers.EndUpdate();
+			exportTask.Start();
 			this.tvTransfers.Visible = true;
 			this.pnlTips.Visible = false;
 			base.SafeInvoke(new MethodInvoker(this.NotifyTaskCount));
