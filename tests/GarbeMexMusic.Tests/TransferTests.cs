@@ -11,6 +11,7 @@ using NewTunesGo.SyncToDevice;
 using Xunit;
 using ZALRELIN.Common;
 using ZALRELIN.Device;
+using ZALRELIN.UI.DeviceResources.Medias.CopyToTunes;
 
 /// <summary>
 /// The transfer jobs between a temporary library, a temporary PC folder and temporary device
@@ -81,6 +82,22 @@ public class TransferTests : IDisposable
         catch (IOException)
         {
         }
+    }
+
+    [Fact]
+    public void Job18RebuildCopiesTheDevicesMediaTheLibraryLacksIntoItWithTheirPlaylist()
+    {
+        Device3 phone = MakeDevice("OnePlus", "Android", Tone("Rebuild One", "mp3"), Tone("Rebuild Two", "m4a"));
+        File.WriteAllText(Path.Combine(root, "devices", "OnePlus", "Playlists", "Fav.m3u"), "#EXTM3U\nMusic/Rebuild One.mp3\nMusic/Rebuild Two.m4a\n");
+        MatchCopyControl matchCopy = new MatchCopyControl();
+        Host(new NewTunesGo.RebuildiTunes.TransferDeviceMediasToiTunesPage(matchCopy, phone));
+
+        Find<Button>(matchCopy, "Start").PerformClick();
+
+        List<ItunesMediaItem> added = null;
+        Pump(() => matchCopy.IsCanClose() && (added = ITunesHelper.GetAllMedia().Where(m => m.MediaName.StartsWith("Rebuild")).ToList()).Count == 2);
+        Assert.All(added, m => Assert.StartsWith(ITunesLibraryHelper.MediaFolder(), m.LocationPath));
+        Assert.Equal(added.Select(m => m.TrackID).OrderBy(x => x), ITunesHelper.GetAllPlaylists().Single(p => p.PlayListName == "Fav").TrackIDs.OrderBy(x => x));
     }
 
     [Fact]
@@ -209,10 +226,15 @@ public class TransferTests : IDisposable
     private static T Host<T>(T control) where T : Control
     {
         Form form = new Form();
+        control.Dock = DockStyle.Fill;
         form.Controls.Add(control);
-        form.CreateControl();
-        control.CreateControl();
+        form.Show();
         return control;
+    }
+
+    private static T Find<T>(Control parent, string text) where T : Control
+    {
+        return parent.Controls.OfType<T>().FirstOrDefault(c => c.Text == text) ?? parent.Controls.Cast<Control>().Select(c => Find<T>(c, text)).FirstOrDefault(c => c != null);
     }
 
     /// <summary>Runs the message loop (the tasks report through it) until the probe holds.</summary>

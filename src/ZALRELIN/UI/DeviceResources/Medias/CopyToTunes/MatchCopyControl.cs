@@ -90,7 +90,7 @@ namespace ZALRELIN.UI.DeviceResources.Medias.CopyToTunes
                     ExportMediaItem item;
                     if (items.TryGetValue(entry.s(), out item) && !item.InPlaylists.ContainsKey(playlist.d1()))
                     {
-                        item.InPlaylists.Add(playlist.d1(), MediaCategoryType.Music);
+                        item.InPlaylists.Add(playlist.d1(), MediaCategoryType.Playlist);
                     }
                 }
             }
@@ -120,6 +120,7 @@ namespace ZALRELIN.UI.DeviceResources.Medias.CopyToTunes
                     btnStart.Enabled = true;
                 }
             })));
+            ((IExportTask)task).imethod_19((s, e) => ((IExportTask)task).imethod_21());
             task.Start();
         }
     }
