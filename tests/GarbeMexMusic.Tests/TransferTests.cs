@@ -67,7 +67,6 @@ public class TransferTests : IDisposable
             }
         };
         prompt.Start();
-        Trace.Listeners.Add(new TextWriterTraceListener("/tmp/f3-trace.txt")); Trace.AutoFlush = true; //DBG
     }
 
     public void Dispose()
@@ -191,6 +190,21 @@ public class TransferTests : IDisposable
         string music = Path.Combine(root, "devices", "Nexus", "Music");
         Assert.Equal(new[] { "Both Song.mp3", "Only Here.mp3" }, Directory.GetFiles(music).Select(Path.GetFileName).OrderBy(x => x));
         Assert.Contains("Only Here.mp3", File.ReadAllText(Path.Combine(root, "devices", "Nexus", "Playlists", "Trip.m3u")));
+    }
+
+    [Fact]
+    public void TrialStopWithTheCountUsedUpTheSyncFinishesWithTheRestStillQueued()
+    {
+        LicenseStore.SetRemainingCount("DropFilesToAndroid", 1);
+        Device3 phone = MakeDevice("Honor", "Android");
+        SyncDragFileToDevicePage page = Host(new SyncDragFileToDevicePage(phone));
+
+        page.AddDroppedFiles(new[] { Tone("Trial A", "mp3"), Tone("Trial B", "mp3"), Tone("Trial C", "mp3") }, MediaCategoryType.Music, null, true);
+
+        string music = Path.Combine(root, "devices", "Honor", "Music");
+        Pump(() => page.IsIdle() && Directory.GetFiles(music).Length > 0);
+        Assert.Single(Directory.GetFiles(music));
+        Assert.Equal(0, LicenseStore.GetRemainingCount("DropFilesToAndroid"));
     }
 
     /// <summary>A device folder with the given files in Music/, seen connected and loaded.</summary>
