@@ -901,6 +901,7 @@ namespace NewTunesGo.SyncToDevice
 			if (syncitunesFlag == 0)
 			{
 				syncitunesFlag = 1;
+				EnsureSyncPages();
 				SyncPages.Visible = false;
 				SyncPages.Height = deviceMediasPage1.Height;
 				SyncPages.ActivePage = (GControl) synciTunesToDevicePage;
