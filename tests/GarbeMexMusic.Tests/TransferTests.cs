@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using Microsoft.Win32;
 using NewTunesGo.DeviceManagerUI;
 using NewTunesGo.Register;
 using NewTunesGo.SyncToDevice;
@@ -31,19 +30,9 @@ public class TransferTests : IDisposable
             // The program's settings, as the start sets them (the conversion settings are read from them).
             AppServices.a = new AppServices(Path.Combine(Path.GetTempPath(), "gmx-transfer-settings.ini"), 1, "key", "test");
         }
-        if (Environment.GetEnvironmentVariable("GARBEMEX_ITUNES_LIBRARY") == null)
-        {
-            // The iTunes stand-in installed as the README says (LibraryTests does the same when it runs first).
-            string lib = Path.Combine(Path.GetTempPath(), "gmx-transfer-lib-" + Guid.NewGuid().ToString("N"));
-            Environment.SetEnvironmentVariable("GARBEMEX_ITUNES_LIBRARY", Path.Combine(lib, "iTunes"));
-            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(lib, "registry"));
-            Directory.CreateDirectory(lib);
-            File.WriteAllText(Path.Combine(lib, "iTunes.exe"), "");
-            using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\App Paths\iTunes.exe"))
-            {
-                key.SetValue("", Path.Combine(lib, "iTunes.exe"));
-            }
-        }
+        // The library of LibraryTests (the iTunes stand-in installed as the README says): the
+        // program reads the library's path once per process.
+        System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(LibraryTests).TypeHandle);
     }
 
     public TransferTests()
@@ -110,17 +99,17 @@ public class TransferTests : IDisposable
         LibraryService.smethod_7(gym, mp3);
         LibraryService.smethod_7(gym, wav);
         LibraryService.smethod_4();
-        Device3 iphone = MakeDevice("iPhone", "iOS");
+        Device3 iphone = MakeDevice("Phone21", "iOS");
         SyncDragFileToDevicePage page = Host(new SyncDragFileToDevicePage(iphone));
         ItunesLibraryLoader loader = new ItunesLibraryLoader();
         loader.ParseTracksAndPlaylists(null);
 
         page.AddSyncTask(loader.GetPlaylists().Where(p => p.PlayListName == "Gym").ToList(), loader, false);
 
-        string music = Path.Combine(root, "devices", "iPhone", "Music");
+        string music = Path.Combine(root, "devices", "Phone21", "Music");
         Pump(() => page.IsIdle() && Directory.Exists(music) && Directory.GetFiles(music).Length == 2);
         Assert.Equal(new[] { "Gym Mp3.mp3", "Gym Wav.wav" }, Directory.GetFiles(music).Select(Path.GetFileName).OrderBy(x => x));
-        Assert.Equal(2, File.ReadAllLines(Path.Combine(root, "devices", "iPhone", "Playlists", "Gym.m3u")).Count(l => l.StartsWith("Music/")));
+        Assert.Equal(2, File.ReadAllLines(Path.Combine(root, "devices", "Phone21", "Playlists", "Gym.m3u")).Count(l => l.StartsWith("Music/")));
     }
 
     [Fact]
@@ -144,7 +133,7 @@ public class TransferTests : IDisposable
     [Fact]
     public void Job23DeviceMediaExportedToAPcFolderKeepTheirFileAndTags()
     {
-        Device3 phone = MakeDevice("Pixel", "Android", Tone("Dev Song", "mp3"));
+        Device3 phone = MakeDevice("Phone23", "Android", Tone("Dev Song", "mp3"));
         string pc = Path.Combine(root, "pc");
         Directory.CreateDirectory(pc);
         SyncDragFileToDevicePage page = Host(new SyncDragFileToDevicePage(phone));
