@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using NewTunesGo.DeviceManagerUI;
 using NewTunesGo.Register;
 using NewTunesGo.SyncToDevice;
+using Microsoft.Win32;
 using Xunit;
 using ZALRELIN.Common;
 using ZALRELIN.Device;
@@ -30,9 +31,16 @@ public class TransferTests : IDisposable
             // The program's settings, as the start sets them (the conversion settings are read from them).
             AppServices.a = new AppServices(Path.Combine(Path.GetTempPath(), "gmx-transfer-settings.ini"), 1, "key", "test");
         }
-        // The library of LibraryTests (the iTunes stand-in installed as the README says): the
-        // program reads the library's path once per process.
-        System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(LibraryTests).TypeHandle);
+        // A library of their own, with the iTunes stand-in installed as the README says.
+        string lib = Path.Combine(Path.GetTempPath(), "gmx-transfer-lib-" + Guid.NewGuid().ToString("N"));
+        Environment.SetEnvironmentVariable("GARBEMEX_ITUNES_LIBRARY", Path.Combine(lib, "iTunes"));
+        Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(lib, "registry"));
+        Directory.CreateDirectory(lib);
+        File.WriteAllText(Path.Combine(lib, "iTunes.exe"), "");
+        using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\App Paths\iTunes.exe"))
+        {
+            key.SetValue("", Path.Combine(lib, "iTunes.exe"));
+        }
     }
 
     public TransferTests()
@@ -60,7 +68,10 @@ public class TransferTests : IDisposable
 
     public void Dispose()
     {
+        // The loader keeps the library file's path once found; later test classes use libraries of their own.
+        typeof(ItunesLibraryLoader).GetField("itunesXMLPath", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
         prompt.Dispose();
+        hosts.ForEach(f => f.Dispose());
         LicenseStore.SetRemainingCount("DropFilesToAndroid", trialLeft);
         Environment.SetEnvironmentVariable("GARBEMEX_DEVICE_ROOT", null);
         try
@@ -226,9 +237,12 @@ public class TransferTests : IDisposable
         return path;
     }
 
-    private static T Host<T>(T control) where T : Control
+    private readonly List<Form> hosts = new List<Form>();
+
+    private T Host<T>(T control) where T : Control
     {
         Form form = new Form();
+        hosts.Add(form);
         control.Dock = DockStyle.Fill;
         form.Controls.Add(control);
         form.Show();
