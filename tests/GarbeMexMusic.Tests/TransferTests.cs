@@ -1,0 +1,271 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using NewTunesGo.DeviceManagerUI;
+using NewTunesGo.Register;
+using NewTunesGo.SyncToDevice;
+using Microsoft.Win32;
+using Xunit;
+using ZALRELIN.Common;
+using ZALRELIN.Device;
+using ZALRELIN.UI.DeviceResources.Medias.CopyToTunes;
+
+/// <summary>
+/// The transfer jobs between a temporary library, a temporary PC folder and temporary device
+/// folders. The register prompt that every trial use shows is answered "continue trial", as a
+/// user does; the trial count is set before each test and put back after it.
+/// </summary>
+public class TransferTests : IDisposable
+{
+    private readonly string root = Path.Combine(Path.GetTempPath(), "gmx-transfer-" + Guid.NewGuid().ToString("N"));
+    private readonly int trialLeft = LicenseStore.GetRemainingCount("DropFilesToAndroid");
+    private readonly Timer prompt = new Timer { Interval = 200 };
+
+    static TransferTests()
+    {
+        if (AppServices.a == null)
+        {
+            // The program's settings, as the start sets them (the conversion settings are read from them).
+            AppServices.a = new AppServices(Path.Combine(Path.GetTempPath(), "gmx-transfer-settings.ini"), 1, "key", "test");
+        }
+        // A library of their own, with the iTunes stand-in installed as the README says.
+        string lib = Path.Combine(Path.GetTempPath(), "gmx-transfer-lib-" + Guid.NewGuid().ToString("N"));
+        Environment.SetEnvironmentVariable("GARBEMEX_ITUNES_LIBRARY", Path.Combine(lib, "iTunes"));
+        Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(lib, "registry"));
+        Directory.CreateDirectory(lib);
+        File.WriteAllText(Path.Combine(lib, "iTunes.exe"), "");
+        using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\App Paths\iTunes.exe"))
+        {
+            key.SetValue("", Path.Combine(lib, "iTunes.exe"));
+        }
+    }
+
+    public TransferTests()
+    {
+        Directory.CreateDirectory(root);
+        Environment.SetEnvironmentVariable("GARBEMEX_DEVICE_ROOT", Path.Combine(root, "devices"));
+        LicenseStore.SetRemainingCount("DropFilesToAndroid", 10);
+        prompt.Tick += (s, e) =>
+        {
+            foreach (RegisterForm form in Application.OpenForms.OfType<RegisterForm>().ToList())
+            {
+                form.DialogResult = DialogResult.OK;
+            }
+            // The operation dialog of a finished task is closed with its OK button.
+            foreach (var form in Application.OpenForms.OfType<ZALRELIN.UI.DeviceResources.MediaAndPlaylist.ExportMedia.MediaOperationForm>().ToList())
+            {
+                if (((IAsyncResult)form.Task).IsCompleted)
+                {
+                    form.Close();
+                }
+            }
+        };
+        prompt.Start();
+    }
+
+    public void Dispose()
+    {
+        // The loader keeps the library file's path once found; later test classes use libraries of their own.
+        typeof(ItunesLibraryLoader).GetField("itunesXMLPath", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+        prompt.Dispose();
+        hosts.ForEach(f => f.Dispose());
+        LicenseStore.SetRemainingCount("DropFilesToAndroid", trialLeft);
+        Environment.SetEnvironmentVariable("GARBEMEX_DEVICE_ROOT", null);
+        try
+        {
+            Directory.Delete(root, true);
+        }
+        catch (IOException)
+        {
+        }
+    }
+
+    [Fact]
+    public void Job18RebuildCopiesTheDevicesMediaTheLibraryLacksIntoItWithTheirPlaylist()
+    {
+        Device3 phone = MakeDevice("OnePlus", "Android", Tone("Rebuild One", "mp3"), Tone("Rebuild Two", "m4a"));
+        File.WriteAllText(Path.Combine(root, "devices", "OnePlus", "Playlists", "Fav.m3u"), "#EXTM3U\nMusic/Rebuild One.mp3\nMusic/Rebuild Two.m4a\n");
+        MatchCopyControl matchCopy = new MatchCopyControl();
+        Host(new NewTunesGo.RebuildiTunes.TransferDeviceMediasToiTunesPage(matchCopy, phone));
+
+        Find<Button>(matchCopy, "Start").PerformClick();
+
+        List<ItunesMediaItem> added = null;
+        Pump(() => matchCopy.IsCanClose() && (added = ITunesHelper.GetAllMedia().Where(m => m.MediaName.StartsWith("Rebuild")).ToList()).Count == 2);
+        Assert.All(added, m => Assert.StartsWith(ITunesLibraryHelper.MediaFolder(), m.LocationPath));
+        Assert.Equal(added.Select(m => m.TrackID).OrderBy(x => x), ITunesHelper.GetAllPlaylists().Single(p => p.PlayListName == "Fav").TrackIDs.OrderBy(x => x));
+    }
+
+    [Fact]
+    public void Job21AnITunesPlaylistSyncedToAnIPhoneIsCopiedAndThePlaylistMadeThere()
+    {
+        int mp3 = ITunesHelper.AddTrackFromFile(Tone("Gym Mp3", "mp3"));
+        int wav = ITunesHelper.AddTrackFromFile(Tone("Gym Wav", "wav"));
+        Playlist2 gym = new Playlist2();
+        gym.method_1("Gym");
+        LibraryService.smethod_9(gym);
+        LibraryService.smethod_7(gym, mp3);
+        LibraryService.smethod_7(gym, wav);
+        LibraryService.smethod_4();
+        Device3 iphone = MakeDevice("Phone21", "iOS");
+        SyncDragFileToDevicePage page = Host(new SyncDragFileToDevicePage(iphone));
+        ItunesLibraryLoader loader = new ItunesLibraryLoader();
+        loader.ParseTracksAndPlaylists(null);
+
+        page.AddSyncTask(loader.GetPlaylists().Where(p => p.PlayListName == "Gym").ToList(), loader, false);
+
+        string music = Path.Combine(root, "devices", "Phone21", "Music");
+        Pump(() => page.IsIdle() && Directory.Exists(music) && Directory.GetFiles(music).Length == 2);
+        Assert.Equal(new[] { "Gym Mp3.mp3", "Gym Wav.wav" }, Directory.GetFiles(music).Select(Path.GetFileName).OrderBy(x => x));
+        Assert.Equal(2, File.ReadAllLines(Path.Combine(root, "devices", "Phone21", "Playlists", "Gym.m3u")).Count(l => l.StartsWith("Music/")));
+    }
+
+    [Fact]
+    public void Job22PcFilesDroppedOnAnIPhoneLandInItsMusicAndPlaylistWithTheFlacConverted()
+    {
+        Device3 iphone = MakeDevice("iPad", "iOS");
+        DevicePlaylist2 road = DevicePlaylists.CreatePlaylist(iphone, "Road");
+        SyncDragFileToDevicePage page = Host(new SyncDragFileToDevicePage(iphone));
+
+        page.AddDroppedFiles(new[] { Tone("Pc Song", "mp3"), Tone("Pc Flac", "flac") }, MediaCategoryType.Music, road, true);
+
+        string music = Path.Combine(root, "devices", "iPad", "Music");
+        Pump(() => page.IsIdle() && Directory.GetFiles(music).Length == 2);
+        Assert.Equal(new[] { ".mp3", ".mp3" }, Directory.GetFiles(music).Select(Path.GetExtension));
+        Assert.Contains(Directory.GetFiles(music), f => Path.GetFileName(f).StartsWith("Pc Flac"));
+        Assert.Equal(2, File.ReadAllLines(Path.Combine(root, "devices", "iPad", "Playlists", "Road.m3u")).Count(l => l.StartsWith("Music/")));
+        // Each copied file uses one of the trial's ten.
+        Assert.Equal(8, LicenseStore.GetRemainingCount("DropFilesToAndroid"));
+    }
+
+    [Fact]
+    public void Job23DeviceMediaExportedToAPcFolderKeepTheirFileAndTags()
+    {
+        Device3 phone = MakeDevice("Phone23", "Android", Tone("Dev Song", "mp3"));
+        string pc = Path.Combine(root, "pc");
+        Directory.CreateDirectory(pc);
+        SyncDragFileToDevicePage page = Host(new SyncDragFileToDevicePage(phone));
+        MediaItem2 song = phone.q().n().Single();
+
+        page.AddExportTask(new List<ExportMediaItem> { new ExportMediaItem(song, pc, Priority.Low, string.Empty) }, pc);
+
+        Pump(() => Directory.GetFiles(pc, "*.mp3", SearchOption.AllDirectories).Any() && page.IsIdle());
+        string exported = Directory.GetFiles(pc, "*.mp3", SearchOption.AllDirectories).Single();
+        using (TagLib.File file = TagLib.File.Create(exported))
+        {
+            Assert.Equal("Dev Song", file.Tag.Title);
+        }
+    }
+
+    [Fact]
+    public void Job24DeviceMediaExportedToITunesAreConvertedWhereNeededAndJoinTheirPlaylist()
+    {
+        Device3 phone = MakeDevice("Moto", "Android", Tone("Moto Flac", "flac"));
+        SyncDragFileToDevicePage page = Host(new SyncDragFileToDevicePage(phone));
+        ExportMediaItem item = new ExportMediaItem(phone.q().n().Single(), ITunesLibraryHelper.MediaFolder(), Priority.Normal, "Moto List");
+        item.InPlaylists.Add("Moto List", MediaCategoryType.Playlist);
+
+        page.AddExportTask(new List<ExportMediaItem> { item }, ITunesLibraryHelper.MediaFolder());
+
+        ZALRELIN.Common.ItunesMediaItem added = null;
+        Pump(() => page.IsIdle() && (added = ITunesHelper.GetAllMedia().FirstOrDefault(m => m.MediaName == "Moto Flac")) != null);
+        Assert.NotEqual(".flac", Path.GetExtension(added.LocationPath).ToLowerInvariant());
+        Assert.True(File.Exists(added.LocationPath));
+        Assert.Contains(added.TrackID, ITunesHelper.GetAllPlaylists().Single(p => p.PlayListName == "Moto List").TrackIDs);
+    }
+
+    [Fact]
+    public void Job25DeviceToDeviceCopiesTheMusicTheOtherLacksAndRebuildsItsPlaylists()
+    {
+        // Unregistered, one use of the trial copies one media (DropFilesToDevice asks for one).
+        Device3 source = MakeDevice("Xperia", "Android", Tone("Only Here", "mp3"));
+        File.WriteAllText(Path.Combine(root, "devices", "Xperia", "Playlists", "Trip.m3u"), "#EXTM3U\nMusic/Only Here.mp3\n");
+        Device3 target = MakeDevice("Nexus", "Android", Tone("Both Song", "mp3"));
+
+        MediaExportHelper.DropFilesToDevice(null, source, target);
+
+        string music = Path.Combine(root, "devices", "Nexus", "Music");
+        Assert.Equal(new[] { "Both Song.mp3", "Only Here.mp3" }, Directory.GetFiles(music).Select(Path.GetFileName).OrderBy(x => x));
+        Assert.Contains("Only Here.mp3", File.ReadAllText(Path.Combine(root, "devices", "Nexus", "Playlists", "Trip.m3u")));
+    }
+
+    [Fact]
+    public void TrialStopWithTheCountUsedUpTheSyncFinishesWithTheRestStillQueued()
+    {
+        LicenseStore.SetRemainingCount("DropFilesToAndroid", 1);
+        Device3 phone = MakeDevice("Honor", "Android");
+        SyncDragFileToDevicePage page = Host(new SyncDragFileToDevicePage(phone));
+
+        page.AddDroppedFiles(new[] { Tone("Trial A", "mp3"), Tone("Trial B", "mp3"), Tone("Trial C", "mp3") }, MediaCategoryType.Music, null, true);
+
+        string music = Path.Combine(root, "devices", "Honor", "Music");
+        Pump(() => page.IsIdle() && Directory.GetFiles(music).Length > 0);
+        Assert.Single(Directory.GetFiles(music));
+        Assert.Equal(0, LicenseStore.GetRemainingCount("DropFilesToAndroid"));
+    }
+
+    /// <summary>A device folder with the given files in Music/, seen connected and loaded.</summary>
+    private Device3 MakeDevice(string name, string platform, params string[] media)
+    {
+        string folder = Path.Combine(root, "devices", name);
+        Directory.CreateDirectory(Path.Combine(folder, "Music"));
+        Directory.CreateDirectory(Path.Combine(folder, "Playlists"));
+        foreach (string file in media)
+        {
+            File.Copy(file, Path.Combine(folder, "Music", Path.GetFileName(file)));
+        }
+        File.WriteAllText(Path.Combine(folder, "device.ini"), $"name={name}\nplatform={platform}\ncapacity=8GB\nosversion=12\nserial={name}1\n");
+        Device3 device = null;
+        Pump(() => (device = DeviceManager.d().FirstOrDefault(x => x.c().DeviceName == name)) != null);
+        device.q().n();
+        return device;
+    }
+
+    /// <summary>A three-second tagged tone made by ffmpeg in the test's PC folder.</summary>
+    private string Tone(string title, string extension)
+    {
+        string dir = Path.Combine(root, "in");
+        Directory.CreateDirectory(dir);
+        string path = Path.Combine(dir, title + "." + extension);
+        using (Process ffmpeg = Process.Start(new ProcessStartInfo("ffmpeg", $"-loglevel error -y -f lavfi -i sine=frequency=440:duration=3 -metadata title=\"{title}\" -metadata artist=Tester \"{path}\"") { UseShellExecute = false }))
+        {
+            ffmpeg.WaitForExit();
+        }
+        return path;
+    }
+
+    private readonly List<Form> hosts = new List<Form>();
+
+    private T Host<T>(T control) where T : Control
+    {
+        Form form = new Form();
+        hosts.Add(form);
+        control.Dock = DockStyle.Fill;
+        form.Controls.Add(control);
+        form.Show();
+        return control;
+    }
+
+    private static T Find<T>(Control parent, string text) where T : Control
+    {
+        return parent.Controls.OfType<T>().FirstOrDefault(c => c.Text == text) ?? parent.Controls.Cast<Control>().Select(c => Find<T>(c, text)).FirstOrDefault(c => c != null);
+    }
+
+    /// <summary>Runs the message loop (the tasks report through it) until the probe holds.</summary>
+    private static void Pump(Func<bool> probe)
+    {
+        Stopwatch watch = Stopwatch.StartNew();
+        while (!probe())
+        {
+            if (watch.Elapsed.TotalSeconds > 30)
+            {
+                throw new TimeoutException();
+            }
+            Application.DoEvents();
+            System.Threading.Thread.Sleep(50);
+        }
+    }
+}
