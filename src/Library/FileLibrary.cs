@@ -36,9 +36,13 @@ public class FileLibrary : ILibraryService
         get { return targetName; }
     }
 
+    /// <summary>
+    /// The program's own copy of the library, which the start's sync deletes when done: there is
+    /// none, as the program works on iTunes' file itself.
+    /// </summary>
     public string GetFullFilePath()
     {
-        return targetName;
+        return "";
     }
 
     /// <summary>

@@ -114,6 +114,10 @@ namespace WUL.Ctrls
     /// <summary>Resizes the docked control before it, as WinForms' Splitter does.</summary>
     public class GSplitter : Splitter
     {
+        public GSplitter()
+        {
+            SetStyle(ControlStyles.SupportsTransparentBackColor, true);
+        }
     }
 
     public class GToolTip : ToolTip
