@@ -1013,7 +1013,7 @@ public class ITunesResourcesListView : AppleMusicViewBase
 
     public void PlayMedia(IPlaybackSource source, int index, MediaItem2 mediaItem)
     {
-        string extension = Path.GetExtension(((MediaFile2)mediaItem).bn());
+        string extension = Path.GetExtension(mediaItem is MediaFile2 ? ((MediaFile2)mediaItem).bn() : ((iTunesResourcesListItem.PathMediaSource)mediaItem).GetPath());
         // Audio is chosen by a substring test on the known-extension list, ignoring case. Any
         // other extension goes to the video player, which is shown only if playback started.
         if (MediaExtensions.AudioExtensions.ToUpper().Contains(extension.ToUpper()))

@@ -67,18 +67,29 @@ public class AudioPlayControl : GPanel
     }
 
     /// <summary>
-    /// Plays the list from the entry at index.
+    /// Queues the list at the entry at index, ready for the play button; music playing goes on.
     /// </summary>
     public void SetPlaylist(IPlaybackSource playlist, int start, Image cover)
+    {
+        if (player.State != PlayerState.Playing && playlist != null && start >= 0 && start < playlist.Count && File.Exists(playlist.GetPath(start)))
+        {
+            source = playlist;
+            index = start;
+            picCover.Image = cover;
+            player.Open(playlist.GetPath(start));
+            lblTitle.Text = string.IsNullOrEmpty(playlist.GetArtist(start)) ? playlist.GetTitle(start) : playlist.GetTitle(start) + " - " + playlist.GetArtist(start);
+            ShowState();
+        }
+    }
+
+    /// <summary>
+    /// Plays the list from the entry at index.
+    /// </summary>
+    public void LoadPlaylist(IPlaybackSource playlist, int start, Image cover)
     {
         source = playlist;
         picCover.Image = cover;
         PlayAt(start);
-    }
-
-    public void LoadPlaylist(IPlaybackSource playlist, int start, Image cover)
-    {
-        SetPlaylist(playlist, start, cover);
     }
 
     /// <summary>

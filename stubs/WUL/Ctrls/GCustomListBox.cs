@@ -112,6 +112,11 @@ namespace WUL.Ctrls
         {
             base.OnMouseUpHandler(e);
             Owner?.RaiseItemMouse(this, e, false);
+            // Windows passes a right click on a row on to the list's menu; Mono does not.
+            if (e.Button == MouseButtons.Right && ContextMenuStrip == null && Owner?.ContextMenuStrip != null)
+            {
+                Owner.ContextMenuStrip.Show(Cursor.Position);
+            }
         }
 
         /// <summary>Takes the row color the list gives (zebra, selected, hot); the cells inherit it.</summary>
