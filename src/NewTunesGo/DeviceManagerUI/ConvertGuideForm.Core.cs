@@ -1,5 +1,4 @@
 // The other half of ConvertGuideForm: lists the files to convert, and "don't convert".
-using System.IO;
 
 namespace NewTunesGo.DeviceManagerUI
 {
@@ -12,12 +11,16 @@ namespace NewTunesGo.DeviceManagerUI
         {
             foreach (WUL.Ctrls.GCustomListViewItem item in items)
             {
-                ITrackListItem track = item as ITrackListItem;
-                string path = track == null ? item.Text : track.GetPath();
+                // A row waiting for import: its controller knows the file or device item.
+                TrackController track = item.Tag as TrackController;
+                if (!track.NeedsConversion())
+                {
+                    continue;
+                }
                 ConvertGuideListItem row = new ConvertGuideListItem { AssItem = item };
-                row.SubItems[0].Text = Path.GetFileNameWithoutExtension(path);
-                row.SubItems[1].Text = Path.GetExtension(path).TrimStart('.').ToUpperInvariant();
-                row.SubItems[2].Text = File.Exists(path) ? DpiScaler.smethod_16(new FileInfo(path).Length) : "";
+                row.SubItems[0].Text = track.Name;
+                row.SubItems[1].Text = track.Format;
+                row.SubItems[2].Text = track.FileSizeText;
                 this.lvMedias.Items.Add(row);
             }
         }
