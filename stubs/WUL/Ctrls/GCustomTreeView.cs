@@ -266,6 +266,8 @@ namespace WUL.Ctrls
         {
             Nodes = new GCustomTreeNodeCollection(null, this);
             SetStyle(ControlStyles.Selectable, false);
+            // A click on the node's own parts (icon, name) is the node's click: raised below.
+            SetStyle(ControlStyles.StandardClick, false);
         }
 
         [Browsable(false)]
@@ -422,6 +424,16 @@ namespace WUL.Ctrls
             if (e.Button == MouseButtons.Left || e.Button == MouseButtons.Right)
             {
                 IsSelected = true;
+            }
+        }
+
+        protected override void OnMouseUpHandler(HandledMouseEventArgs e)
+        {
+            base.OnMouseUpHandler(e);
+            if (e.Button == MouseButtons.Left && !e.Handled && ClientRectangle.Contains(e.Location))
+            {
+                e.Handled = true;
+                OnClick(e);
             }
         }
 
