@@ -370,6 +370,13 @@ namespace NewTunesGo.NewNavigate
                 {
                     var node = new PlaylistTreeNode(playlist, playlist.GetName(), "imgNomalPlaylist2", "imgArrow");
                     node.Click += delegate { this.resourcesForm.ShowResourceNode(node, false); };
+                    node.NewPlaylistRequested += delegate { this.CreatePlaylist(); };
+                    node.DeleteConfirmed += delegate
+                    {
+                        LibraryService.GetLibrary().Detach(playlist);
+                        LibraryService.smethod_4();
+                        this.ReloadPlaylists(null);
+                    };
                     this.playlistsNode.Nodes.Add(node);
                     if (select == null || playlist.GetName() == selectName)
                     {
