@@ -76,7 +76,6 @@ namespace NewTunesGo.iTunesLibraryManager
         public void ShowResourcePage(PlaylistTreeNode libNode, bool useSelection, List<int> indices)
         {
             this.AssociatedNode = libNode;
-            System.Console.WriteLine("DBG show " + libNode.Playlist.GetName() + " cached=" + this.iTunesResDic.ContainsKey(libNode) + " pages=" + this.iTunesResourcesNavigateControl.Pages.Count);
             if (this.iTunesResDic.ContainsKey(libNode))
             {
                 this.currentResController = (this.iTunesResDic[libNode]);
