@@ -1,16 +1,27 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
 using Microsoft.Win32;
 using Xunit;
 using ZALRELIN.Common;
+using ZALRELIN.UI.DeviceResources.Files;
 
 /// <summary>
 /// The music library jobs on a library made in a temporary folder (the iTunes stand-in keeps it
 /// there). The tests share one library, because the program reads its path once.
 /// </summary>
-public class LibraryTests
+public class LibraryTests : IClassFixture<OnlineMusicFixture>
 {
+    private readonly OnlineMusicFixture web;
+
+    public LibraryTests(OnlineMusicFixture web)
+    {
+        this.web = web;
+    }
+
     private static readonly string Root = Path.Combine(Path.GetTempPath(), "gmx-library-" + Guid.NewGuid().ToString("N"));
 
     /// <summary>
@@ -135,5 +146,83 @@ public class LibraryTests
         Assert.Equal("New Title", read.MediaName);
         Assert.Equal("New Artist", read.Artist);
         Assert.Equal("New Album", read.Album);
+    }
+
+    /// <summary>
+    /// Answers the first dialog of type T that opens (on this thread's message loop) with the result.
+    /// </summary>
+    private static Timer Answer<T>(Action<T> answer) where T : Form
+    {
+        Timer timer = new Timer { Interval = 200 };
+        timer.Tick += delegate
+        {
+            T form = Application.OpenForms.OfType<T>().FirstOrDefault();
+            if (form != null)
+            {
+                timer.Stop();
+                answer(form);
+            }
+        };
+        timer.Start();
+        return timer;
+    }
+
+    [Fact]
+    public void Job6ExportCopiesTheTracksFilesAndAsksBeforeOverwriting()
+    {
+        string first = LibraryService.GetLibrary().GetAt(ITunesHelper.AddTrackFromFile(MakeSong("Export One", "A", "B"))).GetDescription();
+        string second = LibraryService.GetLibrary().GetAt(ITunesHelper.AddTrackFromFile(MakeSong("Export Two", "A", "B"))).GetDescription();
+        string folder = Path.Combine(Root, "export");
+        Directory.CreateDirectory(folder);
+        File.WriteAllText(Path.Combine(folder, Path.GetFileName(second)), "kept");
+
+        // As the library page does it: the task in the operation window, the prompt on its thread.
+        using (Form page = new Form())
+        {
+            page.CreateControl();
+            bool done = false;
+            OverwriteConfirmTask task = new OverwriteConfirmTask(page, new List<string> { first, second }, folder);
+            task.Completed += delegate { done = true; };
+            using (var window = new NewTunesGo.iTunesLibraryManager.Views.MediaOperationForm(task, Tier.Tier1))
+            using (Answer<CopyFileConfirmForm>(f => f.DialogResult = DialogResult.No))
+            using (Timer close = new Timer { Interval = 200 })
+            {
+                close.Tick += delegate { if (done) { close.Stop(); window.Close(); } };
+                close.Start();
+                window.ShowDialog(page);
+            }
+        }
+
+        Assert.Equal(File.ReadAllBytes(first), File.ReadAllBytes(Path.Combine(folder, Path.GetFileName(first))));
+        Assert.Equal("kept", File.ReadAllText(Path.Combine(folder, Path.GetFileName(second))));
+    }
+
+    [Fact]
+    public void Job8SharingAPlaylistSendsItsSongsToTheSite()
+    {
+        web.UseStandInSite();
+        int id = ITunesHelper.AddTrackFromFile(MakeSong("Shared Song", "Share Artist", "Share Album"));
+        Playlist2 playlist = new Playlist2();
+        playlist.method_1("Shared List");
+        LibraryService.smethod_9(playlist);
+        LibraryService.smethod_7(playlist, id);
+        var controller = new ITunesResourcesMainController(new TrackListModel(playlist), new NewTunesGo.iTunesLibraryManager.Views.iTunesResourcesMainPage(), new PlaylistTreeNode(playlist, playlist.GetName(), "", ""));
+        string received = Path.Combine(web.Server.DataDir, "received");
+        int before = Directory.Exists(received) ? Directory.GetDirectories(received).Length : 0;
+
+        using (Answer<SharePlaylistForm>(f =>
+        {
+            f.GetType().GetMethod("Share", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(f, null);
+            f.Close();
+        }))
+        {
+            typeof(ITunesResourcesMainController).GetMethod("OnSharePlaylist", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(controller, new object[] { null, new ValueEventArgs<string>("") });
+        }
+
+        string receipt = Directory.GetDirectories(received).OrderBy(d => d).Skip(before).Single(d => d.Contains("share"));
+        string body = File.ReadAllText(Path.Combine(receipt, "body.bin"));
+        Assert.Contains("Shared List", body);
+        Assert.Contains("Shared Song", body);
+        Assert.Contains("Share Artist", body);
     }
 }
