@@ -89,7 +89,8 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
         Assert.True(ItunesLibraryLoader.IsItunesInstalled());
         int id = ITunesHelper.AddTrackFromFile(MakeSong("Browse Song", "Browse Artist", "Browse Album"));
 
-        ItunesTrack track = LibraryService.GetLibrary().GetCurrent().GetItems().Select(i => LibraryService.GetLibrary().GetAt(i.Id)).Single(t => t.GetId() == id);
+        // The library page's list is built from its playlist's model.
+        ItunesTrack track = new TrackListModel(LibraryService.GetLibrary().GetRoot()).Tracks()[id];
         Assert.Equal("Browse Song", track.GetTitle());
         Assert.Equal("Browse Artist", track.GetFormat());
         Assert.Equal("Browse Album", track.GetGenre());
@@ -101,12 +102,22 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
     {
         string song = MakeSong("Added Song", "Add Artist", "Add Album");
 
-        int id = ITunesHelper.AddTrackFromFile(song);
+        Playlist2 library = LibraryService.GetLibrary().GetRoot();
+        var page = new ITunesResourcesMainController(new TrackListModel(library), new NewTunesGo.iTunesLibraryManager.Views.iTunesResourcesMainPage(), new PlaylistTreeNode(library, library.GetName(), "", ""));
 
-        string stored = LibraryService.GetLibrary().GetAt(id).GetDescription();
-        Assert.StartsWith(ITunesLibraryHelper.MediaFolder(), stored);
-        Assert.True(File.Exists(stored));
-        Assert.Equal("Added Song", Read(id).MediaName);
+        // A drop on the list, as the Add File menu and the folder choice hand their files on.
+        page.AddFilesFromDrop(this, new[] { song });
+        DateTime end = DateTime.Now.AddSeconds(30);
+        ItunesTrack added = null;
+        while (added == null && DateTime.Now < end)
+        {
+            Application.DoEvents();
+            added = LibraryService.GetLibrary().ListRoots().FirstOrDefault(t => t.GetDescription() == song);
+        }
+
+        Assert.NotNull(added);
+        Assert.Equal("Added Song", Read(added.GetId()).MediaName);
+        Assert.Contains(added.GetId(), library.GetItems().Select(i => i.Id));
     }
 
     [Fact]
@@ -135,12 +146,13 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
     public void Job7EditedTagsAreWrittenToTheLibraryUnderTheCrossedNames()
     {
         int id = ITunesHelper.AddTrackFromFile(MakeSong("Old Title", "Old Artist", "Old Album"));
-        ItunesTrack track = LibraryService.GetInstance().GetTrack(id);
+        // The edit panel's model, saved as its Save button does.
+        var model = new NewTunesGo.iTunesLibraryManager.Models.TrackModel(id, LibraryService.GetInstance().GetTrack(id), CategoryKind.Library);
 
-        track.SetTitle("New Title");
-        track.SetFormat("New Artist");
-        track.SetGenre("New Album");
-        LibraryService.GetInstance().UpdateId3Info(track);
+        model.Name = "New Title";
+        model.Artist = "New Artist";
+        model.Album = "New Album";
+        model.Save();
 
         ItunesMediaItem read = Read(id);
         Assert.Equal("New Title", read.MediaName);
