@@ -1,16 +1,27 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
 using Microsoft.Win32;
 using Xunit;
 using ZALRELIN.Common;
+using ZALRELIN.UI.DeviceResources.Files;
 
 /// <summary>
 /// The music library jobs on a library made in a temporary folder (the iTunes stand-in keeps it
 /// there). The tests share one library, because the program reads its path once.
 /// </summary>
-public class LibraryTests
+public class LibraryTests : IClassFixture<OnlineMusicFixture>
 {
+    private readonly OnlineMusicFixture web;
+
+    public LibraryTests(OnlineMusicFixture web)
+    {
+        this.web = web;
+    }
+
     private static readonly string Root = Path.Combine(Path.GetTempPath(), "gmx-library-" + Guid.NewGuid().ToString("N"));
 
     /// <summary>
@@ -78,7 +89,8 @@ public class LibraryTests
         Assert.True(ItunesLibraryLoader.IsItunesInstalled());
         int id = ITunesHelper.AddTrackFromFile(MakeSong("Browse Song", "Browse Artist", "Browse Album"));
 
-        ItunesTrack track = LibraryService.GetLibrary().GetCurrent().GetItems().Select(i => LibraryService.GetLibrary().GetAt(i.Id)).Single(t => t.GetId() == id);
+        // The library page's list is built from its playlist's model.
+        ItunesTrack track = new TrackListModel(LibraryService.GetLibrary().GetRoot()).Tracks()[id];
         Assert.Equal("Browse Song", track.GetTitle());
         Assert.Equal("Browse Artist", track.GetFormat());
         Assert.Equal("Browse Album", track.GetGenre());
@@ -90,12 +102,22 @@ public class LibraryTests
     {
         string song = MakeSong("Added Song", "Add Artist", "Add Album");
 
-        int id = ITunesHelper.AddTrackFromFile(song);
+        Playlist2 library = LibraryService.GetLibrary().GetRoot();
+        var page = new ITunesResourcesMainController(new TrackListModel(library), new NewTunesGo.iTunesLibraryManager.Views.iTunesResourcesMainPage(), new PlaylistTreeNode(library, library.GetName(), "", ""));
 
-        string stored = LibraryService.GetLibrary().GetAt(id).GetDescription();
-        Assert.StartsWith(ITunesLibraryHelper.MediaFolder(), stored);
-        Assert.True(File.Exists(stored));
-        Assert.Equal("Added Song", Read(id).MediaName);
+        // A drop on the list, as the Add File menu and the folder choice hand their files on.
+        page.AddFilesFromDrop(this, new[] { song });
+        DateTime end = DateTime.Now.AddSeconds(30);
+        ItunesTrack added = null;
+        while (added == null && DateTime.Now < end)
+        {
+            Application.DoEvents();
+            added = LibraryService.GetLibrary().ListRoots().FirstOrDefault(t => t.GetDescription() == song);
+        }
+
+        Assert.NotNull(added);
+        Assert.Equal("Added Song", Read(added.GetId()).MediaName);
+        Assert.Contains(added.GetId(), library.GetItems().Select(i => i.Id));
     }
 
     [Fact]
@@ -124,16 +146,95 @@ public class LibraryTests
     public void Job7EditedTagsAreWrittenToTheLibraryUnderTheCrossedNames()
     {
         int id = ITunesHelper.AddTrackFromFile(MakeSong("Old Title", "Old Artist", "Old Album"));
-        ItunesTrack track = LibraryService.GetInstance().GetTrack(id);
+        // The edit panel's model, saved as its Save button does.
+        var model = new NewTunesGo.iTunesLibraryManager.Models.TrackModel(id, LibraryService.GetInstance().GetTrack(id), CategoryKind.Library);
 
-        track.SetTitle("New Title");
-        track.SetFormat("New Artist");
-        track.SetGenre("New Album");
-        LibraryService.GetInstance().UpdateId3Info(track);
+        model.Name = "New Title";
+        model.Artist = "New Artist";
+        model.Album = "New Album";
+        model.Save();
 
         ItunesMediaItem read = Read(id);
         Assert.Equal("New Title", read.MediaName);
         Assert.Equal("New Artist", read.Artist);
         Assert.Equal("New Album", read.Album);
+    }
+
+    /// <summary>
+    /// Answers the first dialog of type T that opens (on this thread's message loop) with the result.
+    /// </summary>
+    private static Timer Answer<T>(Action<T> answer) where T : Form
+    {
+        Timer timer = new Timer { Interval = 200 };
+        timer.Tick += delegate
+        {
+            T form = Application.OpenForms.OfType<T>().FirstOrDefault();
+            if (form != null)
+            {
+                timer.Stop();
+                answer(form);
+            }
+        };
+        timer.Start();
+        return timer;
+    }
+
+    [Fact]
+    public void Job6ExportCopiesTheTracksFilesAndAsksBeforeOverwriting()
+    {
+        string first = LibraryService.GetLibrary().GetAt(ITunesHelper.AddTrackFromFile(MakeSong("Export One", "A", "B"))).GetDescription();
+        string second = LibraryService.GetLibrary().GetAt(ITunesHelper.AddTrackFromFile(MakeSong("Export Two", "A", "B"))).GetDescription();
+        string folder = Path.Combine(Root, "export");
+        Directory.CreateDirectory(folder);
+        File.WriteAllText(Path.Combine(folder, Path.GetFileName(second)), "kept");
+
+        // As the library page does it: the task in the operation window, the prompt on its thread.
+        using (Form page = new Form())
+        {
+            page.CreateControl();
+            bool done = false;
+            OverwriteConfirmTask task = new OverwriteConfirmTask(page, new List<string> { first, second }, folder);
+            task.Completed += delegate { done = true; };
+            using (var window = new NewTunesGo.iTunesLibraryManager.Views.MediaOperationForm(task, Tier.Tier1))
+            using (Answer<CopyFileConfirmForm>(f => f.DialogResult = DialogResult.No))
+            using (Timer close = new Timer { Interval = 200 })
+            {
+                close.Tick += delegate { if (done) { close.Stop(); window.Close(); } };
+                close.Start();
+                window.ShowDialog(page);
+            }
+        }
+
+        Assert.Equal(File.ReadAllBytes(first), File.ReadAllBytes(Path.Combine(folder, Path.GetFileName(first))));
+        Assert.Equal("kept", File.ReadAllText(Path.Combine(folder, Path.GetFileName(second))));
+    }
+
+    [Fact]
+    public void Job8SharingAPlaylistSendsItsSongsToTheSite()
+    {
+        web.UseStandInSite();
+        int id = ITunesHelper.AddTrackFromFile(MakeSong("Shared Song", "Share Artist", "Share Album"));
+        Playlist2 playlist = new Playlist2();
+        playlist.method_1("Shared List");
+        LibraryService.smethod_9(playlist);
+        LibraryService.smethod_7(playlist, id);
+        var controller = new ITunesResourcesMainController(new TrackListModel(playlist), new NewTunesGo.iTunesLibraryManager.Views.iTunesResourcesMainPage(), new PlaylistTreeNode(playlist, playlist.GetName(), "", ""));
+        string received = Path.Combine(web.Server.DataDir, "received");
+        int before = Directory.Exists(received) ? Directory.GetDirectories(received).Length : 0;
+
+        using (Answer<SharePlaylistForm>(f =>
+        {
+            f.GetType().GetMethod("Share", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(f, null);
+            f.Close();
+        }))
+        {
+            typeof(ITunesResourcesMainController).GetMethod("OnSharePlaylist", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(controller, new object[] { null, new ValueEventArgs<string>("") });
+        }
+
+        string receipt = Directory.GetDirectories(received).OrderBy(d => d).Skip(before).Single(d => d.Contains("share"));
+        string body = File.ReadAllText(Path.Combine(receipt, "body.bin"));
+        Assert.Contains("Shared List", body);
+        Assert.Contains("Shared Song", body);
+        Assert.Contains("Share Artist", body);
     }
 }
