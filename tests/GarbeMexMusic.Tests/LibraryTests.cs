@@ -212,7 +212,6 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
     [Fact]
     public void Job8SharingAPlaylistSendsItsSongsToTheSite()
     {
-        web.UseStandInSite();
         int id = ITunesHelper.AddTrackFromFile(MakeSong("Shared Song", "Share Artist", "Share Album"));
         Playlist2 playlist = new Playlist2();
         playlist.method_1("Shared List");
