@@ -210,7 +210,8 @@ namespace NewTunesGo.Properties
 		{
 			get
 			{
-				object obj = ResourceManager.GetObject("tunesgo_Record0", resourceCulture);
+				object obj = null;
+				try { obj = ResourceManager.GetObject("tunesgo_Record0", resourceCulture); } catch (global::System.Resources.MissingManifestResourceException) { } // no .resx came with the source: no image
 				return ((global::System.Drawing.Bitmap)(obj));
 			}
 		}
