@@ -417,6 +417,9 @@ namespace NewTunesGo.NewNavigate
                 button.Click += delegate { TunesGoForm.Instance.ShowPage(page); };
                 this.Controls.Add(button);
             }
+            var burn = new GButton { Text = ML.GetText("INF_CDBurnMessageTitle", "Burn Audio CD"), Name = "btnBurnCD", Bounds = new Rectangle(40 + (tools.Length % 4) * 200, 40 + (tools.Length / 4) * 130, 180, 110), UseSysBackground = true };
+            burn.Click += delegate { NewTunesGo.CDBurner.CDBurnMainPage.ShowBurnWindow(this.FindForm()); };
+            this.Controls.Add(burn);
         }
     }
 
