@@ -16,6 +16,7 @@ public class AudioPlayControl : GPanel
     private readonly Button btnPrev = new Button { Text = "|<", Width = 36, Dock = DockStyle.Left };
     private readonly Button btnPlay = new Button { Text = ">", Width = 36, Dock = DockStyle.Left };
     private readonly Button btnNext = new Button { Text = ">|", Width = 36, Dock = DockStyle.Left };
+    private readonly Button btnLyrics = new Button { Text = "Lyrics", Width = 60, Dock = DockStyle.Right };
     private readonly PictureBox picCover = new PictureBox { Width = 48, Dock = DockStyle.Left, SizeMode = PictureBoxSizeMode.Zoom };
     private readonly Label lblTitle = new Label { Dock = DockStyle.Top, Height = 20 };
     private readonly Label lblTime = new Label { Dock = DockStyle.Right, Width = 90, TextAlign = ContentAlignment.MiddleRight };
@@ -23,6 +24,7 @@ public class AudioPlayControl : GPanel
     private readonly Timer timer = new Timer { Interval = 500 };
     private IPlaybackSource source;
     private int index = -1;
+    private string playingTitle, playingArtist;
 
     public event EventHandler StopEventHandler;
     public event EventHandler PauseEventHandler;
@@ -36,6 +38,7 @@ public class AudioPlayControl : GPanel
         info.Controls.Add(lblTime);
         info.Controls.Add(lblTitle);
         Controls.Add(info);
+        Controls.Add(btnLyrics);
         Controls.Add(picCover);
         Controls.Add(btnNext);
         Controls.Add(btnPlay);
@@ -46,6 +49,7 @@ public class AudioPlayControl : GPanel
         trkPosition.Scroll += (s, e) => player.Position = TimeSpan.FromMilliseconds(player.Duration.TotalMilliseconds * trkPosition.Value / 1000);
         player.MediaEnded += (s, e) => BeginInvokeSafe(() => PlayAt(index + 1));
         timer.Tick += (s, e) => ShowPosition();
+        btnLyrics.Click += (s, e) => ShowLyrics();
     }
 
     public static AudioPlayControl GetInstance()
@@ -186,9 +190,22 @@ public class AudioPlayControl : GPanel
         player.Open(path);
         player.Play();
         lblTitle.Text = string.IsNullOrEmpty(artist) ? title : title + " - " + artist;
+        playingTitle = title;
+        playingArtist = artist;
         timer.Start();
         ShowState();
         ResumeEventHandler?.Invoke(this, EventArgs.Empty);
+    }
+
+    /// <summary>
+    /// The lyric strip for the track being played: its saved lyrics, else fetched from the lyric sites.
+    /// </summary>
+    private void ShowLyrics()
+    {
+        if (player.FileName != null)
+        {
+            NewTunesGo.LyricShow.ShowLyricForm.GetInstance().ShowTrackLyrics(playingTitle, playingArtist ?? "", player.Duration.TotalSeconds);
+        }
     }
 
     private void ShowState()

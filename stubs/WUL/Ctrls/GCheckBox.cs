@@ -32,6 +32,9 @@ namespace WUL.Ctrls
             SetStyle(ControlStyles.Selectable | ControlStyles.StandardClick, true);
         }
 
+        /// <summary>A box made without a size (a form's format boxes) has WinForms' CheckBox size.</summary>
+        protected override Size DefaultSize => new Size(104, 24);
+
         public event EventHandler CheckedChanged;
 
         public CheckState CheckState

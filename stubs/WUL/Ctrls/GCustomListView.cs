@@ -622,7 +622,7 @@ namespace WUL.Ctrls
         internal void LayoutSubItems()
         {
             GCustomListView list = ListView;
-            if (view != View.Details || list == null || list.Columns.Count == 0)
+            if (view != View.Details || list == null)
             {
                 return;
             }
@@ -630,9 +630,10 @@ namespace WUL.Ctrls
             for (int i = 0; i < SubItems.Count; i++)
             {
                 GCustomListViewSubItem subItem = SubItems[i];
-                if (i < list.Columns.Count)
+                // A list without columns (the rows are whole controls) keeps each cell's own width.
+                if (i < list.Columns.Count || list.Columns.Count == 0)
                 {
-                    int width = list.Columns[i].Width;
+                    int width = list.Columns.Count == 0 ? subItem.Width : list.Columns[i].Width;
                     subItem.SetBounds(x, 0, width, Height);
                     x += width;
                 }
