@@ -430,12 +430,14 @@ namespace NewTunesGo.NewNavigate
             var forms = new[]
             {
                 new KeyValuePair<string, EventHandler>(ML.GetText("INF_BackupFormTitle", "Backup iTunesLibrary"), delegate { using (var form = new backupform()) { form.ShowDialog(this.FindForm()); } }),
-                new KeyValuePair<string, EventHandler>(ML.GetText("INF_RestoreiTunesLibrary", "Restore iTunes Library"), delegate { backupform.ShowRestore(this.FindForm()); })
+                new KeyValuePair<string, EventHandler>(ML.GetText("INF_RestoreiTunesLibrary", "Restore iTunes Library"), delegate { backupform.ShowRestore(this.FindForm()); }),
+                new KeyValuePair<string, EventHandler>(ML.GetText("INF_CDBurnMessageTitle", "Burn Audio CD"), delegate { NewTunesGo.CDBurner.CDBurnMainPage.ShowBurnWindow(this.FindForm()); })
             };
+            string[] names = { "btnBackup", "btnRestore", "btnBurnCD" };
             for (int i = 0; i < forms.Length; i++)
             {
                 int n = tools.Length + i;
-                var button = new GButton { Text = forms[i].Key, Name = i == 0 ? "btnBackup" : "btnRestore", Bounds = new Rectangle(40 + (n % 4) * 200, 40 + (n / 4) * 130, 180, 110), UseSysBackground = true };
+                var button = new GButton { Text = forms[i].Key, Name = names[i], Bounds = new Rectangle(40 + (n % 4) * 200, 40 + (n / 4) * 130, 180, 110), UseSysBackground = true };
                 button.Click += forms[i].Value;
                 this.Controls.Add(button);
             }

@@ -633,6 +633,7 @@ namespace WUL.Ctrls
             for (int i = 0; i < SubItems.Count; i++)
             {
                 GCustomListViewSubItem subItem = SubItems[i];
+                // A list without columns (the rows are whole controls) keeps each cell's own width.
                 if (i < list.Columns.Count || list.Columns.Count == 0)
                 {
                     int width = list.Columns.Count == 0 ? subItem.Width : list.Columns[i].Width;
