@@ -86,10 +86,11 @@ public abstract class AsyncPlaylistHost : IItemIdentity, IDeviceTransfer
     }
 
     /// <summary>
-    /// Writes the item's changes; done is called with the result.
+    /// Writes the item's changes (ending an edit begun with b()); done is called with the result.
     /// </summary>
     public BackgroundTask2 d4(CommitOptions done, object userState)
     {
+        editing = false;
         return DeviceCapabilities.Run(CommitChanges, (s, e) => done?.Invoke(this, new PlaylistResult(e.a8(), e.e())), userState);
     }
 
@@ -856,11 +857,11 @@ public abstract class PlaylistInfo : NamedItem
     }
 
     /// <summary>
-    /// The kind: playlists on the folder are plain ones (EmptyPlaylist while they have no entries).
+    /// The kind: playlists on the folder are plain ones, a new (empty) one too, so it can be renamed.
     /// </summary>
     public PlaylistKindCode GetKind()
     {
-        return ((DevicePlaylist2)this).g().Count == 0 ? PlaylistKindCode.EmptyPlaylist : PlaylistKindCode.Normal;
+        return PlaylistKindCode.Normal;
     }
 
     internal void Rename()

@@ -3,6 +3,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Windows.Forms;
+using NewTunesGo.Navigate;
+using WUL.Ctrls;
 using NewTunesGo.Connection;
 using NewTunesGo.DeviceManagerUI;
 using NewTunesGo.iTunesLibraryManager.Views;
@@ -37,7 +40,36 @@ public class DeviceTests : IDisposable
     }
 
     [Fact]
-    public void AnAppearingDeviceFolderConnectsAndLeadsToItsPagesAndGoesWithTheFolder()
+    public void AnIPhoneFolderShowsItsListItemAndPageWithMediaAndPlaylistsTakesANewPlaylistAndGoesWithTheFolder()
+    {
+        string iphone = MakeDevice("iPhone", "iOS", false, "Music/a.mp3", "Videos/b.mp4");
+        File.WriteAllText(Path.Combine(iphone, "Playlists", "Mix.m3u"), "Music/a.mp3\n");
+        Device3 ios = WaitFor(() => DeviceManager.d().FirstOrDefault(x => x.c().DeviceName == "iPhone"));
+        using (Form form = new Form())
+        {
+            GUserControl owner = new GUserControl { Dock = DockStyle.Fill };
+            form.Controls.Add(owner);
+            form.Show();
+            DeviceListItem item = new DeviceListItem(owner, ios);
+            item.BindDevice(ios);
+            owner.Controls.Add(item.DeviceMainPage);
+            Func<string[]> nodes = () => item.Nodes.Cast<Control>().Select(x => x.Text).ToArray();
+            Pump(() => nodes().Length == 3);
+            Assert.Equal(new[] { "Musics", "Videos", "Mix" }, nodes());
+            Assert.Equal(DevicePageType.Connected, item.DeviceMainPage.DeviceConnectPage.CurPageType);
+
+            item.DeviceMainPage.method_14();
+            Assert.Contains("New playlist", nodes());
+            Assert.True(File.Exists(Path.Combine(iphone, "Playlists", "New playlist.m3u")));
+
+            Directory.Delete(iphone, true);
+            Pump(() => nodes().Length == 0);
+            Assert.DoesNotContain(ios, DeviceManager.d());
+        }
+    }
+
+    [Fact]
+    public void ALockedAndroidWaitsOnThePasscodePageWhileAnIPhoneConnectsAndGoesWithItsFolder()
     {
         List<string> connected = new List<string>();
         List<Device3> gone = new List<Device3>();
@@ -75,7 +107,7 @@ public class DeviceTests : IDisposable
 
         iPodMediaLoadForm form = new iPodMediaLoadForm();
         form.LoadDevice(ipod);
-        WaitFor(() => form.DialogResult == System.Windows.Forms.DialogResult.OK ? "loaded" : null);
+        WaitFor(() => form.DialogResult == DialogResult.OK ? "loaded" : null);
         List<DeviceMediaItem> rows = ipod.q().n().Select(x => new DeviceMediaItem(x, false)).ToList();
 
         Assert.Equal(new[] { "Clip", "Song A", "Song B" }, rows.Select(x => x.Text).OrderBy(x => x));
@@ -126,6 +158,15 @@ public class DeviceTests : IDisposable
         }
         File.WriteAllText(Path.Combine(folder, "device.ini"), $"name={name}\nplatform={platform}\ncapacity=8GB\nosversion=9\nserial={name}1\nlocked={(locked ? 1 : 0)}\n");
         return folder;
+    }
+
+    private static void Pump(Func<bool> done)
+    {
+        for (int i = 0; i < 100 && !done(); i++)
+        {
+            Application.DoEvents();
+            Thread.Sleep(100);
+        }
     }
 
     private static T WaitFor<T>(Func<T> probe) where T : class

@@ -43,6 +43,7 @@ namespace NewTunesGo.SyncToDevice
         public DeviceMediasPage()
         {
             InitializeComponent();
+            lvDeviceMedias.BringToFront();
         }
 
         /// <summary>

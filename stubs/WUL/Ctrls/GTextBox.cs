@@ -164,6 +164,15 @@ namespace WUL.Ctrls
             Box.Focus();
         }
 
+        /// <summary>Focus passing on to the inner box is no loss of focus.</summary>
+        protected override void OnLostFocus(EventArgs e)
+        {
+            if (!ContainsFocus)
+            {
+                base.OnLostFocus(e);
+            }
+        }
+
         protected override void OnPaddingChanged(EventArgs e)
         {
             base.OnPaddingChanged(e);
