@@ -181,7 +181,8 @@ namespace NewTunesGo
             try
             {
                 SourceLibrary.Refresh();
-                if (SourceLibrary is FileLibrary)
+                // The source here is iTunes' own library file: only a separate copy is deleted.
+                if (SourceLibrary is FileLibrary && (SourceLibrary as FileLibrary).GetFullFilePath() != ItunesLibraryLoader.GetItunesMusicPath())
                 {
                     if (File.Exists((SourceLibrary as FileLibrary).GetFullFilePath()))
                     {
