@@ -305,7 +305,8 @@ public partial class ITunesMediaUtil
     {
         if (playlist == null) return false;
 
-        return playlist.method_25() == PlaylistKind.const_1 &&
+        // The library's main list is iTunes' Music playlist, whose kind reads as PlaylistKindMusic.
+        return playlist.method_25() == PlaylistKind.PlaylistKindMusic &&
                 playlist == LibraryService.smethod_1().GetCurrent();
     }
 

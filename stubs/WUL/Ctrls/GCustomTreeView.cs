@@ -425,6 +425,16 @@ namespace WUL.Ctrls
             }
         }
 
+        /// <summary>A click on one of the node's parts (its label, its icon) is a click on the node.</summary>
+        protected override void OnMouseUpHandler(HandledMouseEventArgs e)
+        {
+            base.OnMouseUpHandler(e);
+            if (e.Button == MouseButtons.Left && GetChildAtPoint(e.Location) != null)
+            {
+                OnClick(e);
+            }
+        }
+
         protected override void OnDoubleClick(EventArgs e)
         {
             base.OnDoubleClick(e);

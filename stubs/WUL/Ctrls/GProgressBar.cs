@@ -114,6 +114,11 @@ namespace WUL.Ctrls
     /// <summary>Resizes the docked control before it, as WinForms' Splitter does.</summary>
     public class GSplitter : Splitter
     {
+        public GSplitter()
+        {
+            // The library's splitters are drawn over their parent's skin.
+            SetStyle(ControlStyles.SupportsTransparentBackColor, true);
+        }
     }
 
     public class GToolTip : ToolTip
