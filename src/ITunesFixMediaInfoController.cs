@@ -57,6 +57,10 @@ public class ITunesFixMediaInfoController
             list.Columns.Add(new GHeaderItem(ML.GetText("INF_FixMediaInfoColumn" + i, columns[i]), widths[i]));
         }
         list.View = View.Details;
+        // Each row is ticked on its own: a ticked row is selected and takes part in the fix.
+        list.SelectionMode = SelectionMode.MultiSimple;
+        list.CheckBoxes = true;
+        list.CheckBoxSelectMode = true;
         list.Dock = DockStyle.Fill;
         view.GControls.Add(list);
         view.GControls.Add(top);
@@ -159,7 +163,10 @@ public class ITunesFixMediaInfoController
             foreach (MediaFixController fix in fixes)
             {
                 fix.IsLoading = true;
-                list.Items.Add(new FixMediaInfoTrackView { Track = fix });
+                FixMediaInfoTrackView row = new FixMediaInfoTrackView { Track = fix };
+                list.Items.Add(row);
+                // Every found track starts ticked.
+                row.Checked = true;
             }
             list.EndUpdate();
             btnRescan.Enabled = true;

@@ -21,6 +21,12 @@ namespace WUL.Ctrls
 
         public DialogResult DialogResult { get; set; }
 
+        protected override void OnTextChanged(EventArgs e)
+        {
+            base.OnTextChanged(e);
+            Invalidate();
+        }
+
         /// <summary>Named skin of the glyph; the stand-in skin gives a blank placeholder.</summary>
         public string GlyphSkin
         {
