@@ -49,7 +49,7 @@ public class DefaultArtworkSource : TaskEventListener
                 {
                     if (CanStartMore())
                     {
-                        e.GetTask().Start();
+                        e.GetTask().Launch();
                     }
 
                     e.SetHandled(true);
@@ -72,7 +72,7 @@ public class DefaultArtworkSource : TaskEventListener
                     ArtworkQueryTask task = taskItem as ArtworkQueryTask;
                     if (task != null && (object)task != e.GetTask() && task.State == TaskState.Waiting && CanStartMore())
                     {
-                        task.Start();
+                        task.Launch();
                         if (!CanStartMore())
                         {
                             return;

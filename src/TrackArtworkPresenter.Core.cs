@@ -47,6 +47,8 @@ public partial class TrackArtworkPresenter
             GetView().SafeInvoke(new MethodInvoker(delegate
             {
                 GetView().LoadArtwork(GetModel().WrapperObj.LoadArtworkPaths()[0]);
+                // A found cover is ticked for saving.
+                GetView().SetSelected(true);
                 if (GetModel().WrapperObj.LoadArtworkPaths().Count > 1)
                 {
                     ShowNextButtonOnTop();
