@@ -1,0 +1,247 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Threading;
+using System.Windows.Forms;
+using Microsoft.Win32;
+using NewTunesGo.iTunesLibraryManager.Views;
+using StandIn.Web;
+using Xunit;
+using ZALRELIN.Common;
+using ZALRELIN.UI.Main;
+
+/// <summary>
+/// The clean-up jobs on a library made for each test in a temp folder: a tagged track with a
+/// cover, an untagged "Clara Fenn - Paper Boats.mp3", a tagged track without a cover, two
+/// identical copies of one song and a track whose file is gone; the web stand-in runs in-process.
+/// </summary>
+public class CleanUpTests : IDisposable
+{
+    private readonly string root = Path.Combine(Path.GetTempPath(), "gmx-cleanup-" + Guid.NewGuid().ToString("N"));
+    private readonly StandInServer server;
+    private readonly Dictionary<string, string> files = new Dictionary<string, string>();
+
+    public CleanUpTests()
+    {
+        Environment.SetEnvironmentVariable("GARBEMEX_ITUNES_LIBRARY", Path.Combine(root, "iTunes"));
+        Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(root, "registry"));
+        Directory.CreateDirectory(root);
+        string exe = Path.Combine(root, "iTunes.exe");
+        File.WriteAllText(exe, "");
+        using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\App Paths\iTunes.exe"))
+        {
+            key.SetValue("", exe);
+        }
+        server = StandInWeb.Start();
+        WebRequest.DefaultWebProxy = new WebProxy(server.BaseUrl);
+        ServicePointManager.ServerCertificateValidationCallback = (sender, cert, chain, errors) => true;
+        Add("Night Train", "Night Train", "The Lanterns", "Long Way Home", true);
+        Add("Clara Fenn - Paper Boats", null, null, null, false);
+        Add("Blue Hour", "Blue Hour", "Miro Sato", "City Lights", false);
+        Add("Slow River", "Slow River", "The Lanterns", "Long Way Home", false);
+        File.Copy(Path.Combine(root, "in", "Slow River.mp3"), Path.Combine(root, "in", "Slow River copy.mp3"));
+        files["Slow River copy"] = LibraryService.GetLibrary().GetAt(ITunesHelper.AddTrackFromFile(Path.Combine(root, "in", "Slow River copy.mp3"))).GetDescription();
+        Add("Gone Song", "Gone Song", "Nobody", "Lost", false);
+        File.Delete(files["Gone Song"]);
+    }
+
+    public void Dispose()
+    {
+        server.Stop();
+    }
+
+    /// <summary>A three-second tone (tagged when a title is given) added to the library.</summary>
+    private void Add(string name, string title, string artist, string album, bool cover)
+    {
+        string dir = Path.Combine(root, "in");
+        Directory.CreateDirectory(dir);
+        string path = Path.Combine(dir, name + ".mp3");
+        string tags = title == null ? "" : $" -metadata title=\"{title}\" -metadata artist=\"{artist}\" -metadata album=\"{album}\"";
+        Process.Start(new ProcessStartInfo("ffmpeg", $"-v error -y -f lavfi -i sine=frequency=440:duration=3{tags} \"{path}\"") { UseShellExecute = false }).WaitForExit();
+        if (cover)
+        {
+            using (TagLib.File file = TagLib.File.Create(path))
+            {
+                file.Tag.Pictures = new TagLib.IPicture[] { new TagLib.Picture(new TagLib.ByteVector(new byte[] { 0xFF, 0xD8, 0xFF, 0xD9 })) { MimeType = "image/jpeg" } };
+                file.Save();
+            }
+        }
+        files[name] = LibraryService.GetLibrary().GetAt(ITunesHelper.AddTrackFromFile(path)).GetDescription();
+    }
+
+    private static void WaitFor(Func<bool> done, int seconds = 60)
+    {
+        DateTime end = DateTime.Now.AddSeconds(seconds);
+        while (!done())
+        {
+            Assert.True(DateTime.Now < end, "timed out");
+            Application.DoEvents();
+            Thread.Sleep(50);
+        }
+    }
+
+    private static List<string> LibraryNames()
+    {
+        ItunesLibraryLoader loader = new ItunesLibraryLoader();
+        loader.ParseTracksAndPlaylists(null);
+        return loader.GetMediaItems().Values.Select(m => m.MediaName).ToList();
+    }
+
+    [Fact]
+    public void Job9FixSongInfoWritesTheFoundTagsIntoTheFileAndTheLibrary()
+    {
+        ITunesFixMediaInfoController controller = new ITunesFixMediaInfoController(new Control());
+        bool scanned = false, fixedAll = false;
+        controller.AddScanDoneHandler((s, e) => scanned = true);
+        controller.AddTaskDoneHandler((s, e) => fixedAll = true);
+        controller.Scan();
+        WaitFor(() => scanned);
+
+        controller.Reset();
+        WaitFor(() => fixedAll);
+
+        using (TagLib.File file = TagLib.File.Create(files["Clara Fenn - Paper Boats"]))
+        {
+            Assert.Equal("Clara Fenn", file.Tag.FirstPerformer);
+            Assert.Equal("Harbour Songs", file.Tag.Album);
+            Assert.Equal("Pop", file.Tag.FirstGenre);
+            Assert.Equal(2016u, file.Tag.Year);
+        }
+        ItunesLibraryLoader loader = new ItunesLibraryLoader();
+        loader.ParseTracksAndPlaylists(null);
+        Assert.Contains(loader.GetMediaItems().Values, m => m.Artist == "Clara Fenn" && m.Album == "Harbour Songs");
+    }
+
+    [Fact]
+    public void Job10FixArtworkFindsACoverOnlineAndSavesItIntoTheFile()
+    {
+        MissingCoverView view = new MissingCoverView();
+        ArtworkFixPage page = new ArtworkFixPage(new ArtworkTrackSource(), view);
+        bool scanned = false, found = false, saved = false;
+        page.Subscribe<string>("ScanDone", (s, e) => scanned = true);
+        page.Subscribe<string>("QueryArtworkDone", (s, e) => found = true);
+        page.Subscribe<string>("TaskDone", (s, e) => saved = true);
+        page.OnBusyChanged(true);
+        WaitFor(() => scanned);
+
+        view.Publish22222222222("RequestFixArtwork", "");
+        WaitFor(() => found);
+        view.Publish22222222222("RequestSaveArtwork", "");
+        WaitFor(() => saved);
+
+        using (TagLib.File file = TagLib.File.Create(files["Blue Hour"]))
+        {
+            Assert.Single(file.Tag.Pictures);
+            Assert.True(file.Tag.Pictures[0].Data.Count > 100);
+        }
+    }
+
+    [Fact]
+    public void Job11RemoveDuplicatesTakesTheSecondCopyOutOfTheLibrary()
+    {
+        ITunesLibraryPresenter presenter = new ITunesLibraryPresenter(new TrackGroupIndex(), new DuplicateTrackView());
+        bool scanned = false, cleaned = false;
+        presenter.Subscribe<string>("ScanDone", (s, e) => scanned = true);
+        presenter.Subscribe<string>("TaskDone", (s, e) => cleaned = true);
+        presenter.SetColumnVisibility(true, false, false, false);
+        presenter.OnBusyChanged(true);
+        WaitFor(() => scanned);
+
+        presenter.GetView().Publish22222222222("RequestCleanDuplicate", "");
+        WaitFor(() => cleaned);
+
+        Assert.Single(LibraryNames(), n => n == "Slow River");
+        Assert.Contains("Night Train", LibraryNames());
+    }
+
+    [Fact]
+    public void Job12RemoveMissingTracksTakesTheDeadTrackOutOfTheLibrary()
+    {
+        MissingTrackPage page = new MissingTrackPage(new AppleMusicModel(), new MissingTrackListView());
+        bool scanned = false, cleaned = false;
+        page.Subscribe<string>("ScanDone", (s, e) => scanned = true);
+        page.Subscribe<string>("TaskDone", (s, e) => cleaned = true);
+        page.OnBusyChanged(true);
+        WaitFor(() => scanned);
+
+        page.GetView().Publish22222222222("DeleteAllMissingTrack", "");
+        WaitFor(() => cleaned);
+
+        Assert.DoesNotContain("Gone Song", LibraryNames());
+        Assert.Contains("Blue Hour", LibraryNames());
+    }
+
+    [Fact]
+    public void Job13OneKeyOrganizeScansAllFourAndCountsWhatNeedsFixing()
+    {
+        OnekeyOrganizeWorkPage work = new OnekeyOrganizeWorkPage();
+        Dictionary<LogLevel, int> counts = new Dictionary<LogLevel, int>();
+        HashSet<LogLevel> done = new HashSet<LogLevel>();
+        work.TaskTrackCountChanged += (s, level, count) => { lock (counts) counts[level] = count; };
+        work.ScanDoneCompeleted += (s, level) => { lock (done) done.Add(level); };
+        work.StartAllScans();
+        WaitFor(() => done.Count == 4);
+
+        Assert.Equal(5, counts[LogLevel.Level1]);
+        Assert.Equal(4, counts[LogLevel.Level2]);
+        Assert.Equal(1, counts[LogLevel.Level3]);
+        Assert.Equal(1, counts[LogLevel.Level4]);
+        work.StopAllTasks();
+    }
+
+    [Fact]
+    public void Job15AnalysisSortsTheLibraryIntoTheFourKindsOfFix()
+    {
+        MediaLibraryIndex index = new MediaLibraryIndex();
+        CleanUpController controller = new CleanUpController(new CleanUpBasePage(), index);
+
+        controller.StartAnalysis();
+        WaitFor(() => index.GetTrackCount() > 0);
+
+        Assert.Equal(6, index.GetTrackCount());
+        Assert.Equal(4, index.GetMusicCount());
+        Assert.Equal(4, index.GetVideoCount());
+        Assert.Equal(new[] { "Gone Song" }, index.GetPodcastItems().Values.Select(m => m.MediaName));
+        Assert.Equal(1, index.GetItemFileCount());
+    }
+
+    // Rules the jobs rest on.
+
+    [Fact]
+    public void UnregisteredOneKeyFixShowsTheRegisterPromptAndIsRefused()
+    {
+        bool prompted = false;
+        System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 200 };
+        timer.Tick += (s, e) =>
+        {
+            Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "RegisterForm");
+            if (form != null)
+            {
+                prompted = true;
+                form.Close();
+            }
+        };
+        timer.Start();
+
+        bool allowed = RegistrationManager.ShowRegisterDialog(TrialType.OneKeyFixID3, null);
+
+        timer.Stop();
+        Assert.True(prompted);
+        Assert.False(allowed);
+    }
+
+    [Fact]
+    public void AnUnknownSongIsLookedUpUnderTheArtistAndTitleOfItsFileName()
+    {
+        string reason = string.Empty;
+
+        List<TrackInfo> found = QueryId3Task.Lookup(files["Clara Fenn - Paper Boats"], 5, ref reason);
+
+        Assert.Contains(found, t => t.GetTitle() == "Paper Boats" && t.GetArtist() == "Clara Fenn" && t.GetAlbum() == "Harbour Songs");
+        Assert.Empty(QueryId3Task.Lookup(Path.Combine(root, "none.mp3"), 5, ref reason));
+        Assert.Equal("File not found", reason);
+    }
+}
