@@ -51,6 +51,8 @@ public class CleanUpTests : IDisposable
     public void Dispose()
     {
         server.Stop();
+        // The loader keeps the library file's path once found; later test classes use libraries of their own.
+        typeof(ItunesLibraryLoader).GetField("itunesXMLPath", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
     }
 
     /// <summary>A three-second tone (tagged when a title is given) added to the library.</summary>

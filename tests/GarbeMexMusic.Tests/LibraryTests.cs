@@ -109,14 +109,17 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
         page.AddFilesFromDrop(this, new[] { song });
         DateTime end = DateTime.Now.AddSeconds(30);
         ItunesTrack added = null;
-        while (added == null && DateTime.Now < end)
+        ItunesMediaItem saved = null;
+        // The import adds the track first and writes the library file after it.
+        while (saved == null && DateTime.Now < end)
         {
             Application.DoEvents();
             added = LibraryService.GetLibrary().ListRoots().FirstOrDefault(t => t.GetDescription() == song);
+            saved = added == null ? null : Read(added.GetId());
         }
 
-        Assert.NotNull(added);
-        Assert.Equal("Added Song", Read(added.GetId()).MediaName);
+        Assert.NotNull(saved);
+        Assert.Equal("Added Song", saved.MediaName);
         Assert.Contains(added.GetId(), library.GetItems().Select(i => i.Id));
     }
 
