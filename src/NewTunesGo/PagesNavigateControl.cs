@@ -191,16 +191,19 @@ namespace NewTunesGo
                         // activePageType stays RebuildiTunesPage, so OnDeviceChange keeps
                         // forwarding device events for it.
                         case PageType.RebuildiTunesPage:
+                            if (this.rebuildiTunesPage == null)
+                            {
+                                this.rebuildiTunesPage = new RebuildiTunesBasePage();
+                                this.rebuildiTunesPage.OnPageChangeEventHandle += new PageActionHandler(this.OnPageChangeRequested);
+                                this.NavigatePages.Pages.Add(this.rebuildiTunesPage);
+                            }
+                            // No device is current until one is chosen on the Device Manager tab:
+                            // the rebuild page picks one itself (RebuildiTunesBasePage.CheckDeviceSelected).
+                            AppUtil.CurrentDevice = AppUtil.CurrentDevice ?? this.rebuildiTunesPage.FindSupportedDevice();
                             if (AppUtil.CurrentDevice != null)
                             {
                                 if (AppUtil.CurrentDevice != null && AppUtil.CurrentDevice.a().c() == ZALRELIN.Device.DeviceConnectionStatus.Connected)
                                 {
-                                    if (this.rebuildiTunesPage == null)
-                                    {
-                                        this.rebuildiTunesPage = new RebuildiTunesBasePage();
-                                        this.rebuildiTunesPage.OnPageChangeEventHandle += new PageActionHandler(this.OnPageChangeRequested);
-                                        this.NavigatePages.Pages.Add(this.rebuildiTunesPage);
-                                    }
                                     this.rebuildiTunesPage.ShowPage(this, PageKind.Start2, AppUtil.CurrentDevice);
                                     this.NavigatePages.ActivePage = this.rebuildiTunesPage;
                                     // This break skips the device-page fallback below; leaving the

@@ -88,8 +88,13 @@ public class TransferTests : IDisposable
     {
         Device3 phone = MakeDevice("OnePlus", "Android", Tone("Rebuild One", "mp3"), Tone("Rebuild Two", "m4a"));
         File.WriteAllText(Path.Combine(root, "devices", "OnePlus", "Playlists", "Fav.m3u"), "#EXTM3U\nMusic/Rebuild One.mp3\nMusic/Rebuild Two.m4a\n");
-        MatchCopyControl matchCopy = new MatchCopyControl();
-        Host(new NewTunesGo.RebuildiTunes.TransferDeviceMediasToiTunesPage(matchCopy, phone));
+        // As the Toolbox's button does, with no device chosen yet on the Device Manager tab.
+        AppUtil.CurrentDevice = null;
+        NewTunesGo.PagesNavigateControl pages = Host(new NewTunesGo.PagesNavigateControl(new WUL.Ctrls.GPanel()));
+        pages.ActivePageType = PageType.RebuildiTunesPage;
+        Find<Button>(pages, "Start").PerformClick();
+        MatchCopyControl matchCopy = Find<MatchCopyControl>(pages, string.Empty);
+        Assert.Same(phone, AppUtil.CurrentDevice);
 
         Find<Button>(matchCopy, "Start").PerformClick();
 
