@@ -54,8 +54,8 @@ public class AppleMusicListView : AppleMusicViewBase
             // plBackground
             // 
             this.plBackground.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.plBackground.GControls.Add(this.plHeader);
             this.plBackground.GControls.Add(this.plContext);
+            this.plBackground.GControls.Add(this.plHeader);
             this.plBackground.Location = new System.Drawing.Point(0, 0);
             this.plBackground.Name = "plBackground";
             this.plBackground.Size = new System.Drawing.Size(866, 620);
@@ -429,6 +429,9 @@ public class AppleMusicListView : AppleMusicViewBase
 
 	public void AddTrack(int trackKey, ItunesTrack track)
 	{
+		// The scan adds rows from its own thread: under Mono the row is made on the view's thread.
+		this.SafeInvoke(delegate()
+		{
 		iTunesResourcesListItem iTunesResourcesListItem = new iTunesResourcesListItem(track.GetTitle());
 		new TrackController(new TrackModel(track.GetId(), track, CategoryKind.const_0), iTunesResourcesListItem);
 		AppleMusicResourcesListItem appleMusicResourcesListItem = new AppleMusicResourcesListItem(iTunesResourcesListItem);
@@ -436,6 +439,7 @@ public class AppleMusicListView : AppleMusicViewBase
 		// The item is added to the view before the map. A duplicate trackKey throws here, after
 		// the row is already shown.
 		this.trackItems.Add(trackKey, appleMusicResourcesListItem);
+		});
 	}
 
 	public void UpdateTrack(int trackKey, string statusText, bool isChecked = true)
@@ -704,7 +708,7 @@ public class AppleMusicListView : AppleMusicViewBase
 
 	internal void ShowSearchButton()
 	{
-		this.btnStart.Visible = true;
+		this.SafeInvoke(delegate() { this.btnStart.Visible = true; });
 	}
 
 	private void btnDone_Click(object sender, EventArgs e)
