@@ -171,7 +171,8 @@ public class OnlineMusicTests : IClassFixture<OnlineMusicFixture>
     }
 
     // Job 14: a protected track's replacement is found by the search the presenter runs (title,
-    // then artist) and downloads into the library's "DRM Music-Free" playlist.
+    // then artist), handed to the download list as the list view's download button does, and
+    // downloads into the library's "DRM Music-Free" playlist.
     [Fact]
     public void AProtectedTrackIsReplacedFromTheSearch()
     {
@@ -179,10 +180,22 @@ public class OnlineMusicTests : IClassFixture<OnlineMusicFixture>
         protectedTrack.SetTitle("Slow River");
         protectedTrack.SetFormat("The Lanterns");
         List<MediaItem> found = MediaSearchService.smethod_0().SearchPage(System.Web.HttpUtility.UrlEncode(protectedTrack.GetTitle()) + ' ' + protectedTrack.GetFormat(), "", 1, 1);
-        DownloadTask task = new DownloadTask(found[0].Attributes[0].Value, true, MediaConstants.DrmMusicFreeLabel, protectedTrack);
+        DownLoadTaskPage page = new DownLoadTaskPage();
+        // Busy, the page skips its fly-to-list animation (a dialog over the main window).
+        bool busy = AppUtil.IsBusy;
+        AppUtil.IsBusy = true;
 
-        OnlineMusicFixture.RunToEnd(task);
+        Assert.True(page.AddSourcedDownloads(new Dictionary<ItunesTrack, string> { { protectedTrack, found[0].Attributes[0].Value } }, true, MediaConstants.DrmMusicFreeLabel, false));
+        DownloadTask task = TaskManager2.gclass70_0.GetTasks().Last();
+        DateTime end = DateTime.Now.AddSeconds(60);
+        while (task.DownloadStatus < DownloadStatusType.SuccessComplete && DateTime.Now < end)
+        {
+            System.Windows.Forms.Application.DoEvents();
+            Thread.Sleep(100);
+        }
+        AppUtil.IsBusy = busy;
 
+        Assert.Single(page.AllTaskItem);
         Assert.Equal(DownloadStatusType.SuccessComplete, task.DownloadStatus);
         Assert.Contains("Slow River", OnlineMusicFixture.PlaylistNames(MediaConstants.DrmMusicFreeLabel));
     }
