@@ -606,6 +606,7 @@ public partial class ITunesResourcesMainController : PresenterBase<TrackListMode
 		using (PopupBoxForm popupBoxForm = new PopupBoxForm(""))
 		{
 			CleanUpPage cleanUpPage = new CleanUpPage(LogLevel.Level1);
+			popupBoxForm.ClientSize = cleanUpPage.Size;
 			popupBoxForm.StartPosition = FormStartPosition.CenterParent;
 			cleanUpPage.Dock = DockStyle.Fill;
 			popupBoxForm.GControls.Add(cleanUpPage);
@@ -668,6 +669,7 @@ public partial class ITunesResourcesMainController : PresenterBase<TrackListMode
 		using (PopupBoxForm popupBoxForm = new PopupBoxForm(""))
 		{
 			CleanUpPage cleanUpPage = new CleanUpPage(LogLevel.Level2);
+			popupBoxForm.ClientSize = cleanUpPage.Size;
 			popupBoxForm.StartPosition = FormStartPosition.CenterParent;
 			cleanUpPage.Dock = DockStyle.Fill;
 			popupBoxForm.GControls.Add(cleanUpPage);
@@ -690,6 +692,7 @@ public partial class ITunesResourcesMainController : PresenterBase<TrackListMode
 		using (PopupBoxForm popupBoxForm = new PopupBoxForm(""))
 		{
 			CleanUpPage cleanUpPage = new CleanUpPage(LogLevel.Level3);
+			popupBoxForm.ClientSize = cleanUpPage.Size;
 			popupBoxForm.StartPosition = FormStartPosition.CenterParent;
 			cleanUpPage.Dock = DockStyle.Fill;
 			popupBoxForm.GControls.Add(cleanUpPage);
@@ -712,6 +715,7 @@ public partial class ITunesResourcesMainController : PresenterBase<TrackListMode
 		using (PopupBoxForm popupBoxForm = new PopupBoxForm(""))
 		{
 			CleanUpPage cleanUpPage = new CleanUpPage(LogLevel.Level4);
+			popupBoxForm.ClientSize = cleanUpPage.Size;
 			popupBoxForm.StartPosition = FormStartPosition.CenterParent;
 			cleanUpPage.Dock = DockStyle.Fill;
 			popupBoxForm.GControls.Add(cleanUpPage);

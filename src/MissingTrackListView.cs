@@ -157,7 +157,8 @@ public class MissingTrackListView : AppleMusicViewBase
 
     internal void ShowStartButton()
     {
-        this.btnStart.Visible = true;
+        // Called on the scan's thread: the button's window is made on the UI thread.
+        base.SafeInvoke(delegate { this.btnStart.Visible = true; this.pnlInfo.SendToBack(); });
     }
 
     /// <summary>

@@ -97,10 +97,12 @@ public class CleanUpTests : IDisposable
         return loader.GetMediaItems().Values.Select(m => m.MediaName).ToList();
     }
 
-    [Fact(Skip = "Hangs under the test host: the tab's lookups do not report back yet (see the report of issue 8)")]
+    [Fact]
     public void Job9FixSongInfoWritesTheFoundTagsIntoTheFileAndTheLibrary()
     {
         ITunesFixMediaInfoController controller = new ITunesFixMediaInfoController(new Control());
+        // The rows report back through their view's thread, as in the window: make the view's handle here.
+        Assert.NotEqual(IntPtr.Zero, controller.GetFixMediaInfoView().Handle);
         bool scanned = false, fixedAll = false;
         controller.AddScanDoneHandler((s, e) => scanned = true);
         controller.AddTaskDoneHandler((s, e) => fixedAll = true);
@@ -122,10 +124,11 @@ public class CleanUpTests : IDisposable
         Assert.Contains(loader.GetMediaItems().Values, m => m.Artist == "Clara Fenn" && m.Album == "Harbour Songs");
     }
 
-    [Fact(Skip = "Times out under the test host: the scan or search does not report back yet (see the report of issue 8)")]
+    [Fact]
     public void Job10FixArtworkFindsACoverOnlineAndSavesItIntoTheFile()
     {
         MissingCoverView view = new MissingCoverView();
+        Assert.NotEqual(IntPtr.Zero, view.Handle);
         ArtworkFixPage page = new ArtworkFixPage(new ArtworkTrackSource(), view);
         bool scanned = false, found = false, saved = false;
         page.Subscribe<string>("ScanDone", (s, e) => scanned = true);
