@@ -97,7 +97,6 @@ namespace NewTunesGo.iTunesLibraryManager.Views
                     btnOrganize.Text = ML.GetText("INF_Cancel", "Cancel");
                     lbStarInfo.Text = ML.GetText("INF_AnalyzingiTunesLib", "Analyzing your iTunes Library…");
                     ShowStar(false);
-                    _OnekeyOrganizeWorkPage.StartAllScans();
                     // The page and all four category steps move to Scope1 together. ScanDone later
                     // lifts each category to Scope2 on its own.
                     _OrganizeTaskStep = SearchScope.Scope1;
@@ -105,6 +104,8 @@ namespace NewTunesGo.iTunesLibraryManager.Views
                     this._OrganizeItemStep[LogLevel.Level2] = SearchScope.Scope1;
                     this._OrganizeItemStep[LogLevel.Level1] = SearchScope.Scope1;
                     this._OrganizeItemStep[LogLevel.Level4] = SearchScope.Scope1;
+                    // Started after the steps: a fast scan's count, checked on its own thread, is otherwise dropped as idle.
+                    _OnekeyOrganizeWorkPage.StartAllScans();
                     btnMissTags.BackgroundSkin = btnMissCovers.BackgroundSkin = btnMissTracks.BackgroundSkin = btnDuplicateTrack.BackgroundSkin = "btnOrganizeItemAnimation";
                     btnMissTags.Text = btnMissCovers.Text = btnMissTracks.Text = btnDuplicateTrack.Text = "0";
                     Update();
