@@ -795,6 +795,7 @@ namespace NewTunesGo.SyncToDevice
                             if (!MediaExtensions.IsExcluded(dmi.Media))
                             {
                                 this.lvDeviceMedias.Items.Remove(dmi);
+                                Medias.Remove(dmi.Media);
                                 MediasCount--;
                             }
                         }
@@ -1198,6 +1199,7 @@ namespace NewTunesGo.SyncToDevice
                             if (!MediaExtensions.IsExcluded(dmi.Media))
                             {
                                 this.lvDeviceMedias.Items.Remove(dmi);
+                                Medias.Remove(dmi.Media);
                                 ((IDeviceTransfer)dmi.Media).MarkDirty();
                                 MediasCount--;
                             }
