@@ -608,6 +608,10 @@ public class PlaylistCollection : DeviceSyncOperation, IEnumerable<DevicePlaylis
         bool result = true;
         foreach (DevicePlaylist2 playlist in playlists)
         {
+            if (playlist.g().Any(x => x.i() == EntryStatus.Deleted))
+            {
+                playlist.MarkDirty();
+            }
             result &= playlist.CommitChanges();
         }
         return result;
