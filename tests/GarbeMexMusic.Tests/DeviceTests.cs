@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using NewTunesGo.Navigate;
@@ -144,6 +145,55 @@ public class DeviceTests : IDisposable
         Assert.True(deleted.WaitOne(10000));
         Assert.False(File.Exists(Path.Combine(phone, "Music", "Copy", "Song.mp3")));
         Assert.True(File.Exists(Path.Combine(phone, "Music", "Song.mp3")));
+    }
+
+    [Fact]
+    public void MediaDeletedFromAnAndroidLeaveTheMediaListAndItsCountWhenThePagesRefresh()
+    {
+        string phone = MakeDevice("Moto", "Android", false, "Music/One.mp3", "Music/Two.mp3");
+        Device3 android = WaitFor(() => DeviceManager.d().FirstOrDefault(x => x.c().DeviceName == "Moto"));
+        using (Form form = new Form())
+        {
+            // The two pages joined as the sync page joins them (without its shared transfer queue).
+            DevicePlaylistPage playlists = new DevicePlaylistPage();
+            DeviceMediasPage medias = new DeviceMediasPage();
+            form.Controls.Add(playlists);
+            form.Controls.Add(medias);
+            form.Show();
+            GPhotoView rows = Field<GPhotoView>(medias, "lvDeviceMedias");
+            // The question belongs to the main window, which a test has not (an earlier test's is disposed).
+            typeof(NewTunesGo.TunesGoForm).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            int loads = 0;
+            playlists.OnShowPlaylistMedias += info => { medias.Device = android; medias.ShowPlaylistMedias(info, playlists.AllMedias); };
+            medias.RefreshPlaylistMedias += playlists.method_34;
+            playlists.LoadDeviceDataFinishedNotify += (s, e) => { medias.RefreshMedias(playlists.AllMedias); loads++; };
+            playlists.Device = android;
+            Pump(() => playlists.AllMedias.Count == 2);
+            Pump(() => Field<GPhotoView>(playlists, "lvDeviceList").Items.Count > 0);
+            typeof(DevicePlaylistPage).GetMethod("ShowMedias", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(playlists, new object[] { Field<GPhotoView>(playlists, "lvDeviceList").Items[0] });
+            Pump(() => rows.Items.Count == 2);
+            rows.Items[0].Selected = true;
+            string deleted = ((MediaFile2)((DeviceMediaItem)rows.Items[0]).Media).bn();
+
+            System.Windows.Forms.Timer answer = new System.Windows.Forms.Timer { Interval = 300 };
+            answer.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList().ForEach(f => f.DialogResult = DialogResult.Yes);
+            answer.Start();
+            bool ended = false;
+            medias.DeleteOperateEndNotifyHandle += (s, e) => { ended = true; loads = 0; };
+            typeof(DeviceMediasPage).GetMethod("miDelete_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(medias, new object[] { null, EventArgs.Empty });
+            answer.Stop();
+            Pump(() => ended && loads > 0);
+
+            Assert.Single(Directory.GetFiles(Path.Combine(phone, "Music")));
+            Assert.Equal(1, rows.Items.Count);
+            Assert.NotEqual(deleted, ((MediaFile2)((DeviceMediaItem)rows.Items[0]).Media).bn());
+            Assert.Equal(1, Field<int>(medias, "MediasCount"));
+        }
+    }
+
+    private static T Field<T>(object owner, string name)
+    {
+        return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
     }
 
     private string MakeDevice(string name, string platform, bool locked, params string[] media)
