@@ -149,18 +149,42 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
     public void Job7EditedTagsAreWrittenToTheLibraryUnderTheCrossedNames()
     {
         int id = ITunesHelper.AddTrackFromFile(MakeSong("Old Title", "Old Artist", "Old Album"));
-        // The edit panel's model, saved as its Save button does.
-        var model = new NewTunesGo.iTunesLibraryManager.Models.TrackModel(id, LibraryService.GetInstance().GetTrack(id), CategoryKind.Library);
-
-        model.Name = "New Title";
-        model.Artist = "New Artist";
-        model.Album = "New Album";
-        model.Save();
+        // The edit panel as the library page opens it; typing goes into its boxes, then Save.
+        var model = new NewTunesGo.iTunesLibraryManager.Models.TrackModel(id, LibraryService.GetInstance().GetTrack(id), CategoryKind.Music);
+        using (Form page = new Form())
+        {
+            var controller = new MediaInfoEditController(model, new MediaInfoEditView());
+            page.Controls.Add(controller.GetView());
+            page.CreateControl();
+            Field<Control>(controller.GetView(), "txtName").Text = "New Title";
+            Field<Control>(controller.GetView(), "txtArtist").Text = "New Artist";
+            Field<Control>(controller.GetView(), "txtAlbum").Text = "New Album";
+            bool done = false;
+            controller.Subscribe<NewTunesGo.iTunesLibraryManager.Models.TrackModel>("MediaEditSaveInfoDone", delegate { done = true; });
+            Control save = Field<Control>(controller.GetView(), "btnSave");
+            typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(save, new object[] { EventArgs.Empty });
+            for (int i = 0; i < 200 && !done; i++)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(50);
+            }
+            Assert.True(done);
+        }
 
         ItunesMediaItem read = Read(id);
         Assert.Equal("New Title", read.MediaName);
         Assert.Equal("New Artist", read.Artist);
         Assert.Equal("New Album", read.Album);
+        using (TagLib.File file = TagLib.File.Create(LibraryService.GetLibrary().GetAt(id).GetDescription()))
+        {
+            Assert.Equal("New Title", file.Tag.Title);
+            Assert.Equal("New Artist", file.Tag.FirstPerformer);
+        }
+    }
+
+    private static T Field<T>(object owner, string name)
+    {
+        return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
     }
 
     /// <summary>

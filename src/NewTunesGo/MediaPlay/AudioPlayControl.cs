@@ -67,7 +67,7 @@ public class AudioPlayControl : GPanel
     /// </summary>
     public string CurrentPalyFilePath
     {
-        get { return player.FileName ?? ""; }
+        get { return player.State == PlayerState.Stopped ? "" : player.FileName ?? ""; }
     }
 
     /// <summary>
