@@ -101,6 +101,8 @@ public class OnlineMusicTests : IClassFixture<OnlineMusicFixture>
     {
         string saved = Path.Combine(web.Root, "Tasks.xml");
         DownloadTask waiting = new DownloadTask("https://www.youtube.com/watch?v=v0000001005", "Blue Hour", 360, "Mozilla/5.0", string.Empty, string.Empty, null);
+        // Other tests of this class may have left finished downloads in the list.
+        TaskManager2.gclass70_0.GetTasks().Clear();
         TaskManager2.gclass70_0.GetTasks().Add(waiting);
         TaskManager2.gclass70_0.SaveToXml(saved);
         TaskManager2.gclass70_0.GetTasks().Clear();
