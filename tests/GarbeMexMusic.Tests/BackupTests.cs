@@ -23,22 +23,7 @@ public class BackupTests
     private static string MakeSong(string root, string title)
     {
         string path = Path.Combine(root, title + ".wav");
-        using (BinaryWriter w = new BinaryWriter(File.Create(path)))
-        {
-            w.Write("RIFF".ToCharArray());
-            w.Write(36 + 1600);
-            w.Write("WAVEfmt ".ToCharArray());
-            w.Write(16);
-            w.Write((short)1);
-            w.Write((short)1);
-            w.Write(8000);
-            w.Write(16000);
-            w.Write((short)2);
-            w.Write((short)16);
-            w.Write("data".ToCharArray());
-            w.Write(1600);
-            w.Write(new byte[1600]);
-        }
+        TestLibrary.WriteSilentWav(path, 1600);
         using (TagLib.File file = TagLib.File.Create(path))
         {
             file.Tag.Title = title;

@@ -26,15 +26,7 @@ public class CleanUpTests : IDisposable
 
     public CleanUpTests()
     {
-        Environment.SetEnvironmentVariable("GARBEMEX_ITUNES_LIBRARY", Path.Combine(root, "iTunes"));
-        Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(root, "registry"));
-        Directory.CreateDirectory(root);
-        string exe = Path.Combine(root, "iTunes.exe");
-        File.WriteAllText(exe, "");
-        using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\App Paths\iTunes.exe"))
-        {
-            key.SetValue("", exe);
-        }
+        TestLibrary.Install(root);
         server = StandInWeb.Start();
         WebRequest.DefaultWebProxy = new WebProxy(server.BaseUrl);
         ServicePointManager.ServerCertificateValidationCallback = (sender, cert, chain, errors) => true;

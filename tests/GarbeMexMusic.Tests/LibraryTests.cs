@@ -30,15 +30,7 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
     /// </summary>
     static LibraryTests()
     {
-        Environment.SetEnvironmentVariable("GARBEMEX_ITUNES_LIBRARY", Path.Combine(Root, "iTunes"));
-        Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Root, "registry"));
-        string exe = Path.Combine(Root, "iTunes.exe");
-        Directory.CreateDirectory(Root);
-        File.WriteAllText(exe, "");
-        using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\App Paths\iTunes.exe"))
-        {
-            key.SetValue("", exe);
-        }
+        TestLibrary.Install(Root);
     }
 
     /// <summary>
@@ -49,23 +41,7 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
         string dir = Path.Combine(Root, "in");
         Directory.CreateDirectory(dir);
         string path = Path.Combine(dir, title + ".wav");
-        using (BinaryWriter w = new BinaryWriter(File.Create(path)))
-        {
-            int samples = 8000;
-            w.Write("RIFF".ToCharArray());
-            w.Write(36 + samples * 2);
-            w.Write("WAVEfmt ".ToCharArray());
-            w.Write(16);
-            w.Write((short)1);
-            w.Write((short)1);
-            w.Write(8000);
-            w.Write(16000);
-            w.Write((short)2);
-            w.Write((short)16);
-            w.Write("data".ToCharArray());
-            w.Write(samples * 2);
-            w.Write(new byte[samples * 2]);
-        }
+        TestLibrary.WriteSilentWav(path, 16000);
         using (TagLib.File file = TagLib.File.Create(path))
         {
             file.Tag.Title = title;

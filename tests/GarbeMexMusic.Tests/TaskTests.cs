@@ -17,15 +17,7 @@ public class TaskTests
 
     static TaskTests()
     {
-        Environment.SetEnvironmentVariable("GARBEMEX_ITUNES_LIBRARY", Path.Combine(Root, "iTunes"));
-        Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Root, "registry"));
-        string exe = Path.Combine(Root, "iTunes.exe");
-        Directory.CreateDirectory(Root);
-        File.WriteAllText(exe, "");
-        using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\App Paths\iTunes.exe"))
-        {
-            key.SetValue("", exe);
-        }
+        TestLibrary.Install(Root);
     }
 
     /// <summary>Silent one-second WAV files, which the library takes without conversion.</summary>
@@ -36,22 +28,7 @@ public class TaskTests
         return Enumerable.Range(1, count).Select(i =>
         {
             string path = Path.Combine(dir, name + " " + i + ".wav");
-            using (BinaryWriter w = new BinaryWriter(File.Create(path)))
-            {
-                w.Write("RIFF".ToCharArray());
-                w.Write(36 + 16000);
-                w.Write("WAVEfmt ".ToCharArray());
-                w.Write(16);
-                w.Write((short)1);
-                w.Write((short)1);
-                w.Write(8000);
-                w.Write(16000);
-                w.Write((short)2);
-                w.Write((short)16);
-                w.Write("data".ToCharArray());
-                w.Write(16000);
-                w.Write(new byte[16000]);
-            }
+            TestLibrary.WriteSilentWav(path, 16000);
             return path;
         }).ToArray();
     }

@@ -33,14 +33,7 @@ public class TransferTests : IDisposable
         }
         // A library of their own, with the iTunes stand-in installed as the README says.
         string lib = Path.Combine(Path.GetTempPath(), "gmx-transfer-lib-" + Guid.NewGuid().ToString("N"));
-        Environment.SetEnvironmentVariable("GARBEMEX_ITUNES_LIBRARY", Path.Combine(lib, "iTunes"));
-        Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(lib, "registry"));
-        Directory.CreateDirectory(lib);
-        File.WriteAllText(Path.Combine(lib, "iTunes.exe"), "");
-        using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\App Paths\iTunes.exe"))
-        {
-            key.SetValue("", Path.Combine(lib, "iTunes.exe"));
-        }
+        TestLibrary.Install(lib);
     }
 
     public TransferTests()
