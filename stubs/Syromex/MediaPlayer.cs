@@ -83,7 +83,6 @@ namespace Syromex.Multimedia
         }
 
         public event EventHandler StateChanged;
-        public event EventHandler PositionChanged;
         public event EventHandler MediaEnded;
 
         public string FileName { get; private set; }
@@ -170,14 +169,11 @@ namespace Syromex.Multimedia
             this.lastTick = now;
             if (this.Position >= this.Duration)
             {
-                this.Position = this.Duration;
-                this.PositionChanged?.Invoke(this, EventArgs.Empty);
                 this.State = PlayerState.Stopped;
                 this.Position = TimeSpan.Zero;
                 this.MediaEnded?.Invoke(this, EventArgs.Empty);
                 return;
             }
-            this.PositionChanged?.Invoke(this, EventArgs.Empty);
         }
     }
 }
