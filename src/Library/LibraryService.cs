@@ -95,9 +95,17 @@ public static class LibraryService
         }
     }
 
+    /// <summary>
+    /// Takes the track out of the playlist and saves; out of the library's own playlist, the track
+    /// leaves the library, as in iTunes.
+    /// </summary>
     public static void RemoveFromPlaylist(Playlist2 playlist, int trackId)
     {
-        if (playlist != null && playlist.method_26(trackId))
+        if (playlist != null && playlist.method_6() == GetLibrary().GetRoot().method_6())
+        {
+            ITunesHelper.DeleteTrack(trackId);
+        }
+        else if (playlist != null && playlist.method_26(trackId))
         {
             playlist.Remove(trackId);
             smethod_4();

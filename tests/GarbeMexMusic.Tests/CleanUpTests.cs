@@ -172,7 +172,8 @@ public class CleanUpTests : IDisposable
         page.GetView().Publish22222222222("DeleteAllMissingTrack", "");
         WaitFor(() => cleaned);
 
-        Assert.DoesNotContain("Gone Song", LibraryNames());
+        string xml = File.ReadAllText(Path.Combine(root, "iTunes", "iTunes Library.xml"));
+        Assert.DoesNotContain("Gone Song", xml);
         Assert.Contains("Blue Hour", LibraryNames());
     }
 
