@@ -75,7 +75,9 @@ public static class MessageBoxHelper
 
     private static DialogResult ShowForm(IWin32Window owner, FormFactory create)
     {
-        Control control = owner as Control;
+        // The thread of the owner's window is that of its form: Mono tells a child's thread by its
+        // own handle, which a worker thread may have made.
+        Control control = (owner as Control)?.TopLevelControl ?? owner as Control;
         if (control != null && !control.IsDisposed && control.InvokeRequired)
         {
             return (DialogResult)control.Invoke(new FormShower(ShowForm), owner, create);
