@@ -278,6 +278,28 @@ namespace WUL.Ctrls
 
         public event GControlEventHandler GControlRemoved;
 
+        /// <summary>A part docked to fill takes the room its docked siblings leave, whichever was added first.</summary>
+        protected override void OnLayout(LayoutEventArgs e)
+        {
+            base.OnLayout(e);
+            Rectangle room = DisplayRectangle;
+            foreach (Control c in Controls)
+            {
+                if (c.Visible && c.Dock != DockStyle.None && c.Dock != DockStyle.Fill)
+                {
+                    room = Rectangle.FromLTRB(c.Dock == DockStyle.Left ? Math.Max(room.Left, c.Right) : room.Left, c.Dock == DockStyle.Top ? Math.Max(room.Top, c.Bottom) : room.Top,
+                        c.Dock == DockStyle.Right ? Math.Min(room.Right, c.Left) : room.Right, c.Dock == DockStyle.Bottom ? Math.Min(room.Bottom, c.Top) : room.Bottom);
+                }
+            }
+            foreach (Control c in Controls)
+            {
+                if (c.Visible && c.Dock == DockStyle.Fill && c.Bounds != room && room.Width > 0 && room.Height > 0)
+                {
+                    c.Bounds = room;
+                }
+            }
+        }
+
         protected override void OnControlAdded(ControlEventArgs e)
         {
             base.OnControlAdded(e);
