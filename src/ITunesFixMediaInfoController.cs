@@ -64,14 +64,17 @@ public class ITunesFixMediaInfoController
         list.Dock = DockStyle.Fill;
         view.GControls.Add(list);
         view.GControls.Add(top);
-        // The tab scans by itself the first time it is shown; the one-key page calls Scan.
-        view.VisibleChanged += (s, e) =>
+        // The tab scans by itself the first time it is shown, or put into a shown window; the
+        // one-key page calls Scan.
+        EventHandler firstShown = (s, e) =>
         {
             if (view.Visible && !scanned && view.Parent != null)
             {
                 Scan();
             }
         };
+        view.VisibleChanged += firstShown;
+        view.ParentChanged += firstShown;
         ShowIdle(ML.GetText("INF_FixMediaInfoReady", "Scan the library for tracks with incomplete tags."));
     }
 
