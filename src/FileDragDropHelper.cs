@@ -292,6 +292,11 @@ public class FileDragDropHelper
 			// Failures are only traced; the effect then stays 0, which means None.
 			FileDragDropHelper.DoDragDrop(dataObject, new FileDragDropHelper.DropSource(), (int)allowedEffects, effect);
 		}
+		catch (DllNotFoundException) when (Application.OpenForms.Count > 0)
+		{
+			// Without ole32 (Mono) the drag runs through WinForms' own drag and drop.
+			effect[0] = (int)(Form.ActiveForm ?? Application.OpenForms[0]).DoDragDrop(dataObject, allowedEffects);
+		}
 		catch (Exception ex)
 		{
 			System.Diagnostics.Trace.WriteLine(ex.Message);

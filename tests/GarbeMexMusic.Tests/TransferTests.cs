@@ -183,11 +183,28 @@ public class TransferTests : IDisposable
         File.WriteAllText(Path.Combine(root, "devices", "Xperia", "Playlists", "Trip.m3u"), "#EXTM3U\nMusic/Only Here.mp3\n");
         Device3 target = MakeDevice("Nexus", "Android", Tone("Both Song", "mp3"));
 
-        MediaExportHelper.DropFilesToDevice(null, source, target);
+        // The source's media list puts its device into the drag; it is dropped on the other device's entry.
+        new DeviceEntry(target).Drop(new DragContext { Data = source });
 
         string music = Path.Combine(root, "devices", "Nexus", "Music");
         Assert.Equal(new[] { "Both Song.mp3", "Only Here.mp3" }, Directory.GetFiles(music).Select(Path.GetFileName).OrderBy(x => x));
         Assert.Contains("Only Here.mp3", File.ReadAllText(Path.Combine(root, "devices", "Nexus", "Playlists", "Trip.m3u")));
+        Assert.Equal(9, LicenseStore.GetRemainingCount("DropFilesToAndroid"));
+    }
+
+    private class DeviceEntry : NewTunesGo.Navigate.DeviceListItem
+    {
+        public DeviceEntry(Device3 device) : base(null, device)
+        {
+        }
+
+        public void Drop(DragContext context)
+        {
+            DragEventArgs e = new DragEventArgs(new DataObject(typeof(DragContext).FullName, context), 0, 0, 0, DragDropEffects.Copy, DragDropEffects.None);
+            OnDragEnter(e);
+            Assert.Equal(DragDropEffects.Copy, e.Effect);
+            OnDragDrop(e);
+        }
     }
 
     [Fact]

@@ -152,6 +152,8 @@ namespace NewTunesGo.Navigate
 			base.Size = new System.Drawing.Size(215, 34);
 			base.MouseEnter += new System.EventHandler(DeviceListItem_MouseEnter);
 			base.MouseLeave += new System.EventHandler(DeviceListItem_MouseLeave);
+			base.DragEnter += new System.Windows.Forms.DragEventHandler(DeviceListItem_DragEnter);
+			base.DragDrop += new System.Windows.Forms.DragEventHandler(DeviceListItem_DragDrop);
 			this.MainMenu.ResumeLayout(false);
 			this.pnlBk.ResumeLayout(false);
 			((System.ComponentModel.ISupportInitialize)this.imgType).EndInit();
@@ -417,6 +419,26 @@ namespace NewTunesGo.Navigate
 
 		private void DeviceListItem_MouseLeave(object sender, EventArgs e)
 		{
+		}
+
+		/// <summary>
+		/// Media dragged from another device's lists are copied onto this device.
+		/// </summary>
+		private void DeviceListItem_DragEnter(object sender, DragEventArgs e)
+		{
+			DragContext dragContext = (DragContext)e.Data.GetData(typeof(DragContext));
+			Device3 source = dragContext?.Data as Device3;
+			e.Effect = (source != null && source != device) ? DragDropEffects.Copy : DragDropEffects.None;
+		}
+
+		private void DeviceListItem_DragDrop(object sender, DragEventArgs e)
+		{
+			DragContext dragContext = (DragContext)e.Data.GetData(typeof(DragContext));
+			Device3 source = dragContext?.Data as Device3;
+			if (source != null && source != device)
+			{
+				MediaExportHelper.DropFilesToDevice(FindForm(), source, device);
+			}
 		}
 
 		protected override void OnAfterExpand(EventArgs e)

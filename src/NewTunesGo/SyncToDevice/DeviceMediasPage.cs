@@ -450,6 +450,7 @@ namespace NewTunesGo.SyncToDevice
             if (lvDeviceMedias.SelectedIndex >= 0)
             {
                 DragContext dra = new DragContext();
+                dra.Data = curDevice;
                 dra.Handler = new StringActionHandler(TunesGoDragDrop_PlaylistCallBack2);
 
                 FileDragDropHelper.Instance.StartDrag(dra);

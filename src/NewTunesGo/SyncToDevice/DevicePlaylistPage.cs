@@ -328,6 +328,7 @@ namespace NewTunesGo.SyncToDevice
             if (SelectItemsCount > 0)
             {
                 DragContext context = new DragContext();
+                context.Data = device;
                 context.Handler = folder => SafeInvoke(new MethodInvoker(() => DragdropCallBackHandler?.Invoke(folder)));
                 FileDragDropHelper.Instance.StartDrag(context);
             }

@@ -106,10 +106,15 @@ namespace ZALRELIN.TaskManagement
         }
 
         /// <summary>
-        /// The number of items the task handled, for tasks that count their items.
+        /// The number of items the task handled, for tasks that count their items: a device
+        /// task's completed count (its ICountable length counts the failed ones).
         /// </summary>
         public int GetProcessedCount()
         {
+            if (this is IDeviceTask deviceTask)
+            {
+                return deviceTask.GetCompletedCount();
+            }
             ICountable countable = this as ICountable;
             if (countable == null)
             {
