@@ -477,7 +477,8 @@ namespace WUL.Ctrls
             {
                 return Focused ? HighlightBackColor : HighlightNoFocusBackColor;
             }
-            if (item.ClientRectangle.Contains(item.PointToClient(Control.MousePosition)) && !HotlightBackColor.IsEmpty)
+            // An item without a window is not on screen; asking it for a point would make its window on the calling thread.
+            if (item.IsHandleCreated && item.ClientRectangle.Contains(item.PointToClient(Control.MousePosition)) && !HotlightBackColor.IsEmpty)
             {
                 return HotlightBackColor;
             }

@@ -45,10 +45,10 @@ namespace WUL.Localization
             LanguageChanged?.Invoke(null, EventArgs.Empty);
         }
 
-        /// <summary>The key's text; without one, the key itself less its "INF_" prefix (keys are English words).</summary>
+        /// <summary>The key's text; without one, the key's last part after "INF_" and any other '_' (keys end in English words: "INF_Name", "INF_..._Btn_Text_Save").</summary>
         public static string GetText(string key)
         {
-            return GetText(key, key != null && key.StartsWith("INF_") ? key.Substring(4) : key);
+            return GetText(key, key != null && key.StartsWith("INF_") ? key.Substring(key.LastIndexOf('_') + 1) : key);
         }
 
         public static string GetText(string key, string defaultText)
