@@ -426,19 +426,25 @@ namespace NewTunesGo.Navigate
 		/// </summary>
 		private void DeviceListItem_DragEnter(object sender, DragEventArgs e)
 		{
-			DragContext dragContext = (DragContext)e.Data.GetData(typeof(DragContext));
-			Device3 source = dragContext?.Data as Device3;
-			e.Effect = (source != null && source != device) ? DragDropEffects.Copy : DragDropEffects.None;
+			e.Effect = DraggedFromDevice(e) != null ? DragDropEffects.Copy : DragDropEffects.None;
 		}
 
 		private void DeviceListItem_DragDrop(object sender, DragEventArgs e)
 		{
-			DragContext dragContext = (DragContext)e.Data.GetData(typeof(DragContext));
-			Device3 source = dragContext?.Data as Device3;
-			if (source != null && source != device)
+			Device3 source = DraggedFromDevice(e);
+			if (source != null)
 			{
 				MediaExportHelper.DropFilesToDevice(FindForm(), source, device);
 			}
+		}
+
+		/// <summary>
+		/// The other device whose media are dragged, or null.
+		/// </summary>
+		private Device3 DraggedFromDevice(DragEventArgs e)
+		{
+			Device3 source = ((DragContext)e.Data.GetData(typeof(DragContext)))?.Data as Device3;
+			return source != device ? source : null;
 		}
 
 		protected override void OnAfterExpand(EventArgs e)

@@ -590,6 +590,26 @@ namespace WUL.Ctrls
     {
         private GScrollBars scrollBars = GScrollBars.None;
         private int layoutSuspendCount;
+        private bool loaded;
+
+        /// <summary>Raised once, when the control is first made.</summary>
+        public event EventHandler Load;
+
+        protected override void OnCreateControl()
+        {
+            base.OnCreateControl();
+            if (!loaded)
+            {
+                loaded = true;
+                OnLoad(EventArgs.Empty);
+            }
+        }
+
+        protected virtual void OnLoad(EventArgs e)
+        {
+            Load?.Invoke(this, e);
+        }
+
 
         public GScrollBars ScrollBars
         {

@@ -433,7 +433,6 @@ namespace WUL.Ctrls
         private View view = View.Details;
         private GCheckBox checkBox;
         private CheckState checkState;
-        private bool loaded;
         private GTextBox editor;
         private GCustomListViewSubItem editedSubItem;
 
@@ -443,8 +442,6 @@ namespace WUL.Ctrls
         }
 
         public event CheckStateChangedEventHandler CheckedChanged;
-
-        public event EventHandler Load;
 
         [Browsable(false)]
         public GCustomListViewSubItemCollection SubItems { get; }
@@ -502,21 +499,6 @@ namespace WUL.Ctrls
 
         protected virtual void OnViewChanged(EventArgs e)
         {
-        }
-
-        protected override void OnCreateControl()
-        {
-            base.OnCreateControl();
-            if (!loaded)
-            {
-                loaded = true;
-                OnLoad(EventArgs.Empty);
-            }
-        }
-
-        protected virtual void OnLoad(EventArgs e)
-        {
-            Load?.Invoke(this, e);
         }
 
         /// <summary>The check box that shows Checked; by default a new one in the first cell (or at the row's left).</summary>

@@ -16,28 +16,9 @@ namespace WUL.Ctrls
     {
     }
 
-    /// <summary>A G control made of other controls; raises Load once before it is first shown.</summary>
+    /// <summary>A G control made of other controls.</summary>
     public class GUserControl : GScrollableControl
     {
-        private bool loaded;
-
-        public event EventHandler Load;
-
-        protected override void OnCreateControl()
-        {
-            base.OnCreateControl();
-            if (!loaded)
-            {
-                loaded = true;
-                OnLoad(EventArgs.Empty);
-            }
-        }
-
-        protected virtual void OnLoad(EventArgs e)
-        {
-            Load?.Invoke(this, e);
-        }
-
         /// <summary>Focused while focus is in one of its parts (the search boxes ask it of their text box).</summary>
         public override bool Focused => ContainsFocus;
     }
