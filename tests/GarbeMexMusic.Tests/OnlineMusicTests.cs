@@ -43,9 +43,11 @@ public class OnlineMusicFixture : IDisposable
     public static void RunToEnd(DownloadTask task)
     {
         ManualResetEvent done = new ManualResetEvent(false);
-        task.Completed += (sender, e) => done.Set();
+        string error = null;
+        task.Completed += (sender, e) => { error = e.j(); done.Set(); };
         task.method_37();
         Assert.True(done.WaitOne(60000), "the download did not end");
+        Assert.True(task.DownloadStatus == DownloadStatusType.SuccessComplete, task.DownloadStatus + " " + error);
     }
 
     public static string[] PlaylistNames(string name)
