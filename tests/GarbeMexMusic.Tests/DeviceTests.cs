@@ -87,10 +87,10 @@ public class DeviceTests : IDisposable
         DeviceMainPage androidPage = new DeviceMainPage(android, null);
         iosPage.StartNextPageFlow(true);
         androidPage.StartNextPageFlow(true);
-        WaitFor(() => iosPage.CurPageType != DevicePageType.Connecting && androidPage.CurPageType != DevicePageType.Connecting ? "done" : null);
+        // The connected handler runs just after the page shows.
+        WaitFor(() => shown && androidPage.CurPageType != DevicePageType.Connecting ? "done" : null);
 
         Assert.Equal(DevicePageType.Connected, iosPage.CurPageType);
-        Assert.True(shown);
         Assert.Equal(DevicePageType.Password, androidPage.CurPageType);
 
         Directory.Delete(iphone, true);

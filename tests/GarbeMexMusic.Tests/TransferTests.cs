@@ -116,9 +116,10 @@ public class TransferTests : IDisposable
         page.AddSyncTask(loader.GetPlaylists().Where(p => p.PlayListName == "Gym").ToList(), loader, false);
 
         string music = Path.Combine(root, "devices", "Phone21", "Music");
-        Pump(() => page.IsIdle() && Directory.Exists(music) && Directory.GetFiles(music).Length == 2);
+        string list = Path.Combine(root, "devices", "Phone21", "Playlists", "Gym.m3u");
+        // The playlists are made after the files are copied.
+        Pump(() => page.IsIdle() && Directory.Exists(music) && Directory.GetFiles(music).Length == 2 && File.Exists(list) && File.ReadAllLines(list).Count(l => l.StartsWith("Music/")) == 2);
         Assert.Equal(new[] { "Gym Mp3.mp3", "Gym Wav.wav" }, Directory.GetFiles(music).Select(Path.GetFileName).OrderBy(x => x));
-        Assert.Equal(2, File.ReadAllLines(Path.Combine(root, "devices", "Phone21", "Playlists", "Gym.m3u")).Count(l => l.StartsWith("Music/")));
     }
 
     [Fact]
@@ -131,10 +132,11 @@ public class TransferTests : IDisposable
         page.AddDroppedFiles(new[] { Tone("Pc Song", "mp3"), Tone("Pc Flac", "flac") }, MediaCategoryType.Music, road, true);
 
         string music = Path.Combine(root, "devices", "iPad", "Music");
-        Pump(() => page.IsIdle() && Directory.GetFiles(music).Length == 2);
+        string list = Path.Combine(root, "devices", "iPad", "Playlists", "Road.m3u");
+        // The playlist takes its entries after the files are copied.
+        Pump(() => page.IsIdle() && Directory.GetFiles(music).Length == 2 && File.ReadAllLines(list).Count(l => l.StartsWith("Music/")) == 2);
         Assert.Equal(new[] { ".mp3", ".mp3" }, Directory.GetFiles(music).Select(Path.GetExtension));
         Assert.Contains(Directory.GetFiles(music), f => Path.GetFileName(f).StartsWith("Pc Flac"));
-        Assert.Equal(2, File.ReadAllLines(Path.Combine(root, "devices", "iPad", "Playlists", "Road.m3u")).Count(l => l.StartsWith("Music/")));
         // Each copied file uses one of the trial's ten.
         Assert.Equal(8, LicenseStore.GetRemainingCount("DropFilesToAndroid"));
     }
@@ -169,10 +171,10 @@ public class TransferTests : IDisposable
         page.AddExportTask(new List<ExportMediaItem> { item }, ITunesLibraryHelper.MediaFolder());
 
         ZALRELIN.Common.ItunesMediaItem added = null;
-        Pump(() => page.IsIdle() && (added = ITunesHelper.GetAllMedia().FirstOrDefault(m => m.MediaName == "Moto Flac")) != null);
+        // The track joins its playlist after it is added.
+        Pump(() => page.IsIdle() && (added = ITunesHelper.GetAllMedia().FirstOrDefault(m => m.MediaName == "Moto Flac")) != null && ITunesHelper.GetAllPlaylists().Any(p => p.PlayListName == "Moto List" && p.TrackIDs.Contains(added.TrackID)));
         Assert.NotEqual(".flac", Path.GetExtension(added.LocationPath).ToLowerInvariant());
         Assert.True(File.Exists(added.LocationPath));
-        Assert.Contains(added.TrackID, ITunesHelper.GetAllPlaylists().Single(p => p.PlayListName == "Moto List").TrackIDs);
     }
 
     [Fact]
