@@ -201,6 +201,21 @@ namespace StandIn.Web
                     Log(request, response);
                     WriteResponse(stream, request, response);
                     stream.Flush();
+                    // Bytes the client sent past its request (such as a TLS record) are read
+                    // before the close; left unread, they turn the close into a reset that can
+                    // reach the client before the response does.
+                    client.Client.Shutdown(SocketShutdown.Send);
+                    client.Client.ReceiveTimeout = 500;
+                    try
+                    {
+                        byte[] rest = new byte[4096];
+                        while (client.Client.Receive(rest) > 0)
+                        {
+                        }
+                    }
+                    catch (SocketException)
+                    {
+                    }
                 }
                 catch (Exception e)
                 {
