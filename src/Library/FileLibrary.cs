@@ -227,21 +227,25 @@ public class FileLibrary : ILibraryService
     public int IndexOf(ItunesTrack track)
     {
         Dictionary<string, object> data = Lib == null ? null : store.Track(track.GetId());
-        if (data == null && !string.IsNullOrEmpty(track.GetDescription()))
+        // Imports add tracks on their own threads while others read the library.
+        lock (store)
         {
-            data = store.FindByLocation(track.GetDescription());
-        }
-        if (data == null)
-        {
-            int id = store.NextId();
-            data = new Dictionary<string, object>();
-            data["Track ID"] = (long)id;
-            data["Persistent ID"] = LibraryStore.NewPersistentId();
-            data["Date Added"] = DateTime.Now;
-            data["Track Type"] = "File";
-            store.Tracks[id.ToString()] = data;
-            track.SetId(id);
-            Write(track, data);
+            if (data == null && !string.IsNullOrEmpty(track.GetDescription()))
+            {
+                data = store.FindByLocation(track.GetDescription());
+            }
+            if (data == null)
+            {
+                int id = store.NextId();
+                data = new Dictionary<string, object>();
+                data["Track ID"] = (long)id;
+                data["Persistent ID"] = LibraryStore.NewPersistentId();
+                data["Date Added"] = DateTime.Now;
+                data["Track Type"] = "File";
+                store.Tracks[id.ToString()] = data;
+                track.SetId(id);
+                Write(track, data);
+            }
         }
         track.SetId((int)LibraryStore.Long(data, "Track ID"));
         return track.GetId();
@@ -320,7 +324,16 @@ public class FileLibrary : ILibraryService
 
     public List<ItunesTrack> ListRoots()
     {
-        return Lib == null ? new List<ItunesTrack>() : store.Tracks.Keys.Select(k => GetAt(int.Parse(k))).Where(t => t != null).ToList();
+        if (Lib == null)
+        {
+            return new List<ItunesTrack>();
+        }
+        List<string> ids;
+        lock (store)
+        {
+            ids = store.Tracks.Keys.ToList();
+        }
+        return ids.Select(k => GetAt(int.Parse(k))).Where(t => t != null).ToList();
     }
 
     public List<ItunesTrack> GetMusicTracks()
