@@ -384,7 +384,7 @@ namespace ZALRELIN.Conversion
                 p.BeginOutputReadLine();
                 while (!p.WaitForExit(200))
                 {
-                    if (cancelled())
+                    if (cancelled != null && cancelled())
                     {
                         p.Kill();
                     }
