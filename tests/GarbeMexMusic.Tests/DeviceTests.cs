@@ -91,6 +91,7 @@ public class DeviceTests : IDisposable
         WaitFor(() => shown && androidPage.CurPageType != DevicePageType.Connecting ? "done" : null);
 
         Assert.Equal(DevicePageType.Connected, iosPage.CurPageType);
+        Assert.True(shown);
         Assert.Equal(DevicePageType.Password, androidPage.CurPageType);
 
         Directory.Delete(iphone, true);

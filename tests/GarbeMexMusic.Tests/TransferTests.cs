@@ -120,6 +120,7 @@ public class TransferTests : IDisposable
         // The playlists are made after the files are copied.
         Pump(() => page.IsIdle() && Directory.Exists(music) && Directory.GetFiles(music).Length == 2 && File.Exists(list) && File.ReadAllLines(list).Count(l => l.StartsWith("Music/")) == 2);
         Assert.Equal(new[] { "Gym Mp3.mp3", "Gym Wav.wav" }, Directory.GetFiles(music).Select(Path.GetFileName).OrderBy(x => x));
+        Assert.Equal(2, File.ReadAllLines(list).Count(l => l.StartsWith("Music/")));
     }
 
     [Fact]
@@ -137,6 +138,7 @@ public class TransferTests : IDisposable
         Pump(() => page.IsIdle() && Directory.GetFiles(music).Length == 2 && File.ReadAllLines(list).Count(l => l.StartsWith("Music/")) == 2);
         Assert.Equal(new[] { ".mp3", ".mp3" }, Directory.GetFiles(music).Select(Path.GetExtension));
         Assert.Contains(Directory.GetFiles(music), f => Path.GetFileName(f).StartsWith("Pc Flac"));
+        Assert.Equal(2, File.ReadAllLines(list).Count(l => l.StartsWith("Music/")));
         // Each copied file uses one of the trial's ten.
         Assert.Equal(8, LicenseStore.GetRemainingCount("DropFilesToAndroid"));
     }
@@ -175,6 +177,7 @@ public class TransferTests : IDisposable
         Pump(() => page.IsIdle() && (added = ITunesHelper.GetAllMedia().FirstOrDefault(m => m.MediaName == "Moto Flac")) != null && ITunesHelper.GetAllPlaylists().Any(p => p.PlayListName == "Moto List" && p.TrackIDs.Contains(added.TrackID)));
         Assert.NotEqual(".flac", Path.GetExtension(added.LocationPath).ToLowerInvariant());
         Assert.True(File.Exists(added.LocationPath));
+        Assert.Contains(added.TrackID, ITunesHelper.GetAllPlaylists().Single(p => p.PlayListName == "Moto List").TrackIDs);
     }
 
     [Fact]
