@@ -152,10 +152,12 @@ public class DeviceConnectionSource
     private DeviceConnectionStatus status = DeviceConnectionStatus.Disconnected;
     private DeviceStatusHandler statusChanged;
     private EventHandler removed;
+    private bool locked;
 
     internal DeviceConnectionSource(Device3 device)
     {
         this.device = device;
+        locked = device.c().r();
     }
 
     public DeviceConnectionStatus c()
@@ -211,6 +213,24 @@ public class DeviceConnectionSource
     public BackgroundTask2 a(ConnectFlags flags, IntPtr window, ConnectOptions options, TaskCompletedHandler completed, object state)
     {
         return DeviceCapabilities.Run(() => Directory.Exists(device.RootPath) && f(), completed, state);
+    }
+
+    /// <summary>
+    /// True once after the device's passcode lock was lifted.
+    /// </summary>
+    internal bool Unlocked()
+    {
+        bool was = locked;
+        locked = device.c().r();
+        return was && !locked;
+    }
+
+    /// <summary>
+    /// The device reports its status again (as it does once unlocked).
+    /// </summary>
+    internal void ReportStatus()
+    {
+        statusChanged?.Invoke(device, new DeviceStatusEventArgs(status));
     }
 
     internal void SetStatus(DeviceConnectionStatus value)

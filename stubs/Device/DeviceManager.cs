@@ -1,6 +1,7 @@
 // Stand-in for the device framework: DeviceManager watches the device root folder; each folder in it
 // that holds a device.ini is one connected device. A folder appearing connects it, a folder going
-// disconnects it. aw0 runs the adb shell commands that callers send to Android devices.
+// disconnects it; a device whose passcode lock is lifted reports its status again. aw0 runs the adb
+// shell commands that callers send to Android devices.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -127,6 +128,7 @@ public static class DeviceManager
     {
         List<Device3> added = new List<Device3>();
         List<Device3> removed = new List<Device3>();
+        List<Device3> unlocked = new List<Device3>();
         lock (scanLock)
         {
             scanning = true;
@@ -151,6 +153,10 @@ public static class DeviceManager
                     {
                         devices.Remove(device);
                         removed.Add(device);
+                    }
+                    else if (device.a().Unlocked())
+                    {
+                        unlocked.Add(device);
                     }
                 }
                 foreach (string folder in present)
@@ -180,6 +186,10 @@ public static class DeviceManager
         {
             device.a().SetStatus(DeviceConnectionStatus.Connected);
             connected?.Invoke(device);
+        }
+        foreach (Device3 device in unlocked)
+        {
+            device.a().ReportStatus();
         }
     }
 }

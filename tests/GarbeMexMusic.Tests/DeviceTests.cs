@@ -70,7 +70,7 @@ public class DeviceTests : IDisposable
     }
 
     [Fact]
-    public void ALockedAndroidWaitsOnThePasscodePageWhileAnIPhoneConnectsAndGoesWithItsFolder()
+    public void ALockedAndroidWaitsOnThePasscodePageUntilUnlockedWhileAnIPhoneConnectsAndGoesWithItsFolder()
     {
         List<string> connected = new List<string>();
         List<Device3> gone = new List<Device3>();
@@ -93,6 +93,8 @@ public class DeviceTests : IDisposable
         Assert.Equal(DevicePageType.Connected, iosPage.CurPageType);
         Assert.True(shown);
         Assert.Equal(DevicePageType.Password, androidPage.CurPageType);
+        File.WriteAllText(Path.Combine(root, "Pixel", "device.ini"), File.ReadAllText(Path.Combine(root, "Pixel", "device.ini")).Replace("locked=1", "locked=0"));
+        WaitFor(() => androidPage.CurPageType == DevicePageType.Connected ? "unlocked" : null);
 
         Directory.Delete(iphone, true);
         WaitFor(() => { lock (gone) return gone.Contains(ios) ? "gone" : null; });

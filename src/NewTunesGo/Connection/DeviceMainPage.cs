@@ -122,6 +122,20 @@ namespace NewTunesGo.Connection
             }
         }
 
+        /// <summary>
+        /// The device reports its status again once unlocked: the passcode page goes on.
+        /// </summary>
+        private void OnDeviceStatusChanged(object sender, DeviceStatusEventArgs e)
+        {
+            OnUiThread(() =>
+            {
+                if (CurPageType == DevicePageType.Password && e.a() == DeviceConnectionStatus.Connected)
+                {
+                    StartNextPageFlow(true);
+                }
+            });
+        }
+
         private void ShowOutcome(bool connected)
         {
             if (IsDisposed)
@@ -162,6 +176,7 @@ namespace NewTunesGo.Connection
                     {
                         passwordPage = new PasswordPage();
                         passwordPage.PasswordNext += (s, e) => StartNextPageFlow(true);
+                        device.a().cy(OnDeviceStatusChanged);
                         pages.Pages.Add(passwordPage);
                     }
                     passwordPage.StepTask = CurConnectTask;
