@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Text;
 using ZALRELIN.Device;
 
 public class Device3
@@ -18,6 +19,7 @@ public class Device3
     private DeviceLibrary library;
     private DeviceLibrary music;
     private DeviceLibrary videos;
+    private string filesStamp;
 
     internal Device3(string folder)
     {
@@ -131,6 +133,29 @@ public class Device3
             path = path.Substring(DeviceRoot.Length);
         }
         return Path.Combine(RootPath, path.TrimStart('/').Replace('/', Path.DirectorySeparatorChar));
+    }
+
+    /// <summary>
+    /// True when the files under Music/ and Videos/ changed since the last call, whoever changed
+    /// them.
+    /// </summary>
+    internal bool FilesChanged()
+    {
+        StringBuilder stamp = new StringBuilder();
+        foreach (string root in new[] { "Music", "Videos" })
+        {
+            string folder = Path.Combine(RootPath, root);
+            if (Directory.Exists(folder))
+            {
+                foreach (FileInfo file in new DirectoryInfo(folder).GetFiles("*", SearchOption.AllDirectories))
+                {
+                    stamp.Append(file.FullName).Append('|').Append(file.Length).Append('|').Append(file.LastWriteTimeUtc.Ticks).Append('\n');
+                }
+            }
+        }
+        bool changed = filesStamp != null && filesStamp != stamp.ToString();
+        filesStamp = stamp.ToString();
+        return changed;
     }
 
     /// <summary>

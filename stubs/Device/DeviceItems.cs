@@ -983,6 +983,7 @@ public class DevicePlaylist2 : PlaylistInfo
             text.Append(entry.MediaPath).Append('\n');
         }
         File.WriteAllText(FilePath, text.ToString());
+        entries.DropDeleted();
         Written = true;
         return true;
     }
@@ -1021,6 +1022,17 @@ public class EntryList : Collection<PlaylistEntry>
     internal void AddPath(string path)
     {
         Items.Add(new PlaylistEntry(path, AsyncPlaylistHost.IdOf(path)));
+    }
+
+    /// <summary>
+    /// Forgets the deleted entries once the playlist is written.
+    /// </summary>
+    internal void DropDeleted()
+    {
+        foreach (PlaylistEntry entry in Items.Where(x => x.i() == EntryStatus.Deleted).ToList())
+        {
+            Items.Remove(entry);
+        }
     }
 }
 

@@ -1,7 +1,8 @@
 // Stand-in for the device framework: DeviceManager watches the device root folder; each folder in it
 // that holds a device.ini is one connected device. A folder appearing connects it, a folder going
-// disconnects it; a device whose passcode lock is lifted reports its status again. aw0 runs the adb
-// shell commands that callers send to Android devices.
+// disconnects it; a device whose passcode lock is lifted reports its status again, and one whose
+// media files changed has its libraries read again. aw0 runs the adb shell commands that callers
+// send to Android devices.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -129,6 +130,7 @@ public static class DeviceManager
         List<Device3> added = new List<Device3>();
         List<Device3> removed = new List<Device3>();
         List<Device3> unlocked = new List<Device3>();
+        List<Device3> changed = new List<Device3>();
         lock (scanLock)
         {
             scanning = true;
@@ -154,9 +156,16 @@ public static class DeviceManager
                         devices.Remove(device);
                         removed.Add(device);
                     }
-                    else if (device.a().Unlocked())
+                    else
                     {
-                        unlocked.Add(device);
+                        if (device.a().Unlocked())
+                        {
+                            unlocked.Add(device);
+                        }
+                        if (device.FilesChanged())
+                        {
+                            changed.Add(device);
+                        }
                     }
                 }
                 foreach (string folder in present)
@@ -190,6 +199,10 @@ public static class DeviceManager
         foreach (Device3 device in unlocked)
         {
             device.a().ReportStatus();
+        }
+        foreach (Device3 device in changed)
+        {
+            device.OnContentChanged();
         }
     }
 }

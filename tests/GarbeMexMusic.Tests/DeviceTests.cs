@@ -151,9 +151,11 @@ public class DeviceTests : IDisposable
     }
 
     [Fact]
-    public void MediaDeletedFromAnAndroidLeaveTheMediaListAndItsCountWhenThePagesRefresh()
+    public void MediaDeletedFromAnAndroidOrRemovedFromItsPlaylistLeaveTheListsAndTheirCountsWhenThePagesRefresh()
     {
         string phone = MakeDevice("Moto", "Android", false, "Music/One.mp3", "Music/Two.mp3");
+        string mix = Path.Combine(phone, "Playlists", "Mix.m3u");
+        File.WriteAllText(mix, "Music/One.mp3\nMusic/Two.mp3\n");
         Device3 android = WaitFor(() => DeviceManager.d().FirstOrDefault(x => x.c().DeviceName == "Moto"));
         using (Form form = new Form())
         {
@@ -172,8 +174,10 @@ public class DeviceTests : IDisposable
             playlists.LoadDeviceDataFinishedNotify += (s, e) => { medias.RefreshMedias(playlists.AllMedias); loads++; };
             playlists.Device = android;
             Pump(() => playlists.AllMedias.Count == 2);
-            Pump(() => Field<GPhotoView>(playlists, "lvDeviceList").Items.Count > 0);
-            typeof(DevicePlaylistPage).GetMethod("ShowMedias", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(playlists, new object[] { Field<GPhotoView>(playlists, "lvDeviceList").Items[0] });
+            GPhotoView lists = Field<GPhotoView>(playlists, "lvDeviceList");
+            Pump(() => lists.Items.Count == 3);
+            Action<int> show = i => typeof(DevicePlaylistPage).GetMethod("ShowMedias", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(playlists, new object[] { lists.Items[i] });
+            show(0);
             Pump(() => rows.Items.Count == 2);
             rows.Items[0].Selected = true;
             string deleted = ((MediaFile2)((DeviceMediaItem)rows.Items[0]).Media).bn();
@@ -191,6 +195,22 @@ public class DeviceTests : IDisposable
             Assert.Equal(1, rows.Items.Count);
             Assert.NotEqual(deleted, ((MediaFile2)((DeviceMediaItem)rows.Items[0]).Media).bn());
             Assert.Equal(1, Field<int>(medias, "MediasCount"));
+
+            // The song left is removed from the playlist only: its file stays.
+            show(2);
+            Pump(() => rows.Items.Count == 1);
+            rows.Items[0].Selected = true;
+            ended = false;
+            answer.Start();
+            typeof(DeviceMediasPage).GetMethod("miRemove_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(medias, new object[] { null, EventArgs.Empty });
+            answer.Stop();
+            Pump(() => ended && loads > 0);
+
+            Assert.Equal("#EXTM3U\n", File.ReadAllText(mix));
+            Assert.Single(Directory.GetFiles(Path.Combine(phone, "Music")));
+            Assert.Empty(rows.Items);
+            Assert.Equal(0, Field<int>(medias, "MediasCount"));
+            Assert.Empty(((DevicePlaylistItem)lists.Items[2]).PlaylistMedias);
         }
     }
 

@@ -717,8 +717,8 @@ namespace NewTunesGo.SyncToDevice
                 }
 
                 // Both branches save all playlists once after the loop, so entry deletions are
-                // written in a single batch.
-                curDevice.n().p().dx(null, null);
+                // written in a single batch; a plain remove refreshes the lists once written.
+                curDevice.n().p().dx(isDelOriginalFile ? null : new TaskCompletedHandler(vchkOperaEndExecWork), isDelOriginalFile);
             }
             else
             {
@@ -740,8 +740,8 @@ namespace NewTunesGo.SyncToDevice
                 curDevice.n().p().dx(null, null);
             }
 
-            // The library save, and with it the list refresh in vchkOperaEndExecWork, happens only
-            // for a true delete. A plain playlist remove on Android refreshes nothing here.
+            // A true delete saves the library, and with it refreshes the lists in
+            // vchkOperaEndExecWork; a plain playlist remove refreshes after the playlists' save.
             if (lvDeviceMedias.SelectedItems.Count > 0)
             {
                 if (isDelOriginalFile)
