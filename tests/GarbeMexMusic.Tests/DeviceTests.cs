@@ -12,6 +12,7 @@ using NewTunesGo.DeviceManagerUI;
 using NewTunesGo.iTunesLibraryManager.Views;
 using NewTunesGo.SyncToDevice;
 using Xunit;
+using ZALRELIN.UI.DeviceResources.Musics;
 using ZALRELIN.Device;
 
 /// <summary>
@@ -151,7 +152,7 @@ public class DeviceTests : IDisposable
     }
 
     [Fact]
-    public void MediaDeletedFromAnAndroidOrRemovedFromItsPlaylistLeaveTheListsAndTheirCountsWhenThePagesRefresh()
+    public void MediaOfAnAndroidShowTheirDetailsAndWhenDeletedOrRemovedFromItsPlaylistLeaveTheListsAndTheirCounts()
     {
         string phone = MakeDevice("Moto", "Android", false, "Music/One.mp3", "Music/Two.mp3");
         string mix = Path.Combine(phone, "Playlists", "Mix.m3u");
@@ -183,8 +184,13 @@ public class DeviceTests : IDisposable
             string deleted = ((MediaFile2)((DeviceMediaItem)rows.Items[0]).Media).bn();
 
             System.Windows.Forms.Timer answer = new System.Windows.Forms.Timer { Interval = 300 };
+            // Get Info shows the details window of the selected media.
+            string details = null;
+            answer.Tick += (s, e) => details = details ?? Application.OpenForms.OfType<MediaDetailsForm>().Select(f => Field<GLabel>(f, "labDeviceName").Text).FirstOrDefault();
             answer.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList().ForEach(f => f.DialogResult = DialogResult.Yes);
             answer.Start();
+            typeof(DeviceMediasPage).GetMethod("miItemInfo_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(medias, new object[] { null, EventArgs.Empty });
+            Assert.EndsWith(details, deleted);
             bool ended = false;
             medias.DeleteOperateEndNotifyHandle += (s, e) => { ended = true; loads = 0; };
             typeof(DeviceMediasPage).GetMethod("miDelete_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(medias, new object[] { null, EventArgs.Empty });

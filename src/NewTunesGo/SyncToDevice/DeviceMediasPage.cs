@@ -8,6 +8,7 @@ using System.IO;
 using System.Threading;
 
 using ZALRELIN.Device;
+using ZALRELIN.UI.DeviceResources.Musics;
 using WUL.Ctrls;
 using WUL.Ctrls.GHeader;
 using WUL.Ctrls.Html;
@@ -557,7 +558,9 @@ namespace NewTunesGo.SyncToDevice
             miRemove.Visible = playlist != null && lvDeviceMedias.SelectedItems.Count > 0 && !playlist.f();
             toolStripSeparator2.Visible = miRemove.Visible && miAddtoPlaylist.Visible;
 
-            miDelete.Width = miExportPC.Width = miExportToiTunes.Width = miRemove.Width = miAddtoPlaylist.Width = exportMenu.Width;
+            miItemInfo.Text = ML.GetText("INF_iTunesListViewMenuGetInfo", "Get Info");
+            miItemInfo.Enabled = lvDeviceMedias.SelectedItems.Count == 1;
+            miDelete.Width = miExportPC.Width = miExportToiTunes.Width = miRemove.Width = miAddtoPlaylist.Width = miItemInfo.Width = exportMenu.Width;
         }
 
         /// <summary>
@@ -935,6 +938,17 @@ namespace NewTunesGo.SyncToDevice
                     break;
                 default:
                     break;
+            }
+        }
+
+        /// <summary>
+        /// Shows the details of the selected media, as the library's Get Info does.
+        /// </summary>
+        private void miItemInfo_Click(object sender, EventArgs e)
+        {
+            using (MediaDetailsForm form = new MediaDetailsForm(((DeviceMediaItem)lvDeviceMedias.SelectedItems[0]).Media, curDevice))
+            {
+                form.ShowDialog(this);
             }
         }
 
@@ -1331,6 +1345,7 @@ namespace NewTunesGo.SyncToDevice
             this.toolStripSeparator2 = new System.Windows.Forms.ToolStripSeparator();
             this.miRemove = new System.Windows.Forms.ToolStripMenuItem();
             this.miAddtoPlaylist = new System.Windows.Forms.ToolStripMenuItem();
+            this.miItemInfo = new System.Windows.Forms.ToolStripMenuItem();
             this.gPanel1 = new WUL.Ctrls.GPanel();
             this.btnBack = new WUL.Ctrls.GButton();
             this.labPlaylistName = new WUL.Ctrls.GLabel();
@@ -1414,7 +1429,8 @@ namespace NewTunesGo.SyncToDevice
             this.miExportToiTunes,
             this.toolStripSeparator2,
             this.miRemove,
-            this.miAddtoPlaylist});
+            this.miAddtoPlaylist,
+            this.miItemInfo});
             this.exportMenu.Name = "contextMenuStrip1";
             this.exportMenu.ShowImageMargin = false;
             this.exportMenu.Size = new System.Drawing.Size(173, 186);
@@ -1477,6 +1493,16 @@ namespace NewTunesGo.SyncToDevice
             this.miAddtoPlaylist.Size = new System.Drawing.Size(161, 34);
             this.miAddtoPlaylist.Text = "Add to Playlist";
             this.miAddtoPlaylist.DropDownItemClicked += new System.Windows.Forms.ToolStripItemClickedEventHandler(this.miAddtoPlaylist_DropDownItemClicked);
+            // 
+            // miItemInfo
+            // 
+            this.miItemInfo.AutoSize = false;
+            this.miItemInfo.Font = this.miRemove.Font;
+            this.miItemInfo.ForeColor = this.miRemove.ForeColor;
+            this.miItemInfo.Name = "miItemInfo";
+            this.miItemInfo.Size = this.miRemove.Size;
+            this.miItemInfo.Text = "Get Info";
+            this.miItemInfo.Click += new System.EventHandler(this.miItemInfo_Click);
             // 
             // gPanel1
             // 
@@ -1582,6 +1608,7 @@ namespace NewTunesGo.SyncToDevice
         private System.Windows.Forms.ToolStripMenuItem miExportToiTunes;
         private System.Windows.Forms.ToolStripMenuItem miRemove;
         private System.Windows.Forms.ToolStripMenuItem miAddtoPlaylist;
+        private System.Windows.Forms.ToolStripMenuItem miItemInfo;
         private System.Windows.Forms.ToolStripSeparator toolStripSeparator1;
         private System.Windows.Forms.ToolStripSeparator toolStripSeparator2;
         private WUL.Ctrls.GImage imgBk;
