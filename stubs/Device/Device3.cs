@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Text;
 using ZALRELIN.Device;
 
 public class Device3
@@ -18,6 +19,7 @@ public class Device3
     private DeviceLibrary library;
     private DeviceLibrary music;
     private DeviceLibrary videos;
+    private string filesStamp;
 
     internal Device3(string folder)
     {
@@ -134,6 +136,29 @@ public class Device3
     }
 
     /// <summary>
+    /// True when the files under Music/ and Videos/ changed since the last call, whoever changed
+    /// them.
+    /// </summary>
+    internal bool FilesChanged()
+    {
+        StringBuilder stamp = new StringBuilder();
+        foreach (string root in new[] { "Music", "Videos" })
+        {
+            string folder = Path.Combine(RootPath, root);
+            if (Directory.Exists(folder))
+            {
+                foreach (FileInfo file in new DirectoryInfo(folder).GetFiles("*", SearchOption.AllDirectories))
+                {
+                    stamp.Append(file.FullName).Append('|').Append(file.Length).Append('|').Append(file.LastWriteTimeUtc.Ticks).Append('\n');
+                }
+            }
+        }
+        bool changed = filesStamp != null && filesStamp != stamp.ToString();
+        filesStamp = stamp.ToString();
+        return changed;
+    }
+
+    /// <summary>
     /// Called after anything on the folder changed: libraries re-read it, storage figures are
     /// recounted.
     /// </summary>
@@ -152,10 +177,12 @@ public class DeviceConnectionSource
     private DeviceConnectionStatus status = DeviceConnectionStatus.Disconnected;
     private DeviceStatusHandler statusChanged;
     private EventHandler removed;
+    private bool locked;
 
     internal DeviceConnectionSource(Device3 device)
     {
         this.device = device;
+        locked = device.c().r();
     }
 
     public DeviceConnectionStatus c()
@@ -211,6 +238,24 @@ public class DeviceConnectionSource
     public BackgroundTask2 a(ConnectFlags flags, IntPtr window, ConnectOptions options, TaskCompletedHandler completed, object state)
     {
         return DeviceCapabilities.Run(() => Directory.Exists(device.RootPath) && f(), completed, state);
+    }
+
+    /// <summary>
+    /// True once after the device's passcode lock was lifted.
+    /// </summary>
+    internal bool Unlocked()
+    {
+        bool was = locked;
+        locked = device.c().r();
+        return was && !locked;
+    }
+
+    /// <summary>
+    /// The device reports its status again (as it does once unlocked).
+    /// </summary>
+    internal void ReportStatus()
+    {
+        statusChanged?.Invoke(device, new DeviceStatusEventArgs(status));
     }
 
     internal void SetStatus(DeviceConnectionStatus value)

@@ -12,6 +12,7 @@ using NewTunesGo.DeviceManagerUI;
 using NewTunesGo.iTunesLibraryManager.Views;
 using NewTunesGo.SyncToDevice;
 using Xunit;
+using ZALRELIN.UI.DeviceResources.Musics;
 using ZALRELIN.Device;
 
 /// <summary>
@@ -70,7 +71,7 @@ public class DeviceTests : IDisposable
     }
 
     [Fact]
-    public void ALockedAndroidWaitsOnThePasscodePageWhileAnIPhoneConnectsAndGoesWithItsFolder()
+    public void ALockedAndroidWaitsOnThePasscodePageUntilUnlockedWhileAnIPhoneConnectsAndGoesWithItsFolder()
     {
         List<string> connected = new List<string>();
         List<Device3> gone = new List<Device3>();
@@ -93,6 +94,8 @@ public class DeviceTests : IDisposable
         Assert.Equal(DevicePageType.Connected, iosPage.CurPageType);
         Assert.True(shown);
         Assert.Equal(DevicePageType.Password, androidPage.CurPageType);
+        File.WriteAllText(Path.Combine(root, "Pixel", "device.ini"), File.ReadAllText(Path.Combine(root, "Pixel", "device.ini")).Replace("locked=1", "locked=0"));
+        WaitFor(() => androidPage.CurPageType == DevicePageType.Connected ? "unlocked" : null);
 
         Directory.Delete(iphone, true);
         WaitFor(() => { lock (gone) return gone.Contains(ios) ? "gone" : null; });
@@ -149,9 +152,11 @@ public class DeviceTests : IDisposable
     }
 
     [Fact]
-    public void MediaDeletedFromAnAndroidLeaveTheMediaListAndItsCountWhenThePagesRefresh()
+    public void MediaOfAnAndroidShowTheirDetailsAndWhenDeletedOrRemovedFromItsPlaylistLeaveTheListsAndTheirCounts()
     {
         string phone = MakeDevice("Moto", "Android", false, "Music/One.mp3", "Music/Two.mp3");
+        string mix = Path.Combine(phone, "Playlists", "Mix.m3u");
+        File.WriteAllText(mix, "Music/One.mp3\nMusic/Two.mp3\n");
         Device3 android = WaitFor(() => DeviceManager.d().FirstOrDefault(x => x.c().DeviceName == "Moto"));
         using (Form form = new Form())
         {
@@ -170,15 +175,22 @@ public class DeviceTests : IDisposable
             playlists.LoadDeviceDataFinishedNotify += (s, e) => { medias.RefreshMedias(playlists.AllMedias); loads++; };
             playlists.Device = android;
             Pump(() => playlists.AllMedias.Count == 2);
-            Pump(() => Field<GPhotoView>(playlists, "lvDeviceList").Items.Count > 0);
-            typeof(DevicePlaylistPage).GetMethod("ShowMedias", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(playlists, new object[] { Field<GPhotoView>(playlists, "lvDeviceList").Items[0] });
+            GPhotoView lists = Field<GPhotoView>(playlists, "lvDeviceList");
+            Pump(() => lists.Items.Count == 3);
+            Action<int> show = i => typeof(DevicePlaylistPage).GetMethod("ShowMedias", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(playlists, new object[] { lists.Items[i] });
+            show(0);
             Pump(() => rows.Items.Count == 2);
             rows.Items[0].Selected = true;
             string deleted = ((MediaFile2)((DeviceMediaItem)rows.Items[0]).Media).bn();
 
             System.Windows.Forms.Timer answer = new System.Windows.Forms.Timer { Interval = 300 };
+            // Get Info shows the details window of the selected media.
+            string details = null;
+            answer.Tick += (s, e) => details = details ?? Application.OpenForms.OfType<MediaDetailsForm>().Select(f => Field<GLabel>(f, "labDeviceName").Text).FirstOrDefault();
             answer.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList().ForEach(f => f.DialogResult = DialogResult.Yes);
             answer.Start();
+            typeof(DeviceMediasPage).GetMethod("miItemInfo_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(medias, new object[] { null, EventArgs.Empty });
+            Assert.EndsWith(details, deleted);
             bool ended = false;
             medias.DeleteOperateEndNotifyHandle += (s, e) => { ended = true; loads = 0; };
             typeof(DeviceMediasPage).GetMethod("miDelete_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(medias, new object[] { null, EventArgs.Empty });
@@ -189,6 +201,22 @@ public class DeviceTests : IDisposable
             Assert.Equal(1, rows.Items.Count);
             Assert.NotEqual(deleted, ((MediaFile2)((DeviceMediaItem)rows.Items[0]).Media).bn());
             Assert.Equal(1, Field<int>(medias, "MediasCount"));
+
+            // The song left is removed from the playlist only: its file stays.
+            show(2);
+            Pump(() => rows.Items.Count == 1);
+            rows.Items[0].Selected = true;
+            ended = false;
+            answer.Start();
+            typeof(DeviceMediasPage).GetMethod("miRemove_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(medias, new object[] { null, EventArgs.Empty });
+            answer.Stop();
+            Pump(() => ended && loads > 0);
+
+            Assert.Equal("#EXTM3U\n", File.ReadAllText(mix));
+            Assert.Single(Directory.GetFiles(Path.Combine(phone, "Music")));
+            Assert.Empty(rows.Items);
+            Assert.Equal(0, Field<int>(medias, "MediasCount"));
+            Assert.Empty(((DevicePlaylistItem)lists.Items[2]).PlaylistMedias);
         }
     }
 
