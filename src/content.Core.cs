@@ -19,6 +19,11 @@ public partial class OverwriteConfirmTask
     /// </summary>
     private readonly string sourcePath;
 
+    /// <summary>
+    /// The files copied so far; those the user chose to keep are not counted.
+    /// </summary>
+    private int copiedCount;
+
     protected override void OnRun(object argument)
     {
         CopyFileConfirmForm.AskAgain = true;
@@ -33,6 +38,7 @@ public partial class OverwriteConfirmTask
             if (copy && !string.Equals(Path.GetFullPath(file), Path.GetFullPath(target), StringComparison.OrdinalIgnoreCase))
             {
                 File.Copy(file, target, true);
+                copiedCount++;
             }
             OnProgressChanged(new ProgressWithFlagsEventArgs((i + 1) * 100 / files.Count, null));
         }

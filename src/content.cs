@@ -420,8 +420,7 @@ public partial class OverwriteConfirmTask : TaskItem
 	{
 		ownerWindow = owner;
 		files = fileList;
-		// The count is taken when the task is built. Later changes to the list show in
-		// GetItemCount but not in the checkbox rule.
+		// The count is taken when the task is built, for the checkbox rule.
 		fileCount = files.Count;
 		sourcePath = path;
 	}
@@ -443,7 +442,7 @@ public partial class OverwriteConfirmTask : TaskItem
 
 	public int GetItemCount()
 	{
-		return files.Count;
+		return copiedCount;
 	}
 }
 public partial class PendingFilesTask : TaskItem

@@ -197,14 +197,16 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
             page.CreateControl();
             bool done = false;
             OverwriteConfirmTask task = new OverwriteConfirmTask(page, new List<string> { first, second }, folder);
-            task.Completed += delegate { done = true; };
             using (var window = new NewTunesGo.iTunesLibraryManager.Views.MediaOperationForm(task, Tier.Tier1))
             using (Answer<CopyFileConfirmForm>(f => f.DialogResult = DialogResult.No))
             using (Timer close = new Timer { Interval = 200 })
             {
+                // After the window's own handler, which shows the end text.
+                task.Completed += delegate { done = true; };
                 close.Tick += delegate { if (done) { close.Stop(); window.Close(); } };
                 close.Start();
                 window.ShowDialog(page);
+                Assert.Contains("1 files", Field<Control>(window, "lbContent").Text);
             }
         }
 

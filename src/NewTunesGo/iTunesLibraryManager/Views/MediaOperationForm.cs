@@ -141,8 +141,6 @@ namespace NewTunesGo.iTunesLibraryManager.Views
             taskItem_0.Completed += new CompletedEventHandler(this.OnTaskCompleted);
             taskItem_0.ProgressChanged += new ProgressChangedEventHandler(this.OnProgressChanged);
             TaskManager.Instance.GetTasks().AddItem(taskItem_0);
-            // The task starts as soon as the dialog is constructed, not when it is shown.
-            taskItem_0.Start();
             this.btnCancel.Text = ML.GetText("INF_Cancel", "Cancel");
             this.lbConverting.Text = ML.GetText("INF_InfoConverting");
             this.btnOpen.Text = ML.GetText("INF_OpenFolder", "Open Folder");
@@ -328,6 +326,8 @@ namespace NewTunesGo.iTunesLibraryManager.Views
             {
                 base.Text = ML.GetText("INF_Export", "Export");
             }
+            // The task starts once the dialog is loaded, so that its end is shown after this text.
+            this.task.Start();
         }
         public TaskItem Task
         {
