@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Windows.Forms;
+using Microsoft.VisualBasic.FileIO;
 using WUL.Localization;
 using ZALRELIN.TaskManagement;
 using ZALRELIN.UI.DeviceResources.Files;
@@ -69,7 +70,7 @@ public partial class PendingFilesTask
     private readonly Playlist2 playlist;
 
     /// <summary>
-    /// True when the deleted tracks' files go too (the user chose the Recycle Bin).
+    /// True when the deleted tracks' files go to the recycle bin too (the user chose the Recycle Bin).
     /// </summary>
     private readonly bool isSilent;
 
@@ -95,10 +96,33 @@ public partial class PendingFilesTask
                 ITunesHelper.DeleteTrack(track.GetId());
                 if (isSilent && File.Exists(track.GetDescription()))
                 {
-                    File.Delete(track.GetDescription());
+                    MoveToRecycleBin(track.GetDescription());
                 }
             }
             OnProgressChanged(new ProgressWithFlagsEventArgs((i + 1) * 100 / trackCount, null));
         }
+    }
+
+    /// <summary>
+    /// Windows' Recycle Bin; under Mono, whose FileSystem.DeleteFile deletes for good, the user's
+    /// trash (freedesktop Trash: the file under files/, where it came from under info/).
+    /// </summary>
+    private static void MoveToRecycleBin(string path)
+    {
+        if (Type.GetType("Mono.Runtime") == null)
+        {
+            FileSystem.DeleteFile(path, UIOption.OnlyErrorDialogs, RecycleOption.SendToRecycleBin);
+            return;
+        }
+        string trash = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Trash");
+        Directory.CreateDirectory(Path.Combine(trash, "files"));
+        Directory.CreateDirectory(Path.Combine(trash, "info"));
+        string name = Path.GetFileName(path);
+        for (int n = 2; File.Exists(Path.Combine(trash, "files", name)) || File.Exists(Path.Combine(trash, "info", name + ".trashinfo")); n++)
+        {
+            name = Path.GetFileNameWithoutExtension(path) + " " + n + Path.GetExtension(path);
+        }
+        File.WriteAllText(Path.Combine(trash, "info", name + ".trashinfo"), string.Format("[Trash Info]\nPath={0}\nDeletionDate={1:yyyy-MM-ddTHH:mm:ss}\n", new Uri(Path.GetFullPath(path)).AbsolutePath, DateTime.Now));
+        File.Move(path, Path.Combine(trash, "files", name));
     }
 }

@@ -122,6 +122,26 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
     }
 
     [Fact]
+    public void Job5DeletingATrackWithItsFileSendsTheFileToTheRecycleBin()
+    {
+        int id = ITunesHelper.AddTrackFromFile(MakeSong("Binned Song", "A", "B"));
+        ItunesTrack track = LibraryService.GetLibrary().GetAt(id);
+        string song = track.GetDescription();
+        PendingFilesTask task = new PendingFilesTask(null, new List<ItunesTrack> { track }, LibraryService.GetLibrary().GetRoot(), true);
+        TaskManager.Instance.GetTasks().AddItem(task);
+        task.Start();
+        task.WaitForCompletion(60000);
+
+        Assert.False(File.Exists(song));
+        string trash = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Trash");
+        string info = Directory.GetFiles(Path.Combine(trash, "info"), "*.trashinfo").Single(f => File.ReadAllText(f).Contains("Path=" + new Uri(song).AbsolutePath + "\n"));
+        string binned = Path.Combine(trash, "files", Path.GetFileNameWithoutExtension(info));
+        Assert.True(File.Exists(binned));
+        File.Delete(binned);
+        File.Delete(info);
+    }
+
+    [Fact]
     public void Job7EditedTagsAreWrittenToTheLibraryUnderTheCrossedNames()
     {
         int id = ITunesHelper.AddTrackFromFile(MakeSong("Old Title", "Old Artist", "Old Album"));
