@@ -86,7 +86,12 @@ public partial class backupform
         task.Completed += delegate(object sender, TaskStateWithDataEventArgs e)
         {
             string text = e.TaskItem().State == TaskState.Finished ? ML.GetText("INF_Restorefinished", "Your iTunes library is restored.") : ML.GetText("INF_RestoreFailed", "The backup could not be restored.");
-            MethodInvoker show = delegate { MessageBoxHelper.Show(owner, text, ML.GetText("INF_Information", "Information"), MessageBoxButtons.OK, MessageBoxIcon.Asterisk); };
+            MethodInvoker show = delegate
+            {
+                // The library page reads the restored tracks and playlists again.
+                NewTunesGo.NewNavigate.MusicLibraryNavigateControl.Instance.method_12();
+                MessageBoxHelper.Show(owner, text, ML.GetText("INF_Information", "Information"), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+            };
             Control control = owner as Control;
             if (control != null && control.IsHandleCreated)
             {

@@ -122,6 +122,26 @@ public class BackupTests
     }
 
     [Fact]
+    public void Job17RestoringIntoTheSameLibraryAddsOnlyTheTrackAndPlaylistThatWereDeleted()
+    {
+        InTemporaryFolder(root =>
+        {
+            string backup = BackUp(root);
+            FileLibrary library = LibraryService.GetLibrary();
+            Playlist2 playlist = library.GetByName("Road Trip");
+            ITunesHelper.DeleteTrack(library.ListChildren(playlist.GetPersistentId()).Single(t => t.GetTitle() == "Night Train").GetId());
+            library.Detach(playlist);
+            LibraryService.smethod_4();
+
+            Assert.Equal(TaskState.Finished, Run(new RestoreBackUpLibraryTaskItem(backup, Path.Combine(root, "Restored"), library)).State);
+
+            string[] both = { "Harbour Lights", "Night Train" };
+            Assert.Equal(both, library.ListRoots().Select(t => t.GetTitle()).OrderBy(t => t).ToArray());
+            Assert.Equal(both, library.ListChildren(library.GetByName("Road Trip").GetPersistentId()).Select(t => t.GetTitle()).OrderBy(t => t).ToArray());
+        });
+    }
+
+    [Fact]
     public void ABackupWhoseFilesAreGoneFailsAndWritesNoZip()
     {
         InTemporaryFolder(root =>

@@ -9,9 +9,10 @@ using ZALRELIN.TaskManagement;
 namespace NewTunesGo.BackupiTunesLibrary
 {
     // The other half of RestoreBackUpLibraryTaskItem: the restore itself. The backup's files are
-    // unpacked into the restore folder and its library XML is read; each track whose file came
-    // back is added to the library given to the task (pointing at the unpacked file), and each
-    // playlist gets those of its tracks, a user playlist the library lacks being made anew.
+    // unpacked into the restore folder and its library XML is read; each track that the library
+    // given to the task lacks and whose file came back is added to it (pointing at the unpacked
+    // file), and each playlist gets those of its tracks, a user playlist the library lacks being
+    // made anew.
     public partial class RestoreBackUpLibraryTaskItem
     {
         private bool IsCancelRequested
@@ -34,6 +35,7 @@ namespace NewTunesGo.BackupiTunesLibrary
             FileLibrary target = (FileLibrary)_BackUpLibrary;
             ITunesLibrary backup = new ITunesLibrary(libraryXml);
             Dictionary<int, int> newIds = new Dictionary<int, int>();
+            CollectCurrentLibrary(target);
             foreach (ItemSource source in backup.m())
             {
                 if (IsCancelRequested)
@@ -41,6 +43,12 @@ namespace NewTunesGo.BackupiTunesLibrary
                     return true;
                 }
                 ItunesTrack track = new ItunesTrack(source, target);
+                ItunesTrack current;
+                if (_CurrTracks.TryGetValue(track.GetTitle() + "@" + track.GetTrackNumber(), out current))
+                {
+                    newIds[track.GetId()] = current.GetId();
+                    continue;
+                }
                 string name;
                 if (!_Dicfilenames.TryGetValue(track.GetDescription() ?? string.Empty, out name) || !File.Exists(Path.Combine(mediaDir, name)))
                 {

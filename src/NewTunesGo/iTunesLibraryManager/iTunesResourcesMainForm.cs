@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -106,8 +107,9 @@ namespace NewTunesGo.iTunesLibraryManager
 
             this.iTunesResourcesNavigateControl.ActivePage = (WUL.Ctrls.GControl)this.currentResController.GetView();
             // A mismatch between the node's item count and the model's count marks an already
-            // cached page busy again.
-            if (libNode.ItemCount != this.currentResController.GetModel().Playlist().method_24())
+            // cached page busy again. The count the page was loaded with is on the node it was made
+            // for, which a rebuilt playlist tree has replaced with a new one.
+            if (this.iTunesResDic.Keys.First(libNode.Equals).ItemCount != this.currentResController.GetModel().Playlist().method_24())
             {
                 this.currentResController.OnBusyChanged(true);
             }
