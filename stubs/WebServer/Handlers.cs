@@ -62,11 +62,36 @@ namespace StandIn.Web
             {
                 return Response.Text(catalogue.Limit.ToString());
             }
+            if (p.StartsWith("/share/"))
+            {
+                return Shared(r);
+            }
             if (r.Method == "POST" || p.EndsWith(".php"))
             {
                 return Receipt(r);
             }
             return Page(r);
+        }
+
+        // A shared playlist's page: the playlist that the program posted to /api/share/playlist
+        // under that id (kept among the receipts), with its songs.
+        private Response Shared(Request r)
+        {
+            string id = r.Path.Substring("/share/".Length);
+            string received = Path.Combine(dataDir, "received");
+            JObject share = !Directory.Exists(received) ? null : Directory.GetDirectories(received, "*api_share_playlist")
+                .Select(d => JObject.Parse(File.ReadAllText(Path.Combine(d, "body.bin")))).LastOrDefault(x => (string)x["id"] == id);
+            if (share == null)
+            {
+                return Response.NotFound(id);
+            }
+            string name = HttpUtility.HtmlEncode((string)share["name"]);
+            var html = new StringBuilder("<html><head><title>" + name + "</title></head><body><h2>" + name + "</h2><ul>");
+            foreach (JToken song in share["songs"])
+            {
+                html.AppendFormat("<li>{0} - {1} ({2})</li>", HttpUtility.HtmlEncode((string)song["title"]), HttpUtility.HtmlEncode(string.Join(", ", song["artists"].Values<string>())), HttpUtility.HtmlEncode((string)song["album"]));
+            }
+            return Response.Html(html.Append("</ul></body></html>").ToString());
         }
 
         // The program's own site: playlists, albums and songs for download, Spotify links.

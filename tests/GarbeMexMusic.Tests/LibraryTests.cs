@@ -246,9 +246,11 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
         string received = Path.Combine(web.Server.DataDir, "received");
         int before = Directory.Exists(received) ? Directory.GetDirectories(received).Length : 0;
 
+        string link = null;
         using (Answer<SharePlaylistForm>(f =>
         {
             f.GetType().GetMethod("Share", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(f, null);
+            link = Field<TextBox>(f, "txtLink").Text;
             f.Close();
         }))
         {
@@ -260,5 +262,9 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
         Assert.Contains("Shared List", body);
         Assert.Contains("Shared Song", body);
         Assert.Contains("Share Artist", body);
+        // The link shows the shared playlist.
+        string shared = new System.Net.WebClient().DownloadString(link);
+        Assert.Contains("Shared List", shared);
+        Assert.Contains("Shared Song - Share Artist", shared);
     }
 }
