@@ -122,6 +122,26 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
     }
 
     [Fact]
+    public void Job5DeletingATrackWithItsFileSendsTheFileToTheRecycleBin()
+    {
+        int id = ITunesHelper.AddTrackFromFile(MakeSong("Binned Song", "A", "B"));
+        ItunesTrack track = LibraryService.GetLibrary().GetAt(id);
+        string song = track.GetDescription();
+        PendingFilesTask task = new PendingFilesTask(null, new List<ItunesTrack> { track }, LibraryService.GetLibrary().GetRoot(), true);
+        TaskManager.Instance.GetTasks().AddItem(task);
+        task.Start();
+        task.WaitForCompletion(60000);
+
+        Assert.False(File.Exists(song));
+        string trash = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Trash");
+        string info = Directory.GetFiles(Path.Combine(trash, "info"), "*.trashinfo").Single(f => File.ReadAllText(f).Contains("Path=" + new Uri(song).AbsolutePath + "\n"));
+        string binned = Path.Combine(trash, "files", Path.GetFileNameWithoutExtension(info));
+        Assert.True(File.Exists(binned));
+        File.Delete(binned);
+        File.Delete(info);
+    }
+
+    [Fact]
     public void Job7EditedTagsAreWrittenToTheLibraryUnderTheCrossedNames()
     {
         int id = ITunesHelper.AddTrackFromFile(MakeSong("Old Title", "Old Artist", "Old Album"));
@@ -197,14 +217,16 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
             page.CreateControl();
             bool done = false;
             OverwriteConfirmTask task = new OverwriteConfirmTask(page, new List<string> { first, second }, folder);
-            task.Completed += delegate { done = true; };
             using (var window = new NewTunesGo.iTunesLibraryManager.Views.MediaOperationForm(task, Tier.Tier1))
             using (Answer<CopyFileConfirmForm>(f => f.DialogResult = DialogResult.No))
             using (Timer close = new Timer { Interval = 200 })
             {
+                // After the window's own handler, which shows the end text.
+                task.Completed += delegate { done = true; };
                 close.Tick += delegate { if (done) { close.Stop(); window.Close(); } };
                 close.Start();
                 window.ShowDialog(page);
+                Assert.Contains("1 files", Field<Control>(window, "lbContent").Text);
             }
         }
 
@@ -224,9 +246,11 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
         string received = Path.Combine(web.Server.DataDir, "received");
         int before = Directory.Exists(received) ? Directory.GetDirectories(received).Length : 0;
 
+        string link = null;
         using (Answer<SharePlaylistForm>(f =>
         {
             f.GetType().GetMethod("Share", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(f, null);
+            link = Field<TextBox>(f, "txtLink").Text;
             f.Close();
         }))
         {
@@ -238,5 +262,9 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
         Assert.Contains("Shared List", body);
         Assert.Contains("Shared Song", body);
         Assert.Contains("Share Artist", body);
+        // The link shows the shared playlist.
+        string shared = new System.Net.WebClient().DownloadString(link);
+        Assert.Contains("Shared List", shared);
+        Assert.Contains("Shared Song - Share Artist", shared);
     }
 }
