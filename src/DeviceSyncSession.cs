@@ -815,10 +815,8 @@ public partial class DeviceSyncSession
 				folder += this.GetMediaSubFolder(this.currentRecord.LocationPath, this.libraryLoader, true, out mediaCategoryType);
 				BackgroundTask2 task = null;
 				string extension = Path.GetExtension(filePath);
-				// Extensions in string_0 go to the song library and extensions in string_1 go to a
-				// device folder. Any other extension starts no task, so the loop waits for a
-				// completion that is never raised for this file.
-				if (MediaExtensions.string_0.ToUpper().Contains(extension.ToUpper()))
+				// Audio goes to the song library and extensions in string_1 go to a device folder.
+				if (MediaExtensions.smethod_12(extension))
 				{
 					string songPath = this.BuildUniqueSongPath(folder, Path.GetFileName(filePath));
 					this.currentSong = this.device.n().n().Add(folder + "/" + Path.GetFileName(songPath));

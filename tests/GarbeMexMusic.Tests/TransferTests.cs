@@ -144,6 +144,19 @@ public class TransferTests : IDisposable
     }
 
     [Fact]
+    public void PcFilesDroppedOnAnAndroidLandThereWithTheFlacAsItIs()
+    {
+        Device3 phone = MakeDevice("Galaxy", "Android");
+        SyncDragFileToDevicePage page = Host(new SyncDragFileToDevicePage(phone));
+
+        page.AddDroppedFiles(new[] { Tone("Droid Flac", "flac"), Tone("Droid Song", "mp3") }, MediaCategoryType.Music, null, true);
+
+        string music = Path.Combine(root, "devices", "Galaxy", "Music");
+        Pump(() => page.IsIdle() && Directory.GetFiles(music).Length == 2);
+        Assert.Equal(new[] { "Droid Flac.flac", "Droid Song.mp3" }, Directory.GetFiles(music).Select(Path.GetFileName).OrderBy(x => x));
+    }
+
+    [Fact]
     public void Job23DeviceMediaExportedToAPcFolderKeepTheirFileAndTags()
     {
         Device3 phone = MakeDevice("Phone23", "Android", Tone("Dev Song", "mp3"));
