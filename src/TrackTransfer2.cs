@@ -464,7 +464,7 @@ public partial class TrackTransfer2
 
     public string TrackName()
     {
-        return this.controller.GetModel().OriginalObj.GetTitle();
+        return this.controller.GetModel().OriginalObj.GetDescription();
     }
 
     public MediaCategoryType MediaCategory()
