@@ -945,7 +945,7 @@ public class ITunesResourceListController : PresenterBase<TrackListModel, ITunes
             // may remove items from this list, and the check below reads that.
             convertItems.Add(obj.ListItem().GetView());
             //设置格式转换达成
-            if (obj.IsTwoStep() && obj.IsDone())
+            if (obj.IsTwoStep() && !obj.IsDone())
             {
                 obj.ListItem().Origin(Status.Status3);
 
