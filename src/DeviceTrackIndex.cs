@@ -6,8 +6,8 @@ using ZALRELIN.UI.DeviceResources;
 using WUL.Localization;
 
 /// <summary>
-/// Lookup of library tracks and device items keyed by ID as a string. Library tracks use their
-/// track number, so they can collide with device item IDs; the first entry added for a key wins.
+/// Lookup of library tracks and device items keyed by file size as a string (a library track's
+/// GetTrackNumber is its size); the first entry added for a key wins.
 /// </summary>
 public partial class DeviceTrackIndex
 {
@@ -17,7 +17,7 @@ public partial class DeviceTrackIndex
     // Methods
     public void AddDeviceItem(MediaItem2 item)
     {
-        long num = (long)((IItemIdentity)((MediaInfo)item)).b();
+        long num = ((MediaInfo)item).bw();
         string key = num.ToString();
         if(!objectMap.ContainsKey(key)) {
             objectMap.Add(key, item);
@@ -61,7 +61,7 @@ public partial class DeviceTrackIndex
             key = (item as ItunesTrack).GetTrackNumber().ToString();
         }
         if(item is MediaItem2) {
-            num = (long)((IItemIdentity)((MediaInfo)(item as MediaItem2))).b();
+            num = ((MediaInfo)(item as MediaItem2)).bw();
             key = num.ToString();
         }
         objectMap.Remove(key);
@@ -78,7 +78,7 @@ public partial class DeviceTrackIndex
             string str;
             foreach(DeviceSong info in sourceDevice.n().n())
             {
-                num = (long)((IItemIdentity)((MediaInfo)info)).b();
+                num = ((MediaInfo)info).bw();
                 str = num.ToString();
                 if(!objectMap.ContainsKey(str)) {
                     objectMap.Add(str, info);
@@ -88,7 +88,7 @@ public partial class DeviceTrackIndex
             {
                 foreach(DevicePlaylistItem2 info3 in info2.j())
                 {
-                    num = (long)((IItemIdentity)((MediaInfo)info3)).b();
+                    num = ((MediaInfo)info3).bw();
                     str = num.ToString();
                     if(!objectMap.ContainsKey(str)) {
                         objectMap.Add(str, info3);
@@ -99,7 +99,7 @@ public partial class DeviceTrackIndex
             if(sourceDevice.c().x() == MobilePlatformID.Android || sourceDevice.c().x() == MobilePlatformID.BLACKBERRY) {
                 foreach(MediaItem2 item in sourceDevice.n().n())
                 {
-                    long ft = (long)((IItemIdentity)((MediaInfo)item)).b();
+                    long ft = ((MediaInfo)item).bw();
                     string key = ft.ToString();
                     if(!objectMap.ContainsKey(key)) {
                         objectMap.Add(key, item);

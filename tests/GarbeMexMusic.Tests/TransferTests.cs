@@ -210,6 +210,16 @@ public class TransferTests : IDisposable
         Assert.Equal(9, LicenseStore.GetRemainingCount("DropFilesToAndroid"));
     }
 
+    [Fact]
+    public void ALibraryTrackAlreadyOnAnIPhoneIsFoundInItsDevicePagesIndexForTheReplacePrompt()
+    {
+        ItunesTrack track = LibraryService.GetInstance().GetTrack(ITunesHelper.AddTrackFromFile(Tone("Twice", "mp3")));
+        Device3 iphone = MakeDevice("Phone20", "iOS", track.GetDescription());
+        object found;
+        // The library's Add To looks each track up so, before it asks to replace or skip.
+        Assert.True(new DeviceEntry(iphone).DeviceMainPage.MediaDpUitl.method_1(track.GetTrackNumber(), out found));
+    }
+
     private class DeviceEntry : NewTunesGo.Navigate.DeviceListItem
     {
         public DeviceEntry(Device3 device) : base(null, device)
