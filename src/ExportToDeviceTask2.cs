@@ -602,10 +602,10 @@ public partial class ExportToDeviceTask2 : IExportTask
 		((ExtendedTags)deviceTrack).ah().a(TagKey.Artist, out tags);
 		((ExtendedTags)deviceTrack).ah().a(TagKey.Label, out tags3);
 		((ExtendedTags)deviceTrack).ah().a(TagKey.Album, out tags2);
-		// The Artist tag is stored as the genre and the Album tag as the format, exactly as the
-		// calls read. Both stay empty when the tag is missing.
-		record.SetGenre(tags);
-		record.SetFormat(tags2);
+		// The Artist tag is stored as the format and the Album tag as the genre, as
+		// SaveBasicTrackRecord does. Both stay empty when the tag is missing.
+		record.SetGenre(tags2);
+		record.SetFormat(tags);
 		record.SetAlbum(((AudioInfo)deviceTrack).b5());
 		record.SetDiscNumber(((ExtendedTags)deviceTrack).m());
 		record.SetLabel(tags3);
