@@ -96,6 +96,10 @@ public class TransferTests : IDisposable
         Assert.All(added, m => Assert.StartsWith(ITunesLibraryHelper.MediaFolder(), m.LocationPath));
         Assert.All(added, m => Assert.Equal("Tester", m.Artist));
         Assert.Equal(added.Select(m => m.TrackID).OrderBy(x => x), ITunesHelper.GetAllPlaylists().Single(p => p.PlayListName == "Fav").TrackIDs.OrderBy(x => x));
+
+        // Close goes back to the first step.
+        Find<Button>(matchCopy, "Close").PerformClick();
+        Pump(() => !matchCopy.Visible && Find<Button>(pages, "Start").Visible);
     }
 
     [Fact]

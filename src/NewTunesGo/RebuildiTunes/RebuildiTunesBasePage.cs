@@ -132,6 +132,8 @@ namespace NewTunesGo.RebuildiTunes
 
                 case PageKind.MatchCopy:
                     pageControl = new ZALRELIN.UI.DeviceResources.Medias.CopyToTunes.MatchCopyControl();
+                    // Close goes back to the start step, as the steps move on.
+                    ((ZALRELIN.UI.DeviceResources.Medias.CopyToTunes.MatchCopyControl)pageControl).Close += (s, e) => ((RebuildiTunesBasePage)s).RaiseStepChange(PageKind.Start2);
                     break;
                 case PageKind.CleanUpNavigate:
                     if (OnPageChangeEventHandle != null)
