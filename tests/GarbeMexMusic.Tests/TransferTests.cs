@@ -94,7 +94,12 @@ public class TransferTests : IDisposable
         List<ItunesMediaItem> added = null;
         Pump(() => matchCopy.IsCanClose() && (added = ITunesHelper.GetAllMedia().Where(m => m.MediaName.StartsWith("Rebuild")).ToList()).Count == 2);
         Assert.All(added, m => Assert.StartsWith(ITunesLibraryHelper.MediaFolder(), m.LocationPath));
+        Assert.All(added, m => Assert.Equal("Tester", m.Artist));
         Assert.Equal(added.Select(m => m.TrackID).OrderBy(x => x), ITunesHelper.GetAllPlaylists().Single(p => p.PlayListName == "Fav").TrackIDs.OrderBy(x => x));
+
+        // Close goes back to the first step.
+        Find<Button>(matchCopy, "Close").PerformClick();
+        Pump(() => !matchCopy.Visible && Find<Button>(pages, "Start").Visible);
     }
 
     [Fact]
@@ -141,6 +146,19 @@ public class TransferTests : IDisposable
         Assert.Equal(2, File.ReadAllLines(list).Count(l => l.StartsWith("Music/")));
         // Each copied file uses one of the trial's ten.
         Assert.Equal(8, LicenseStore.GetRemainingCount("DropFilesToAndroid"));
+    }
+
+    [Fact]
+    public void PcFilesDroppedOnAnAndroidLandThereWithTheFlacAsItIs()
+    {
+        Device3 phone = MakeDevice("Galaxy", "Android");
+        SyncDragFileToDevicePage page = Host(new SyncDragFileToDevicePage(phone));
+
+        page.AddDroppedFiles(new[] { Tone("Droid Flac", "flac"), Tone("Droid Song", "mp3") }, MediaCategoryType.Music, null, true);
+
+        string music = Path.Combine(root, "devices", "Galaxy", "Music");
+        Pump(() => page.IsIdle() && Directory.GetFiles(music).Length == 2);
+        Assert.Equal(new[] { "Droid Flac.flac", "Droid Song.mp3" }, Directory.GetFiles(music).Select(Path.GetFileName).OrderBy(x => x));
     }
 
     [Fact]
@@ -195,6 +213,16 @@ public class TransferTests : IDisposable
         Assert.Equal(new[] { "Both Song.mp3", "Only Here.mp3" }, Directory.GetFiles(music).Select(Path.GetFileName).OrderBy(x => x));
         Assert.Contains("Only Here.mp3", File.ReadAllText(Path.Combine(root, "devices", "Nexus", "Playlists", "Trip.m3u")));
         Assert.Equal(9, LicenseStore.GetRemainingCount("DropFilesToAndroid"));
+    }
+
+    [Fact]
+    public void ALibraryTrackAlreadyOnAnIPhoneIsFoundInItsDevicePagesIndexForTheReplacePrompt()
+    {
+        ItunesTrack track = LibraryService.GetInstance().GetTrack(ITunesHelper.AddTrackFromFile(Tone("Twice", "mp3")));
+        Device3 iphone = MakeDevice("Phone20", "iOS", track.GetDescription());
+        object found;
+        // The library's Add To looks each track up so, before it asks to replace or skip.
+        Assert.True(new DeviceEntry(iphone).DeviceMainPage.MediaDpUitl.method_1(track.GetTrackNumber(), out found));
     }
 
     private class DeviceEntry : NewTunesGo.Navigate.DeviceListItem
