@@ -6,7 +6,7 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.Threading;
 
-public abstract class TaskControl : BackgroundTask2
+public abstract class TaskControl : BackgroundTask2, IBusyCheckable
 {
     private readonly object syncRoot = new object();
     private readonly ManualResetEvent doneEvent = new ManualResetEvent(false);
@@ -105,6 +105,11 @@ public abstract class TaskControl : BackgroundTask2
     public bool bo()
     {
         return done;
+    }
+
+    bool IBusyCheckable.IsFinished()
+    {
+        return bo();
     }
 
     /// <summary>

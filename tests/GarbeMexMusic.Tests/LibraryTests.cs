@@ -145,6 +145,9 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
                 System.Threading.Thread.Sleep(50);
             }
             Assert.True(done);
+            // Selecting the saved track again refreshes its cached editor from the track.
+            controller.OnBusyChanged(true);
+            Assert.Equal("New Album", Field<Control>(controller.GetView(), "txtAlbum").Text);
         }
 
         ItunesMediaItem read = Read(id);
