@@ -239,9 +239,14 @@ namespace iTunesLib
             return playlist;
         }
 
+        /// <summary>
+        /// Saves under the lock that Shared() takes too: the stores of every thread write one at a
+        /// time, and Shared() never sees a file newer than the store that wrote it knows.
+        /// </summary>
         public void Save()
         {
             lock (this)
+            lock (typeof(LibraryStore))
             {
                 Directory.CreateDirectory(Path.GetDirectoryName(XmlPath));
                 Root["Date"] = DateTime.Now;
@@ -616,11 +621,15 @@ namespace iTunesLib
             }
             // iTunes ends the file with a line break, which readers rely on.
             File.AppendAllText(temp, "\n");
+            // Replaced in one step, so a reader never finds the file missing or half written.
             if (File.Exists(path))
             {
-                File.Delete(path);
+                File.Replace(temp, path, null);
             }
-            File.Move(temp, path);
+            else
+            {
+                File.Move(temp, path);
+            }
         }
 
         private static void Write(XmlWriter writer, object value)

@@ -100,6 +100,36 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
     }
 
     [Fact]
+    public void Job4FilesAddedOnThreeThreadsWhileTheLibraryIsReadAllStayInTheFile()
+    {
+        string[] songs = Enumerable.Range(0, 90).Select(i => MakeSong("Together " + i, "Together", "Together")).ToArray();
+        // A library of its own, so that the other tests' lists stay short.
+        string shared = Environment.GetEnvironmentVariable("GARBEMEX_ITUNES_LIBRARY");
+        Environment.SetEnvironmentVariable("GARBEMEX_ITUNES_LIBRARY", Path.Combine(Root, "together"));
+        int id = new iTunesLib.iTunesAppClass().CreatePlaylist("Together").playlistID;
+        // Downloads that end together add their files as DownloadTask does, each on its own thread,
+        // while the library page reads the library.
+        bool stop = false;
+        System.Threading.Thread reader = new System.Threading.Thread(() => { while (!stop) LibraryService.GetLibrary().HasIndex(id); });
+        reader.Start();
+        System.Threading.Thread[] adders = Enumerable.Range(0, 3).Select(t => new System.Threading.Thread(() =>
+        {
+            for (int i = t; i < songs.Length; i += 3)
+            {
+                new iTunesLib.iTunesAppClass().LibrarySource.Playlists.OfType<iTunesLib.IITUserPlaylist>().Single(p => p.playlistID == id).AddFile(songs[i]);
+            }
+        })).ToArray();
+        Array.ForEach(adders, a => a.Start());
+        Array.ForEach(adders, a => a.Join());
+        stop = true;
+        reader.Join();
+
+        int added = ITunesHelper.GetAllPlaylists().Single(p => p.PlayListName == "Together").TrackIDs.Count();
+        Environment.SetEnvironmentVariable("GARBEMEX_ITUNES_LIBRARY", shared);
+        Assert.Equal(songs.Length, added);
+    }
+
+    [Fact]
     public void Job5PlaylistsAreMadeFilledRenamedEmptiedAndDeletedInTheLibraryFile()
     {
         int first = ITunesHelper.AddTrackFromFile(MakeSong("List One", "A", "B"));
