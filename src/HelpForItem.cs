@@ -541,6 +541,7 @@ public partial class ITunesMediaUtil
                 track.SetGenre(genre);
                 track.SetLabel(label);
                 LibraryService.smethod_1().Remove(track);
+                LibraryService.smethod_4();
                 return track.GetId();
             }
         }
@@ -606,6 +607,7 @@ public partial class ITunesMediaUtil
                 track.SetGenre(genre);
                 track.SetLabel(label);
                 LibraryService.smethod_1().Remove(track);
+                LibraryService.smethod_4();
                 return track;
             }
         }

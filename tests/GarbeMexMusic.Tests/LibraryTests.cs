@@ -86,8 +86,8 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
         DateTime end = DateTime.Now.AddSeconds(30);
         ItunesTrack added = null;
         ItunesMediaItem saved = null;
-        // The import adds the track first and writes the library file after it.
-        while (saved == null && DateTime.Now < end)
+        // The import adds the track first and writes the library file after it, its album last.
+        while ((saved == null || saved.Album != "Add Album") && DateTime.Now < end)
         {
             Application.DoEvents();
             added = LibraryService.GetLibrary().ListRoots().FirstOrDefault(t => t.GetDescription() == song);
@@ -96,6 +96,7 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
 
         Assert.NotNull(saved);
         Assert.Equal("Added Song", saved.MediaName);
+        Assert.Equal("Add Album", saved.Album);
         Assert.Contains(added.GetId(), library.GetItems().Select(i => i.Id));
     }
 
