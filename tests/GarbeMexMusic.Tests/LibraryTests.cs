@@ -86,8 +86,8 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
         DateTime end = DateTime.Now.AddSeconds(30);
         ItunesTrack added = null;
         ItunesMediaItem saved = null;
-        // The import adds the track first and writes the library file after it.
-        while (saved == null && DateTime.Now < end)
+        // The import adds the track first and writes the library file after it, its album last.
+        while ((saved == null || saved.Album != "Add Album") && DateTime.Now < end)
         {
             Application.DoEvents();
             added = LibraryService.GetLibrary().ListRoots().FirstOrDefault(t => t.GetDescription() == song);
@@ -96,7 +96,38 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
 
         Assert.NotNull(saved);
         Assert.Equal("Added Song", saved.MediaName);
+        Assert.Equal("Add Album", saved.Album);
         Assert.Contains(added.GetId(), library.GetItems().Select(i => i.Id));
+    }
+
+    [Fact]
+    public void Job4FilesAddedOnThreeThreadsWhileTheLibraryIsReadAllStayInTheFile()
+    {
+        string[] songs = Enumerable.Range(0, 90).Select(i => MakeSong("Together " + i, "Together", "Together")).ToArray();
+        // A library of its own, so that the other tests' lists stay short.
+        string shared = Environment.GetEnvironmentVariable("GARBEMEX_ITUNES_LIBRARY");
+        Environment.SetEnvironmentVariable("GARBEMEX_ITUNES_LIBRARY", Path.Combine(Root, "together"));
+        int id = new iTunesLib.iTunesAppClass().CreatePlaylist("Together").playlistID;
+        // Downloads that end together add their files as DownloadTask does, each on its own thread,
+        // while the library page reads the library.
+        bool stop = false;
+        System.Threading.Thread reader = new System.Threading.Thread(() => { while (!stop) LibraryService.GetLibrary().HasIndex(id); });
+        reader.Start();
+        System.Threading.Thread[] adders = Enumerable.Range(0, 3).Select(t => new System.Threading.Thread(() =>
+        {
+            for (int i = t; i < songs.Length; i += 3)
+            {
+                new iTunesLib.iTunesAppClass().LibrarySource.Playlists.OfType<iTunesLib.IITUserPlaylist>().Single(p => p.playlistID == id).AddFile(songs[i]);
+            }
+        })).ToArray();
+        Array.ForEach(adders, a => a.Start());
+        Array.ForEach(adders, a => a.Join());
+        stop = true;
+        reader.Join();
+
+        int added = ITunesHelper.GetAllPlaylists().Single(p => p.PlayListName == "Together").TrackIDs.Count();
+        Environment.SetEnvironmentVariable("GARBEMEX_ITUNES_LIBRARY", shared);
+        Assert.Equal(songs.Length, added);
     }
 
     [Fact]
@@ -165,6 +196,9 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
                 System.Threading.Thread.Sleep(50);
             }
             Assert.True(done);
+            // Selecting the saved track again refreshes its cached editor from the track.
+            controller.OnBusyChanged(true);
+            Assert.Equal("New Album", Field<Control>(controller.GetView(), "txtAlbum").Text);
         }
 
         ItunesMediaItem read = Read(id);
