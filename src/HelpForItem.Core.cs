@@ -10,13 +10,7 @@ public partial class ITunesMediaUtil
     {
         using (OpenFileDialog dialog = new OpenFileDialog { Multiselect = true, CheckFileExists = true })
         {
-            string[] filter = (string.IsNullOrEmpty(GetFileFilter(kind)) ? "*.*|*.*" : GetFileFilter(kind)).Split('|');
-            // Mono's dialog matches the patterns case-sensitively (Windows does not): lower case is added.
-            for (int i = 1; i < filter.Length; i += 2)
-            {
-                filter[i] += ";" + filter[i].ToLowerInvariant();
-            }
-            dialog.Filter = string.Join("|", filter);
+            dialog.Filter = string.IsNullOrEmpty(GetFileFilter(kind)) ? "*.*|*.*" : GetFileFilter(kind);
             return dialog.ShowDialog(NewTunesGo.TunesGoForm.Instance) == DialogResult.OK && dialog.FileNames.Length > 0 ? dialog.FileNames : null;
         }
     }

@@ -109,7 +109,13 @@ internal class MediaConstants
 
 	public static readonly int[] ComposerColumnWidths = new int[8] { 222, 30, 70, 70, 100, 150, 100, 100 };
 
-	public static readonly string AudioOpenFilter = "{0}(*.AC3;*.MKA;*.FLAC;*.OGG;*.APE;*.MP2;*.WMA;*.AMR;*.MP3;*.AAC;*.M4A;*.WAV;*.AIF;*.AIFF;*.M4B;*.M4R;*.M4P)|*.AC3;*.MKA;*.FLAC;*.OGG;*.APE;*.MP2;*.WMA;*.AMR;*.MP3;*.AAC;*.M4A;*.WAV;*.AIF;*.AIFF;*.M4B;*.M4R;*.M4P";
+	/// <summary>An open dialog's filter whose patterns match lower-case names too: Mono's dialog matches case.</summary>
+	private static string AnyCase(string filter)
+	{
+		return filter + ";" + filter.Substring(filter.IndexOf('|') + 1).ToLowerInvariant();
+	}
+
+	public static readonly string AudioOpenFilter = AnyCase("{0}(*.AC3;*.MKA;*.FLAC;*.OGG;*.APE;*.MP2;*.WMA;*.AMR;*.MP3;*.AAC;*.M4A;*.WAV;*.AIF;*.AIFF;*.M4B;*.M4R;*.M4P)|*.AC3;*.MKA;*.FLAC;*.OGG;*.APE;*.MP2;*.WMA;*.AMR;*.MP3;*.AAC;*.M4A;*.WAV;*.AIF;*.AIFF;*.M4B;*.M4R;*.M4P");
 
 	public static readonly string[] AudioExtensions = new string[21]
 	{
@@ -124,17 +130,17 @@ internal class MediaConstants
 		".VOB", ".MKV", ".FLV", ".3GS"
 	};
 
-	public static readonly string VideoOpenFilter = "{0}(*.3G2;*.3GPP;*.TS;*.TP;*.TRP;*.M2TS;*.MTS;*.DV;*.MOD;*.F4V;*.NSV;*.DIVX;*.WMV;*.ASF;*.RM;*.RMVB;*.MPG;*.MPEG;*.3GP;*.MOV;*.MP4;*.M4V;*.AVI;*.DAT;*.MKV;*.FLV;*.VOB)|*.3G2;*.3GPP;*.TS;*.TP;*.TRP;*.M2TS;*.MTS;*.DV;*.MOD;*.F4V;*.NSV;*.DIVX;*.WMV;*.ASF;*.RM;*.RMVB;*.MPG;*.MPEG;*.3GP;*.MOV;*.MP4;*.M4V;*.AVI;*.DAT;*.MKV;*.FLV;*.VOB";
+	public static readonly string VideoOpenFilter = AnyCase("{0}(*.3G2;*.3GPP;*.TS;*.TP;*.TRP;*.M2TS;*.MTS;*.DV;*.MOD;*.F4V;*.NSV;*.DIVX;*.WMV;*.ASF;*.RM;*.RMVB;*.MPG;*.MPEG;*.3GP;*.MOV;*.MP4;*.M4V;*.AVI;*.DAT;*.MKV;*.FLV;*.VOB)|*.3G2;*.3GPP;*.TS;*.TP;*.TRP;*.M2TS;*.MTS;*.DV;*.MOD;*.F4V;*.NSV;*.DIVX;*.WMV;*.ASF;*.RM;*.RMVB;*.MPG;*.MPEG;*.3GP;*.MOV;*.MP4;*.M4V;*.AVI;*.DAT;*.MKV;*.FLV;*.VOB");
 
-	public static readonly string AllMediaOpenFilter = "{0}(*.*)|*.AC3;*.MKA;*.FLAC;*.OGG;*.APE;*.MP2;*.WMA;*.AMR;*.MP3;*.AAC;*.M4A;*.M4P;*.WAV;*.AIF;*.AIFF;*.M4B;*.M4R;*.3G2;*.3GPP;*.TS;*.TP;*.TRP;*.M2TS;*.MTS;*.DV;*.MOD;*.F4V;*.NSV;*.DIVX;*.WMV;*.ASF;*.RM;*.RMVB;*.MPG;*.MPEG;*.3GP;*.MOV;*.MP4;*.M4V;*.AVI;*.DAT;*.MKV;*.FLV;*.VOB";
+	public static readonly string AllMediaOpenFilter = AnyCase("{0}(*.*)|*.AC3;*.MKA;*.FLAC;*.OGG;*.APE;*.MP2;*.WMA;*.AMR;*.MP3;*.AAC;*.M4A;*.M4P;*.WAV;*.AIF;*.AIFF;*.M4B;*.M4R;*.3G2;*.3GPP;*.TS;*.TP;*.TRP;*.M2TS;*.MTS;*.DV;*.MOD;*.F4V;*.NSV;*.DIVX;*.WMV;*.ASF;*.RM;*.RMVB;*.MPG;*.MPEG;*.3GP;*.MOV;*.MP4;*.M4V;*.AVI;*.DAT;*.MKV;*.FLV;*.VOB");
 
-	public static readonly string ItunesAudioFilter = "{0}(*.MP3;*.M4A;*.M4B;*.M4P;*.M4R;*.AAC;*.WAV;*.AIF)|*.MP3;*.M4A;*.M4B;*.M4P;*.M4R;*.AAC;*.WAV;*.AIF";
+	public static readonly string ItunesAudioFilter = AnyCase("{0}(*.MP3;*.M4A;*.M4B;*.M4P;*.M4R;*.AAC;*.WAV;*.AIF)|*.MP3;*.M4A;*.M4B;*.M4P;*.M4R;*.AAC;*.WAV;*.AIF");
 
-	public static readonly string ItunesVideoFilter = "{0}(*.MP4;*.3GP;*.M4V;*.MOV;*.M4P)|*.MP4;*.3GP;*.M4V;*.MOV;*.M4P";
+	public static readonly string ItunesVideoFilter = AnyCase("{0}(*.MP4;*.3GP;*.M4V;*.MOV;*.M4P)|*.MP4;*.3GP;*.M4V;*.MOV;*.M4P");
 
-	public static readonly string ItunesMediaFilter = "{0}(*.MP3;*.M4A;*.M4B;*.M4R;*.AAC;*.WAV;*.AIF;*.MP4;*.3GP;*.M4V;*.MOV;*.M4P)|*.MP3;*.M4A;*.M4B;*.M4R;*.AAC;*.WAV;*.AIF;*.MP4;*.3GP;*.M4V;*.MOV;*.M4P";
+	public static readonly string ItunesMediaFilter = AnyCase("{0}(*.MP3;*.M4A;*.M4B;*.M4R;*.AAC;*.WAV;*.AIF;*.MP4;*.3GP;*.M4V;*.MOV;*.M4P)|*.MP3;*.M4A;*.M4B;*.M4R;*.AAC;*.WAV;*.AIF;*.MP4;*.3GP;*.M4V;*.MOV;*.M4P");
 
-	public static readonly string AllPlayableFilter = "{0}(*.AC3;*.MKA;*.FLAC;*.OGG;*.APE;*.MP2;*.WMA;*.AMR;*.MP3;*.AAC;*.M4A;*.WAV;*.AIF;*.AIFF;*.M4B;*.M4R;*.MP4;*.3GP;*.M4V;*.MOV;*.M4P)|*.AC3;*.MKA;*.FLAC;*.OGG;*.APE;*.MP2;*.WMA;*.AMR;*.MP3;*.AAC;*.M4A;*.WAV;*.AIF;*.AIFF;*.M4B;*.M4R;*.MP4;*.3GP;*.M4V;*.MOV;*.M4P";
+	public static readonly string AllPlayableFilter = AnyCase("{0}(*.AC3;*.MKA;*.FLAC;*.OGG;*.APE;*.MP2;*.WMA;*.AMR;*.MP3;*.AAC;*.M4A;*.WAV;*.AIF;*.AIFF;*.M4B;*.M4R;*.MP4;*.3GP;*.M4V;*.MOV;*.M4P)|*.AC3;*.MKA;*.FLAC;*.OGG;*.APE;*.MP2;*.WMA;*.AMR;*.MP3;*.AAC;*.M4A;*.WAV;*.AIF;*.AIFF;*.M4B;*.M4R;*.MP4;*.3GP;*.M4V;*.MOV;*.M4P");
 
 	public static readonly string ExtraAudioExtensions = ".FLAC;.APE";
 
