@@ -2,6 +2,7 @@
 using System;
 using System.Drawing;
 using System.Drawing.Text;
+using System.Threading;
 using System.Windows.Forms;
 using WUL.Localization;
 
@@ -46,9 +47,15 @@ namespace WUL.Forms
         public int Duration { get; set; }
     }
 
-    /// <summary>Runs a delegate on a control's thread; does nothing once the control is gone.</summary>
+    /// <summary>
+    /// Runs a delegate on a control's thread; does nothing once the control is gone. A control
+    /// without a window yet belongs to the UI thread: Mono's WinForms context sends to the thread
+    /// that made the program's first control (and runs the call in place on that thread).
+    /// </summary>
     internal static class SafeCaller
     {
+        private static readonly SynchronizationContext UiContext = new WindowsFormsSynchronizationContext();
+
         public static object Invoke(Control control, Delegate method, object[] args)
         {
             if (control.IsDisposed || control.Disposing)
@@ -58,6 +65,12 @@ namespace WUL.Forms
             if (control.InvokeRequired)
             {
                 return control.Invoke(method, args);
+            }
+            if (!control.IsHandleCreated)
+            {
+                object result = null;
+                UiContext.Send(delegate { result = method.DynamicInvoke(args); }, null);
+                return result;
             }
             return method.DynamicInvoke(args);
         }
@@ -74,7 +87,7 @@ namespace WUL.Forms
             }
             else
             {
-                method.DynamicInvoke(args);
+                UiContext.Post(delegate { method.DynamicInvoke(args); }, null);
             }
         }
     }
