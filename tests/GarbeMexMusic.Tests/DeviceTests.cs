@@ -82,16 +82,16 @@ public class DeviceTests : IDisposable
         WaitFor(() => { lock (connected) return connected.Contains("iPhone") && connected.Contains("Pixel") ? "connected" : null; });
         Device3 ios = DeviceManager.d().First(x => x.c().DeviceName == "iPhone");
         Device3 android = DeviceManager.d().First(x => x.c().DeviceName == "Pixel");
-        bool shown = false;
-        DeviceMainPage iosPage = new DeviceMainPage(ios, (s, e) => shown = true);
+        Thread shownOn = null;
+        DeviceMainPage iosPage = new DeviceMainPage(ios, (s, e) => shownOn = Thread.CurrentThread);
         DeviceMainPage androidPage = new DeviceMainPage(android, null);
         iosPage.StartNextPageFlow(true);
         androidPage.StartNextPageFlow(true);
-        // The connected handler runs just after the page shows.
-        WaitFor(() => shown && androidPage.CurPageType != DevicePageType.Connecting ? "done" : null);
+        // The outcomes are shown on the UI thread; the connected handler runs just after the page shows.
+        Pump(() => shownOn != null && androidPage.CurPageType != DevicePageType.Connecting);
 
         Assert.Equal(DevicePageType.Connected, iosPage.CurPageType);
-        Assert.True(shown);
+        Assert.Same(Thread.CurrentThread, shownOn);
         Assert.Equal(DevicePageType.Password, androidPage.CurPageType);
 
         Directory.Delete(iphone, true);
