@@ -65,7 +65,7 @@ namespace NewTunesGo.SyncToDevice
             }
             if (list.Count == 0)
             {
-                MediaExportHelper.ShowSmartExportToItunes(this, device, deviceMediasPage1.MediaCategoryType);
+                MediaExportHelper.ShowSmartExportToItunes(this, device, GetCurrentCategory(out DevicePlaylist2 playlist));
                 return;
             }
             EnsureSyncPages();
