@@ -49,8 +49,9 @@ namespace WUL.Forms
 
     /// <summary>
     /// Runs a delegate on a control's thread; does nothing once the control is gone. A control
-    /// without a window yet belongs to the UI thread: Mono's WinForms context sends to the thread
-    /// that made the program's first control (and runs the call in place on that thread).
+    /// without a window yet (or whose window is being made) belongs to the UI thread: Mono's
+    /// WinForms context sends to the thread that made the program's first control, and runs the
+    /// call in place on that thread.
     /// </summary>
     internal static class SafeCaller
     {
@@ -66,13 +67,9 @@ namespace WUL.Forms
             {
                 return control.Invoke(method, args);
             }
-            if (!control.IsHandleCreated)
-            {
-                object result = null;
-                UiContext.Send(delegate { result = method.DynamicInvoke(args); }, null);
-                return result;
-            }
-            return method.DynamicInvoke(args);
+            object result = null;
+            UiContext.Send(delegate { result = method.DynamicInvoke(args); }, null);
+            return result;
         }
 
         public static void BeginInvoke(Control control, Delegate method, object[] args)
