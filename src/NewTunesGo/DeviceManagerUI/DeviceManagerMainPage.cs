@@ -44,6 +44,9 @@ namespace NewTunesGo.DeviceManagerUI
             pages.ActivePage = connectPage;
             GControls.Add(pages);
             GControls.Add(pnlHeader);
+            // Until it is shown the page has its owner's size: the device pages made in it before
+            // then keep room for their anchored parts (of no size, Mono squeezes them for good).
+            Size = ownerControl.Size;
             Dock = DockStyle.Fill;
             Name = "DeviceManagerMainPage";
             method_84();
