@@ -95,7 +95,8 @@ public class DeviceTests : IDisposable
         Assert.Same(Thread.CurrentThread, shownOn);
         Assert.Equal(DevicePageType.Password, androidPage.CurPageType);
         File.WriteAllText(Path.Combine(root, "Pixel", "device.ini"), File.ReadAllText(Path.Combine(root, "Pixel", "device.ini")).Replace("locked=1", "locked=0"));
-        WaitFor(() => androidPage.CurPageType == DevicePageType.Connected ? "unlocked" : null);
+        Pump(() => androidPage.CurPageType == DevicePageType.Connected);
+        Assert.Equal(DevicePageType.Connected, androidPage.CurPageType);
 
         Directory.Delete(iphone, true);
         WaitFor(() => { lock (gone) return gone.Contains(ios) ? "gone" : null; });

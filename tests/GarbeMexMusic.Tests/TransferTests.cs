@@ -227,7 +227,7 @@ public class TransferTests : IDisposable
 
     private class DeviceEntry : NewTunesGo.Navigate.DeviceListItem
     {
-        public DeviceEntry(Device3 device) : base(null, device)
+        public DeviceEntry(Device3 device) : base(new WUL.Ctrls.GUserControl(), device)
         {
         }
 

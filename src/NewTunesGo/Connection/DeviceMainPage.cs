@@ -102,13 +102,13 @@ namespace NewTunesGo.Connection
         /// </summary>
         private void OnDeviceStatusChanged(object sender, DeviceStatusEventArgs e)
         {
-            OnUiThread(() =>
+            SafeBeginInvoke(new MethodInvoker(() =>
             {
                 if (CurPageType == DevicePageType.Password && e.a() == DeviceConnectionStatus.Connected)
                 {
                     StartNextPageFlow(true);
                 }
-            });
+            }));
         }
 
         private void ShowOutcome(bool connected)
