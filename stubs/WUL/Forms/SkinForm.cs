@@ -2,7 +2,6 @@
 using System;
 using System.Drawing;
 using System.Drawing.Text;
-using System.Threading;
 using System.Windows.Forms;
 using WUL.Localization;
 
@@ -47,16 +46,9 @@ namespace WUL.Forms
         public int Duration { get; set; }
     }
 
-    /// <summary>
-    /// Runs a delegate on a control's thread; does nothing once the control is gone. A control
-    /// without a window yet (or whose window is being made) belongs to the UI thread: Mono's
-    /// WinForms context sends to the thread that made the program's first control, and runs the
-    /// call in place on that thread.
-    /// </summary>
+    /// <summary>Runs a delegate on a control's thread; does nothing once the control is gone.</summary>
     internal static class SafeCaller
     {
-        private static readonly SynchronizationContext UiContext = new WindowsFormsSynchronizationContext();
-
         public static object Invoke(Control control, Delegate method, object[] args)
         {
             if (control.IsDisposed || control.Disposing)
@@ -67,9 +59,7 @@ namespace WUL.Forms
             {
                 return control.Invoke(method, args);
             }
-            object result = null;
-            UiContext.Send(delegate { result = method.DynamicInvoke(args); }, null);
-            return result;
+            return method.DynamicInvoke(args);
         }
 
         public static void BeginInvoke(Control control, Delegate method, object[] args)
@@ -84,7 +74,7 @@ namespace WUL.Forms
             }
             else
             {
-                UiContext.Post(delegate { method.DynamicInvoke(args); }, null);
+                method.DynamicInvoke(args);
             }
         }
     }
