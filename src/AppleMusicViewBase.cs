@@ -35,33 +35,6 @@ public class AppleMusicViewBase : GUserControl, IEventBus
         eventHub.Raise<T>(eventName, value);
     }
 
-    /// <summary>
-    /// Runs the method on the control's thread: at once when already there, else through Invoke.
-    /// Does nothing once the control is disposed.
-    /// </summary>
-    public void SafeInvoke(MethodInvoker method)
-    {
-        if (IsDisposed || Disposing)
-        {
-            return;
-        }
-        if (InvokeRequired && IsHandleCreated)
-        {
-            try
-            {
-                Invoke(method);
-            }
-            catch (ObjectDisposedException)
-            {
-            }
-            catch (InvalidOperationException)
-            {
-            }
-            return;
-        }
-        method();
-    }
-
     private void OnUiLanguageChanged(object sender, EventArgs e)
     {
         SafeInvoke(delegate

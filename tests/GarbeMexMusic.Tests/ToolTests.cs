@@ -132,7 +132,7 @@ public class ToolTests : IClassFixture<ToolFixture>
         Directory.CreateDirectory(drive);
         var done = new ManualResetEvent(false);
         ThreadPool.QueueUserWorkItem(_ => item.StartSync(new Device2(drive), (s, e) => done.Set(), null));
-        Assert.True(done.WaitOne(60000));
+        Assert.True(Pump(() => done.WaitOne(0), 60));
         string[] files = Directory.GetFiles(Path.Combine(drive, "Road Songs"));
         Assert.Equal(2, files.Count(f => f.EndsWith(".mp3")));
         Assert.Equal(3, files.Length);

@@ -2,6 +2,7 @@
 using System;
 using System.Drawing;
 using System.Drawing.Text;
+using System.Threading;
 using System.Windows.Forms;
 using WUL.Localization;
 
@@ -46,9 +47,16 @@ namespace WUL.Forms
         public int Duration { get; set; }
     }
 
-    /// <summary>Runs a delegate on a control's thread; does nothing once the control is gone.</summary>
+    /// <summary>
+    /// Runs a delegate on a control's thread; does nothing once the control is gone. A control
+    /// without a window yet (or whose window is being made) belongs to the UI thread: Mono's
+    /// WinForms context sends to the thread that made the program's first control, and runs the
+    /// call in place on that thread.
+    /// </summary>
     internal static class SafeCaller
     {
+        private static readonly SynchronizationContext UiContext = new WindowsFormsSynchronizationContext();
+
         public static object Invoke(Control control, Delegate method, object[] args)
         {
             if (control.IsDisposed || control.Disposing)
@@ -59,7 +67,9 @@ namespace WUL.Forms
             {
                 return control.Invoke(method, args);
             }
-            return method.DynamicInvoke(args);
+            object result = null;
+            UiContext.Send(delegate { result = method.DynamicInvoke(args); }, null);
+            return result;
         }
 
         public static void BeginInvoke(Control control, Delegate method, object[] args)
@@ -74,7 +84,7 @@ namespace WUL.Forms
             }
             else
             {
-                method.DynamicInvoke(args);
+                UiContext.Post(delegate { method.DynamicInvoke(args); }, null);
             }
         }
     }
