@@ -88,7 +88,7 @@ public class DeviceTests : IDisposable
         iosPage.StartNextPageFlow(true);
         androidPage.StartNextPageFlow(true);
         // The connected handler runs just after the page shows.
-        WaitFor(() => shown && androidPage.CurPageType != DevicePageType.Connecting ? "done" : null);
+        Pump(() => shown && androidPage.CurPageType != DevicePageType.Connecting);
 
         Assert.Equal(DevicePageType.Connected, iosPage.CurPageType);
         Assert.True(shown);

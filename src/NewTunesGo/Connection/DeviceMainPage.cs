@@ -87,39 +87,14 @@ namespace NewTunesGo.Connection
             ThreadPool.QueueUserWorkItem(delegate
             {
                 bool ok = task.o();
-                OnUiThread(() => ShowOutcome(ok));
+                SafeBeginInvoke(new MethodInvoker(() => ShowOutcome(ok)));
             });
         }
 
         private void OnConnectCompleted(object sender, TaskEventArgs3 e)
         {
             bool ok = e.e() == SyncResult.Success;
-            OnUiThread(() => ShowOutcome(ok));
-        }
-
-        /// <summary>
-        /// Runs the action on the thread of the window that hosts the page (or of the program's
-        /// first window while the page has none yet), else at once.
-        /// </summary>
-        private void OnUiThread(MethodInvoker action)
-        {
-            Control host = this;
-            while (host != null && !host.IsHandleCreated)
-            {
-                host = host.Parent;
-            }
-            if (host == null && Application.OpenForms.Count > 0)
-            {
-                host = Application.OpenForms[0];
-            }
-            if (host != null && host.IsHandleCreated && host.InvokeRequired)
-            {
-                host.BeginInvoke(action);
-            }
-            else
-            {
-                action();
-            }
+            SafeBeginInvoke(new MethodInvoker(() => ShowOutcome(ok)));
         }
 
         private void ShowOutcome(bool connected)

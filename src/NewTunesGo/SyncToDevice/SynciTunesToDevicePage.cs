@@ -41,8 +41,7 @@ namespace NewTunesGo.SyncToDevice
             btnBack.Click += (s, e) => OnButtonBackClick?.Invoke(this, e);
             Controls.AddRange(new Control[] { labStatus, lstPlaylists, btnSync, btnBack });
             loader.AddLoadedHandler(OnLibraryLoaded);
-            // Loaded once the page has a window, so that the list is filled on the page's thread.
-            HandleCreated += (s, e) => loader.BeginLoadTracksAndPlaylists();
+            loader.BeginLoadTracksAndPlaylists();
         }
 
         public event PlaylistItemsHandler InitFinishedNoticeEvent;

@@ -297,9 +297,6 @@ namespace NewTunesGo.iTunesLibraryManager.Views
 
 
 				_missingTrackController.GetView().Dock = DockStyle.Fill;
-				// The view's windows are made here before the scan's thread reaches them (under Mono,
-				// showing a control from that thread would make them there).
-				this.gpContent.GControls.Add(_missingTrackController.GetView());
 				// A new controller is told it is busy straight away, so the tab buttons are
 				// disabled as soon as it is created.
 				_missingTrackController.OnBusyChanged(true);
@@ -340,7 +337,6 @@ namespace NewTunesGo.iTunesLibraryManager.Views
                 _duplicateTrackController.SetColumnVisibility(true, false, false, false);
 
 				_duplicateTrackController.GetView().Dock = DockStyle.Fill;
-				this.gpContent.GControls.Add(_duplicateTrackController.GetView());
 				_duplicateTrackController.OnBusyChanged(true);
 			}
 
@@ -360,7 +356,6 @@ namespace NewTunesGo.iTunesLibraryManager.Views
 
 
 				_artworkMissingTrackController.GetView().Dock = DockStyle.Fill;
-				this.gpContent.GControls.Add(_artworkMissingTrackController.GetView());
 				_artworkMissingTrackController.OnBusyChanged(true);
 			}
 
