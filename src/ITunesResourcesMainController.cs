@@ -141,6 +141,8 @@ public partial class ITunesResourcesMainController : PresenterBase<TrackListMode
 				e.GetValue().WrapperObj.SetFileName(null);
 				editController = new MediaInfoEditController(e.GetValue(), new MediaInfoEditView());
 				editController.GetView().Dock = DockStyle.Fill;
+				// Laid out for 521 pixels, more than the room above the player bar: it scrolls to its buttons.
+				editController.GetView().AutoScroll = true;
 				editController.Subscribe<string>("RequstHideEditId3Panel", OnHideEditPanelRequested);
 				editController.Subscribe<NewTunesGo.iTunesLibraryManager.Models.TrackModel>("AutoFixMediaInfoBegin", listController.OnFixMediaInfoStarted);
 				editController.Subscribe<NewTunesGo.iTunesLibraryManager.Models.TrackModel>("AutoFixMediaInfoSuccess", listController.OnFixMediaInfoSucceeded);
