@@ -32,7 +32,7 @@ namespace NewTunesGo.DiscoverPlaylists
 
         /// <summary>
         /// Queues the checked songs of the site's playlist or album, as many as the quota allows,
-        /// into the library playlist of the list's name.
+        /// into the library playlist of the list's name; each queued song is charged.
         /// </summary>
         private void DownloadServerTracks()
         {
@@ -55,7 +55,7 @@ namespace NewTunesGo.DiscoverPlaylists
             DownLoadTaskPage page = DownLoadTaskPage.GetInstance();
             if (page != null)
             {
-                page.AddMusicListDownloads(list, true, this.playlistName, false, false);
+                page.AddMusicListDownloads(list, true, this.playlistName, false);
             }
             this.LogDownloadStart(list.Count);
             this.DialogResult = System.Windows.Forms.DialogResult.OK;
