@@ -67,7 +67,7 @@ public partial class RecordController
 		}
 	}
 
-	/// <summary>A finished piece (on the UI thread): counted against the trial, then saved in turn.</summary>
+	/// <summary>A finished piece (on the UI thread): checked against the trial and charged one use, then saved in turn.</summary>
 	private void SavePiece(string filePath)
 	{
 		this.recordedFilePath = filePath;
@@ -78,6 +78,7 @@ public partial class RecordController
 			this.FinishRecording(false);
 			return;
 		}
+		RegistrationManager.ConsumeCount(RecordController.TrialFeatureKey, 1);
 		this.pendingSaves.Enqueue(filePath);
 		this.SaveNext();
 	}

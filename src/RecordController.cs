@@ -868,7 +868,8 @@ public partial class RecordController
 		int num3 = 0;
 		RegistrationManager.GetLimits("DownMp3FromYoutube", out num2, out num3);
 		// If allowIfRemaining is set and some quota is left, the call succeeds without using any.
-		// Otherwise one unit is consumed, which may show the trial prompt on the main form.
+		// Otherwise one unit is asked for, which may show the trial prompt on the main form; the
+		// caller spends it (SavePiece).
 		return num3 > 0 && allowIfRemaining || RegistrationManager.TryConsumeQuota("DownMp3FromYoutube", 1, out num, NewTunesGo.TunesGoForm.Instance, ZALRELIN.UI.Main.TrialType.Record, false);
 	}
 
