@@ -119,11 +119,11 @@ public class RenderLock : IDisposable
         this.render = render;
     }
 
-    /// <summary>Ends the current piece (kept if save is set) and stops recording.</summary>
+    /// <summary>Stops recording, then ends the current piece (kept if save is set).</summary>
     public void d(bool save)
     {
-        this.EndPiece(save);
         this.SetState(RecorderState.eMM_Stop);
+        this.EndPiece(save);
     }
 
     /// <summary>Ends the current piece and starts the next where it ended.</summary>
