@@ -273,10 +273,12 @@ namespace NewTunesGo
             this.method_49(show);
         }
 
-        /// <summary>Drops the download task list under the Tasks button.</summary>
+        /// <summary>
+        /// Drops the download task list under the Tasks button. Its rows are not built again: each
+        /// queued task already has its row, and a second row would report the task twice.
+        /// </summary>
         public void ShowDownloadTasks()
         {
-            this.taskManagePage.ActivateDownloadPage();
             this.taskManagePage.StartPosition = FormStartPosition.Manual;
             this.taskManagePage.Location = this.PointToScreen(new Point(this.btnTasks.Left, this.topBar.Bottom));
             if (!this.taskManagePage.Visible)
