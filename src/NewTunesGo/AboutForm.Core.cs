@@ -6,12 +6,12 @@ namespace NewTunesGo
 {
     public partial class AboutForm
     {
-        /// <summary>Opens the program's home page in the browser.</summary>
+        /// <summary>Opens the program's home page in the browser (the setting holds the bare host).</summary>
         private void linkHomepage_LinkClicked(object sender, GLinkLabelLinkClickedEventArgs e)
         {
             try
             {
-                Process.Start(AppUtil.GarbeMexSite);
+                Process.Start("http://" + AppUtil.GarbeMexSite);
             }
             catch (Exception ex)
             {
