@@ -1,5 +1,5 @@
-// The other half of ITunesResourcesMainController: selecting tracks given by id, and matching a
-// list row to its playlist entry.
+// The other half of ITunesResourcesMainController: selecting tracks given by id, its page's header,
+// and matching a list row to its playlist entry.
 using System.Collections.Generic;
 using NewTunesGo.Models;
 
@@ -19,6 +19,14 @@ public partial class ITunesResourcesMainController
                 listController.SelectTrack(track);
             }
         }
+    }
+
+    /// <summary>
+    /// The header of this playlist's page, with its Add, Export and Delete buttons.
+    /// </summary>
+    public ResourcesHeaderView HeaderView()
+    {
+        return headerPresenter.GetView();
     }
 
     private sealed partial class PlaylistItemMatcher

@@ -238,9 +238,9 @@ namespace NewTunesGo.NewNavigate
             this.Controls.Add(this.tree);
             GPanel bar = NavLayout.Bar(this, DockStyle.Top, 40);
             this.btnNewPlaylist = NavLayout.Button(bar, ML.GetText("INF_iTunesResNodeMenuTitleNewPlaylist", "New Playlist"), 8, 100, delegate { this.CreatePlaylist(); });
-            this.btnAdd = NavLayout.Button(bar, ML.GetText("INF_Add", "Add"), 112, 90, delegate { this.resourcesForm.RefreshResource(); });
-            this.btnExport = NavLayout.Button(bar, ML.GetText("INF_Export", "Export"), 206, 90, delegate { this.resourcesForm.RefreshResource(); });
-            this.btnDelete = NavLayout.Button(bar, ML.GetText("INF_Delete", "Delete"), 300, 90, delegate { this.resourcesForm.RefreshResource(); });
+            this.btnAdd = NavLayout.Button(bar, ML.GetText("INF_Add", "Add"), 112, 90, delegate { this.resourcesForm.ClickHeaderButton(header => header.method_9()); });
+            this.btnExport = NavLayout.Button(bar, ML.GetText("INF_Export", "Export"), 206, 90, delegate { this.resourcesForm.ClickHeaderButton(header => header.method_6()); });
+            this.btnDelete = NavLayout.Button(bar, ML.GetText("INF_Delete", "Delete"), 300, 90, delegate { this.resourcesForm.ClickHeaderButton(header => header.method_4()); });
             bar.Controls.Add(this.lbState);
             this.tree.Nodes.Add(this.playlistsNode);
             this.playlistsNode.AddNewPlaylistClick(delegate { this.CreatePlaylist(); });

@@ -142,6 +142,18 @@ namespace NewTunesGo.iTunesLibraryManager
             }
         }
 
+        /// <summary>
+        /// Clicks a button of the shown page's header (method_9 Add, method_6 Export, method_4
+        /// Delete), so that the header's own handler runs; a disabled button does nothing.
+        /// </summary>
+        public void ClickHeaderButton(System.Func<ResourcesHeaderView, object> button)
+        {
+            if (this.currentResController != null)
+            {
+                ((WUL.Ctrls.GButton)button(this.currentResController.HeaderView())).PerformClick();
+            }
+        }
+
         private WUL.Ctrls.GPageControl iTunesResourcesNavigateControl;
         private WUL.Ctrls.GUserControl owner;
         private PlaylistTreeNode AssociatedNode;
