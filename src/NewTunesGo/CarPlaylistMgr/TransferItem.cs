@@ -8,7 +8,7 @@ namespace NewTunesGo.CarPlaylistMgr
 {
     /// <summary>
     /// Copies one music file into a destination folder on the car storage, optionally converting it
-    /// to MP3 first. The destination file keeps the source file name.
+    /// first (to MP3 unless Codec says otherwise). The destination file keeps the source file name.
     /// </summary>
     public class TransferItem : BackgroundTask
     {
@@ -16,6 +16,9 @@ namespace NewTunesGo.CarPlaylistMgr
         string destPath;
         bool useStream;
         bool needConvert;
+
+        /// <summary>The type converted to, a CodecNames tag: "MP3 ", "AAC " (M4A) or "PCM " (WAV).</summary>
+        public string Codec = "MP3 ";
 
         public TransferItem(string srcMusicFile, string destPath, bool needConvert, bool useStream = true)
         {
@@ -54,7 +57,7 @@ namespace NewTunesGo.CarPlaylistMgr
 
 
         /// <summary>
-        /// Fixed target: MP3, 44100 Hz, stereo, 128000 bit/s. Returns false when the source is
+        /// Target: Codec, 44100 Hz, stereo, 128000 bit/s. Returns false when the source is
         /// missing, the task fails, or no output file exists afterwards.
         /// </summary>
         bool Convert(out string outFile)
@@ -65,11 +68,11 @@ namespace NewTunesGo.CarPlaylistMgr
                 if (File.Exists(srcFile))
                 {
                     ConversionOptions para = new AudioConverterOptions();
-                    para.a().a(CodecNames.e("MP3 "));
+                    para.a().a(CodecNames.e(Codec));
                     para.a().e(44100);
                     para.a().f(2);
                     para.a().d(128000);
-                    para.a().c(CodecNames.e("MP3 "));
+                    para.a().c(CodecNames.e(Codec));
                     para.a(((AppPaths)AppServices.a).m().a());
                     para.TempDir = ConvertTempDir;
                     ConversionTaskItem task = new ConversionTaskItem(srcFile, para);
