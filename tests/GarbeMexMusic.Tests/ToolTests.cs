@@ -73,6 +73,8 @@ public class ToolTests : IClassFixture<ToolFixture>
             var item = playlist?.GetMusics().FirstOrDefault();
             return item == null ? null : LibraryService.GetInstance().GetTrackItem(item.Id);
         };
+        int before = LicenseStore.GetRemainingCount("DownMp3FromYoutube");
+        LicenseStore.SetRemainingCount("DownMp3FromYoutube", 5);
         try
         {
             // The recorder hands each finished piece to the main window's thread.
@@ -81,11 +83,14 @@ public class ToolTests : IClassFixture<ToolFixture>
                 main.Show();
                 Assert.True(RecordController.GetInstance().StartRecording());
                 Assert.True(Pump(() => recorded() != null, 90));
+                // The saved piece spent one trial use.
+                Assert.Equal(4, LicenseStore.GetRemainingCount("DownMp3FromYoutube"));
             }
         }
         finally
         {
             Environment.SetEnvironmentVariable("GARBEMEX_RECORD_SOURCE", null);
+            LicenseStore.SetRemainingCount("DownMp3FromYoutube", before);
         }
         ItunesTrack track = recorded();
         Assert.Equal("Morning Light", track.GetTitle());
@@ -137,6 +142,23 @@ public class ToolTests : IClassFixture<ToolFixture>
         Assert.Equal(2, files.Count(f => f.EndsWith(".mp3")));
         Assert.Equal(3, files.Length);
         Assert.Contains(files, f => f.EndsWith("Road Songs.m3u"));
+    }
+
+    /// <summary>With only M4A ticked, an MP3 track is converted to M4A for the car.</summary>
+    [Fact]
+    public void CarPlaylistConvertsToTheFormatTicked()
+    {
+        var pl = (IITUserPlaylist)new iTunesAppClass().CreatePlaylist("M4A Songs");
+        pl.AddFile(fx.Tone("Three.mp3", "Three", "Car Band", 1));
+        Playlist2 playlist = LibraryService.GetInstance().GetPlaylists().First(p => p.GetName() == "M4A Songs");
+        var item = new CarPlaylistItem(playlist) { SupportedFormats = new List<string> { ".M4A" } };
+        string drive = Path.Combine(fx.Root, "usb-m4a");
+        Directory.CreateDirectory(drive);
+        var done = new ManualResetEvent(false);
+        ThreadPool.QueueUserWorkItem(_ => item.StartSync(new Device2(drive), (s, e) => done.Set(), null));
+        Assert.True(done.WaitOne(60000));
+        Assert.Single(Directory.GetFiles(Path.Combine(drive, "M4A Songs"), "*.m4a"));
+        Assert.Empty(Directory.GetFiles(Path.Combine(drive, "M4A Songs"), "*.mp3"));
     }
 
     /// <summary>A car playlist keeps only tracks whose files are still on disk.</summary>
