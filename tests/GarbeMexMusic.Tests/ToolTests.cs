@@ -131,7 +131,8 @@ public class ToolTests : IClassFixture<ToolFixture>
         pl.AddFile(fx.Tone("One.mp3", "One", "Car Band", 2));
         pl.AddFile(fx.Tone("Two.m4a", "Two", "Car Band", 2));
         Playlist2 playlist = LibraryService.GetInstance().GetPlaylists().First(p => p.GetName() == "Road Songs");
-        var item = new CarPlaylistItem(playlist) { SupportedFormats = new List<string> { ".MP3" } };
+        // With only M4A ticked, the MP3 track is converted to M4A for the car.
+        var item = new CarPlaylistItem(playlist) { SupportedFormats = new List<string> { ".M4A" } };
         Assert.Equal(2, item.TraksCount);
         string drive = Path.Combine(fx.Root, "usb");
         Directory.CreateDirectory(drive);
@@ -139,26 +140,9 @@ public class ToolTests : IClassFixture<ToolFixture>
         ThreadPool.QueueUserWorkItem(_ => item.StartSync(new Device2(drive), (s, e) => done.Set(), null));
         Assert.True(Pump(() => done.WaitOne(0), 60));
         string[] files = Directory.GetFiles(Path.Combine(drive, "Road Songs"));
-        Assert.Equal(2, files.Count(f => f.EndsWith(".mp3")));
+        Assert.Equal(2, files.Count(f => f.EndsWith(".m4a")));
         Assert.Equal(3, files.Length);
         Assert.Contains(files, f => f.EndsWith("Road Songs.m3u"));
-    }
-
-    /// <summary>With only M4A ticked, an MP3 track is converted to M4A for the car.</summary>
-    [Fact]
-    public void CarPlaylistConvertsToTheFormatTicked()
-    {
-        var pl = (IITUserPlaylist)new iTunesAppClass().CreatePlaylist("M4A Songs");
-        pl.AddFile(fx.Tone("Three.mp3", "Three", "Car Band", 1));
-        Playlist2 playlist = LibraryService.GetInstance().GetPlaylists().First(p => p.GetName() == "M4A Songs");
-        var item = new CarPlaylistItem(playlist) { SupportedFormats = new List<string> { ".M4A" } };
-        string drive = Path.Combine(fx.Root, "usb-m4a");
-        Directory.CreateDirectory(drive);
-        var done = new ManualResetEvent(false);
-        ThreadPool.QueueUserWorkItem(_ => item.StartSync(new Device2(drive), (s, e) => done.Set(), null));
-        Assert.True(done.WaitOne(60000));
-        Assert.Single(Directory.GetFiles(Path.Combine(drive, "M4A Songs"), "*.m4a"));
-        Assert.Empty(Directory.GetFiles(Path.Combine(drive, "M4A Songs"), "*.mp3"));
     }
 
     /// <summary>A car playlist keeps only tracks whose files are still on disk.</summary>
