@@ -147,6 +147,15 @@ public class YoutubeSearchBox : GUserControl
         }
     }
 
+    /// <summary>
+    /// The text of the search box itself.
+    /// </summary>
+    public override string Text
+    {
+        get { return this.GetSearchText(); }
+        set { this.SetSearchText(value); }
+    }
+
     public bool GetSuggestEnabled()
     {
         return this.suggestEnabled;

@@ -50,13 +50,14 @@ namespace NewTunesGo.NewNavigate
 
     /// <summary>
     /// The Get Music area: the online download pages, the recorder and the playlist discovery page,
-    /// under a bar with the page tabs, the browser's Home/Back/Forward/Refresh and Download.
+    /// under a bar with the page tabs and the navigation bar (Home/Back/Forward/Refresh, the search
+    /// box and its Search or Download button).
     /// </summary>
     public class GetMusicNavigateControl : GUserControl
     {
         private static GetMusicNavigateControl instance;
         private readonly GPageControl pages = new GPageControl { Dock = DockStyle.Fill };
-        private readonly GButton btnHome, btnBack, btnForward, btnRefresh, btnDownload;
+        private readonly NavigateBarControl navBar = new NavigateBarControl();
         private readonly GButton[] tabs = new GButton[3];
         private OnlineMusicPagesNavigateControl onlinePage;
         private DiscoverPlaylistMainPage discoverPage;
@@ -70,12 +71,9 @@ namespace NewTunesGo.NewNavigate
             this.tabs[0] = NavLayout.Button(bar, ML.GetText("INF_Download", "Download"), 8, 100, delegate { this.CurGetMusicPageType = GetMusicPageType.DownloadPage; });
             this.tabs[1] = NavLayout.Button(bar, ML.GetText("INF_Record", "Record"), 112, 100, delegate { this.CurGetMusicPageType = GetMusicPageType.RecordPage; });
             this.tabs[2] = NavLayout.Button(bar, ML.GetText("INF_DiscoverPlaylists", "Playlists"), 216, 100, delegate { this.CurGetMusicPageType = GetMusicPageType.DiscoverPlaylistPage; });
-            this.btnHome = NavLayout.Button(bar, ML.GetText("INF_Home", "Home"), 340, 60, delegate { this.BrowserCommand(Kind55.Item0); });
-            this.btnBack = NavLayout.Button(bar, "<", 404, 32, delegate { this.BrowserCommand(Kind55.Item1); });
-            this.btnForward = NavLayout.Button(bar, ">", 440, 32, delegate { this.BrowserCommand(Kind55.Item2); });
-            this.btnRefresh = NavLayout.Button(bar, ML.GetText("INF_Refresh", "Refresh"), 476, 70, delegate { this.BrowserCommand(Kind55.Item3); });
-            this.btnDownload = NavLayout.Button(bar, ML.GetText("INF_Download", "Download"), 560, 90, this.btnDownload_Click);
-            this.btnDownload.Enabled = false;
+            this.navBar.Bounds = new Rectangle(316, 0, 830, 40);
+            this.navBar.NavigateChanged += this.BrowserCommand;
+            bar.Controls.Add(this.navBar);
             this.method_10(false, false);
             this.ShowPageType(GetMusicPageType.DownloadPage);
         }
@@ -88,8 +86,8 @@ namespace NewTunesGo.NewNavigate
         /// <summary>Whether the page in the browser can be downloaded; enables Download.</summary>
         public bool CanDownload
         {
-            get { return this.btnDownload.Enabled; }
-            set { this.btnDownload.Enabled = value; }
+            get { return this.navBar.CanDownLoad; }
+            set { this.navBar.IsDownLoad = this.navBar.CanDownLoad = value; }
         }
 
         /// <summary>Set while the browser shows a YouTube video page.</summary>
@@ -148,9 +146,7 @@ namespace NewTunesGo.NewNavigate
             {
                 this.tabs[i].Font = new Font(this.Font, (int)value == i ? FontStyle.Bold : FontStyle.Regular);
             }
-            bool browser = value != GetMusicPageType.RecordPage;
-            this.btnHome.Visible = this.btnBack.Visible = this.btnForward.Visible = this.btnRefresh.Visible = browser;
-            this.btnDownload.Visible = value == GetMusicPageType.DownloadPage;
+            this.navBar.Visible = value != GetMusicPageType.RecordPage;
         }
 
         /// <summary>Opens a playlist link (tunesgo:...) on the playlist page.</summary>
@@ -163,8 +159,8 @@ namespace NewTunesGo.NewNavigate
         /// <summary>Enables Back and Forward after the browser's history.</summary>
         public void method_10(bool canBack, bool canForward)
         {
-            this.btnBack.Enabled = canBack;
-            this.btnForward.Enabled = canForward;
+            this.navBar.CanGoBack = canBack;
+            this.navBar.CanGoForward = canForward;
         }
 
         public void UpdateNavigationButtons(bool canBack, bool canForward)
@@ -174,26 +170,39 @@ namespace NewTunesGo.NewNavigate
 
         public void SetHomeEnabled(bool enabled)
         {
-            this.btnHome.Enabled = enabled;
+            this.navBar.CanGoHome = enabled;
         }
 
         /// <summary>The browser finished loading a downloadable page: Download is offered for it.</summary>
         public void MusicNavigateDedect(string url)
         {
+            this.navBar.SearchTag = url;
             this.CanDownload = !string.IsNullOrEmpty(url);
-            this.btnDownload.ToolTip = url;
         }
 
         private void OnNavigateToolBarVisible(bool visible)
         {
-            this.btnBack.Visible = this.btnForward.Visible = this.btnRefresh.Visible = visible;
+            this.navBar.Visible = visible;
         }
 
-        private void BrowserCommand(Kind55 command)
+        /// <summary>
+        /// The bar's Home, Back, Forward and Refresh act on the page shown; Search shows the keyword's
+        /// results on the download page, Download queues the page in the browser.
+        /// </summary>
+        private void BrowserCommand(object sender, Kind55 command)
         {
-            if (this.curPageType == GetMusicPageType.DownloadPage && this.onlinePage != null)
+            if (command == Kind55.Item5)
             {
-                this.onlinePage.HandleToolBarCommand(this, command);
+                this.btnDownload_Click(sender, EventArgs.Empty);
+            }
+            else if (command == Kind55.Item4)
+            {
+                this.CurGetMusicPageType = GetMusicPageType.DownloadPage;
+                this.onlinePage.HandleToolBarCommand(sender, command);
+            }
+            else if (this.curPageType == GetMusicPageType.DownloadPage && this.onlinePage != null)
+            {
+                this.onlinePage.HandleToolBarCommand(sender, command);
             }
             else if (this.curPageType == GetMusicPageType.DiscoverPlaylistPage && this.discoverPage != null)
             {

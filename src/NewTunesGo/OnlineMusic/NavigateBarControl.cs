@@ -66,6 +66,7 @@ namespace NewTunesGo.OnlineMusic
             this.btnHome.Name = "btnHome";
             this.btnHome.PressOffset = new System.Drawing.Point(0, 0);
             this.btnHome.Size = new System.Drawing.Size(22, 22);
+            this.btnHome.Text = "\u2302";
             this.btnHome.UseSysBackground = false;
             this.btnHome.Click += new System.EventHandler(this.btnHome_Click);
             // 
@@ -78,6 +79,7 @@ namespace NewTunesGo.OnlineMusic
             this.btnBack.Name = "btnBack";
             this.btnBack.PressOffset = new System.Drawing.Point(0, 0);
             this.btnBack.Size = new System.Drawing.Size(22, 22);
+            this.btnBack.Text = "<";
             this.btnBack.UseSysBackground = false;
             this.btnBack.Click += new System.EventHandler(this.btnBack_Click);
             // 
@@ -90,6 +92,7 @@ namespace NewTunesGo.OnlineMusic
             this.btnforward.Name = "btnforward";
             this.btnforward.PressOffset = new System.Drawing.Point(0, 0);
             this.btnforward.Size = new System.Drawing.Size(22, 22);
+            this.btnforward.Text = ">";
             this.btnforward.UseSysBackground = false;
             this.btnforward.Click += new System.EventHandler(this.btnforward_Click);
             // 
@@ -102,6 +105,7 @@ namespace NewTunesGo.OnlineMusic
             this.btnRefresh.Name = "btnRefresh";
             this.btnRefresh.PressOffset = new System.Drawing.Point(0, 0);
             this.btnRefresh.Size = new System.Drawing.Size(22, 22);
+            this.btnRefresh.Text = "\u21BB";
             this.btnRefresh.UseSysBackground = false;
             this.btnRefresh.Click += new System.EventHandler(this.btnRefresh_Click);
             // 
@@ -121,6 +125,7 @@ namespace NewTunesGo.OnlineMusic
             // 
             this.btnSearch.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
             this.btnSearch.Font = new System.Drawing.Font("Tahoma", 14F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Pixel);
+            this.btnSearch.BackColor = System.Drawing.Color.FromArgb(52, 120, 200);
             this.btnSearch.ForeColor = System.Drawing.SystemColors.Control;
             this.btnSearch.Location = new System.Drawing.Point(658, 7);
             this.btnSearch.Name = "btnSearch";
@@ -263,6 +268,18 @@ namespace NewTunesGo.OnlineMusic
             get
             {
                 return _titel;
+            }
+        }
+
+        public bool CanGoHome
+        {
+            set
+            {
+                btnHome.Enabled = value;
+            }
+            get
+            {
+                return btnHome.Enabled;
             }
         }
 

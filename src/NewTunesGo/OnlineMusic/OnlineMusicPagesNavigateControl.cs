@@ -279,6 +279,12 @@ namespace NewTunesGo.OnlineMusic
                     }
                     DataCollectLogger.LogEmptyEvent("Online_SearchResult_Refresh");
                     return;
+                case Kind55.Item4:
+                    // The navigation bar's search: the results page searches the bar's keyword.
+                    this.ActivePageType = Action2.Action1;
+                    this._youtubeSearchResultPage.SearchKeyWord = ((NavigateBarControl)sender).SearchTag;
+                    this._youtubeSearchResultPage.method_3();
+                    return;
                 default:
                     return;
             }
@@ -286,8 +292,13 @@ namespace NewTunesGo.OnlineMusic
 
         private void UpdateNavigationState()
         {
-            // The back and forward buttons always reflect the browser page's history, even while
-            // the results page is active. This throws until the browser page has been created.
+            // The back and forward buttons follow the results page's pages while it is active,
+            // else the browser page's history.
+            if (this.ActivePageType == Action2.Action1)
+            {
+                GetMusicNavigateControl.Instance.method_10(this._youtubeSearchResultPage.CanGoBack, this._youtubeSearchResultPage.CanGoForward);
+                return;
+            }
             GetMusicNavigateControl.Instance.method_10(this._webbrowserPage.CanNavigateBack(), this._webbrowserPage.CanNavigateForward());
         }
 

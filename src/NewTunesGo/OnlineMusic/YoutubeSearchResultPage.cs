@@ -62,6 +62,22 @@ namespace NewTunesGo.OnlineMusic
         }
 
         /// <summary>
+        /// Whether an earlier page of results is there to go back to.
+        /// </summary>
+        public bool CanGoBack
+        {
+            get { return this.pageIndex > 0; }
+        }
+
+        /// <summary>
+        /// Whether a next page of results can be asked for.
+        /// </summary>
+        public bool CanGoForward
+        {
+            get { return this.pageIndex >= 0; }
+        }
+
+        /// <summary>
         /// Searches the keyword again from its first page of results.
         /// </summary>
         public void method_3()
