@@ -805,10 +805,6 @@ namespace NewTunesGo.DiscoverPlaylists
 			base.SafeInvoke(new MethodInvoker(this.HideLoadingPanel));
 		}
 
-		/// <summary>
-		/// The artist goes into both the artist and the album column. Music has no album field used
-		/// here.
-		/// </summary>
 		private void AddMusicRow(Music music, bool downloaded)
 		{
 			Color color = Color.FromArgb(84, 84, 84);
@@ -832,7 +828,7 @@ namespace NewTunesGo.DiscoverPlaylists
 			gListSubItem_ = new GCustomListViewSubItem((music.artists.Length > 0) ? music.artists[0] : string.Empty);
 			gListSubItem_.ForeColor = color;
 			gCustomListViewItem.SubItems.Add(gListSubItem_);
-			gListSubItem_ = new GCustomListViewSubItem((music.artists.Length > 0) ? music.artists[0] : string.Empty);
+			gListSubItem_ = new GCustomListViewSubItem(music.album);
 			gListSubItem_.ForeColor = color;
 			gCustomListViewItem.SubItems.Add(gListSubItem_);
 			if (downloaded)
