@@ -155,8 +155,8 @@ namespace NewTunesGo.iTunesLibraryManager.Views
             this.Size = new System.Drawing.Size(832, 34);
             this.SubItems.Add(this.lstSubCheckBox);
             this.SubItems.Add(this.lstSubName);
-            this.SubItems.Add(this.lstSubAlbum);
             this.SubItems.Add(this.lstSubAritst);
+            this.SubItems.Add(this.lstSubAlbum);
             this.SubItems.Add(this.lstSubStatus);
             this.View = System.Windows.Forms.View.Details;
             this.lstSubStatus.ResumeLayout(false);
