@@ -245,7 +245,7 @@ public partial class ArtworkQueryTask : TaskItem
 			httpWebRequest.ContentType = "application/x-www-form-urlencoded";
 			httpWebRequest.Referer = "http://music.163.com/";
 			Cookie cookie = new Cookie("appver", "1.5.0.75771");
-			cookie.Domain = "http://music.163.com/";
+			cookie.Domain = "music.163.com";
 			CookieContainer cookieContainer = new CookieContainer();
 			httpWebRequest.CookieContainer = cookieContainer;
 			httpWebRequest.CookieContainer.Add(cookie);
