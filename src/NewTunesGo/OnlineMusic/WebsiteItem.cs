@@ -86,6 +86,7 @@ namespace NewTunesGo.OnlineMusic
 			this.btnRemove.Location = new Point(115, 4);
 			this.btnRemove.Name = "btnRemove";
 			this.btnRemove.Size = new Size(15, 15);
+			this.btnRemove.Text = "\u00D7";
 			this.btnRemove.UseSysBackground = false;
 			this.btnRemove.Visible = false;
 			this.btnRemove.Click += new EventHandler(this.btnRemove_Click);
@@ -155,6 +156,12 @@ namespace NewTunesGo.OnlineMusic
 		{
 			this.InitializeComponent();
 			base.Load += new EventHandler(this.WebsiteItem_Load);
+			// The picture, its panel and the remove button lie on the tile: the pointer on them is on the tile.
+			foreach (Control part in new Control[] { this.panelImg, this.imgThuli, this.btnRemove })
+			{
+				part.MouseEnter += new EventHandler(this.WebsiteItem_MouseEnter);
+				part.MouseLeave += new EventHandler(this.WebsiteItem_MouseLeave);
+			}
 			this.lbTitle.Text = ML.GetText("INF_AddNew", "Add New");
 		}
 
@@ -406,11 +413,17 @@ namespace NewTunesGo.OnlineMusic
 		private void WebsiteItem_MouseEnter(object sender, EventArgs e)
 		{
 			this.Cursor = Cursors.Hand;
+			this.btnRemove.Visible = this._website != null && this._website.Url != null;
+			this.btnRemove.BringToFront();
 			this.panelImg.BackgroundSkin = "WebsiteAddFocusPanel";
 		}
 
 		private void WebsiteItem_MouseLeave(object sender, EventArgs e)
 		{
+			if (this.ClientRectangle.Contains(this.PointToClient(Control.MousePosition)))
+			{
+				return;
+			}
 			this.btnRemove.Visible = false;
 			this.panelImg.BackgroundSkin = "WebsiteAddPanel";
 		}
