@@ -14,6 +14,8 @@ namespace WUL.Ctrls
             ToolStripControlHost host = new ToolStripControlHost(content) { Margin = Padding.Empty, Padding = Padding.Empty, AutoSize = false };
             Items.Add(host);
             SizeChanged += (sender, e) => host.Size = ClientSize;
+            // Mono's host centres the control on the host's earlier height; the control fills the popup instead.
+            LayoutCompleted += (sender, e) => content.Bounds = ClientRectangle;
         }
 
         private bool resizable = true;
