@@ -162,17 +162,26 @@ namespace WUL.Ctrls
         protected override void OnPaintForeground(SkinPaintEventArgs e)
         {
             base.OnPaintForeground(e);
-            if (View != View.LargeIcon && View != View.Tile)
+            bool icons = View == View.LargeIcon || View == View.Tile;
+            if (!icons && SubItems.Count > 0)
             {
                 return;
             }
             string skin = thumbnailFailed ? PhotoView?.ErrorPhotoSkin : CoverSkin ?? PhotoView?.CoverSkin;
             Image image = thumbnail ?? (string.IsNullOrEmpty(skin) ? null : SkinEngine.LoadImage(skin));
+            Size size = PhotoView?.ThumbSize ?? image?.Size ?? Size.Empty;
+            // A row without sub-items shows the thumbnail, scaled to the row, at its left and the text beside it.
+            Rectangle area = icons ? new Rectangle(0, 0, Width, size.Height) : new Rectangle(0, 0, Math.Min(size.Width, Height), Height);
             if (image != null)
             {
-                Size size = PhotoView?.ThumbSize ?? image.Size;
-                Rectangle box = ContentFlags.Place(new Rectangle(0, 0, Width, size.Height), image.Size, ContentAlignment.MiddleCenter);
+                double scale = icons ? 1 : Math.Min(1, Math.Min((double)area.Width / image.Width, (double)area.Height / image.Height));
+                Rectangle box = ContentFlags.Place(area, new Size((int)(image.Width * scale), (int)(image.Height * scale)), ContentAlignment.MiddleCenter);
                 DrawImageFaded(e.Graphics, image, box);
+            }
+            if (!icons)
+            {
+                TextRenderer.DrawText(e.Graphics, Text, Font, new Rectangle(area.Right + 8, 0, Math.Max(0, Width - area.Right - 8), Height),
+                    Owner == null ? ForeColor : Owner.ItemForeColor(this, ForeColor), TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis | TextFormatFlags.NoPrefix | TextFormatFlags.SingleLine);
             }
             if (Selected && PhotoView != null && PhotoView.BorderSelect)
             {
