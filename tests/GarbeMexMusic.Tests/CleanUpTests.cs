@@ -142,6 +142,16 @@ public class CleanUpTests : IDisposable
     }
 
     [Fact]
+    public void Job10NetEaseAnswersTheArtworkSearchsSongQuery()
+    {
+        ArtworkQueryTask task = new ArtworkQueryTask("The Lanterns", string.Empty, "Slow River", string.Empty, 0);
+
+        string answer = task.PostRequest("http://music.163.com/api/search/pc/", System.Text.Encoding.UTF8.GetBytes("s=Slow River&offset=0&limit=50&type=1"), 10000);
+
+        Assert.Contains("picUrl", answer);
+    }
+
+    [Fact]
     public void Job11RemoveDuplicatesTakesTheSecondCopyOutOfTheLibrary()
     {
         ITunesLibraryPresenter presenter = new ITunesLibraryPresenter(new TrackGroupIndex(), new DuplicateTrackView());

@@ -31,7 +31,7 @@ public class OnlineMusicFixture : IDisposable
         WebRequest.DefaultWebProxy = new WebProxy(Server.BaseUrl);
         ServicePointManager.ServerCertificateValidationCallback = (sender, cert, chain, errors) => true;
         Environment.SetEnvironmentVariable("GARBEMEX_ITUNES_LIBRARY", Path.Combine(Root, "iTunes"));
-        AppServices.a = new AppServices(Path.Combine(Root, "Settings.ini"), 1, "key", "test");
+        AppServices.a = AppStartup.AppSettings = new AppServices(Path.Combine(Root, "Settings.ini"), 1, "key", "test");
         AppServices.Settings.WriteValue("Download", "SavePath", Path.Combine(Root, "Downloads"));
     }
 
@@ -132,6 +132,31 @@ public class OnlineMusicTests : IClassFixture<OnlineMusicFixture>
         Assert.True(search.WaitForCompletion(30000));
         Assert.Equal(new[] { "The Lanterns - Night Train", "The Lanterns - Slow River" }, search.MediaTracks.Select(m => m.Title).OrderBy(t => t).ToArray());
         Assert.All(search.MediaTracks, m => Assert.StartsWith("https://www.youtube.com/watch?v=", m.Attributes[0].Value));
+    }
+
+    // Job 29: words typed in Get Music's search box and Search show the matching videos.
+    [Fact]
+    public void GetMusicsSearchBoxShowsTheKeywordsResults()
+    {
+        var getMusic = new NewTunesGo.NewNavigate.GetMusicNavigateControl();
+        Assert.NotEqual(IntPtr.Zero, getMusic.Handle);
+        YoutubeSearchBox box = getMusic.Controls.Find("txtKeyWord", true).OfType<YoutubeSearchBox>().Single();
+        box.Controls.OfType<WUL.Ctrls.GTextBox>().Single().Text = "Lanterns";
+        ((WUL.Ctrls.GButton)getMusic.Controls.Find("btnSearch", true).Single()).PerformClick();
+
+        YoutubeSearchResultPage results = Descendants(getMusic).OfType<YoutubeSearchResultPage>().Single();
+        DateTime end = DateTime.Now.AddSeconds(30);
+        while (results.Results.Count == 0 && DateTime.Now < end)
+        {
+            System.Windows.Forms.Application.DoEvents();
+            Thread.Sleep(50);
+        }
+        Assert.Equal(new[] { "The Lanterns - Night Train", "The Lanterns - Slow River" }, results.Results.Select(m => m.Title).OrderBy(t => t).ToArray());
+    }
+
+    private static IEnumerable<System.Windows.Forms.Control> Descendants(System.Windows.Forms.Control control)
+    {
+        return control.Controls.Cast<System.Windows.Forms.Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
     }
 
     // Job 30: the site tiles are kept; a site's tile picture and title come from its page.
