@@ -138,20 +138,23 @@ public class OnlineMusicTests : IClassFixture<OnlineMusicFixture>
     [Fact]
     public void GetMusicsSearchBoxShowsTheKeywordsResults()
     {
-        var getMusic = new NewTunesGo.NewNavigate.GetMusicNavigateControl();
-        Assert.NotEqual(IntPtr.Zero, getMusic.Handle);
-        YoutubeSearchBox box = getMusic.Controls.Find("txtKeyWord", true).OfType<YoutubeSearchBox>().Single();
-        box.Controls.OfType<WUL.Ctrls.GTextBox>().Single().Text = "Lanterns";
-        ((WUL.Ctrls.GButton)getMusic.Controls.Find("btnSearch", true).Single()).PerformClick();
-
-        YoutubeSearchResultPage results = Descendants(getMusic).OfType<YoutubeSearchResultPage>().Single();
-        DateTime end = DateTime.Now.AddSeconds(30);
-        while (results.Results.Count == 0 && DateTime.Now < end)
+        using (var getMusic = new NewTunesGo.NewNavigate.GetMusicNavigateControl())
         {
-            System.Windows.Forms.Application.DoEvents();
-            Thread.Sleep(50);
+            Assert.NotEqual(IntPtr.Zero, getMusic.Handle);
+            YoutubeSearchBox box = getMusic.Controls.Find("txtKeyWord", true).OfType<YoutubeSearchBox>().Single();
+            box.Controls.OfType<WUL.Ctrls.GTextBox>().Single().Text = "Lanterns";
+            ((WUL.Ctrls.GButton)getMusic.Controls.Find("btnSearch", true).Single()).PerformClick();
+
+            YoutubeSearchResultPage results = Descendants(getMusic).OfType<YoutubeSearchResultPage>().Single();
+            // The rows' covers arrive on the page's thread too: the page is left once they are shown.
+            DateTime end = DateTime.Now.AddSeconds(30);
+            while ((results.Results.Count == 0 || Descendants(results).OfType<YoutubeSearchListItem>().Any(row => row.CoverImage == null)) && DateTime.Now < end)
+            {
+                System.Windows.Forms.Application.DoEvents();
+                Thread.Sleep(50);
+            }
+            Assert.Equal(new[] { "The Lanterns - Night Train", "The Lanterns - Slow River" }, results.Results.Select(m => m.Title).OrderBy(t => t).ToArray());
         }
-        Assert.Equal(new[] { "The Lanterns - Night Train", "The Lanterns - Slow River" }, results.Results.Select(m => m.Title).OrderBy(t => t).ToArray());
     }
 
     private static IEnumerable<System.Windows.Forms.Control> Descendants(System.Windows.Forms.Control control)
