@@ -231,7 +231,7 @@ internal class LyricsDownloadTask : BackgroundTask
             // Every request sends the same Referer and appver cookie as the GET in FetchPage. Keep
             // the two methods in step if either changes.
             var ck = new Cookie("appver", "1.5.0.75771");
-            ck.Domain = "http://music.163.com/";
+            ck.Domain = "music.163.com";
             CookieContainer cc = new CookieContainer();
             req.CookieContainer = cc;
             req.CookieContainer.Add(ck);
@@ -292,7 +292,7 @@ internal class LyricsDownloadTask : BackgroundTask
             req.ContentType = "application/x-www-form-urlencoded";
             req.Referer = "http://music.163.com/";
             var ck = new Cookie("appver", "1.5.0.75771");
-            ck.Domain = "http://music.163.com/";
+            ck.Domain = "music.163.com";
             CookieContainer cc = new CookieContainer();
             req.CookieContainer = cc;
             req.CookieContainer.Add(ck);

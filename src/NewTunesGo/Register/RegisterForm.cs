@@ -139,7 +139,7 @@ namespace NewTunesGo.Register
             DataCollector.RecordPurchase();
             try
             {
-                Process.Start(AppUtil.GarbeMexSite.TrimEnd('/') + "/buy?source=" + Uri.EscapeDataString(this.source ?? string.Empty));
+                Process.Start("http://" + AppUtil.GarbeMexSite + "/buy?source=" + Uri.EscapeDataString(this.source ?? string.Empty));
             }
             catch (Exception ex)
             {
