@@ -9,14 +9,14 @@ public partial class DeviceTrackIndex
     }
 
     /// <summary>
-    /// The indexed library track whose file is path, if any.
+    /// The library track whose file is path, if any. The map keeps one track of each size, so the
+    /// library's music tracks, which Rebuild indexes, are walked instead.
     /// </summary>
     public bool TryFindFile(string path, out object item)
     {
-        foreach (object value in objectMap.Values)
+        foreach (ItunesTrack track in LibraryService.GetCurrent().GetMusicTracks())
         {
-            ItunesTrack track = value as ItunesTrack;
-            if (track != null && string.Equals(track.GetDescription(), path, System.StringComparison.OrdinalIgnoreCase))
+            if (string.Equals(track.GetDescription(), path, System.StringComparison.OrdinalIgnoreCase))
             {
                 item = track;
                 return true;

@@ -101,6 +101,32 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
     }
 
     [Fact]
+    public void Job4LibraryFilesOfOneSizeAddedToAPlaylistAreAllCountedAndReplaceAddsThemAll()
+    {
+        int[] ids = { ITunesHelper.AddTrackFromFile(MakeSong("Twin One", "A", "B")), ITunesHelper.AddTrackFromFile(MakeSong("Twin Two", "A", "B")) };
+        Playlist2 playlist = new Playlist2();
+        playlist.method_1("Twins");
+        LibraryService.smethod_9(playlist);
+        var page = new ITunesResourcesMainController(new TrackListModel(playlist), new NewTunesGo.iTunesLibraryManager.Views.iTunesResourcesMainPage(), new PlaylistTreeNode(playlist, playlist.GetName(), "", ""));
+        // The page's load indexes the library, one track of each size.
+        Field<ITunesResourceListController>(page, "listController").CompleteLoad(null, null);
+
+        string prompt = null;
+        using (Answer<MessageForm>(f => { prompt = f.labMessage.Text; f.DialogResult = DialogResult.OK; }))
+        {
+            page.AddFilesFromDrop(this, ids.Select(id => LibraryService.GetLibrary().GetAt(id).GetDescription()).ToArray());
+        }
+        DateTime end = DateTime.Now.AddSeconds(30);
+        while (playlist.GetItems().Count() < 2 && DateTime.Now < end)
+        {
+            Application.DoEvents();
+        }
+
+        Assert.StartsWith("There are 2 items", prompt);
+        Assert.Equal(ids, playlist.GetItems().Select(i => i.Id).OrderBy(i => i));
+    }
+
+    [Fact]
     public void Job4FilesAddedOnThreeThreadsWhileTheLibraryIsReadAllStayInTheFile()
     {
         string[] songs = Enumerable.Range(0, 90).Select(i => MakeSong("Together " + i, "Together", "Together")).ToArray();
