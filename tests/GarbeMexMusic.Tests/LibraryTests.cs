@@ -179,6 +179,39 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
     }
 
     [Fact]
+    public void Job5AClickSelectsAPlaylistAndASecondClickOnItStartsRenamingIt()
+    {
+        Playlist2 playlist = new Playlist2();
+        playlist.method_1("Clicked List");
+        LibraryService.smethod_9(playlist);
+        using (Form form = new Form())
+        {
+            var tree = new WUL.Ctrls.GCustomTreeView { Dock = DockStyle.Fill };
+            var node = new PlaylistTreeNode(playlist, playlist.GetName(), "imgNomalPlaylist2", "imgArrow");
+            tree.Nodes.Add(node);
+            form.Controls.Add(tree);
+            form.Show();
+            Control edit = Field<Control>(node, "nameEdit");
+            Action click = delegate
+            {
+                var e = new MouseEventArgs(MouseButtons.Left, 1, 60, 10, 0);
+                typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(node, new object[] { e });
+                typeof(Control).GetMethod("OnMouseUp", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(node, new object[] { e });
+                for (DateTime end = DateTime.Now.AddSeconds(10); !node.IsSelected && DateTime.Now < end;)
+                {
+                    Application.DoEvents();
+                }
+            };
+
+            click();
+            Assert.True(node.IsSelected);
+            Assert.False(edit.Visible);
+            click();
+            Assert.True(edit.Visible);
+        }
+    }
+
+    [Fact]
     public void Job5DeletingATrackWithItsFileSendsTheFileToTheRecycleBin()
     {
         int id = ITunesHelper.AddTrackFromFile(MakeSong("Binned Song", "A", "B"));

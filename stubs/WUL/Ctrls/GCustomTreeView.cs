@@ -421,15 +421,20 @@ namespace WUL.Ctrls
         {
             base.OnMouseDownHandler(e);
             TreeView?.Focus();
-            if (e.Button == MouseButtons.Left || e.Button == MouseButtons.Right)
+            if (e.Button == MouseButtons.Right)
             {
                 IsSelected = true;
             }
         }
 
+        /// <summary>A left click selects the node once its mouse-up handlers have run, so that they see whether it was selected before (a click on the selected node renames it).</summary>
         protected override void OnMouseUpHandler(HandledMouseEventArgs e)
         {
             base.OnMouseUpHandler(e);
+            if (e.Button == MouseButtons.Left)
+            {
+                TreeView?.BeginInvoke((Action)(() => IsSelected = true));
+            }
             if (e.Button == MouseButtons.Left && !e.Handled && ClientRectangle.Contains(e.Location))
             {
                 e.Handled = true;
