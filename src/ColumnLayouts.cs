@@ -1,5 +1,6 @@
 // The program's own list layouts: the columns that a track list shows for each kind of content
-// (cell type and field) and their widths at 96 DPI.
+// (cell type and field) and the widths at 96 DPI of the columns after the first (which keeps its
+// own width).
 using System;
 using System.Collections.Generic;
 
@@ -9,15 +10,15 @@ public static class ColumnLayouts
     private const string SearchCell = "ButtonTextCustomListViewSubItem";
     private const string TextCell = "GCustomListViewSubItem";
 
-    public static readonly int[] MusicWidths = { 74, 240, 70, 150, 150, 100 };
-    public static readonly int[] MovieWidths = { 74, 280, 70, 100, 100 };
-    public static readonly int[] TvShowWidths = { 74, 280, 70, 100, 100 };
-    public static readonly int[] MusicFileWidths = { 74, 240, 70, 150, 150, 100 };
-    public static readonly int[] PodcastWidths = { 74, 260, 70, 150, 120 };
-    public static readonly int[] ITunesUWidths = { 74, 260, 70, 150, 120 };
-    public static readonly int[] AudiobookWidths = { 74, 260, 70, 150, 150 };
-    public static readonly int[] RecordingWidths = { 74, 260, 70, 100, 120 };
-    public static readonly int[] ReadOnlyListWidths = { 240, 70, 150, 150 };
+    public static readonly int[] MusicWidths = { 240, 70, 150, 150, 100 };
+    public static readonly int[] MovieWidths = { 280, 70, 100, 100 };
+    public static readonly int[] TvShowWidths = { 280, 70, 100, 100 };
+    public static readonly int[] MusicFileWidths = { 240, 70, 150, 150, 100 };
+    public static readonly int[] PodcastWidths = { 260, 70, 150, 120 };
+    public static readonly int[] ITunesUWidths = { 260, 70, 150, 120 };
+    public static readonly int[] AudiobookWidths = { 260, 70, 150, 150 };
+    public static readonly int[] RecordingWidths = { 260, 70, 100, 120 };
+    public static readonly int[] ReadOnlyListWidths = { 70, 150, 150 };
 
     /// <summary>
     /// The columns for a kind of content, by position: the cell type and the field it shows.

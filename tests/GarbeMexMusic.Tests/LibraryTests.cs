@@ -74,6 +74,22 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
     }
 
     [Fact]
+    public void Job3TheTrackListsNameColumnIsItsWidestAtTheStartSize()
+    {
+        using (Form form = new Form { ClientSize = new System.Drawing.Size(785, 400) })
+        {
+            var view = new ITunesResourcesListView(CategoryKind.Music, LibraryService.GetLibrary().GetRoot()) { Dock = DockStyle.Fill };
+            form.Controls.Add(view);
+            form.CreateControl();
+            view.AddColumns(ColumnLayouts.smethod_0(CategoryKind.Music));
+            var columns = Field<CustomPhotoView>(view, "listView").Columns;
+
+            Assert.Equal("   Name", columns[1].Text);
+            Assert.True(columns.Cast<WUL.Ctrls.GHeader.GHeaderItem>().Skip(2).All(c => c.Width < columns[1].Width));
+        }
+    }
+
+    [Fact]
     public void Job4AddCopiesTheFileIntoTheMediaFolderAndTheLibraryKeepsIt()
     {
         string song = MakeSong("Added Song", "Add Artist", "Add Album");
