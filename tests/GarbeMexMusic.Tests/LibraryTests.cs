@@ -74,6 +74,22 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
     }
 
     [Fact]
+    public void Job3TheTrackListsNameColumnIsItsWidestAtTheStartSize()
+    {
+        using (Form form = new Form { ClientSize = new System.Drawing.Size(785, 400) })
+        {
+            var view = new ITunesResourcesListView(CategoryKind.Music, LibraryService.GetLibrary().GetRoot()) { Dock = DockStyle.Fill };
+            form.Controls.Add(view);
+            form.CreateControl();
+            view.AddColumns(ColumnLayouts.smethod_0(CategoryKind.Music));
+            var columns = Field<CustomPhotoView>(view, "listView").Columns;
+
+            Assert.Equal("   Name", columns[1].Text);
+            Assert.True(columns.Cast<WUL.Ctrls.GHeader.GHeaderItem>().Skip(2).All(c => c.Width < columns[1].Width));
+        }
+    }
+
+    [Fact]
     public void Job4AddCopiesTheFileIntoTheMediaFolderAndTheLibraryKeepsIt()
     {
         string song = MakeSong("Added Song", "Add Artist", "Add Album");
@@ -98,6 +114,32 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
         Assert.Equal("Added Song", saved.MediaName);
         Assert.Equal("Add Album", saved.Album);
         Assert.Contains(added.GetId(), library.GetItems().Select(i => i.Id));
+    }
+
+    [Fact]
+    public void Job4LibraryFilesOfOneSizeAddedToAPlaylistAreAllCountedAndReplaceAddsThemAll()
+    {
+        int[] ids = { ITunesHelper.AddTrackFromFile(MakeSong("Twin One", "A", "B")), ITunesHelper.AddTrackFromFile(MakeSong("Twin Two", "A", "B")) };
+        Playlist2 playlist = new Playlist2();
+        playlist.method_1("Twins");
+        LibraryService.smethod_9(playlist);
+        var page = new ITunesResourcesMainController(new TrackListModel(playlist), new NewTunesGo.iTunesLibraryManager.Views.iTunesResourcesMainPage(), new PlaylistTreeNode(playlist, playlist.GetName(), "", ""));
+        // The page's load indexes the library, one track of each size.
+        Field<ITunesResourceListController>(page, "listController").CompleteLoad(null, null);
+
+        string prompt = null;
+        using (Answer<MessageForm>(f => { prompt = f.labMessage.Text; f.DialogResult = DialogResult.OK; }))
+        {
+            page.AddFilesFromDrop(this, ids.Select(id => LibraryService.GetLibrary().GetAt(id).GetDescription()).ToArray());
+        }
+        DateTime end = DateTime.Now.AddSeconds(30);
+        while (playlist.GetItems().Count() < 2 && DateTime.Now < end)
+        {
+            Application.DoEvents();
+        }
+
+        Assert.StartsWith("There are 2 items", prompt);
+        Assert.Equal(ids, playlist.GetItems().Select(i => i.Id).OrderBy(i => i));
     }
 
     [Fact]
@@ -150,6 +192,39 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
         LibraryService.GetLibrary().Detach(playlist);
         LibraryService.smethod_4();
         Assert.DoesNotContain(ITunesHelper.GetAllPlaylists(), p => p.PlayListName == "Long Road Trip");
+    }
+
+    [Fact]
+    public void Job5AClickSelectsAPlaylistAndASecondClickOnItStartsRenamingIt()
+    {
+        Playlist2 playlist = new Playlist2();
+        playlist.method_1("Clicked List");
+        LibraryService.smethod_9(playlist);
+        using (Form form = new Form())
+        {
+            var tree = new WUL.Ctrls.GCustomTreeView { Dock = DockStyle.Fill };
+            var node = new PlaylistTreeNode(playlist, playlist.GetName(), "imgNomalPlaylist2", "imgArrow");
+            tree.Nodes.Add(node);
+            form.Controls.Add(tree);
+            form.Show();
+            Control edit = Field<Control>(node, "nameEdit");
+            Action click = delegate
+            {
+                var e = new MouseEventArgs(MouseButtons.Left, 1, 60, 10, 0);
+                typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(node, new object[] { e });
+                typeof(Control).GetMethod("OnMouseUp", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(node, new object[] { e });
+                for (DateTime end = DateTime.Now.AddSeconds(10); !node.IsSelected && DateTime.Now < end;)
+                {
+                    Application.DoEvents();
+                }
+            };
+
+            click();
+            Assert.True(node.IsSelected);
+            Assert.False(edit.Visible);
+            click();
+            Assert.True(edit.Visible);
+        }
     }
 
     [Fact]
