@@ -168,6 +168,7 @@ public partial class TrackSyncBatch
 					{
 						if (this.startedCount <= 0)
 						{
+							this.OpenSyncSession(this.device);
 							this.currentTransfer.Start(this.owner, new TaskCompletedHandler(this.OnIosTransferCompleted));
 							this.currentTransfer.SetIsDone(true);
 						}
@@ -179,11 +180,20 @@ public partial class TrackSyncBatch
 		finally
 		{
 			// Runs on every exit from the try, including the early returns, so each group that was
-			// started gets committed.
-			if (this.startedCount > 0 && this.syncSessionOpen)
-			{
-				this.CommitSyncSession(new TaskCompletedHandler(this.OnSessionReleased), this.device);
-			}
+			// started gets committed once its copies have finished.
+			this.CommitWhenCopied();
+		}
+	}
+
+	/// <summary>
+	/// Started items stay in the list, marked done, until their copy finishes, so the session is
+	/// committed only when none of them is left.
+	/// </summary>
+	private void CommitWhenCopied()
+	{
+		if (this.syncSessionOpen && !this.transfers.Exists(t => t.IsDone()))
+		{
+			this.CommitSyncSession(new TaskCompletedHandler(this.OnSessionReleased), this.device);
 		}
 	}
 
@@ -433,11 +443,15 @@ public partial class TrackSyncBatch
 		public void RemoveTransferAndResume()
 		{
 			this.batch.Transfers().Remove(this.item as TrackTransfer2);
-			// While a session is still open, OnSessionReleased will resume the work, so it is not
-			// resumed here.
+			// While a session is still open, the last copy to finish commits it and
+			// OnSessionReleased will resume the work, so it is not resumed here.
 			if (!this.batch.syncSessionOpen)
 			{
 				this.batch.TransferAll();
+			}
+			else
+			{
+				this.batch.CommitWhenCopied();
 			}
 		}
 
