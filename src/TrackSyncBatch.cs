@@ -277,6 +277,8 @@ public partial class TrackSyncBatch
 	{
 		this.syncSessionOpen = false;
 		this.syncTask = null;
+		// The next group counts its own starts, so a two-step item after a group can start.
+		this.startedCount = 0;
 		this.TransferAll();
 	}
 

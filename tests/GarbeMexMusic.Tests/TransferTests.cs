@@ -129,20 +129,23 @@ public class TransferTests : IDisposable
     }
 
     [Fact]
-    public void Job21ALibraryOggTrackAloneAddedToAnIPhoneIsConvertedAndCommittedToItsMusic()
+    public void Job21AnMp3AndThenAnOggTrackAddedToAnIPhoneAreCopiedTheOggConvertedAndCommittedToItsMusic()
     {
         Device3 iphone = MakeDevice("Phone21Ogg", "iOS");
-        ItunesTrack track = new ItunesTrack();
-        track.SetTitle("Delta");
-        track.SetDescription(Tone("Delta", "ogg"));
-        TrackController row = new TrackController(new NewTunesGo.iTunesLibraryManager.Models.TrackModel(1, track, CategoryKind.Music), new NewTunesGo.iTunesLibraryManager.Views.iTunesResourcesListItem("Delta"));
         Playlist2 library = new Playlist2();
-        // As the library list's Add To does for the selected rows.
-        TrackTransfer2 transfer = new TrackTransfer2(iphone, row, library);
-        transfer.SetPlaylistWriter(new DeviceTrackIndex());
-        transfer.SetIsTwoStep(MediaPathHelper.IsNameFiltered(".ogg", iphone));
         TrackSyncBatch batch = new TrackSyncBatch(iphone, library);
-        batch.Transfers().Add(transfer);
+        foreach (string file in new[] { Tone("Echo", "mp3"), Tone("Delta", "ogg") })
+        {
+            ItunesTrack track = new ItunesTrack();
+            track.SetTitle(Path.GetFileNameWithoutExtension(file));
+            track.SetDescription(file);
+            TrackController row = new TrackController(new NewTunesGo.iTunesLibraryManager.Models.TrackModel(1, track, CategoryKind.Music), new NewTunesGo.iTunesLibraryManager.Views.iTunesResourcesListItem(track.GetTitle()));
+            // As the library list's Add To does for the selected rows.
+            TrackTransfer2 transfer = new TrackTransfer2(iphone, row, library);
+            transfer.SetPlaylistWriter(new DeviceTrackIndex());
+            transfer.SetIsTwoStep(MediaPathHelper.IsNameFiltered(Path.GetExtension(file), iphone));
+            batch.Transfers().Add(transfer);
+        }
         SyncQueue queue = new SyncQueue(Host(new WUL.Ctrls.GUserControl()));
         queue.Batches().Add(batch);
 
@@ -150,7 +153,7 @@ public class TransferTests : IDisposable
 
         Pump(() => !queue.IsRunning());
         string phone = Path.Combine(root, "devices", "Phone21Ogg");
-        Assert.True(transfer.IsTwoStep());
+        Assert.True(File.Exists(Path.Combine(phone, "Music", "Echo.mp3")));
         Assert.True(File.Exists(Path.Combine(phone, "Music", "Delta.mp3")));
         Assert.False(Directory.Exists(Path.Combine(phone, ".session")));
     }
