@@ -128,6 +128,8 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
         Field<ITunesResourceListController>(page, "listController").CompleteLoad(null, null);
 
         string prompt = null;
+        // The question belongs to the main window, which a test has not (an earlier test's is disposed).
+        typeof(NewTunesGo.TunesGoForm).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
         using (Answer<MessageForm>(f => { prompt = f.labMessage.Text; f.DialogResult = DialogResult.OK; }))
         {
             page.AddFilesFromDrop(this, ids.Select(id => LibraryService.GetLibrary().GetAt(id).GetDescription()).ToArray());
