@@ -404,13 +404,14 @@ namespace WUL.Ctrls
         internal void ItemAdded(GCustomListItem item)
         {
             item.Owner = this;
-            Body.Controls.Add(item);
             OnItemAdded(item);
             if (item.Selected)
             {
                 ItemSelectionChanged(item, true);
             }
             LayoutItems();
+            // Placed first: Mono makes the window of a control still 0 by 0 one pixel square, and its cells would lay out to that.
+            Body.Controls.Add(item);
             RaiseGControlAdded(item);
         }
 
