@@ -705,6 +705,15 @@ namespace WUL.Ctrls
         protected override void OnPaintForeground(SkinPaintEventArgs e)
         {
             base.OnPaintForeground(e);
+            // Controls shown inside the text area show the cell's content (a designed row's cell keeps its designer name
+            // as text); controls in the padding, such as a button or a playing mark, leave the text its room.
+            foreach (Control control in Controls)
+            {
+                if (control.Visible && PaddingClientRectangle.Contains(control.Bounds))
+                {
+                    return;
+                }
+            }
             GCustomListItem item = base.Parent as GCustomListItem;
             Color color = item?.Owner == null ? ForeColor : item.Owner.ItemForeColor(item, ForeColor);
             TextRenderer.DrawText(e.Graphics, Text, Font, PaddingClientRectangle, color,
