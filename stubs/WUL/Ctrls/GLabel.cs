@@ -87,7 +87,7 @@ namespace WUL.Ctrls
 
         public override Size GetPreferredSize(Size proposedSize)
         {
-            Size text = TextRenderer.MeasureText(Text ?? string.Empty, Font, new Size(autoHeight ? Math.Max(1, Width - Padding.Horizontal) : int.MaxValue, int.MaxValue),
+            Size text = TextRenderer.MeasureText(ShownText ?? string.Empty, Font, new Size(autoHeight ? Math.Max(1, Width - Padding.Horizontal) : int.MaxValue, int.MaxValue),
                 autoHeight && wordWrap ? TextFormatFlags.WordBreak : TextFormatFlags.SingleLine);
             return new Size(text.Width + Padding.Horizontal, text.Height + Padding.Vertical);
         }
@@ -134,6 +134,8 @@ namespace WUL.Ctrls
         }
 
         internal virtual Color TextColor => ForeColor;
+
+        internal virtual string ShownText => Text;
     }
 
     public class GSkinLabel : GLabel
@@ -174,13 +176,16 @@ namespace WUL.Ctrls
 
         internal override Color TextColor => visited ? VisitedLinkColor : LinkColor;
 
+        /// <summary>The program gives link texts the little HTML of its HTML labels (a device name in a font colour): shown and measured without tags.</summary>
+        internal override string ShownText => Html.GHtmlLabel.Plain(Text);
+
         protected override void OnPaintForeground(SkinPaintEventArgs e)
         {
             bool underline = LinkBehavior == LinkBehavior.AlwaysUnderline || LinkBehavior == LinkBehavior.SystemDefault
                 || (LinkBehavior == LinkBehavior.HoverUnderline && Hot);
             using (Font font = new Font(Font, underline ? Font.Style | FontStyle.Underline : Font.Style))
             {
-                TextRenderer.DrawText(e.Graphics, Text, font, GetClientRectangle(), Enabled ? Faded(TextColor) : SystemColors.GrayText, TextFlags);
+                TextRenderer.DrawText(e.Graphics, ShownText, font, GetClientRectangle(), Enabled ? Faded(TextColor) : SystemColors.GrayText, TextFlags);
             }
         }
 

@@ -15,19 +15,16 @@ namespace WUL.Ctrls.Html
             set => AutoHeight = value;
         }
 
-        /// <summary>The text without its tags, with br and p ending lines.</summary>
-        internal string PlainText
+        /// <summary>The markup without its tags, with br and p ending lines.</summary>
+        internal static string Plain(string html)
         {
-            get
-            {
-                string text = Regex.Replace(Text ?? string.Empty, "<br\\s*/?>|</p>", "\n", RegexOptions.IgnoreCase);
-                return WebUtility.HtmlDecode(Regex.Replace(text, "<[^>]+>", string.Empty));
-            }
+            string text = Regex.Replace(html ?? string.Empty, "<br\\s*/?>|</p>", "\n", RegexOptions.IgnoreCase);
+            return WebUtility.HtmlDecode(Regex.Replace(text, "<[^>]+>", string.Empty));
         }
 
         protected override void OnPaintForeground(SkinPaintEventArgs e)
         {
-            TextRenderer.DrawText(e.Graphics, PlainText, Font, GetClientRectangle(), Enabled ? Faded(ForeColor) : System.Drawing.SystemColors.GrayText, TextFlags | TextFormatFlags.WordBreak);
+            TextRenderer.DrawText(e.Graphics, Plain(Text), Font, GetClientRectangle(), Enabled ? Faded(ForeColor) : System.Drawing.SystemColors.GrayText, TextFlags | TextFormatFlags.WordBreak);
         }
     }
 
