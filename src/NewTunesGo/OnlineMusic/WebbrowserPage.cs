@@ -446,6 +446,11 @@ namespace NewTunesGo.OnlineMusic
 
         private bool soundcloudCanDownload(HtmlDocument htmlDocument)
         {
+            if (htmlDocument == null)
+            {
+                // Mono: no MSHTML document to read the meta tags from.
+                return false;
+            }
             HtmlElementCollection hec = htmlDocument.GetElementsByTagName("meta");
             foreach (HtmlElement h in hec)
             {
