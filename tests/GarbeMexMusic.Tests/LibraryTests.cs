@@ -117,6 +117,25 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
     }
 
     [Fact]
+    public void Job4ARowRemovedFromTheConvertWindowLeavesTheFilesToAdd()
+    {
+        string ogg = Path.ChangeExtension(MakeSong("Removed Song", "A", "B"), ".ogg");
+        // The window lists the file by its extension.
+        File.Copy(Path.ChangeExtension(ogg, ".wav"), ogg, true);
+        var item = new NewTunesGo.iTunesLibraryManager.Views.iTunesResourcesListItem(string.Empty);
+        new TrackController(null, item, ogg, new TrackListModel(LibraryService.GetLibrary().GetRoot()), null);
+        var items = new List<WUL.Ctrls.GCustomListViewItem> { item };
+        using (var form = new NewTunesGo.DeviceManagerUI.ConvertGuideForm(items, null))
+        {
+            var rows = Field<WUL.Ctrls.GPhotoView>(form, "lvMedias").Items;
+            Control remove = Field<Control>(rows.OfType<NewTunesGo.DeviceManagerUI.ConvertGuideListItem>().Single(), "btnDelete");
+            typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(remove, new object[] { EventArgs.Empty });
+            Assert.Empty(rows);
+        }
+        Assert.Empty(items);
+    }
+
+    [Fact]
     public void Job4LibraryFilesOfOneSizeAddedToAPlaylistAreAllCountedAndReplaceAddsThemAll()
     {
         int[] ids = { ITunesHelper.AddTrackFromFile(MakeSong("Twin One", "A", "B")), ITunesHelper.AddTrackFromFile(MakeSong("Twin Two", "A", "B")) };

@@ -18,6 +18,7 @@ namespace NewTunesGo.DeviceManagerUI
                     continue;
                 }
                 ConvertGuideListItem row = new ConvertGuideListItem { AssItem = item };
+                row.btnDeleteClick += this.ConvertGuideListItem_RemoveItem;
                 row.SubItems[0].Text = track.Name;
                 row.SubItems[1].Text = track.Format;
                 row.SubItems[2].Text = track.FileSizeText;

@@ -83,6 +83,6 @@ namespace NewTunesGo.DeviceManagerUI
             get; set;
         }
 
-        private EventHandler btnDeleteClick;
+        public event EventHandler btnDeleteClick;
     }
 }
