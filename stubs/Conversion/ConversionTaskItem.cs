@@ -241,7 +241,8 @@ namespace ZALRELIN.Conversion
             }
             else if (o.Container != null || o.AudioCodec != null)
             {
-                a.Append(" -vn");
+                // Tags kept on the audio stream (an Ogg file's Vorbis comments) join the file's own.
+                a.Append(" -vn -map_metadata 0 -map_metadata 0:s:a:0");
             }
             if (o.AudioCodec != null)
             {

@@ -55,6 +55,21 @@ public class TaskTests
     }
 
     [Fact]
+    public void AnOggFileKeepsItsTagsThroughTheConversion()
+    {
+        string ogg = Path.Combine(Root, "Tagged.ogg");
+        var ffmpeg = new System.Diagnostics.ProcessStartInfo("ffmpeg", "-nostdin -loglevel error -y -f lavfi -i sine=duration=1 -metadata title=\"Ogg Title\" -metadata artist=\"Ogg Artist\" \"" + ogg + "\"") { UseShellExecute = false };
+        System.Diagnostics.Process.Start(ffmpeg).WaitForExit();
+        var task = new Mp3ConversionTask(new[] { ogg }, null);
+        TaskManager.Instance.GetTasks().AddItem(task);
+        task.Start();
+
+        Assert.True(task.WaitForCompletion(60000));
+        Assert.Contains("<string>Ogg Title</string>", LibraryXml());
+        Assert.Contains("<string>Ogg Artist</string>", LibraryXml());
+    }
+
+    [Fact]
     public void AStoppedTaskStops()
     {
         var task = new Mp3ConversionTask(MakeSongs("Stop", 10), null);
