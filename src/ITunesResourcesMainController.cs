@@ -540,6 +540,7 @@ public partial class ITunesResourcesMainController : PresenterBase<TrackListMode
 							};
 							music.Index = index;
 							music.album = track.GetGenre();
+							music.durationMs = track.GetPlayCount().ToString();
 							music.MediaPath = track.GetDescription();
 							musicList.Add(music);
 							// Counts tracks per album value; null or empty albums are not counted.

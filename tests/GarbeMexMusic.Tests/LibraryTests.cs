@@ -392,6 +392,7 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
         Assert.Contains("Shared List", body);
         Assert.Contains("Shared Song", body);
         Assert.Contains("Share Artist", body);
+        Assert.Contains("\"durationMs\":\"00:01\"", body);
         // The link shows the shared playlist.
         string shared = new System.Net.WebClient().DownloadString(link);
         Assert.Contains("Shared List", shared);
