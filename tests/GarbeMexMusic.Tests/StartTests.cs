@@ -85,6 +85,14 @@ public class StartTests
         }
     }
 
+    /// <summary>The start reads the program's language file, so texts the code gives no default read in English, not as their key.</summary>
+    [Fact]
+    public void TheStartReadsTheEnglishTextsOfKeysWithoutADefault()
+    {
+        StartUp();
+        Assert.Equal("Download", WUL.Localization.ML.GetText("INF_DownloadBtnText"));
+    }
+
     /// <summary>Job 2: Home shows the four areas, and each area button shows its area's page.</summary>
     [Fact]
     public void TopButtonsShowTheirPages()
