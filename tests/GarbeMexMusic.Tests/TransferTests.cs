@@ -100,6 +100,13 @@ public class TransferTests : IDisposable
         // Close goes back to the first step.
         Find<Button>(matchCopy, "Close").PerformClick();
         Pump(() => !matchCopy.Visible && Find<Button>(pages, "Start").Visible);
+
+        // With the device gone (the device list then clears the current one), Start goes to the device page.
+        Directory.Delete(Path.Combine(root, "devices", "OnePlus"), true);
+        Pump(() => DeviceManager.d().g() == 0);
+        AppUtil.CurrentDevice = null;
+        Find<Button>(pages, "Start").PerformClick();
+        Assert.Equal(PageType.DeviceNavigatePage, pages.ActivePageType);
     }
 
     [Fact]

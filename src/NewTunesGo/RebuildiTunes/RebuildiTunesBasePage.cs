@@ -77,9 +77,11 @@ namespace NewTunesGo.RebuildiTunes
                 if (CurrentActivePage != null)
                 {
                     // Child pages report their own step changes back here, which lets one host
-                    // drive every step. The handler is attached only once because cached pages
+                    // drive every step, and their page changes (no device: the device page) on to
+                    // the host's handler. The handlers are attached only once because cached pages
                     // never pass through this branch again.
                     CurrentActivePage.RebuildiTunesStepChange += ShowPage;
+                    CurrentActivePage.OnPageChangeEventHandle += (s, p, o) => OnPageChangeEventHandle?.Invoke(s, p, o);
                     NavigatePages.Pages.Add(CurrentActivePage);
                     cleanuppages.Add(pt, CurrentActivePage);
                 }
