@@ -110,6 +110,25 @@ public class TransferTests : IDisposable
     }
 
     [Fact]
+    public void Job18RebuildWithTheTrialRunningOutMidwayCountsOnlyTheMediaCopiedAndTheLibraryPageShowsItsPlaylist()
+    {
+        LicenseStore.SetRemainingCount("DropFilesToAndroid", 1);
+        Device3 phone = MakeDevice("Pixel", "Android", Tone("Trial One", "mp3"), Tone("Trial Two", "mp3"));
+        File.WriteAllText(Path.Combine(root, "devices", "Pixel", "Playlists", "Trial Fav.m3u"), "#EXTM3U\nMusic/Trial One.mp3\nMusic/Trial Two.mp3\n");
+        // The Music Library area was shown before (an earlier test's main window disposed its own).
+        typeof(NewTunesGo.NewNavigate.MusicLibraryNavigateControl).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+        NewTunesGo.NewNavigate.MusicLibraryNavigateControl library = Host(NewTunesGo.NewNavigate.MusicLibraryNavigateControl.Instance);
+        library.method_2();
+        MatchCopyControl matchCopy = Host(new MatchCopyControl());
+        matchCopy.RefreshDeviceAppInfo(phone);
+
+        Find<Button>(matchCopy, "Start").PerformClick();
+
+        Pump(() => matchCopy.IsCanClose() && Find<Label>(matchCopy, "Done: 1 of 2 media copied or matched.") != null);
+        Assert.NotNull(Find<PlaylistTreeNode>(library, "Trial Fav"));
+    }
+
+    [Fact]
     public void Job21AnITunesPlaylistSyncedToAnIPhoneIsCopiedAndThePlaylistMadeThere()
     {
         int mp3 = ITunesHelper.AddTrackFromFile(Tone("Gym Mp3", "mp3"));

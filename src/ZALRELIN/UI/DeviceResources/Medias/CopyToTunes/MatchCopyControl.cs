@@ -116,8 +116,10 @@ namespace ZALRELIN.UI.DeviceResources.Medias.CopyToTunes
             {
                 if (status == ExportStatusType.Finished || status == ExportStatusType.Cancel || status == ExportStatusType.Faild)
                 {
-                    labInfo.Text = string.Format(ML.GetText("INF_MatchCopyDone", "Done: {0} of {1} media copied or matched."), ((IExportTask)task).imethod_1() - ((IExportTask)task).imethod_4(), ((IExportTask)task).imethod_1());
+                    labInfo.Text = string.Format(ML.GetText("INF_MatchCopyDone", "Done: {0} of {1} media copied or matched."), ((IExportTask)task).imethod_3(), ((IExportTask)task).imethod_1());
                     btnStart.Enabled = true;
+                    // The library page reads the copied tracks and playlists again.
+                    NewTunesGo.NewNavigate.MusicLibraryNavigateControl.Instance.method_12();
                 }
             })));
             ((IExportTask)task).imethod_19((s, e) => ((IExportTask)task).imethod_21());
