@@ -100,6 +100,32 @@ public class TransferTests : IDisposable
         // Close goes back to the first step.
         Find<Button>(matchCopy, "Close").PerformClick();
         Pump(() => !matchCopy.Visible && Find<Button>(pages, "Start").Visible);
+
+        // With the device gone (the device list then clears the current one), Start goes to the device page.
+        Directory.Delete(Path.Combine(root, "devices", "OnePlus"), true);
+        Pump(() => DeviceManager.d().g() == 0);
+        AppUtil.CurrentDevice = null;
+        Find<Button>(pages, "Start").PerformClick();
+        Assert.Equal(PageType.DeviceNavigatePage, pages.ActivePageType);
+    }
+
+    [Fact]
+    public void Job18RebuildWithTheTrialRunningOutMidwayCountsOnlyTheMediaCopiedAndTheLibraryPageShowsItsPlaylist()
+    {
+        LicenseStore.SetRemainingCount("DropFilesToAndroid", 1);
+        Device3 phone = MakeDevice("Pixel", "Android", Tone("Trial One", "mp3"), Tone("Trial Two", "mp3"));
+        File.WriteAllText(Path.Combine(root, "devices", "Pixel", "Playlists", "Trial Fav.m3u"), "#EXTM3U\nMusic/Trial One.mp3\nMusic/Trial Two.mp3\n");
+        // The Music Library area was shown before (an earlier test's main window disposed its own).
+        typeof(NewTunesGo.NewNavigate.MusicLibraryNavigateControl).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+        NewTunesGo.NewNavigate.MusicLibraryNavigateControl library = Host(NewTunesGo.NewNavigate.MusicLibraryNavigateControl.Instance);
+        library.method_2();
+        MatchCopyControl matchCopy = Host(new MatchCopyControl());
+        matchCopy.RefreshDeviceAppInfo(phone);
+
+        Find<Button>(matchCopy, "Start").PerformClick();
+
+        Pump(() => matchCopy.IsCanClose() && Find<Label>(matchCopy, "Done: 1 of 2 media copied or matched.") != null);
+        Assert.NotNull(Find<PlaylistTreeNode>(library, "Trial Fav"));
     }
 
     [Fact]
