@@ -7,6 +7,7 @@ using System.Net;
 using System.Threading;
 using System.Xml;
 using NewTunesGo.OnlineMusic;
+using Newtonsoft.Json.Linq;
 using StandIn.Web;
 using Xunit;
 
@@ -119,6 +120,32 @@ public class OnlineMusicTests : IClassFixture<OnlineMusicFixture>
         Assert.Equal(".mp4", Path.GetExtension(back.DownloadFileName));
         Assert.True(File.Exists(back.DownloadFileName));
         TaskManager2.gclass70_0.GetTasks().Clear();
+    }
+
+    // Job 28: starting a new download writes no restart record; resuming a paused one writes it,
+    // with its link.
+    [Fact]
+    public void OnlyAResumedDownloadWritesARestartRecordWithItsLink()
+    {
+        Environment.SetEnvironmentVariable("GARBEMEX_DATA_DIR", Path.Combine(web.Root, "usage"));
+        CollectUploader.Init("com.syromex.tunesgo", 2323, "1.0");
+        // Busy, a row leaves its completion alone (it has no main window here).
+        bool busy = AppUtil.IsBusy;
+        AppUtil.IsBusy = true;
+        MediaDownLoadTaskItem[] rows = new[] { "v0000001005", "v0000001006" }.Select(id => new MediaDownLoadTaskItem(new DownloadTask("https://www.youtube.com/watch?v=" + id, null, "Mozilla/5.0", string.Empty, string.Empty))).ToArray();
+        // The second row is paused while it waits (its button), the first is new.
+        rows[1].StopTask(true);
+
+        foreach (MediaDownLoadTaskItem row in rows)
+        {
+            row.RestartTask();
+            row.StopTask(true);
+        }
+        AppUtil.IsBusy = busy;
+        Environment.SetEnvironmentVariable("GARBEMEX_DATA_DIR", null);
+
+        JObject restart = File.ReadAllLines(Path.Combine(web.Root, "usage", "usage-records.jsonl")).Select(JObject.Parse).Single(r => (string)r["action"] == "Download_Restart");
+        Assert.Equal("https://www.youtube.com/watch?v=v0000001006", (string)restart["data"]["Values"]["DownloadURL"]);
     }
 
     // Job 29: a keyword search gives the matching videos, with their watch links.

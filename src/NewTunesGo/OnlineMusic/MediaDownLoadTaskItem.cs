@@ -623,7 +623,13 @@ namespace NewTunesGo.OnlineMusic
 		}
 		private void LogRestart()
 		{
-			if (string.IsNullOrEmpty(this.downTask.SourceUrl))
+			// Every new task starts through RestartTask too; only a paused or failed task is
+			// restarted. A task from a link has only its PageUrl.
+			if (this.downTask.DownloadStatus != DownloadStatusType.Stop && !this.IsFaild)
+			{
+				return;
+			}
+			if (string.IsNullOrEmpty(this.downTask.PageUrl))
 			{
 				DataCollectLogger.WriteLog("Download_Restart", new KeyValuePair<string, string>[]
 				{
@@ -640,7 +646,7 @@ namespace NewTunesGo.OnlineMusic
 			}
 			else
 			{
-				DataCollectLogger.WriteLog("Download_ReDownload", new KeyValuePair<string, string>[]
+				DataCollectLogger.WriteLog("Download_Restart", new KeyValuePair<string, string>[]
 				{
 					DataCollectLogger.MakePair("DownloadURL", this.downTask.PageUrl)
 				});
@@ -648,7 +654,7 @@ namespace NewTunesGo.OnlineMusic
 				{
 					DataCollectLogger.WriteLog("Download_ReDownload", new KeyValuePair<string, string>[]
 					{
-						DataCollectLogger.MakePair("DownloadURL", this.downTask.SourceUrl)
+						DataCollectLogger.MakePair("DownloadURL", this.downTask.PageUrl)
 					});
 				}
 			}
