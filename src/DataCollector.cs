@@ -50,7 +50,7 @@ public class DataCollector
         }
 
         // The upload runs on a thread-pool thread, so the caller is not blocked by network work;
-        // record calls can still insert into the queue while it runs.
+        // a record call only waits to insert while a pass walks the queue.
         ThreadPool.QueueUserWorkItem(new WaitCallback(DataCollector.UploadPending));
     }
 
@@ -142,7 +142,10 @@ public class DataCollector
     /// <summary>Queues a recorded action, whose data is now collected, and has the queue uploaded.</summary>
     private static void Enqueue(CollectEntry notification)
     {
-        pendingEntries.Insert(0, notification);
+        lock (syncRoot)
+        {
+            pendingEntries.Insert(0, notification);
+        }
         DataCollector_ActionDataCollected(null, notification);
     }
 
@@ -151,30 +154,32 @@ public class DataCollector
         try
         {
             // Walks backwards because entries are removed inside the loop; a forward index would
-            // skip the item after each removal. Since new entries go to index 0, an insert during
-            // the walk shifts indices and the loop can see an entry twice or miss one.
-            for (int i = pendingEntries.Count - 1; i >= 0; i--)
+            // skip the item after each removal. One pass walks at a time and an insert waits for
+            // it, so the indices hold and the oldest entry is sent first.
+            lock (syncRoot)
             {
-                CollectEntry notification = pendingEntries[i];
-                if (!notification.GetIsDone())
+                for (int i = pendingEntries.Count - 1; i >= 0; i--)
                 {
-                    // Marked done before uploading, so a second upload pass running at the same
-                    // time skips this entry instead of sending it again.
-                    notification.SetIsDone(true);
-                    CollectUnit unit = new CollectUnit(notification.GetActionName());
-                    List<CollectDataBase> dataItems = notification.GetDataItems();
-                    foreach (CollectDataBase current in dataItems)
+                    CollectEntry notification = pendingEntries[i];
+                    if (!notification.GetIsDone())
                     {
-                        // Every data item is pointed at the same unit before upload; this must
-                        // happen before Upload is called.
-                        current.RootUnit = unit;
-                    }
+                        // Marked done before uploading, so no later pass sends this entry again.
+                        notification.SetIsDone(true);
+                        CollectUnit unit = new CollectUnit(notification.GetActionName());
+                        List<CollectDataBase> dataItems = notification.GetDataItems();
+                        foreach (CollectDataBase current in dataItems)
+                        {
+                            // Every data item is pointed at the same unit before upload; this must
+                            // happen before Upload is called.
+                            current.RootUnit = unit;
+                        }
 
-                    CollectUploader.Upload(notification.GetActionName(), unit);
-                    // An entry is removed only after Upload returns. If Upload throws, the catch
-                    // ends the whole pass and the entry stays in the queue marked done, so later
-                    // passes never resend it.
-                    pendingEntries.Remove(notification);
+                        CollectUploader.Upload(notification.GetActionName(), unit);
+                        // An entry is removed only after Upload returns. If Upload throws, the catch
+                        // ends the whole pass and the entry stays in the queue marked done, so later
+                        // passes never resend it.
+                        pendingEntries.Remove(notification);
+                    }
                 }
             }
         }

@@ -108,4 +108,31 @@ public class TaskTests
         Assert.True(TaskManager.Instance.Load(file));
         Assert.Equal(before, TaskManager.Instance.GetTasks().Count);
     }
+
+    /// <summary>
+    /// Job 40: usage records that come together (the register dialog's register and register
+    /// failed, each a pass of its own) reach the uploader's file once each, in their order.
+    /// </summary>
+    [Fact]
+    public void UsageRecordsComingTogetherAreUploadedInTheirOrder()
+    {
+        Environment.SetEnvironmentVariable("GARBEMEX_DATA_DIR", Root);
+        CollectUploader.Init("com.syromex.tunesgo", 2323, "1.0");
+        string file = Path.Combine(Root, "usage-records.jsonl");
+        File.Delete(file);
+        for (int i = 0; i < 100; i++)
+        {
+            DataCollector.RecordRegister();
+            DataCollector.RecordRegisterFailure();
+        }
+        string[] actions = new string[0];
+        for (int i = 0; i < 50 && actions.Length < 200; i++)
+        {
+            System.Threading.Thread.Sleep(100);
+            actions = File.Exists(file) ? File.ReadAllLines(file).Select(l => (string)Newtonsoft.Json.Linq.JObject.Parse(l)["action"]).ToArray() : actions;
+        }
+        Environment.SetEnvironmentVariable("GARBEMEX_DATA_DIR", null);
+
+        Assert.Equal(Enumerable.Repeat(new[] { "Register", "Register_RegisterFail" }, 100).SelectMany(a => a), actions);
+    }
 }
