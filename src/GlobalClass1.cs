@@ -444,7 +444,9 @@ public abstract partial class PresenterBase<T, U> : IEventBus, IDisposable where
     }
     public void SetModel(T newModel)
     {
+        method_2();
         model = newModel;
+        method_0();
     }
     public U GetView()
     {

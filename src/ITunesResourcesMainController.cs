@@ -46,6 +46,11 @@ public partial class ITunesResourcesMainController : PresenterBase<TrackListMode
 	/// </summary>
 	private Dictionary<int, MediaInfoEditController> objectMap = new Dictionary<int, MediaInfoEditController>();
 
+	/// <summary>
+	/// A save in any page's editor reaches every page's list, so each shows the saved tags.
+	/// </summary>
+	private static event EventHandler<ValueEventArgs<NewTunesGo.iTunesLibraryManager.Models.TrackModel>> MediaInfoSaved;
+
 	private bool isAnimating;
 
 	/// <summary>
@@ -114,6 +119,7 @@ public partial class ITunesResourcesMainController : PresenterBase<TrackListMode
 		// header's search box.
 		headerPresenter.GetView().Subscribe<string>("Search", listController.OnSearchTextChanged);
 		listController.Subscribe<string>("ClearSearchInfo", headerPresenter.GetView().ClearSearch);
+		MediaInfoSaved += listController.OnMediaInfoUpdated;
 	}
 
 	private void OnPlaySelectItem(object sender, ValueEventArgs<string> e)
@@ -148,7 +154,7 @@ public partial class ITunesResourcesMainController : PresenterBase<TrackListMode
 				editController.Subscribe<NewTunesGo.iTunesLibraryManager.Models.TrackModel>("AutoFixMediaInfoSuccess", listController.OnFixMediaInfoSucceeded);
 				editController.Subscribe<NewTunesGo.iTunesLibraryManager.Models.TrackModel>("AutoFixMediaInfoFailed", listController.OnFixMediaInfoFailed);
 				editController.Subscribe<NewTunesGo.iTunesLibraryManager.Models.TrackModel>("UndoMediaInfo", listController.OnEditId3Requested);
-				editController.Subscribe<NewTunesGo.iTunesLibraryManager.Models.TrackModel>("MediaEditSaveInfoDone", listController.OnMediaInfoUpdated);
+				editController.Subscribe<NewTunesGo.iTunesLibraryManager.Models.TrackModel>("MediaEditSaveInfoDone", (s, args) => MediaInfoSaved(s, args));
 				GetView().MediaEditPages.Pages.Add(editController.GetView());
 				objectMap.Add(e.GetValue().ID, editController);
 			});

@@ -521,8 +521,9 @@ public class MediaInfoEditController: PresenterBase<TrackModel, MediaInfoEditVie
         GetView().ShowSavingInProgress();
 
         // Background save, done in order: tags are set in memory, then the library record is
-        // saved, then the file. A cancel check between steps stops before the next write, so a
-        // late cancel can leave the library updated while the file is not.
+        // saved, then the file, then the record again with the file's size. A cancel check
+        // between steps stops before the next write, so a late cancel can leave the library
+        // updated while the file is not.
         m_saveItem = new BackgroundTask(delegate(BackgroundTask task, object state)
         {
 
@@ -583,6 +584,9 @@ public class MediaInfoEditController: PresenterBase<TrackModel, MediaInfoEditVie
                     if (((TaskControl)task).cl())
                         return false;
                 }
+                // The library record takes the rewritten file's size.
+                GetModel().OriginalObj.SetTrackNumber((int)new FileInfo(filePath).Length);
+                GetModel().Save();
             }
             catch (Exception ex)
             {
@@ -610,8 +614,8 @@ public class MediaInfoEditController: PresenterBase<TrackModel, MediaInfoEditVie
                     try
                     {
 
-                        // Tag may not be a list item, so the cast can give null. The resulting
-                        // exception is only logged, and success is still shown.
+                        // Tag is the track's row (the list and an import set it), which shows the
+                        // saved cover.
                         listItem.SetFileName(e.GetValue());
                     }
                     catch (Exception eee)

@@ -294,7 +294,7 @@ public class ITunesResourceListController : PresenterBase<TrackListModel, ITunes
             // it.
             foreach (KeyValuePair<int, TrackController> pair in this.controllers)
             {
-                pair.Value.GetModel().UpdateID3Info();
+                pair.Value.GetModel().UpdateID3Info(dictionary_2[pair.Key]);
             }
 
             this.GetView().SafeInvoke(delegate
@@ -312,7 +312,7 @@ public class ITunesResourceListController : PresenterBase<TrackListModel, ITunes
                         }
                         var lvi = new iTunesResourcesListItem(item.Value.GetTitle());
                         var tc = new TrackModel(item.Key, item.Value, GetModel().ItemSource());
-                        lvi.Tag = tc;
+                        tc.Tag = lvi;
                         var controller = new TrackController(tc, lvi, base.model);
                         this.controllers.Add(item.Key, controller);
 
@@ -1481,6 +1481,7 @@ public class ITunesResourceListController : PresenterBase<TrackListModel, ITunes
         if (this.controllers.ContainsKey(e.GetValue().ID))
         {
             var controller = this.controllers[e.GetValue().ID];
+            controller.GetModel().UpdateID3Info(LibraryService.GetInstance().GetAt(e.GetValue().ID));
             if (controller.GetModel().WrapperObj.FileNames().Count > 0)
             {
                 controller.GetView().FileName = controller.GetModel().WrapperObj.FileNames()[0];

@@ -289,6 +289,31 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
         }
     }
 
+    [Fact]
+    public void Job7TagsSavedOnTheMusicPageShowOnTheLibraryPagesRowAndInItsInfo()
+    {
+        int id = ITunesHelper.AddTrackFromFile(MakeSong("Seen Title", "Seen Artist", "Seen Album"));
+        // The Music and Library pages, as the library window keeps both once shown.
+        var pages = new[] { LibraryService.GetLibrary().GetCurrent(), LibraryService.GetLibrary().GetRoot() }.Select(p => new ITunesResourcesMainController(new TrackListModel(p), new NewTunesGo.iTunesLibraryManager.Views.iTunesResourcesMainPage(), new PlaylistTreeNode(p, p.GetName(), "", ""))).ToArray();
+        var lists = pages.Select(p => Field<ITunesResourceListController>(p, "listController")).ToArray();
+        Array.ForEach(lists, l => l.CompleteLoad(null, null));
+        var rows = lists.Select(l => Field<Dictionary<int, TrackController>>(l, "controllers")[id]).ToArray();
+        // Edit music info on the Music page's row: a new title, then Save.
+        lists[0].Publish22222222222("RequesEditMediaInfo", rows[0].GetModel());
+        var editor = Field<MediaInfoEditController>(pages[0], "editController");
+        Field<Control>(editor.GetView(), "txtName").Text = "Shown Title";
+        typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Field<Control>(editor.GetView(), "btnSave"), new object[] { EventArgs.Empty });
+        for (DateTime end = DateTime.Now.AddSeconds(10); rows[1].GetModel().Name != "Shown Title" && DateTime.Now < end;)
+        {
+            Application.DoEvents();
+        }
+
+        // The Library row (its search matches the model), and Get Info, which reads the track.
+        Assert.Equal("Shown Title", rows[1].GetView().Text);
+        Assert.Equal("Shown Title", rows[1].GetModel().OriginalObj.GetTitle());
+        Assert.Equal(new FileInfo(rows[1].GetModel().OriginalObj.GetDescription()).Length, rows[1].GetModel().OriginalObj.GetTrackNumber());
+    }
+
     private static T Field<T>(object owner, string name)
     {
         return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);

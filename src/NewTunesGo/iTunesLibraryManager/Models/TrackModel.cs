@@ -160,11 +160,13 @@ namespace NewTunesGo.iTunesLibraryManager.Models
         }
 
         /// <summary>
-        /// Drops every edit whenever the wrapper differs from the record under the same crossed
-        /// mapping that Save uses.
+        /// Takes the record as the library now holds it (each list keeps its own copy), then drops
+        /// every edit whenever the wrapper differs from it under the same crossed mapping that
+        /// Save uses.
         /// </summary>
-        internal void UpdateID3Info()
+        internal void UpdateID3Info(ItunesTrack track)
         {
+            this.originalObj = track;
             if (this.originalObj.GetTitle() != this.Name ||
                 this.originalObj.GetFormat() != this.Artist ||
                 this.originalObj.GetGenre() != this.Album ||
