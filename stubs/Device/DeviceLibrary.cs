@@ -85,9 +85,19 @@ public class DeviceSyncOperation : DeviceCapabilities
     {
     }
 
+    /// <summary>
+    /// Saves in the background; a device takes one save at a time, so saves started together
+    /// (a library's, its playlists', a session's commit) are written one after another.
+    /// </summary>
     public BackgroundTask2 dx(TaskCompletedHandler completed, object userState)
     {
-        return Run(SaveChanges, completed, userState);
+        return Run(delegate
+        {
+            lock (device)
+            {
+                return SaveChanges();
+            }
+        }, completed, userState);
     }
 
     internal virtual bool SaveChanges()
