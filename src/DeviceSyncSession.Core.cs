@@ -77,14 +77,14 @@ public partial class DeviceSyncSession
                 tags.b(new string[] { source.Artist });
                 changed = true;
             }
-            if (tags.k().Length == 0 && !string.IsNullOrEmpty(source.Album))
+            if (tags.k().Length == 0 && !string.IsNullOrEmpty(source.Genre))
             {
-                tags.a(new string[] { source.Album });
+                tags.a(new string[] { source.Genre });
                 changed = true;
             }
-            if (string.IsNullOrEmpty(tags.p()) && !string.IsNullOrEmpty(source.Genre))
+            if (string.IsNullOrEmpty(tags.p()) && !string.IsNullOrEmpty(source.Album))
             {
-                tags.e(source.Genre);
+                tags.e(source.Album);
                 changed = true;
             }
             if (changed)

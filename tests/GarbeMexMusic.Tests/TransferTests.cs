@@ -129,6 +129,40 @@ public class TransferTests : IDisposable
     }
 
     [Fact]
+    public void Job21ATrackSyncedToTheIPhoneThatHoldsItIsFoundThereAndItsAlbumIsNotWrittenIntoItsGenre()
+    {
+        string file = Tone("Held", "mp3");
+        using (TagLib.File tags = TagLib.File.Create(file))
+        {
+            tags.Tag.Album = "Held Album";
+            tags.Save();
+        }
+        int id = ITunesHelper.AddTrackFromFile(file);
+        string library = LibraryService.GetInstance().GetTrack(id).GetDescription();
+        Playlist2 held = new Playlist2();
+        held.method_1("Held");
+        LibraryService.smethod_9(held);
+        LibraryService.smethod_7(held, id);
+        LibraryService.smethod_4();
+        Device3 iphone = MakeDevice("Phone21Held", "iOS", library);
+        SyncDragFileToDevicePage page = Host(new SyncDragFileToDevicePage(iphone));
+        ItunesLibraryLoader loader = new ItunesLibraryLoader();
+        loader.ParseTracksAndPlaylists(null);
+
+        page.AddSyncTask(loader.GetPlaylists().Where(p => p.PlayListName == "Held").ToList(), loader, false);
+
+        string list = Path.Combine(root, "devices", "Phone21Held", "Playlists", "Held.m3u");
+        Pump(() => page.IsIdle() && File.Exists(list) && File.ReadAllLines(list).Any(l => l.StartsWith("Music/")));
+        // The library's file keeps its tags, so the device's copy of it is found by its size.
+        using (TagLib.File tags = TagLib.File.Create(library))
+        {
+            Assert.Equal("Held Album", tags.Tag.Album);
+            Assert.Empty(tags.Tag.Genres);
+        }
+        Assert.Equal(new FileInfo(library).Length, new FileInfo(Directory.GetFiles(Path.Combine(root, "devices", "Phone21Held", "Music")).Single()).Length);
+    }
+
+    [Fact]
     public void Job21AnMp3AndThenAnOggTrackAddedToAnIPhoneAreCopiedTheOggConvertedAndCommittedToItsMusic()
     {
         Device3 iphone = MakeDevice("Phone21Ogg", "iOS");
