@@ -221,6 +221,43 @@ public class DeviceTests : IDisposable
         }
     }
 
+    [Fact]
+    public void TheOpenMusicListOfAnIPhoneTakesTheSongsASyncAddedWhenThePagesRefresh()
+    {
+        MakeDevice("iPhone", "iOS", false, "Music/One.mp3");
+        Device3 ios = WaitFor(() => DeviceManager.d().FirstOrDefault(x => x.c().DeviceName == "iPhone"));
+        using (Form form = new Form())
+        {
+            // The two pages joined as the sync page joins them.
+            DevicePlaylistPage playlists = new DevicePlaylistPage();
+            DeviceMediasPage medias = new DeviceMediasPage();
+            form.Controls.Add(playlists);
+            form.Controls.Add(medias);
+            form.Show();
+            GPhotoView rows = Field<GPhotoView>(medias, "lvDeviceMedias");
+            int loads = 0;
+            playlists.OnShowPlaylistMedias += info => medias.ShowPlaylistMedias(info, playlists.AllMedias);
+            playlists.LoadDeviceDataFinishedNotify += (s, e) => { medias.RefreshMedias(playlists.AllMedias); loads++; };
+            playlists.Device = ios;
+            GPhotoView lists = Field<GPhotoView>(playlists, "lvDeviceList");
+            Pump(() => lists.Items.Count == 1);
+            typeof(DevicePlaylistPage).GetMethod("ShowMedias", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(playlists, new object[] { lists.Items[0] });
+            Pump(() => rows.Items.Count == 1);
+
+            // A sync copies a song into the device's session and commits it; its end refreshes the pages.
+            string two = Path.Combine(root, "Two.mp3");
+            File.WriteAllBytes(two, new byte[2048]);
+            Assert.True(((MediaFile2)ios.q().n().Add("Two.mp3")).bu(new FilePathSource(two), null, null).o());
+            Assert.True(DeviceSessionHelper.a((DeviceSession)ios.q(), null, null).o());
+            loads = 0;
+            playlists.method_34(null, ConnectionMode.Disconnected);
+            Pump(() => loads > 0);
+
+            Assert.Equal(2, rows.Items.Count);
+            Assert.Equal(2, Field<int>(medias, "MediasCount"));
+        }
+    }
+
     private static T Field<T>(object owner, string name)
     {
         return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);

@@ -101,6 +101,7 @@ namespace NewTunesGo.SyncToDevice
                 if (device != value)
                 {
                     device = value;
+                    lvDeviceList.Items.Clear();
                     method_33(true);
                 }
             }
@@ -175,8 +176,13 @@ namespace NewTunesGo.SyncToDevice
                 {
                     SafeInvoke(new MethodInvoker(delegate
                     {
-                        allMedias = medias;
-                        BuildRows(current, medias);
+                        // Read again into the same map, which the rows read their media from.
+                        allMedias.Clear();
+                        foreach (KeyValuePair<MediaItem2, bool> media in medias)
+                        {
+                            allMedias.Add(media.Key, media.Value);
+                        }
+                        BuildRows(current, allMedias);
                         EndLoadData?.Invoke(this, EventArgs.Empty);
                         LoadDeviceDataFinishedNotify?.Invoke(this, EventArgs.Empty);
                     }));
@@ -234,6 +240,7 @@ namespace NewTunesGo.SyncToDevice
             lvDeviceList.BeginUpdate();
             try
             {
+                List<DevicePlaylistItem> old = Rows().ToList();
                 lvDeviceList.Items.Clear();
                 if (current.c().x() == MobilePlatformID.Android)
                 {
@@ -255,8 +262,19 @@ namespace NewTunesGo.SyncToDevice
                         lvDeviceList.Items.Add(new DevicePlaylistItem(current, playlist, null, 0, medias) { ImgTypeSkin = "PlaylistImg" });
                     }
                 }
-                foreach (DevicePlaylistItem item in Rows())
+                for (int i = 0; i < lvDeviceList.Items.Count; i++)
                 {
+                    DevicePlaylistItem item = (DevicePlaylistItem)lvDeviceList.Items[i];
+                    // A row of the same playlist or category stays and reads its media again in
+                    // place, so a media list showing them (by the row's map) follows the device.
+                    DevicePlaylistItem kept = old.FirstOrDefault(x => x.Playlist == item.Playlist && x.MediaCategoryType == item.MediaCategoryType && x.MediaType == item.MediaType);
+                    if (kept != null)
+                    {
+                        kept.ReloadPlaylistMedias();
+                        lvDeviceList.Items.RemoveAt(i);
+                        lvDeviceList.Items.Insert(i, kept);
+                        continue;
+                    }
                     item.MoveButtonClick += (s, e) => ShowMedias((DevicePlaylistItem)s);
                     item.SelectedChanged += (s, e) => lvDeviceList_SelectItem?.Invoke(s, e);
                 }
