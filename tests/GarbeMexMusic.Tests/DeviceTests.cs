@@ -224,8 +224,8 @@ public class DeviceTests : IDisposable
     [Fact]
     public void TheOpenMusicListOfAnIPhoneTakesTheSongsASyncAddedWhenThePagesRefresh()
     {
-        MakeDevice("iPhone", "iOS", false, "Music/One.mp3");
-        Device3 ios = WaitFor(() => DeviceManager.d().FirstOrDefault(x => x.c().DeviceName == "iPhone"));
+        MakeDevice("iPhone26", "iOS", false, "Music/One.mp3");
+        Device3 ios = WaitFor(() => DeviceManager.d().FirstOrDefault(x => x.c().DeviceName == "iPhone26"));
         using (Form form = new Form())
         {
             // The two pages joined as the sync page joins them.
