@@ -18,6 +18,11 @@ public class TaskTests
     static TaskTests()
     {
         TestLibrary.Install(Root);
+        if (AppServices.a == null)
+        {
+            // The program's settings, as the start sets them (the conversion settings are read from them).
+            AppServices.a = new AppServices(Path.Combine(Root, "Settings.ini"), 1, "key", "test");
+        }
     }
 
     /// <summary>Silent one-second WAV files, which the library takes without conversion.</summary>
