@@ -193,7 +193,8 @@ public class ToolTests : IClassFixture<ToolFixture>
         var answer = new System.Windows.Forms.Timer { Interval = 300 };
         answer.Tick += delegate
         {
-            foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+            // The burn's progress window closes itself once the burn has ended.
+            foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Modal && !(f is BurnProgressForm)).ToList())
             {
                 // The clipboard watch's link prompt (the test display's clipboard is not empty) is closed.
                 form.DialogResult = form is RegisterForm || form is BurnSuccessForm ? DialogResult.OK : DialogResult.Cancel;
