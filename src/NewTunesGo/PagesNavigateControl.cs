@@ -45,6 +45,26 @@ namespace NewTunesGo
             this.InitializeComponent();
             this.MainTopPanel = gpanel_0;
             this.ShowMainNavigatePage();
+            DeviceManager.d(new DeviceAction(this.OnDeviceConnected));
+        }
+
+        /// <summary>
+        /// A device connected while the device page is shown: it is shown again as a new visit
+        /// would show it, so Rebuild, which fell back to it for want of a device, goes on to its
+        /// first step, and the device page takes the device.
+        /// </summary>
+        private void OnDeviceConnected(Device3 sourceDevice)
+        {
+            this.SafeBeginInvoke(new MethodInvoker(delegate
+            {
+                if (this.deviceNavigatePage != null && this.NavigatePages.ActivePage == this.deviceNavigatePage)
+                {
+                    if (this.activePageType == PageType.RebuildiTunesPage)
+                        this.ActivePageType = PageType.RebuildiTunesPage;
+                    else
+                        this.deviceNavigatePage.ResetPage();
+                }
+            }));
         }
 
         private void ShowMainNavigatePage()

@@ -258,6 +258,26 @@ public class DeviceTests : IDisposable
         }
     }
 
+    [Fact]
+    public void TheDevicePageThatRebuildShowsForWantOfADeviceGoesOnToRebuildWhenOneIsPluggedIn()
+    {
+        AppUtil.CurrentDevice = null;
+        DeviceManager.a(null, null);
+        using (Form form = new Form())
+        {
+            NewTunesGo.PagesNavigateControl pages = new NewTunesGo.PagesNavigateControl(new GPanel()) { Dock = DockStyle.Fill };
+            form.Controls.Add(pages);
+            form.Show();
+            pages.ActivePageType = PageType.RebuildiTunesPage;
+            GPageControl shown = Field<GPageControl>(pages, "NavigatePages");
+            Assert.IsType<DeviceNavigatePage>(shown.ActivePage);
+
+            MakeDevice("Plugged", "Android", false);
+            Pump(() => shown.ActivePage is NewTunesGo.RebuildiTunes.RebuildiTunesBasePage);
+            Assert.IsType<NewTunesGo.RebuildiTunes.RebuildiTunesBasePage>(shown.ActivePage);
+        }
+    }
+
     private static T Field<T>(object owner, string name)
     {
         return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
