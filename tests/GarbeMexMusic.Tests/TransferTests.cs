@@ -80,7 +80,9 @@ public class TransferTests : IDisposable
     public void Job18RebuildCopiesTheDevicesMediaTheLibraryLacksIntoItWithTheirPlaylist()
     {
         Device3 phone = MakeDevice("OnePlus", "Android", Tone("Rebuild One", "mp3"), Tone("Rebuild Two", "m4a"));
-        File.WriteAllText(Path.Combine(root, "devices", "OnePlus", "Playlists", "Fav.m3u"), "#EXTM3U\nMusic/Rebuild One.mp3\nMusic/Rebuild Two.m4a\n");
+        // The playlist lists the songs in the other order than the device's music list.
+        string[] order = phone.n().n().Reverse().Select(m => Path.GetFileName(m.bn())).ToArray();
+        File.WriteAllLines(Path.Combine(root, "devices", "OnePlus", "Playlists", "Fav.m3u"), new[] { "#EXTM3U" }.Concat(order.Select(f => "Music/" + f)));
         // As the Toolbox's button does, with no device chosen yet on the Device Manager tab.
         AppUtil.CurrentDevice = null;
         NewTunesGo.PagesNavigateControl pages = Host(new NewTunesGo.PagesNavigateControl(new WUL.Ctrls.GPanel()));
@@ -95,7 +97,7 @@ public class TransferTests : IDisposable
         Pump(() => matchCopy.IsCanClose() && (added = ITunesHelper.GetAllMedia().Where(m => m.MediaName.StartsWith("Rebuild")).ToList()).Count == 2);
         Assert.All(added, m => Assert.StartsWith(ITunesLibraryHelper.MediaFolder(), m.LocationPath));
         Assert.All(added, m => Assert.Equal("Tester", m.Artist));
-        Assert.Equal(added.Select(m => m.TrackID).OrderBy(x => x), ITunesHelper.GetAllPlaylists().Single(p => p.PlayListName == "Fav").TrackIDs.OrderBy(x => x));
+        Assert.Equal(order.Select(Path.GetFileNameWithoutExtension), ITunesHelper.GetAllPlaylists().Single(p => p.PlayListName == "Fav").TrackIDs.Select(id => added.Single(m => m.TrackID == id).MediaName));
 
         // Close goes back to the first step.
         Find<Button>(matchCopy, "Close").PerformClick();

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 using NewTunesGo.DeviceManagerUI;
 using NewTunesGo.RebuildiTunes;
@@ -67,7 +68,9 @@ namespace ZALRELIN.UI.DeviceResources.Medias.CopyToTunes
         }
 
         /// <summary>
-        /// The copy list: each device media once, with the device playlists it is in.
+        /// The copy list: each device media once, with the device playlists it is in; the media of
+        /// a playlist in its order (the copy adds each media to its playlists as it comes), the
+        /// others after them.
         /// </summary>
         public static List<ExportMediaItem> CollectDeviceMedia(Device3 device, string folder)
         {
@@ -83,6 +86,7 @@ namespace ZALRELIN.UI.DeviceResources.Medias.CopyToTunes
                     }
                 }
             }
+            List<ExportMediaItem> ordered = new List<ExportMediaItem>();
             foreach (DevicePlaylist2 playlist in device.n().p())
             {
                 foreach (PlaylistEntry entry in playlist.g())
@@ -91,10 +95,11 @@ namespace ZALRELIN.UI.DeviceResources.Medias.CopyToTunes
                     if (items.TryGetValue(entry.s(), out item) && !item.InPlaylists.ContainsKey(playlist.d1()))
                     {
                         item.InPlaylists.Add(playlist.d1(), MediaCategoryType.Playlist);
+                        ordered.Add(item);
                     }
                 }
             }
-            return new List<ExportMediaItem>(items.Values);
+            return ordered.Union(items.Values).ToList();
         }
 
         private void StartCopy()
