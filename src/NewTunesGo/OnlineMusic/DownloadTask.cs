@@ -341,7 +341,9 @@ namespace NewTunesGo.OnlineMusic
                 this.DownloadStatus = DownloadStatusType.SuccessComplete;
                 this.Completed?.Invoke(this, new TaskEventArgs3(this, SyncResult.Success, 0, string.Empty));
             }
-            catch (Exception ex)
+            // The abort that ends this background thread at exit is no failure: reporting one
+            // would wait forever on the ended UI thread and keep the process alive.
+            catch (Exception ex) when (!(ex is ThreadAbortException))
             {
                 Logger.a(ex);
                 this.DownloadStatus = failure;
