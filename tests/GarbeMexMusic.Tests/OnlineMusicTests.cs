@@ -122,6 +122,30 @@ public class OnlineMusicTests : IClassFixture<OnlineMusicFixture>
         TaskManager2.gclass70_0.GetTasks().Clear();
     }
 
+    // Job 28: a download resumed while the worker that its pause stopped has not ended yet (held
+    // past the pause's 3 s wait, as a slow link holds it in a read) goes on to the end.
+    [Fact]
+    public void ADownloadResumedBeforeItsPausedWorkerEndsGoesOnToTheEnd()
+    {
+        DownloadTask task = new DownloadTask(web.Server.BaseUrl + "media/1003.mp3", "Night Train resumed", "Mozilla/5.0", string.Empty, string.Empty);
+        ManualResetEvent held = new ManualResetEvent(false);
+        ManualResetEvent release = new ManualResetEvent(false);
+        ManualResetEvent done = new ManualResetEvent(false);
+        // The first block's progress report holds the worker until the download is resumed.
+        task.ProgressChanged += (sender, e) => { held.Set(); release.WaitOne(); };
+        task.Completed += (sender, e) => done.Set();
+        task.method_37();
+        Assert.True(held.WaitOne(30000), "the download did not start");
+
+        task.method_41(true);
+        task.DownloadStatus = DownloadStatusType.Wait;
+        task.method_37();
+        release.Set();
+
+        Assert.True(done.WaitOne(30000), "the resumed download did not end");
+        Assert.Equal(DownloadStatusType.SuccessComplete, task.DownloadStatus);
+    }
+
     // Job 28: starting a new download writes no restart record; resuming a paused one writes it,
     // with its link.
     [Fact]

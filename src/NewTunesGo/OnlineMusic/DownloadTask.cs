@@ -255,14 +255,18 @@ namespace NewTunesGo.OnlineMusic
         /// </summary>
         public void method_37()
         {
-            if (this.worker != null && this.worker.IsAlive)
-            {
-                return;
-            }
-            this.stopRequested = false;
             this.DownloadStatus = DownloadStatusType.Running;
-            this.worker = new Thread(this.Run) { IsBackground = true, Name = "Download " + this.FileName };
-            this.worker.Start();
+            lock (this)
+            {
+                // A worker that a pause has not ended yet carries on with the task.
+                this.stopRequested = false;
+                if (this.worker != null && this.worker.IsAlive)
+                {
+                    return;
+                }
+                this.worker = new Thread(this.Run) { IsBackground = true, Name = "Download " + this.FileName };
+                this.worker.Start();
+            }
         }
 
         /// <summary>
@@ -453,9 +457,14 @@ namespace NewTunesGo.OnlineMusic
                         double seconds = (DateTime.Now - this.startTime).TotalSeconds;
                         this.DownloadSpeed = seconds > 0 ? (long)((this.DownloadedFileSize - this.startBytes) / seconds) : 0;
                         this.Report(this.FileSize > 0 ? (int)(this.DownloadedFileSize * 100 / this.FileSize) : 0);
-                        if (this.stopRequested)
+                        // Stopping under method_37's lock: a resume either keeps this worker or starts a new one.
+                        lock (this)
                         {
-                            return null;
+                            if (this.stopRequested)
+                            {
+                                this.worker = null;
+                                return null;
+                            }
                         }
                     }
                 }
