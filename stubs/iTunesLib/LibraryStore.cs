@@ -297,7 +297,11 @@ namespace iTunesLib
             {
                 return new List<int>();
             }
-            return ((List<object>)items).Select(i => (int)Long((Dictionary<string, object>)i, "Track ID")).ToList();
+            // A list that another thread adds to shows its new count before its new item.
+            lock (items)
+            {
+                return ((List<object>)items).Select(i => (int)Long((Dictionary<string, object>)i, "Track ID")).ToList();
+            }
         }
 
         public static void AddItem(Dictionary<string, object> playlist, int trackId)
@@ -308,7 +312,10 @@ namespace iTunesLib
                 items = new List<object>();
                 playlist["Playlist Items"] = items;
             }
-            ((List<object>)items).Add(new Dictionary<string, object> { { "Track ID", (long)trackId } });
+            lock (items)
+            {
+                ((List<object>)items).Add(new Dictionary<string, object> { { "Track ID", (long)trackId } });
+            }
         }
 
         public static void RemoveItem(Dictionary<string, object> playlist, int trackId)
@@ -316,7 +323,10 @@ namespace iTunesLib
             object items;
             if (playlist.TryGetValue("Playlist Items", out items))
             {
-                ((List<object>)items).RemoveAll(i => Long((Dictionary<string, object>)i, "Track ID") == trackId);
+                lock (items)
+                {
+                    ((List<object>)items).RemoveAll(i => Long((Dictionary<string, object>)i, "Track ID") == trackId);
+                }
             }
         }
 
