@@ -98,33 +98,29 @@ public class OnlineMusicTests : IClassFixture<OnlineMusicFixture>
         Assert.Contains("The Lanterns - Night Train", OnlineMusicFixture.PlaylistNames("Downloaded"));
     }
 
-    // Job 1/27: at exit Mono aborts a running download's background thread; the download ends
-    // without reporting a failure (its row would wait on the ended UI thread and hold the exit).
+    // Job 1/27: at exit Mono aborts a running download's background thread, here held in a web
+    // request that the abort ends with a WebException; the download ends without reporting a
+    // failure (its row would wait on the ended UI thread and hold the exit).
     [Fact]
     public void ADownloadAbortedAtExitReportsNoFailure()
     {
-        DownloadTask task = new DownloadTask("https://www.youtube.com/watch?v=v0000001002", null, "Mozilla/5.0", string.Empty, string.Empty);
+        System.Net.Sockets.TcpListener silent = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+        silent.Start();
+        DownloadTask task = new DownloadTask("http://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port + "/song.mp3", null, "Mozilla/5.0", string.Empty, string.Empty);
         Thread worker = null;
-        ManualResetEvent downloading = new ManualResetEvent(false);
         bool completed = false;
         task.Completed += delegate { completed = true; };
-        task.DownloadStepChanged += delegate
-        {
-            if (task.DownloadStep == DownloadStepType.Downloading)
-            {
-                worker = Thread.CurrentThread;
-                downloading.Set();
-                new ManualResetEvent(false).WaitOne();
-            }
-        };
+        task.DownloadStepChanged += delegate { worker = Thread.CurrentThread; };
         task.method_37();
-        Assert.True(downloading.WaitOne(30000));
+        System.Net.Sockets.TcpClient held = silent.AcceptTcpClient();
 
         worker.Abort();
 
         Assert.True(worker.Join(10000));
         Assert.Equal(DownloadStatusType.Running, task.DownloadStatus);
         Assert.False(completed);
+        held.Close();
+        silent.Stop();
     }
 
     // Job 28: the unfinished tasks are saved, come back at the next start, and resume to the end.

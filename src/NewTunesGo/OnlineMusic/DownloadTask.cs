@@ -345,9 +345,10 @@ namespace NewTunesGo.OnlineMusic
                 this.DownloadStatus = DownloadStatusType.SuccessComplete;
                 this.Completed?.Invoke(this, new TaskEventArgs3(this, SyncResult.Success, 0, string.Empty));
             }
-            // The abort that ends this background thread at exit is no failure: reporting one
-            // would wait forever on the ended UI thread and keep the process alive.
-            catch (Exception ex) when (!(ex is ThreadAbortException))
+            // The abort that ends this background thread at exit is no failure, whatever exception
+            // it ends the step with (a web request ends with a WebException): reporting one would
+            // wait forever on the ended UI thread and keep the process alive.
+            catch (Exception ex) when ((Thread.CurrentThread.ThreadState & System.Threading.ThreadState.AbortRequested) == 0)
             {
                 Logger.a(ex);
                 this.DownloadStatus = failure;
