@@ -333,6 +333,34 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
         Assert.Equal(new FileInfo(rows[1].GetModel().OriginalObj.GetDescription()).Length, rows[1].GetModel().OriginalObj.GetTrackNumber());
     }
 
+    [Fact]
+    public void Job6SelectAllDuringASearchTakesOnlyTheRowsShown()
+    {
+        int sought = ITunesHelper.AddTrackFromFile(MakeSong("Sought Song", "S", "S"));
+        ITunesHelper.AddTrackFromFile(MakeSong("Hidden Song", "S", "S"));
+        Playlist2 music = LibraryService.GetLibrary().GetCurrent();
+        var page = new ITunesResourcesMainController(new TrackListModel(music), new NewTunesGo.iTunesLibraryManager.Views.iTunesResourcesMainPage(), new PlaylistTreeNode(music, music.GetName(), "", ""));
+        var list = Field<ITunesResourceListController>(page, "listController");
+        list.CompleteLoad(null, null);
+        using (Form form = new Form())
+        {
+            list.GetView().Dock = DockStyle.Fill;
+            form.Controls.Add(list.GetView());
+            form.Show();
+            list.ApplySearchText("Sought Song");
+            var rows = Field<Dictionary<int, TrackController>>(list, "controllers");
+            for (DateTime end = DateTime.Now.AddSeconds(10); rows.Values.Count(r => r.GetView().Visible) != 1 && DateTime.Now < end;)
+            {
+                Application.DoEvents();
+            }
+
+            // The header's box, as Ctrl+A: Export and Delete take the selection.
+            typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(list.GetView().SelectAllCheckBox(), new object[] { EventArgs.Empty });
+
+            Assert.Equal(new[] { rows[sought].GetView() }, list.GetView().SelectedItems().Cast<object>());
+        }
+    }
+
     private static T Field<T>(object owner, string name)
     {
         return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);

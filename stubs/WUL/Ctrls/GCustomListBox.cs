@@ -254,6 +254,7 @@ namespace WUL.Ctrls
             }
         }
 
+        /// <summary>Selects the shown items (a search hides the others).</summary>
         public void SelectAll()
         {
             if (selectionMode == SelectionMode.MultiSimple || selectionMode == SelectionMode.MultiExtended)
@@ -261,7 +262,7 @@ namespace WUL.Ctrls
                 BeginSelection();
                 foreach (GCustomListItem item in ItemList)
                 {
-                    item.Selected = true;
+                    item.Selected = !item.Hidden;
                 }
                 EndSelection();
             }
@@ -350,7 +351,7 @@ namespace WUL.Ctrls
             }
         }
 
-        /// <summary>A click on an item: Ctrl toggles it, Shift selects from the last clicked one, otherwise it alone is selected.</summary>
+        /// <summary>A click on an item: Ctrl toggles it, Shift selects the shown items from the last clicked one, otherwise it alone is selected.</summary>
         internal void ItemClicked(GCustomListItem item, MouseButtons button)
         {
             Body.Focus();
@@ -376,7 +377,7 @@ namespace WUL.Ctrls
                 BeginSelection();
                 for (int i = 0; i < ItemList.Count; i++)
                 {
-                    ItemList[i].Selected = i >= from && i <= to;
+                    ItemList[i].Selected = i >= from && i <= to && !ItemList[i].Hidden;
                 }
                 EndSelection();
             }
