@@ -393,7 +393,7 @@ public class ITunesResourceListController : PresenterBase<TrackListModel, ITunes
 
         try
         {
-            foreach (NewTunesGo.iTunesLibraryManager.Views.iTunesResourcesListItem lvi in base.GetView().PhotoItems())
+            foreach (NewTunesGo.iTunesLibraryManager.Views.iTunesResourcesListItem lvi in base.GetView().PhotoItems().Cast<iTunesResourcesListItem>().ToArray())
             {
                 // Every row's status text colour is reset to grey before the refresh.
                 lvi.labStatus1ForeColor = lvi.labStatusForeColor = Color.FromArgb(140, 140, 140);
@@ -408,9 +408,7 @@ public class ITunesResourceListController : PresenterBase<TrackListModel, ITunes
                     }
                     else  //如果不存在，则直接移除
                     {
-                        // This removes from the same collection the foreach is walking. If the
-                        // collection's enumerator rejects changes, the exception is caught and
-                        // logged below, and the remaining rows are left unreset.
+                        // The foreach walks a copy of the rows, so every such row goes.
                         base.GetView().PhotoItems().Remove(lvi);
                     }
                 }

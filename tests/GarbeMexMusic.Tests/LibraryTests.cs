@@ -117,6 +117,34 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
     }
 
     [Fact]
+    public void Job4RefusedFilesOfOneAddLeaveNoRowsInTheList()
+    {
+        string[] files = { MakeSong("Kept One", "A", "B"), Path.Combine(Root, "in", "refused1.txt"), MakeSong("Kept Two", "A", "B"), Path.Combine(Root, "in", "refused2.txt") };
+        File.WriteAllText(files[1], "text");
+        File.WriteAllText(files[3], "text");
+        Playlist2 music = LibraryService.GetLibrary().GetCurrent();
+        var page = new ITunesResourcesMainController(new TrackListModel(music), new NewTunesGo.iTunesLibraryManager.Views.iTunesResourcesMainPage(), new PlaylistTreeNode(music, music.GetName(), "", ""));
+        var list = Field<ITunesResourceListController>(page, "listController");
+        list.CompleteLoad(null, null);
+
+        page.AddFilesFromDrop(this, files);
+        var rows = list.GetView().PhotoItems().Cast<NewTunesGo.iTunesLibraryManager.Views.iTunesResourcesListItem>();
+        var added = rows.Where(r => r.Text.StartsWith("Kept") || r.Text.StartsWith("refused"));
+        for (DateTime end = DateTime.Now.AddSeconds(30); (added.Count(r => r.ItemStatus == ImportStatus.Imported) < 2 || list.HasActiveItems) && DateTime.Now < end;)
+        {
+            Application.DoEvents();
+        }
+        // As the library window refreshes its page once the last import ends.
+        page.OnBusyChanged(true);
+        for (DateTime end = DateTime.Now.AddSeconds(10); Field<bool>(page, "isReloading") && DateTime.Now < end;)
+        {
+            Application.DoEvents();
+        }
+
+        Assert.Equal(new[] { "Kept One", "Kept Two" }, added.Select(r => r.Text));
+    }
+
+    [Fact]
     public void Job4ARowRemovedFromTheConvertWindowLeavesTheFilesToAdd()
     {
         string ogg = Path.ChangeExtension(MakeSong("Removed Song", "A", "B"), ".ogg");
