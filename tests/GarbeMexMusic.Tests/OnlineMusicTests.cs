@@ -98,6 +98,17 @@ public class OnlineMusicTests : IClassFixture<OnlineMusicFixture>
         Assert.Contains("The Lanterns - Night Train", OnlineMusicFixture.PlaylistNames("Downloaded"));
     }
 
+    // Job 27: a link to the media itself, given no name, is named for the file it points at.
+    [Fact]
+    public void AMediaLinkTakesTheNameOfItsFile()
+    {
+        DownloadTask task = new DownloadTask(web.Server.BaseUrl + "media/1002.mp3", null, "Mozilla/5.0", string.Empty, string.Empty);
+
+        OnlineMusicFixture.RunToEnd(task);
+
+        Assert.Equal(Path.Combine(web.SavePath, "1002.mp3"), task.DownloadFileName);
+    }
+
     // Job 1/27: at exit Mono aborts a running download's background thread, here held in a web
     // request that the abort ends with a WebException; the download ends without reporting a
     // failure (its row would wait on the ended UI thread and hold the exit).

@@ -370,6 +370,11 @@ namespace NewTunesGo.OnlineMusic
             if (!YoutubeUrlHelper.smethod_3(page, out string watch))
             {
                 this.streamUrl = page;
+                // A link named for itself takes the name of the file it points at.
+                if (this.FileName == page && Uri.TryCreate(page, UriKind.Absolute, out Uri link) && Path.GetFileNameWithoutExtension(link.LocalPath).Length > 0)
+                {
+                    this.FileName = Path.GetFileNameWithoutExtension(link.LocalPath);
+                }
                 this.LoadThumbnail(this.thumbnailUrl);
                 return;
             }
