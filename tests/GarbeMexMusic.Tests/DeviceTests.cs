@@ -259,6 +259,36 @@ public class DeviceTests : IDisposable
     }
 
     [Fact]
+    public void RowsSelectedInADevicesMusicListAreCountedAndExportedAsTheyAreDeleted()
+    {
+        MakeDevice("Pixel", "Android", false, "Music/One.mp3", "Music/Two.mp3", "Music/Three.mp3");
+        Device3 android = WaitFor(() => DeviceManager.d().FirstOrDefault(x => x.c().DeviceName == "Pixel"));
+        using (Form form = new Form())
+        {
+            DevicePlaylistPage playlists = new DevicePlaylistPage();
+            DeviceMediasPage medias = new DeviceMediasPage();
+            form.Controls.Add(playlists);
+            form.Controls.Add(medias);
+            form.Show();
+            GPhotoView rows = Field<GPhotoView>(medias, "lvDeviceMedias");
+            playlists.OnShowPlaylistMedias += info => medias.ShowPlaylistMedias(info, playlists.AllMedias);
+            playlists.Device = android;
+            GPhotoView lists = Field<GPhotoView>(playlists, "lvDeviceList");
+            Pump(() => lists.Items.Count == 2);
+            typeof(DevicePlaylistPage).GetMethod("ShowMedias", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(playlists, new object[] { lists.Items[0] });
+            Pump(() => rows.Items.Count == 3);
+
+            // A click on a row, then Ctrl+A: Delete takes the selected rows, Export the checked ones.
+            rows.SelectedItem = rows.Items[1];
+            Assert.Equal(1, medias.SelectItemsCount);
+            rows.SelectAll();
+            Assert.Equal(3, rows.SelectedItems.Count);
+            Assert.Equal(3, medias.SelectItemsCount);
+            Assert.All(medias.ShowMediaArgs.GetFlagsByKey().Values, Assert.True);
+        }
+    }
+
+    [Fact]
     public void TheDevicePageThatRebuildShowsForWantOfADeviceGoesOnToRebuildWhenOneIsPluggedIn()
     {
         AppUtil.CurrentDevice = null;
