@@ -117,6 +117,43 @@ public class CleanUpTests : IDisposable
     }
 
     [Fact]
+    public void Job9ATrackUntickedWithItsBoxIsLeftOutOfTheFix()
+    {
+        ITunesFixMediaInfoController controller = new ITunesFixMediaInfoController(new Control());
+        Control view = controller.GetFixMediaInfoView();
+        Assert.NotEqual(IntPtr.Zero, view.Handle);
+        bool scanned = false;
+        controller.AddScanDoneHandler((s, e) => scanned = true);
+        controller.Scan();
+        WaitFor(() => scanned);
+        FixMediaInfoTrackView row = null;
+        WaitFor(() => (row = Descendants(view).OfType<FixMediaInfoTrackView>().FirstOrDefault(r => r.Track.Tags.Composer == "Blue Hour")) != null);
+
+        // A click on the row's check box as the mouse gives it: down, click, up.
+        Control box = row.Controls.Find("cbSelect", true)[0];
+        foreach (string step in new[] { "OnMouseDown", "OnClick", "OnMouseUp" })
+        {
+            object args = step == "OnClick" ? EventArgs.Empty : new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0);
+            typeof(Control).GetMethod(step, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(box, new[] { args });
+        }
+
+        Assert.False(row.Track.IsEnabled);
+        Assert.False(((WUL.Ctrls.GCheckBox)box).Checked);
+    }
+
+    private static IEnumerable<Control> Descendants(Control parent)
+    {
+        foreach (Control child in parent.Controls)
+        {
+            yield return child;
+            foreach (Control grandChild in Descendants(child))
+            {
+                yield return grandChild;
+            }
+        }
+    }
+
+    [Fact]
     public void Job10FixArtworkFindsACoverOnlineAndSavesItIntoTheFile()
     {
         MissingCoverView view = new MissingCoverView();

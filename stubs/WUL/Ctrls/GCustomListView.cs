@@ -510,10 +510,11 @@ namespace WUL.Ctrls
             return box;
         }
 
-        /// <summary>Ties the check box to Checked.</summary>
+        /// <summary>Ties the check box to Checked; a click on it ticks the box alone and is no click on the row.</summary>
         protected virtual void InitCheckBox(GCheckBox box)
         {
             checkBox = box;
+            box.ParentNotify = false;
             box.CheckState = checkState;
             box.CheckedChanged += (sender, e) => CheckState = ((GCheckBox)sender).CheckState;
         }
