@@ -207,6 +207,24 @@ public class CleanUpTests : IDisposable
     }
 
     [Fact]
+    public void Job11TheCopiesChosenForDeletionShowTicked()
+    {
+        DuplicateTrackView view = new DuplicateTrackView();
+        Assert.NotEqual(IntPtr.Zero, view.Handle);
+        ITunesLibraryPresenter presenter = new ITunesLibraryPresenter(new TrackGroupIndex(), view);
+        bool scanned = false;
+        presenter.Subscribe<string>("ScanDone", (s, e) => scanned = true);
+        presenter.SetColumnVisibility(true, false, false, false);
+        presenter.OnBusyChanged(true);
+        WaitFor(() => scanned);
+
+        List<iTunesResourcesListItem> rows = null;
+        WaitFor(() => (rows = Descendants(view).OfType<iTunesResourcesListItem>().ToList()).Count > 0);
+        Assert.Single(rows, r => r.Selected);
+        Assert.All(rows, r => Assert.Equal(r.Selected, r.Checked));
+    }
+
+    [Fact]
     public void Job12RemoveMissingTracksTakesTheDeadTrackOutOfTheLibrary()
     {
         MissingTrackPage page = new MissingTrackPage(new AppleMusicModel(), new MissingTrackListView());

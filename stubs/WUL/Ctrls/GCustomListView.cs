@@ -207,7 +207,7 @@ namespace WUL.Ctrls
             }
         }
 
-        /// <summary>Checking an item selects it and unchecking deselects it.</summary>
+        /// <summary>Checking an item selects it and unchecking deselects it; selecting it checks it.</summary>
         public bool CheckBoxSelectMode { get; set; }
 
         public ListViewGridLines GridLines { get; set; }
@@ -486,6 +486,16 @@ namespace WUL.Ctrls
 
         [Browsable(false)]
         public bool IsEditing => editor != null;
+
+        /// <summary>In CheckBoxSelectMode the check box shows the selection: a selected item is ticked.</summary>
+        protected override void OnSelectedChanged(GCustomListSelectItemEventArgs e)
+        {
+            if (ListView != null && ListView.CheckBoxSelectMode)
+            {
+                Checked = e.NewState;
+            }
+            base.OnSelectedChanged(e);
+        }
 
         internal void SetView(View value)
         {
