@@ -125,6 +125,34 @@ public class ToolTests : IClassFixture<ToolFixture>
     }
 
     [Fact]
+    public void Job33ASongIsTakenOffTheBurnListWithTheRemoveButtonOfItsRow()
+    {
+        CDBurnMainPage page = CDBurnMainPage.Instance;
+        string song = fx.Tone("Burn Three.mp3", "Burn Three", "A", 2);
+        using (WUL.Ctrls.GHostForm form = new WUL.Ctrls.GHostForm())
+        {
+            page.Dock = DockStyle.Fill;
+            form.GControls.Add(page);
+            form.Show();
+            page.AddFiles(new[] { song });
+            Application.DoEvents();
+            CDBurnItem item = page.Controls.Find("CDBurnItem", true).OfType<CDBurnItem>().Single(i => i.SrcFileName == song);
+            Control remove = item.Controls.Find("btnClose", true)[0];
+            System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+
+            // The pointer rests on the row, which shows its remove button, and moves on over the button.
+            typeof(Control).GetMethod("OnMouseHover", flags).Invoke(item, new object[] { EventArgs.Empty });
+            Cursor.Position = remove.PointToScreen(new System.Drawing.Point(6, 6));
+            typeof(Control).GetMethod("WndProc", flags).Invoke(item, new object[] { Message.Create(item.Handle, 0x02A3, IntPtr.Zero, IntPtr.Zero) });
+            Assert.True(remove.Visible);
+            typeof(Control).GetMethod("OnClick", flags).Invoke(remove, new object[] { EventArgs.Empty });
+
+            Assert.DoesNotContain(song, page.BurnFiles);
+            form.GControls.Remove(page);
+        }
+    }
+
+    [Fact]
     public void Job34CarPlaylistCopiesThePlaylistsTracksIntoTheDriveInTheChosenFormat()
     {
         var pl = (IITUserPlaylist)new iTunesAppClass().CreatePlaylist("Road Songs");

@@ -327,6 +327,29 @@ namespace WUL.Ctrls
             DragStart?.Invoke(this, e);
         }
 
+        /// <summary>
+        /// As with the library's windowless controls, a control is left only when the pointer leaves its bounds: a move
+        /// onto a child is no leave, and a move from a child out of its parents leaves those too.
+        /// </summary>
+        protected override void WndProc(ref Message m)
+        {
+            const int WM_MOUSELEAVE = 0x02A3;
+            if (m.Msg == WM_MOUSELEAVE && PointerWithin(this))
+            {
+                return;
+            }
+            base.WndProc(ref m);
+            for (GControl parent = base.Parent as GControl; m.Msg == WM_MOUSELEAVE && parent != null && !PointerWithin(parent); parent = parent.Parent as GControl)
+            {
+                parent.OnMouseLeave(EventArgs.Empty);
+            }
+        }
+
+        private static bool PointerWithin(Control control)
+        {
+            return control.IsHandleCreated && control.ClientRectangle.Contains(control.PointToClient(Cursor.Position));
+        }
+
         protected override void OnMouseEnter(EventArgs e)
         {
             Hot = true;
