@@ -182,6 +182,31 @@ public class OnlineMusicTests : IClassFixture<OnlineMusicFixture>
         Assert.Equal(DownloadStatusType.SuccessComplete, task.DownloadStatus);
     }
 
+    // Job 28: Delete All with "Delete original file as well" ticked deletes a finished download's file.
+    [Fact]
+    public void DeleteAllWithTheFilesDeletesAFinishedDownloadsFile()
+    {
+        DownloadTask task = new DownloadTask(web.Server.BaseUrl + "media/1004.mp3", "Slow River deleted", "Mozilla/5.0", string.Empty, string.Empty);
+        OnlineMusicFixture.RunToEnd(task);
+        using (NewTunesGo.TunesGoForm main = new NewTunesGo.TunesGoForm())
+        {
+            TaskManager2.gclass70_0.GetTasks().Clear();
+            TaskManager2.gclass70_0.GetTasks().Add(task);
+            main.taskManagePage.ReloadTaskPage();
+            // The task list's Delete All, confirmed with its box ticked.
+            DownLoadTaskPage.GetInstance().ExecuteTaskAction(2, true);
+            DateTime end = DateTime.Now.AddSeconds(30);
+            while (TaskManager2.gclass70_0.GetTasks().Count > 0 && DateTime.Now < end)
+            {
+                System.Windows.Forms.Application.DoEvents();
+                Thread.Sleep(50);
+            }
+        }
+
+        Assert.Empty(TaskManager2.gclass70_0.GetTasks());
+        Assert.False(File.Exists(task.DownloadFileName));
+    }
+
     // Job 28: starting a new download writes no restart record; resuming a paused one writes it,
     // with its link.
     [Fact]

@@ -671,6 +671,10 @@ namespace NewTunesGo.OnlineMusic
 				        num++;
 				    }
 				    mediaDownLoadTaskItem.TaskItem.method_43();
+				    if (deleteFiles)
+				    {
+				        AppUtil.DeleteFileWithRetry(mediaDownLoadTaskItem.TaskItem.DownloadFileName);
+				    }
 				    // Called once per listed item, whatever its state, so the manager's active
 				    // count drops by the list size.
 				    TaskManager2.DecrementActiveCount();
@@ -862,7 +866,7 @@ namespace NewTunesGo.OnlineMusic
 
 		public bool CancelAllTasks(BackgroundTask task, object state)
 		{
-			base.SafeInvoke(new MethodInvoker(this.CancelAllItems));
+			base.SafeInvoke(new MethodInvoker(() => this.CancelAllItems((bool)state)));
 			return true;
 		}
 
@@ -1104,7 +1108,7 @@ namespace NewTunesGo.OnlineMusic
 			}
 		}
 
-		private void CancelAllItems()
+		private void CancelAllItems(bool deleteFiles)
 		{
 			int int_ = 0;
 			try
@@ -1122,6 +1126,10 @@ namespace NewTunesGo.OnlineMusic
 						{
 							int_++;
 						}
+					}
+					if (deleteFiles)
+					{
+						AppUtil.DeleteFileWithRetry(mediaDownLoadTaskItem.TaskItem.DownloadFileName);
 					}
 					// As in ClearAllTasks, the count drops once per item, not once per running
 					// item.
