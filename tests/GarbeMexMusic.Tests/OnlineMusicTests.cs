@@ -314,6 +314,54 @@ public class OnlineMusicTests : IClassFixture<OnlineMusicFixture>
         Assert.Contains("Blue Hour", OnlineMusicFixture.PlaylistNames("Quiet Evening"));
     }
 
+    // Job 31: a Spotify playlist whose window is set to MP4 downloads the songs' videos.
+    [Fact]
+    public void ASpotifyPlaylistSetToMp4DownloadsVideos()
+    {
+        int before = LicenseStore.GetRemainingCount("DownMp3FromYoutube");
+        LicenseStore.SetRemainingCount("DownMp3FromYoutube", 5);
+        // The trial prompt is answered with Continue trial.
+        var trial = new System.Windows.Forms.Timer { Interval = 300 };
+        trial.Tick += (sender, e) => System.Windows.Forms.Application.OpenForms.OfType<NewTunesGo.Register.RegisterForm>().ToList().ForEach(f => Descendants(f).OfType<System.Windows.Forms.Button>().Single(b => b.Text == "Continue trial").PerformClick());
+        try
+        {
+            using (NewTunesGo.TunesGoForm main = new NewTunesGo.TunesGoForm())
+            using (var form = new NewTunesGo.DiscoverPlaylists.DownloadPlaylistForm("https://open.spotify.com/playlist/2002", DownloadPlaylistFrom.FromSpotify, true, false))
+            {
+                // The main window as the start keeps it (the queued songs fly to it).
+                AppStartup.MainForm = main;
+                TaskManager2.gclass70_0.GetTasks().Clear();
+                form.Show();
+                System.Windows.Forms.Control download = form.Controls.Find("btnDownload", true).Single();
+                Assert.True(Pump(() => download.Enabled && form.Text == "Quiet Evening"), "the playlist did not load");
+                trial.Start();
+                ((System.Windows.Forms.IButtonControl)download).PerformClick();
+                List<DownloadTask> tasks = TaskManager2.gclass70_0.GetTasks().ToList();
+                Assert.Equal(3, tasks.Count);
+                Assert.True(Pump(() => tasks.All(t => t.DownloadStatus == DownloadStatusType.SuccessComplete)), "the downloads did not end");
+                Assert.All(tasks, t => Assert.Equal(".mp4", Path.GetExtension(t.DownloadFileName)));
+                TaskManager2.gclass70_0.GetTasks().Clear();
+            }
+        }
+        finally
+        {
+            AppStartup.MainForm = null;
+            trial.Dispose();
+            LicenseStore.SetRemainingCount("DownMp3FromYoutube", before);
+        }
+    }
+
+    private static bool Pump(Func<bool> done)
+    {
+        DateTime end = DateTime.Now.AddSeconds(60);
+        while (!done() && DateTime.Now < end)
+        {
+            System.Windows.Forms.Application.DoEvents();
+            Thread.Sleep(50);
+        }
+        return done();
+    }
+
     // Job 14: a protected track's replacement is found by the search the presenter runs (title,
     // then artist), handed to the download list as the list view's download button does, and
     // downloads into the library's "DRM Music-Free" playlist.

@@ -1005,7 +1005,7 @@ namespace NewTunesGo.DiscoverPlaylists
 			DownLoadTaskPage downLoadTaskPage = DownLoadTaskPage.GetInstance();
 			if (downLoadTaskPage != null)
 			{
-				downLoadTaskPage.AddTrackDownloads(list);
+				downLoadTaskPage.AddTrackDownloads(list, this.radAudio.Checked);
 			}
 			base.Enabled = true;
 			this.LogDownloadStart(list.Count);

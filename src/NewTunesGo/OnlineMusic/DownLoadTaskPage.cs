@@ -337,7 +337,7 @@ namespace NewTunesGo.OnlineMusic
 			return true;
 		}
 
-		public bool AddTrackDownloads(List<SpotifyTrack> tracks)
+		public bool AddTrackDownloads(List<SpotifyTrack> tracks, bool isAudio = true)
 		{
 			// Quota is not checked for a track batch, only charged for tracks.Count, so this
 			// always goes ahead.
@@ -347,7 +347,7 @@ namespace NewTunesGo.OnlineMusic
 			}
 			foreach (SpotifyTrack current in tracks)
 			{
-				this.QueueTrackDownload(current, true);
+				this.QueueTrackDownload(current, isAudio);
 			}
 			return true;
 		}
@@ -372,7 +372,7 @@ namespace NewTunesGo.OnlineMusic
 			this.QueueTrackDownload(sptifyTrack, true);
 		}
 
-		public bool QueueTrackDownload(SpotifyTrack track, bool startNow)
+		public bool QueueTrackDownload(SpotifyTrack track, bool isAudio)
 		{
 			// The loader callback reaches this method through OnSpotifyTrackLoaded, so the list is
 			// only touched inside SafeInvoke. True is returned whether or not the task was
@@ -384,6 +384,7 @@ namespace NewTunesGo.OnlineMusic
 					try
 					{
 						DownloadTask downloadTask = new DownloadTask(track, track.string_6, track.string_5);
+						downloadTask.MediaType = isAudio ? MediaType.Audio : MediaType.Video;
 						TaskManager2.gclass70_0.GetTasks().Add(downloadTask);
 						MediaDownLoadTaskItem mediaDownLoadTaskItem = new MediaDownLoadTaskItem(downloadTask);
 						mediaDownLoadTaskItem.deleteAllEvent += new FlagActionHandler(this.ClearAllTasks);
