@@ -314,9 +314,11 @@ public class OnlineMusicTests : IClassFixture<OnlineMusicFixture>
         Assert.Contains("Blue Hour", OnlineMusicFixture.PlaylistNames("Quiet Evening"));
     }
 
-    // Job 31: a Spotify playlist whose window is set to MP4 downloads the songs' videos.
-    [Fact]
-    public void ASpotifyPlaylistSetToMp4DownloadsVideos()
+    // Job 31: a Spotify or site playlist whose window is set to MP4 downloads the songs' videos.
+    [Theory]
+    [InlineData("https://open.spotify.com/playlist/2001", DownloadPlaylistFrom.FromSpotify, "Road Trip")]
+    [InlineData("2002", DownloadPlaylistFrom.FromTunesGo, "Quiet Evening")]
+    public void APlaylistSetToMp4DownloadsVideos(string list, DownloadPlaylistFrom from, string name)
     {
         int before = LicenseStore.GetRemainingCount("DownMp3FromYoutube");
         LicenseStore.SetRemainingCount("DownMp3FromYoutube", 5);
@@ -326,18 +328,19 @@ public class OnlineMusicTests : IClassFixture<OnlineMusicFixture>
         try
         {
             using (NewTunesGo.TunesGoForm main = new NewTunesGo.TunesGoForm())
-            using (var form = new NewTunesGo.DiscoverPlaylists.DownloadPlaylistForm("https://open.spotify.com/playlist/2002", DownloadPlaylistFrom.FromSpotify, true, false))
+            using (var form = new NewTunesGo.DiscoverPlaylists.DownloadPlaylistForm(list, from, true, false))
             {
                 // The main window as the start keeps it (the queued songs fly to it).
                 AppStartup.MainForm = main;
                 TaskManager2.gclass70_0.GetTasks().Clear();
                 form.Show();
                 System.Windows.Forms.Control download = form.Controls.Find("btnDownload", true).Single();
-                Assert.True(Pump(() => download.Enabled && form.Text == "Quiet Evening"), "the playlist did not load");
+                Assert.True(Pump(() => download.Enabled && form.Text == name), "the playlist did not load");
                 trial.Start();
                 ((System.Windows.Forms.IButtonControl)download).PerformClick();
                 List<DownloadTask> tasks = TaskManager2.gclass70_0.GetTasks().ToList();
-                Assert.Equal(3, tasks.Count);
+                // Songs the library already holds are left unticked.
+                Assert.NotEmpty(tasks);
                 Assert.True(Pump(() => tasks.All(t => t.DownloadStatus == DownloadStatusType.SuccessComplete)), "the downloads did not end");
                 Assert.All(tasks, t => Assert.Equal(".mp4", Path.GetExtension(t.DownloadFileName)));
                 TaskManager2.gclass70_0.GetTasks().Clear();

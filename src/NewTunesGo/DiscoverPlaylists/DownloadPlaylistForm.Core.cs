@@ -55,7 +55,7 @@ namespace NewTunesGo.DiscoverPlaylists
             DownLoadTaskPage page = DownLoadTaskPage.GetInstance();
             if (page != null)
             {
-                page.AddMusicListDownloads(list, true, this.playlistName, false);
+                page.AddMusicListDownloads(list, true, this.playlistName, false, true, this.radAudio.Checked);
             }
             this.LogDownloadStart(list.Count);
             this.DialogResult = System.Windows.Forms.DialogResult.OK;

@@ -301,7 +301,7 @@ namespace NewTunesGo.OnlineMusic
 			return true;
 		}
 
-		public bool AddMusicListDownloads(List<Music> musicList, bool addToLibrary, string category, bool checkQuota, bool consumeQuota = true)
+		public bool AddMusicListDownloads(List<Music> musicList, bool addToLibrary, string category, bool checkQuota, bool consumeQuota = true, bool isAudio = true)
 		{
 			// One check covers the whole list. An empty list still runs the check and the
 			// animation, and returns true.
@@ -318,6 +318,7 @@ namespace NewTunesGo.OnlineMusic
 					foreach (Music current in musicList)
 					{
 						DownloadTask downloadTask = new DownloadTask(addToLibrary, category, current, consumeQuota);
+						downloadTask.MediaType = isAudio ? MediaType.Audio : MediaType.Video;
 						TaskManager2.gclass70_0.GetTasks().Add(downloadTask);
 						MediaDownLoadTaskItem mediaDownLoadTaskItem = new MediaDownLoadTaskItem(downloadTask);
 						mediaDownLoadTaskItem.deleteAllEvent += new FlagActionHandler(this.ClearAllTasks);
