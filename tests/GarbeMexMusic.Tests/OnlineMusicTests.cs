@@ -207,6 +207,25 @@ public class OnlineMusicTests : IClassFixture<OnlineMusicFixture>
         Assert.False(File.Exists(task.DownloadFileName));
     }
 
+    // Job 28: a download that fails is no longer counted on the Tasks button.
+    [Fact]
+    public void AFailedDownloadLeavesTheTasksCount()
+    {
+        DownloadTask task = new DownloadTask("http://127.0.0.1:1/missing.mp3", "Missing", "Mozilla/5.0", string.Empty, string.Empty);
+        using (NewTunesGo.TunesGoForm main = new NewTunesGo.TunesGoForm())
+        {
+            TaskManager2.gclass70_0.GetTasks().Clear();
+            TaskManager2.gclass70_0.GetTasks().Add(task);
+            main.taskManagePage.ReloadTaskPage();
+            DownLoadTaskPage.GetInstance().StartNextDownloads();
+            System.Windows.Forms.Control tasks = (System.Windows.Forms.Control)typeof(NewTunesGo.TunesGoForm).GetField("btnTasks", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(main);
+            Assert.Equal("Tasks (1)", tasks.Text);
+
+            Assert.True(Pump(() => task.DownloadStatus == DownloadStatusType.DownloadFaild && tasks.Text == "Tasks"), task.DownloadStatus + " " + tasks.Text);
+            TaskManager2.gclass70_0.GetTasks().Clear();
+        }
+    }
+
     // Job 28: starting a new download writes no restart record; resuming a paused one writes it,
     // with its link.
     [Fact]

@@ -332,15 +332,15 @@ namespace NewTunesGo.OnlineMusic
 					TunesGoForm.Instance.method_50(true);
 					MusicLibraryNavigateControl.Instance.method_12();
 					MusicLibraryNavigateControl.Instance.method_25(this.downTask.DownloadPlaylistName);
-					if (TunesGoForm.Instance != null)
-					{
-						TunesGoForm.Instance.method_47(DownloadTaskForm.Instance.CurrentTasksCount);
-					}
 					this.CollectDownloadResult();
 				}
 				else
 				{
 					this.CollectDownloadResult();
+				}
+				if (TunesGoForm.Instance != null)
+				{
+					TunesGoForm.Instance.method_47(DownloadTaskForm.Instance.CurrentTasksCount);
 				}
 				if (DownloadTaskForm.Instance != null)
 				{
