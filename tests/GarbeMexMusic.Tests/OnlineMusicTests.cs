@@ -182,6 +182,50 @@ public class OnlineMusicTests : IClassFixture<OnlineMusicFixture>
         Assert.Equal(DownloadStatusType.SuccessComplete, task.DownloadStatus);
     }
 
+    // Job 28: Delete All with "Delete original file as well" ticked deletes a finished download's file.
+    [Fact]
+    public void DeleteAllWithTheFilesDeletesAFinishedDownloadsFile()
+    {
+        DownloadTask task = new DownloadTask(web.Server.BaseUrl + "media/1004.mp3", "Slow River deleted", "Mozilla/5.0", string.Empty, string.Empty);
+        OnlineMusicFixture.RunToEnd(task);
+        using (NewTunesGo.TunesGoForm main = new NewTunesGo.TunesGoForm())
+        {
+            TaskManager2.gclass70_0.GetTasks().Clear();
+            TaskManager2.gclass70_0.GetTasks().Add(task);
+            main.taskManagePage.ReloadTaskPage();
+            // The task list's Delete All, confirmed with its box ticked.
+            DownLoadTaskPage.GetInstance().ExecuteTaskAction(2, true);
+            DateTime end = DateTime.Now.AddSeconds(30);
+            while (TaskManager2.gclass70_0.GetTasks().Count > 0 && DateTime.Now < end)
+            {
+                System.Windows.Forms.Application.DoEvents();
+                Thread.Sleep(50);
+            }
+        }
+
+        Assert.Empty(TaskManager2.gclass70_0.GetTasks());
+        Assert.False(File.Exists(task.DownloadFileName));
+    }
+
+    // Job 28: a download that fails is no longer counted on the Tasks button.
+    [Fact]
+    public void AFailedDownloadLeavesTheTasksCount()
+    {
+        DownloadTask task = new DownloadTask("http://127.0.0.1:1/missing.mp3", "Missing", "Mozilla/5.0", string.Empty, string.Empty);
+        using (NewTunesGo.TunesGoForm main = new NewTunesGo.TunesGoForm())
+        {
+            TaskManager2.gclass70_0.GetTasks().Clear();
+            TaskManager2.gclass70_0.GetTasks().Add(task);
+            main.taskManagePage.ReloadTaskPage();
+            DownLoadTaskPage.GetInstance().StartNextDownloads();
+            System.Windows.Forms.Control tasks = (System.Windows.Forms.Control)typeof(NewTunesGo.TunesGoForm).GetField("btnTasks", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(main);
+            Assert.Equal("Tasks (1)", tasks.Text);
+
+            Assert.True(Pump(() => task.DownloadStatus == DownloadStatusType.DownloadFaild && tasks.Text == "Tasks"), task.DownloadStatus + " " + tasks.Text);
+            TaskManager2.gclass70_0.GetTasks().Clear();
+        }
+    }
+
     // Job 28: starting a new download writes no restart record; resuming a paused one writes it,
     // with its link.
     [Fact]
@@ -287,6 +331,57 @@ public class OnlineMusicTests : IClassFixture<OnlineMusicFixture>
 
         Assert.Equal(DownloadStatusType.SuccessComplete, task.DownloadStatus);
         Assert.Contains("Blue Hour", OnlineMusicFixture.PlaylistNames("Quiet Evening"));
+    }
+
+    // Job 31: a Spotify or site playlist whose window is set to MP4 downloads the songs' videos.
+    [Theory]
+    [InlineData("https://open.spotify.com/playlist/2001", DownloadPlaylistFrom.FromSpotify, "Road Trip")]
+    [InlineData("2002", DownloadPlaylistFrom.FromTunesGo, "Quiet Evening")]
+    public void APlaylistSetToMp4DownloadsVideos(string list, DownloadPlaylistFrom from, string name)
+    {
+        int before = LicenseStore.GetRemainingCount("DownMp3FromYoutube");
+        LicenseStore.SetRemainingCount("DownMp3FromYoutube", 5);
+        // The trial prompt is answered with Continue trial.
+        var trial = new System.Windows.Forms.Timer { Interval = 300 };
+        trial.Tick += (sender, e) => System.Windows.Forms.Application.OpenForms.OfType<NewTunesGo.Register.RegisterForm>().ToList().ForEach(f => Descendants(f).OfType<System.Windows.Forms.Button>().Single(b => b.Text == "Continue trial").PerformClick());
+        try
+        {
+            using (NewTunesGo.TunesGoForm main = new NewTunesGo.TunesGoForm())
+            using (var form = new NewTunesGo.DiscoverPlaylists.DownloadPlaylistForm(list, from, true, false))
+            {
+                // The main window as the start keeps it (the queued songs fly to it).
+                AppStartup.MainForm = main;
+                TaskManager2.gclass70_0.GetTasks().Clear();
+                form.Show();
+                System.Windows.Forms.Control download = form.Controls.Find("btnDownload", true).Single();
+                Assert.True(Pump(() => download.Enabled && form.Text == name), "the playlist did not load");
+                trial.Start();
+                ((System.Windows.Forms.IButtonControl)download).PerformClick();
+                List<DownloadTask> tasks = TaskManager2.gclass70_0.GetTasks().ToList();
+                // Songs the library already holds are left unticked.
+                Assert.NotEmpty(tasks);
+                Assert.True(Pump(() => tasks.All(t => t.DownloadStatus == DownloadStatusType.SuccessComplete)), "the downloads did not end");
+                Assert.All(tasks, t => Assert.Equal(".mp4", Path.GetExtension(t.DownloadFileName)));
+                TaskManager2.gclass70_0.GetTasks().Clear();
+            }
+        }
+        finally
+        {
+            AppStartup.MainForm = null;
+            trial.Dispose();
+            LicenseStore.SetRemainingCount("DownMp3FromYoutube", before);
+        }
+    }
+
+    private static bool Pump(Func<bool> done)
+    {
+        DateTime end = DateTime.Now.AddSeconds(60);
+        while (!done() && DateTime.Now < end)
+        {
+            System.Windows.Forms.Application.DoEvents();
+            Thread.Sleep(50);
+        }
+        return done();
     }
 
     // Job 14: a protected track's replacement is found by the search the presenter runs (title,

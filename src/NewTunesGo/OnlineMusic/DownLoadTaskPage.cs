@@ -301,7 +301,7 @@ namespace NewTunesGo.OnlineMusic
 			return true;
 		}
 
-		public bool AddMusicListDownloads(List<Music> musicList, bool addToLibrary, string category, bool checkQuota, bool consumeQuota = true)
+		public bool AddMusicListDownloads(List<Music> musicList, bool addToLibrary, string category, bool checkQuota, bool consumeQuota = true, bool isAudio = true)
 		{
 			// One check covers the whole list. An empty list still runs the check and the
 			// animation, and returns true.
@@ -318,6 +318,7 @@ namespace NewTunesGo.OnlineMusic
 					foreach (Music current in musicList)
 					{
 						DownloadTask downloadTask = new DownloadTask(addToLibrary, category, current, consumeQuota);
+						downloadTask.MediaType = isAudio ? MediaType.Audio : MediaType.Video;
 						TaskManager2.gclass70_0.GetTasks().Add(downloadTask);
 						MediaDownLoadTaskItem mediaDownLoadTaskItem = new MediaDownLoadTaskItem(downloadTask);
 						mediaDownLoadTaskItem.deleteAllEvent += new FlagActionHandler(this.ClearAllTasks);
@@ -337,7 +338,7 @@ namespace NewTunesGo.OnlineMusic
 			return true;
 		}
 
-		public bool AddTrackDownloads(List<SpotifyTrack> tracks)
+		public bool AddTrackDownloads(List<SpotifyTrack> tracks, bool isAudio = true)
 		{
 			// Quota is not checked for a track batch, only charged for tracks.Count, so this
 			// always goes ahead.
@@ -347,7 +348,7 @@ namespace NewTunesGo.OnlineMusic
 			}
 			foreach (SpotifyTrack current in tracks)
 			{
-				this.QueueTrackDownload(current, true);
+				this.QueueTrackDownload(current, isAudio);
 			}
 			return true;
 		}
@@ -372,7 +373,7 @@ namespace NewTunesGo.OnlineMusic
 			this.QueueTrackDownload(sptifyTrack, true);
 		}
 
-		public bool QueueTrackDownload(SpotifyTrack track, bool startNow)
+		public bool QueueTrackDownload(SpotifyTrack track, bool isAudio)
 		{
 			// The loader callback reaches this method through OnSpotifyTrackLoaded, so the list is
 			// only touched inside SafeInvoke. True is returned whether or not the task was
@@ -384,6 +385,7 @@ namespace NewTunesGo.OnlineMusic
 					try
 					{
 						DownloadTask downloadTask = new DownloadTask(track, track.string_6, track.string_5);
+						downloadTask.MediaType = isAudio ? MediaType.Audio : MediaType.Video;
 						TaskManager2.gclass70_0.GetTasks().Add(downloadTask);
 						MediaDownLoadTaskItem mediaDownLoadTaskItem = new MediaDownLoadTaskItem(downloadTask);
 						mediaDownLoadTaskItem.deleteAllEvent += new FlagActionHandler(this.ClearAllTasks);
@@ -671,6 +673,10 @@ namespace NewTunesGo.OnlineMusic
 				        num++;
 				    }
 				    mediaDownLoadTaskItem.TaskItem.method_43();
+				    if (deleteFiles)
+				    {
+				        AppUtil.DeleteFileWithRetry(mediaDownLoadTaskItem.TaskItem.DownloadFileName);
+				    }
 				    // Called once per listed item, whatever its state, so the manager's active
 				    // count drops by the list size.
 				    TaskManager2.DecrementActiveCount();
@@ -862,7 +868,7 @@ namespace NewTunesGo.OnlineMusic
 
 		public bool CancelAllTasks(BackgroundTask task, object state)
 		{
-			base.SafeInvoke(new MethodInvoker(this.CancelAllItems));
+			base.SafeInvoke(new MethodInvoker(() => this.CancelAllItems((bool)state)));
 			return true;
 		}
 
@@ -1104,7 +1110,7 @@ namespace NewTunesGo.OnlineMusic
 			}
 		}
 
-		private void CancelAllItems()
+		private void CancelAllItems(bool deleteFiles)
 		{
 			int int_ = 0;
 			try
@@ -1122,6 +1128,10 @@ namespace NewTunesGo.OnlineMusic
 						{
 							int_++;
 						}
+					}
+					if (deleteFiles)
+					{
+						AppUtil.DeleteFileWithRetry(mediaDownLoadTaskItem.TaskItem.DownloadFileName);
 					}
 					// As in ClearAllTasks, the count drops once per item, not once per running
 					// item.
