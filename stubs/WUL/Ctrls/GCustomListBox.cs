@@ -572,14 +572,20 @@ namespace WUL.Ctrls
             {
                 base.OnKeyDown(e);
                 int index = owner.SelectedIndex;
-                if (e.KeyCode == Keys.Down && index + 1 < owner.ItemList.Count)
+                // Up and Down step over the items a search hides.
+                int step = e.KeyCode == Keys.Up ? -1 : 1, next = index + step;
+                while (next >= 0 && next < owner.ItemList.Count && owner.ItemList[next].Hidden)
                 {
-                    owner.SelectedIndex = index + 1;
+                    next += step;
+                }
+                if (e.KeyCode == Keys.Down && next < owner.ItemList.Count)
+                {
+                    owner.SelectedIndex = next;
                     owner.SelectedItem.EnsureVisible();
                 }
-                else if (e.KeyCode == Keys.Up && index > 0)
+                else if (e.KeyCode == Keys.Up && next >= 0)
                 {
-                    owner.SelectedIndex = index - 1;
+                    owner.SelectedIndex = next;
                     owner.SelectedItem.EnsureVisible();
                 }
                 else if (e.KeyCode == Keys.A && e.Control)
