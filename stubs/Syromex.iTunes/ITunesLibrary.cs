@@ -705,7 +705,7 @@ namespace Syromex.iTunes
             {
                 data["Playlist Items"] = new List<object>();
             }
-            return new ItlPlaylistItems((List<object>)data["Playlist Items"]);
+            return new ItlPlaylistItems((List<object>)data["Playlist Items"], data.ContainsKey("Movies") ? store : null);
         }
 
         /// <summary>
@@ -721,9 +721,14 @@ namespace Syromex.iTunes
     {
         private readonly List<object> items;
 
-        internal ItlPlaylistItems(List<object> items)
+        // The Movies list's store: a track put in the Movies list is a movie (the list holds the
+        // library's videos).
+        private readonly LibraryStore movies;
+
+        internal ItlPlaylistItems(List<object> items, LibraryStore movies = null)
         {
             this.items = items;
+            this.movies = movies;
         }
 
         private IEnumerable<PlaylistItem> All
@@ -757,6 +762,11 @@ namespace Syromex.iTunes
             item["Track ID"] = (long)trackId;
             item["Item ID"] = (long)(All.Select(i => i.f()).DefaultIfEmpty(0).Max() + 1);
             items.Add(item);
+            if (movies != null && movies.Track(trackId) != null)
+            {
+                movies.Track(trackId)["Has Video"] = true;
+                movies.Track(trackId)["Movie"] = true;
+            }
             return new PlaylistItem(item);
         }
 

@@ -112,6 +112,21 @@ public class TransferTests : IDisposable
     }
 
     [Fact]
+    public void Job18RebuildPutsTheDevicesVideoUnderMoviesAndNotUnderMusic()
+    {
+        Device3 phone = MakeDevice("Razr", "Android", Tone("Rebuild Clip", "mp4"));
+        List<int> movies = ITunesHelper.GetAllPlaylists().Single(p => p.PlayListName == "Movies").TrackIDs.ToList();
+        MatchCopyControl matchCopy = Host(new MatchCopyControl());
+        matchCopy.RefreshDeviceAppInfo(phone);
+
+        Find<Button>(matchCopy, "Start").PerformClick();
+
+        Pump(() => matchCopy.IsCanClose() && Find<Label>(matchCopy, "Done: 1 of 1 media copied or matched.") != null);
+        int clip = Assert.Single(ITunesHelper.GetAllPlaylists().Single(p => p.PlayListName == "Movies").TrackIDs.Except(movies));
+        Assert.DoesNotContain(clip, ITunesHelper.GetAllPlaylists().Single(p => p.PlayListName == "Music").TrackIDs);
+    }
+
+    [Fact]
     public void Job18RebuildWithTheTrialRunningOutMidwayCountsOnlyTheMediaCopiedAndTheLibraryPageShowsItsPlaylist()
     {
         LicenseStore.SetRemainingCount("DropFilesToAndroid", 1);
