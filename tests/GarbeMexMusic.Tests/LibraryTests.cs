@@ -362,7 +362,7 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
     }
 
     [Fact]
-    public void Job6SelectAllDuringASearchTakesOnlyTheRowsShown()
+    public void Job3And6SelectAllAndTheArrowKeysDuringASearchTakeOnlyTheRowsShown()
     {
         int sought = ITunesHelper.AddTrackFromFile(MakeSong("Sought Song", "S", "S"));
         ITunesHelper.AddTrackFromFile(MakeSong("Hidden Song", "S", "S"));
@@ -386,36 +386,14 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
             typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(list.GetView().SelectAllCheckBox(), new object[] { EventArgs.Empty });
 
             Assert.Equal(new[] { rows[sought].GetView() }, list.GetView().SelectedItems().Cast<object>());
-        }
-    }
 
-    [Fact]
-    public void Job3DownArrowDuringASearchSkipsTheHiddenRows()
-    {
-        int shown = ITunesHelper.AddTrackFromFile(MakeSong("Keyarrow One", "K", "K"));
-        ITunesHelper.AddTrackFromFile(MakeSong("Keyarrow Two", "K", "K"));
-        Playlist2 music = LibraryService.GetLibrary().GetCurrent();
-        var page = new ITunesResourcesMainController(new TrackListModel(music), new NewTunesGo.iTunesLibraryManager.Views.iTunesResourcesMainPage(), new PlaylistTreeNode(music, music.GetName(), "", ""));
-        var list = Field<ITunesResourceListController>(page, "listController");
-        list.CompleteLoad(null, null);
-        using (Form form = new Form())
-        {
-            list.GetView().Dock = DockStyle.Fill;
-            form.Controls.Add(list.GetView());
-            form.Show();
-            list.ApplySearchText("Keyarrow One");
-            var rows = Field<Dictionary<int, TrackController>>(list, "controllers");
-            for (DateTime end = DateTime.Now.AddSeconds(10); rows.Values.Count(r => r.GetView().Visible) != 1 && DateTime.Now < end;)
-            {
-                Application.DoEvents();
-            }
+            // Down from the one row shown does not move on to the row after it, which the search hides.
             var listView = Field<WUL.Ctrls.GCustomListBox>(list.GetView(), "listView");
-            listView.SelectedItem = rows[shown].GetView();
-
+            listView.SelectedItem = rows[sought].GetView();
             Control body = (Control)typeof(WUL.Ctrls.GCustomListBox).GetProperty("Body", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(listView);
             typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(body, new object[] { new KeyEventArgs(Keys.Down) });
 
-            Assert.Equal(new[] { rows[shown].GetView() }, list.GetView().SelectedItems().Cast<object>());
+            Assert.Equal(new[] { rows[sought].GetView() }, list.GetView().SelectedItems().Cast<object>());
         }
     }
 
