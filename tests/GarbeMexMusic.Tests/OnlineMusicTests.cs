@@ -111,25 +111,28 @@ public class OnlineMusicTests : IClassFixture<OnlineMusicFixture>
 
     // Job 1/27: at exit Mono aborts a running download's background thread, here held in a web
     // request that the abort ends with a WebException; the download ends without reporting a
-    // failure (its row would wait on the ended UI thread and hold the exit).
+    // failure (its row would wait on the ended UI thread and hold the exit), and lets no exception
+    // but the abort out of its thread (the program would end as a crash). The task's own thread
+    // body runs on a thread of the test's, which sees what leaves it.
     [Fact]
     public void ADownloadAbortedAtExitReportsNoFailure()
     {
         System.Net.Sockets.TcpListener silent = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
         silent.Start();
         DownloadTask task = new DownloadTask("http://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port + "/song.mp3", null, "Mozilla/5.0", string.Empty, string.Empty);
-        Thread worker = null;
+        ThreadStart run = (ThreadStart)typeof(DownloadTask).GetMethod("Run", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).CreateDelegate(typeof(ThreadStart), task);
         bool completed = false;
+        Exception escaped = null;
         task.Completed += delegate { completed = true; };
-        task.DownloadStepChanged += delegate { worker = Thread.CurrentThread; };
-        task.method_37();
+        Thread worker = new Thread(() => { try { run(); } catch (Exception e) { escaped = e; } }) { IsBackground = true };
+        worker.Start();
         System.Net.Sockets.TcpClient held = silent.AcceptTcpClient();
 
         worker.Abort();
 
         Assert.True(worker.Join(10000));
-        Assert.Equal(DownloadStatusType.Running, task.DownloadStatus);
         Assert.False(completed);
+        Assert.True(escaped == null || escaped is ThreadAbortException, escaped?.ToString());
         held.Close();
         silent.Stop();
     }

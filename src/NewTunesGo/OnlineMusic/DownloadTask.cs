@@ -345,11 +345,16 @@ namespace NewTunesGo.OnlineMusic
                 this.DownloadStatus = DownloadStatusType.SuccessComplete;
                 this.Completed?.Invoke(this, new TaskEventArgs3(this, SyncResult.Success, 0, string.Empty));
             }
-            // The abort that ends this background thread at exit is no failure, whatever exception
-            // it ends the step with (a web request ends with a WebException): reporting one would
-            // wait forever on the ended UI thread and keep the process alive.
-            catch (Exception ex) when ((Thread.CurrentThread.ThreadState & System.Threading.ThreadState.AbortRequested) == 0)
+            catch (Exception ex)
             {
+                // The abort that ends this background thread at exit is no failure, whatever exception
+                // it ends the step with (a web request ends with a WebException): reporting one would
+                // wait forever on the ended UI thread, and letting it out of the thread ends the
+                // process as a crash.
+                if ((Thread.CurrentThread.ThreadState & System.Threading.ThreadState.AbortRequested) != 0)
+                {
+                    return;
+                }
                 Logger.a(ex);
                 this.DownloadStatus = failure;
                 this.Completed?.Invoke(this, new TaskEventArgs3(this, SyncResult.Error, 0, ex.Message));
