@@ -98,15 +98,20 @@ public class OnlineMusicTests : IClassFixture<OnlineMusicFixture>
         Assert.Contains("The Lanterns - Night Train", OnlineMusicFixture.PlaylistNames("Downloaded"));
     }
 
-    // Job 27: a link to the media itself, given no name, is named for the file it points at.
+    // Job 27: a link to the media itself, given no name, is named for the file it points at,
+    // and the file keeps its own title.
     [Fact]
-    public void AMediaLinkTakesTheNameOfItsFile()
+    public void AMediaLinkTakesTheNameOfItsFileAndKeepsItsTitle()
     {
         DownloadTask task = new DownloadTask(web.Server.BaseUrl + "media/1002.mp3", null, "Mozilla/5.0", string.Empty, string.Empty);
 
         OnlineMusicFixture.RunToEnd(task);
 
         Assert.Equal(Path.Combine(web.SavePath, "1002.mp3"), task.DownloadFileName);
+        using (TagLib.File file = TagLib.File.Create(task.DownloadFileName))
+        {
+            Assert.Equal("Paper Boats", file.Tag.Title);
+        }
     }
 
     // Job 1/27: at exit Mono aborts a running download's background thread, here held in a web

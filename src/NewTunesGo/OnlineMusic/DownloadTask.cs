@@ -524,7 +524,13 @@ namespace NewTunesGo.OnlineMusic
         {
             using (TagLib.File file = TagLib.File.Create(this.DownloadFileName))
             {
-                file.Tag.Title = this.FileName;
+                // A video page's download is titled by its name; a link to the media itself keeps
+                // the title its file has, and takes the name only where it has none.
+                string page = string.IsNullOrEmpty(this.PageUrl) ? this.SourceUrl : this.PageUrl;
+                if (YoutubeUrlHelper.smethod_3(page, out string watch) || string.IsNullOrEmpty(file.Tag.Title))
+                {
+                    file.Tag.Title = this.FileName;
+                }
                 if (!string.IsNullOrEmpty(this.artist))
                 {
                     file.Tag.Performers = new[] { this.artist };
