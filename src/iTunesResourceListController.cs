@@ -1245,8 +1245,8 @@ public class ITunesResourceListController : PresenterBase<TrackListModel, ITunes
 
     public void UpdateCommandStates()
     {
-        // The library source leaves the navigation buttons untouched.
-        if (this.GetModel().ItemSource() == CategoryKind.Library)
+        // The library source, and the missing-tracks list (no playlist), leave the navigation buttons untouched.
+        if (this.GetModel().ItemSource() == CategoryKind.Library || this.GetModel().ItemSource() == CategoryKind.MissingTracks)
         {
             return;
         }

@@ -225,7 +225,7 @@ public class CleanUpTests : IDisposable
     }
 
     [Fact]
-    public void Job12RemoveMissingTracksTakesTheDeadTrackOutOfTheLibrary()
+    public void Job12RemoveMissingTracksTakesTheDeadTrackOutOfTheLibraryAfterAClickOnItsRow()
     {
         MissingTrackPage page = new MissingTrackPage(new AppleMusicModel(), new MissingTrackListView());
         bool scanned = false, cleaned = false;
@@ -233,6 +233,9 @@ public class CleanUpTests : IDisposable
         page.Subscribe<string>("TaskDone", (s, e) => cleaned = true);
         page.OnBusyChanged(true);
         WaitFor(() => scanned);
+        iTunesResourcesListItem row = null;
+        WaitFor(() => (row = Descendants(page.GetView()).OfType<iTunesResourcesListItem>().FirstOrDefault()) != null);
+        row.Owner.SelectedItem = row;
 
         page.GetView().Publish22222222222("DeleteAllMissingTrack", "");
         WaitFor(() => cleaned);
