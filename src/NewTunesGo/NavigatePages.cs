@@ -242,6 +242,7 @@ namespace NewTunesGo.SyncToDevice
                 this.device = current;
                 this.syncPage = new SyncToDevicePage(current);
                 this.pages.Pages.Add(this.syncPage);
+                this.syncPage.Dock = DockStyle.Left;
             }
             this.pages.ActivePage = this.syncPage;
         }

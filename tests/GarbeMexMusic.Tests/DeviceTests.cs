@@ -71,6 +71,27 @@ public class DeviceTests : IDisposable
     }
 
     [Fact]
+    public void ADevicesPageShowsItsPlaylistsAloneUntilAListIsOpened()
+    {
+        MakeDevice("Pixel20", "Android", false, "Music/One.mp3");
+        Device3 android = WaitFor(() => DeviceManager.d().FirstOrDefault(x => x.c().DeviceName == "Pixel20"));
+        using (Form form = new Form { Width = 1000, Height = 700 })
+        {
+            GUserControl owner = new GUserControl { Dock = DockStyle.Fill };
+            form.Controls.Add(owner);
+            form.Show();
+            DeviceListItem item = new DeviceListItem(owner, android);
+            item.BindDevice(android);
+            owner.Controls.Add(item.DeviceMainPage);
+            SyncToDevicePage sync = null;
+            Pump(() => (sync = Field<SyncToDevicePage>(item.DeviceMainPage, "syncPage")) != null);
+
+            // The media list (whose menu needs an open list) waits beside the page, out of view.
+            Assert.True(Field<DeviceMediasPage>(sync, "deviceMediasPage1").Left >= sync.Width);
+        }
+    }
+
+    [Fact]
     public void ALockedAndroidWaitsOnThePasscodePageUntilUnlockedWhileAnIPhoneConnectsAndGoesWithItsFolder()
     {
         List<string> connected = new List<string>();

@@ -281,8 +281,10 @@ namespace NewTunesGo.DeviceManagerUI
         {
             if (syncPage == null)
             {
-                syncPage = new SyncToDevicePage(CurDevice) { Dock = DockStyle.Fill };
+                syncPage = new SyncToDevicePage(CurDevice);
                 pages.Pages.Add(syncPage);
+                // One list wide, as the page makes itself: the media list waits beside it until a list is opened.
+                syncPage.Dock = DockStyle.Left;
             }
             pages.ActivePage = syncPage;
             method_9(false, false);
