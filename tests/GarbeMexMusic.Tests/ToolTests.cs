@@ -103,16 +103,19 @@ public class ToolTests : IClassFixture<ToolFixture>
     }
 
     [Fact]
-    public void Job33BurningWritesTheListsTracksToTheDiscAsCdAudio()
+    public void Job33BurningWritesTheListsTracksToTheDiscAsCdAudioAndShowsItsProgressOnTheWindowsThread()
     {
         CDBurnMainPage page = CDBurnMainPage.Instance;
         page.AddFiles(new[] { fx.Tone("Burn One.mp3", "Burn One", "A", 2), fx.Tone("Burn Two.m4a", "Burn Two", "A", 2) });
         string disc = Path.Combine(fx.Root, "disc");
+        var threads = new HashSet<Thread>();
         using (var form = new BurnProgressForm(new MediaBurnerTaskItem(page.BurnFiles)))
         using (AnswerPrompts())
         {
+            form.Controls.Find("labStatus", true)[0].TextChanged += (s, e) => threads.Add(Thread.CurrentThread);
             form.ShowDialog();
         }
+        Assert.Equal(new[] { Thread.CurrentThread }, threads);
         Assert.Equal(2, Directory.GetFiles(disc).Length);
         foreach (string wav in Directory.GetFiles(disc, "*.wav"))
         {

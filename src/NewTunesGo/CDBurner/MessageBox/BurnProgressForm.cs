@@ -179,12 +179,13 @@ public class BurnProgressForm : GHostForm
         this.orginalFiles = new List<string>();
         // Copies the file names so later changes to the task's list do not alter this form's list.
         this.orginalFiles.AddRange(taskItem.burnFileList);
-        this.burnerTask.ConvertProgressChanged = new ConvertProgressHandler(this.OnConvertProgress);
-        this.burnerTask.EraseProgressChanged = new EraseProgressHandler(this.OnEraseProgress);
-        this.burnerTask.BurnProgressChanged = new BurnProgressHandler(this.OnBurnProgress);
+        // The burner reports on its own thread; the handlers change the controls on the form's.
+        this.burnerTask.ConvertProgressChanged = percent => this.SafeInvoke(new ConvertProgressHandler(this.OnConvertProgress), percent);
+        this.burnerTask.EraseProgressChanged = percent => this.SafeInvoke(new EraseProgressHandler(this.OnEraseProgress), percent);
+        this.burnerTask.BurnProgressChanged = e => this.SafeInvoke(new BurnProgressHandler(this.OnBurnProgress), e);
         // Handlers are attached before the task is started in OnShown, so no early progress events
         // are missed.
-        this.burnerTask.co(new TaskCompletedHandler(this.OnBurnCompleted));
+        this.burnerTask.co((sender, e) => this.SafeInvoke(new TaskCompletedHandler(this.OnBurnCompleted), sender, e));
         // Hides the close box so the only way to stop is the Cancel button, which asks for
         // confirmation.
         this.ControlBox = false;
@@ -437,7 +438,7 @@ public class BurnProgressForm : GHostForm
                 MediaBurnerTaskItem mediaBurnerTaskItem = this.burnerTask;
                 // Conversion progress is detached before stopping, so late conversion events no
                 // longer move the bars.
-                mediaBurnerTaskItem.ConvertProgressChanged = (ConvertProgressHandler)Delegate.Remove(mediaBurnerTaskItem.ConvertProgressChanged, new ConvertProgressHandler(this.OnConvertProgress));
+                mediaBurnerTaskItem.ConvertProgressChanged = null;
                 this.burnerTask.f();
                 // Disabled so a second cancel request cannot be sent while the task stops.
                 this.btnCancel.Enabled = false;
