@@ -397,6 +397,44 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
         }
     }
 
+    [Fact]
+    public void Job3ARowLeftThroughTheListsScrollBarIsNoLongerHighlighted()
+    {
+        int id = ITunesHelper.AddTrackFromFile(MakeSong("Hovered Song", "H", "H"));
+        for (int i = 0; i < 4; i++)
+        {
+            ITunesHelper.AddTrackFromFile(MakeSong("Song Under " + i, "H", "H"));
+        }
+        using (Form form = new Form { ClientSize = new System.Drawing.Size(500, 160) })
+        {
+            var list = ShowTrackList(form);
+            var row = Field<Dictionary<int, TrackController>>(list, "controllers")[id].GetView();
+            row.EnsureVisible();
+            BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Instance;
+
+            // The pointer rests on the row, then moves on to the list's scroll bar, which stands over the row's right end.
+            Cursor.Position = row.PointToScreen(new System.Drawing.Point(20, row.Height / 2));
+            typeof(Control).GetMethod("OnMouseEnter", flags).Invoke(row, new object[] { EventArgs.Empty });
+            Cursor.Position = row.PointToScreen(new System.Drawing.Point(row.Owner.Width - 4, row.Height / 2));
+            typeof(Control).GetMethod("WndProc", flags).Invoke(row, new object[] { Message.Create(row.Handle, 0x02A3, IntPtr.Zero, IntPtr.Zero) });
+
+            Assert.NotEqual(Field<WUL.Ctrls.GCustomListBox>(list.GetView(), "listView").HotlightBackColor, row.BackColor);
+        }
+    }
+
+    /// <summary>The Library page's track list, loaded and shown in the form.</summary>
+    private static ITunesResourceListController ShowTrackList(Form form)
+    {
+        Playlist2 music = LibraryService.GetLibrary().GetCurrent();
+        var page = new ITunesResourcesMainController(new TrackListModel(music), new NewTunesGo.iTunesLibraryManager.Views.iTunesResourcesMainPage(), new PlaylistTreeNode(music, music.GetName(), "", ""));
+        var list = Field<ITunesResourceListController>(page, "listController");
+        list.CompleteLoad(null, null);
+        list.GetView().Dock = DockStyle.Fill;
+        form.Controls.Add(list.GetView());
+        form.Show();
+        return list;
+    }
+
     private static T Field<T>(object owner, string name)
     {
         return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);

@@ -328,8 +328,10 @@ namespace WUL.Ctrls
         }
 
         /// <summary>
-        /// As with the library's windowless controls, a control is left only when the pointer leaves its bounds: a move
-        /// onto a child is no leave, and a move from a child out of its parents leaves those too.
+        /// As with the library's windowless controls, a control is left only when the pointer is no longer over it or one of
+        /// its children: a move onto a child is no leave, a move from a child out of its parents leaves those too, and a move
+        /// onto a parent's scroll bar or off the part of the control that its parents show (a list's rows run under the
+        /// list's scroll bar) is a leave.
         /// </summary>
         protected override void WndProc(ref Message m)
         {
@@ -347,7 +349,14 @@ namespace WUL.Ctrls
 
         private static bool PointerWithin(Control control)
         {
-            return control.IsHandleCreated && control.ClientRectangle.Contains(control.PointToClient(Cursor.Position));
+            bool within = control.IsHandleCreated && control.ClientRectangle.Contains(control.PointToClient(Cursor.Position));
+            for (ScrollableControl parent = control.Parent as ScrollableControl; within && parent != null; parent = parent.Parent as ScrollableControl)
+            {
+                Point p = parent.PointToClient(Cursor.Position);
+                within = parent.ClientRectangle.Contains(p) && !(parent.VerticalScroll.Visible && p.X >= parent.ClientSize.Width - SystemInformation.VerticalScrollBarWidth
+                    || parent.HorizontalScroll.Visible && p.Y >= parent.ClientSize.Height - SystemInformation.HorizontalScrollBarHeight);
+            }
+            return within;
         }
 
         protected override void OnMouseEnter(EventArgs e)

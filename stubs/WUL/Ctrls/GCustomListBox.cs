@@ -479,8 +479,7 @@ namespace WUL.Ctrls
             {
                 return Focused ? HighlightBackColor : HighlightNoFocusBackColor;
             }
-            // An item without a window is not on screen; asking it for a point would make its window on the calling thread.
-            if (item.IsHandleCreated && item.ClientRectangle.Contains(item.PointToClient(Control.MousePosition)) && !HotlightBackColor.IsEmpty)
+            if (item.Hot && !HotlightBackColor.IsEmpty)
             {
                 return HotlightBackColor;
             }
