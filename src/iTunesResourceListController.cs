@@ -1329,7 +1329,8 @@ public class ITunesResourceListController : PresenterBase<TrackListModel, ITunes
             return;
         }
 
-        JobCallback job = new JobCallback(this.FilterItems);
+        // The filter shows and hides rows, so the search's thread runs it on the UI thread.
+        JobCallback job = (task, state) => (bool)this.GetView().SafeInvoke(new JobCallback(this.FilterItems), task, state);
 
         if (searchCompletedHandler == null)
         {
@@ -1383,6 +1384,7 @@ public class ITunesResourceListController : PresenterBase<TrackListModel, ITunes
                     else
                     {
                         item.Value.GetView().Visible = false;
+                        item.Value.GetView().Selected = false;
                     }
                 }
             }

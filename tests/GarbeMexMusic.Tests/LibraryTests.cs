@@ -398,6 +398,27 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
     }
 
     [Fact]
+    public void Job3RowsSelectedBeforeASearchAreNoLongerSelectedOnceItHidesThem()
+    {
+        int kept = ITunesHelper.AddTrackFromFile(MakeSong("Kept Song", "K", "K"));
+        ITunesHelper.AddTrackFromFile(MakeSong("Dropped Song", "K", "K"));
+        using (Form form = new Form())
+        {
+            var list = ShowTrackList(form);
+            typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(list.GetView().SelectAllCheckBox(), new object[] { EventArgs.Empty });
+            list.ApplySearchText("Kept Song");
+            var rows = Field<Dictionary<int, TrackController>>(list, "controllers");
+            for (DateTime end = DateTime.Now.AddSeconds(10); rows.Values.Count(r => r.GetView().Visible) != 1 && DateTime.Now < end;)
+            {
+                Application.DoEvents();
+            }
+
+            // Delete, Export and Share take the selection: the rows the search hides are out of it.
+            Assert.Equal(new[] { rows[kept].GetView() }, list.GetView().SelectedItems().Cast<object>());
+        }
+    }
+
+    [Fact]
     public void Job3ARowLeftThroughTheListsScrollBarIsNoLongerHighlighted()
     {
         int id = ITunesHelper.AddTrackFromFile(MakeSong("Hovered Song", "H", "H"));
