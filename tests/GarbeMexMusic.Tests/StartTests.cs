@@ -114,6 +114,22 @@ public class StartTests
         }
     }
 
+    /// <summary>Job 2: Back on a tool page shows the page before under that page's title, not the one left.</summary>
+    [Fact]
+    public void BackShowsThePageBeforeUnderItsTitle()
+    {
+        StartUp();
+        AppUtil.CurrentPage = PageType.PreferencesPage;
+        using (var form = new TunesGoForm())
+        {
+            AppUtil.CurrentPage = PageType.MainNavigatePage;
+            Control title = form.Controls.OfType<WUL.Ctrls.GPanel>().First(p => p.Dock == DockStyle.Top).Controls.OfType<WUL.Ctrls.GLabel>().First();
+            ((IButtonControl)form.PagesNavigate.Controls.Find("btnBack", true).Single()).PerformClick();
+            Assert.Equal(PageType.MainNavigatePage, form.PagesNavigate.ActivePageType);
+            Assert.Equal("MainNavigate", title.Text);
+        }
+    }
+
     private static Control FindByText(Control parent, string text)
     {
         foreach (Control child in parent.Controls)
