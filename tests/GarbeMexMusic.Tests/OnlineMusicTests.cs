@@ -288,6 +288,48 @@ public class OnlineMusicTests : IClassFixture<OnlineMusicFixture>
         }
     }
 
+    // Job 29: Search with the box emptied leaves the results page as it was.
+    [Fact]
+    public void AnEmptySearchLeavesTheResultsAsTheyWere()
+    {
+        using (var getMusic = new NewTunesGo.NewNavigate.GetMusicNavigateControl())
+        {
+            Assert.NotEqual(IntPtr.Zero, getMusic.Handle);
+            var box = getMusic.Controls.Find("txtKeyWord", true).OfType<YoutubeSearchBox>().Single().Controls.OfType<WUL.Ctrls.GTextBox>().Single();
+            var search = (WUL.Ctrls.GButton)getMusic.Controls.Find("btnSearch", true).Single();
+            box.Text = "Lanterns";
+            search.PerformClick();
+            YoutubeSearchResultPage results = Descendants(getMusic).OfType<YoutubeSearchResultPage>().Single();
+            for (DateTime end = DateTime.Now.AddSeconds(30); results.Results.Count == 0 && DateTime.Now < end; Thread.Sleep(50))
+            {
+                System.Windows.Forms.Application.DoEvents();
+            }
+            box.Text = "";
+            search.PerformClick();
+            Assert.Equal(2, results.Results.Count);
+        }
+    }
+
+    // Job 29: a letter typed while the search box's suggestions show still reaches the box (the
+    // letter is posted to the box as the windowing system delivers it, through the window's loop).
+    [Fact]
+    public void ALetterTypedWhileTheSuggestionsShowReachesTheBox()
+    {
+        using (var form = new System.Windows.Forms.Form())
+        using (var getMusic = new NewTunesGo.NewNavigate.GetMusicNavigateControl())
+        {
+            form.Controls.Add(getMusic);
+            var text = getMusic.Controls.Find("txtKeyWord", true).OfType<YoutubeSearchBox>().Single().Controls.OfType<WUL.Ctrls.GTextBox>().Single().Controls.OfType<System.Windows.Forms.TextBox>().Single();
+            var post = typeof(System.Windows.Forms.Control).Assembly.GetType("System.Windows.Forms.XplatUI").GetMethods(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).Single(m => m.Name == "PostMessage" && m.GetParameters().Length == 4);
+            var steps = new Queue<Action>(new Action[] { () => { text.Focus(); text.AppendText("Lan"); }, () => post.Invoke(null, new object[] { text.Handle, 0x102, (IntPtr)'t', IntPtr.Zero }), form.Close });
+            var timer = new System.Windows.Forms.Timer { Interval = 2000, Enabled = true };
+            timer.Tick += delegate { steps.Dequeue()(); };
+            form.ShowDialog();
+            timer.Dispose();
+            Assert.Equal("Lant", text.Text);
+        }
+    }
+
     private static IEnumerable<System.Windows.Forms.Control> Descendants(System.Windows.Forms.Control control)
     {
         return control.Controls.Cast<System.Windows.Forms.Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));

@@ -82,15 +82,15 @@ namespace NewTunesGo.OnlineMusic
         /// </summary>
         public void method_3()
         {
+            if (string.IsNullOrEmpty(this.SearchKeyWord))
+            {
+                return;
+            }
             this.method_18();
             this.pages.Clear();
             this.pageIndex = -1;
             this.lvResults.Items.Clear();
             this.lbKeyword.Text = string.Format(ML.GetText("INF_SearchingKeyword", "Searching \"{0}\"..."), this.SearchKeyWord);
-            if (string.IsNullOrEmpty(this.SearchKeyWord))
-            {
-                return;
-            }
             int id = this.searchId;
             this.searchTask = new YoutubeSearchTask(this.SearchKeyWord);
             this.searchTask.Completed += (sender, e) => this.SafeInvoke(() => this.ShowPage(id, ((YoutubeSearchTask)sender).MediaTracks));

@@ -1,9 +1,11 @@
 // Stand-in for the WUL UI library: PopupWindow, a drop-down (WinForms' ToolStripDropDown) that shows one control.
+using System;
+using System.Reflection;
 using System.Windows.Forms;
 
 namespace WUL.Ctrls
 {
-    public class PopupWindow : ToolStripDropDown
+    public class PopupWindow : ToolStripDropDown, IMessageFilter
     {
         public PopupWindow(Control content)
         {
@@ -33,6 +35,37 @@ namespace WUL.Ctrls
         public void method_10(bool value)
         {
             focusOnOpen = value;
+        }
+
+        /// <summary>
+        /// A popup that is not to take the focus leaves the keys to the control that has it. Mono's drop-down takes
+        /// them as it opens, and with them the clicks outside it that close it; such a popup gives the keys back and
+        /// closes on a click outside itself.
+        /// </summary>
+        protected override void OnOpened(EventArgs e)
+        {
+            if (!focusOnOpen)
+            {
+                typeof(ToolStrip).GetProperty("KeyboardActive", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(this, false);
+                Application.RemoveMessageFilter(this);
+                Application.AddMessageFilter(this);
+            }
+            base.OnOpened(e);
+        }
+
+        protected override void OnClosed(ToolStripDropDownClosedEventArgs e)
+        {
+            Application.RemoveMessageFilter(this);
+            base.OnClosed(e);
+        }
+
+        public bool PreFilterMessage(ref Message m)
+        {
+            if ((m.Msg == 0x201 || m.Msg == 0x204 || m.Msg == 0xA1) && AutoClose && !Bounds.Contains(MousePosition))
+            {
+                BeginInvoke(new MethodInvoker(() => Close(ToolStripDropDownCloseReason.AppClicked)));
+            }
+            return false;
         }
 
         /// <summary>Animation when the popup opens; the stand-in shows it plainly.</summary>
