@@ -96,7 +96,7 @@ public class UpdateInfo
 			{
 				updateVersionItem = item;
 			}
-			else if (string.Compare(item.Version, updateVersionItem.Version) > 0)
+			else if (new Version(item.Version) > new Version(updateVersionItem.Version))
 			{
 				updateVersionItem = item;
 			}

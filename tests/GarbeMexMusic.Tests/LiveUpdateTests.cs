@@ -42,6 +42,27 @@ public class LiveUpdateTests
         }
     }
 
+    /// <summary>With versions 10.0.0.0 and 3.8.0.0 on the server, the notes shown are those of 10.0.0.0, whose setup is downloaded.</summary>
+    [Fact]
+    public void TheNotesShownAreThoseOfTheVersionDownloaded()
+    {
+        StandInServer server = StandInWeb.Start();
+        try
+        {
+            server.Catalogue.Update["versions"] = Newtonsoft.Json.Linq.JArray.Parse("[{version:'3.8.0.0',text:'Older notes'},{version:'10.0.0.0',text:'Newer notes'}]");
+            LiveUpdateDownloader downloader = new LiveUpdateDownloader();
+            ManualResetEvent checkedEvent = new ManualResetEvent(false);
+            downloader.CheckForUpdates(string.Format("{0}liveupdate?pid={1}&ver={2}&email=", server.BaseUrl, 2323, "1.0.0.0"), (sender, f, info) => checkedEvent.Set());
+            Assert.True(checkedEvent.WaitOne(30000));
+            Assert.EndsWith("_10.0.0.0.exe", downloader.GetInfo().GetExeUrl());
+            Assert.Contains("Newer notes", downloader.GetInfo().BuildWhatsNewHtml());
+        }
+        finally
+        {
+            server.Stop();
+        }
+    }
+
     [Fact]
     public void TheLatestVersionFindsNoSetupFile()
     {
