@@ -296,7 +296,7 @@ public class OnlineMusicTests : IClassFixture<OnlineMusicFixture>
         }
     }
 
-    // Job 29: Search with the box emptied leaves the results page as it was.
+    // Job 29: Search with the box empty leaves the start page, and the results page, as they were.
     [Fact]
     public void AnEmptySearchLeavesTheResultsAsTheyWere()
     {
@@ -305,6 +305,10 @@ public class OnlineMusicTests : IClassFixture<OnlineMusicFixture>
             Assert.NotEqual(IntPtr.Zero, getMusic.Handle);
             var box = getMusic.Controls.Find("txtKeyWord", true).OfType<YoutubeSearchBox>().Single().Controls.OfType<WUL.Ctrls.GTextBox>().Single();
             var search = (WUL.Ctrls.GButton)getMusic.Controls.Find("btnSearch", true).Single();
+            var pages = Descendants(getMusic).OfType<OnlineMusicPagesNavigateControl>().Single();
+            Action2 start = pages.ActivePageType;
+            search.PerformClick();
+            Assert.Equal(start, pages.ActivePageType);
             box.Text = "Lanterns";
             search.PerformClick();
             YoutubeSearchResultPage results = Descendants(getMusic).OfType<YoutubeSearchResultPage>().Single();

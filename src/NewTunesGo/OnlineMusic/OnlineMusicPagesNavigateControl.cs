@@ -280,7 +280,12 @@ namespace NewTunesGo.OnlineMusic
                     DataCollectLogger.LogEmptyEvent("Online_SearchResult_Refresh");
                     return;
                 case Kind55.Item4:
-                    // The navigation bar's search: the results page searches the bar's keyword.
+                    // The navigation bar's search: the results page searches the bar's keyword; an empty bar
+                    // leaves the page as it is.
+                    if (string.IsNullOrEmpty(((NavigateBarControl)sender).SearchTag))
+                    {
+                        return;
+                    }
                     this.ActivePageType = Action2.Action1;
                     this._youtubeSearchResultPage.SearchKeyWord = ((NavigateBarControl)sender).SearchTag;
                     this._youtubeSearchResultPage.method_3();
