@@ -29,6 +29,12 @@ public partial class ITunesResourcesMainController
         return headerPresenter.GetView();
     }
 
+    /// <summary>Filters the shown tracks by the search text (the top bar's search box).</summary>
+    public void ApplySearchText(string text)
+    {
+        listController.ApplySearchText(text);
+    }
+
     private sealed partial class PlaylistItemMatcher
     {
         /// <summary>

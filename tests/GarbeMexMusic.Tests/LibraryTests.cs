@@ -443,6 +443,37 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
         }
     }
 
+    // Job 3: the top bar's search box, shown on the library area, filters the open playlist's tracks.
+    [Fact]
+    public void Job3TheTopBarsSearchFiltersTheOpenPlaylistsTracks()
+    {
+        int kept = ITunesHelper.AddTrackFromFile(MakeSong("Top Kept", "T", "T"));
+        ITunesHelper.AddTrackFromFile(MakeSong("Top Dropped", "T", "T"));
+        using (Form form = new Form())
+        {
+            // The program's one library area, made anew: an earlier test's window disposed the one made there.
+            var library = (NewTunesGo.NewNavigate.MusicLibraryNavigateControl)Activator.CreateInstance(typeof(NewTunesGo.NewNavigate.MusicLibraryNavigateControl), true);
+            library.Dock = DockStyle.Fill;
+            form.Controls.Add(library);
+            form.Show();
+            library.method_2();
+            var page = Field<ITunesResourcesMainController>(Field<NewTunesGo.iTunesLibraryManager.iTunesResourcesMainForm>(library, "resourcesForm"), "currentResController");
+            var rows = Field<Dictionary<int, TrackController>>(Field<ITunesResourceListController>(page, "listController"), "controllers");
+            for (DateTime end = DateTime.Now.AddSeconds(10); !rows.ContainsKey(kept) && DateTime.Now < end;)
+            {
+                Application.DoEvents();
+            }
+
+            library.method_46("Top Kept");
+            for (DateTime end = DateTime.Now.AddSeconds(10); rows.Values.Count(r => r.GetView().Visible) != 1 && DateTime.Now < end;)
+            {
+                Application.DoEvents();
+            }
+
+            Assert.Equal(new[] { kept }, rows.Where(r => r.Value.GetView().Visible).Select(r => r.Key));
+        }
+    }
+
     /// <summary>The Library page's track list, loaded and shown in the form.</summary>
     private static ITunesResourceListController ShowTrackList(Form form)
     {

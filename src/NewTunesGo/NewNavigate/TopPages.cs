@@ -321,7 +321,7 @@ namespace NewTunesGo.NewNavigate
         public void method_46(string searchText)
         {
             this.lbState.Text = string.IsNullOrEmpty(searchText) ? string.Empty : ML.GetText("INF_Search", "Search") + ": " + searchText;
-            this.resourcesForm.RefreshResource();
+            this.resourcesForm.ApplySearchText(searchText);
         }
 
         /// <summary>The Apple Music scan ended; a changed playlist is read again.</summary>

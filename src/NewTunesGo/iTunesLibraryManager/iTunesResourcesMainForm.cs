@@ -136,6 +136,14 @@ namespace NewTunesGo.iTunesLibraryManager
             this.currentResController.QueueOrAddFiles(ids, sourceDevice, path);
         }
 
+        public void ApplySearchText(string text)
+        {
+            if (this.currentResController != null)
+            {
+                this.currentResController.ApplySearchText(text);
+            }
+        }
+
         public void RefreshResource()
         {
             if (this.currentResController != null)
