@@ -418,6 +418,31 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
         }
     }
 
+    // Job 3: a search made with the list scrolled down shows the rows it keeps down to the list's foot, with no
+    // empty space below them while some sit above the view.
+    [Fact]
+    public void Job3ASearchAfterScrollingDownShowsTheRowsItKeeps()
+    {
+        for (int i = 0; i < 12; i++)
+        {
+            ITunesHelper.AddTrackFromFile(MakeSong((i < 4 ? "Scrolled Kept " : "Scrolled Past ") + i, "S", "S"));
+        }
+        using (Form form = new Form { ClientSize = new System.Drawing.Size(500, 160) })
+        {
+            var list = ShowTrackList(form);
+            var rows = Field<Dictionary<int, TrackController>>(list, "controllers");
+            ScrollableControl body = (ScrollableControl)typeof(WUL.Ctrls.GCustomListBox).GetProperty("Body", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Field<WUL.Ctrls.GCustomListBox>(list.GetView(), "listView"));
+            body.AutoScrollPosition = new System.Drawing.Point(0, 100000);
+            list.ApplySearchText("Scrolled Kept");
+            for (DateTime end = DateTime.Now.AddSeconds(10); rows.Values.Count(r => r.GetView().Visible) != 4 && DateTime.Now < end;)
+            {
+                Application.DoEvents();
+            }
+
+            Assert.True(rows.Values.Where(r => r.GetView().Visible).Max(r => r.GetView().Bounds.Bottom) >= body.ClientSize.Height);
+        }
+    }
+
     [Fact]
     public void Job3ARowLeftThroughTheListsScrollBarIsNoLongerHighlighted()
     {

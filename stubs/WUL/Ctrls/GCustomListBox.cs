@@ -446,6 +446,12 @@ namespace WUL.Ctrls
             Point scroll = Body.AutoScrollPosition;
             Size content = ArrangeItems(Body.ClientSize.Width);
             Body.AutoScrollMinSize = content;
+            // A list made shorter (a search hid rows) scrolls no further than its end, as a list box does.
+            int end = Math.Max(0, content.Height - Body.ClientSize.Height);
+            if (-Body.AutoScrollPosition.Y > end)
+            {
+                Body.AutoScrollPosition = new Point(-Body.AutoScrollPosition.X, end);
+            }
             scroll = Body.AutoScrollPosition;
             Body.SuspendLayout();
             for (int i = 0; i < ItemList.Count; i++)
