@@ -98,7 +98,7 @@ namespace NewTunesGo
         /// </summary>
         private void OnPageExit(object sender, EventArgs e)
         {
-            TunesGoForm.Instance.ShowPage(this.prePageType);
+            this.ActivePageType = this.prePageType;
         }
 
         public void OnPageChangeRequested(object object_0, PageType pageType_0, object object_1)

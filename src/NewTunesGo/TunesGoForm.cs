@@ -63,6 +63,14 @@ namespace NewTunesGo
             this.mainPages.Pages.Add(this.topNavigate);
             this.mainPages.Pages.Add(this.pagesNavigate);
             this.mainPages.PageChanged += delegate { this.method_41(); };
+            // A tool page brought up from another (a tile of the Main page, Back) takes its own title too.
+            ((GPageControl)this.pagesNavigate.Controls.Find("NavigatePages", false)[0]).PageChanged += delegate
+            {
+                if (this.mainPages.ActivePage == this.pagesNavigate)
+                {
+                    this.lbTitle.Text = PageTitle(this.pagesNavigate.ActivePageType);
+                }
+            };
             this.ShowStartPage();
         }
 
@@ -183,8 +191,13 @@ namespace NewTunesGo
             }
             this.mainPages.ActivePage = this.pagesNavigate;
             this.pagesNavigate.ActivePageType = page;
-            this.lbTitle.Text = ML.GetText("INF_" + page, page.ToString().Replace("Page", string.Empty));
+            this.lbTitle.Text = PageTitle(page);
             this.method_40(false);
+        }
+
+        private static string PageTitle(PageType page)
+        {
+            return ML.GetText("INF_" + page, page.ToString().Replace("Page", string.Empty));
         }
 
         /// <summary>The device node of a media category, in the device list of the Device Manager area.</summary>

@@ -114,7 +114,8 @@ public class StartTests
         }
     }
 
-    /// <summary>Job 2: Back on a tool page shows the page before under that page's title, not the one left.</summary>
+    /// <summary>Job 2: Back on a tool page shows the page before under that page's title, not the one left, and a
+    /// tile of the Main page shows its page under its own title.</summary>
     [Fact]
     public void BackShowsThePageBeforeUnderItsTitle()
     {
@@ -127,6 +128,8 @@ public class StartTests
             ((IButtonControl)form.PagesNavigate.Controls.Find("btnBack", true).Single()).PerformClick();
             Assert.Equal(PageType.MainNavigatePage, form.PagesNavigate.ActivePageType);
             Assert.Equal("MainNavigate", title.Text);
+            ((IButtonControl)FindByText(form.PagesNavigate, "Clean up iTunes")).PerformClick();
+            Assert.Equal("CleanUpiTunesNavigate", title.Text);
         }
     }
 
