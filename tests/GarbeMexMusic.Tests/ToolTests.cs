@@ -77,6 +77,13 @@ public class ToolTests : IClassFixture<ToolFixture>
         LicenseStore.SetRemainingCount("DownMp3FromYoutube", 5);
         try
         {
+            // The program has one main window and one bottom player; a main window that an earlier test disposed took
+            // the shared player with it, and showing this one would fail on it.
+            var player = typeof(AudioPlayControl).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            if (((Control)player.GetValue(null))?.IsDisposed == true)
+            {
+                player.SetValue(null, null);
+            }
             // The recorder hands each finished piece to the main window's thread.
             using (var main = new NewTunesGo.TunesGoForm())
             {
