@@ -527,7 +527,7 @@ namespace NewTunesGo.OnlineMusic
                 // A video page's download is titled by its name; a link to the media itself keeps
                 // the title its file has, and takes the name only where it has none.
                 string page = string.IsNullOrEmpty(this.PageUrl) ? this.SourceUrl : this.PageUrl;
-                if (YoutubeUrlHelper.smethod_3(page, out string watch) || string.IsNullOrEmpty(file.Tag.Title))
+                if (YoutubeUrlHelper.smethod_3(page, out _) || string.IsNullOrEmpty(file.Tag.Title))
                 {
                     file.Tag.Title = this.FileName;
                 }
