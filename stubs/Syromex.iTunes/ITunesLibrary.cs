@@ -760,8 +760,12 @@ namespace Syromex.iTunes
         {
             Dictionary<string, object> item = new Dictionary<string, object>();
             item["Track ID"] = (long)trackId;
-            item["Item ID"] = (long)(All.Select(i => i.f()).DefaultIfEmpty(0).Max() + 1);
-            items.Add(item);
+            // Under the lock that the library's readers of the list take (LibraryStore.Items).
+            lock (items)
+            {
+                item["Item ID"] = (long)(All.Select(i => i.f()).DefaultIfEmpty(0).Max() + 1);
+                items.Add(item);
+            }
             if (movies != null && movies.Track(trackId) != null)
             {
                 movies.Track(trackId)["Has Video"] = true;
@@ -785,12 +789,18 @@ namespace Syromex.iTunes
         /// </summary>
         public void a(int trackId)
         {
-            items.RemoveAll(i => new PlaylistItem((Dictionary<string, object>)i).e() == trackId);
+            lock (items)
+            {
+                items.RemoveAll(i => new PlaylistItem((Dictionary<string, object>)i).e() == trackId);
+            }
         }
 
         public void b(PlaylistItem item)
         {
-            items.Remove(item.data);
+            lock (items)
+            {
+                items.Remove(item.data);
+            }
         }
     }
 

@@ -219,10 +219,13 @@ namespace iTunesLib
                 HashSet<int> wanted = new HashSet<int>(Tracks.Values.Cast<Dictionary<string, object>>().Where(holds).Select(t => (int)Long(t, "Track ID")));
                 List<object> items = playlist.ContainsKey("Playlist Items") ? (List<object>)playlist["Playlist Items"] : new List<object>();
                 HashSet<int> seen = new HashSet<int>();
-                items.RemoveAll(i => !wanted.Contains((int)Long((Dictionary<string, object>)i, "Track ID")) || !seen.Add((int)Long((Dictionary<string, object>)i, "Track ID")));
-                foreach (int id in wanted.Where(id => !seen.Contains(id)).OrderBy(id => id))
+                lock (items)
                 {
-                    items.Add(new Dictionary<string, object> { { "Track ID", (long)id } });
+                    items.RemoveAll(i => !wanted.Contains((int)Long((Dictionary<string, object>)i, "Track ID")) || !seen.Add((int)Long((Dictionary<string, object>)i, "Track ID")));
+                    foreach (int id in wanted.Where(id => !seen.Contains(id)).OrderBy(id => id))
+                    {
+                        items.Add(new Dictionary<string, object> { { "Track ID", (long)id } });
+                    }
                 }
                 playlist["Playlist Items"] = items;
             }

@@ -244,6 +244,32 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
     }
 
     [Fact]
+    public void Job5APlaylistReadWhileItsTracksAreAddedAndTakenOutOnAnotherThreadNeverFails()
+    {
+        int[] ids = { ITunesHelper.AddTrackFromFile(MakeSong("Busy One", "A", "B")), ITunesHelper.AddTrackFromFile(MakeSong("Busy Two", "A", "B")) };
+        Playlist2 playlist = new Playlist2();
+        playlist.method_1("Busy");
+        LibraryService.smethod_9(playlist);
+        // A page reads the playlist while an add or a sync changes it.
+        Exception failure = null;
+        bool stop = false;
+        System.Threading.Thread reader = new System.Threading.Thread(() =>
+        {
+            try { while (!stop) playlist.GetItems(); }
+            catch (Exception e) { failure = e; }
+        });
+        reader.Start();
+        for (int i = 0; i < 20000 && failure == null; i++)
+        {
+            playlist.Add(ids[i % 2]);
+            playlist.Remove(ids[(i + 1) % 2]);
+        }
+        stop = true;
+        reader.Join();
+        Assert.Null(failure);
+    }
+
+    [Fact]
     public void Job5AClickSelectsAPlaylistAndASecondClickOnItStartsRenamingIt()
     {
         Playlist2 playlist = new Playlist2();
