@@ -15,6 +15,8 @@ namespace WUL.Ctrls
             content.Dock = DockStyle.Fill;
             ToolStripControlHost host = new ToolStripControlHost(content) { Margin = Padding.Empty, Padding = Padding.Empty, AutoSize = false };
             Items.Add(host);
+            // Nobody disposes a popup: undisposed, its buffers and host would be finalized after the windowing system is gone.
+            Application.ApplicationExit += (sender, e) => Dispose();
             SizeChanged += (sender, e) => host.Size = ClientSize;
             // Mono's host centres the control on the host's earlier height; the control fills the popup instead.
             LayoutCompleted += (sender, e) => content.Bounds = ClientRectangle;
