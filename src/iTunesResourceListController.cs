@@ -326,6 +326,8 @@ public class ITunesResourceListController : PresenterBase<TrackListModel, ITunes
                         {
                             base.GetView().PhotoItems().Add(item_);
                         }
+                        // A row that a search on the list does not match stays hidden.
+                        lvi.Visible = string.IsNullOrEmpty(searchText) || controller.MatchesSearch(AppUtil.ToHalfWidth(searchText.Trim()));
 
                         processedCount++;
                         if (processedCount % 1000 == 0)

@@ -522,6 +522,16 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
             }
 
             Assert.Equal(new[] { kept }, rows.Where(r => r.Value.GetView().Visible).Select(r => r.Key));
+
+            // A list opened while the box holds the text shows what it matches.
+            var forms = Field<NewTunesGo.iTunesLibraryManager.iTunesResourcesMainForm>(library, "resourcesForm");
+            forms.ShowResourceNode((PlaylistTreeNode)Field<PlaylistsTreeNode>(library, "playlistsNode").Nodes[1], false);
+            var music = Field<Dictionary<int, TrackController>>(Field<ITunesResourceListController>(Field<ITunesResourcesMainController>(forms, "currentResController"), "listController"), "controllers");
+            for (DateTime end = DateTime.Now.AddSeconds(10); !music.ContainsKey(kept) && DateTime.Now < end;)
+            {
+                Application.DoEvents();
+            }
+            Assert.Equal(new[] { kept }, music.Where(r => r.Value.GetView().Visible).Select(r => r.Key));
         }
     }
 

@@ -106,6 +106,11 @@ namespace NewTunesGo.iTunesLibraryManager
             }
 
             this.iTunesResourcesNavigateControl.ActivePage = (WUL.Ctrls.GControl)this.currentResController.GetView();
+            // The list opened shows what the top bar's search box holds.
+            if (this.searchText != null)
+            {
+                this.currentResController.ApplySearchText(this.searchText);
+            }
             // A mismatch between the node's item count and the model's count marks an already
             // cached page busy again. The count the page was loaded with is on the node it was made
             // for, which a rebuilt playlist tree has replaced with a new one.
@@ -138,6 +143,7 @@ namespace NewTunesGo.iTunesLibraryManager
 
         public void ApplySearchText(string text)
         {
+            this.searchText = text;
             if (this.currentResController != null)
             {
                 this.currentResController.ApplySearchText(text);
@@ -169,5 +175,7 @@ namespace NewTunesGo.iTunesLibraryManager
         private PlaylistTreeNode AssociatedNode;
         private System.ComponentModel.IContainer components;
         private ITunesResourcesMainController currentResController;
+
+        private string searchText;
     }
 }
