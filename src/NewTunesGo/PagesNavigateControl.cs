@@ -159,9 +159,10 @@ namespace NewTunesGo
                                 this.NavigatePages.Pages.Add(this.deviceNavigatePage);
                             }
                             // The device page is reset and devices reloaded on every visit, not
-                            // only the first, so it never shows stale device state.
-                            this.deviceNavigatePage.ResetPage();
+                            // only the first, so it never shows stale device state. It is shown
+                            // first: a sync page made while it has no height keeps lists too tall.
                             this.NavigatePages.ActivePage = this.deviceNavigatePage;
+                            this.deviceNavigatePage.ResetPage();
                             DeviceManager.a(null, null);
                             break;
                         case PageType.CleanUpiTunesNavigatePage:
@@ -245,8 +246,8 @@ namespace NewTunesGo
                             // DeviceNavigatePage case above; keep each order as it stands unless
                             // both pages are checked.
                             DeviceManager.a(null, null);
-                            this.deviceNavigatePage.ResetPage();
                             this.NavigatePages.ActivePage = this.deviceNavigatePage;
+                            this.deviceNavigatePage.ResetPage();
                             break;
                     }
                 }

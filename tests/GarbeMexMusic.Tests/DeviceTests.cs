@@ -92,6 +92,24 @@ public class DeviceTests : IDisposable
     }
 
     [Fact]
+    public void OnTheFirstVisitToTransferITunesToDeviceTheDevicesListsEndAboveItsBottomPanel()
+    {
+        MakeDevice("Pixel22", "Android", false, "Music/One.mp3");
+        AppUtil.CurrentDevice = WaitFor(() => DeviceManager.d().FirstOrDefault(x => x.c().DeviceName == "Pixel22"));
+        using (Form form = new Form { Width = 1000, Height = 700 })
+        {
+            NewTunesGo.PagesNavigateControl pages = new NewTunesGo.PagesNavigateControl(new GPanel()) { Dock = DockStyle.Fill };
+            form.Controls.Add(pages);
+            form.Show();
+            pages.ActivePageType = PageType.DeviceNavigatePage;
+            Control sync = pages.Controls.Find("SyncToDevicePage", true).Single();
+
+            Assert.All(new[] { "devicePlaylistPage1", "deviceMediasPage1" }, list => Assert.Equal(sync.Controls["pnlBotton"].Top, sync.Controls[list].Bottom));
+        }
+        AppUtil.CurrentDevice = null;
+    }
+
+    [Fact]
     public void ALockedAndroidWaitsOnThePasscodePageUntilUnlockedWhileAnIPhoneConnectsAndGoesWithItsFolder()
     {
         List<string> connected = new List<string>();
