@@ -172,6 +172,43 @@ public class TransferTests : IDisposable
     }
 
     [Fact]
+    public void Job21TwoPlaylistsTickedOnTransferITunesToDeviceAreCopiedWithSyncAndBackInViewAndTheTasksViewShowsTheSync()
+    {
+        foreach (string name in new[] { "Ticked A", "Ticked B" })
+        {
+            Playlist2 playlist = new Playlist2();
+            playlist.method_1(name);
+            LibraryService.smethod_9(playlist);
+            LibraryService.smethod_7(playlist, ITunesHelper.AddTrackFromFile(Tone(name + " Song", "mp3")));
+        }
+        LibraryService.smethod_4();
+        AppUtil.CurrentDevice = MakeDevice("Phone21Tick", "iOS");
+        NewTunesGo.PagesNavigateControl pages = Host(new NewTunesGo.PagesNavigateControl(new WUL.Ctrls.GPanel()));
+        pages.FindForm().ClientSize = new System.Drawing.Size(1000, 656);
+        pages.ActivePageType = PageType.DeviceNavigatePage;
+        SyncToDevicePage sync = (SyncToDevicePage)pages.Controls.Find("SyncToDevicePage", true).Single();
+
+        // Sync > Import from iTunes.
+        ((ContextMenuStrip)typeof(SyncToDevicePage).GetField("importMenu", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(sync)).Items["miAddiTunesMdia"].PerformClick();
+        CheckedListBox list = Find<CheckedListBox>(sync, string.Empty);
+        Pump(() => list.Items.Count > 0 && list.Parent.Parent.Top == 44);
+        list.Items.Cast<object>().Where(p => p.ToString().StartsWith("Tick")).ToList().ForEach(p => list.SetItemChecked(list.Items.IndexOf(p), true));
+        Button[] buttons = { Find<Button>(sync, "Sync"), Find<Button>(sync, "Back") };
+        Assert.All(buttons, b => Assert.True(sync.ClientRectangle.Contains(sync.RectangleToClient(b.RectangleToScreen(b.ClientRectangle)))));
+        buttons[0].PerformClick();
+
+        string phone = Path.Combine(root, "devices", "Phone21Tick");
+        Pump(() => sync.AllSyncTaskFinished && Directory.GetFiles(Path.Combine(phone, "Playlists")).Length == 2);
+        Assert.Equal(new[] { "Ticked A Song.mp3", "Ticked B Song.mp3" }, Directory.GetFiles(Path.Combine(phone, "Music")).Select(Path.GetFileName).OrderBy(x => x));
+        // The page's bottom box opens the tasks view, where the sync lies over the drop frame.
+        Find<WUL.Ctrls.GButton>(sync.Controls.Find("taskStatusControl1", true).Single(), string.Empty).PerformClick();
+        Control tasks = sync.Controls.Find("tvTransfers", true).Single();
+        Pump(() => tasks.Parent.Parent.Top == 0);
+        Assert.Same(tasks, tasks.Parent.GetChildAtPoint(new System.Drawing.Point(tasks.Left + 20, tasks.Top + 20), GetChildAtPointSkip.Invisible));
+        AppUtil.CurrentDevice = null;
+    }
+
+    [Fact]
     public void Job21ATrackSyncedToTheIPhoneThatHoldsItIsFoundThereAndItsAlbumIsNotWrittenIntoItsGenre()
     {
         string file = Tone("Held", "mp3");

@@ -188,6 +188,8 @@ namespace NewTunesGo.SyncToDevice
 			this.tvTransfers.Location = this.pnlTips.Location;
 			this.tvTransfers.Size = this.pnlTips.Size;
 			this.tvTransfers.Visible = false;
+			// The drop frame is the page's background, under the tips and the task list.
+			this.imgBk.SendToBack();
 			this.device = sourceDevice;
 			this.LoadItunesLibrary();
 		}

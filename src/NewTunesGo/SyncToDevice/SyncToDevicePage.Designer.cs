@@ -322,6 +322,8 @@ namespace NewTunesGo.SyncToDevice
 		{
 			InitializeComponent();
 			Width = devicePlaylistPage1.Width;
+			// Hidden, the panel that slides over the lists does not follow the page's width.
+			SyncPages.Width = Width;
 			device = sourceDevice;
 			if (sourceDevice.a().c() == DeviceConnectionStatus.Connected)
 			{
