@@ -439,7 +439,35 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
                 Application.DoEvents();
             }
 
-            Assert.True(rows.Values.Where(r => r.GetView().Visible).Max(r => r.GetView().Bounds.Bottom) >= body.ClientSize.Height);
+            // The view's foot is above the horizontal scroll bar.
+            Assert.True(rows.Values.Where(r => r.GetView().Visible).Max(r => r.GetView().Bounds.Bottom) >= body.ClientSize.Height - (body.HorizontalScroll.Visible ? SystemInformation.HorizontalScrollBarHeight : 0));
+        }
+    }
+
+    // Job 3: after a search the list's scroll bar spans the rows it keeps: its thumb dragged to the foot shows the last of
+    // them at the foot of the view, where the bar kept the whole list's range and scrolled past them into blank space.
+    [Fact]
+    public void Job3AfterASearchTheListScrollsToTheLastRowItKeepsAndNoFurther()
+    {
+        for (int i = 0; i < 16; i++)
+        {
+            ITunesHelper.AddTrackFromFile(MakeSong((i % 2 == 0 ? "Ranged Kept " : "Ranged Past ") + i, "R", "R"));
+        }
+        using (Form form = new Form { ClientSize = new System.Drawing.Size(500, 160) })
+        {
+            var list = ShowTrackList(form);
+            var rows = Field<Dictionary<int, TrackController>>(list, "controllers");
+            ScrollableControl body = (ScrollableControl)typeof(WUL.Ctrls.GCustomListBox).GetProperty("Body", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Field<WUL.Ctrls.GCustomListBox>(list.GetView(), "listView"));
+            body.AutoScrollPosition = new System.Drawing.Point(0, 100000);
+            list.ApplySearchText("Ranged Kept");
+            for (DateTime end = DateTime.Now.AddSeconds(10); rows.Values.Count(r => r.GetView().Visible) != 8 && DateTime.Now < end;)
+            {
+                Application.DoEvents();
+            }
+            body.AutoScrollPosition = new System.Drawing.Point(0, 100000);
+
+            int foot = body.ClientSize.Height - (body.HorizontalScroll.Visible ? SystemInformation.HorizontalScrollBarHeight : 0);
+            Assert.Equal(foot, rows.Values.Where(r => r.GetView().Visible).Max(r => r.GetView().Bounds.Bottom));
         }
     }
 

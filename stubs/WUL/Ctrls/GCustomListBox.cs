@@ -445,14 +445,6 @@ namespace WUL.Ctrls
             }
             Point scroll = Body.AutoScrollPosition;
             Size content = ArrangeItems(Body.ClientSize.Width);
-            Body.AutoScrollMinSize = content;
-            // A list made shorter (a search hid rows) scrolls no further than its end, as a list box does.
-            int end = Math.Max(0, content.Height - Body.ClientSize.Height);
-            if (-Body.AutoScrollPosition.Y > end)
-            {
-                Body.AutoScrollPosition = new Point(-Body.AutoScrollPosition.X, end);
-            }
-            scroll = Body.AutoScrollPosition;
             Body.SuspendLayout();
             for (int i = 0; i < ItemList.Count; i++)
             {
@@ -463,6 +455,11 @@ namespace WUL.Ctrls
                 item.UpdateColors();
             }
             Body.ResumeLayout(false);
+            // Mono works the scroll range out from where the rows stand, so it is set once they are placed.
+            Body.AutoScrollMinSize = content;
+            // A list made shorter (a search hid rows) scrolls no further than its end, as a list box does: Mono's setter keeps
+            // the position within that range, whose end leaves the last row above the horizontal bar.
+            Body.AutoScrollPosition = new Point(-Body.AutoScrollPosition.X, -Body.AutoScrollPosition.Y);
             Body.Invalidate(true);
         }
 
