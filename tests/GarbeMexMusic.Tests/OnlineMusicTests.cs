@@ -296,6 +296,34 @@ public class OnlineMusicTests : IClassFixture<OnlineMusicFixture>
         }
     }
 
+    // Job 29: a second search shows its results. Get Music not yet sized lays the first results out one pixel wide with
+    // both scroll bars showing; the second search's clearing of that list made each later layout of it fail.
+    [Fact]
+    public void ASecondSearchShowsItsResults()
+    {
+        using (var getMusic = new NewTunesGo.NewNavigate.GetMusicNavigateControl())
+        {
+            Assert.NotEqual(IntPtr.Zero, getMusic.Handle);
+            var box = getMusic.Controls.Find("txtKeyWord", true).OfType<YoutubeSearchBox>().Single().Controls.OfType<WUL.Ctrls.GTextBox>().Single();
+            var search = (WUL.Ctrls.GButton)getMusic.Controls.Find("btnSearch", true).Single();
+            box.Text = "e";
+            search.PerformClick();
+            YoutubeSearchResultPage results = Descendants(getMusic).OfType<YoutubeSearchResultPage>().Single();
+            for (DateTime end = DateTime.Now.AddSeconds(30); results.Results.Count == 0 && DateTime.Now < end; Thread.Sleep(50))
+            {
+                System.Windows.Forms.Application.DoEvents();
+            }
+            box.Text = "Lanterns";
+            search.PerformClick();
+            for (DateTime end = DateTime.Now.AddSeconds(30); results.Results.Count != 2 && DateTime.Now < end; Thread.Sleep(50))
+            {
+                System.Windows.Forms.Application.DoEvents();
+            }
+
+            Assert.Equal(2, Descendants(results).OfType<YoutubeSearchListItem>().Count());
+        }
+    }
+
     // Job 29: Search with the box empty leaves the start page, and the results page, as they were.
     [Fact]
     public void AnEmptySearchLeavesTheResultsAsTheyWere()

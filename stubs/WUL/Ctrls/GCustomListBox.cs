@@ -455,8 +455,10 @@ namespace WUL.Ctrls
                 item.UpdateColors();
             }
             Body.ResumeLayout(false);
-            // Mono works the scroll range out from where the rows stand, so it is set once they are placed.
-            Body.AutoScrollMinSize = content;
+            // Mono works the scroll range out from where the rows stand, so it is set once they are placed. It is at least
+            // 1 by 1: a bar that Mono shows over an empty side (a list narrower or lower than the other bar) gets the range
+            // -1 to -1, and each later layout with that bar hidden fails setting its value to 0.
+            Body.AutoScrollMinSize = new Size(Math.Max(1, content.Width), Math.Max(1, content.Height));
             // A list made shorter (a search hid rows) scrolls no further than its end, as a list box does: Mono's setter keeps
             // the position within that range, whose end leaves the last row above the horizontal bar.
             Body.AutoScrollPosition = new Point(-Body.AutoScrollPosition.X, -Body.AutoScrollPosition.Y);
