@@ -496,6 +496,32 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
         }
     }
 
+    // Job 3: a row that a window (a dialog, a menu) comes to stand over loses its highlight, where it stayed lit after the
+    // window had gone, the pointer being over the row's place when the window took it.
+    [Fact]
+    public void Job3ARowThatAWindowStandsOverIsNoLongerHighlighted()
+    {
+        int id = ITunesHelper.AddTrackFromFile(MakeSong("Covered Song", "C", "C"));
+        using (Form form = new Form { ClientSize = new System.Drawing.Size(500, 160) })
+        {
+            var list = ShowTrackList(form);
+            var row = Field<Dictionary<int, TrackController>>(list, "controllers")[id].GetView();
+            row.EnsureVisible();
+            Cursor.Position = row.PointToScreen(new System.Drawing.Point(row.Width / 2, row.Height / 2));
+            typeof(Control).GetMethod("OnMouseEnter", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(row, new object[] { EventArgs.Empty });
+            using (Form over = new Form { StartPosition = FormStartPosition.Manual, Location = Cursor.Position - new System.Drawing.Size(50, 20), Size = new System.Drawing.Size(200, 100) })
+            {
+                over.Show();
+                for (DateTime end = DateTime.Now.AddSeconds(5); row.Hot && DateTime.Now < end;)
+                {
+                    Application.DoEvents();
+                }
+            }
+
+            Assert.NotEqual(Field<WUL.Ctrls.GCustomListBox>(list.GetView(), "listView").HotlightBackColor, row.BackColor);
+        }
+    }
+
     // Job 3: the top bar's search box, shown on the library area, filters the open playlist's tracks.
     [Fact]
     public void Job3TheTopBarsSearchFiltersTheOpenPlaylistsTracks()

@@ -331,13 +331,15 @@ namespace WUL.Ctrls
         /// As with the library's windowless controls, a control is left only when the pointer is no longer over it or one of
         /// its children: a move onto a child is no leave, a move from a child out of its parents leaves those too, and a move
         /// onto a parent's scroll bar or off the part of the control that its parents show (a list's rows run under the
-        /// list's scroll bar) is a leave.
+        /// list's scroll bar) is a leave. Where the pointer is still over the control's place, another window (a dialog, a
+        /// menu) may stand over it there: the next mouse move tells, going to the control or one of its children or not.
         /// </summary>
         protected override void WndProc(ref Message m)
         {
             const int WM_MOUSELEAVE = 0x02A3;
             if (m.Msg == WM_MOUSELEAVE && PointerWithin(this))
             {
+                Application.AddMessageFilter(new LeaveFilter(this));
                 return;
             }
             base.WndProc(ref m);
@@ -589,6 +591,31 @@ namespace WUL.Ctrls
                     && !owner.RectangleToScreen(owner.ClientRectangle).Contains(Control.MousePosition))
                 {
                     owner.BeginInvoke(new MethodInvoker(owner.EndModal));
+                }
+                return false;
+            }
+        }
+
+        /// <summary>Leaves the control and its parents, each unless the next mouse move goes to it or one of its children.</summary>
+        private sealed class LeaveFilter : IMessageFilter
+        {
+            private readonly GControl owner;
+
+            public LeaveFilter(GControl owner)
+            {
+                this.owner = owner;
+            }
+
+            public bool PreFilterMessage(ref Message m)
+            {
+                if (m.Msg == 0x0200)
+                {
+                    Application.RemoveMessageFilter(this);
+                    Control target = Control.FromChildHandle(m.HWnd);
+                    for (GControl left = owner; left != null && !left.IsDisposed && left != target && !left.Contains(target); left = left.ParentControl as GControl)
+                    {
+                        left.OnMouseLeave(EventArgs.Empty);
+                    }
                 }
                 return false;
             }
