@@ -465,7 +465,35 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
                 Application.DoEvents();
             }
 
-            Assert.True(rows.Values.Where(r => r.GetView().Visible).Max(r => r.GetView().Bounds.Bottom) >= body.ClientSize.Height);
+            // The view's foot is above the horizontal scroll bar.
+            Assert.True(rows.Values.Where(r => r.GetView().Visible).Max(r => r.GetView().Bounds.Bottom) >= body.ClientSize.Height - (body.HorizontalScroll.Visible ? SystemInformation.HorizontalScrollBarHeight : 0));
+        }
+    }
+
+    // Job 3: after a search the list's scroll bar spans the rows it keeps: its thumb dragged to the foot shows the last of
+    // them at the foot of the view, where the bar kept the whole list's range and scrolled past them into blank space.
+    [Fact]
+    public void Job3AfterASearchTheListScrollsToTheLastRowItKeepsAndNoFurther()
+    {
+        for (int i = 0; i < 16; i++)
+        {
+            ITunesHelper.AddTrackFromFile(MakeSong((i % 2 == 0 ? "Ranged Kept " : "Ranged Past ") + i, "R", "R"));
+        }
+        using (Form form = new Form { ClientSize = new System.Drawing.Size(500, 160) })
+        {
+            var list = ShowTrackList(form);
+            var rows = Field<Dictionary<int, TrackController>>(list, "controllers");
+            ScrollableControl body = (ScrollableControl)typeof(WUL.Ctrls.GCustomListBox).GetProperty("Body", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Field<WUL.Ctrls.GCustomListBox>(list.GetView(), "listView"));
+            body.AutoScrollPosition = new System.Drawing.Point(0, 100000);
+            list.ApplySearchText("Ranged Kept");
+            for (DateTime end = DateTime.Now.AddSeconds(10); rows.Values.Count(r => r.GetView().Visible) != 8 && DateTime.Now < end;)
+            {
+                Application.DoEvents();
+            }
+            body.AutoScrollPosition = new System.Drawing.Point(0, 100000);
+
+            int foot = body.ClientSize.Height - (body.HorizontalScroll.Visible ? SystemInformation.HorizontalScrollBarHeight : 0);
+            Assert.Equal(foot, rows.Values.Where(r => r.GetView().Visible).Max(r => r.GetView().Bounds.Bottom));
         }
     }
 
@@ -489,6 +517,32 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
             typeof(Control).GetMethod("OnMouseEnter", flags).Invoke(row, new object[] { EventArgs.Empty });
             Cursor.Position = row.PointToScreen(new System.Drawing.Point(row.Owner.Width - 4, row.Height / 2));
             typeof(Control).GetMethod("WndProc", flags).Invoke(row, new object[] { Message.Create(row.Handle, 0x02A3, IntPtr.Zero, IntPtr.Zero) });
+
+            Assert.NotEqual(Field<WUL.Ctrls.GCustomListBox>(list.GetView(), "listView").HotlightBackColor, row.BackColor);
+        }
+    }
+
+    // Job 3: a row that a window (a dialog, a menu) comes to stand over loses its highlight, where it stayed lit after the
+    // window had gone, the pointer being over the row's place when the window took it.
+    [Fact]
+    public void Job3ARowThatAWindowStandsOverIsNoLongerHighlighted()
+    {
+        int id = ITunesHelper.AddTrackFromFile(MakeSong("Covered Song", "C", "C"));
+        using (Form form = new Form { ClientSize = new System.Drawing.Size(500, 160) })
+        {
+            var list = ShowTrackList(form);
+            var row = Field<Dictionary<int, TrackController>>(list, "controllers")[id].GetView();
+            row.EnsureVisible();
+            Cursor.Position = row.PointToScreen(new System.Drawing.Point(row.Width / 2, row.Height / 2));
+            typeof(Control).GetMethod("OnMouseEnter", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(row, new object[] { EventArgs.Empty });
+            using (Form over = new Form { StartPosition = FormStartPosition.Manual, Location = Cursor.Position - new System.Drawing.Size(50, 20), Size = new System.Drawing.Size(200, 100) })
+            {
+                over.Show();
+                for (DateTime end = DateTime.Now.AddSeconds(5); row.Hot && DateTime.Now < end;)
+                {
+                    Application.DoEvents();
+                }
+            }
 
             Assert.NotEqual(Field<WUL.Ctrls.GCustomListBox>(list.GetView(), "listView").HotlightBackColor, row.BackColor);
         }
