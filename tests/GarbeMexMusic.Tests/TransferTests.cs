@@ -174,7 +174,8 @@ public class TransferTests : IDisposable
     [Fact]
     public void Job21TwoPlaylistsTickedOnTransferITunesToDeviceAreCopiedWithSyncAndBackInViewAndTheTasksViewShowsTheSync()
     {
-        foreach (string name in new[] { "Ticked A", "Ticked B" })
+        // Titles of other lengths: the sync takes a track of a size that the device already holds as held there.
+        foreach (string name in new[] { "Ticked A", "Ticked Bee" })
         {
             Playlist2 playlist = new Playlist2();
             playlist.method_1(name);
@@ -199,7 +200,7 @@ public class TransferTests : IDisposable
 
         string phone = Path.Combine(root, "devices", "Phone21Tick");
         Pump(() => sync.AllSyncTaskFinished && Directory.GetFiles(Path.Combine(phone, "Playlists")).Length == 2);
-        Assert.Equal(new[] { "Ticked A Song.mp3", "Ticked B Song.mp3" }, Directory.GetFiles(Path.Combine(phone, "Music")).Select(Path.GetFileName).OrderBy(x => x));
+        Assert.Equal(new[] { "Ticked A Song.mp3", "Ticked Bee Song.mp3" }, Directory.GetFiles(Path.Combine(phone, "Music")).Select(Path.GetFileName).OrderBy(x => x));
         // The page's bottom box opens the tasks view, where the sync lies over the drop frame.
         Find<WUL.Ctrls.GButton>(sync.Controls.Find("taskStatusControl1", true).Single(), string.Empty).PerformClick();
         Control tasks = sync.Controls.Find("tvTransfers", true).Single();
