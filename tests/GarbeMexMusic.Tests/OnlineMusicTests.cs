@@ -293,6 +293,9 @@ public class OnlineMusicTests : IClassFixture<OnlineMusicFixture>
                 Thread.Sleep(50);
             }
             Assert.Equal(new[] { "The Lanterns - Night Train", "The Lanterns - Slow River" }, results.Results.Select(m => m.Title).OrderBy(t => t).ToArray());
+            // The list ends at the foot of the page, wherever Get Music is sized.
+            getMusic.Size = new System.Drawing.Size(1000, 600);
+            Assert.Equal(results.ClientSize.Height, Descendants(results).OfType<WUL.Ctrls.GPhotoView>().Single().Bottom);
         }
     }
 

@@ -41,9 +41,11 @@ namespace NewTunesGo.OnlineMusic
             this.btnDownload.Location = new Point(550, 8);
             this.btnDownload.Size = new Size(90, 26);
             this.btnDownload.Click += (sender, e) => this.DownloadSelected();
+            // The list is anchored to the page's sides, so it is placed on a page of a size: on none it runs below the page.
+            this.Size = new Size(640, 480);
             this.lvResults.Location = new Point(0, 42);
             this.lvResults.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
-            this.lvResults.Size = new Size(this.Width, Math.Max(100, this.Height - 42));
+            this.lvResults.Size = new Size(this.Width, this.Height - 42);
             this.lvResults.DoubleClick += (sender, e) => this.PlaySelected();
             this.GControls.Add(this.lbKeyword);
             this.GControls.Add(this.btnPlay);
