@@ -168,9 +168,11 @@ public static class DeviceManager
                         }
                     }
                 }
+                // A device that comes as another goes is taken at the next scan, so that those who hear of the one going
+                // count only the devices they have heard of.
                 foreach (string folder in present)
                 {
-                    if (!ignored.Contains(folder) && devices.Find(folder) == null)
+                    if (removed.Count == 0 && !ignored.Contains(folder) && devices.Find(folder) == null)
                     {
                         Device3 device = new Device3(folder);
                         devices.Add(device);
