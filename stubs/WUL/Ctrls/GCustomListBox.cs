@@ -445,6 +445,11 @@ namespace WUL.Ctrls
             }
             Point scroll = Body.AutoScrollPosition;
             Size content = ArrangeItems(Body.ClientSize.Width);
+            // Mono's client size takes the scroll bars in: rows that need the vertical bar are as wide as what it leaves.
+            if (content.Height > Body.ClientSize.Height)
+            {
+                content = ArrangeItems(Body.ClientSize.Width - SystemInformation.VerticalScrollBarWidth);
+            }
             Body.SuspendLayout();
             for (int i = 0; i < ItemList.Count; i++)
             {
