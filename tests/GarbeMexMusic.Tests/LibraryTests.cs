@@ -444,34 +444,10 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
         }
     }
 
-    // Job 3: a search made with the list scrolled down shows the rows it keeps down to the list's foot, with no
-    // empty space below them while some sit above the view.
-    [Fact]
-    public void Job3ASearchAfterScrollingDownShowsTheRowsItKeeps()
-    {
-        for (int i = 0; i < 12; i++)
-        {
-            ITunesHelper.AddTrackFromFile(MakeSong((i < 4 ? "Scrolled Kept " : "Scrolled Past ") + i, "S", "S"));
-        }
-        using (Form form = new Form { ClientSize = new System.Drawing.Size(500, 160) })
-        {
-            var list = ShowTrackList(form);
-            var rows = Field<Dictionary<int, TrackController>>(list, "controllers");
-            ScrollableControl body = (ScrollableControl)typeof(WUL.Ctrls.GCustomListBox).GetProperty("Body", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Field<WUL.Ctrls.GCustomListBox>(list.GetView(), "listView"));
-            body.AutoScrollPosition = new System.Drawing.Point(0, 100000);
-            list.ApplySearchText("Scrolled Kept");
-            for (DateTime end = DateTime.Now.AddSeconds(10); rows.Values.Count(r => r.GetView().Visible) != 4 && DateTime.Now < end;)
-            {
-                Application.DoEvents();
-            }
-
-            // The view's foot is above the horizontal scroll bar.
-            Assert.True(rows.Values.Where(r => r.GetView().Visible).Max(r => r.GetView().Bounds.Bottom) >= body.ClientSize.Height - (body.HorizontalScroll.Visible ? SystemInformation.HorizontalScrollBarHeight : 0));
-        }
-    }
-
-    // Job 3: after a search the list's scroll bar spans the rows it keeps: its thumb dragged to the foot shows the last of
-    // them at the foot of the view, where the bar kept the whole list's range and scrolled past them into blank space.
+    // Job 3: a search made with the list scrolled down shows the rows it keeps down to the list's foot, with no empty
+    // space below them while some sit above the view; and the list's scroll bar spans those rows: its thumb dragged to the
+    // foot shows the last of them at the foot of the view, where the bar kept the whole list's range and scrolled past
+    // them into blank space.
     [Fact]
     public void Job3AfterASearchTheListScrollsToTheLastRowItKeepsAndNoFurther()
     {
@@ -490,9 +466,11 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
             {
                 Application.DoEvents();
             }
+            // The view's foot is above the horizontal scroll bar.
+            int foot = body.ClientSize.Height - (body.HorizontalScroll.Visible ? SystemInformation.HorizontalScrollBarHeight : 0);
+            Assert.True(rows.Values.Where(r => r.GetView().Visible).Max(r => r.GetView().Bounds.Bottom) >= foot);
             body.AutoScrollPosition = new System.Drawing.Point(0, 100000);
 
-            int foot = body.ClientSize.Height - (body.HorizontalScroll.Visible ? SystemInformation.HorizontalScrollBarHeight : 0);
             Assert.Equal(foot, rows.Values.Where(r => r.GetView().Visible).Max(r => r.GetView().Bounds.Bottom));
         }
     }
