@@ -558,12 +558,32 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
             // A list opened while the box holds the text shows what it matches.
             var forms = Field<NewTunesGo.iTunesLibraryManager.iTunesResourcesMainForm>(library, "resourcesForm");
             forms.ShowResourceNode((PlaylistTreeNode)Field<PlaylistsTreeNode>(library, "playlistsNode").Nodes[1], false);
-            var music = Field<Dictionary<int, TrackController>>(Field<ITunesResourceListController>(Field<ITunesResourcesMainController>(forms, "currentResController"), "listController"), "controllers");
+            var musicList = Field<ITunesResourceListController>(Field<ITunesResourcesMainController>(forms, "currentResController"), "listController");
+            var music = Field<Dictionary<int, TrackController>>(musicList, "controllers");
             for (DateTime end = DateTime.Now.AddSeconds(10); !music.ContainsKey(kept) && DateTime.Now < end;)
             {
                 Application.DoEvents();
             }
             Assert.Equal(new[] { kept }, music.Where(r => r.Value.GetView().Visible).Select(r => r.Key));
+
+            // With the box cleared, the list's own header box filters it, and the list shown again keeps that filter.
+            library.method_46("");
+            for (DateTime end = DateTime.Now.AddSeconds(10); !music[kept].GetView().Visible && DateTime.Now < end;)
+            {
+                Application.DoEvents();
+            }
+            musicList.OnSearchTextChanged(this, new ValueEventArgs<string>("Top Dropped"));
+            for (DateTime end = DateTime.Now.AddSeconds(10); music[kept].GetView().Visible && DateTime.Now < end;)
+            {
+                Application.DoEvents();
+            }
+            forms.ShowResourceNode((PlaylistTreeNode)Field<PlaylistsTreeNode>(library, "playlistsNode").Nodes[0], false);
+            forms.ShowResourceNode((PlaylistTreeNode)Field<PlaylistsTreeNode>(library, "playlistsNode").Nodes[1], false);
+            for (DateTime end = DateTime.Now.AddSeconds(3); DateTime.Now < end;)
+            {
+                Application.DoEvents();
+            }
+            Assert.DoesNotContain(kept, music.Where(r => r.Value.GetView().Visible).Select(r => r.Key));
         }
     }
 

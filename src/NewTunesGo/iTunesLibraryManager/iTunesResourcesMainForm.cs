@@ -106,8 +106,8 @@ namespace NewTunesGo.iTunesLibraryManager
             }
 
             this.iTunesResourcesNavigateControl.ActivePage = (WUL.Ctrls.GControl)this.currentResController.GetView();
-            // The list opened shows what the top bar's search box holds.
-            if (this.searchText != null)
+            // The list opened shows what the top bar's search box holds; an empty box leaves the list's own filter.
+            if (!string.IsNullOrEmpty(this.searchText))
             {
                 this.currentResController.ApplySearchText(this.searchText);
             }
