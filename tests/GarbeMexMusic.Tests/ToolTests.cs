@@ -196,14 +196,18 @@ public class ToolTests : IClassFixture<ToolFixture>
     }
 
     [Fact]
-    public void Job35LyricsOfThePlayingTrackAreFetchedSavedAndShown()
+    public void Job35LyricsOfTheTrackThePlayerBarShowsAreFetchedSavedAndShown()
     {
+        var pl = (IITUserPlaylist)new iTunesAppClass().CreatePlaylist("Lyric Songs");
+        pl.AddFile(fx.Tone("Lyric.mp3", "Morning Light", "Clara Fenn", 4));
+        Playlist2 playlist = LibraryService.GetLibrary().GetPlaylists().First(p => p.GetName() == "Lyric Songs");
+        var page = new ITunesResourcesMainController(new TrackListModel(playlist), new NewTunesGo.iTunesLibraryManager.Views.iTunesResourcesMainPage(), new PlaylistTreeNode(playlist, playlist.GetName(), "", ""));
+        // The list, as it loads, queues its first track in the player bar; nothing has played.
+        ((ITunesResourceListController)typeof(ITunesResourcesMainController).GetField("listController", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(page)).CompleteLoad(null, null);
         string path = NewTunesGo.LyricShow.ShowLyricForm.LyricPath("Morning Light", "Clara Fenn");
-        using (var form = new NewTunesGo.LyricShow.ShowLyricForm())
-        {
-            form.ShowTrackLyrics("Morning Light", "Clara Fenn", 4);
-            Assert.True(Pump(() => File.Exists(path), 60));
-        }
+        AudioPlayControl.GetInstance().Controls.OfType<Button>().Single(b => b.Text == "Lyrics").PerformClick();
+        Assert.True(Pump(() => File.Exists(path), 60));
+        NewTunesGo.LyricShow.ShowLyricForm.HideInstance();
         Assert.StartsWith(AppStartup.LyricsDirectory, path);
         Assert.Contains("Morning light on the water", File.ReadAllText(path));
     }

@@ -81,7 +81,9 @@ public class AudioPlayControl : GPanel
             index = start;
             picCover.Image = cover;
             player.Open(playlist.GetPath(start));
-            lblTitle.Text = string.IsNullOrEmpty(playlist.GetArtist(start)) ? playlist.GetTitle(start) : playlist.GetTitle(start) + " - " + playlist.GetArtist(start);
+            playingTitle = playlist.GetTitle(start);
+            playingArtist = playlist.GetArtist(start);
+            lblTitle.Text = string.IsNullOrEmpty(playingArtist) ? playingTitle : playingTitle + " - " + playingArtist;
             ShowState();
         }
     }
