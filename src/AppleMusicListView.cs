@@ -730,7 +730,7 @@ public class AppleMusicListView : AppleMusicViewBase
             this.imgRight.Left = lbNum.Right - DpiScaler.smethod_49(3);
             this.plTitle.Width = this.imgLeft.Width * 2 + this.lbNum.Width;
             this.pnlInfo.Left = plTitle.Right + DpiScaler.smethod_49(20);
-            this.pnlInfo.Width = btnStart.Left - plTitle.Left - DpiScaler.smethod_49(10);
+            this.pnlInfo.Width = btnStart.Left - pnlInfo.Left - DpiScaler.smethod_49(10);
 		}
 		else
 		{
@@ -742,7 +742,7 @@ public class AppleMusicListView : AppleMusicViewBase
             this.imgRight.Left = imgAllComplete.Right - DpiScaler.smethod_49(3);
             this.plTitle.Width = imgLeft.Width * 2 + imgAllComplete.Width;
             this.pnlInfo.Left = plTitle.Right + DpiScaler.smethod_49(20);
-            this.pnlInfo.Width = btnStart.Left - plTitle.Left - DpiScaler.smethod_49(10);
+            this.pnlInfo.Width = btnStart.Left - pnlInfo.Left - DpiScaler.smethod_49(10);
 		}
 	}
 

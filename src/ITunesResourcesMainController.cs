@@ -637,6 +637,7 @@ public partial class ITunesResourcesMainController : PresenterBase<TrackListMode
 		using (PopupBoxForm popupBoxForm = new PopupBoxForm(""))
 		{
 			AppleMusicSearchPresenter iTunesInitScanScreen = new AppleMusicSearchPresenter(new AppleMusicModel(), new AppleMusicListView());
+			popupBoxForm.ClientSize = iTunesInitScanScreen.GetView().Size;
 			iTunesInitScanScreen.GetView().Dock = DockStyle.Fill;
 			// The scan starts before the dialog opens.
 			iTunesInitScanScreen.OnBusyChanged(true);

@@ -264,6 +264,41 @@ public class CleanUpTests : IDisposable
     }
 
     [Fact]
+    public void Job14TheAppleMusicWindowListsTheProtectedTrackWithItsSearchButtonInView()
+    {
+        string m4p = Path.Combine(root, "in", "Hello Again.m4p");
+        Process.Start(new ProcessStartInfo("ffmpeg", $"-v error -y -f lavfi -i sine=frequency=440:duration=3 -metadata title=\"Hello Again\" -metadata artist=\"Miro Sato\" -f ipod \"{m4p}\"") { UseShellExecute = false }).WaitForExit();
+        ITunesHelper.AddTrackFromFile(m4p);
+        Playlist2 library = LibraryService.GetLibrary().GetRoot();
+        var page = new ITunesResourcesMainController(new TrackListModel(library), new iTunesResourcesMainPage(), new PlaylistTreeNode(library, library.GetName(), "", ""));
+        bool inView = false;
+        List<string> rows = null;
+        System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 200 };
+        timer.Tick += (s, e) =>
+        {
+            Form form = Application.OpenForms.OfType<PopupBoxForm>().FirstOrDefault();
+            WUL.Ctrls.GButton search = form == null ? null : Descendants(form).OfType<WUL.Ctrls.GButton>().FirstOrDefault(b => b.Name == "btnStart");
+            if (search == null || !search.Visible)
+            {
+                return;
+            }
+            timer.Stop();
+            // The button lies within the window and nothing lies over it.
+            Control header = ((Control)search).Parent;
+            inView = search.Right <= header.Width && header.GetChildAtPoint(new System.Drawing.Point(search.Left + search.Width / 2, search.Top + search.Height / 2), GetChildAtPointSkip.Invisible) == search;
+            rows = Descendants(form).OfType<AppleMusicResourcesListItem>().Select(r => r.Model.GetTitle()).ToList();
+            form.Close();
+        };
+        timer.Start();
+
+        // As the library header's Clean Up > Download Apple Music opens it.
+        typeof(ITunesResourcesMainController).GetMethod("OnScanAppleMusic", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(page, new object[] { this, new ValueEventArgs<string>("") });
+
+        Assert.True(inView);
+        Assert.Equal(new[] { "Hello Again" }, rows);
+    }
+
+    [Fact]
     public void Job15AnalysisSortsTheLibraryIntoTheFourKindsOfFix()
     {
         MediaLibraryIndex index = new MediaLibraryIndex();

@@ -196,6 +196,11 @@ namespace WUL.Ctrls
             {
                 DrawImageFaded(e.Graphics, glyph, glyphBox);
             }
+            // A close glyph, blank as every skin image, shows a cross.
+            if (glyph != null && glyphSkin.IndexOf("Close", StringComparison.OrdinalIgnoreCase) >= 0)
+            {
+                TextRenderer.DrawText(e.Graphics, "\u00D7", Font, area, Faded(ForeColor), TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
+            }
             if (textSize.Width > 0)
             {
                 if (TextEffect == TextEffect.ThreeD)
