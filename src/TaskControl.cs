@@ -92,7 +92,7 @@ public abstract class TaskControl : BackgroundTask2, IBusyCheckable
 
     public bool b(int timeout)
     {
-        if (!done && !disposed)
+        if (!disposed)
         {
             doneEvent.WaitOne(timeout, false);
         }
@@ -213,8 +213,8 @@ public abstract class TaskControl : BackgroundTask2, IBusyCheckable
     }
 
     /// <summary>
-    /// Completes the task with the work's result: cleans up, releases the waiters and tells the
-    /// completion handlers. Tasks that run their work elsewhere call it themselves. A task
+    /// Completes the task with the work's result: cleans up, tells the completion handlers and
+    /// releases the waiters. Tasks that run their work elsewhere call it themselves. A task
     /// completes once.
     /// </summary>
     protected void m(bool result)
@@ -242,8 +242,8 @@ public abstract class TaskControl : BackgroundTask2, IBusyCheckable
         {
             text = Exception.Message;
         }
-        SignalDone();
         a(new TaskEventArgs3(userState, status, 0, text));
+        SignalDone();
     }
 
     /// <summary>

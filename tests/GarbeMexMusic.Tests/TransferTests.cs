@@ -172,6 +172,33 @@ public class TransferTests : IDisposable
     }
 
     [Fact]
+    public void Job21WithTwoTrialUsesLeftAnIPhoneSyncOfSixTracksCopiesTwoAndUsesBoth()
+    {
+        LicenseStore.SetRemainingCount("DropFilesToAndroid", 2);
+        Playlist2 six = new Playlist2();
+        six.method_1("Six");
+        LibraryService.smethod_9(six);
+        // Titles of other lengths, so that no track is taken as one the device already holds.
+        foreach (string title in new[] { "S", "Si", "Six", "Sixt", "Sixty", "Sixtys" })
+        {
+            LibraryService.smethod_7(six, ITunesHelper.AddTrackFromFile(Tone(title, "mp3")));
+        }
+        LibraryService.smethod_4();
+        Device3 iphone = MakeDevice("Phone21Trial", "iOS");
+        SyncDragFileToDevicePage page = Host(new SyncDragFileToDevicePage(iphone));
+        ItunesLibraryLoader loader = new ItunesLibraryLoader();
+        loader.ParseTracksAndPlaylists(null);
+
+        page.AddSyncTask(loader.GetPlaylists().Where(p => p.PlayListName == "Six").ToList(), loader, false);
+
+        string phone = Path.Combine(root, "devices", "Phone21Trial");
+        // The copies are committed into Music from the session's folder.
+        Pump(() => page.IsIdle() && Directory.GetFiles(Path.Combine(phone, "Music")).Length >= 2 && !Directory.Exists(Path.Combine(phone, ".session")));
+        Assert.Equal(2, Directory.GetFiles(Path.Combine(phone, "Music")).Length);
+        Assert.Equal(0, LicenseStore.GetRemainingCount("DropFilesToAndroid"));
+    }
+
+    [Fact]
     public void Job21TwoPlaylistsTickedOnTransferITunesToDeviceAreCopiedWithSyncAndBackInViewAndTheTasksViewShowsTheSync()
     {
         // Titles of other lengths: the sync takes a track of a size that the device already holds as held there.
