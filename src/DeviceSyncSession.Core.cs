@@ -43,6 +43,12 @@ public partial class DeviceSyncSession
                 this.currentTask.o();
             }
         }
+        if (this.Status == NewTunesGo.DeviceManagerUI.SyncStatusType.Finished && (this.playlists != null && this.playlists.Count > 0 || this.targetPlaylist != null))
+        {
+            // The trial ran out: the files copied join their playlists with the session's commit.
+            this.CommitPlaylists();
+            return;
+        }
         this.commitTask = this.device.q().dx(new TaskCompletedHandler(this.OnIOSCommitCompleted), null);
     }
 

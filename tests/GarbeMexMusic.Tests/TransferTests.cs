@@ -196,6 +196,8 @@ public class TransferTests : IDisposable
         Pump(() => page.IsIdle() && Directory.GetFiles(Path.Combine(phone, "Music")).Length >= 2 && !Directory.Exists(Path.Combine(phone, ".session")));
         Assert.Equal(2, Directory.GetFiles(Path.Combine(phone, "Music")).Length);
         Assert.Equal(0, LicenseStore.GetRemainingCount("DropFilesToAndroid"));
+        // The playlist holds the two copied, as on an Android.
+        Pump(() => File.Exists(Path.Combine(phone, "Playlists", "Six.m3u")) && File.ReadAllLines(Path.Combine(phone, "Playlists", "Six.m3u")).Count(l => l.StartsWith("Music/")) == 2);
     }
 
     [Fact]
