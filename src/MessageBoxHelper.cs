@@ -11,11 +11,11 @@ public static class MessageBoxHelper
     public static bool PluginMode { get; set; }
 
     /// <summary>
-    /// True when message boxes use the program's own window skin, that is, outside plug-in mode.
+    /// True when message boxes keep their compact designer layout and skin, that is, in plug-in mode.
     /// </summary>
     public static bool DialogsEnabled
     {
-        get { return !PluginMode; }
+        get { return PluginMode; }
     }
 
     public static DialogResult Show(string text)

@@ -373,6 +373,33 @@ public class OnlineMusicTests : IClassFixture<OnlineMusicFixture>
         }
     }
 
+    // Job 27: a link that is no link is told in a box that shows its whole text, on one line, and its whole button.
+    [Fact]
+    public void TheWrongLinkMessageShowsItsTextOnOneLineAndItsWholeButton()
+    {
+        using (var page = new SearchAndWebsiteManagePage { SearchKeyWord = "abc" })
+        {
+            MessageForm box = null;
+            System.Drawing.Rectangle client = System.Drawing.Rectangle.Empty;
+            var timer = new System.Windows.Forms.Timer { Interval = 300, Enabled = true };
+            timer.Tick += delegate
+            {
+                box = System.Windows.Forms.Application.OpenForms.OfType<MessageForm>().FirstOrDefault();
+                if (box != null)
+                {
+                    client = box.ClientRectangle;
+                    timer.Stop();
+                    box.btnOK.PerformClick();
+                }
+            };
+            typeof(SearchAndWebsiteManagePage).GetMethod("DownloadButton_Click", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(page, new object[] { null, null });
+            timer.Dispose();
+            Assert.Equal("please enter a right url!", box.labMessage.Text);
+            Assert.True(client.Contains(box.btnOK.Bounds), box.btnOK.Bounds + " in " + client);
+            Assert.True(System.Windows.Forms.TextRenderer.MeasureText(box.labMessage.Text, box.labMessage.Font).Width <= box.labMessage.Width, box.labMessage.Bounds.ToString());
+        }
+    }
+
     private static IEnumerable<System.Windows.Forms.Control> Descendants(System.Windows.Forms.Control control)
     {
         return control.Controls.Cast<System.Windows.Forms.Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
