@@ -234,6 +234,23 @@ public class OnlineMusicTests : IClassFixture<OnlineMusicFixture>
         }
     }
 
+    // Jobs 28, 19: a click on the main window closes the Tasks list and the device picker, as their loss of the
+    // focus and of the activation does where the windowing system raises them.
+    [Fact]
+    public void AClickOnTheMainWindowClosesTheTasksListAndTheDevicePicker()
+    {
+        using (NewTunesGo.TunesGoForm main = new NewTunesGo.TunesGoForm())
+        {
+            main.Show();
+            main.ShowDownloadTasks();
+            NewTunesGo.DeviceManagerUI.DeviceTooltip.SelectDeviceForm.Instance.Show();
+            var post = typeof(System.Windows.Forms.Control).Assembly.GetType("System.Windows.Forms.XplatUI").GetMethods(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).Single(m => m.Name == "PostMessage" && m.GetParameters().Length == 4);
+            post.Invoke(null, new object[] { main.Handle, 0x201, IntPtr.Zero, IntPtr.Zero });
+
+            Assert.True(Pump(() => !main.taskManagePage.Visible && !NewTunesGo.DeviceManagerUI.DeviceTooltip.SelectDeviceForm.Instance.Visible));
+        }
+    }
+
     // Job 28: starting a new download writes no restart record; resuming a paused one writes it,
     // with its link.
     [Fact]

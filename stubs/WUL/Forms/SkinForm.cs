@@ -89,7 +89,7 @@ namespace WUL.Forms
         }
     }
 
-    public class SkinForm : Form, WUL.Ctrls.IGControlContainer
+    public class SkinForm : Form, WUL.Ctrls.IGControlContainer, IMessageFilter
     {
         public static TextRenderingHint DefaultTextRenderingHint { get; set; } = TextRenderingHint.SystemDefault;
 
@@ -168,6 +168,29 @@ namespace WUL.Forms
             base.SetVisibleCore(value);
         }
 
+        /// <summary>
+        /// A click on another of the program's windows takes the focus and the activation from a form shown
+        /// beside them, as on Windows: Mono raises neither there, so drop-downs that close on them stayed open.
+        /// </summary>
+        protected override void OnVisibleChanged(EventArgs e)
+        {
+            Application.RemoveMessageFilter(this);
+            if (Visible && !Modal)
+            {
+                Application.AddMessageFilter(this);
+            }
+            base.OnVisibleChanged(e);
+        }
+
+        public bool PreFilterMessage(ref Message m)
+        {
+            if ((m.Msg == 0x201 || m.Msg == 0x204 || m.Msg == 0xA1) && FromChildHandle(m.HWnd)?.TopLevelControl is Form form && form != this)
+            {
+                BeginInvoke(new MethodInvoker(delegate { OnLostFocus(EventArgs.Empty); OnDeactivate(EventArgs.Empty); }));
+            }
+            return false;
+        }
+
         private void OnLanguageChanged(object sender, EventArgs e)
         {
             LanguageChanged?.Invoke(this, EventArgs.Empty);
@@ -176,6 +199,7 @@ namespace WUL.Forms
         protected override void Dispose(bool disposing)
         {
             ML.LanguageChanged -= OnLanguageChanged;
+            Application.RemoveMessageFilter(this);
             base.Dispose(disposing);
         }
     }

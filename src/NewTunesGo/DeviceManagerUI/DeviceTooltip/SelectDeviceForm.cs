@@ -14,7 +14,7 @@ namespace NewTunesGo.DeviceManagerUI.DeviceTooltip
     /// NotifySelectedDevice with the device's row as sender and hides the list. It hides as soon
     /// as it loses focus.
     /// </summary>
-    public class SelectDeviceForm : Form
+    public class SelectDeviceForm : GHostForm
     {
         private const int RowHeight = 28;
         private static SelectDeviceForm instance;
