@@ -234,6 +234,23 @@ public class OnlineMusicTests : IClassFixture<OnlineMusicFixture>
         }
     }
 
+    // Jobs 28, 19: a click on the main window closes the Tasks list and the device picker, as their loss of the
+    // focus and of the activation does where the windowing system raises them.
+    [Fact]
+    public void AClickOnTheMainWindowClosesTheTasksListAndTheDevicePicker()
+    {
+        using (NewTunesGo.TunesGoForm main = new NewTunesGo.TunesGoForm())
+        {
+            main.Show();
+            main.ShowDownloadTasks();
+            NewTunesGo.DeviceManagerUI.DeviceTooltip.SelectDeviceForm.Instance.Show();
+            var post = typeof(System.Windows.Forms.Control).Assembly.GetType("System.Windows.Forms.XplatUI").GetMethods(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).Single(m => m.Name == "PostMessage" && m.GetParameters().Length == 4);
+            post.Invoke(null, new object[] { main.Handle, 0x201, IntPtr.Zero, IntPtr.Zero });
+
+            Assert.True(Pump(() => !main.taskManagePage.Visible && !NewTunesGo.DeviceManagerUI.DeviceTooltip.SelectDeviceForm.Instance.Visible));
+        }
+    }
+
     // Job 28: starting a new download writes no restart record; resuming a paused one writes it,
     // with its link.
     [Fact]
@@ -370,6 +387,33 @@ public class OnlineMusicTests : IClassFixture<OnlineMusicFixture>
             form.ShowDialog();
             timer.Dispose();
             Assert.Equal("Lant", text.Text);
+        }
+    }
+
+    // Job 27: a link that is no link is told in a box that shows its whole text, on one line, and its whole button.
+    [Fact]
+    public void TheWrongLinkMessageShowsItsTextOnOneLineAndItsWholeButton()
+    {
+        using (var page = new SearchAndWebsiteManagePage { SearchKeyWord = "abc" })
+        {
+            MessageForm box = null;
+            System.Drawing.Rectangle client = System.Drawing.Rectangle.Empty;
+            var timer = new System.Windows.Forms.Timer { Interval = 300, Enabled = true };
+            timer.Tick += delegate
+            {
+                box = System.Windows.Forms.Application.OpenForms.OfType<MessageForm>().FirstOrDefault();
+                if (box != null)
+                {
+                    client = box.ClientRectangle;
+                    timer.Stop();
+                    box.btnOK.PerformClick();
+                }
+            };
+            typeof(SearchAndWebsiteManagePage).GetMethod("DownloadButton_Click", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(page, new object[] { null, null });
+            timer.Dispose();
+            Assert.Equal("please enter a right url!", box.labMessage.Text);
+            Assert.True(client.Contains(box.btnOK.Bounds), box.btnOK.Bounds + " in " + client);
+            Assert.True(System.Windows.Forms.TextRenderer.MeasureText(box.labMessage.Text, box.labMessage.Font).Width <= box.labMessage.Width, box.labMessage.Bounds.ToString());
         }
     }
 
