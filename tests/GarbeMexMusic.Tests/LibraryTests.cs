@@ -302,6 +302,33 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
         }
     }
 
+    // Job 5: a playlists tree longer than its view shows a vertical scroll bar that reaches its last playlist, and no
+    // horizontal bar over nothing.
+    [Fact]
+    public void Job5APlaylistsTreeLongerThanItsViewScrollsToItsLastPlaylist()
+    {
+        for (int i = 0; i < 17; i++)
+        {
+            Playlist2 playlist = new Playlist2();
+            playlist.method_1("Scrolled List " + i);
+            LibraryService.smethod_9(playlist);
+        }
+        using (Form form = new Form { ClientSize = new System.Drawing.Size(800, 300) })
+        {
+            var library = (NewTunesGo.NewNavigate.MusicLibraryNavigateControl)Activator.CreateInstance(typeof(NewTunesGo.NewNavigate.MusicLibraryNavigateControl), true);
+            library.Dock = DockStyle.Fill;
+            form.Controls.Add(library);
+            form.Show();
+            library.method_2();
+            var tree = Field<WUL.Ctrls.GCustomTreeView>(library, "tree");
+            tree.AutoScrollPosition = new System.Drawing.Point(0, 100000);
+
+            Assert.True(tree.VerticalScroll.Visible);
+            Assert.False(tree.HorizontalScroll.Visible);
+            Assert.Equal(tree.ClientSize.Height, Field<PlaylistsTreeNode>(library, "playlistsNode").Nodes.Last().Bounds.Bottom);
+        }
+    }
+
     [Fact]
     public void Job5DeletingATrackWithItsFileSendsTheFileToTheRecycleBin()
     {

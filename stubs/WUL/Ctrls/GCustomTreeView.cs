@@ -214,8 +214,17 @@ namespace WUL.Ctrls
             {
                 y = Place(node, 0, y, true);
             }
-            AutoScrollMinSize = new Size(0, y - AutoScrollPosition.Y);
+            // Mono's client size takes the scroll bars in: nodes that need the vertical bar are as wide as what it leaves.
+            if (y - AutoScrollPosition.Y > ClientSize.Height)
+            {
+                foreach (Control node in Controls)
+                {
+                    node.Width -= SystemInformation.VerticalScrollBarWidth;
+                }
+            }
             ResumeLayout(false);
+            // Mono works the scroll range out from where the nodes stand, so it is set once they are placed.
+            AutoScrollMinSize = new Size(0, y - AutoScrollPosition.Y);
         }
 
         private int Place(GCustomTreeNode node, int level, int y, bool shown)
