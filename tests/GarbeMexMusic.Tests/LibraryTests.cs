@@ -502,6 +502,39 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
         }
     }
 
+    // Job 3: a list whose columns fit its width shows no horizontal scroll bar beside its vertical one (the track list, its
+    // columns sized to its width, and Get Info's), where its rows kept the columns' width past the room that bar leaves.
+    [Fact]
+    public void Job3AListWhoseColumnsFitItShowsNoHorizontalScrollBar()
+    {
+        int id = 0;
+        for (int i = 0; i < 6; i++)
+        {
+            id = ITunesHelper.AddTrackFromFile(MakeSong("Fitted Song " + i, "F", "F"));
+        }
+        using (Form form = new Form { ClientSize = new System.Drawing.Size(785, 160) })
+        {
+            var list = ShowTrackList(form);
+            ScrollableControl body = (ScrollableControl)typeof(WUL.Ctrls.GCustomListBox).GetProperty("Body", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Field<WUL.Ctrls.GCustomListBox>(list.GetView(), "listView"));
+
+            Assert.True(body.VerticalScroll.Visible);
+            Assert.False(body.HorizontalScroll.Visible);
+        }
+        using (var info = new NewTunesGo.iTunesLibraryManager.iTunesMediaDetailsForm(LibraryService.GetLibrary().GetAt(id)))
+        {
+            info.Show();
+            ListView list = Field<ListView>(Field<WUL.Ctrls.GListView>(info, "detailList"), "list");
+            for (DateTime end = DateTime.Now.AddSeconds(10); list.Items.Count < 2 && DateTime.Now < end;)
+            {
+                Application.DoEvents();
+            }
+            Func<string, bool> shown = bar => ((ScrollBar)typeof(ListView).GetField(bar, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(list)).Visible;
+
+            Assert.True(shown("v_scroll"));
+            Assert.False(shown("h_scroll"));
+        }
+    }
+
     [Fact]
     public void Job3ARowLeftThroughTheListsScrollBarIsNoLongerHighlighted()
     {

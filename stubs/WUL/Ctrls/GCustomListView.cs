@@ -314,7 +314,8 @@ namespace WUL.Ctrls
         {
             if (view == View.Details || view == View.List || view == View.SmallIcon)
             {
-                int rowWidth = view == View.Details ? Math.Max(width, ColumnsWidth) : width;
+                // Columns that fit the list's width fit it: beside the vertical bar the rows are as wide as the room it leaves.
+                int rowWidth = view == View.Details && ColumnsWidth > Body.ClientSize.Width ? ColumnsWidth : width;
                 Size size = base.ArrangeItems(rowWidth);
                 return new Size(rowWidth > width ? rowWidth : 0, size.Height);
             }

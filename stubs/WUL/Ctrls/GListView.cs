@@ -198,6 +198,7 @@ namespace WUL.Ctrls
             internal ColumnCollection(ListView list)
             {
                 this.list = list;
+                list.Resize += (sender, e) => Fit();
             }
 
             public void AddRange(GHeaderItem[] columns)
@@ -205,8 +206,27 @@ namespace WUL.Ctrls
                 foreach (GHeaderItem column in columns)
                 {
                     ColumnHeader header = list.Columns.Add(column.Text, column.Width);
+                    header.Tag = column;
                     column.TextChanged += (sender, e) => header.Text = column.Text;
-                    column.SizeChanged += (sender, e) => header.Width = column.Width;
+                    column.SizeChanged += (sender, e) => Fit();
+                }
+                Fit();
+            }
+
+            /// <summary>
+            /// Columns that fit the list's width fit it: the last ends where the vertical bar starts, as the rows beside
+            /// that bar are as wide as the room it leaves, where the WinForms list brought up a horizontal bar over nothing.
+            /// </summary>
+            private void Fit()
+            {
+                int room = list.ClientSize.Width - SystemInformation.VerticalScrollBarWidth, width = 0;
+                foreach (ColumnHeader header in list.Columns)
+                {
+                    width += header.Width = ((GHeaderItem)header.Tag).Width;
+                }
+                if (width <= list.ClientSize.Width && width > room)
+                {
+                    list.Columns[list.Columns.Count - 1].Width -= width - room;
                 }
             }
         }
