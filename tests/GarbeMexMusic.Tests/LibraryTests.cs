@@ -302,6 +302,33 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
         }
     }
 
+    // Job 5: a playlists tree longer than its view shows a vertical scroll bar that reaches its last playlist, and no
+    // horizontal bar over nothing.
+    [Fact]
+    public void Job5APlaylistsTreeLongerThanItsViewScrollsToItsLastPlaylist()
+    {
+        for (int i = 0; i < 17; i++)
+        {
+            Playlist2 playlist = new Playlist2();
+            playlist.method_1("Scrolled List " + i);
+            LibraryService.smethod_9(playlist);
+        }
+        using (Form form = new Form { ClientSize = new System.Drawing.Size(800, 300) })
+        {
+            var library = (NewTunesGo.NewNavigate.MusicLibraryNavigateControl)Activator.CreateInstance(typeof(NewTunesGo.NewNavigate.MusicLibraryNavigateControl), true);
+            library.Dock = DockStyle.Fill;
+            form.Controls.Add(library);
+            form.Show();
+            library.method_2();
+            var tree = Field<WUL.Ctrls.GCustomTreeView>(library, "tree");
+            tree.AutoScrollPosition = new System.Drawing.Point(0, 100000);
+
+            Assert.True(tree.VerticalScroll.Visible);
+            Assert.False(tree.HorizontalScroll.Visible);
+            Assert.Equal(tree.ClientSize.Height, Field<PlaylistsTreeNode>(library, "playlistsNode").Nodes.Last().Bounds.Bottom);
+        }
+    }
+
     [Fact]
     public void Job5DeletingATrackWithItsFileSendsTheFileToTheRecycleBin()
     {
@@ -472,6 +499,39 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
             body.AutoScrollPosition = new System.Drawing.Point(0, 100000);
 
             Assert.Equal(foot, rows.Values.Where(r => r.GetView().Visible).Max(r => r.GetView().Bounds.Bottom));
+        }
+    }
+
+    // Job 3: a list whose columns fit its width shows no horizontal scroll bar beside its vertical one (the track list, its
+    // columns sized to its width, and Get Info's), where its rows kept the columns' width past the room that bar leaves.
+    [Fact]
+    public void Job3AListWhoseColumnsFitItShowsNoHorizontalScrollBar()
+    {
+        int id = 0;
+        for (int i = 0; i < 6; i++)
+        {
+            id = ITunesHelper.AddTrackFromFile(MakeSong("Fitted Song " + i, "F", "F"));
+        }
+        using (Form form = new Form { ClientSize = new System.Drawing.Size(785, 160) })
+        {
+            var list = ShowTrackList(form);
+            ScrollableControl body = (ScrollableControl)typeof(WUL.Ctrls.GCustomListBox).GetProperty("Body", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Field<WUL.Ctrls.GCustomListBox>(list.GetView(), "listView"));
+
+            Assert.True(body.VerticalScroll.Visible);
+            Assert.False(body.HorizontalScroll.Visible);
+        }
+        using (var info = new NewTunesGo.iTunesLibraryManager.iTunesMediaDetailsForm(LibraryService.GetLibrary().GetAt(id)))
+        {
+            info.Show();
+            ListView list = Field<ListView>(Field<WUL.Ctrls.GListView>(info, "detailList"), "list");
+            for (DateTime end = DateTime.Now.AddSeconds(10); list.Items.Count < 2 && DateTime.Now < end;)
+            {
+                Application.DoEvents();
+            }
+            Func<string, bool> shown = bar => ((ScrollBar)typeof(ListView).GetField(bar, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(list)).Visible;
+
+            Assert.True(shown("v_scroll"));
+            Assert.False(shown("h_scroll"));
         }
     }
 
