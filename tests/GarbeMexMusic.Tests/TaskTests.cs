@@ -149,7 +149,14 @@ public class TaskTests
         for (int i = 0; i < 50 && actions.Length < 200; i++)
         {
             System.Threading.Thread.Sleep(100);
-            actions = File.Exists(file) ? File.ReadAllLines(file).Select(l => (string)Newtonsoft.Json.Linq.JObject.Parse(l)["action"]).ToArray() : actions;
+            if (File.Exists(file))
+            {
+                // A read that shares no writing would make the log's append fail and lose that record.
+                using (StreamReader reader = new StreamReader(new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+                {
+                    actions = reader.ReadToEnd().Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries).Select(l => (string)Newtonsoft.Json.Linq.JObject.Parse(l)["action"]).ToArray();
+                }
+            }
         }
         Environment.SetEnvironmentVariable("GARBEMEX_DATA_DIR", null);
 
