@@ -347,6 +347,34 @@ public class DeviceTests : IDisposable
         }
     }
 
+    [Fact]
+    public void TheDeviceManagerShowsAPlaylistThatASyncFromTransferITunesToDeviceMade()
+    {
+        MakeDevice("iPhone40", "iOS", false, "Music/One.mp3");
+        Device3 ios = WaitFor(() => DeviceManager.d().FirstOrDefault(x => x.c().DeviceName == "iPhone40"));
+        // After the start's steps the main window (on a page of its own, not one the test host's arguments would name)
+        // takes the devices as its four areas do when first shown.
+        StartTests.StartUp();
+        AppUtil.CurrentPage = PageType.PreferencesPage;
+        using (NewTunesGo.TunesGoForm main = new NewTunesGo.TunesGoForm())
+        {
+            AppUtil.CurrentPage = PageType.MainNavigatePage;
+            NewTunesGo.NewNavigate.TopNavigateControl.Instance.InitializeDevices();
+            DeviceManagerMainPage managed = NewTunesGo.NewNavigate.TopNavigateControl.Instance.FindDeviceItem(ios).DeviceMainPage;
+            Func<int> rows = () => Field<GPhotoView>(Field<DevicePlaylistPage>(Field<SyncToDevicePage>(managed, "syncPage"), "devicePlaylistPage1"), "lvDeviceList").Items.Count;
+            Pump(() => Field<SyncToDevicePage>(managed, "syncPage") != null && rows() == 1);
+            main.ShowPage(PageType.DeviceNavigatePage);
+            SyncToDevicePage tools = (SyncToDevicePage)main.PagesNavigate.Controls.Find("SyncToDevicePage", true).Single();
+
+            // The sync made a playlist on the device; its end refreshes the page it ran from.
+            DevicePlaylists.CreatePlaylist(ios, "Mix");
+            typeof(SyncToDevicePage).GetMethod("OnRefreshPlaylistMedias", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(tools, new object[] { null, ConnectionMode.Disconnected });
+            Pump(() => rows() == 2);
+
+            Assert.Equal(2, rows());
+        }
+    }
+
     private static T Field<T>(object owner, string name)
     {
         return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);

@@ -42,7 +42,7 @@ public class StartTests
     private static bool started;
 
     /// <summary>The start-up steps before the main window, once, with the data folder in a temp folder.</summary>
-    private static void StartUp()
+    internal static void StartUp()
     {
         if (!started)
         {

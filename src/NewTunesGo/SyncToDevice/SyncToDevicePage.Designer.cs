@@ -419,6 +419,8 @@ namespace NewTunesGo.SyncToDevice
 		{
 			devicePlaylistPage1.method_34(playlist, mode);
 			LoadMediaSizes(true);
+			// The device's page in the Device Manager, kept apart from this one, reads it again too.
+			NewNavigate.TopNavigateControl.Instance?.RefreshDevicePage(device);
 		}
 
 		private void ShowLoadingMask(bool show)
