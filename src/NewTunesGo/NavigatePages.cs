@@ -222,7 +222,8 @@ namespace NewTunesGo.SyncToDevice
 
         public void ResetPage()
         {
-            Device3 current = AppUtil.CurrentDevice;
+            // A current device that went counts as none: the main window hears of it after this page.
+            Device3 current = AppUtil.CurrentDevice != null && AppUtil.CurrentDevice.a().f() ? AppUtil.CurrentDevice : null;
             if (current == null && DeviceManager.d().g() > 0)
             {
                 current = DeviceManager.d()[0];

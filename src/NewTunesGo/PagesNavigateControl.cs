@@ -45,15 +45,16 @@ namespace NewTunesGo
             this.InitializeComponent();
             this.MainTopPanel = gpanel_0;
             this.ShowMainNavigatePage();
-            DeviceManager.d(new DeviceAction(this.OnDeviceConnected));
+            DeviceManager.d(new DeviceAction(this.OnDevicesChanged));
+            DeviceManager.b(new DeviceAction(this.OnDevicesChanged));
         }
 
         /// <summary>
-        /// A device connected while the device page is shown: it is shown again as a new visit
-        /// would show it, so Rebuild, which fell back to it for want of a device, goes on to its
-        /// first step, and the device page takes the device.
+        /// A device connected or gone while the device page is shown: it is shown again as a new
+        /// visit would show it, so Rebuild, which fell back to it for want of a device, goes on to
+        /// its first step, and the device page takes the device, or leaves the one that went.
         /// </summary>
-        private void OnDeviceConnected(Device3 sourceDevice)
+        private void OnDevicesChanged(Device3 sourceDevice)
         {
             this.SafeBeginInvoke(new MethodInvoker(delegate
             {

@@ -375,6 +375,34 @@ public class DeviceTests : IDisposable
         }
     }
 
+    [Fact]
+    public void TransferITunesToDeviceLeavesAnUnpluggedDeviceForTheNextOneOrTheWaitingPage()
+    {
+        string first = MakeDevice("Gone41", "Android", false);
+        string second = MakeDevice("Next41", "Android", false);
+        AppUtil.CurrentDevice = WaitFor(() => DeviceManager.d().FirstOrDefault(x => x.c().DeviceName == "Gone41"));
+        Device3 next = WaitFor(() => DeviceManager.d().FirstOrDefault(x => x.c().DeviceName == "Next41"));
+        using (Form form = new Form())
+        {
+            NewTunesGo.PagesNavigateControl pages = new NewTunesGo.PagesNavigateControl(new GPanel()) { Dock = DockStyle.Fill };
+            form.Controls.Add(pages);
+            form.Show();
+            pages.ActivePageType = PageType.DeviceNavigatePage;
+            GPageControl shown = Field<GPageControl>(Field<GPageControl>(pages, "NavigatePages").ActivePage, "pages");
+            Func<Device3> device = () => (shown.ActivePage as SyncToDevicePage)?.Device;
+            Assert.Same(AppUtil.CurrentDevice, device());
+
+            // Unplugged: the current device is gone, though nobody cleared it (the main window does, after this page).
+            Directory.Delete(first, true);
+            Pump(() => device() == next);
+            Assert.Same(next, device());
+            Directory.Delete(second, true);
+            Pump(() => device() == null);
+            Assert.Same(shown.Pages[0], shown.ActivePage);
+        }
+        AppUtil.CurrentDevice = null;
+    }
+
     private static T Field<T>(object owner, string name)
     {
         return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
