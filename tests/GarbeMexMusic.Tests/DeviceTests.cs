@@ -347,6 +347,62 @@ public class DeviceTests : IDisposable
         }
     }
 
+    [Fact]
+    public void TheDeviceManagerShowsAPlaylistThatASyncFromTransferITunesToDeviceMade()
+    {
+        MakeDevice("iPhone40", "iOS", false, "Music/One.mp3");
+        Device3 ios = WaitFor(() => DeviceManager.d().FirstOrDefault(x => x.c().DeviceName == "iPhone40"));
+        // After the start's steps the main window (on a page of its own, not one the test host's arguments would name)
+        // takes the devices as its four areas do when first shown.
+        StartTests.StartUp();
+        AppUtil.CurrentPage = PageType.PreferencesPage;
+        using (NewTunesGo.TunesGoForm main = new NewTunesGo.TunesGoForm())
+        {
+            AppUtil.CurrentPage = PageType.MainNavigatePage;
+            NewTunesGo.NewNavigate.TopNavigateControl.Instance.InitializeDevices();
+            DeviceManagerMainPage managed = NewTunesGo.NewNavigate.TopNavigateControl.Instance.FindDeviceItem(ios).DeviceMainPage;
+            Func<int> rows = () => Field<GPhotoView>(Field<DevicePlaylistPage>(Field<SyncToDevicePage>(managed, "syncPage"), "devicePlaylistPage1"), "lvDeviceList").Items.Count;
+            Pump(() => Field<SyncToDevicePage>(managed, "syncPage") != null && rows() == 1);
+            main.ShowPage(PageType.DeviceNavigatePage);
+            SyncToDevicePage tools = (SyncToDevicePage)main.PagesNavigate.Controls.Find("SyncToDevicePage", true).Single();
+
+            // The sync made a playlist on the device; its end refreshes the page it ran from.
+            DevicePlaylists.CreatePlaylist(ios, "Mix");
+            typeof(SyncToDevicePage).GetMethod("OnRefreshPlaylistMedias", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(tools, new object[] { null, ConnectionMode.Disconnected });
+            Pump(() => rows() == 2);
+
+            Assert.Equal(2, rows());
+        }
+    }
+
+    [Fact]
+    public void TransferITunesToDeviceLeavesAnUnpluggedDeviceForTheNextOneOrTheWaitingPage()
+    {
+        string first = MakeDevice("Gone41", "Android", false);
+        string second = MakeDevice("Next41", "Android", false);
+        AppUtil.CurrentDevice = WaitFor(() => DeviceManager.d().FirstOrDefault(x => x.c().DeviceName == "Gone41"));
+        Device3 next = WaitFor(() => DeviceManager.d().FirstOrDefault(x => x.c().DeviceName == "Next41"));
+        using (Form form = new Form())
+        {
+            NewTunesGo.PagesNavigateControl pages = new NewTunesGo.PagesNavigateControl(new GPanel()) { Dock = DockStyle.Fill };
+            form.Controls.Add(pages);
+            form.Show();
+            pages.ActivePageType = PageType.DeviceNavigatePage;
+            GPageControl shown = Field<GPageControl>(Field<GPageControl>(pages, "NavigatePages").ActivePage, "pages");
+            Func<Device3> device = () => (shown.ActivePage as SyncToDevicePage)?.Device;
+            Assert.Same(AppUtil.CurrentDevice, device());
+
+            // Unplugged: the current device is gone, though nobody cleared it (the main window does, after this page).
+            Directory.Delete(first, true);
+            Pump(() => device() == next);
+            Assert.Same(next, device());
+            Directory.Delete(second, true);
+            Pump(() => device() == null);
+            Assert.Same(shown.Pages[0], shown.ActivePage);
+        }
+        AppUtil.CurrentDevice = null;
+    }
+
     private static T Field<T>(object owner, string name)
     {
         return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
