@@ -145,19 +145,20 @@ public class TaskTests
             DataCollector.RecordRegister();
             DataCollector.RecordRegisterFailure();
         }
-        string[] actions = new string[0];
-        for (int i = 0; i < 50 && actions.Length < 200; i++)
+        // The log is read once it has stopped growing: under Mono a read that overlaps an append can make the append
+        // fail with a sharing violation, and that record is lost.
+        long length = 0;
+        for (int i = 0; i < 50; i++)
         {
-            System.Threading.Thread.Sleep(100);
-            if (File.Exists(file))
+            System.Threading.Thread.Sleep(200);
+            long now = File.Exists(file) ? new FileInfo(file).Length : 0;
+            if (now > 0 && now == length)
             {
-                // A read that shares no writing would make the log's append fail and lose that record.
-                using (StreamReader reader = new StreamReader(new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
-                {
-                    actions = reader.ReadToEnd().Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries).Select(l => (string)Newtonsoft.Json.Linq.JObject.Parse(l)["action"]).ToArray();
-                }
+                break;
             }
+            length = now;
         }
+        string[] actions = File.ReadAllLines(file).Select(l => (string)Newtonsoft.Json.Linq.JObject.Parse(l)["action"]).ToArray();
         Environment.SetEnvironmentVariable("GARBEMEX_DATA_DIR", null);
 
         Assert.Equal(Enumerable.Repeat(new[] { "Register", "Register_RegisterFail" }, 100).SelectMany(a => a), actions);
