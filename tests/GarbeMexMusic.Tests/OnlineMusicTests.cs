@@ -239,6 +239,7 @@ public class OnlineMusicTests : IClassFixture<OnlineMusicFixture>
     [Fact]
     public void AClickOnTheMainWindowClosesTheTasksListAndTheDevicePicker()
     {
+        TestLibrary.DropDisposedPlayer();
         using (NewTunesGo.TunesGoForm main = new NewTunesGo.TunesGoForm())
         {
             main.Show();

@@ -3,7 +3,7 @@ using System.IO;
 using Microsoft.Win32;
 
 /// <summary>
-/// What the library tests share: the iTunes stand-in installed as the README says, and silent WAV
+/// What the tests share: the iTunes stand-in installed as the README says, the program's one bottom player, and silent WAV
 /// files that the library takes without conversion.
 /// </summary>
 internal static class TestLibrary
@@ -43,6 +43,19 @@ internal static class TestLibrary
             w.Write("data".ToCharArray());
             w.Write(dataBytes);
             w.Write(new byte[dataBytes]);
+        }
+    }
+
+    /// <summary>
+    /// The program has one main window and one bottom player; a main window that an earlier test disposed took
+    /// the shared player with it, and showing or using this one would fail on it.
+    /// </summary>
+    public static void DropDisposedPlayer()
+    {
+        var player = typeof(AudioPlayControl).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+        if (((System.Windows.Forms.Control)player.GetValue(null))?.IsDisposed == true)
+        {
+            player.SetValue(null, null);
         }
     }
 }

@@ -77,7 +77,7 @@ public class ToolTests : IClassFixture<ToolFixture>
         LicenseStore.SetRemainingCount("DownMp3FromYoutube", 5);
         try
         {
-            DropDisposedPlayer();
+            TestLibrary.DropDisposedPlayer();
             // The recorder hands each finished piece to the main window's thread.
             using (var main = new NewTunesGo.TunesGoForm())
             {
@@ -192,7 +192,7 @@ public class ToolTests : IClassFixture<ToolFixture>
     [Fact]
     public void Job35LyricsOfTheTrackThePlayerBarShowsAreFetchedSavedAndShown()
     {
-        DropDisposedPlayer();
+        TestLibrary.DropDisposedPlayer();
         var pl = (IITUserPlaylist)new iTunesAppClass().CreatePlaylist("Lyric Songs");
         pl.AddFile(fx.Tone("Lyric.mp3", "Morning Light", "Clara Fenn", 4));
         Playlist2 playlist = LibraryService.GetLibrary().GetPlaylists().First(p => p.GetName() == "Lyric Songs");
@@ -205,19 +205,6 @@ public class ToolTests : IClassFixture<ToolFixture>
         NewTunesGo.LyricShow.ShowLyricForm.HideInstance();
         Assert.StartsWith(AppStartup.LyricsDirectory, path);
         Assert.Contains("Morning light on the water", File.ReadAllText(path));
-    }
-
-    /// <summary>
-    /// The program has one main window and one bottom player; a main window that an earlier test disposed took
-    /// the shared player with it, and showing or using this one would fail on it.
-    /// </summary>
-    private static void DropDisposedPlayer()
-    {
-        var player = typeof(AudioPlayControl).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
-        if (((Control)player.GetValue(null))?.IsDisposed == true)
-        {
-            player.SetValue(null, null);
-        }
     }
 
     /// <summary>
