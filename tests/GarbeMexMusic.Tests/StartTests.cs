@@ -40,8 +40,12 @@ public class StartTests
 
     private static readonly string StartFolder = Path.Combine(Path.GetTempPath(), "gm-start-" + Guid.NewGuid().ToString("N"));
     private static bool started;
+    private static AppServices settings;
 
-    /// <summary>The start-up steps before the main window, once, with the data folder in a temp folder.</summary>
+    /// <summary>
+    /// The start-up steps before the main window, once, with the data folder in a temp folder; the settings are
+    /// the start's again, which another test class may have pointed at a file of its own since.
+    /// </summary>
     internal static void StartUp()
     {
         if (!started)
@@ -54,6 +58,7 @@ public class StartTests
                 Assert.True(AppStartup.InitBeforeMainWindow());
                 Assert.StartsWith(StartFolder, AppStartup.DataDirectory);
                 started = true;
+                settings = AppStartup.AppSettings;
             }
             finally
             {
@@ -62,6 +67,7 @@ public class StartTests
                 Environment.SetEnvironmentVariable("GARBEMEX_DATA_DIR", null);
             }
         }
+        AppServices.a = AppStartup.AppSettings = settings;
     }
 
     /// <summary>Job 1: the start-up steps, then the main window built on the page that a page argument names (here AboutPage).</summary>
