@@ -415,6 +415,8 @@ public class OnlineMusicTests : IClassFixture<OnlineMusicFixture>
             Assert.Equal("please enter a right url!", box.labMessage.Text);
             Assert.True(client.Contains(box.btnOK.Bounds), box.btnOK.Bounds + " in " + client);
             Assert.True(System.Windows.Forms.TextRenderer.MeasureText(box.labMessage.Text, box.labMessage.Font).Width <= box.labMessage.Width, box.labMessage.Bounds.ToString());
+            // The icon, sized to its image, leaves the text's start in view.
+            Assert.True(box.imgIcon.Right <= box.labMessage.Left, box.imgIcon.Bounds + " over " + box.labMessage.Bounds);
         }
     }
 

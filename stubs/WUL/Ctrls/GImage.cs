@@ -76,9 +76,9 @@ namespace WUL.Ctrls
 
         private void FitSize()
         {
-            if (sizeMode == PictureBoxSizeMode.AutoSize && image != null)
+            if (sizeMode == PictureBoxSizeMode.AutoSize && ShownImage != null)
             {
-                Size = image.Size;
+                Size = ShownImage.Size;
             }
         }
 
