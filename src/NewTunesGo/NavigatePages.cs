@@ -245,6 +245,11 @@ namespace NewTunesGo.SyncToDevice
                 this.pages.Pages.Add(this.syncPage);
                 this.syncPage.Dock = DockStyle.Left;
             }
+            else
+            {
+                // The page kept for the device reads it again: a sync from the Device Manager may have changed it.
+                this.syncPage.RefreshPlaylists();
+            }
             this.pages.ActivePage = this.syncPage;
         }
     }

@@ -376,7 +376,7 @@ public class DeviceTests : IDisposable
     }
 
     [Fact]
-    public void TransferITunesToDeviceLeavesAnUnpluggedDeviceForTheNextOneOrTheWaitingPage()
+    public void TransferITunesToDeviceReadsItsDeviceAgainAtEachVisitAndLeavesItUnpluggedForTheNextOneOrTheWaitingPage()
     {
         string first = MakeDevice("Gone41", "Android", false);
         string second = MakeDevice("Next41", "Android", false);
@@ -391,6 +391,15 @@ public class DeviceTests : IDisposable
             GPageControl shown = Field<GPageControl>(Field<GPageControl>(pages, "NavigatePages").ActivePage, "pages");
             Func<Device3> device = () => (shown.ActivePage as SyncToDevicePage)?.Device;
             Assert.Same(AppUtil.CurrentDevice, device());
+
+            // A playlist made on it since (by a sync from the Device Manager) shows at the next visit.
+            Func<int> rows = () => Field<GPhotoView>(Field<DevicePlaylistPage>(shown.ActivePage, "devicePlaylistPage1"), "lvDeviceList").Items.Count;
+            Pump(() => rows() > 0);
+            int before = rows();
+            DevicePlaylists.CreatePlaylist(AppUtil.CurrentDevice, "Mix");
+            pages.ActivePageType = PageType.DeviceNavigatePage;
+            Pump(() => rows() == before + 1);
+            Assert.Equal(before + 1, rows());
 
             // Unplugged: the current device is gone, though nobody cleared it (the main window does, after this page).
             Directory.Delete(first, true);
