@@ -226,7 +226,11 @@ namespace NewTunesGo
         {
             this.curTopPage = page;
             string[] names = { ML.GetText("INF_GetMusic", "Get Music"), ML.GetText("INF_MusicLibrary", "Music Library"), ML.GetText("INF_DeviceManager", "Device Manager"), ML.GetText("INF_Toolbox", "Toolbox") };
-            this.lbTitle.Text = names[(int)page];
+            // A tool page shown over the areas keeps its own title (a device that comes or goes names its area).
+            if (this.mainPages.ActivePage == this.topNavigate)
+            {
+                this.lbTitle.Text = names[(int)page];
+            }
             if (page == TopPagesType.MusicLibPage)
             {
                 this.lbNewMusic.Visible = false;

@@ -83,6 +83,9 @@ public class StartTests
                 Assert.Same(form, TunesGoForm.Instance);
                 Assert.Same(form.PagesNavigate, form.ActiveHost);
                 Assert.Equal(PageType.AboutPage, form.PagesNavigate.ActivePageType);
+                // A device that comes names the Device Manager area, which is not shown: the title stays the page's.
+                form.method_39(NewTunesGo.NewNavigate.TopPagesType.DeviceMgrPage);
+                Assert.Equal("About", ((Control)typeof(TunesGoForm).GetField("lbTitle", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(form)).Text);
             }
         }
         finally
