@@ -330,16 +330,10 @@ public class OnlineMusicTests : IClassFixture<OnlineMusicFixture>
             box.Text = "e";
             search.PerformClick();
             YoutubeSearchResultPage results = Descendants(getMusic).OfType<YoutubeSearchResultPage>().Single();
-            for (DateTime end = DateTime.Now.AddSeconds(30); results.Results.Count == 0 && DateTime.Now < end; Thread.Sleep(50))
-            {
-                System.Windows.Forms.Application.DoEvents();
-            }
+            Pump(() => results.Results.Count != 0);
             box.Text = "Lanterns";
             search.PerformClick();
-            for (DateTime end = DateTime.Now.AddSeconds(30); results.Results.Count != 2 && DateTime.Now < end; Thread.Sleep(50))
-            {
-                System.Windows.Forms.Application.DoEvents();
-            }
+            Pump(() => results.Results.Count == 2);
 
             Assert.Equal(2, Descendants(results).OfType<YoutubeSearchListItem>().Count());
         }
@@ -361,10 +355,7 @@ public class OnlineMusicTests : IClassFixture<OnlineMusicFixture>
             box.Text = "Lanterns";
             search.PerformClick();
             YoutubeSearchResultPage results = Descendants(getMusic).OfType<YoutubeSearchResultPage>().Single();
-            for (DateTime end = DateTime.Now.AddSeconds(30); results.Results.Count == 0 && DateTime.Now < end; Thread.Sleep(50))
-            {
-                System.Windows.Forms.Application.DoEvents();
-            }
+            Pump(() => results.Results.Count != 0);
             box.Text = "";
             search.PerformClick();
             Assert.Equal(2, results.Results.Count);
