@@ -20,6 +20,18 @@ public partial class DeviceSyncSession
         int index = this.currentTaskItem == null ? 0 : this.iosSyncedIndex + 1;
         for (; index < this.waitingItems.Count && this.Status != NewTunesGo.DeviceManagerUI.SyncStatusType.Cancel && this.Status != NewTunesGo.DeviceManagerUI.SyncStatusType.Finished; index++)
         {
+            // In trial mode the count is read before each file, as on Android: with 0 uses left the sync ends.
+            int limit, remaining = 1;
+            if (!RegistrationManager.smethod_1())
+            {
+                RegistrationManager.GetLimits("DropFilesToAndroid", out limit, out remaining);
+            }
+            if (remaining <= 0)
+            {
+                this.Status = NewTunesGo.DeviceManagerUI.SyncStatusType.Finished;
+                this.LogDropComplete();
+                break;
+            }
             this.iosSyncedIndex = index;
             this.currentTaskItem = this.waitingItems[index];
             this.currentRecord = this.currentTaskItem.ImportFileArgs;

@@ -198,6 +198,11 @@ public class TransferTests : IDisposable
         Assert.Equal(0, LicenseStore.GetRemainingCount("DropFilesToAndroid"));
         // The playlist holds the two copied, as on an Android.
         Pump(() => File.Exists(Path.Combine(phone, "Playlists", "Six.m3u")) && File.ReadAllLines(Path.Combine(phone, "Playlists", "Six.m3u")).Count(l => l.StartsWith("Music/")) == 2);
+
+        // With no use left a second sync copies nothing.
+        page.AddSyncTask(loader.GetPlaylists().Where(p => p.PlayListName == "Six").ToList(), loader, false);
+        Pump(() => page.IsIdle());
+        Assert.Equal(2, Directory.GetFiles(phone, "*.mp3", SearchOption.AllDirectories).Length);
     }
 
     [Fact]
