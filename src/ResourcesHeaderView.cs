@@ -718,6 +718,12 @@ public partial class ResourcesHeaderView : AppleMusicViewBase
 		}
 	}
 
+	/// <summary>The text of the header's own search box.</summary>
+	public string SearchText
+	{
+		get { return ((GControl)this.ricSearch).Text; }
+	}
+
 	private void ClearSearchText()
 	{
 		((GControl)this.ricSearch).Text = "";

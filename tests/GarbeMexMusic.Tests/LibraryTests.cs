@@ -632,12 +632,18 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
             {
                 Application.DoEvents();
             }
-            musicList.OnSearchTextChanged(this, new ValueEventArgs<string>("Top Dropped"));
+            Field<WUL.Ctrls.GEdit>(Field<ITunesResourcesMainController>(forms, "currentResController").HeaderView(), "ricSearch").Text = "Top Dropped";
             for (DateTime end = DateTime.Now.AddSeconds(10); music[kept].GetView().Visible && DateTime.Now < end;)
             {
                 Application.DoEvents();
             }
+            // The first list, filtered from the top bar's box before it was cleared, shows all its rows again.
             forms.ShowResourceNode((PlaylistTreeNode)Field<PlaylistsTreeNode>(library, "playlistsNode").Nodes[0], false);
+            for (DateTime end = DateTime.Now.AddSeconds(10); !rows.Values.All(r => r.GetView().Visible) && DateTime.Now < end;)
+            {
+                Application.DoEvents();
+            }
+            Assert.True(rows.Values.All(r => r.GetView().Visible));
             forms.ShowResourceNode((PlaylistTreeNode)Field<PlaylistsTreeNode>(library, "playlistsNode").Nodes[1], false);
             for (DateTime end = DateTime.Now.AddSeconds(3); DateTime.Now < end;)
             {

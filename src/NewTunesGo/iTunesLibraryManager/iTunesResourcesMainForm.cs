@@ -106,11 +106,8 @@ namespace NewTunesGo.iTunesLibraryManager
             }
 
             this.iTunesResourcesNavigateControl.ActivePage = (WUL.Ctrls.GControl)this.currentResController.GetView();
-            // The list opened shows what the top bar's search box holds; an empty box leaves the list's own filter.
-            if (!string.IsNullOrEmpty(this.searchText))
-            {
-                this.currentResController.ApplySearchText(this.searchText);
-            }
+            // The list opened shows what the top bar's search box holds, else what its own header's box holds.
+            this.currentResController.ApplySearchText(string.IsNullOrEmpty(this.searchText) ? this.currentResController.HeaderView().SearchText : this.searchText);
             // A mismatch between the node's item count and the model's count marks an already
             // cached page busy again. The count the page was loaded with is on the node it was made
             // for, which a rebuilt playlist tree has replaced with a new one.
