@@ -704,9 +704,11 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
         {
             page.CreateControl();
             bool done = false;
+            // The question shows whole: its text ends inside the box.
+            int textRight = 0;
             OverwriteConfirmTask task = new OverwriteConfirmTask(page, new List<string> { first, second }, folder);
             using (var window = new NewTunesGo.iTunesLibraryManager.Views.MediaOperationForm(task, Tier.Tier1))
-            using (Answer<CopyFileConfirmForm>(f => f.DialogResult = DialogResult.No))
+            using (Answer<CopyFileConfirmForm>(f => { textRight = Field<Control>(f, "labTitle").Right - f.ClientSize.Width; f.DialogResult = DialogResult.No; }))
             using (Timer close = new Timer { Interval = 200 })
             {
                 // After the window's own handler, which shows the end text.
@@ -715,6 +717,7 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
                 close.Start();
                 window.ShowDialog(page);
                 Assert.Contains("1 files", Field<Control>(window, "lbContent").Text);
+                Assert.True(textRight <= 0, textRight.ToString());
             }
         }
 

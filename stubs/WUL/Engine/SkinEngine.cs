@@ -1,4 +1,4 @@
-// Stand-in for the WUL UI library: SkinEngine, whose skin images are blank placeholder bitmaps.
+// Stand-in for the WUL UI library: SkinEngine, whose skin images are blank placeholder bitmaps (the message boxes' icons 60 px, others 16 px).
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -8,6 +8,8 @@ namespace WUL.Engine
     public static class SkinEngine
     {
         private static readonly Dictionary<string, Image> images = new Dictionary<string, Image>(StringComparer.OrdinalIgnoreCase);
+
+        private static readonly string[] MessageIcons = { "ErrorIcon", "QuestionIcon", "WarningIcon", "InformationIcon", "InformationIconEx", "imgSuccessIcon" };
 
         internal static string CurrentSkin { get; private set; } = "Default";
 
@@ -30,7 +32,8 @@ namespace WUL.Engine
             {
                 if (!images.TryGetValue(name ?? string.Empty, out Image image))
                 {
-                    image = new Bitmap(16, 16);
+                    // The message boxes' icons are 60 px, as the program's boxes lay them out; the other images 16 px.
+                    image = Array.IndexOf(MessageIcons, name) >= 0 ? new Bitmap(60, 60) : new Bitmap(16, 16);
                     images[name ?? string.Empty] = image;
                 }
                 return image;
