@@ -818,7 +818,7 @@ public class ITunesResourcesListView : AppleMusicViewBase
         {
             // Only user playlists other than this one and the special playlists are offered as
             // targets.
-            if (target.GetKind() == PlaylistKind.User && !CurrentPlaylist.Equals(target) && !ITunesMediaUtil.IsSpecialPlaylist(target))
+            if (target.GetKind() == PlaylistKind.User && !target.Equals(CurrentPlaylist) && !ITunesMediaUtil.IsSpecialPlaylist(target))
             {
                 ToolStripItem playlistItem = miAddToPlaylist.DropDownItems.Add(target.GetName(), null, OnAddToItemClick);
                 hasPlaylist = true;

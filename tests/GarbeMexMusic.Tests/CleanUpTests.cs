@@ -236,6 +236,15 @@ public class CleanUpTests : IDisposable
         iTunesResourcesListItem row = null;
         WaitFor(() => (row = Descendants(page.GetView()).OfType<iTunesResourcesListItem>().FirstOrDefault()) != null);
         row.Owner.SelectedItem = row;
+        // Its right-click menu opens, offering the library's playlists.
+        Playlist2 kept = new Playlist2();
+        kept.method_1("Kept List");
+        LibraryService.smethod_9(kept);
+        ITunesResourcesListView list = Descendants(page.GetView()).OfType<ITunesResourcesListView>().Single();
+        ContextMenuStrip menu = (ContextMenuStrip)typeof(ITunesResourcesListView).GetField("contextMenu", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(list);
+        menu.Show(list, System.Drawing.Point.Empty);
+        Assert.Contains(menu.Items.OfType<ToolStripMenuItem>().SelectMany(i => i.DropDownItems.Cast<ToolStripItem>()), i => i.Text == "Kept List");
+        menu.Close();
 
         page.GetView().Publish22222222222("DeleteAllMissingTrack", "");
         WaitFor(() => cleaned);
