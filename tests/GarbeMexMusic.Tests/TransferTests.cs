@@ -83,6 +83,8 @@ public class TransferTests : IDisposable
         // The playlist lists the songs in the other order than the device's music list.
         string[] order = phone.n().n().Reverse().Select(m => Path.GetFileName(m.bn())).ToArray();
         File.WriteAllLines(Path.Combine(root, "devices", "OnePlus", "Playlists", "Fav.m3u"), new[] { "#EXTM3U" }.Concat(order.Select(f => "Music/" + f)));
+        // A second playlist holds them in the device's order.
+        File.WriteAllLines(Path.Combine(root, "devices", "OnePlus", "Playlists", "Mix.m3u"), new[] { "#EXTM3U" }.Concat(order.Reverse().Select(f => "Music/" + f)));
         // As the Toolbox's button does, with no device chosen yet on the Device Manager tab.
         AppUtil.CurrentDevice = null;
         NewTunesGo.PagesNavigateControl pages = Host(new NewTunesGo.PagesNavigateControl(new WUL.Ctrls.GPanel()));
@@ -98,6 +100,7 @@ public class TransferTests : IDisposable
         Assert.All(added, m => Assert.StartsWith(ITunesLibraryHelper.MediaFolder(), m.LocationPath));
         Assert.All(added, m => Assert.Equal("Tester", m.Artist));
         Assert.Equal(order.Select(Path.GetFileNameWithoutExtension), ITunesHelper.GetAllPlaylists().Single(p => p.PlayListName == "Fav").TrackIDs.Select(id => added.Single(m => m.TrackID == id).MediaName));
+        Assert.Equal(order.Reverse().Select(Path.GetFileNameWithoutExtension), ITunesHelper.GetAllPlaylists().Single(p => p.PlayListName == "Mix").TrackIDs.Select(id => added.Single(m => m.TrackID == id).MediaName));
 
         // Close goes back to the first step.
         Find<Button>(matchCopy, "Close").PerformClick();

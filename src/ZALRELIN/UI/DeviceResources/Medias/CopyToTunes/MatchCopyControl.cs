@@ -68,9 +68,8 @@ namespace ZALRELIN.UI.DeviceResources.Medias.CopyToTunes
         }
 
         /// <summary>
-        /// The copy list: each device media once, with the device playlists it is in; the media of
-        /// a playlist in its order (the copy adds each media to its playlists as it comes), the
-        /// others after them.
+        /// The copy list: the media of each device playlist in its order (the copy adds each media
+        /// to its playlists as it comes), then the media in no playlist.
         /// </summary>
         public static List<ExportMediaItem> CollectDeviceMedia(Device3 device, string folder)
         {
@@ -94,6 +93,11 @@ namespace ZALRELIN.UI.DeviceResources.Medias.CopyToTunes
                     ExportMediaItem item;
                     if (items.TryGetValue(entry.s(), out item) && !item.InPlaylists.ContainsKey(playlist.d1()))
                     {
+                        // A media of an earlier playlist comes again for this one, where the copy finds it in the library.
+                        if (item.InPlaylists.Count > 0)
+                        {
+                            item = new ExportMediaItem(item.Media, folder, Priority.Normal, string.Empty);
+                        }
                         item.InPlaylists.Add(playlist.d1(), MediaCategoryType.Playlist);
                         ordered.Add(item);
                     }
