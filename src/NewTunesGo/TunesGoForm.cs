@@ -120,7 +120,7 @@ namespace NewTunesGo
             };
             for (int i = buttons.Length - 1; i >= 0; i--)
             {
-                var button = new GButton { Text = buttons[i].Key, Dock = DockStyle.Right, Width = 86, UseSysBackground = true };
+                var button = new GButton { Text = buttons[i].Key, Dock = DockStyle.Right, Width = TextRenderer.MeasureText(buttons[i].Key, Control.DefaultFont).Width + 16, UseSysBackground = true };
                 button.Click += buttons[i].Value;
                 this.topBar.Controls.Add(button);
             }

@@ -120,6 +120,10 @@ public class StartTests
                 ((IButtonControl)form.Controls.Find(button, true).Single()).PerformClick();
                 Assert.IsType(page, pages.ActivePage);
             }
+            // The new-music notice lies beside the header's buttons, over none of them.
+            form.method_50(true);
+            var notice = (Control)typeof(TunesGoForm).GetField("lbNewMusic", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(form);
+            Assert.All(notice.Parent.Controls.OfType<WUL.Ctrls.GButton>().Where(b => b.Dock == DockStyle.Right), b => Assert.False(b.Bounds.IntersectsWith(notice.Bounds), b.Text));
         }
     }
 
