@@ -653,6 +653,28 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
         }
     }
 
+    // Job 5: the row of a track deleted from the library leaves the list and goes with it when its window closes, where it
+    // was left to its finalizer, which at exit disposed the row's search button on the finalizer thread.
+    [Fact]
+    public void Job5TheRowOfADeletedTrackIsDisposedWithItsList()
+    {
+        int id = ITunesHelper.AddTrackFromFile(MakeSong("Deleted Row", "D", "D"));
+        NewTunesGo.Controls.ButtonTextCustomListViewSubItem cell;
+        using (Form form = new Form())
+        {
+            var list = ShowTrackList(form);
+            var row = Field<Dictionary<int, TrackController>>(list, "controllers")[id].GetView();
+            cell = (NewTunesGo.Controls.ButtonTextCustomListViewSubItem)row.SubItems[1];
+            // As the pointer on the row shows it.
+            cell.ButtonVisible = true;
+            ITunesHelper.DeleteTrack(id);
+            list.CompleteLoad(null, null);
+            Assert.DoesNotContain(row, list.GetView().PhotoItems().Cast<object>());
+        }
+        Assert.True(cell.IsDisposed);
+        Assert.True(cell.btButton.IsDisposed);
+    }
+
     /// <summary>The Library page's track list, loaded and shown in the form.</summary>
     private static ITunesResourceListController ShowTrackList(Form form)
     {

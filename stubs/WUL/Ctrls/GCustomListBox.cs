@@ -149,6 +149,7 @@ namespace WUL.Ctrls
     public class GCustomListBox : GScrollableControl
     {
         private readonly List<GCustomListItem> selected = new List<GCustomListItem>();
+        private readonly HashSet<GCustomListItem> dropped = new HashSet<GCustomListItem>();
         private SelectionMode selectionMode = SelectionMode.One;
         private int updateCount;
         private GCustomListItem anchor;
@@ -420,6 +421,9 @@ namespace WUL.Ctrls
         {
             Body.Controls.Remove(item);
             item.Owner = null;
+            // Its callers may keep it or add it again, so it is disposed with the list, on the UI thread: left to its finalizer,
+            // a row's Dispose disposed its controls on the finalizer thread at exit, once the display had gone.
+            dropped.Add(item);
             if (anchor == item)
             {
                 anchor = null;
@@ -434,6 +438,22 @@ namespace WUL.Ctrls
 
         protected virtual void OnItemAdded(GCustomListItem item)
         {
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                // An item in a list again goes with that list.
+                foreach (GCustomListItem item in dropped)
+                {
+                    if (item.Owner == null)
+                    {
+                        item.Dispose();
+                    }
+                }
+            }
+            base.Dispose(disposing);
         }
 
         /// <summary>Places the items in the scrolling area.</summary>
