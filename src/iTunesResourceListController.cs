@@ -367,7 +367,7 @@ public class ITunesResourceListController : PresenterBase<TrackListModel, ITunes
             // the whole library.
             if (base.GetModel().ItemSource() != CategoryKind.Library)
             {
-                base.GetView().PlayFirstItem();
+                this.GetView().SafeInvoke(base.GetView().PlayFirstItem);
             }
         }
     }

@@ -675,6 +675,42 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
         Assert.True(cell.btButton.IsDisposed);
     }
 
+    // Job 31: a playlist download that ends opens its playlist on the library area, whose list loads on a
+    // thread of its own; the first song it queues on the bottom player is set from the window's thread.
+    [Fact]
+    public void Job31APlaylistOpenedAsItsDownloadEndsQueuesItsFirstSongFromTheWindowsThread()
+    {
+        TestLibrary.DropDisposedPlayer();
+        var pl = (iTunesLib.IITUserPlaylist)new iTunesLib.iTunesAppClass().CreatePlaylist("Queued List");
+        pl.AddFile(MakeSong("Queued First", "Queued Artist", "Queued Album"));
+        AudioPlayControl player = AudioPlayControl.GetInstance();
+        Label title = player.Controls.OfType<Panel>().Single().Controls.OfType<Label>().Single(l => l.Dock == DockStyle.Top);
+        using (Form form = new Form())
+        {
+            var library = (NewTunesGo.NewNavigate.MusicLibraryNavigateControl)Activator.CreateInstance(typeof(NewTunesGo.NewNavigate.MusicLibraryNavigateControl), true);
+            form.Controls.Add(library);
+            form.Controls.Add(player);
+            form.Show();
+            // Mono's check of a control changed from a thread other than its window's.
+            bool check = Control.CheckForIllegalCrossThreadCalls;
+            Control.CheckForIllegalCrossThreadCalls = true;
+            try
+            {
+                library.method_25("Queued List");
+                for (DateTime end = DateTime.Now.AddSeconds(10); title.Text != "Queued First - Queued Artist" && DateTime.Now < end;)
+                {
+                    Application.DoEvents();
+                }
+            }
+            finally
+            {
+                Control.CheckForIllegalCrossThreadCalls = check;
+                form.Controls.Remove(player);
+            }
+            Assert.Equal("Queued First - Queued Artist", title.Text);
+        }
+    }
+
     /// <summary>The Library page's track list, loaded and shown in the form.</summary>
     private static ITunesResourceListController ShowTrackList(Form form)
     {
