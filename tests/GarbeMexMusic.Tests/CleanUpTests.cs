@@ -176,6 +176,11 @@ public class CleanUpTests : IDisposable
             Assert.Single(file.Tag.Pictures);
             Assert.True(file.Tag.Pictures[0].Data.Count > 100);
         }
+        // The tab's close cross then takes the finished searches out of the task list.
+        Thread close = new Thread(DefaultArtworkSource.CancelAllTasks) { IsBackground = true };
+        close.Start();
+        Assert.True(close.Join(10000));
+        Assert.Equal(0, DefaultArtworkSource.CountAllTasks());
     }
 
     [Fact]

@@ -77,15 +77,12 @@ namespace ZALRELIN.TaskManagement
         }
 
         /// <summary>
-        /// Takes the task out of its manager's list.
+        /// Takes the task out of its manager's list; a finished task, which no longer knows its
+        /// manager, out of the program's one manager.
         /// </summary>
         public void Remove()
         {
-            TaskManager manager = taskManager;
-            if (manager != null)
-            {
-                manager.GetTasks().RemoveItem(this);
-            }
+            (taskManager ?? TaskManager.Instance).GetTasks().RemoveItem(this);
         }
 
         /// <summary>
