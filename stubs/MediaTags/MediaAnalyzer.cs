@@ -1,8 +1,10 @@
 // Stand-in for the media-analysis library: IMediaAnalyzer and its media information, streams and
-// thumbnails, read with TagLibSharp (and Debian's ffmpeg, when present, for a video frame).
+// thumbnails, read with TagLibSharp (and Debian's ffmpeg, when present, for a video frame and
+// its frame rate).
 using System;
 using System.Diagnostics;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 
@@ -74,11 +76,14 @@ public class VideoStreamInfo2 : ICodecInfo
 
     private readonly int height;
 
-    internal VideoStreamInfo2(string format, int width, int height)
+    private readonly string fileName;
+
+    internal VideoStreamInfo2(string format, int width, int height, string fileName)
     {
         this.format = format;
         this.width = width;
         this.height = height;
+        this.fileName = fileName;
     }
 
     public string GetFormat()
@@ -97,11 +102,32 @@ public class VideoStreamInfo2 : ICodecInfo
     }
 
     /// <summary>
-    /// The tags hold no frame rate, so it reads 0.
+    /// The frames per second of the file's first video stream, read by ffprobe; 0 when it can't
+    /// be read.
     /// </summary>
     public double GetFrameRate()
     {
-        return 0;
+        try
+        {
+            ProcessStartInfo start = new ProcessStartInfo("ffprobe", string.Format("-v error -select_streams v:0 -show_entries stream=avg_frame_rate -of csv=p=0 \"{0}\"", fileName))
+            {
+                UseShellExecute = false,
+                CreateNoWindow = true,
+                RedirectStandardOutput = true,
+            };
+            using (Process process = Process.Start(start))
+            {
+                string[] rate = process.StandardOutput.ReadToEnd().Trim().Split('/');
+                process.WaitForExit();
+                double frames = double.Parse(rate[0], CultureInfo.InvariantCulture);
+                double seconds = rate.Length > 1 ? double.Parse(rate[1], CultureInfo.InvariantCulture) : 1;
+                return seconds > 0 ? frames / seconds : 0;
+            }
+        }
+        catch (Exception)
+        {
+            return 0;
+        }
     }
 }
 
@@ -200,7 +226,7 @@ public class AnalysisResultAdapter : IMediaInfo
             }
             if (videoCodec != null)
             {
-                video = new VideoStreamInfo2(videoCodec.Description, properties.VideoWidth, properties.VideoHeight);
+                video = new VideoStreamInfo2(videoCodec.Description, properties.VideoWidth, properties.VideoHeight, file.Name);
             }
         }
     }
@@ -304,7 +330,9 @@ internal sealed class TagMediaAnalyzer : IMediaAnalyzer
             try
             {
                 open.Position = 0;
-                using (TagLib.File file = TagLib.File.Create(new MediaStreamSource(fileName, open)))
+                // A file's stream gives its path, where ffprobe reads the frame rate.
+                FileStream path = open.inner as FileStream;
+                using (TagLib.File file = TagLib.File.Create(new MediaStreamSource(path != null ? path.Name : fileName, open)))
                 {
                     return new AnalysisResultAdapter(file);
                 }
@@ -408,7 +436,7 @@ public class MediaStream : Stream
     [ThreadStatic]
     internal static MediaStream Current;
 
-    private readonly Stream inner;
+    internal readonly Stream inner;
 
     public MediaStream(Stream inner)
     {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -532,6 +533,26 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
 
             Assert.True(shown("v_scroll"));
             Assert.False(shown("h_scroll"));
+        }
+    }
+
+    // Job 3: Get Info of a video shows the frame rate read from its file.
+    [Fact]
+    public void Job3GetInfoOfAVideoShowsItsFrameRate()
+    {
+        string clip = Path.Combine(Root, "Ten Frames.mp4");
+        Process.Start(new ProcessStartInfo("ffmpeg", $"-v error -y -f lavfi -i testsrc=size=160x120:rate=10:duration=2 \"{clip}\"") { UseShellExecute = false }).WaitForExit();
+        using (var info = new NewTunesGo.iTunesLibraryManager.iTunesMediaDetailsForm(LibraryService.GetLibrary().GetAt(ITunesHelper.AddTrackFromFile(clip))))
+        {
+            info.Show();
+            ListView list = Field<ListView>(Field<WUL.Ctrls.GListView>(info, "detailList"), "list");
+            ListViewItem rate = null;
+            for (DateTime end = DateTime.Now.AddSeconds(10); (rate = list.Items.Cast<ListViewItem>().FirstOrDefault(r => r.Text == "Frame Rate")) == null && DateTime.Now < end;)
+            {
+                Application.DoEvents();
+            }
+
+            Assert.Equal("10 fps", rate.SubItems[1].Text);
         }
     }
 
