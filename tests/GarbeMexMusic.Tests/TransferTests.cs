@@ -97,6 +97,9 @@ public class TransferTests : IDisposable
 
         List<ItunesMediaItem> added = null;
         Pump(() => matchCopy.IsCanClose() && (added = ITunesHelper.GetAllMedia().Where(m => m.MediaName.StartsWith("Rebuild")).ToList()).Count == 2);
+        // Each media counts once, whatever the number of its playlists.
+        Pump(() => Find<Label>(matchCopy, "Done: 2 of 2 media copied or matched.") != null);
+        Assert.NotNull(Find<Label>(matchCopy, "Done: 2 of 2 media copied or matched."));
         Assert.All(added, m => Assert.StartsWith(ITunesLibraryHelper.MediaFolder(), m.LocationPath));
         Assert.All(added, m => Assert.Equal("Tester", m.Artist));
         Assert.Equal(order.Select(Path.GetFileNameWithoutExtension), ITunesHelper.GetAllPlaylists().Single(p => p.PlayListName == "Fav").TrackIDs.Select(id => added.Single(m => m.TrackID == id).MediaName));

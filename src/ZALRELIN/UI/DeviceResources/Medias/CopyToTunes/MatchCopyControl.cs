@@ -68,8 +68,9 @@ namespace ZALRELIN.UI.DeviceResources.Medias.CopyToTunes
         }
 
         /// <summary>
-        /// The copy list: the media of each device playlist in its order (the copy adds each media
-        /// to its playlists as it comes), then the media in no playlist.
+        /// The copy list: each device media once, with the device playlists it is in; the media of
+        /// a playlist in its order (the copy adds each media to its playlists as it comes), the
+        /// others after them.
         /// </summary>
         public static List<ExportMediaItem> CollectDeviceMedia(Device3 device, string folder)
         {
@@ -93,17 +94,41 @@ namespace ZALRELIN.UI.DeviceResources.Medias.CopyToTunes
                     ExportMediaItem item;
                     if (items.TryGetValue(entry.s(), out item) && !item.InPlaylists.ContainsKey(playlist.d1()))
                     {
-                        // A media of an earlier playlist comes again for this one, where the copy finds it in the library.
-                        if (item.InPlaylists.Count > 0)
-                        {
-                            item = new ExportMediaItem(item.Media, folder, Priority.Normal, string.Empty);
-                        }
                         item.InPlaylists.Add(playlist.d1(), MediaCategoryType.Playlist);
                         ordered.Add(item);
                     }
                 }
             }
             return ordered.Union(items.Values).ToList();
+        }
+
+        /// <summary>
+        /// Puts the tracks of each rebuilt playlist in its device playlist's order, where the copy
+        /// added each track to all its playlists at once, in the copy list's order.
+        /// </summary>
+        private static void SortPlaylists(Device3 device, List<ExportMediaItem> items)
+        {
+            FileLibrary library = LibraryService.smethod_1();
+            foreach (DevicePlaylist2 devicePlaylist in device.n().p())
+            {
+                Playlist2 playlist = library.ListAll().FirstOrDefault(p => p.method_0() == devicePlaylist.d1());
+                if (playlist == null)
+                {
+                    continue;
+                }
+                foreach (PlaylistEntry entry in devicePlaylist.g())
+                {
+                    ExportMediaItem item = items.FirstOrDefault(i => ((IItemIdentity)i.Media).b().Equals(entry.s()));
+                    // The copy keeps a device media's size as its track's number, as the copy's match reads it.
+                    ItunesTrack track = item == null ? null : playlist.method_18().Select(i => library.GetAt(i.Id)).FirstOrDefault(t => t != null && t.GetTrackNumber() == ((MediaInfo)item.Media).bw());
+                    if (track != null)
+                    {
+                        playlist.Remove(track.GetId());
+                        playlist.Add(track.GetId());
+                    }
+                }
+                LibraryService.smethod_10(playlist);
+            }
         }
 
         private void StartCopy()
@@ -115,7 +140,8 @@ namespace ZALRELIN.UI.DeviceResources.Medias.CopyToTunes
             string folder = ITunesLibraryHelper.MediaFolder();
             List<ExportMediaItem> items = CollectDeviceMedia(device, folder);
             btnStart.Enabled = false;
-            task = new ExportToDeviceTask2(device, items, folder);
+            // The task takes its items out of the list it is given; the sort after it reads them.
+            task = new ExportToDeviceTask2(device, items.ToList(), folder);
             task.AddProgressChangedHandler((current, total) => SafeInvoke(new MethodInvoker(() =>
             {
                 progress.Maximum = Math.Max(1, total);
@@ -127,6 +153,7 @@ namespace ZALRELIN.UI.DeviceResources.Medias.CopyToTunes
                 {
                     labInfo.Text = string.Format(ML.GetText("INF_MatchCopyDone", "Done: {0} of {1} media copied or matched."), ((IExportTask)task).imethod_3(), ((IExportTask)task).imethod_1());
                     btnStart.Enabled = true;
+                    SortPlaylists(device, items);
                     // The library page reads the copied tracks and playlists again.
                     NewTunesGo.NewNavigate.MusicLibraryNavigateControl.Instance.method_12();
                 }
