@@ -140,9 +140,9 @@ public class StartTests
             Control title = form.Controls.OfType<WUL.Ctrls.GPanel>().First(p => p.Dock == DockStyle.Top).Controls.OfType<WUL.Ctrls.GLabel>().First();
             ((IButtonControl)form.PagesNavigate.Controls.Find("btnBack", true).Single()).PerformClick();
             Assert.Equal(PageType.MainNavigatePage, form.PagesNavigate.ActivePageType);
-            Assert.Equal("MainNavigate", title.Text);
+            Assert.Equal("Tools", title.Text);
             ((IButtonControl)FindByText(form.PagesNavigate, "Clean up iTunes")).PerformClick();
-            Assert.Equal("CleanUpiTunesNavigate", title.Text);
+            Assert.Equal("Clean up iTunes", title.Text);
         }
     }
 
