@@ -496,6 +496,33 @@ public class OnlineMusicTests : IClassFixture<OnlineMusicFixture>
         }
     }
 
+    // Job 31: the select-all box shows over the list's header and ticks or unticks every row; the
+    // loading panel lies over the list.
+    [Fact]
+    public void ThePlaylistsSelectAllBoxShowsOverTheListAndTicksEveryRow()
+    {
+        using (var form = new NewTunesGo.DiscoverPlaylists.DownloadPlaylistForm("https://open.spotify.com/playlist/2001", DownloadPlaylistFrom.FromSpotify, true, true))
+        {
+            System.Windows.Forms.Control list = form.Controls["lvTracks"], loading = form.Controls["pnlBk"];
+            var all = (WUL.Ctrls.GCheckBox)form.Controls["chkSelect"];
+            Assert.True(form.Controls.GetChildIndex(loading) < form.Controls.GetChildIndex(list), "the loading panel lies under the list");
+            form.Show();
+            Assert.True(Pump(() => !loading.Visible && form.Text == "Road Trip"), "the playlist did not load");
+            // The shown control on top at each corner of the box is the box.
+            foreach (var corner in new[] { all.Location, new System.Drawing.Point(all.Right - 1, all.Bottom - 1) })
+            {
+                Assert.Same(all, form.Controls.Cast<System.Windows.Forms.Control>().First(c => c.Visible && c.Bounds.Contains(corner)));
+            }
+            var rows = ((WUL.Ctrls.GCustomListView)list).Items.Cast<WUL.Ctrls.GCustomListViewItem>().Select(row => (NewTunesGo.Controls.CheckBoxCustomListViewSubItem)row.SubItems[0]).ToList();
+            Assert.NotEmpty(rows);
+            foreach (bool ticked in new[] { !all.Checked, all.Checked })
+            {
+                all.Checked = ticked;
+                Assert.All(rows, row => Assert.Equal(ticked, row.Checked));
+            }
+        }
+    }
+
     private static bool Pump(Func<bool> done)
     {
         DateTime end = DateTime.Now.AddSeconds(60);

@@ -20,6 +20,10 @@ namespace NewTunesGo.DiscoverPlaylists
         public DownloadPlaylistForm(string param, DownloadPlaylistFrom from, bool canChooseFormat, bool audio)
         {
             this.InitializeComponent();
+            // The designer adds the select-all box and the loading panel after the list, which the
+            // library lays them over; WinForms lays a control added later below.
+            this.chkSelect.BringToFront();
+            this.pnlBk.BringToFront();
             this.strParam = param;
             this.downPlFormType = from;
             this.feedData = new StringBuilder();
