@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -24,7 +25,8 @@ public class FeedbackTests
         try
         {
             Directory.CreateDirectory(Path.GetDirectoryName(log));
-            File.AppendAllText(log, marker + Environment.NewLine);
+            Trace.Listeners.Add(new TimestampedTraceListener(log));
+            Trace.WriteLine(marker);
             int before = Directory.Exists(received) ? Directory.GetDirectories(received).Length : 0;
             using (FeedBackForm form = new FeedBackForm())
             {
@@ -53,6 +55,7 @@ public class FeedbackTests
         }
         finally
         {
+            Trace.Listeners.OfType<TimestampedTraceListener>().ToList().ForEach(l => { Trace.Listeners.Remove(l); l.Close(); });
             WebRequest.DefaultWebProxy = proxy;
             server.Stop();
             if (oldLog == null)

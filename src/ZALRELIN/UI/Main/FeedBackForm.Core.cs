@@ -56,6 +56,7 @@ namespace ZALRELIN.UI.Main
                 text.AppendLine("Email:" + payload.Email2);
                 text.AppendLine(payload.Body);
                 text.AppendLine(systemInfo);
+                System.Diagnostics.Trace.Flush();
                 string log = ReadLogTail(payload.LogFilePath);
                 if (log != null)
                 {
