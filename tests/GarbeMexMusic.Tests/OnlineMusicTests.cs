@@ -362,6 +362,27 @@ public class OnlineMusicTests : IClassFixture<OnlineMusicFixture>
         }
     }
 
+    // Jobs 27, 29: the Playlists page sets the bar it shares with the download page; back on the
+    // download page, its Home, Back and Forward are as it left them.
+    [Fact]
+    public void AfterPlaylistsTheDownloadPagesHomeBackAndForwardAreItsOwn()
+    {
+        using (var getMusic = new NewTunesGo.NewNavigate.GetMusicNavigateControl())
+        {
+            Assert.NotEqual(IntPtr.Zero, getMusic.Handle);
+            getMusic.Controls.Find("txtKeyWord", true).OfType<YoutubeSearchBox>().Single().Controls.OfType<WUL.Ctrls.GTextBox>().Single().Text = "Lanterns";
+            ((WUL.Ctrls.GButton)getMusic.Controls.Find("btnSearch", true).Single()).PerformClick();
+            Pump(() => Descendants(getMusic).OfType<YoutubeSearchResultPage>().Single().Results.Count != 0);
+            var bar = Descendants(getMusic).OfType<NavigateBarControl>().Single();
+            Func<bool[]> state = () => new[] { bar.CanGoHome, bar.CanGoBack, bar.CanGoForward };
+            bool[] results = state();
+            getMusic.CurGetMusicPageType = NewTunesGo.NewNavigate.GetMusicPageType.DiscoverPlaylistPage;
+            Assert.True(Pump(() => !bar.CanGoHome));
+            getMusic.CurGetMusicPageType = NewTunesGo.NewNavigate.GetMusicPageType.DownloadPage;
+            Assert.Equal(results, state());
+        }
+    }
+
     // Job 29: a letter typed while the search box's suggestions show still reaches the box (the
     // letter is posted to the box as the windowing system delivers it, through the window's loop).
     [Fact]

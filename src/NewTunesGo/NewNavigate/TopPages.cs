@@ -62,6 +62,8 @@ namespace NewTunesGo.NewNavigate
         private OnlineMusicPagesNavigateControl onlinePage;
         private DiscoverPlaylistMainPage discoverPage;
         private GetMusicPageType curPageType = GetMusicPageType.RecordPage;
+        // Home, Back and Forward as each page left them: the download and playlist pages share the bar.
+        private readonly bool[][] barStates = new bool[3][];
 
         public GetMusicNavigateControl()
         {
@@ -115,7 +117,17 @@ namespace NewTunesGo.NewNavigate
 
         private void ShowPageType(GetMusicPageType value)
         {
+            if (this.curPageType != GetMusicPageType.RecordPage)
+            {
+                this.barStates[(int)this.curPageType] = new[] { this.navBar.CanGoHome, this.navBar.CanGoBack, this.navBar.CanGoForward };
+            }
             this.curPageType = value;
+            bool[] state = this.barStates[(int)value];
+            if (state != null)
+            {
+                this.SetHomeEnabled(state[0]);
+                this.method_10(state[1], state[2]);
+            }
             switch (value)
             {
                 case GetMusicPageType.DownloadPage:
