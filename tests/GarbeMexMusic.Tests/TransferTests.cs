@@ -104,6 +104,20 @@ public class TransferTests : IDisposable
         Assert.All(added, m => Assert.Equal("Tester", m.Artist));
         Assert.Equal(order.Select(Path.GetFileNameWithoutExtension), ITunesHelper.GetAllPlaylists().Single(p => p.PlayListName == "Fav").TrackIDs.Select(id => added.Single(m => m.TrackID == id).MediaName));
         Assert.Equal(order.Reverse().Select(Path.GetFileNameWithoutExtension), ITunesHelper.GetAllPlaylists().Single(p => p.PlayListName == "Mix").TrackIDs.Select(id => added.Single(m => m.TrackID == id).MediaName));
+        // Rebuilt again with the library playlist's first track moved after a track its device playlist
+        // lacks, the device's tracks are put back in its order and that track keeps its place.
+        ((iTunesLib.IITUserPlaylist)new iTunesLib.iTunesAppClass().LibrarySource.Playlists.Cast<iTunesLib.IITPlaylist>().Single(p => p.Name == "Mix")).AddFile(Tone("Kept Song", "mp3"));
+        Playlist2 library = LibraryService.smethod_1().ListAll().Single(p => p.method_0() == "Mix");
+        int moved = library.method_18()[0].Id;
+        library.Remove(moved);
+        library.Add(moved);
+        LibraryService.smethod_10(library);
+        Find<Button>(matchCopy, "Start").PerformClick();
+        string[] mix = order.Reverse().Select(Path.GetFileNameWithoutExtension).ToArray();
+        mix = new[] { mix[0], "Kept Song", mix[1] };
+        Func<IEnumerable<string>> names = () => ITunesHelper.GetAllPlaylists().Single(p => p.PlayListName == "Mix").TrackIDs.Select(id => ITunesHelper.GetAllMedia().Single(m => m.TrackID == id).MediaName);
+        Pump(() => matchCopy.IsCanClose() && names().SequenceEqual(mix) && Find<Label>(matchCopy, "Done: 2 of 2 media copied or matched.") != null);
+        Assert.Equal(mix, names());
 
         // Close goes back to the first step.
         Find<Button>(matchCopy, "Close").PerformClick();

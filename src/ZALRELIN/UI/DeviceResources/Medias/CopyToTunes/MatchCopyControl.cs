@@ -116,17 +116,22 @@ namespace ZALRELIN.UI.DeviceResources.Medias.CopyToTunes
                 {
                     continue;
                 }
+                List<int> ordered = new List<int>();
                 foreach (PlaylistEntry entry in devicePlaylist.g())
                 {
                     ExportMediaItem item = items.FirstOrDefault(i => ((IItemIdentity)i.Media).b().Equals(entry.s()));
                     // The copy keeps a device media's size as its track's number, as the copy's match reads it.
                     ItunesTrack track = item == null ? null : playlist.method_18().Select(i => library.GetAt(i.Id)).FirstOrDefault(t => t != null && t.GetTrackNumber() == ((MediaInfo)item.Media).bw());
-                    if (track != null)
+                    if (track != null && !ordered.Contains(track.GetId()))
                     {
-                        playlist.Remove(track.GetId());
-                        playlist.Add(track.GetId());
+                        ordered.Add(track.GetId());
                     }
                 }
+                // The device playlist's tracks take the places they hold, in the device's order; the others keep theirs.
+                List<int> ids = playlist.method_18().Select(i => i.Id).ToList();
+                int next = 0;
+                ids.ForEach(playlist.Remove);
+                ids.ForEach(id => playlist.Add(ordered.Contains(id) ? ordered[next++] : id));
                 LibraryService.smethod_10(playlist);
             }
         }
