@@ -241,8 +241,11 @@ namespace ZALRELIN.Conversion
             }
             else if (o.Container != null || o.AudioCodec != null)
             {
-                // Tags kept on the audio stream (an Ogg file's Vorbis comments) join the file's own.
-                a.Append(" -vn -map_metadata 0 -map_metadata 0:s:a:0");
+                // Tags kept on the audio stream (an Ogg file's Vorbis comments) join the file's own;
+                // the cover (an attached picture, never a video's frames) goes along where the type holds one.
+                Match cover = Regex.IsMatch(this.output, @"\.(mp3|m4a|mp4|flac)$", RegexOptions.IgnoreCase) ? FFmpeg.AttachedPicture(this.source) : Match.Empty;
+                a.Append(cover.Success ? " -map 0:a:0 -map 0:" + cover.Groups[1].Value + " -c:v " + (Regex.IsMatch(cover.Groups[2].Value, "^(mjpeg|png)$") ? "copy" : "png") + " -disposition:v attached_pic" : " -vn");
+                a.Append(" -map_metadata 0 -map_metadata 0:s:a:0");
             }
             if (o.AudioCodec != null)
             {
@@ -336,6 +339,23 @@ namespace ZALRELIN.Conversion
     internal static class FFmpeg
     {
         private static readonly Regex DurationPattern = new Regex(@"Duration: (\d+):(\d+):(\d+(?:\.\d+)?)");
+
+        /// <summary>The file's first attached picture (its cover) as ffprobe beside ffmpeg reads it: its stream index and codec.</summary>
+        public static Match AttachedPicture(string file)
+        {
+            var info = new ProcessStartInfo(Path.Combine(Path.GetDirectoryName(CodecNames.FFmpegPath), "ffprobe"), "-v error -select_streams v -show_entries stream=index,codec_name:stream_disposition=attached_pic -of csv=p=0 \"" + file + "\"")
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+                CreateNoWindow = true
+            };
+            using (Process p = Process.Start(info))
+            {
+                Match m = Regex.Match(p.StandardOutput.ReadToEnd(), @"^(\d+),(\w+),1\r?$", RegexOptions.Multiline);
+                p.WaitForExit();
+                return m;
+            }
+        }
 
         /// <summary>Runs to the end, or kills ffmpeg once cancelled() says so.</summary>
         public static int Run(string arguments, Func<bool> cancelled, Action<int> progress)

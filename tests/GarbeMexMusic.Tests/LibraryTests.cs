@@ -223,6 +223,26 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
     }
 
     [Fact]
+    public void Job4AFlacConvertedForTheLibraryKeepsItsCover()
+    {
+        string flac = Path.Combine(Root, "in", "Covered Song.flac");
+        Directory.CreateDirectory(Path.GetDirectoryName(flac));
+        Process.Start(new ProcessStartInfo("ffmpeg", "-nostdin -loglevel error -y -f lavfi -i sine=duration=1 -f lavfi -i color=red:s=300x300:d=0.04 -map 0 -map 1 -c:v png -disposition:v attached_pic -metadata title=\"Covered Song\" \"" + flac + "\"") { UseShellExecute = false }).WaitForExit();
+        var item = new NewTunesGo.iTunesLibraryManager.Views.iTunesResourcesListItem(string.Empty);
+        bool done = false;
+        // As the convert window starts each row's import.
+        new TrackController(null, item, flac, new TrackListModel(LibraryService.GetLibrary().GetRoot()), (s, e) => done = true).StartImport();
+        for (DateTime end = DateTime.Now.AddSeconds(60); !done && DateTime.Now < end;)
+        {
+            Application.DoEvents();
+        }
+
+        ItunesMediaItem added = ITunesHelper.GetFileTracksById().Values.Single(t => t.MediaName == "Covered Song");
+        Assert.Equal(".mp3", Path.GetExtension(added.LocationPath));
+        Assert.True(added.HasArtwork);
+    }
+
+    [Fact]
     public void Job5PlaylistsAreMadeFilledRenamedEmptiedAndDeletedInTheLibraryFile()
     {
         int first = ITunesHelper.AddTrackFromFile(MakeSong("List One", "A", "B"));
