@@ -18,6 +18,8 @@ public partial class RecordController
 		string tempFolder = Path.Combine(AppPaths.b(), "temp");
 		this.lookupFilePath = Path.Combine(tempFolder, "RecordLookup.mp3");
 		this.recorder = new RenderLock(Path.Combine(tempFolder, "Recording"));
+		// The song is looked up on a copy of the piece so far (the recorder's live file).
+		this.recordedFilePath = this.recorder.LiveFile;
 		this.recorder.a(new EventHandler<RecorderStateEventArgs>(this.OnRecorderStateChanged));
 		this.recorder.a(new EventHandler<RecorderStateEventArgs>(this.OnRecorderStopped));
 		this.recorder.LevelChanged += this.OnVolumeChanged;
@@ -48,8 +50,8 @@ public partial class RecordController
 		}
 		this.lookupAttempts = 0;
 		this.lookupTrackInfo = null;
-		// The cover timer stays off: the recorder writes each piece only when it ends, so the cover is
-		// looked up on the finished piece (LookupAndSave).
+		// The song being recorded is looked up while it records, so the page shows its title and cover.
+		this.coverLookupTimer.Enabled = true;
 		this.recorder.Start();
 		this.StartClipboardWatch();
 		this.recordingActiveChanged?.Invoke(null, new RecordController.RecordingStateEventArgs(true));
@@ -70,7 +72,6 @@ public partial class RecordController
 	/// <summary>A finished piece (on the UI thread): checked against the trial and charged one use, then saved in turn.</summary>
 	private void SavePiece(string filePath)
 	{
-		this.recordedFilePath = filePath;
 		this.trackAvailable?.Invoke(this, new RecordController.TrackSavedEventArgs(filePath));
 		if (!this.CheckTrialAllowed(false))
 		{

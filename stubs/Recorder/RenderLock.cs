@@ -1,8 +1,10 @@
 // Stand-in for the sound-card recorder library: "records" the audio file named by the setting
 // GARBEMEX_RECORD_SOURCE as if it were playing: time advances on a timer, the wave image follows the file's
-// loudness, and each recorded piece is cut from the file with ffmpeg into the output folder.
+// loudness, the piece so far is written as it plays (ffmpeg at the file's own pace) into one live file, and
+// each recorded piece is cut from the file with ffmpeg into the output folder.
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Drawing;
 using System.Globalization;
 using System.IO;
@@ -63,6 +65,7 @@ public class RenderLock : IDisposable
     private bool render = true;
     private int inputDeviceIndex;
     private bool inputEnabled;
+    private Process live;
 
     public RenderLock(string outputFolder)
     {
@@ -86,6 +89,7 @@ public class RenderLock : IDisposable
             this.levels = ReadLevels(this.source);
             this.sourceSeconds = (double)this.levels.Length / PointsPerSecond;
             this.SetState(RecorderState.eMM_Play);
+            this.WriteLive();
         }
         else
         {
@@ -130,7 +134,14 @@ public class RenderLock : IDisposable
     public void o()
     {
         this.EndPiece(true);
+        if (this.state == RecorderState.eMM_Play)
+        {
+            this.WriteLive();
+        }
     }
+
+    /// <summary>The file that holds the current piece so far while it records.</summary>
+    public string LiveFile => Path.Combine(this.outputFolder, "Recording.mp3");
 
     /// <summary>Seconds recorded in the current piece.</summary>
     public float f() => (float)(this.position - this.pieceStart);
@@ -174,8 +185,32 @@ public class RenderLock : IDisposable
         }
     }
 
+    /// <summary>Writes the current piece into the live file as the source plays, from where the piece starts.</summary>
+    private void WriteLive()
+    {
+        this.StopLive();
+        Directory.CreateDirectory(this.outputFolder);
+        string args = string.Format(CultureInfo.InvariantCulture, "-hide_banner -nostdin -loglevel error -y -re -ss {0:0.###} -i \"{1}\" -vn -c:a libmp3lame -b:a 192k \"{2}\"", this.pieceStart, this.source, this.LiveFile);
+        this.live = Process.Start(new ProcessStartInfo(CodecNames.FFmpegPath, args) { UseShellExecute = false, CreateNoWindow = true });
+    }
+
+    private void StopLive()
+    {
+        Process writer = Interlocked.Exchange(ref this.live, null);
+        if (writer != null)
+        {
+            if (!writer.HasExited)
+            {
+                writer.Kill();
+            }
+            writer.WaitForExit();
+            writer.Dispose();
+        }
+    }
+
     private void EndPiece(bool save)
     {
+        this.StopLive();
         double start = this.pieceStart, length = this.position - start;
         this.pieceStart = this.position;
         if (save && length > 0.5 && this.source != null)

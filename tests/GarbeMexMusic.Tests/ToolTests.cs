@@ -104,6 +104,29 @@ public class ToolTests : IClassFixture<ToolFixture>
     }
 
     [Fact]
+    public void Job32TheSongBeingRecordedIsLookedUpWhileItRecordsForThePagesTitleAndCover()
+    {
+        // The lookup starts once 20 seconds are recorded; the piece would end at 30.
+        Environment.SetEnvironmentVariable("GARBEMEX_RECORD_SOURCE", fx.Tone("Live.mp3", "Blue Hour", "Miro Sato", 30));
+        RecordController controller = RecordController.GetInstance();
+        string shown = null;
+        EventHandler<RecordController.TrackSavedEventArgs> found = (s, e) => shown = controller.IsCapturing && e.Artwork != null ? e.Artist : shown;
+        controller.AddTrackProcessed(found);
+        try
+        {
+            Assert.True(controller.StartRecording());
+            Assert.True(Pump(() => shown != null, 28));
+            Assert.Equal("Blue Hour", shown);
+        }
+        finally
+        {
+            controller.FinishRecording(false);
+            controller.RemoveTrackProcessed(found);
+            Environment.SetEnvironmentVariable("GARBEMEX_RECORD_SOURCE", null);
+        }
+    }
+
+    [Fact]
     public void Job33BurningWritesTheListsTracksToTheDiscAsCdAudioAndShowsItsProgressOnTheWindowsThread()
     {
         CDBurnMainPage page = CDBurnMainPage.Instance;
