@@ -217,7 +217,7 @@ public class MediaInfo : NamedItem
                 tag = new TagLib.Id3v2.Tag();
                 try
                 {
-                    using (TagLib.File file = TagLib.File.Create(LocalFile))
+                    using (TagLib.File file = TagFile.Create(LocalFile))
                     {
                         tag = file.Tag;
                         duration = file.Properties != null ? file.Properties.Duration : TimeSpan.Zero;
@@ -243,7 +243,7 @@ public class MediaInfo : NamedItem
     {
         try
         {
-            using (TagLib.File file = TagLib.File.Create(LocalFile))
+            using (TagLib.File file = TagFile.Create(LocalFile))
             {
                 edit(file);
                 file.Save();

@@ -18,12 +18,12 @@ public class ArtworkWriter : IDisposable
 
     public static ArtworkWriter a(string path)
     {
-        return new ArtworkWriter(TagLib.File.Create(path));
+        return new ArtworkWriter(TagFile.Create(path));
     }
 
     public static ArtworkWriter Create(MediaStreamSource source)
     {
-        return new ArtworkWriter(TagLib.File.Create(source));
+        return new ArtworkWriter(TagFile.Create(source));
     }
 
     public MediaTags d()
@@ -33,7 +33,7 @@ public class ArtworkWriter : IDisposable
 
     public TagAudioProperties b()
     {
-        return new TagAudioProperties(file.Properties);
+        return new TagAudioProperties(new AnalysisResultAdapter(file));
     }
 
     public void a()
@@ -61,35 +61,36 @@ public class ArtworkWriter : IDisposable
 }
 
 /// <summary>
-/// Playing time, bit rate (kbps), sample rate (Hz) and channels of a file.
+/// Playing time, bit rate (kbps), sample rate (Hz) and channels of a file, as the analyzer reads
+/// them.
 /// </summary>
 public sealed class TagAudioProperties
 {
-    private readonly TagLib.Properties properties;
+    private readonly IMediaInfo media;
 
-    internal TagAudioProperties(TagLib.Properties properties)
+    internal TagAudioProperties(IMediaInfo media)
     {
-        this.properties = properties;
+        this.media = media;
     }
 
     public TimeSpan a()
     {
-        return properties == null ? TimeSpan.Zero : properties.Duration;
+        return TimeSpan.FromSeconds(media.e());
     }
 
     public int i()
     {
-        return properties == null ? 0 : properties.AudioBitrate;
+        return media.d();
     }
 
     public int c()
     {
-        return properties == null ? 0 : properties.AudioSampleRate;
+        return media.GetAudioStream() == null ? 0 : media.GetAudioStream().GetSampleRate();
     }
 
     public int h()
     {
-        return properties == null ? 0 : properties.AudioChannels;
+        return media.GetAudioStream() == null ? 0 : media.GetAudioStream().GetChannels();
     }
 }
 
@@ -266,6 +267,24 @@ public class ArtworkPicture : IPicture
     public ArtworkImage d()
     {
         return image;
+    }
+}
+
+/// <summary>
+/// Opens a media file with TagLibSharp, which has no type for QuickTime (.mov) or 3GPP (.3gp)
+/// files: they are built as MPEG-4 files are, and its MPEG-4 reader reads them.
+/// </summary>
+internal static class TagFile
+{
+    internal static TagLib.File Create(string path)
+    {
+        return Create(new TagLib.File.LocalFileAbstraction(path));
+    }
+
+    internal static TagLib.File Create(TagLib.File.IFileAbstraction source)
+    {
+        string type = Path.GetExtension(source.Name).ToLowerInvariant();
+        return TagLib.File.Create(source, type == ".mov" || type == ".3gp" ? "taglib/mp4" : null, TagLib.ReadStyle.Average);
     }
 }
 

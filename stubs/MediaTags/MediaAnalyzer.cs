@@ -1,6 +1,6 @@
 // Stand-in for the media-analysis library: IMediaAnalyzer and its media information, streams and
-// thumbnails, read with TagLibSharp (and Debian's ffmpeg, when present, for a video frame and
-// its frame rate).
+// thumbnails, read with TagLibSharp (and Debian's ffmpeg, when present, for a video frame, its
+// frame rate and the streams TagLibSharp can't read).
 using System;
 using System.Diagnostics;
 using System.Drawing;
@@ -109,24 +109,33 @@ public class VideoStreamInfo2 : ICodecInfo
     {
         try
         {
-            ProcessStartInfo start = new ProcessStartInfo("ffprobe", string.Format("-v error -select_streams v:0 -show_entries stream=avg_frame_rate -of csv=p=0 \"{0}\"", fileName))
-            {
-                UseShellExecute = false,
-                CreateNoWindow = true,
-                RedirectStandardOutput = true,
-            };
-            using (Process process = Process.Start(start))
-            {
-                string[] rate = process.StandardOutput.ReadToEnd().Trim().Split('/');
-                process.WaitForExit();
-                double frames = double.Parse(rate[0], CultureInfo.InvariantCulture);
-                double seconds = rate.Length > 1 ? double.Parse(rate[1], CultureInfo.InvariantCulture) : 1;
-                return seconds > 0 ? frames / seconds : 0;
-            }
+            string[] rate = Probe("-select_streams v:0 -show_entries stream=avg_frame_rate -of csv=p=0", fileName).Trim().Split('/');
+            double frames = double.Parse(rate[0], CultureInfo.InvariantCulture);
+            double seconds = rate.Length > 1 ? double.Parse(rate[1], CultureInfo.InvariantCulture) : 1;
+            return seconds > 0 ? frames / seconds : 0;
         }
         catch (Exception)
         {
             return 0;
+        }
+    }
+
+    /// <summary>
+    /// What ffprobe prints for the file with these options.
+    /// </summary>
+    internal static string Probe(string options, string fileName)
+    {
+        ProcessStartInfo start = new ProcessStartInfo("ffprobe", string.Format("-v error {0} \"{1}\"", options, fileName))
+        {
+            UseShellExecute = false,
+            CreateNoWindow = true,
+            RedirectStandardOutput = true,
+        };
+        using (Process process = Process.Start(start))
+        {
+            string output = process.StandardOutput.ReadToEnd();
+            process.WaitForExit();
+            return output;
         }
     }
 }
@@ -227,6 +236,32 @@ public class AnalysisResultAdapter : IMediaInfo
             if (videoCodec != null)
             {
                 video = new VideoStreamInfo2(videoCodec.Description, properties.VideoWidth, properties.VideoHeight, file.Name);
+            }
+            if (audioCodec == null && videoCodec == null)
+            {
+                // TagLibSharp reads no streams in an ffmpeg-made QuickTime file: ffprobe reads
+                // them, named as TagLibSharp names an MPEG-4 file's.
+                try
+                {
+                    string output = VideoStreamInfo2.Probe("-show_entries stream=codec_type,codec_tag_string,width,height,sample_rate,channels,bit_rate -of compact=p=0", file.Name);
+                    foreach (string line in output.Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries))
+                    {
+                        var stream = line.Trim().Split('|').Select(f => f.Split('=')).Where(f => f.Length == 2).ToDictionary(f => f[0], f => f[1]);
+                        Func<string, int> number = key => { int value; return stream.ContainsKey(key) && int.TryParse(stream[key], out value) ? value : 0; };
+                        if (stream["codec_type"] == "video" && video == null)
+                        {
+                            video = new VideoStreamInfo2("MPEG-4 Video (" + stream["codec_tag_string"] + ")", number("width"), number("height"), file.Name);
+                        }
+                        else if (stream["codec_type"] == "audio" && audio == null)
+                        {
+                            audio = new AudioStreamInfo("MPEG-4 Audio (" + stream["codec_tag_string"] + ")", number("channels"), number("sample_rate"));
+                            kbps = number("bit_rate") / 1000;
+                        }
+                    }
+                }
+                catch (Exception)
+                {
+                }
             }
         }
     }
@@ -332,7 +367,7 @@ internal sealed class TagMediaAnalyzer : IMediaAnalyzer
                 open.Position = 0;
                 // A file's stream gives its path, where ffprobe reads the frame rate.
                 FileStream path = open.inner as FileStream;
-                using (TagLib.File file = TagLib.File.Create(new MediaStreamSource(path != null ? path.Name : fileName, open)))
+                using (TagLib.File file = TagFile.Create(new MediaStreamSource(path != null ? path.Name : fileName, open)))
                 {
                     return new AnalysisResultAdapter(file);
                 }
@@ -342,7 +377,7 @@ internal sealed class TagMediaAnalyzer : IMediaAnalyzer
                 open.Position = position;
             }
         }
-        using (TagLib.File file = TagLib.File.Create(fileName))
+        using (TagLib.File file = TagFile.Create(fileName))
         {
             return new AnalysisResultAdapter(file);
         }

@@ -376,7 +376,7 @@ namespace iTunesLib
             TagLib.File file = null;
             try
             {
-                file = TagLib.File.Create(path);
+                file = TagFile.Create(path);
                 ReadTags(file, track);
             }
             catch (Exception)

@@ -412,6 +412,25 @@ public class DeviceTests : IDisposable
         AppUtil.CurrentDevice = null;
     }
 
+    // Job 20: Get Info of an iPhone's .mov reads its length and its video as an .mp4's.
+    [Fact]
+    public void GetInfoOfAnIPhonesMovReadsItsLengthResolutionAndFrameRate()
+    {
+        string movie = Path.Combine(root, "iPhone", "Videos", "Home Movie.mov");
+        Directory.CreateDirectory(Path.GetDirectoryName(movie));
+        System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("ffmpeg", $"-v error -y -f lavfi -i testsrc=size=640x360:rate=25:duration=3 -f lavfi -i sine=duration=3 -shortest \"{movie}\"") { UseShellExecute = false }).WaitForExit();
+        MakeDevice("iPhone", "iOS", false);
+        Device3 ios = WaitFor(() => DeviceManager.d().FirstOrDefault(x => x.c().DeviceName == "iPhone"));
+        using (MediaDetailsForm info = new MediaDetailsForm(ios.q().n().Single(), ios))
+        {
+            info.Show();
+            ListView list = Field<ListView>(Field<GListView>(info, "detailList"), "list");
+            Func<string, string> row = name => list.Items.Cast<ListViewItem>().Where(r => r.Text == name).Select(r => r.SubItems.Count > 1 ? r.SubItems[1].Text : "").FirstOrDefault();
+            Pump(() => row("Added Date") != null);
+            Assert.Equal(new[] { "0:03", "640 X 360", "25 fps" }, new[] { row("Time Length"), row("Resolution"), row("Frame Rate") });
+        }
+    }
+
     private static T Field<T>(object owner, string name)
     {
         return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
