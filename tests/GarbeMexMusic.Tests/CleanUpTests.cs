@@ -141,6 +141,69 @@ public class CleanUpTests : IDisposable
         Assert.False(((WUL.Ctrls.GCheckBox)box).Checked);
     }
 
+    [Fact]
+    public void Job9IdentifyEndsOnceTheLookupsAreAnsweredTogetherAndEachRowShowsItsOwnSong()
+    {
+        ITunesFixMediaInfoController controller = new ITunesFixMediaInfoController(new Control());
+        Control view = controller.GetFixMediaInfoView();
+        Assert.NotEqual(IntPtr.Zero, view.Handle);
+        bool scanned = false, done = false;
+        controller.AddScanDoneHandler((s, e) => scanned = true);
+        controller.AddTaskDoneHandler((s, e) => done = true);
+        controller.Scan();
+        WaitFor(() => scanned);
+        List<FixMediaInfoTrackView> rows = null;
+        WaitFor(() => (rows = Descendants(view).OfType<FixMediaInfoTrackView>().ToList()).Count == 5);
+        rows.Single(r => r.Track.Tags.Composer == "Clara Fenn - Paper Boats").Track.IsEnabled = false;
+        // Each lookup logs that it is answered just before it signals its wait: the log holds the
+        // four there until all are answered, so they come back together, as in a session's first
+        // Identify.
+        AnsweredTogether together = new AnsweredTogether(4);
+        Trace.UseGlobalLock = false;
+        Trace.Listeners.Add(together);
+        try
+        {
+            Descendants(view).OfType<WUL.Ctrls.GButton>().Single(b => b.Text == "Identify").PerformClick();
+            WaitFor(() => together.All.IsSet);
+            // A lookup that waits out the service's 30-second timeout is too late.
+            WaitFor(() => done, 15);
+        }
+        finally
+        {
+            Trace.Listeners.Remove(together);
+            Trace.UseGlobalLock = true;
+        }
+
+        Dictionary<string, string> albums = new Dictionary<string, string> { ["Night Train"] = "Long Way Home", ["Slow River"] = "Long Way Home", ["Blue Hour"] = "City Lights" };
+        Assert.All(rows.Where(r => r.Track.IsEnabled), r => Assert.Equal(albums[r.Track.Tags.Composer], r.Track.Tags.Title));
+    }
+
+    /// <summary>Holds each lookup at its "answered" log line until the given number are answered.</summary>
+    private sealed class AnsweredTogether : TraceListener
+    {
+        public readonly CountdownEvent All;
+
+        public AnsweredTogether(int count)
+        {
+            All = new CountdownEvent(count);
+        }
+
+        public override bool IsThreadSafe => true;
+
+        public override void Write(string message)
+        {
+        }
+
+        public override void WriteLine(string message)
+        {
+            if (message.EndsWith("MusicIdFileComplete") && !All.IsSet)
+            {
+                All.Signal();
+                All.Wait(60000);
+            }
+        }
+    }
+
     private static IEnumerable<Control> Descendants(Control parent)
     {
         foreach (Control child in parent.Controls)

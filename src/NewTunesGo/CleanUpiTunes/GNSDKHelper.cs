@@ -28,13 +28,6 @@ namespace NewTunesGo.CleanUpiTunes
 		private static GnLookupMode lookupMode;
 
 		/// <summary>
-		/// Shared by every query. MusicIdFileComplete sets it and the query methods wait on it.
-		/// Because it is static and auto-resetting, a Set from one query can release whichever
-		/// caller waits next.
-		/// </summary>
-		private static AutoResetEvent autoReset;
-
-		/// <summary>
 		/// Reading this property creates the directory if it is missing, so every path built on it
 		/// has an existing parent folder.
 		/// </summary>
@@ -89,15 +82,12 @@ namespace NewTunesGo.CleanUpiTunes
 		}
 
 		/// <summary>
-		/// Runs once per AppDomain. The lookup mode and the wait handle must be set before Init,
-		/// because Init reads the lookup mode.
+		/// Runs once per AppDomain. The lookup mode must be set before Init, because Init reads it.
 		/// </summary>
 		static GNSDKHelper()
 		{
 			GNSDKHelper.isInit = false;
 			GNSDKHelper.lookupMode = GnLookupMode.kLookupModeOnline;
-
-			GNSDKHelper.autoReset = new AutoResetEvent(false);
 
 			// isInit was just set to false, so Init always runs here. If it fails, the public
 			// query methods call Init again on their next use.
@@ -247,7 +237,7 @@ namespace NewTunesGo.CleanUpiTunes
 						trackIdFile.DoTrackId(GnMusicIdFileProcessType.kQueryReturnAll, GnMusicIdFileResponseType.kResponseAlbums);
 						// Waits up to 60 seconds for MusicIdFileComplete. The return value is
 						// ignored, so after a timeout the status is read as it stands.
-						GNSDKHelper.autoReset.WaitOne(60000);
+						eventHandler.Done.WaitOne(60000);
 						if (info1.Identifier.Contains(text))
 						{
 							GnMusicIdFileInfoStatus gnMusicIdFileInfoStatus = info1.Status();
@@ -348,7 +338,7 @@ namespace NewTunesGo.CleanUpiTunes
 							}
 							// A 30 second cap here, half the GetTag wait. The result is read even
 							// if the wait timed out.
-							GNSDKHelper.autoReset.WaitOne(30000);
+							eventHandler.Done.WaitOne(30000);
 							if (info1.Identifier.Contains(text))
 							{
 								GnMusicIdFileInfoStatus gnMusicIdFileInfoStatus = info1.Status();
@@ -547,7 +537,7 @@ namespace NewTunesGo.CleanUpiTunes
 								return result;
 							}
 							GNSDKHelper.Outlog("GNSDKHelper QueryAllMatchMediaInfo DoTrackId end");
-							GNSDKHelper.autoReset.WaitOne(30000);
+							eventHandler.Done.WaitOne(30000);
 							GNSDKHelper.Outlog("GNSDKHelper QueryAllMatchMediaInfo autoReset.WaitOne end");
 							if (info1.Identifier.Contains(text))
 							{
@@ -1112,6 +1102,12 @@ namespace NewTunesGo.CleanUpiTunes
 
 			private GnsdkTagLookup owner;
 
+			/// <summary>
+			/// Set by MusicIdFileComplete. Only the query that made this handler waits on it, so
+			/// parallel queries cannot take each other's signal.
+			/// </summary>
+			internal readonly AutoResetEvent Done = new AutoResetEvent(false);
+
 			public MusicIDFileEvents(GnsdkTagLookup owner)
 			{
 				this.owner = owner;
@@ -1190,13 +1186,13 @@ namespace NewTunesGo.CleanUpiTunes
 			}
 
 			/// <summary>
-			/// This is the only place the shared wait handle is set. Without it, every query waits
+			/// This is the only place the query's wait handle is set. Without it, the query waits
 			/// its full timeout.
 			/// </summary>
 			public override void MusicIdFileComplete(GnError completeError)
 			{
 				GNSDKHelper.Outlog("GNSDKHelper MusicIdFileComplete");
-				GNSDKHelper.autoReset.Set();
+				this.Done.Set();
 			}
 
 			/// <summary>
