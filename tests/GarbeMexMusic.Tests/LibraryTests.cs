@@ -492,6 +492,31 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
         }
     }
 
+    // Job 5 and 6: a reload with the edit panel open selects the edited track's row again, or the first row where that
+    // track is gone; a row the search hides stays out of the selection that Delete and Export take.
+    [Fact]
+    public void Job5And6TheEditedTracksRowSelectedAgainAfterAReloadIsNotSelectedWhileASearchHidesIt()
+    {
+        int edited = ITunesHelper.AddTrackFromFile(MakeSong("Edited Hidden", "E", "E"));
+        ITunesHelper.AddTrackFromFile(MakeSong("Searched Shown", "E", "E"));
+        using (Form form = new Form())
+        {
+            var list = ShowTrackList(form);
+            list.ApplySearchText("Searched Shown");
+            var rows = Field<Dictionary<int, TrackController>>(list, "controllers");
+            for (DateTime end = DateTime.Now.AddSeconds(10); rows.Values.Count(r => r.GetView().Visible) != 1 && DateTime.Now < end;)
+            {
+                Application.DoEvents();
+            }
+
+            list.ScrollToItemById(edited);
+            Assert.Empty(list.GetView().SelectedItems().Cast<object>());
+            // A track no longer in the list: its first row, which the search hides.
+            list.ScrollToItemById(-1);
+            Assert.Empty(list.GetView().SelectedItems().Cast<object>());
+        }
+    }
+
     // Job 3: a search made with the list scrolled down shows the rows it keeps down to the list's foot, with no empty
     // space below them while some sit above the view; and the list's scroll bar spans those rows: its thumb dragged to the
     // foot shows the last of them at the foot of the view, where the bar kept the whole list's range and scrolled past

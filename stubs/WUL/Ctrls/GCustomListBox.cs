@@ -65,7 +65,7 @@ namespace WUL.Ctrls
             get => selected;
             set
             {
-                if (value == selected || (value && !Selectable))
+                if (value == selected || (value && (!Selectable || Hidden)))
                 {
                     return;
                 }
