@@ -98,6 +98,22 @@ public class OnlineMusicTests : IClassFixture<OnlineMusicFixture>
         Assert.Contains("The Lanterns - Night Train", OnlineMusicFixture.PlaylistNames("Downloaded"));
     }
 
+    // Job 28: a Discover Music row, named by its link at first, takes its download's name once
+    // the link is looked up.
+    [Fact]
+    public void ADiscoverMusicRowTakesItsDownloadsName()
+    {
+        string link = "https://www.youtube.com/watch?v=v0000001005";
+        var task = new ZALRELIN.UI.Download.DownloadTaskItem(link, link, "Mozilla/5.0", string.Empty, string.Empty);
+        using (var row = new NewTunesGo.DiscoverMusic.OnlineResourcesItem(task))
+        {
+            Assert.NotEqual(IntPtr.Zero, row.Handle);
+            TaskManager.Instance.GetTasks().AddItem(task);
+            task.Start();
+            Assert.True(Pump(() => row.TaskName == "Miro Sato - Blue Hour"));
+        }
+    }
+
     // Job 27: a link to the media itself, given no name, is named for the file it points at,
     // and the file keeps its own title.
     [Fact]

@@ -16,6 +16,7 @@ namespace NewTunesGo.DiscoverMusic
         {
             this.taskItem = task;
             this.TaskName = task.PageUrl;
+            task.NameChanged += (sender, e) => this.SafeInvoke(delegate { this.TaskName = ((BackgroundTask2)task).i(); });
             task.Completed += this.OnTaskCompleted;
             task.StateChanged += this.OnTaskStateChanged;
             task.StateTextChanged += this.OnTaskError;

@@ -35,7 +35,12 @@ namespace ZALRELIN.UI.Download
         {
             this.download = new DownloadTask(url, null, userAgent, category, extra) { PageUrl = string.IsNullOrEmpty(pageUrl) ? url : pageUrl };
             this.download.ProgressChanged += (sender, e) => this.OnProgressChanged(new ProgressWithFlagsEventArgs(e.ProgressPercentage, null));
-            this.download.DownloadStepChanged += (sender, e) => this.SetStep(StepOf(this.download.DownloadStep));
+            this.download.DownloadStepChanged += (sender, e) =>
+            {
+                // The task takes the download's name once its link is looked up.
+                this.SetName(this.download.FileName);
+                this.SetStep(StepOf(this.download.DownloadStep));
+            };
         }
 
         /// <summary>True until the link has been looked up for its stream.</summary>
