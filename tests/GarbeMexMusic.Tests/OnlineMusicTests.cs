@@ -378,8 +378,8 @@ public class OnlineMusicTests : IClassFixture<OnlineMusicFixture>
         }
     }
 
-    // Jobs 27, 29: the Playlists page sets the bar it shares with the download page; back on the
-    // download page, its Home, Back and Forward are as it left them.
+    // Jobs 27, 29: the Playlists and download pages share the bar; each page's answers, come while
+    // the other is shown, set its own Home, Back and Forward, which the bar shows with that page.
     [Fact]
     public void AfterPlaylistsTheDownloadPagesHomeBackAndForwardAreItsOwn()
     {
@@ -388,14 +388,14 @@ public class OnlineMusicTests : IClassFixture<OnlineMusicFixture>
             Assert.NotEqual(IntPtr.Zero, getMusic.Handle);
             getMusic.Controls.Find("txtKeyWord", true).OfType<YoutubeSearchBox>().Single().Controls.OfType<WUL.Ctrls.GTextBox>().Single().Text = "Lanterns";
             ((WUL.Ctrls.GButton)getMusic.Controls.Find("btnSearch", true).Single()).PerformClick();
-            Pump(() => Descendants(getMusic).OfType<YoutubeSearchResultPage>().Single().Results.Count != 0);
+            getMusic.CurGetMusicPageType = NewTunesGo.NewNavigate.GetMusicPageType.DiscoverPlaylistPage;
             var bar = Descendants(getMusic).OfType<NavigateBarControl>().Single();
             Func<bool[]> state = () => new[] { bar.CanGoHome, bar.CanGoBack, bar.CanGoForward };
-            bool[] results = state();
-            getMusic.CurGetMusicPageType = NewTunesGo.NewNavigate.GetMusicPageType.DiscoverPlaylistPage;
-            Assert.True(Pump(() => !bar.CanGoHome));
+            Assert.True(Pump(() => Descendants(getMusic).OfType<YoutubeSearchResultPage>().Single().Results.Count != 0 && !bar.CanGoHome));
+            Assert.Equal(new[] { false, false, false }, state());
             getMusic.CurGetMusicPageType = NewTunesGo.NewNavigate.GetMusicPageType.DownloadPage;
-            Assert.Equal(results, state());
+            Descendants(getMusic).OfType<NewTunesGo.DiscoverPlaylists.DiscoverPlaylistMainPage>().Single().UpdateNavigationState();
+            Assert.Equal(new[] { true, false, true }, state());
         }
     }
 

@@ -62,8 +62,9 @@ namespace NewTunesGo.NewNavigate
         private OnlineMusicPagesNavigateControl onlinePage;
         private DiscoverPlaylistMainPage discoverPage;
         private GetMusicPageType curPageType = GetMusicPageType.RecordPage;
-        // Home, Back and Forward as each page left them: the download and playlist pages share the bar.
-        private readonly bool[][] barStates = new bool[3][];
+        // Home, Back and Forward of the download and playlist pages, which share the bar: each page
+        // writes its own, and the bar shows those of the page shown.
+        private readonly bool[][] barStates = { new[] { true, false, false }, null, new bool[3] };
 
         public GetMusicNavigateControl()
         {
@@ -117,17 +118,8 @@ namespace NewTunesGo.NewNavigate
 
         private void ShowPageType(GetMusicPageType value)
         {
-            if (this.curPageType != GetMusicPageType.RecordPage)
-            {
-                this.barStates[(int)this.curPageType] = new[] { this.navBar.CanGoHome, this.navBar.CanGoBack, this.navBar.CanGoForward };
-            }
             this.curPageType = value;
-            bool[] state = this.barStates[(int)value];
-            if (state != null)
-            {
-                this.SetHomeEnabled(state[0]);
-                this.method_10(state[1], state[2]);
-            }
+            this.SetBarState(value, 0);
             switch (value)
             {
                 case GetMusicPageType.DownloadPage:
@@ -171,18 +163,34 @@ namespace NewTunesGo.NewNavigate
         /// <summary>Enables Back and Forward after the browser's history.</summary>
         public void method_10(bool canBack, bool canForward)
         {
-            this.navBar.CanGoBack = canBack;
-            this.navBar.CanGoForward = canForward;
+            this.SetBarState(GetMusicPageType.DownloadPage, 1, canBack, canForward);
         }
 
         public void UpdateNavigationButtons(bool canBack, bool canForward)
         {
-            this.method_10(canBack, canForward);
+            this.SetBarState(GetMusicPageType.DiscoverPlaylistPage, 1, canBack, canForward);
         }
 
         public void SetHomeEnabled(bool enabled)
         {
-            this.navBar.CanGoHome = enabled;
+            this.SetBarState(GetMusicPageType.DiscoverPlaylistPage, 0, enabled);
+        }
+
+        /// <summary>Keeps a page's Home (0), Back (1) and Forward (2), from index first on; the bar shows them while the page is shown.</summary>
+        private void SetBarState(GetMusicPageType page, int first, params bool[] values)
+        {
+            bool[] state = this.barStates[(int)page];
+            if (state == null)
+            {
+                return;
+            }
+            values.CopyTo(state, first);
+            if (page == this.curPageType)
+            {
+                this.navBar.CanGoHome = state[0];
+                this.navBar.CanGoBack = state[1];
+                this.navBar.CanGoForward = state[2];
+            }
         }
 
         /// <summary>The browser finished loading a downloadable page: Download is offered for it.</summary>
