@@ -87,7 +87,7 @@ public partial class ResourcesHeaderView
     }
 
     /// <summary>
-    /// Add Folder: every media file under the chosen folder is asked to be added.
+    /// Add Folder: every file under the chosen folder that Add File would offer for this list is asked to be added.
     /// </summary>
     private void toolStripMenuItem_5_Click(object sender, EventArgs e)
     {
@@ -99,7 +99,7 @@ public partial class ResourcesHeaderView
                 return;
             }
             string[] files = Directory.GetFiles(dialog.SelectedPath, "*.*", SearchOption.AllDirectories)
-                .Where(f => MediaExtensions.string_5.Split(';').Contains(Path.GetExtension(f).ToUpperInvariant())).ToArray();
+                .Where(f => ITunesMediaUtil.OffersFile(this.categoryKind, f)).ToArray();
             if (files.Length > 0)
             {
                 this.Publish22222222222("RequestAddFiles", files);

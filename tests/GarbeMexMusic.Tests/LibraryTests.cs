@@ -145,6 +145,36 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
         Assert.Equal(new[] { "Kept One", "Kept Two" }, added.Select(r => r.Text));
     }
 
+    // Add Folder asks to add the folder's files that Add File offers for the list, those to convert included.
+    [Fact]
+    public void Job4AddFolderAsksToAddTheFilesThatAddFileOffersForTheList()
+    {
+        string folder = Path.Combine(Root, "folder");
+        Directory.CreateDirectory(folder);
+        foreach (string name in new[] { "a.flac", "b.mov", "c.mp3", "d.ogg", "e.txt" })
+        {
+            File.WriteAllText(Path.Combine(folder, name), "x");
+        }
+        string[] asked = null;
+        var header = new ResourcesHeaderView(CategoryKind.Music);
+        header.Subscribe<string[]>("RequestAddFiles", (sender, e) => asked = e.GetValue());
+        var timer = new Timer { Interval = 500, Enabled = true };
+        timer.Tick += delegate
+        {
+            Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "DialogForm");
+            if (dialog != null)
+            {
+                timer.Stop();
+                Field<FolderBrowserDialog>(dialog, "owner").SelectedPath = folder;
+                ((Button)dialog.AcceptButton).PerformClick();
+            }
+        };
+        Field<ToolStripMenuItem>(header, "miAddFolder").PerformClick();
+        timer.Dispose();
+
+        Assert.Equal(new[] { "a.flac", "c.mp3", "d.ogg" }, asked.Select(Path.GetFileName).OrderBy(n => n));
+    }
+
     [Fact]
     public void Job4ARowRemovedFromTheConvertWindowLeavesTheFilesToAdd()
     {
