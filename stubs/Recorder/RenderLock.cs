@@ -71,6 +71,7 @@ public class RenderLock : IDisposable
     {
         this.outputFolder = outputFolder;
         this.clock = new Timer(s => this.Tick(), null, Timeout.Infinite, Timeout.Infinite);
+        AppDomain.CurrentDomain.ProcessExit += (sender, e) => this.StopLive();
     }
 
     public event EventHandler LevelChanged;
@@ -153,6 +154,7 @@ public class RenderLock : IDisposable
 
     public void Dispose()
     {
+        this.StopLive();
         this.clock.Dispose();
         this.wave.Dispose();
     }
