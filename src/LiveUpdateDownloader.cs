@@ -50,8 +50,8 @@ public class LiveUpdateDownloader
 		updateCheckedCallback = callback.Invoke;
 		Uri address = new Uri(url);
 		webClient.Encoding = Encoding.GetEncoding("UTF-8");
-		webClient.DownloadStringAsync(address);
 		webClient.DownloadStringCompleted += webClient_DownloadStringCompleted;
+		webClient.DownloadStringAsync(address);
 	}
 
 	private void webClient_DownloadStringCompleted(object sender, DownloadStringCompletedEventArgs e)
