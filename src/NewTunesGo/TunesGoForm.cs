@@ -62,7 +62,7 @@ namespace NewTunesGo
             }
             this.mainPages.Pages.Add(this.topNavigate);
             this.mainPages.Pages.Add(this.pagesNavigate);
-            this.mainPages.PageChanged += delegate { this.method_41(); };
+            this.mainPages.PageChanged += delegate { this.method_41(); this.ShowSearchOfArea(); };
             // A tool page brought up from another (a tile of the Main page, Back) takes its own title too.
             ((GPageControl)this.pagesNavigate.Controls.Find("NavigatePages", false)[0]).PageChanged += delegate
             {
@@ -245,6 +245,12 @@ namespace NewTunesGo
             {
                 this.txtSearch.Text = string.Empty;
             }
+        }
+
+        /// <summary>The search box shows where its text filters the page shown (TopNavigateControl.ApplySearchText), and on no tool page.</summary>
+        public void ShowSearchOfArea()
+        {
+            this.method_40(this.mainPages.ActivePage is TopNavigateControl && this.topNavigate.FiltersSearch);
         }
 
         /// <summary>Another page came up: drop-downs of the top bar close.</summary>

@@ -375,6 +375,39 @@ public class DeviceTests : IDisposable
         }
     }
 
+    // Job 20: the top search box, which filters no device's sync page, is hidden on the Device Manager reached from Music Library.
+    [Fact]
+    public void TheDeviceManagerReachedFromMusicLibraryShowsNoSearchBoxOverTheSyncPage()
+    {
+        MakeDevice("Pixel55", "Android", false, "Music/One.mp3");
+        Device3 android = WaitFor(() => DeviceManager.d().FirstOrDefault(x => x.c().DeviceName == "Pixel55"));
+        StartTests.StartUp();
+        TestLibrary.DropDisposedPlayer();
+        // The Music Library area was shown before (an earlier test's main window disposed its own).
+        typeof(NewTunesGo.NewNavigate.MusicLibraryNavigateControl).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        AppUtil.CurrentPage = PageType.PreferencesPage;
+        using (NewTunesGo.TunesGoForm main = new NewTunesGo.TunesGoForm())
+        {
+            AppUtil.CurrentPage = PageType.MainNavigatePage;
+            NewTunesGo.NewNavigate.TopNavigateControl.Instance.InitializeDevices();
+            DeviceListItem item = NewTunesGo.NewNavigate.TopNavigateControl.Instance.FindDeviceItem(android);
+            Pump(() => Field<SyncToDevicePage>(item.DeviceMainPage, "syncPage") != null);
+            // Shown once the device's page is ready, with no more messages pumped (the site tiles of Get Music load no pictures here).
+            main.Show();
+            main.ShowTopNavigation();
+            Control search = Field<Control>(main, "txtSearch");
+            ((IButtonControl)main.Controls.Find("BtnMusicLib", true).Single()).PerformClick();
+            Assert.True(search.Visible);
+            ((IButtonControl)main.Controls.Find("btnDeviceMgr", true).Single()).PerformClick();
+            Assert.False(search.Visible);
+            // A node's media page, which the search filters, shows it until the sync page is back.
+            item.DeviceMainPage.method_6(item.Nodes.OfType<PlaylistTreeNode2>().First(), false);
+            Assert.True(search.Visible);
+            item.DeviceMainPage.method_4(true);
+            Assert.False(search.Visible);
+        }
+    }
+
     [Fact]
     public void TransferITunesToDeviceReadsItsDeviceAgainAtEachVisitAndLeavesItUnpluggedForTheNextOneOrTheWaitingPage()
     {

@@ -127,6 +127,29 @@ public class StartTests
         }
     }
 
+    /// <summary>Job 3: the library's search box, hidden on a tool page, is back after Home on the library area.</summary>
+    [Fact]
+    public void HomeShowsTheLibrarysSearchBoxAgainAfterAToolPage()
+    {
+        StartUp();
+        TestLibrary.DropDisposedPlayer();
+        // The Music Library area was shown before (an earlier test's main window disposed its own).
+        typeof(NewTunesGo.NewNavigate.MusicLibraryNavigateControl).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+        AppUtil.CurrentPage = PageType.PreferencesPage;
+        using (var form = new TunesGoForm())
+        {
+            AppUtil.CurrentPage = PageType.MainNavigatePage;
+            form.Show();
+            var search = (Control)typeof(TunesGoForm).GetField("txtSearch", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(form);
+            ((IButtonControl)FindByText(form, "Home")).PerformClick();
+            ((IButtonControl)form.Controls.Find("BtnMusicLib", true).Single()).PerformClick();
+            ((IButtonControl)FindByText(form, "Tools")).PerformClick();
+            Assert.False(search.Visible);
+            ((IButtonControl)FindByText(form, "Home")).PerformClick();
+            Assert.True(search.Visible);
+        }
+    }
+
     /// <summary>Job 2: Back on a tool page shows the page before under that page's title, not the one left, and a
     /// tile of the Main page shows its page under its own title.</summary>
     [Fact]

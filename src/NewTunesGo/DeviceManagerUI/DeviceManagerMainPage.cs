@@ -42,6 +42,7 @@ namespace NewTunesGo.DeviceManagerUI
             connectPage = new DeviceMainPage(item.Device, OnConnected);
             pages.Pages.Add(connectPage);
             pages.ActivePage = connectPage;
+            pages.PageChanged += delegate { TunesGoForm.Instance?.ShowSearchOfArea(); };
             GControls.Add(pages);
             GControls.Add(pnlHeader);
             // Until it is shown the page has its owner's size: the device pages made in it before
@@ -56,6 +57,14 @@ namespace NewTunesGo.DeviceManagerUI
         public Device3 CurDevice
         {
             get { return deviceItem.Device; }
+        }
+
+        /// <summary>
+        /// Whether a node's media page is shown, the page that the search filters.
+        /// </summary>
+        public bool ShowsMediaPage
+        {
+            get { return pages.ActivePage is MediaShowPage; }
         }
 
         /// <summary>

@@ -1095,6 +1095,13 @@ namespace NewTunesGo.NewNavigate {
             }
         }
 
+        /// <summary>Whether ApplySearchText filters the page shown: the library, or a device's node page.</summary>
+        public bool FiltersSearch {
+            get {
+                return this.curTopPage == TopPagesType.MusicLibPage || (this.curTopPage == TopPagesType.DeviceMgrPage && this.pgTopPages.ActivePage is DeviceManagerMainPage && (this.pgTopPages.ActivePage as DeviceManagerMainPage).ShowsMediaPage);
+            }
+        }
+
         /// <summary>
         /// The top page is switched first so the get-music page exists before its sub-page is set.
         /// </summary>
@@ -1106,6 +1113,7 @@ namespace NewTunesGo.NewNavigate {
         private void pgTopPages_PageChanged(object sender, EventArgs e) {
             if(TunesGoForm.Instance != null) {
                 TunesGoForm.Instance.method_41();
+                TunesGoForm.Instance.ShowSearchOfArea();
             }
         }
 
