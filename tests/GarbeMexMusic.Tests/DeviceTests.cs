@@ -375,9 +375,10 @@ public class DeviceTests : IDisposable
         }
     }
 
-    // Job 20: the top search box, which filters no device's sync page, is hidden on the Device Manager reached from Music Library.
+    // Jobs 20, 3: the top search box, which filters no device's sync page, is hidden on the Device Manager reached from Music Library,
+    // and stays on Music Library when a device goes.
     [Fact]
-    public void TheDeviceManagerReachedFromMusicLibraryShowsNoSearchBoxOverTheSyncPage()
+    public void TheTopSearchBoxStaysOnMusicLibraryAndIsHiddenOverTheDeviceManagersSyncPage()
     {
         MakeDevice("Pixel55", "Android", false, "Music/One.mp3");
         Device3 android = WaitFor(() => DeviceManager.d().FirstOrDefault(x => x.c().DeviceName == "Pixel55"));
@@ -405,6 +406,10 @@ public class DeviceTests : IDisposable
             Assert.True(search.Visible);
             item.DeviceMainPage.method_4(true);
             Assert.False(search.Visible);
+            // A device that goes while Music Library is shown leaves the library's box.
+            ((IButtonControl)main.Controls.Find("BtnMusicLib", true).Single()).PerformClick();
+            NewTunesGo.NewNavigate.TopNavigateControl.Instance.DisconnectDevice(android);
+            Assert.True(search.Visible);
         }
     }
 

@@ -472,7 +472,7 @@ namespace NewTunesGo.NewNavigate {
             }
             this.RemoveDeviceItem(sourceDevice);
             if(Instance != null) {
-                TunesGoForm.Instance.method_40(false);
+                TunesGoForm.Instance.ShowSearchOfArea();
             }
             // The first remaining item becomes the current device, and its page is shown only
             // while the device tab is active.
