@@ -406,8 +406,12 @@ public class DeviceTests : IDisposable
             Assert.True(search.Visible);
             item.DeviceMainPage.method_4(true);
             Assert.False(search.Visible);
-            // A device that goes while Music Library is shown leaves the library's box.
+            // Text typed on the media page goes with the box when another area is opened.
+            item.DeviceMainPage.method_6(item.Nodes.OfType<PlaylistTreeNode2>().First(), false);
+            search.Text = "One";
             ((IButtonControl)main.Controls.Find("BtnMusicLib", true).Single()).PerformClick();
+            Assert.Equal(string.Empty, Field<string>(item.DeviceMainPage, "searchText"));
+            // A device that goes while Music Library is shown leaves the library's box.
             NewTunesGo.NewNavigate.TopNavigateControl.Instance.DisconnectDevice(android);
             Assert.True(search.Visible);
         }

@@ -127,9 +127,9 @@ public class StartTests
         }
     }
 
-    /// <summary>Job 3: the library's search box, hidden on a tool page, is back after Home on the library area.</summary>
+    /// <summary>Job 3: the library's search box, hidden on a tool page, is back after Home on the library area, and another area empties it with the list's filter.</summary>
     [Fact]
-    public void HomeShowsTheLibrarysSearchBoxAgainAfterAToolPage()
+    public void HomeShowsTheLibrarysSearchBoxAgainAfterAToolPageAndAnotherAreaEmptiesItsFilter()
     {
         StartUp();
         TestLibrary.DropDisposedPlayer();
@@ -147,6 +147,13 @@ public class StartTests
             Assert.False(search.Visible);
             ((IButtonControl)FindByText(form, "Home")).PerformClick();
             Assert.True(search.Visible);
+            // Another area and back: the box and the list's filter are both empty.
+            var state = (Control)typeof(NewTunesGo.NewNavigate.MusicLibraryNavigateControl).GetField("lbState", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(NewTunesGo.NewNavigate.MusicLibraryNavigateControl.Instance);
+            search.Text = "Sky";
+            Assert.Equal("Search: Sky", state.Text);
+            ((IButtonControl)form.Controls.Find("BtnToolBoxs", true).Single()).PerformClick();
+            ((IButtonControl)form.Controls.Find("BtnMusicLib", true).Single()).PerformClick();
+            Assert.Equal(string.Empty, state.Text);
         }
     }
 

@@ -520,6 +520,8 @@ namespace NewTunesGo.NewNavigate {
                 if(value == this.curTopPage) {
                     return;
                 }
+                // The box is emptied while the area left is current, so that its filter goes with the text.
+                TunesGoForm.Instance?.method_40(false);
                 this.oldTopPagesType = this.curTopPage;
                 this.curTopPage = value;
                 switch(this.curTopPage) {
