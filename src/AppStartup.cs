@@ -1231,7 +1231,7 @@ internal static partial class AppStartup
 
 			string fileNameWithoutExtension = Path.GetFileNameWithoutExtension(Application.ExecutablePath);
 
-			string path = Path.Combine(AppStartup.DataDirectory, fileNameWithoutExtension + ".log");
+			string path = Path.Combine(Path.Combine(AppStartup.DataDirectory, "Log"), fileNameWithoutExtension + ".log");
 
 			ExceptionLogger exceptionLogger = new ExceptionLogger();
 
