@@ -36,6 +36,7 @@ public static partial class ComponentChecker
 			{
 				Logger.b("downloadPackageDownloadTask start", ZALRELIN.Common.LogLevel.All);
 				var stopwatch = System.Diagnostics.Stopwatch.StartNew();
+				isCompleted = false;
 				isDownloading = true;
 				TaskControl task = new ResPackageUpdateTask(ResPackageType.DownloadPackage);
 				flag = task.c(120000);
