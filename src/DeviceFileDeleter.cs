@@ -20,6 +20,7 @@ internal class DeviceFileDeleter
 	{
 		this.device = device;
 		this.path = path;
+		this.paths = new List<string> { path };
 	}
 
 	public DeviceFileDeleter(Device3 device, List<string> paths)
