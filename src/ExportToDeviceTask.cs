@@ -1260,7 +1260,8 @@ public partial class ExportToDeviceTask : IExportTask
                     {
                         try
                         {
-                            ArtworkImage image = new ArtworkImage(track.ReadArtworkItems()[1]);
+                            List<byte[]> artworkItems = track.ReadArtworkItems();
+                            ArtworkImage image = new ArtworkImage(artworkItems[artworkItems.Count - 1]);
                             ArtworkPicture picture = null;
                             if (ArtworkImage.f(image, null))
                             {
