@@ -209,6 +209,10 @@ public class FileDragDropHelper
 		try
 		{
 			this.createdPath = e.FullPath;
+			if (this.createdPath == this.markerPath)
+			{
+				return;
+			}
 			try
 			{
 				File.Delete(this.createdPath);
@@ -279,7 +283,7 @@ public class FileDragDropHelper
 			}
 			if (this.state == FileDragDropHelper.DragState.DragInProgress)
 			{
-				this.state = FileDragDropHelper.DragState.Idle;
+				this.state = string.IsNullOrEmpty(this.clipboardMarkerPath) ? FileDragDropHelper.DragState.Idle : this.clipboardState;
 			}
 		}
 	}
