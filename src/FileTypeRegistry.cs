@@ -17,21 +17,22 @@ public static class FileTypeRegistry
 		FileIconInfo iconInfo = null;
 		extension = string.IsNullOrEmpty(extension) ? "Unknown" : extension;
 		extension = extension.ToLower();
+		string cacheKey = extension + linkOverlay.ToString();
 		if (iconSize == IconSize.Large)
 		{
-			if (!largeIconCache.ContainsKey(extension))
+			if (!largeIconCache.ContainsKey(cacheKey))
 			{
 				iconInfo = FileTypeRegistry.LoadIcon(extension, iconSize, linkOverlay);
 			}
-			iconInfo = largeIconCache[extension];
+			iconInfo = largeIconCache[cacheKey];
 		}
 		else
 		{
-			if (!smallIconCache.ContainsKey(extension))
+			if (!smallIconCache.ContainsKey(cacheKey))
 			{
 				iconInfo = FileTypeRegistry.LoadIcon(extension, iconSize, linkOverlay);
 			}
-			iconInfo = smallIconCache[extension];
+			iconInfo = smallIconCache[cacheKey];
 		}
 		return iconInfo;
 	}
@@ -55,11 +56,11 @@ public static class FileTypeRegistry
 		result = new FileIconInfo(icon.ToBitmap(), fileInfo.string_1);
 		if (iconSize == IconSize.Large)
 		{
-			largeIconCache.Add(extension, result);
+			largeIconCache.Add(extension + linkOverlay.ToString(), result);
 		}
 		else
 		{
-			smallIconCache.Add(extension, result);
+			smallIconCache.Add(extension + linkOverlay.ToString(), result);
 		}
 		return result;
 	}
