@@ -353,6 +353,8 @@ public class ArtworkFixPage : PresenterBase<ArtworkTrackSource, MissingCoverView
         // will ever arrive to do it.
         if ((dictionaryArtworkViewItems == null) || (dictionaryArtworkViewItems.Count <= 0))
         {
+            GetView().ShowScanDoneState();
+            this.Publish22222222222<bool>("IsBusy", false);
             this.Publish22222222222<string>("QueryArtworkDone", "");
         }
         foreach (KeyValuePair<int, TrackArtworkPresenter> kvp in dictionaryArtworkViewItems)
@@ -431,6 +433,12 @@ public class ArtworkFixPage : PresenterBase<ArtworkTrackSource, MissingCoverView
             // A first fetch clears the earlier results and rescans the whole library. Any other
             // call only runs OnModelAttached, which is empty.
             GetView().GetPhotoItems().Clear();
+            foreach (KeyValuePair<int, TrackArtworkPresenter> kvpItem in dictionaryArtworkViewItems)
+            {
+                kvpItem.Value.StopArtworkSearch();
+            }
+            dictionaryArtworkViewItems.Clear();
+            GetModel().dictionary_1.Clear();
             backgroundWorker_Search = new BackgroundTask(new JobCallback(DoSearchWork), (object)null, new TaskCompletedHandler(OnSearchCompleted), (object)null);
             backgroundWorker_Search.cm(new System.ComponentModel.ProgressChangedEventHandler(OnSearchProgressChanged));
             backgroundWorker_Search.w();
