@@ -492,7 +492,7 @@ internal sealed class CenteredTextRenderer : ToolStripProfessionalRenderer
 			// The width mirrors the left margin on the right. For example, on a strip 200px wide
 			// with num = 8, the text is 184px wide, and a 14px line on a 26px item gets a top
 			// offset of 6.
-			e.TextRectangle = new Rectangle(num, textRectangle.Top + (int)((float)((e.Item.Height - sizeF.Height) / 2f)), e.ToolStrip.Width - num * 2, (int)sizeF.Height);
+			e.TextRectangle = new Rectangle(num, (int)((float)((e.Item.Height - sizeF.Height) / 2f)), e.ToolStrip.Width - num * 2, (int)sizeF.Height);
 		}
 		base.OnRenderItemText(e);
 	}
