@@ -240,8 +240,8 @@ public class VideoSearchClient : IVideoSearch
 
 	List<MediaItem> IVideoSearch.Search(string query)
 	{
-		// DefaultPageSize is passed as the page number, not the page size.
-		return this.SearchPage(query, DefaultPageSize);
+		// Requests the first page.
+		return this.SearchPage(query, 1);
 	}
 
 	public List<MediaItem> SearchPage(string query, int page)
