@@ -88,10 +88,10 @@ public static class UpdateChecker
         }
         try
         {
-            // LastUpdateTime is written on every call, even when no check was due. Calling this
-            // often with a long period can keep pushing the next check back. A failed write is
+            // LastUpdateTime is written only when a check ran. A failed write is
             // only traced and never stops the caller.
-            IniSettings.WriteDateTime("System", "LastUpdateTime", DateTime.Now);
+            if (shouldCheck)
+                IniSettings.WriteDateTime("System", "LastUpdateTime", DateTime.Now);
         }
         catch (Exception ex)
         {
@@ -126,7 +126,8 @@ public static class UpdateChecker
         }
         try
         {
-            IniSettings.WriteDateTime("System", "LastUpdateTime", DateTime.Now);
+            if (shouldCheck)
+                IniSettings.WriteDateTime("System", "LastUpdateTime", DateTime.Now);
         }
         catch (Exception ex)
         {
@@ -525,6 +526,7 @@ public partial class ITunesLibraryPresenter : PresenterBase<TrackGroupIndex, Dup
     private void OnRescan(object sender, ValueEventArgs<string> e)
     {
         BackgroundTask task = new BackgroundTask(new JobCallback(ScanLibrary), null, new TaskCompletedHandler(OnScanCompleted), null);
+        scanTask = task;
         ((TaskControl)task).cm(OnScanProgressChanged);
         task.w();
         GetView().method_22();
