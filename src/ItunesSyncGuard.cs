@@ -71,7 +71,7 @@ public class ItunesSyncGuard
                 string str = string.Empty;
                 str = ReadPrefsFile(filepath);
                 if (string.IsNullOrEmpty(str)) return false;
-                if (str.Contains(SyncEnabledMarker))
+                if (str.Contains(SyncDisabledMarker))
                     return true;
             }
             return false;
