@@ -712,6 +712,10 @@ public class ItunesTrack : ICloneable
 					while (num > 0L)
 					{
 						int num2 = bt.ReadInt32();
+						if (num2 <= 0)
+						{
+							break;
+						}
 						string strA = TagReader.a(bt);
 						bool flag2 = strA == "item";
 						if (flag2)
@@ -733,8 +737,7 @@ public class ItunesTrack : ICloneable
 							bt.BaseStream.Seek((long)(num2 - 8), SeekOrigin.Current);
 						}
 						// The remaining byte count drops by each chunk's declared size. A size of
-						// zero or less would keep the loop from ending until a read throws, and
-						// the catch below then returns the items read so far.
+						// zero or less ends the loop, and the items read so far are returned.
 						num -= (long)num2;
 					}
 				}
