@@ -120,8 +120,8 @@ internal class MediaConstants
 	public static readonly string[] AudioExtensions = new string[21]
 	{
 		".MP3", ".AAC", ".AC3", ".APE", ".AIF", ".AIFF", ".AMR", ".AU", ".FLAC", ".M4A",
-		".MKA", ".MPA", ".MP2", ".OGG", ".WAV", ".WMA", ".3G2", ".M4R", ".CUE", "*.M4B",
-		"*.M4P"
+		".MKA", ".MPA", ".MP2", ".OGG", ".WAV", ".WMA", ".3G2", ".M4R", ".CUE", ".M4B",
+		".M4P"
 	};
 
 	public static readonly string[] VideoExtensions = new string[14]
