@@ -365,7 +365,7 @@ public partial class ExportItem : ExportImportTaskBase<ExportItem, MediaExportIm
     {
         base.Stop();
         // The operation is cancelled only while it is still running.
-        if (!((IAsyncResult)IConnectionOperation).IsCompleted)
+        if (IConnectionOperation != null && !((IAsyncResult)IConnectionOperation).IsCompleted)
         {
             IConnectionOperation.n();
         }
