@@ -110,10 +110,10 @@ public partial class MediaFixController
     /// </summary>
     private void PickBestMatch(List<TrackInfo> tracks)
     {
-        // Starts at 0, so a track must match at least one field to replace the default tracks[0];
-        // on a tie the earlier track wins.
+        // Starts at 0, so a track must match at least one field to be chosen; on a tie the
+        // earlier track wins.
         int bestScore = 0;
-        TrackInfo bestMatch = tracks[0];
+        TrackInfo bestMatch = null;
         foreach (TrackInfo track in tracks)
         {
             int score = 0;
@@ -166,8 +166,10 @@ public partial class MediaFixController
         bool flag9 = TrackInfo.IsSameTrack(bestMatch, null);
         if (flag9)
         {
-            // Reset so the second pass is not held to the first pass's score.
+            // Reset so the second pass is not held to the first pass's score; tracks[0] is the
+            // default when no track matches any field.
             bestScore = 0;
+            bestMatch = tracks[0];
             foreach (TrackInfo otherTrack in tracks)
             {
                 int otherScore = 0;
