@@ -461,6 +461,10 @@ public partial class MediaInfoEditView : AppleMusicViewBase
 				// When the selection is the fourth image or later, the strip shows the selection
 				// and the two before it, for example index 5 fills img4, img2 and img3 with paths
 				// 3, 4 and 5. Otherwise the first three paths are shown.
+				if (index >= imagePaths.Count)
+				{
+					index = imagePaths.Count - 1;
+				}
 				if (imagePaths.Count >= 4 && index > 2)
 				{
 					this.img4.Image = Image.FromFile(imagePaths[index - 2]);
