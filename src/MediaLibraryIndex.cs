@@ -149,8 +149,10 @@ public class MediaLibraryIndex
     public int GetItemFileCount()
     {
         int num = 0;
-        foreach(KeyValuePair<ItunesMediaItem, Dictionary<int, string>> kvp in itemFiles) {
-            num += kvp.Value.Count;
+        lock(itemFilesLock) {
+            foreach(KeyValuePair<ItunesMediaItem, Dictionary<int, string>> kvp in itemFiles) {
+                num += kvp.Value.Count;
+            }
         }
         return num;
     }
