@@ -688,6 +688,7 @@ public partial class MediaTransferJob
 
     public void SaveMetadata(TrackInfo info, List<Image> covers, bool keepEmbeddedCover = false)
     {
+        bool editOpen = false;
         try
         {
             // Only DeviceTrack items carry the tags written here. Anything else is ignored without
@@ -698,6 +699,7 @@ public partial class MediaTransferJob
                 return;
             }
             ((IDeviceTransfer)this.CurrentMedia).b();
+            editOpen = true;
             this.ApplyTrackInfo(track, info);
             // With keepEmbeddedCover, a track that already has a cover keeps it, and any covers
             // passed in are dropped.
@@ -719,10 +721,18 @@ public partial class MediaTransferJob
             }
             this.SetState(MediaItemStatus.const_20, ML.GetText("INF_FixSaving", "Saving ..."), null);
             ((IDeviceTransfer)this.CurrentMedia).c();
+            editOpen = false;
             ((AsyncPlaylistHost)this.CurrentMedia).d4(new CommitOptions(this.OnMetadataSaved), null);
         }
-        catch (Exception)
+        catch (Exception ex)
         {
+            Trace.WriteLine(string.Format("SaveMetadata exception: {0}", ex));
+            if (editOpen)
+            {
+                ((IDeviceTransfer)this.CurrentMedia).c();
+            }
+            this.SetState(MediaItemStatus.const_10, MediaConstants.FailedText, null);
+            this.RaiseSaveCompleted(this, new TimedRecord(new TaskEventArgs3(null, SyncResult.Error, -1, ""), (long)((IItemIdentity)this.media).b()));
         }
     }
 
@@ -804,10 +814,21 @@ public partial class MediaTransferJob
         ((ExtendedTags)track).a(info.GetAlbumArtist());
         ((AudioInfo)track).b2(info.GetArtist());
         ((NamedItem)track).dt(info.GetTitle());
-        ((ExtendedTags)track).f(string.IsNullOrEmpty(info.GetTrackNumber()) ? 0 : int.Parse(info.GetTrackNumber()));
-        ((AudioInfo)track).b8(string.IsNullOrEmpty(info.GetYear()) ? 0 : int.Parse(info.GetYear()));
+        ((ExtendedTags)track).f(ParseLeadingNumber(info.GetTrackNumber()));
+        ((AudioInfo)track).b8(ParseLeadingNumber(info.GetYear()));
         ((AudioInfo)track).b6(info.GetGenre());
         this.PendingInfo = info.GetCoverPath();
+    }
+
+    private static int ParseLeadingNumber(string value)
+    {
+        if (string.IsNullOrEmpty(value))
+        {
+            return 0;
+        }
+        int slash = value.IndexOf('/');
+        int number;
+        return int.TryParse(slash >= 0 ? value.Substring(0, slash) : value, out number) ? number : 0;
     }
 
     public void RefreshMetadata()
@@ -1436,9 +1457,9 @@ public partial class MediaTransferJob
                 }
                 if (File.Exists(text))
                 {
-                    // Image.FromFile keeps the cache file locked while the returned image is
-                    // alive. The branch above reads through a buffer so that file stays unlocked.
-                    result2 = Image.FromFile(text);
+                    // The cache file is read through a buffer, like the branch above, so the file
+                    // stays unlocked while the returned image is alive.
+                    result2 = Image.FromStream(new MemoryStream(File.ReadAllBytes(text)));
                 }
             }
             catch (Exception ex)
