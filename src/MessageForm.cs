@@ -465,9 +465,9 @@ internal class MessageForm : WUL.Ctrls.GHostForm
       int width = preferredSize.Width;
       Size clientSize = this.ClientSize;
       // Without an icon, the label's left margin must fit on both sides. The client width then
-      // gets 20 pixels more than the text.
+      // becomes the text plus that margin on both sides.
       if (width > clientSize.Width - this.labMessage.Left * 2)
-        this.ClientSize = new Size(preferredSize.Width + 20, this.ClientSize.Height);
+        this.ClientSize = new Size(preferredSize.Width + this.labMessage.Left * 2, this.ClientSize.Height);
     }
     if (preferredSize.Height <= this.labMessage.Height)
       return;
