@@ -202,7 +202,7 @@ public class MissingTrackListView : AppleMusicViewBase
             this.imgRight.Left = this.lbNum.Right - DpiScaler.smethod_49(3);
             this.plTitle.Width = (this.imgLeft.Width * 2) + this.lbNum.Width;
             this.pnlInfo.Left = this.plTitle.Right + DpiScaler.smethod_49(20);
-            this.pnlInfo.Width = (this.btnStart.Left - this.plTitle.Left) - DpiScaler.smethod_49(10);
+            this.pnlInfo.Width = (this.btnStart.Left - this.pnlInfo.Left) - DpiScaler.smethod_49(10);
         }
         else
         {
@@ -212,7 +212,7 @@ public class MissingTrackListView : AppleMusicViewBase
             this.imgRight.Left = this.imgAllComplete.Right - DpiScaler.smethod_49(3);
             this.plTitle.Width = (this.imgLeft.Width * 2) + this.imgAllComplete.Width;
             this.pnlInfo.Left = this.plTitle.Right + DpiScaler.smethod_49(20);
-            this.pnlInfo.Width = (this.btnStart.Left - this.plTitle.Left) - DpiScaler.smethod_49(10);
+            this.pnlInfo.Width = (this.btnStart.Left - this.pnlInfo.Left) - DpiScaler.smethod_49(10);
         }
     }
 
