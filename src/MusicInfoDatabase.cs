@@ -80,11 +80,11 @@ public static class MusicInfoDatabase
         // what LoadFailedIds reads back.
         if (isFailed && isAutoFix)
         {
-            // If the cache was never loaded it is started here with just this id, so a later
-            // GetFailedCache returns this partial set rather than reading the database.
+            // If the cache was never loaded it is read from the database here, so it already
+            // holds the failed ids stored earlier.
             if (MusicInfoDatabase.failedCache == null)
             {
-                MusicInfoDatabase.failedCache = new Dictionary<long, object>();
+                MusicInfoDatabase.failedCache = MusicInfoDatabase.LoadFailedIds();
                 MusicInfoDatabase.failedCache[(long)track.GetTrackId()] = null;
             }
             MusicInfoDatabase.failedCache[(long)track.GetTrackId()] = null;
@@ -93,7 +93,8 @@ public static class MusicInfoDatabase
     }
 
     /// <summary>
-    /// Track number and year are stored as 0 when empty; a non-numeric value makes int.Parse throw.
+    /// Track number and year are stored as 0 when empty, and a track number in number/total form
+    /// keeps its number; any other non-numeric value makes int.Parse throw.
     /// </summary>
     private static SQLiteParameter[] BuildParameters(TrackInfo track, bool isFailed = false, bool isAutoFix = false)
     {
@@ -105,7 +106,7 @@ public static class MusicInfoDatabase
             new SQLiteParameter("@artist", track.GetArtist()),
             new SQLiteParameter("@genre", track.GetGenre()),
             new SQLiteParameter("@conver", track.GetCoverPath()),
-            new SQLiteParameter("@tracknum", string.IsNullOrEmpty(track.GetTrackNumber()) ? 0 : int.Parse(track.GetTrackNumber())),
+            new SQLiteParameter("@tracknum", string.IsNullOrEmpty(track.GetTrackNumber()) ? 0 : int.Parse(track.GetTrackNumber().Split('/')[0])),
             new SQLiteParameter("@year", string.IsNullOrEmpty(track.GetYear()) ? 0 : int.Parse(track.GetYear())),
             new SQLiteParameter("@isFailed", isFailed),
             new SQLiteParameter("@isAutoFix", isAutoFix)
