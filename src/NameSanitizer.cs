@@ -73,7 +73,7 @@ public static class NameSanitizer
             // With no backslash, num is -1, so the folder part is empty and only the file name is
             // left.
             text = text.Substring(0, num + 1);
-            string fileName = Path.GetFileName(path);
+            string fileName = Path.GetFileName(ReplaceInvalidPathChars(path, ' '));
             fileName = ReplaceInvalidFileNameChars(fileName);
             text = Path.Combine(text, fileName);
         }
