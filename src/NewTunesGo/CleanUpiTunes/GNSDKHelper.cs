@@ -412,6 +412,7 @@ namespace NewTunesGo.CleanUpiTunes
 						while (true)
 						{
 							num3++;
+							num2 = 7;
 							TrackInfo best = null;
 							for (int i = list.Count - 1; i >= 0; i--)
 							{
