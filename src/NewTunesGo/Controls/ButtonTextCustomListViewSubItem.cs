@@ -29,6 +29,7 @@ namespace NewTunesGo.Controls
 
 		private void InitButton()
 		{
+			if (btButton != null) return;
 			btButton = new GButton();
 			btButton.UseSysBackground = false;
 			btButton.GlyphSkin = btnGlyphSkin;
