@@ -482,15 +482,12 @@ namespace NewTunesGo.DeviceManagerUI
 				{
 					iTunesResListItem.RestoreQuota();
 					this.faileCount++;
+					this.ReportProgress();
 				}
 			}
 			else
 			{
 				flag = this.CopyToIosDevice(track, "");
-			}
-			if (!flag)
-			{
-				this.ReportProgress();
 			}
 			return flag;
 		}
@@ -508,15 +505,12 @@ namespace NewTunesGo.DeviceManagerUI
 				{
 					iTunesResListItem.RestoreQuota();
 					this.faileCount++;
+					this.ReportProgress();
 				}
 			}
 			else
 			{
 				flag = this.CopyToAndroidDevice(track, "");
-			}
-			if (!flag)
-			{
-				this.ReportProgress();
 			}
 			return flag;
 		}
@@ -671,7 +665,11 @@ namespace NewTunesGo.DeviceManagerUI
 					this.deviceStorageUtil.SetEndTime(this.deviceStorageUtil.GetEndTime() - (lFileLen + 1048576L));
 					if (this.deviceStorageUtil.GetEndTime() < 52428800L)
 					{
-						// This early return skips ReportProgress and the quota refund.
+						// This early return gives back the reserved space and the quota count.
+						this.deviceStorageUtil.SetEndTime(this.deviceStorageUtil.GetEndTime() + (lFileLen + 1048576L));
+						iTunesResListItem.RestoreQuota();
+						this.faileCount++;
+						this.ReportProgress();
 						return false;
 					}
 					MediaCategoryType category = default(MediaCategoryType);
@@ -767,6 +765,7 @@ namespace NewTunesGo.DeviceManagerUI
 			}
 			catch (Exception ex)
 			{
+				result = false;
 				Logger.a(ex);
 			}
 			return result;
