@@ -463,8 +463,8 @@ namespace NewTunesGo.NewNavigate {
         }
 
         /// <summary>
-        /// After the removal, the remaining count is read from the device manager, not from
-        /// deviceItems. If the two disagree and deviceItems is empty, indexing [0] throws.
+        /// After the removal, the remaining count is read from the device manager and deviceItems.
+        /// If deviceItems is empty, the no-devices branch runs.
         /// </summary>
         private void HandleDeviceDisconnected(Device3 sourceDevice) {
             if(AppUtil.IsBusy) {
@@ -476,7 +476,7 @@ namespace NewTunesGo.NewNavigate {
             }
             // The first remaining item becomes the current device, and its page is shown only
             // while the device tab is active.
-            if(DeviceManager.d().g() > 0) {
+            if(DeviceManager.d().g() > 0 && this.deviceItems.Count > 0) {
                 DeviceListItem deviceListItem = this.deviceItems[0];
                 if(deviceListItem != null) {
                     AppUtil.CurrentDevice = deviceListItem.Device;
