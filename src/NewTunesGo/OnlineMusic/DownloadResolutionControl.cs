@@ -445,11 +445,11 @@ namespace NewTunesGo.OnlineMusic
 
 		private void HandleAnalyseCompleted(object sender, TaskStateWithDataEventArgs e)
 		{
-			this.pnlBk.Visible = false;
 			// Only the task still held in _analyseYoutubeTask is handled. The field is cleared at
 			// the end, so a repeated completion after that does nothing.
-			if (this._analyseYoutubeTask != null)
+			if (this._analyseYoutubeTask != null && object.ReferenceEquals(sender, this._analyseYoutubeTask))
 			{
+				this.pnlBk.Visible = false;
 				this.btnDownload.Enabled = true;
 				this.radMp4.Enabled = true;
 				this.radMp3.Enabled = true;
