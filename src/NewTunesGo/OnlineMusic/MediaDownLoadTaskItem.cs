@@ -541,9 +541,13 @@ namespace NewTunesGo.OnlineMusic
 			if (this.downTask != null)
 			{
 				// The byUser flag is passed through to the task unchanged. The active count is
-				// lowered here, so every StopTask must match an earlier start that raised it.
+				// lowered only for a running task. A waiting task never raised it.
+				bool wasRunning = this.downTask.DownloadStatus == DownloadStatusType.Running;
 				this.downTask.method_41(byUser);
-				TaskManager2.DecrementActiveCount();
+				if (wasRunning)
+				{
+					TaskManager2.DecrementActiveCount();
+				}
 			}
 		}
 		public void LoadCover()
