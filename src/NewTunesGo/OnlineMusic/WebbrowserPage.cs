@@ -218,6 +218,11 @@ namespace NewTunesGo.OnlineMusic
         {
             try
             {
+                if (webBrowser.InvokeRequired)
+                {
+                    webBrowser.BeginInvoke(new WaitCallback(Navigate_thread), obj);
+                    return;
+                }
                 // resetHeaders is read when the work item runs, not when it was queued.
                 if (resetHeaders == false)
                 {
@@ -433,7 +438,7 @@ namespace NewTunesGo.OnlineMusic
                 {
                     foreach (HtmlElement e in h.Children)
                     {
-                        if (e.TagName == "source" && String.IsNullOrEmpty(e.GetAttribute("src")))
+                        if (String.Equals(e.TagName, "source", StringComparison.OrdinalIgnoreCase) && !String.IsNullOrEmpty(e.GetAttribute("src")))
                         {
                             return true;
                         }
