@@ -362,20 +362,45 @@ namespace NewTunesGo.OnlineMusic
 					{
 						// An empty path from the service means the address gave no thumbnail, so
 						// the tile returns to its Add New state and the warning follows.
-						this.Website = new Website();
-						this.imgThuli.Image = null;
-						this.lbTitle.Text = ML.GetText("INF_AddNew", "Add New");
-						if (this.OnThumbnailChanged != null)
+						Form form = base.FindForm();
+						if (form != null)
 						{
-							this.OnThumbnailChanged(this, new EventArgs());
+							form.Invoke((MethodInvoker)delegate
+							{
+								this.Website = new Website();
+								this.imgThuli.Image = null;
+								this.lbTitle.Text = ML.GetText("INF_AddNew", "Add New");
+								if (this.OnThumbnailChanged != null)
+								{
+									this.OnThumbnailChanged(this, new EventArgs());
+								}
+								this.btnRemove.Visible = false;
+								this.pnlBk.Visible = false;
+								this.ShowUrlError(this._website.Url);
+							});
 						}
-						this.btnRemove.Visible = false;
-						this.pnlBk.Visible = false;
-						this.ShowUrlError(this._website.Url);
 					}
+				}
+				catch (ThreadAbortException)
+				{
 				}
 				catch
 				{
+					try
+					{
+						Form errForm = base.FindForm();
+						if (errForm != null)
+						{
+							errForm.Invoke((MethodInvoker)delegate
+							{
+								this.pnlBk.Visible = false;
+							});
+						}
+						this.ShowUrlError(this._website.Url);
+					}
+					catch
+					{
+					}
 				}
 			}
 		}
