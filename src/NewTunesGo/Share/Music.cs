@@ -15,7 +15,7 @@ namespace NewTunesGo.Share
 
 		/// <summary>
 		/// The getter returns formatted minutes and seconds while the setter stores raw
-		/// milliseconds, so reading a value back does not return what was set.
+		/// milliseconds; formatted minutes and seconds passed to the setter are converted back.
 		/// </summary>
 		public string durationMs
 		{
@@ -38,6 +38,11 @@ namespace NewTunesGo.Share
 			}
 			set
 			{
+				if (!string.IsNullOrEmpty(value) && value.Contains(":"))
+				{
+					string[] parts = value.Split(':');
+					value = ((Convert.ToInt32(parts[0]) * 60 + Convert.ToInt32(parts[1])) * 1000).ToString();
+				}
 				this._durationMs = value;
 			}
 		}
