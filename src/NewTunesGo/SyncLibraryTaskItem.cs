@@ -713,7 +713,7 @@ namespace NewTunesGo
                         playlist.h().Add(playlistItemId);
                         if (configSection == PlaylistKind2.kConfigSection_Music || configSection == PlaylistKind2.kConfigSection_HomeVideo)
                         {
-                            ItemSource track = TargetLibrary.m().d(playlistItem.Id);
+                            ItemSource track = TargetLibrary.m().d(playlistItemId);
                             ItunesTrack sourceTrack = SourceLibrary.GetAt(playlistItem.Id);
                             string url = sourceTrack.GetKind();
                             if (!string.IsNullOrEmpty(url))
