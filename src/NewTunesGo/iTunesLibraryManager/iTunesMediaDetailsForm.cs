@@ -286,7 +286,7 @@ namespace NewTunesGo.iTunesLibraryManager
                         try
                         {
                             mediaTagFile = MediaAnalyzerFactory.Create();
-                            IMediaInfo mediaInfo = mediaTagFile.Analyze(fileName, ReadMode.Default, AnalysisKind.All);
+                            IMediaInfo mediaInfo = mediaTagFile.Analyze(media.GetDescription(), ReadMode.Default, AnalysisKind.All);
                             if(mediaInfo != null)
                             {
                                 // The adapter is built before the raw result is released; keep
