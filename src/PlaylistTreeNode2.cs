@@ -183,6 +183,7 @@ public partial class PlaylistTreeNode2 : GCustomTreeNode
     private void nameEdit_Leave(object sender, EventArgs e)
     {
         string text = this.nameEdit.Text;
+        bool renamed = false;
         // A rename is applied only when the new text is non-empty and differs from the label
         // ignoring case. Changing the case alone keeps the old name.
         if (!string.IsNullOrEmpty(this.nameEdit.Text) && !string.Equals(this.nameEdit.Text, this.nameLabel.Text, StringComparison.InvariantCultureIgnoreCase))
@@ -193,6 +194,7 @@ public partial class PlaylistTreeNode2 : GCustomTreeNode
             ((IDeviceTransfer) this.GetParentNode()).b();
             this.GetParentNode().dt(text);
             this.nameLabel.Text = text;
+            renamed = true;
             ((IDeviceTransfer) this.GetParentNode()).c();
         }
         else
@@ -202,8 +204,8 @@ public partial class PlaylistTreeNode2 : GCustomTreeNode
             this.nameLabel.Text = this.GetParentNode().d1();
         }
         // The device is written to only for these entry statuses; for a user-created entry, only
-        // when the chosen name differs from the playlist's current name.
-        if (((this.GetParentNode().i() == EntryStatus.HadDownload) || (this.playlist.i() == EntryStatus.IpodIPhoneMask)) || ((this.GetParentNode().i() == EntryStatus.UserCreated) && (text != this.GetParentNode().d1())))
+        // when a new name was applied above.
+        if (((this.GetParentNode().i() == EntryStatus.HadDownload) || (this.playlist.i() == EntryStatus.IpodIPhoneMask)) || ((this.GetParentNode().i() == EntryStatus.UserCreated) && renamed))
         {
             // Session calls bracket the save. The closing call sits in finally, so it runs even
             // when the save throws.
@@ -368,7 +370,10 @@ public partial class PlaylistTreeNode2 : GCustomTreeNode
 
     private void renameMenuItem_Click(object sender, EventArgs e)
     {
-        this.BeginEdit(this.Text);
+        if (this.GetParentNode() != null)
+        {
+            this.BeginEdit(this.Text);
+        }
     }
 
     public void SetIsHighlighted(bool value)
