@@ -425,7 +425,7 @@ public partial class RecordController
 
 	private void RaiseSystemVolume()
 	{
-		IntPtr handle = System.Diagnostics.Process.GetCurrentProcess().Handle;
+		IntPtr handle = System.Diagnostics.Process.GetCurrentProcess().MainWindowHandle;
 		// Each message raises the volume by one step. Sending 50 of them pushes the level to its
 		// maximum from any starting point. 655360 is AppCommandVolumeUp shifted into the high
 		// word, as WM_APPCOMMAND (793) expects in lParam.
@@ -672,17 +672,18 @@ public partial class RecordController
 					// Name pattern: "Title-Artist.mp3". On a clash a counter is appended, as in
 					// "Title-Artist1.mp3", then "Title-Artist2.mp3", and so on until the name is
 					// free.
-					string text3 = string.Format("{0}-{1}.mp3", text2, this.saveTrackInfo.GetArtist());
+					string text4 = NameSanitizer.ReplaceInvalidFileNameChars(this.saveTrackInfo.GetArtist());
+					string text3 = string.Format("{0}-{1}.mp3", text2, text4);
 					text = System.IO.Path.Combine(AppStartup.AppSettings.j().f(), text3);
 					int num = 1;
 					while (File.Exists(text))
 					{
-						text3 = string.Format("{0}-{1}{2}.mp3", text2, this.saveTrackInfo.GetArtist(), num);
+						text3 = string.Format("{0}-{1}{2}.mp3", text2, text4, num);
 						text = System.IO.Path.Combine(AppStartup.AppSettings.j().f(), text3);
 						num++;
 					}
 					// Copy then delete, with no overwrite. If the copy throws, the original stays
-					// in place, but the new path is still returned.
+					// in place and its path is returned.
 					File.Copy(filePath, text, false);
 					AppUtil.DeleteFileWithRetry(filePath);
 				}
@@ -691,6 +692,10 @@ public partial class RecordController
 		catch (Exception ex)
 		{
 			Logger.a(ex);
+			if (!File.Exists(text))
+			{
+				text = filePath;
+			}
 		}
 		return text;
 	}
