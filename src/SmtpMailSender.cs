@@ -220,6 +220,10 @@ public class SmtpMailSender
     {
         if (e.Error != null || webClient.IsBusy)
         {
+            if (completed != null)
+            {
+                completed(false);
+            }
             return;
         }
         ParseSettings(e.Result);
@@ -243,6 +247,10 @@ public class SmtpMailSender
         catch (Exception ex)
         {
             Trace.WriteLine($"FeedBacToCBS OnDone Except {ex.Message}");
+            if (completed != null)
+            {
+                completed(false);
+            }
         }
     }
 
