@@ -164,6 +164,9 @@ internal class SquareMessageForm : GHostForm
                 this.btnYes.Visible = true;
                 this.btnOK.Visible = true;
                 this.btnCancel.Visible = true;
+                int buttonStep = this.btnCancel.Top - this.btnOK.Top;
+                base.ClientSize = new Size(base.ClientSize.Width, base.ClientSize.Height + buttonStep);
+                this.btnYes.Location = new Point(this.btnOK.Left, this.btnOK.Top - buttonStep);
                 // In this layout btnOK acts as No, and btnYes appears only here.
                 this.btnYes.DialogResult = DialogResult.Yes;
                 this.btnOK.DialogResult = DialogResult.No;
@@ -296,11 +299,11 @@ internal class SquareMessageForm : GHostForm
         }
         if (preferredSize.Height > this.labMessage.Height)
         {
+            int extraHeight = preferredSize.Height - this.labMessage.Height;
             this.labMessage.Height = preferredSize.Height;
-            // Adds 50px below the text for the buttons. They are anchored to the bottom, so they
-            // move down with the form. For example, top 27 and text 120 high gives a client height
-            // of 197.
-            this.ClientSize = new Size(base.ClientSize.Width, (this.labMessage.Top + preferredSize.Height) + 50);
+            // Grows the form by the extra text height. The buttons are anchored to the bottom, so they
+            // move down with the form and keep their gap below the text.
+            this.ClientSize = new Size(base.ClientSize.Width, base.ClientSize.Height + extraHeight);
         }
     }
 
