@@ -66,7 +66,7 @@ namespace Syromex.LiveUpdate
                     saveDownLoadingText = WUL.Localization.ML.GetText("INF_UpdateDownloading", "Downloading update, please wait...");
                     saveDownLoadingPercent = WUL.Localization.ML.GetText("INF_DownloadingPercent", "(downloaded {0:s}, total {1:s})");
                     lblProgressMsg.Text = saveDownLoadingText;
-                    if (checkFileEx && liveUpdateMgr.GetInfo().GetLatestVersion().CompareTo(UpdateChecker.IniSettings.ReadValue(UpdateConfigKeys.DownloadedUpdateSection, UpdateConfigKeys.VersionKey, string.Empty)) <= 0)
+                    if (checkFileEx && CompareVersions(liveUpdateMgr.GetInfo().GetLatestVersion(), UpdateChecker.IniSettings.ReadValue(UpdateConfigKeys.DownloadedUpdateSection, UpdateConfigKeys.VersionKey, string.Empty)) <= 0)
                     {
                         UseDownloadedFile();
                         return;
@@ -74,6 +74,25 @@ namespace Syromex.LiveUpdate
                     liveUpdateMgr.DownloadUpdate(new System.Net.DownloadProgressChangedEventHandler(this.OnDownloadProgressChanged), new System.ComponentModel.AsyncCompletedEventHandler(this.OnDownloadCompleted));
                 }
             }
+
+        private static int CompareVersions(string a, string b)
+        {
+            string[] pa = (a ?? string.Empty).Split('.');
+            string[] pb = (b ?? string.Empty).Split('.');
+            int n = Math.Max(pa.Length, pb.Length);
+            for (int i = 0; i < n; i++)
+            {
+                string sa = i < pa.Length ? pa[i].Trim() : "0";
+                string sb = i < pb.Length ? pb[i].Trim() : "0";
+                long x, y;
+                int c = (long.TryParse(sa, out x) && long.TryParse(sb, out y)) ? x.CompareTo(y) : string.CompareOrdinal(sa, sb);
+                if (c != 0)
+                {
+                    return c;
+                }
+            }
+            return 0;
+        }
 
         private void UseDownloadedFile()
         {
@@ -148,7 +167,7 @@ namespace Syromex.LiveUpdate
                 return;
             }
             string text = UpdateChecker.IniSettings.ReadValue(UpdateConfigKeys.DownloadedUpdateSection, UpdateConfigKeys.VersionKey, string.Empty);
-            if (text.CompareTo(currentVersion) > 0)
+            if (CompareVersions(text, currentVersion) > 0)
             {
                 string fileName = UpdateChecker.IniSettings.ReadValue(UpdateConfigKeys.DownloadedUpdateSection, UpdateConfigKeys.SetupFileKey, string.Empty);
                 if (!string.IsNullOrEmpty(fileName) && File.Exists(fileName))
