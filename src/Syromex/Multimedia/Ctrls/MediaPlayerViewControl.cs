@@ -17,6 +17,8 @@ namespace Syromex.Multimedia.Ctrls
 
 		private MediaView view = null;
 
+		private MediaPlayer viewPlayer = null;
+
 		private bool fullScreen=false;
 
 		private Form fullscreenWindow=null;
@@ -177,6 +179,7 @@ namespace Syromex.Multimedia.Ctrls
 					hostHandle = parentHandle;
 				}
 				this.view = this.player.s().a(hostHandle, new ViewBounds(bounds));
+				this.viewPlayer = this.player;
 				this.isSourceView = this.view.e();
 				this.AssignWindowHandle(this.view.c(), false);
 				this.UpdateWindowStyle();
@@ -206,8 +209,9 @@ namespace Syromex.Multimedia.Ctrls
 			{
 				// A view the player created is handed back to the player and is never destroyed
 				// through the base class.
-				this.player.s().a(this.view);
+				this.viewPlayer.s().a(this.view);
 				this.view = null;
+				this.viewPlayer = null;
 				return;
 			}
 			base.DestroyHandle();
