@@ -25,6 +25,8 @@ namespace Syromex.Multimedia.Ctrls
 		/// </summary>
 		private bool dockingLock = false;
 
+		private Control subscribedTopControl;
+
 		public bool FloatWindow
 		{
 			get
@@ -50,10 +52,9 @@ namespace Syromex.Multimedia.Ctrls
 			}
 			set
 			{
-				this.playerWindow.Player = value;
-				// Docking runs through SafeInvoke, so it can be called from a thread other than
-				// the one that owns the control.
-				this.SafeInvoke(new MethodInvoker(this.AttachPlayerWindow));
+				// The assignment and docking run through SafeInvoke, so it can be called from a
+				// thread other than the one that owns the control.
+				this.SafeInvoke(new MethodInvoker(delegate { this.playerWindow.Player = value; this.AttachPlayerWindow(); }));
 			}
 		}
 
@@ -152,6 +153,12 @@ namespace Syromex.Multimedia.Ctrls
 
 		protected override void Dispose(bool disposing)
 		{
+			if (this.subscribedTopControl != null)
+			{
+				this.subscribedTopControl.LocationChanged -= new EventHandler(this.TopControl_LocationChanged);
+				this.subscribedTopControl.SizeChanged -= new EventHandler(this.TopControl_SizeChanged);
+				this.subscribedTopControl = null;
+			}
 			if (this.playerWindow != null)
 			{
 				this.playerWindow.Dispose();
@@ -180,10 +187,19 @@ namespace Syromex.Multimedia.Ctrls
 				Control control = base.TopControl;
 				if (control != null && playerView.Parent != control)
 				{
-					// The handlers are attached only when the parent has to change, which keeps
-					// one top control from being subscribed twice.
-					control.LocationChanged += new EventHandler(this.TopControl_LocationChanged);
-					control.SizeChanged += new EventHandler(this.TopControl_SizeChanged);
+					// The handlers move only when the top control differs from the one already
+					// subscribed, which keeps one top control from being subscribed twice.
+					if (this.subscribedTopControl != control)
+					{
+						if (this.subscribedTopControl != null)
+						{
+							this.subscribedTopControl.LocationChanged -= new EventHandler(this.TopControl_LocationChanged);
+							this.subscribedTopControl.SizeChanged -= new EventHandler(this.TopControl_SizeChanged);
+						}
+						control.LocationChanged += new EventHandler(this.TopControl_LocationChanged);
+						control.SizeChanged += new EventHandler(this.TopControl_SizeChanged);
+						this.subscribedTopControl = control;
+					}
 					if (this.floatWindow)
 					{
 						// When floating, the window is taken out of the control tree, because a
