@@ -351,7 +351,7 @@ public partial class TaskManager
         }
         for (int i = collection.Length - 1; i >= 0; i--)
         {
-            TaskItem item = this.tasks.GetItem(i);
+            TaskItem item = collection[i];
             item.Stop();
         }
     }
