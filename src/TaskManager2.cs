@@ -61,6 +61,7 @@ public partial class TaskManager2
         catch (Exception exception)
         {
             Logger.a(exception);
+            return false;
         }
         return true;
     }
