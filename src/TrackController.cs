@@ -552,8 +552,8 @@ public partial class TrackController : PresenterBase<TrackModel, iTunesResources
 
 	/// <summary>
 	/// A device conversion loads the track from the converted file and writes the item's tags into
-	/// that file. The status stays at const_8 here; this path never sets success or calls
-	/// NotifyFinished.
+	/// that file. The track is then added to the playlists as in OnExportCompleted, ending in
+	/// success (const_12) or add failure (const_13).
 	/// </summary>
 	private void OnDeviceConversionCompleted(object sender, TaskEventArgs3 e)
 	{
@@ -562,8 +562,25 @@ public partial class TrackController : PresenterBase<TrackModel, iTunesResources
 			this.status = ImportStatus.const_8;
 			this.UpdateStatus(0);
 			string text = this.conversionTask.q();
-			this.LoadTrackFromFile(this.mediaItem, text);
+			ItunesTrack track = this.LoadTrackFromFile(this.mediaItem, text);
 			DeviceTrackIndex.WriteTagsToFile(this.mediaItem, text);
+			if (track != null)
+			{
+				TrackModel trackModel = new TrackModel(track.GetId(), track, this.trackList.ItemSource());
+				base.SetModel(trackModel);
+				trackModel.Tag = base.GetView();
+				LibraryService.smethod_7(this.trackList.Playlist(), track.GetId());
+				if (this.trackList.Playlist().method_25() == PlaylistKind.const_4)
+				{
+					LibraryService.smethod_7(LibraryService.smethod_1().GetCurrent(), track.GetId());
+				}
+				this.AddToTargetPlaylist(track.GetId());
+				this.status = ImportStatus.const_12;
+				this.UpdateStatus(0);
+				return;
+			}
+			this.status = ImportStatus.const_13;
+			this.UpdateStatus(0);
 			return;
 		}
 		this.status = ImportStatus.const_9;
