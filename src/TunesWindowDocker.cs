@@ -134,9 +134,9 @@ internal class TunesWindowDocker
                 // near the left edge and shrunk.
                 if (requiredRight - area.Width < bounds.Left)
                 {
-                    int offset = bounds.Left - bounds.Right + ghostForm.Width;
+                    int offset = bounds.Right - bounds.Left + ghostForm.Width;
                     Rectangle innerArea = Screen.PrimaryScreen.WorkingArea;
-                    left = offset - innerArea.Width;
+                    left = innerArea.Width - offset;
                 }
                 else
                 {
