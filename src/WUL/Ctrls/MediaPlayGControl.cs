@@ -416,6 +416,9 @@ namespace WUL.Ctrls
             private int mouseClickCount;
             private DateTime lastMouseClickTime = DateTime.MinValue;
 
+            [DllImport("user32.dll")]
+            private static extern bool ValidateRect(HandleRef hWnd, IntPtr lpRect);
+
             public PlayerHost(MediaPlayGControl owner)
             {
                 this.owner = owner;
@@ -464,6 +467,11 @@ namespace WUL.Ctrls
                             // 200 ms of the previous one raises the double-click events and resets
                             // the count. A slower second click only restarts timing from that
                             // click.
+                            int parentEvent = (int)((long)message.WParam & 0xFFFF);
+                            if (parentEvent == 0x1 || parentEvent == 0x2)
+                            {
+                                break;
+                            }
                             this.mouseClickCount++;
                             bool doubleClickedEventFired = false;
                             // Only a WParam of 0x201 (left button down) maps to Left; every other
@@ -474,7 +482,7 @@ namespace WUL.Ctrls
                                 if ((DateTime.Now - this.lastMouseClickTime).TotalMilliseconds <= 200)
                                 {
                                     this.mouseClickCount = 0;
-                                    this.owner.OnMouseDoubleClick(new MouseEventArgs(MouseButtons.Right, 1, 0, 0, 0));
+                                    this.owner.OnMouseDoubleClick(new MouseEventArgs((((int)message.WParam == 0x201) ? MouseButtons.Left : MouseButtons.Right), 1, 0, 0, 0));
                                     // The time is reset here but then set to the current time
                                     // below, so a third quick click starts a new pair rather than
                                     // firing again.
@@ -490,7 +498,7 @@ namespace WUL.Ctrls
                             break;
                         }
                     case 0x20:
-                        this.owner.OnMouseMove(new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
+                        this.owner.OnMouseMove(new MouseEventArgs(Control.MouseButtons, 1, 0, 0, 0));
                         break;
                     case 0x21:
                         // When floating, the cursor message is answered and focus moves to the
@@ -591,6 +599,7 @@ namespace WUL.Ctrls
                             }
                             // The native paint is marked handled with a non-zero result, so the
                             // owner's transparent skin paint draws this area instead.
+                            ValidateRect(ieRef, IntPtr.Zero);
                             handled = true;
                             msg.Result = (IntPtr)1;
                         }
