@@ -273,6 +273,8 @@ public static class WebBrowserHelper
                     emulation = 9000;
                     break;
                 case ErrorCode.Code10:
+                    emulation = 10000;
+                    break;
                 case ErrorCode.Code11:
                     emulation = 11000;
                     break;
