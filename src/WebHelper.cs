@@ -47,7 +47,7 @@ static class WebHelper
     /// </summary>
     public static string ReplaceQueryParam(string url, string name, string value)
     {
-        IDictionary<string, string> dictionary = ParseQuery(url);
+        IDictionary<string, string> dictionary = url.Contains("?") ? ParseQuery(url) : new Dictionary<string, string>();
         dictionary[name] = value;
         StringBuilder stringBuilder = new StringBuilder();
         bool flag = true;
