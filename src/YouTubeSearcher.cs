@@ -22,7 +22,7 @@ public class YouTubeSearcher : IVideoSearch
 
     public List<MediaItem> Search(string keyword)
     {
-        return this.Search(keyword, DefaultPageSize);
+        return this.Search(keyword, 1);
     }
 
     public List<MediaItem> Search(string keyword, int page)
@@ -271,9 +271,8 @@ public class YouTubeSearcher : IVideoSearch
 
     MediaItem IVideoSearch.SearchFirst(string keyword)
     {
-        // Page 0 matches neither the token guard nor the page-1 reset, so any token saved from an
-        // earlier search is still sent.
-        var list = this.SearchPage(keyword, "", 1, 0);
+        // Page 1 drops any token saved from an earlier search, so the first match is returned.
+        var list = this.SearchPage(keyword, "", 1, 1);
         if (list != null && list.Count >= 1)
         {
             return list[0];
