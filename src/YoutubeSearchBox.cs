@@ -288,11 +288,12 @@ public class YoutubeSearchBox : GUserControl
         {
             Thread.Sleep(200);
         }
-        if (string.IsNullOrEmpty(this.pendingQuery))
+        e.Result = this.pendingQuery;
+        if (string.IsNullOrEmpty((string)e.Result))
         {
             return;
         }
-        string[] array = this.FetchSuggestions(this.pendingQuery);
+        string[] array = this.FetchSuggestions((string)e.Result);
         // An empty result hides the popup; a null result from a failed request leaves the popup as
         // it is but still clears the list.
         if (array != null && array.Length <= 0)
@@ -323,6 +324,11 @@ public class YoutubeSearchBox : GUserControl
 
     private void suggestWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
     {
+        if (e.Error == null && !e.Cancelled && !string.IsNullOrEmpty(this.pendingQuery) && !string.Equals(e.Result as string, this.pendingQuery))
+        {
+            this.suggestWorker.RunWorkerAsync();
+            return;
+        }
         // Shows the popup only if results arrived, the text is not empty, the control still has
         // focus, Enter was not pressed since the last edit, and suggestions are enabled.
         if (this.suggestionList.Items.Count > 0 && !string.IsNullOrEmpty(this.pendingQuery) && base.Focused && this.showSuggestions && this.GetSuggestEnabled())
@@ -340,7 +346,7 @@ public class YoutubeSearchBox : GUserControl
         if (!string.IsNullOrEmpty(this.pendingQuery))
         {
             // If a lookup is already running, no new one starts; the running one reads
-            // pendingQuery after its wait, so it picks up this edit.
+            // pendingQuery after its wait, and starts again on completion if the text changed since.
             if (!this.suggestWorker.IsBusy)
             {
                 this.suggestWorker.RunWorkerAsync();
