@@ -425,27 +425,27 @@ public class YoutubeSearchBox2 : GUserControl
 
 	public void AddButtonClick(EventHandler handler)
 	{
-		this.btnDownload.Click += new EventHandler(handler.Invoke);
+		this.btnDownload.Click += handler;
 	}
 
 	public void RemoveButtonClick(EventHandler handler)
 	{
-		this.btnDownload.Click -= new EventHandler(handler.Invoke);
+		this.btnDownload.Click -= handler;
 	}
 
 	public void AddTextBoxClick(EventHandler handler)
 	{
-		this.txtKeyWord.Click += new EventHandler(handler.Invoke);
+		this.txtKeyWord.Click += handler;
 	}
 
 	public void RemoveTextBoxClick(EventHandler handler)
 	{
-		this.txtKeyWord.Click -= new EventHandler(handler.Invoke);
+		this.txtKeyWord.Click -= handler;
 	}
 
 	private void txtKeyWord_KeyDown(object sender, KeyEventArgs e)
 	{
-		if (this.popup.Visible && e.KeyValue == 40)
+		if (this.popup.Visible && e.KeyValue == 40 && this.suggestionList.SelectedIndex < this.suggestionList.Items.Count - 1)
 		{
 			// Detach the handler while arrow keys move the highlight. Otherwise each step would
 			// fill the text box, raise ItemChosen and close the popup.
