@@ -144,10 +144,9 @@ namespace ZALRELIN.Common
         /// <param name="other"></param>
         bool IEquatable<ItunesMediaItem>.Equals(ItunesMediaItem other)
         {
-            // Equality is just a comparison of the two hash codes, so it follows the same four
-            // fields. TrackID, LocationPath and the tags are ignored, and a hash collision between
-            // different strings also counts as equal.
-            return other != null && other.GetHashCode() == GetHashCode();
+            // Equality compares the same four fields as the hash, with null and "" alike.
+            // TrackID, LocationPath and the tags are ignored.
+            return other != null && (MediaName ?? "") == (other.MediaName ?? "") && (Album ?? "") == (other.Album ?? "") && (Artist ?? "") == (other.Artist ?? "") && Size == other.Size;
         }
 
         /// <summary>
