@@ -730,7 +730,7 @@ namespace ZALRELIN.UI.DeviceResources.MediaAndPlaylist
                         }
                         break;
                     case "Description":
-                        empty = mMutracks.ae();
+                        empty = (mMutracks == null) ? string.Empty : mMutracks.ae();
                         break;
                     case "Rating":
                         empty = (mMutracks == null) ? string.Empty : mMutracks.r().ToString();
