@@ -61,6 +61,7 @@ public partial class backupform : GHostForm
     private BackgroundTask backgroundTask;
     private List<ItunesTrack> selectedTracks = new List<ItunesTrack>();
     private List<Playlist2> selectedPlaylists = new List<Playlist2>();
+    private readonly object collectLock = new object();
 
     protected override void Dispose(bool disposing)
     {
@@ -439,14 +440,14 @@ public partial class backupform : GHostForm
     /// <summary>
     /// Runs on the background task. It rebuilds selectedTracks and selectedPlaylists from the
     /// checked rows and then checks the path with the new total. If the task is cancelled, the
-    /// loops stop early and backupDescribe holds a partial count. OnCollectCompleted then skips
-    /// showing it.
+    /// loops stop early and the partial results are not stored. OnCollectCompleted then skips
+    /// showing anything.
     /// </summary>
     private bool CollectBackupInfo(BackgroundTask task, object argument)
     {
         BackUpFileDescribe describe = new BackUpFileDescribe();
-        this.selectedTracks.Clear();
-        this.selectedPlaylists.Clear();
+        List<ItunesTrack> tracks = new List<ItunesTrack>();
+        List<Playlist2> playlists = new List<Playlist2>();
         // A track in several checked playlists is counted once, because tracks are keyed here
         // across all playlists.
         Dictionary<int, object> addedTracks = new Dictionary<int, object>();
@@ -458,7 +459,7 @@ public partial class backupform : GHostForm
             }
             if (item.Checked)
             {
-                this.selectedPlaylists.Add(item.Playlist);
+                playlists.Add(item.Playlist);
                 foreach (TGPlaylistItem playlistItem in item.Playlist.GetItems())
                 {
                     if (task.cl())
@@ -472,7 +473,7 @@ public partial class backupform : GHostForm
                     if (((track != null) && !addedTracks.ContainsKey(track.GetId())) && !string.IsNullOrEmpty(track.GetDescription()) && !track.GetDescription().StartsWith("http") && !track.GetDescription().EndsWith(".pdf", StringComparison.OrdinalIgnoreCase))
                     {
                         addedTracks.Add(track.GetId(), null);
-                        this.selectedTracks.Add(track);
+                        tracks.Add(track);
                         // The total size is built from GetTrackNumber, one track at a time.
                         describe.SetTotalSize(describe.GetTotalSize() + track.GetTrackNumber());
                         // Rating 0 or 1 counts as music and 2 as a movie. Any other value goes to
@@ -494,10 +495,19 @@ public partial class backupform : GHostForm
                 }
             }
         }
-        this.backupDescribe = describe;
-        // The path check must follow the new total, because the FAT32 and free-space tests depend
-        // on it.
-        this.CheckBackupPath();
+        lock (this.collectLock)
+        {
+            if (task.cl())
+            {
+                return true;
+            }
+            this.selectedTracks = tracks;
+            this.selectedPlaylists = playlists;
+            this.backupDescribe = describe;
+            // The path check must follow the new total, because the FAT32 and free-space tests depend
+            // on it.
+            this.CheckBackupPath();
+        }
         return true;
     }
 
