@@ -60,7 +60,10 @@ public partial class ArtworkQueryTask : TaskItem
 			{
 				using (Stream responseStream = response.GetResponseStream())
 				{
-					return Image.FromStream(responseStream);
+					MemoryStream memoryStream = new MemoryStream();
+					responseStream.CopyTo(memoryStream);
+					memoryStream.Position = 0;
+					return Image.FromStream(memoryStream);
 				}
 			}
 		}
