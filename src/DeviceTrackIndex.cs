@@ -155,11 +155,10 @@ public partial class DeviceTrackIndex
                     tags.b((uint)track.GetSampleRate());
                     flag = true;
                 }
-                // Uses artwork index 1, so an item list with exactly one entry throws; that is
-                // caught and logged, flag is still set, and the file is saved.
                 if((tags.s().Length == 0) && (track.ReadArtworkItems().Count > 0)) {
                     try {
-                        ArtworkImage artwork = new ArtworkImage(track.ReadArtworkItems()[1]);
+                        List<byte[]> artworkItems = track.ReadArtworkItems();
+                        ArtworkImage artwork = new ArtworkImage(artworkItems[artworkItems.Count - 1]);
                         ArtworkPicture picture = null;
                         if(ArtworkImage.f(artwork, null)) {
                             picture = new ArtworkPicture(artwork);
