@@ -294,8 +294,9 @@ internal class SquareMessageForm : GHostForm
         }
         else if (preferredSize.Width > (this.ClientSize.Width - (this.labMessage.Left * 2)))
         {
-            // Without an icon, the text gets 20px of extra width beyond its preferred width.
-            this.ClientSize = new Size(preferredSize.Width + 20, base.ClientSize.Height);
+            // Without an icon, the client width becomes the text plus the label's left margin on
+            // both sides.
+            this.ClientSize = new Size(preferredSize.Width + this.labMessage.Left * 2, base.ClientSize.Height);
         }
         if (preferredSize.Height > this.labMessage.Height)
         {
