@@ -304,13 +304,14 @@ public class YoutubeSearchBox2 : GUserControl
 		{
 			Thread.Sleep(200);
 		}
-		if (string.IsNullOrEmpty(this.searchText))
+		e.Result = this.searchText;
+		if (string.IsNullOrEmpty((string)e.Result))
 		{
 			return;
 		}
 		// Null means the fetch or parse failed, and an empty array means no matches. In both cases
 		// the list ends up empty, so the completed handler shows no popup.
-		string[] array = this.FetchSuggestions(this.searchText);
+		string[] array = this.FetchSuggestions((string)e.Result);
 		if (array != null && array.Length <= 0)
 		{
 			this.CloseDropDown();
@@ -336,6 +337,11 @@ public class YoutubeSearchBox2 : GUserControl
 
 	private void suggestionWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
 	{
+		if (e.Error == null && !e.Cancelled && !string.IsNullOrEmpty(this.searchText) && !string.Equals(e.Result as string, this.searchText))
+		{
+			this.suggestionWorker.RunWorkerAsync();
+			return;
+		}
 		// This runs on the UI thread. Show the popup only if results arrived, the box still has
 		// text, it has focus, Enter has not been pressed since the last edit, and the popup is
 		// enabled.
@@ -354,8 +360,8 @@ public class YoutubeSearchBox2 : GUserControl
 		this.searchText = this.txtKeyWord.Text;
 		if (!string.IsNullOrEmpty(this.searchText))
 		{
-			// While a fetch is running no new one starts. The running one still picks up this text
-			// because it reads searchText only after its wait.
+			// While a fetch is running no new one starts. The running one reads searchText after its
+			// wait, and starts again on completion if the text changed since.
 			if (!this.suggestionWorker.IsBusy)
 			{
 				this.suggestionWorker.RunWorkerAsync();
