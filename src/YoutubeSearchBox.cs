@@ -405,7 +405,7 @@ public class YoutubeSearchBox : GUserControl
     {
         // Key 40 is Down and 38 is Up; the selection handler is detached so moving through the
         // list does not count as choosing an item.
-        if (this.suggestionPopup.Visible && e.KeyValue == 40)
+        if (this.suggestionPopup.Visible && e.KeyValue == 40 && this.suggestionList.SelectedIndex < this.suggestionList.Items.Count - 1)
         {
             this.suggestionList.SelectedIndexChanged -= new EventHandler(this.suggestionList_SelectedIndexChanged);
             this.suggestionList.SelectedIndex++;
