@@ -179,17 +179,16 @@ public class SyncDeviceButton : GUserControl
      /// </summary>
      public void AddClickHandler(EventHandler handler)
      {
-          base.Click += new EventHandler(handler.Invoke);
-          this.labInfo.Click += new EventHandler(handler.Invoke);
-          this.imgIcon.Click += new EventHandler(handler.Invoke);
+          base.Click += handler;
+          this.labInfo.Click += handler;
+          this.imgIcon.Click += handler;
      }
 
      public void RemoveClickHandler(EventHandler handler)
      {
-          // Removal works because delegates to the same handler's Invoke compare equal.
-          base.Click -= new EventHandler(handler.Invoke);
-          this.labInfo.Click -= new EventHandler(handler.Invoke);
-          this.imgIcon.Click -= new EventHandler(handler.Invoke);
+          base.Click -= handler;
+          this.labInfo.Click -= handler;
+          this.imgIcon.Click -= handler;
      }
 
      private void labInfo_SizeChanged(object sender, EventArgs e)
