@@ -968,12 +968,12 @@ public partial class RecordController
 
 	public void SubscribeRecorderState(EventHandler<RecorderStateEventArgs> handler)
 	{
-		this.recorder.a(new EventHandler<RecorderStateEventArgs>(handler.Invoke));
+		this.recorder.a(handler);
 	}
 
 	public void UnsubscribeRecorderState(EventHandler<RecorderStateEventArgs> handler)
 	{
-		this.recorder.b(new EventHandler<RecorderStateEventArgs>(handler.Invoke));
+		this.recorder.b(handler);
 	}
 
 	public void AddVolumeChanged(EventHandler<RecordController.VolumeEventArgs> handler)
