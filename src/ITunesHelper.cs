@@ -114,10 +114,10 @@ public class ITunesHelper
 					}
 					track.Album = trackInfo.GetAlbum();
 					track.Artist = trackInfo.GetArtist();
-					// An empty track number is written as 0; a value that is not numeric makes
-					// int.Parse throw, which leaves Album and Artist already changed and the rest
-					// unchanged.
-					track.TrackNumber = (string.IsNullOrEmpty(trackInfo.GetTrackNumber()) ? 0 : int.Parse(trackInfo.GetTrackNumber()));
+					// An empty track number is written as 0, and one in number/total form keeps its
+					// number; any other value that is not numeric makes int.Parse throw, which leaves
+					// Album and Artist already changed and the rest unchanged.
+					track.TrackNumber = (string.IsNullOrEmpty(trackInfo.GetTrackNumber()) ? 0 : int.Parse(trackInfo.GetTrackNumber().Split('/')[0]));
 					track.Genre = trackInfo.GetGenre();
 					track.Year = (string.IsNullOrEmpty(trackInfo.GetYear()) ? 0 : int.Parse(trackInfo.GetYear()));
 					break;
