@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.IO.Compression;
+using System.Linq;
 using System.Threading;
 using StandIn.Web;
 using Xunit;
@@ -61,6 +62,58 @@ public class LiveUpdateTests
         {
             server.Stop();
         }
+    }
+
+    /// <summary>With the setup of 9.0.0.0 kept from an earlier download and 10.0.0.0 on the server, Set Up downloads 10.0.0.0 rather than taking the kept file.</summary>
+    [Fact]
+    public void AKeptSetupOfAnOlderVersionIsNotTakenForTheNewerOne()
+    {
+        StandInServer server = StandInWeb.Start();
+        WUL.Configuration.IniConfig settings = UpdateChecker.IniSettings;
+        string kept = Path.Combine(Path.GetTempPath(), "gmx-kept-setup_9.0.0.0.exe");
+        File.WriteAllText(kept, "9.0.0.0");
+        // The install prompt is answered with Cancel (install next time).
+        var answer = new System.Windows.Forms.Timer { Interval = 300, Enabled = true };
+        answer.Tick += (sender, e) => System.Windows.Forms.Application.OpenForms.OfType<MessageForm>().ToList().ForEach(f => f.Close());
+        try
+        {
+            server.Catalogue.Update["versions"] = Newtonsoft.Json.Linq.JArray.Parse("[{version:'10.0.0.0',text:'Newer notes'}]");
+            UpdateChecker.IniSettings = new WUL.Configuration.IniConfig(Path.Combine(Path.GetTempPath(), "gmx-liveupdate-" + Guid.NewGuid().ToString("N") + ".ini"));
+            UpdateChecker.IniSettings.WriteValue("HTTP", "UpdateUrl", server.BaseUrl + "liveupdate?pid={0}&ver={1}&email={2}");
+            UpdateChecker.IniSettings.WriteValue("DownloadedUpdate", "Version", "9.0.0.0");
+            UpdateChecker.IniSettings.WriteValue("DownloadedUpdate", "SetupFile", kept);
+            // The notes show over the main window; one that an earlier test disposed is dropped.
+            if (NewTunesGo.TunesGoForm.Instance?.IsDisposed == true)
+            {
+                typeof(NewTunesGo.TunesGoForm).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+            }
+            using (var form = new Syromex.LiveUpdate.UpdateMainForm())
+            {
+                form.CheckForUpdate(Marker.Marker1, "2323", "1.0.0.0", "user@mail.example");
+                Assert.True(Pump(() => form.Visible));
+                form.StartDownload();
+                Assert.True(Pump(() => !form.Visible));
+            }
+            Assert.EndsWith("_10.0.0.0.exe", UpdateChecker.IniSettings.ReadValue("DownloadedUpdate", "SetupFile", string.Empty));
+        }
+        finally
+        {
+            answer.Dispose();
+            Array.ForEach(new[] { UpdateChecker.IniSettings.FileName, UpdateChecker.IniSettings.ReadValue("DownloadedUpdate", "SetupFile", kept), kept }, File.Delete);
+            UpdateChecker.IniSettings = settings;
+            server.Stop();
+        }
+    }
+
+    private static bool Pump(Func<bool> done)
+    {
+        DateTime end = DateTime.Now.AddSeconds(30);
+        while (!done() && DateTime.Now < end)
+        {
+            System.Windows.Forms.Application.DoEvents();
+            Thread.Sleep(50);
+        }
+        return done();
     }
 
     [Fact]

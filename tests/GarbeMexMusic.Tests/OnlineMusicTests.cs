@@ -294,6 +294,27 @@ public class OnlineMusicTests : IClassFixture<OnlineMusicFixture>
         Assert.Equal("https://www.youtube.com/watch?v=v0000001006", (string)restart["data"]["Values"]["DownloadURL"]);
     }
 
+    // Job 28: pausing a download that still waits leaves the count of running downloads as it was.
+    [Fact]
+    public void PausingAWaitingDownloadLeavesTheRunningCount()
+    {
+        var count = typeof(TaskManager2).GetField("activeDownloadCount", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+        object before = count.GetValue(null);
+        count.SetValue(null, 1);
+        try
+        {
+            using (var row = new MediaDownLoadTaskItem(new DownloadTask("https://www.youtube.com/watch?v=v0000001005", null, "Mozilla/5.0", string.Empty, string.Empty)))
+            {
+                row.StopTask(true);
+            }
+            Assert.Equal(1, count.GetValue(null));
+        }
+        finally
+        {
+            count.SetValue(null, before);
+        }
+    }
+
     // Job 29: a keyword search gives the matching videos, with their watch links.
     [Fact]
     public void ASearchGivesTheMatchingVideos()
@@ -416,6 +437,31 @@ public class OnlineMusicTests : IClassFixture<OnlineMusicFixture>
             form.ShowDialog();
             timer.Dispose();
             Assert.Equal("Lant", text.Text);
+        }
+    }
+
+    // Job 29: Down with the last suggestion highlighted keeps it highlighted, in both search boxes.
+    [Fact]
+    public void DownOnTheLastSuggestionStaysOnIt()
+    {
+        var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+        using (var form = new System.Windows.Forms.Form())
+        {
+            form.Show();
+            foreach (WUL.Ctrls.GUserControl box in new WUL.Ctrls.GUserControl[] { new YoutubeSearchBox(), new YoutubeSearchBox2() })
+            {
+                form.Controls.Add(box);
+                var list = (WUL.Ctrls.GListBox)box.GetType().GetField("suggestionList", flags).GetValue(box);
+                list.Items.AddRange(new object[] { "Blue Hour", "Blue Hour live" });
+                ((System.Windows.Forms.ToolStripDropDown)box.GetType().GetField(box is YoutubeSearchBox ? "suggestionPopup" : "popup", flags).GetValue(box)).Show(box.PointToScreen(System.Drawing.Point.Empty));
+                var keyDown = box.GetType().GetMethod("txtKeyWord_KeyDown", flags);
+                // Down three times: to the first suggestion, to the last, and on past it.
+                for (int i = 0; i < 3; i++)
+                {
+                    keyDown.Invoke(box, new object[] { null, new System.Windows.Forms.KeyEventArgs(System.Windows.Forms.Keys.Down) });
+                }
+                Assert.Equal(1, list.SelectedIndex);
+            }
         }
     }
 

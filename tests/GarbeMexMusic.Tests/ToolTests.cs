@@ -66,7 +66,7 @@ public class ToolTests : IClassFixture<ToolFixture>
     [Fact]
     public void Job32ARecordingIsTaggedGivenACoverAndImportedIntoTheRecordedPlaylist()
     {
-        Environment.SetEnvironmentVariable("GARBEMEX_RECORD_SOURCE", fx.Tone("Playing.mp3", "Morning Light", "Clara Fenn", 3));
+        Environment.SetEnvironmentVariable("GARBEMEX_RECORD_SOURCE", fx.Tone("Playing.mp3", "Morning Light", "AC/DC", 3));
         Func<ItunesTrack> recorded = () =>
         {
             Playlist2 playlist = LibraryService.GetLibrary().GetPlaylists().FirstOrDefault(p => p.GetName() == "Recorded");
@@ -95,10 +95,11 @@ public class ToolTests : IClassFixture<ToolFixture>
         }
         ItunesTrack track = recorded();
         Assert.Equal("Morning Light", track.GetTitle());
-        Assert.StartsWith(Path.Combine(fx.Root, "Recorded"), track.GetDescription());
+        // The artist's slash, not allowed in a file name, is a space in the piece's name.
+        Assert.Equal(Path.Combine(fx.Root, "Recorded", "Morning Light-AC DC.mp3"), track.GetDescription());
         using (TagLib.File file = TagLib.File.Create(track.GetDescription()))
         {
-            Assert.Equal("Clara Fenn", file.Tag.FirstPerformer);
+            Assert.Equal("AC/DC", file.Tag.FirstPerformer);
             Assert.NotEmpty(file.Tag.Pictures);
         }
     }

@@ -424,6 +424,96 @@ public class TransferTests : IDisposable
         Assert.True(new DeviceEntry(iphone).DeviceMainPage.MediaDpUitl.method_1(track.GetTrackNumber(), out found));
     }
 
+    // A library track whose artwork cache holds one cover and whose file has none reaches the device with that cover.
+    [Fact]
+    public void ALibraryTrackWithOneCachedCoverAddedToADeviceTakesThatCoverThere()
+    {
+        ItunesTrack track = ComposedTrack("Cover Add");
+        byte[] cover = WriteOneCoverCache(track);
+        Device3 phone = MakeDevice("CoverAdd", "Android");
+        TrackController row = new TrackController(new NewTunesGo.iTunesLibraryManager.Models.TrackModel(track.GetId(), track, CategoryKind.Music), new NewTunesGo.iTunesLibraryManager.Views.iTunesResourcesListItem(track.GetTitle()));
+        // As the library list's Add To does for the selected row.
+        TrackTransfer2 transfer = new TrackTransfer2(phone, row, new Playlist2());
+        transfer.SetPlaylistWriter(new DeviceTrackIndex());
+        TrackSyncBatch batch = new TrackSyncBatch(phone, new Playlist2());
+        batch.Transfers().Add(transfer);
+        SyncQueue queue = new SyncQueue(Host(new WUL.Ctrls.GUserControl()));
+        queue.Batches().Add(batch);
+
+        queue.ProcessNext();
+
+        Pump(() => !queue.IsRunning());
+        AssertOneCover(cover, Path.Combine(root, "devices", "CoverAdd"));
+    }
+
+    // An artwork cache whose chunk gives its size as zero reads as holding no cover, and the read ends.
+    [Fact]
+    public void AnArtworkCacheWithAChunkOfSizeZeroReadsAsNoCover()
+    {
+        ItunesTrack track = ComposedTrack("Cover Zero");
+        WriteArtworkCache(track, Chunk(0, "itch", new byte[0]));
+        List<byte[]> items = null;
+        System.Threading.Thread read = new System.Threading.Thread(() => items = track.ReadArtworkItems()) { IsBackground = true };
+
+        read.Start();
+
+        Assert.True(read.Join(5000));
+        Assert.Empty(items);
+    }
+
+    /// <summary>A library track of a tone with a composer, whose name the track's artwork cache path takes.</summary>
+    private ItunesTrack ComposedTrack(string title)
+    {
+        string file = Tone(title, "mp3");
+        using (TagLib.File tags = TagLib.File.Create(file))
+        {
+            tags.Tag.Composers = new[] { "Tester" };
+            tags.Save();
+        }
+        return LibraryService.GetInstance().GetTrack(ITunesHelper.AddTrackFromFile(file));
+    }
+
+    /// <summary>Writes the track's artwork cache with one item, a small JPEG, and gives the JPEG's bytes.</summary>
+    private static byte[] WriteOneCoverCache(ItunesTrack track)
+    {
+        using (System.Drawing.Bitmap image = new System.Drawing.Bitmap(4, 4))
+        using (MemoryStream jpeg = new MemoryStream())
+        {
+            image.Save(jpeg, System.Drawing.Imaging.ImageFormat.Jpeg);
+            // An item chunk: its size, "item", its header's length (only these 12 bytes here), then the image.
+            WriteArtworkCache(track, Chunk(12 + (int)jpeg.Length, "item", BigEndian(12).Concat(jpeg.ToArray()).ToArray()));
+            return jpeg.ToArray();
+        }
+    }
+
+    /// <summary>Writes the track's artwork cache (the .itc2 file that ReadArtworkItems reads) as the given chunks.</summary>
+    private static void WriteArtworkCache(ItunesTrack track, params byte[][] chunks)
+    {
+        Directory.CreateDirectory(Path.GetDirectoryName(track.GetArtworkCachePath()));
+        File.WriteAllBytes(track.GetArtworkCachePath(), chunks.SelectMany(c => c).ToArray());
+    }
+
+    /// <summary>An artwork cache chunk: the size it declares (big-endian), its four-letter tag, then the rest.</summary>
+    private static byte[] Chunk(int size, string tag, byte[] rest)
+    {
+        return BigEndian(size).Concat(System.Text.Encoding.ASCII.GetBytes(tag)).Concat(rest).ToArray();
+    }
+
+    /// <summary>The value's four bytes, the most significant first.</summary>
+    private static byte[] BigEndian(int value)
+    {
+        return BitConverter.GetBytes(value).Reverse().ToArray();
+    }
+
+    /// <summary>The device holds one MP3, with the cover as its one picture.</summary>
+    private static void AssertOneCover(byte[] cover, string device)
+    {
+        using (TagLib.File file = TagLib.File.Create(Directory.GetFiles(device, "*.mp3", SearchOption.AllDirectories).Single()))
+        {
+            Assert.Equal(cover, Assert.Single(file.Tag.Pictures).Data.Data);
+        }
+    }
+
     private class DeviceEntry : NewTunesGo.Navigate.DeviceListItem
     {
         public DeviceEntry(Device3 device) : base(new WUL.Ctrls.GUserControl(), device)
