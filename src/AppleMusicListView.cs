@@ -388,7 +388,7 @@ public class AppleMusicListView : AppleMusicViewBase
 			}
 			// The notification is sent for both select and clear, since the event handler is
 			// detached during this change.
-			this.Publish22222222222<string>("SelectItemChaged", "");
+			this.Publish<string>("SelectItemChaged", "");
 			this.pvlistViewContext.SelectedValueChanged += this.pvlistViewContext_SelectedValueChanged;
 		});
 	}
@@ -408,7 +408,7 @@ public class AppleMusicListView : AppleMusicViewBase
 		{
 			this.selectAllCheckBox.CheckState = CheckState.Unchecked;
 		}
-		this.Publish22222222222<string>("SelectItemChaged", "");
+		this.Publish<string>("SelectItemChaged", "");
 	}
 
 	public WUL.Ctrls.GPhotoView.GPhotoItemCollection PhotoItems
@@ -532,7 +532,7 @@ public class AppleMusicListView : AppleMusicViewBase
 		{
             if (MessageBoxHelper.Show(ML.GetText("INF_AreYourSureCancel", "Are you sure you want to cancel?"), ML.GetText("INF_Question", "Question"), MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
 			{
-				this.Publish22222222222<string>("CancelSearchAppleMusic", "");
+				this.Publish<string>("CancelSearchAppleMusic", "");
 			}
 			return;
 		}
@@ -556,7 +556,7 @@ public class AppleMusicListView : AppleMusicViewBase
 		}
 		else
 		{
-			this.Publish22222222222<string>("SearchAppleMusicTrackOnYoutube", "");
+			this.Publish<string>("SearchAppleMusicTrackOnYoutube", "");
 		}
 	}
 
@@ -595,7 +595,7 @@ public class AppleMusicListView : AppleMusicViewBase
         DataCollectLogger.LogEmptyEvent("AppleMusic_Download");
         // The list is cleared before publishing Close and closing the host form.
         this.pvlistViewContext.Items.Clear();
-		this.Publish22222222222<string>("Close", "");
+		this.Publish<string>("Close", "");
 		WUL.Ctrls.GHostForm form = base.Parent as WUL.Ctrls.GHostForm;
 		if (form != null)
 		{
@@ -624,7 +624,7 @@ public class AppleMusicListView : AppleMusicViewBase
 		{
 			keyValuePair.Value.StopAndRemoveTask();
 		}
-		this.Publish22222222222<string>("Close", "");
+		this.Publish<string>("Close", "");
 		WUL.Ctrls.GHostForm form = base.Parent as WUL.Ctrls.GHostForm;
 		if (form != null)
 		{

@@ -24,7 +24,7 @@ public class AppleMusicModel : ModelBase
         if (!missingTracks.ContainsKey(track.GetId()))
         {
             missingTracks.Add(track.GetId(), track);
-            Publish22222222222<ItunesTrack>("AddNewFileMissingTrack", track);
+            Publish<ItunesTrack>("AddNewFileMissingTrack", track);
         }
     }
 
@@ -49,7 +49,7 @@ public class AppleMusicModel : ModelBase
         if (!appleMusicTracks.ContainsKey(track.GetId()))
         {
             appleMusicTracks.Add(track.GetId(), track);
-            Publish22222222222<ItunesTrack>("AddNewFileAppleMusicTrack", track);
+            Publish<ItunesTrack>("AddNewFileAppleMusicTrack", track);
         }
     }
 }

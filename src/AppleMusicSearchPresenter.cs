@@ -92,7 +92,7 @@ public class AppleMusicSearchPresenter : PresenterBase<AppleMusicModel, AppleMus
     }
     private void OnSearchOnYoutube(object sender, ValueEventArgs<string> e)
     {
-        this.Publish22222222222<bool>("IsBusy", true);
+        this.Publish<bool>("IsBusy", true);
         // IsBusy is published before the task starts. It is cleared only in OnSearchCompleted.
         this.searchTask = new BackgroundTask(new JobCallback(this.SearchOnYoutube), null, new TaskCompletedHandler(this.OnSearchCompleted), null);
         this.searchTask.w();
@@ -166,7 +166,7 @@ public class AppleMusicSearchPresenter : PresenterBase<AppleMusicModel, AppleMus
 
     private void OnSearchCompleted(object sender, TaskEventArgs3 args)
     {
-        this.Publish22222222222<bool>("IsBusy", false);
+        this.Publish<bool>("IsBusy", false);
         base.GetView().HideProgressImage();
         base.GetView().SetYoutubeMatches(this.youtubeUrls);
         if (this.youtubeUrls.Count <= 0)

@@ -15,6 +15,6 @@ public class ArtworkTrackSource : ModelBase
     public void method_3(int id, TrackModel track)
     {
         dictionary_0[id] = track;
-        Publish22222222222<TrackModel>("AddNewNoneArtwork", track);
+        Publish<TrackModel>("AddNewNoneArtwork", track);
     }
 }

@@ -452,7 +452,7 @@ public partial class DuplicateTrackView : AppleMusicViewBase
                 this.startButton.Enabled = false;
                 this.trackListView.ClearSelected();
             }
-            this.Publish22222222222<string>("SelectItemChaged", "");
+            this.Publish<string>("SelectItemChaged", "");
             this.trackListView.SelectedValueChanged += new EventHandler(this.trackListView_SelectedValueChanged);
         });
     }
@@ -491,7 +491,7 @@ public partial class DuplicateTrackView : AppleMusicViewBase
     {
         if (this.filterEventsEnabled)
         {
-            this.Publish22222222222<string>("RequestReload", "");
+            this.Publish<string>("RequestReload", "");
         }
     }
 
@@ -502,7 +502,7 @@ public partial class DuplicateTrackView : AppleMusicViewBase
 
     internal void CleanDuplicates()
     {
-        this.Publish22222222222<string>("RequestCleanDuplicate", "");
+        this.Publish<string>("RequestCleanDuplicate", "");
     }
 
     private void startButton_Click(object sender, EventArgs e)
@@ -510,7 +510,7 @@ public partial class DuplicateTrackView : AppleMusicViewBase
         // Deletion is requested only after the user confirms with OK.
         if (MessageBoxHelper.Show(this, ML.GetText("INF_DuplicateTrackDeleteAsk", "Are you sure you want to delete the selected duplicates?"), ML.GetText("INF_Question", "Question"), MessageBoxButtons.OKCancel) == DialogResult.OK)
         {
-            this.Publish22222222222<string>("RequestCleanDuplicate", "");
+            this.Publish<string>("RequestCleanDuplicate", "");
         }
     }
 
@@ -523,7 +523,7 @@ public partial class DuplicateTrackView : AppleMusicViewBase
         {
             // The host is told first, then the containing form is closed if the view is hosted in
             // one.
-            this.Publish22222222222<string>("Close", "");
+            this.Publish<string>("Close", "");
             Form form = base.FindForm();
             if (form != null)
             {
@@ -653,7 +653,7 @@ public partial class DuplicateTrackView : AppleMusicViewBase
             this.selectAllCheckBox.CheckState = CheckState.Unchecked;
             this.startButton.Enabled = false;
         }
-        this.Publish22222222222<string>("SelectItemChaged", "");
+        this.Publish<string>("SelectItemChaged", "");
     }
 
     private void ShowMask()
@@ -737,7 +737,7 @@ public partial class DuplicateTrackView : AppleMusicViewBase
 
     private void rescanButton_Click(object sender, EventArgs e)
     {
-        this.Publish22222222222<string>("Resacn", "");
+        this.Publish<string>("Resacn", "");
     }
 
     /// <summary>

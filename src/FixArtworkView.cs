@@ -112,7 +112,7 @@ public class ArtworkFixPage : PresenterBase<ArtworkTrackSource, MissingCoverView
         }
 
         GetView().ShowFixCompleted();
-        this.Publish22222222222<bool>("IsBusy", false);
+        this.Publish<bool>("IsBusy", false);
     }
 
     /// <summary>
@@ -129,7 +129,7 @@ public class ArtworkFixPage : PresenterBase<ArtworkTrackSource, MissingCoverView
             backgroundWorker_Saving.f();
         }
         GetView().ShowSaveCompleted();
-        this.Publish22222222222<bool>("IsBusy", false);
+        this.Publish<bool>("IsBusy", false);
     }
 
     /// <summary>
@@ -214,7 +214,7 @@ public class ArtworkFixPage : PresenterBase<ArtworkTrackSource, MissingCoverView
     /// <param name="e"></param>
     private void OnRequestSaveArtwork(object sender, ValueEventArgs<string> e)
     {
-        this.Publish22222222222<bool>("IsBusy", true);
+        this.Publish<bool>("IsBusy", true);
         GetView().ShowSavingState();
         // The task gets no progress handler. DoSaveWork pushes progress to the view itself from
         // the worker.
@@ -333,8 +333,8 @@ public class ArtworkFixPage : PresenterBase<ArtworkTrackSource, MissingCoverView
         {
             kvp.Value.Refresh();
         }
-        this.Publish22222222222<bool>("IsBusy", false);
-        this.Publish22222222222<string>("TaskDone", "");
+        this.Publish<bool>("IsBusy", false);
+        this.Publish<string>("TaskDone", "");
     }
 
     /// <summary>
@@ -344,7 +344,7 @@ public class ArtworkFixPage : PresenterBase<ArtworkTrackSource, MissingCoverView
     /// <param name="e"></param>
     private void OnRequestFixArtwork(object sender, ValueEventArgs<string> e)
     {
-        this.Publish22222222222<bool>("IsBusy", true);
+        this.Publish<bool>("IsBusy", true);
         GetView().ShowSearchingState();
         // Each run starts a new pending set. totalQueryCount is the denominator for the progress
         // in OnQueryArtworkDone.
@@ -354,8 +354,8 @@ public class ArtworkFixPage : PresenterBase<ArtworkTrackSource, MissingCoverView
         if ((dictionaryArtworkViewItems == null) || (dictionaryArtworkViewItems.Count <= 0))
         {
             GetView().ShowScanDoneState();
-            this.Publish22222222222<bool>("IsBusy", false);
-            this.Publish22222222222<string>("QueryArtworkDone", "");
+            this.Publish<bool>("IsBusy", false);
+            this.Publish<string>("QueryArtworkDone", "");
         }
         foreach (KeyValuePair<int, TrackArtworkPresenter> kvp in dictionaryArtworkViewItems)
         {
@@ -396,7 +396,7 @@ public class ArtworkFixPage : PresenterBase<ArtworkTrackSource, MissingCoverView
         }
 
         int currentsearchresourcecount = searchArtworkTask.Count;
-        this.Publish22222222222<int>("TaskTrackCount", currentsearchresourcecount);
+        this.Publish<int>("TaskTrackCount", currentsearchresourcecount);
         if (currentsearchresourcecount == 0)
         {
             int successfinds = 0;
@@ -408,8 +408,8 @@ public class ArtworkFixPage : PresenterBase<ArtworkTrackSource, MissingCoverView
                     successfinds++;
                 }
             }
-            this.Publish22222222222<bool>("IsBusy", false);
-            this.Publish22222222222<string>("QueryArtworkDone", "");
+            this.Publish<bool>("IsBusy", false);
+            this.Publish<string>("QueryArtworkDone", "");
             GetView().ShowFixResult(successfinds, GetModel().dictionary_0.Count);
         }
         else
@@ -529,7 +529,7 @@ public class ArtworkFixPage : PresenterBase<ArtworkTrackSource, MissingCoverView
                 {
                     // Example: with 200 tracks, i = 50 reports floor(50/200*100) = 25.
                     bw.ReportProgress((int)Math.Floor((i / Convert.ToDouble(count)) * 100));
-                    this.Publish22222222222<int>("TaskTrackCount", GetModel().dictionary_0.Count);
+                    this.Publish<int>("TaskTrackCount", GetModel().dictionary_0.Count);
                 }
             }
             while (i < currentMediaLib.GetCurrent().method_18().Count);
@@ -548,7 +548,7 @@ public class ArtworkFixPage : PresenterBase<ArtworkTrackSource, MissingCoverView
     private void OnSearchCompleted(object sender, TaskEventArgs3 e)
     {
         GetView().ShowScanDoneState();
-        this.Publish22222222222<string>("ScanDone", "");
+        this.Publish<string>("ScanDone", "");
     }
 
     /// <summary>

@@ -467,7 +467,7 @@ public abstract partial class PresenterBase<T, U> : IEventBus, IDisposable where
     {
         eventHub.Unsubscribe<V>(eventName, handler);
     }
-    public void Publish22222222222<V>(string eventName, V value)
+    public void Publish<V>(string eventName, V value)
     {
         eventHub.Raise<V>(eventName, value);
     }
@@ -541,7 +541,7 @@ public partial class ITunesLibraryPresenter : PresenterBase<TrackGroupIndex, Dup
     }
     private void OnRequestCleanDuplicate(object sender, ValueEventArgs<string> e)
     {
-        this.Publish22222222222<bool>("IsBusy", true);
+        this.Publish<bool>("IsBusy", true);
         cleanTask = new BackgroundTask(new JobCallback(method_14), null, new TaskCompletedHandler(OnCleanCompleted), null);
         cleanTask.w();
         GetView().method_20();
@@ -580,8 +580,8 @@ public partial class ITunesLibraryPresenter : PresenterBase<TrackGroupIndex, Dup
     {
         GetView().method_21();
         SetIsBusy(true);
-        this.Publish22222222222<bool>("IsBusy", false);
-        this.Publish22222222222<string>("TaskDone", "");
+        this.Publish<bool>("IsBusy", false);
+        this.Publish<string>("TaskDone", "");
     }
     internal override void OnBusyChanged(bool reload)
     {
@@ -671,7 +671,7 @@ public partial class ITunesLibraryPresenter : PresenterBase<TrackGroupIndex, Dup
     {
         OnModelAttached();
         GetView().method_23();
-        this.Publish22222222222<string>("ScanDone", "");
+        this.Publish<string>("ScanDone", "");
     }
     internal void SetColumnVisibility(bool first, bool second, bool third, bool fourth)
     {
@@ -728,7 +728,7 @@ public partial class ITunesLibraryPresenter : PresenterBase<TrackGroupIndex, Dup
         finally
         {
             GetView().method_4();
-            this.Publish22222222222<int>("TaskTrackCount", GetView().method_12().Count);
+            this.Publish<int>("TaskTrackCount", GetView().method_12().Count);
         }
     }
     private void ReloadView()

@@ -13,5 +13,5 @@ public interface IEventBus {
     /// <summary>
     /// Publishes currentStep under eventName to the handlers subscribed with that name and T.
     /// </summary>
-    void Publish22222222222<T>(string eventName, T currentStep);
+    void Publish<T>(string eventName, T currentStep);
 }

@@ -569,9 +569,9 @@ public class ITunesResourcesListView : AppleMusicViewBase
         {
             // The ID event is published only when the primary selection is a list item. The
             // collection event is always published.
-            this.Publish22222222222<int>("SelectedIndexChanged", item.ID);
+            this.Publish<int>("SelectedIndexChanged", item.ID);
         }
-        this.Publish22222222222<GCustomListBox.SelectedObjectCollection>("SelectedItemsChange", listView.SelectedItems);
+        this.Publish<GCustomListBox.SelectedObjectCollection>("SelectedItemsChange", listView.SelectedItems);
         RefreshStatus();
     }
 
@@ -694,7 +694,7 @@ public class ITunesResourcesListView : AppleMusicViewBase
         if (e.KeyCode == Keys.Delete && listView.SelectedItems.Count > 0
             && categoryKind != CategoryKind.ReadOnlyList && categoryKind != CategoryKind.SmartPlaylist)
         {
-            this.Publish22222222222<string>("DeleteSelectedItem", "");
+            this.Publish<string>("DeleteSelectedItem", "");
         }
     }
 
@@ -857,7 +857,7 @@ public class ITunesResourcesListView : AppleMusicViewBase
         Playlist2 target = menuItem.Tag as Playlist2;
         if (target != null)
         {
-            this.Publish22222222222<Playlist2>("AddToSelectedItemsPlaylist", target);
+            this.Publish<Playlist2>("AddToSelectedItemsPlaylist", target);
             return;
         }
         Device3 device = menuItem.Tag as Device3;
@@ -870,7 +870,7 @@ public class ITunesResourcesListView : AppleMusicViewBase
                 Logger.b("iPod media Load faild.", ZALRELIN.Common.LogLevel.All);
                 return;
             }
-            this.Publish22222222222<Device3>("AddToSelectedItemsDevice", device);
+            this.Publish<Device3>("AddToSelectedItemsDevice", device);
         }
     }
 
@@ -891,13 +891,13 @@ public class ITunesResourcesListView : AppleMusicViewBase
         Playlist2 newPlaylist = NewTunesGo.NewNavigate.MusicLibraryNavigateControl.Instance.CreatePlaylist();
         if (newPlaylist != null)
         {
-            this.Publish22222222222<Playlist2>("AddToSelectedItemsPlaylist", newPlaylist);
+            this.Publish<Playlist2>("AddToSelectedItemsPlaylist", newPlaylist);
         }
     }
 
     private void miDelete_Click(object sender, EventArgs e)
     {
-        this.Publish22222222222<string>("DeleteSelectedItem", "");
+        this.Publish<string>("DeleteSelectedItem", "");
     }
 
     private void miEditID3_Click(object sender, EventArgs e)
@@ -905,7 +905,7 @@ public class ITunesResourcesListView : AppleMusicViewBase
         iTunesResourcesListItem item = listView.SelectedItem as iTunesResourcesListItem;
         if (item != null)
         {
-            this.Publish22222222222<int>("FixMediaInfo", item.ID);
+            this.Publish<int>("FixMediaInfo", item.ID);
         }
     }
 
@@ -914,7 +914,7 @@ public class ITunesResourcesListView : AppleMusicViewBase
         iTunesResourcesListItem item = listView.SelectedItem as iTunesResourcesListItem;
         if (item != null)
         {
-            this.Publish22222222222<int>("OpenFileLocation", item.ID);
+            this.Publish<int>("OpenFileLocation", item.ID);
         }
     }
 
@@ -947,7 +947,7 @@ public class ITunesResourcesListView : AppleMusicViewBase
         {
             return;
         }
-        this.Publish22222222222<string[]>("RequestAddFiles", accepted.ToArray());
+        this.Publish<string[]>("RequestAddFiles", accepted.ToArray());
     }
 
     private void listView_DragOver(object sender, DragEventArgs e)
@@ -1007,7 +1007,7 @@ public class ITunesResourcesListView : AppleMusicViewBase
     {
         if (listView.SelectedItems.Count > 0)
         {
-            this.Publish22222222222<string>("DragStart", "");
+            this.Publish<string>("DragStart", "");
         }
     }
 
@@ -1031,7 +1031,7 @@ public class ITunesResourcesListView : AppleMusicViewBase
                 videoPlayer.Activate();
             }
         }
-        this.Publish22222222222<string>("PlaySelectItem", "");
+        this.Publish<string>("PlaySelectItem", "");
     }
 
     internal void PlayFirstItem()
@@ -1133,7 +1133,7 @@ public class ITunesResourcesListView : AppleMusicViewBase
         string[] files = ITunesMediaUtil.smethod_0(categoryKind);
         if (files != null)
         {
-            this.Publish22222222222<string[]>("RequestAddFiles", files);
+            this.Publish<string[]>("RequestAddFiles", files);
         }
     }
 
@@ -1238,7 +1238,7 @@ public class ITunesResourcesListView : AppleMusicViewBase
     {
         if (listView.SelectedItem != null)
         {
-            this.Publish22222222222<GCustomListItem>("LookFileInfo", listView.SelectedItem);
+            this.Publish<GCustomListItem>("LookFileInfo", listView.SelectedItem);
         }
     }
 
@@ -1250,7 +1250,7 @@ public class ITunesResourcesListView : AppleMusicViewBase
             iTunesResourcesListItem item = listView.SelectedItem as iTunesResourcesListItem;
             if (item != null)
             {
-                this.Publish22222222222<int>("FixMediaInfo", item.ID);
+                this.Publish<int>("FixMediaInfo", item.ID);
             }
         }));
     }

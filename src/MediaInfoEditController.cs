@@ -340,7 +340,7 @@ public class MediaInfoEditController: PresenterBase<TrackModel, MediaInfoEditVie
         this.OnModelAttached();
         // Undo happens in two steps: the model rebuilds the wrapper from the original track, and
         // the view is then refilled before subscribers are told.
-        this.Publish22222222222("UndoMediaInfo", GetModel());
+        this.Publish("UndoMediaInfo", GetModel());
     }
 
     private void View_ModifyTitleRequest(object sender, ValueEventArgs<string> e)
@@ -356,7 +356,7 @@ public class MediaInfoEditController: PresenterBase<TrackModel, MediaInfoEditVie
     private void View_RequstHideEditId3Panel(object sender, ValueEventArgs<string> e)
     {
         
-       this.Publish22222222222("RequstHideEditId3Panel", e.GetValue());
+       this.Publish("RequstHideEditId3Panel", e.GetValue());
     }
 
     private void View_AutoFixMediaInfoRequest(object sender, ValueEventArgs<string> e)
@@ -393,7 +393,7 @@ public class MediaInfoEditController: PresenterBase<TrackModel, MediaInfoEditVie
             // only on failure, which OnModelAttached reads to decide which message to show.
             GetView().SetIsUpdating(false);
 
-            this.Publish22222222222("AutoFixMediaInfoBegin", GetModel());
+            this.Publish("AutoFixMediaInfoBegin", GetModel());
 
             Logger.b(">>>>>>>>EditMusicInfo FixID3Info RequesAutoFixMediaInfo end", ZALRELIN.Common.LogLevel.Local);
         }
@@ -453,7 +453,7 @@ public class MediaInfoEditController: PresenterBase<TrackModel, MediaInfoEditVie
             if (((ICancellable)args).a6())
                 return;
 
-            this.Publish22222222222("AutoFixMediaInfoSuccess", GetModel());
+            this.Publish("AutoFixMediaInfoSuccess", GetModel());
 
         }
         else
@@ -468,7 +468,7 @@ public class MediaInfoEditController: PresenterBase<TrackModel, MediaInfoEditVie
                 return;
 
             GetView().SetIsUpdating(true);
-            this.Publish22222222222("AutoFixMediaInfoFailed", GetModel());
+            this.Publish("AutoFixMediaInfoFailed", GetModel());
         }
     }
 
@@ -629,7 +629,7 @@ public class MediaInfoEditController: PresenterBase<TrackModel, MediaInfoEditVie
                     GetView().ShowSaveResult(false);
                 }
 
-                this.Publish22222222222("MediaEditSaveInfoDone", GetModel());
+                this.Publish("MediaEditSaveInfoDone", GetModel());
             }));
 
         }, null);

@@ -43,12 +43,12 @@ public partial class MediaInfoEditView : AppleMusicViewBase
 	/// </summary>
 	private void btnPrevImgClick(object sender, System.EventArgs e)
 	{
-		Publish22222222222<string>("PrevArtwork", img3.method_1());
+		Publish<string>("PrevArtwork", img3.method_1());
 	}
 
 	private void btnNextImgClick(object sender, System.EventArgs e)
 	{
-		Publish22222222222<string>("NextArtwork", img3.method_1());
+		Publish<string>("NextArtwork", img3.method_1());
 	}
 	
 	/// <summary>
@@ -294,7 +294,7 @@ public partial class MediaInfoEditView : AppleMusicViewBase
 	}
 	private void txtName_TextChanged(object sender, System.EventArgs e)
 	{
-		Publish22222222222<string>("ModifyTitle", txtName.Text);
+		Publish<string>("ModifyTitle", txtName.Text);
 	}
 	private void txtName_LostFocus(object sender, System.EventArgs e)
 	{
@@ -303,7 +303,7 @@ public partial class MediaInfoEditView : AppleMusicViewBase
 		// once more.
 		if (string.IsNullOrEmpty(this.txtName.Text))
 		{
-			Publish22222222222<string>("RestoreTitle", "");
+			Publish<string>("RestoreTitle", "");
 		}
 		string text = txtName.Text;
 		txtName.Text = "";
@@ -311,15 +311,15 @@ public partial class MediaInfoEditView : AppleMusicViewBase
 	}
 	private void txtArtist_TextChanged(object sender, System.EventArgs e)
 	{
-		Publish22222222222<string>("ModifyArtist", txtArtist.Text);
+		Publish<string>("ModifyArtist", txtArtist.Text);
 	}
 	private void txtAlbum_TextChanged(object sender, System.EventArgs e)
 	{
-		Publish22222222222<string>("ModifyAlbum", txtAlbum.Text);
+		Publish<string>("ModifyAlbum", txtAlbum.Text);
 	}
 	private void cboxGenre_TextChanged(object sender, System.EventArgs e)
 	{
-		Publish22222222222<string>("ModifyGenre", cboxGenre.Text);
+		Publish<string>("ModifyGenre", cboxGenre.Text);
 	}
 	/// <summary>
 	/// A year that is not a valid Int16 is reported as 0. GetYear also returns 0 for such text, and
@@ -329,7 +329,7 @@ public partial class MediaInfoEditView : AppleMusicViewBase
 	{
 		short num = 0;
 		System.Int16.TryParse(txtYear.Text, out num);
-		Publish22222222222<short>("ModifyYear", num);
+		Publish<short>("ModifyYear", num);
 	}
 	/// <summary>
 	/// Track text that does not parse is reported as 0, and SetTrack(0) clears the box, so 0 stands
@@ -339,12 +339,12 @@ public partial class MediaInfoEditView : AppleMusicViewBase
 	{
 		int num = 0;
 		System.Int32.TryParse(txtTrack.Text, out num);
-		Publish22222222222<int>("ModifyTrack", num);
+		Publish<int>("ModifyTrack", num);
 	}
 	private void btnSave_Click(object sender, System.EventArgs e)
 	{
 		DataCollectLogger.LogEmptyEvent("Edit_save");
-		Publish22222222222<string>("SaveMediaInfo", imgCover.method_1());
+		Publish<string>("SaveMediaInfo", imgCover.method_1());
 	}
 	/// <summary>
 	/// Pressing the mouse on any edit field switches to save and ignore mode before any edit is
@@ -357,7 +357,7 @@ public partial class MediaInfoEditView : AppleMusicViewBase
 	private void btnignore_Click(object sender, System.EventArgs e)
 	{
 		DataCollectLogger.LogEmptyEvent("Edit_cancel");
-		Publish22222222222<string>("UndoMediaInfo", "");
+		Publish<string>("UndoMediaInfo", "");
 	}
 	/// <summary>
 	/// The Delete item is in the context menu only while a cover is shown. An empty cover opens the
@@ -381,7 +381,7 @@ public partial class MediaInfoEditView : AppleMusicViewBase
 		openFileDialog1.Filter = "bmp&jpg|*.bmp;*.jpg|All Files|*.*";
 		if (openFileDialog1.ShowDialog() == DialogResult.OK)
 		{
-			Publish22222222222<string>("MedifyArtwork", openFileDialog1.FileName);
+			Publish<string>("MedifyArtwork", openFileDialog1.FileName);
 		}
 	}
 	internal void SetCoverImages(List<string> imagePaths, int index = 0, bool forceCover = false)
@@ -456,7 +456,7 @@ public partial class MediaInfoEditView : AppleMusicViewBase
 						this.imgCover.Image = Image.FromFile(imagePaths[imagePaths.Count - 1]);
 						this.imgCover.method_2(imagePaths[imagePaths.Count - 1]);
 					}
-					Publish22222222222<string>("ChangeArtwork", this.imgCover.method_1());
+					Publish<string>("ChangeArtwork", this.imgCover.method_1());
 				}
 				// When the selection is the fourth image or later, the strip shows the selection
 				// and the two before it, for example index 5 fills img4, img2 and img3 with paths
@@ -567,7 +567,7 @@ public partial class MediaInfoEditView : AppleMusicViewBase
 				{
 					imgCover.Image = thumbnail.Image;
 					imgCover.method_2(thumbnail.method_1());
-					Publish22222222222<string>("ChangeArtwork", thumbnail.method_1());
+					Publish<string>("ChangeArtwork", thumbnail.method_1());
 					return;
 				}
 			}
@@ -609,11 +609,11 @@ public partial class MediaInfoEditView : AppleMusicViewBase
 		{
 			return;
 		}
-		Publish22222222222<string>("AutoFixMediaInfo", "");
+		Publish<string>("AutoFixMediaInfo", "");
 	}
 	private void btnHide_Click(object sender, System.EventArgs e)
 	{
-		Publish22222222222<string>("RequstHideEditId3Panel", "");
+		Publish<string>("RequstHideEditId3Panel", "");
 	}
 
 	/// <summary>
@@ -627,7 +627,7 @@ public partial class MediaInfoEditView : AppleMusicViewBase
 			imgCover.Image = null;
 			string openImageFile = imgCover.method_1();
 			imgCover.method_2(string.Empty);
-			Publish22222222222<string>("DeleteCover", openImageFile);
+			Publish<string>("DeleteCover", openImageFile);
 			DataCollectLogger.LogEmptyEvent("Edit_deleteCover");
 		}
 	}
@@ -701,7 +701,7 @@ public partial class MediaInfoEditView : AppleMusicViewBase
 		{
 			Image deleteImage = imgCover.Image;
 			imgCover.Image = null;
-			Publish22222222222<Image>("DeleteCover", deleteImage);
+			Publish<Image>("DeleteCover", deleteImage);
 			DataCollectLogger.LogEmptyEvent("Edit_deleteCover");
 		}
 	}

@@ -365,7 +365,7 @@ public class MissingCoverView : AppleMusicViewBase
         // The flag is cleared here so a later done state hides the search button again, unless a
         // cancel happened after this point.
         this.searchCancelled = false;
-        this.Publish22222222222<string>("RequestFixArtwork", "");
+        this.Publish<string>("RequestFixArtwork", "");
     }
 
     public GCustomListBox.SelectedObjectCollection GetSelectedItems()
@@ -435,7 +435,7 @@ public class MissingCoverView : AppleMusicViewBase
 
     private void saveButton_Click(object sender, EventArgs e)
     {
-        this.Publish22222222222<string>("RequestSaveArtwork", "");
+        this.Publish<string>("RequestSaveArtwork", "");
     }
 
     public bool GetSaveEnabled()
@@ -566,7 +566,7 @@ public class MissingCoverView : AppleMusicViewBase
         }
         // The static call runs before "Close" is published and before the form is closed.
         DefaultArtworkSource.CancelAllTasks();       
-        this.Publish22222222222<string>("Close", "");
+        this.Publish<string>("Close", "");
         Form form = this.FindForm();
         // When the view is not hosted on a form, only the "Close" message is sent.
         if (form != null)
@@ -678,7 +678,7 @@ public class MissingCoverView : AppleMusicViewBase
         DialogResult dialogResult = MessageBoxHelper.Show(ML.GetText("INF_FixCoverStopSerch", "Are you sure you want to stop? "), ML.GetText("INF_Question", "Question"), MessageBoxButtons.YesNo, MessageBoxIcon.Question);
         if (dialogResult == DialogResult.Yes)
         {
-            this.Publish22222222222<string>("CancelSearch", "");
+            this.Publish<string>("CancelSearch", "");
         }
         // The flag is set whether or not the user confirmed. ApplyDoneState reads it to decide
         // whether the search button reappears.
@@ -726,7 +726,7 @@ public class MissingCoverView : AppleMusicViewBase
         DialogResult dialogResult = MessageBoxHelper.Show(ML.GetText("INF_FixCoverStopSerch", "Are you sure you want to stop? "), ML.GetText("INF_Question", "Question"), MessageBoxButtons.YesNo, MessageBoxIcon.Question);
         if (dialogResult == DialogResult.Yes)
         {
-            this.Publish22222222222<string>("CancelSaving", "");
+            this.Publish<string>("CancelSaving", "");
         }
     }
 
@@ -742,12 +742,12 @@ public class MissingCoverView : AppleMusicViewBase
 
     internal void RequestFix()
     {
-        this.Publish22222222222<string>("RequestFixArtwork", "");
+        this.Publish<string>("RequestFixArtwork", "");
     }
 
     internal void RequestSave()
     {
-        this.Publish22222222222<string>("RequestSaveArtwork", "");
+        this.Publish<string>("RequestSaveArtwork", "");
     }
 
     internal void ShowSaveCompleted()

@@ -74,7 +74,7 @@ public class MissingTrackListView : AppleMusicViewBase
         // The flag is set before the host is asked to delete, so a close request from then on asks
         // for confirmation.
         this.isCleaning = true;
-        this.Publish22222222222<string>("DeleteAllMissingTrack", "");
+        this.Publish<string>("DeleteAllMissingTrack", "");
     }
 
     internal void InvokeStart()
@@ -100,7 +100,7 @@ public class MissingTrackListView : AppleMusicViewBase
         }
         // The host is told to close before the form itself is closed, so it still sees this view
         // when it handles the message.
-        this.Publish22222222222<string>("Close", "");
+        this.Publish<string>("Close", "");
         Form form = base.FindForm();
         if (form != null)
         {

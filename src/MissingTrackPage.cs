@@ -90,7 +90,7 @@ public class MissingTrackPage : PresenterBase<AppleMusicModel, MissingTrackListV
 
     private void OnDeleteAllRequested(object sender, ValueEventArgs<string> e)
     {
-        Publish22222222222("IsBusy", true);
+        Publish("IsBusy", true);
         cleanTask = new BackgroundTask(CleanMissingTracks, null, OnCleanCompleted, null);
         SetCleaning(value: true);
         cleanTask.w();
@@ -129,7 +129,7 @@ public class MissingTrackPage : PresenterBase<AppleMusicModel, MissingTrackListV
             // it usually finishes well below 100. For example, 5 missing of 200 scanned ends at 2.
             GetView().SetProgressPercent((int)Math.Floor((double)num2 / Convert.ToDouble(totalTrackCount) * 100.0));
             GetView().SetCountValue(num - num2);
-            Publish22222222222("TaskTrackCount", num - num2);
+            Publish("TaskTrackCount", num - num2);
         }
         GetModel().NotifyMissingTracksChanged();
         return true;
@@ -140,8 +140,8 @@ public class MissingTrackPage : PresenterBase<AppleMusicModel, MissingTrackListV
     /// </summary>
     private void OnCleanCompleted(object sender, TaskEventArgs3 e)
     {
-        Publish22222222222("IsBusy", false);
-        Publish22222222222("TaskDone", "");
+        Publish("IsBusy", false);
+        Publish("TaskDone", "");
         GetView().HideProgressImage();
         GetView().FinishClean(true);
         SetScanning(value: true);
@@ -209,7 +209,7 @@ public class MissingTrackPage : PresenterBase<AppleMusicModel, MissingTrackListV
                 finally
                 {
                     ((TaskControl)task).ReportProgress((int)Math.Floor((double)num / Convert.ToDouble(totalTrackCount) * 100.0));
-                    Publish22222222222("TaskTrackCount", GetModel().GetMissingTrackCount());
+                    Publish("TaskTrackCount", GetModel().GetMissingTrackCount());
                 }
             }
             return true;
@@ -254,7 +254,7 @@ public class MissingTrackPage : PresenterBase<AppleMusicModel, MissingTrackListV
     private void OnScanCompleted(object sender, TaskEventArgs3 e)
     {
         GetView().HideProgressImage();
-        Publish22222222222("ScanDone", "");
+        Publish("ScanDone", "");
         // With nothing found the page goes straight to its finished state and the start button
         // stays hidden.
         if (GetModel().GetMissingTrackCount() <= 0)

@@ -47,7 +47,7 @@ public abstract class ModelBase : INotifyPropertyChanged, IEventBus
         eventHub.Unsubscribe<T>(eventName, handler);
     }
 
-    public void Publish22222222222<T>(string eventName, T value)
+    public void Publish<T>(string eventName, T value)
     {
         eventHub.Raise<T>(eventName, value);
     }

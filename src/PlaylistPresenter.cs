@@ -117,17 +117,17 @@ public class PlaylistPresenter : PresenterBase<TrackListModel, ResourcesHeaderVi
     /// </summary>
     private void OnOnekeyOrganize(object sender, ValueEventArgs<string> e)
     {
-        Publish22222222222("OnekeyOrganize", e.GetValue());
+        Publish("OnekeyOrganize", e.GetValue());
     }
 
     private void OnAddToSelectedItemsDevice(object sender, ValueEventArgs<Device3> e)
     {
-        Publish22222222222("AddToSelectedItemsDevice", e.GetValue());
+        Publish("AddToSelectedItemsDevice", e.GetValue());
     }
 
     private void OnRequestExportFileToPc(object sender, ValueEventArgs<string> e)
     {
-        Publish22222222222("RequestExportFileToPc", e.GetValue());
+        Publish("RequestExportFileToPc", e.GetValue());
     }
 
     /// <summary>
@@ -135,57 +135,57 @@ public class PlaylistPresenter : PresenterBase<TrackListModel, ResourcesHeaderVi
     /// </summary>
     private void OnRequestRefresh(object sender, ValueEventArgs<string> e)
     {
-        Publish22222222222("RequestRefresh", "");
+        Publish("RequestRefresh", "");
     }
 
     private void OnRequestAddOneFile(object sender, ValueEventArgs<string> e)
     {
-        Publish22222222222("RequestAddOneFile", e.GetValue());
+        Publish("RequestAddOneFile", e.GetValue());
     }
 
     private void OnRequestAddFiles(object sender, ValueEventArgs<string[]> e)
     {
-        Publish22222222222("RequestAddFiles", e.GetValue());
+        Publish("RequestAddFiles", e.GetValue());
     }
 
     private void OnDeleteSelectedItem(object sender, ValueEventArgs<string> e)
     {
-        Publish22222222222("DeleteSelectedItem", e.GetValue());
+        Publish("DeleteSelectedItem", e.GetValue());
     }
 
     private void OnScanAppleMusic(object sender, ValueEventArgs<string> e)
     {
-        Publish22222222222("ScanAppleMusic", e.GetValue());
+        Publish("ScanAppleMusic", e.GetValue());
     }
 
     private void OnFixMediaInfo(object sender, ValueEventArgs<string> e)
     {
-        Publish22222222222("FixMediaInfo", e.GetValue());
+        Publish("FixMediaInfo", e.GetValue());
     }
 
     private void OnFixArtwork(object sender, ValueEventArgs<string> e)
     {
-        Publish22222222222("FixArtwork", e.GetValue());
+        Publish("FixArtwork", e.GetValue());
     }
 
     private void OnCleanup(object sender, ValueEventArgs<string> e)
     {
-        Publish22222222222("Cleanup", e.GetValue());
+        Publish("Cleanup", e.GetValue());
     }
 
     private void OnCleanMissingTrack(object sender, ValueEventArgs<string> e)
     {
-        Publish22222222222("CleanMissingTrack", e.GetValue());
+        Publish("CleanMissingTrack", e.GetValue());
     }
 
     private void OnCleanDuplicateTrack(object sender, ValueEventArgs<string> e)
     {
-        Publish22222222222("CleanDuplicateTrack", e.GetValue());
+        Publish("CleanDuplicateTrack", e.GetValue());
     }
 
     private void OnRequestChangeViewModel(object sender, ValueEventArgs<bool> e)
     {
-        Publish22222222222("RequestChangeViewModel", e.GetValue());
+        Publish("RequestChangeViewModel", e.GetValue());
     }
 
     /// <summary>

@@ -74,14 +74,14 @@ public partial class ResourcesHeaderView
         Device3 device = ((ToolStripItem)sender).Tag as Device3;
         if (device != null)
         {
-            this.Publish22222222222("AddToSelectedItemsDevice", device);
+            this.Publish("AddToSelectedItemsDevice", device);
             return;
         }
         using (FolderBrowserDialog dialog = new FolderBrowserDialog { Description = ML.GetText("INF_iTunesHeaderMenuExportToPC", "Export to My computer") })
         {
             if (dialog.ShowDialog(this) == DialogResult.OK)
             {
-                this.Publish22222222222("RequestExportFileToPc", dialog.SelectedPath);
+                this.Publish("RequestExportFileToPc", dialog.SelectedPath);
             }
         }
     }
@@ -102,7 +102,7 @@ public partial class ResourcesHeaderView
                 .Where(f => ITunesMediaUtil.OffersFile(this.categoryKind, f)).ToArray();
             if (files.Length > 0)
             {
-                this.Publish22222222222("RequestAddFiles", files);
+                this.Publish("RequestAddFiles", files);
             }
         }
     }

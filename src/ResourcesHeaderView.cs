@@ -525,7 +525,7 @@ public partial class ResourcesHeaderView : AppleMusicViewBase
 		DialogResult dialogResult = MessageBoxHelper.Show(this, text, ML.GetText("INF_Question", "Question"), MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2);
 		if (dialogResult == DialogResult.Yes)
 		{
-			this.Publish22222222222("DeleteSelectedItem", "");
+			this.Publish("DeleteSelectedItem", "");
 		}
 		((GControl)this.plCleanUp).Focus();
 	}
@@ -533,31 +533,31 @@ public partial class ResourcesHeaderView : AppleMusicViewBase
 	private void FixMediaInfoMenuItem_Click(object sender, EventArgs e)
 	{
 		DataCollectLogger.LogEmptyEvent("Cleanup_fixtag");
-		this.Publish22222222222("FixMediaInfo", "");
+		this.Publish("FixMediaInfo", "");
 	}
 
 	private void AppleMusicMenuItem_Click(object sender, EventArgs e)
 	{
 		DataCollectLogger.LogEmptyEvent("Music_DownloadAppleMusic");
-		this.Publish22222222222("ScanAppleMusic", "");
+		this.Publish("ScanAppleMusic", "");
 	}
 
 	private void FixArtworkMenuItem_Click(object sender, EventArgs e)
 	{
 		DataCollectLogger.LogEmptyEvent("Cleanup_fixcover");
-		this.Publish22222222222("FixArtwork", "");
+		this.Publish("FixArtwork", "");
 	}
 
 	private void CleanMissingTrackMenuItem_Click(object sender, EventArgs e)
 	{
 		DataCollectLogger.LogEmptyEvent("Cleanup_missingtrack");
-		this.Publish22222222222("CleanMissingTrack", "");
+		this.Publish("CleanMissingTrack", "");
 	}
 
 	private void CleanDuplicateTrackMenuItem_Click(object sender, EventArgs e)
 	{
 		DataCollectLogger.LogEmptyEvent("Cleanup_deldup");
-		this.Publish22222222222("CleanDuplicateTrack", "");
+		this.Publish("CleanDuplicateTrack", "");
 	}
 
 	/// <summary>
@@ -577,7 +577,7 @@ public partial class ResourcesHeaderView : AppleMusicViewBase
 			this.btnImageView.BackgroundSkin = "btnCheckView(1)";
 			DataCollectLogger.LogEmptyEvent("Music_AlbumView");
 		}
-		this.Publish22222222222("RequestChangeViewModel", this.isListView);
+		this.Publish("RequestChangeViewModel", this.isListView);
 	}
 
 	private void BtnAddMedia_Click(object sender, EventArgs e)
@@ -596,7 +596,7 @@ public partial class ResourcesHeaderView : AppleMusicViewBase
 		// A null result means nothing was chosen, so no add request is sent.
 		if (array != null)
 		{
-			this.Publish22222222222("RequestAddFiles", array);
+			this.Publish("RequestAddFiles", array);
 		}
 		((GControl)this.plCleanUp).Focus();
 	}
@@ -604,7 +604,7 @@ public partial class ResourcesHeaderView : AppleMusicViewBase
 	private void BtnRefresh_Click(object sender, EventArgs e)
 	{
 		DataCollectLogger.LogEmptyEvent("Music_Refresh");
-		this.Publish22222222222("RequestRefresh", "");
+		this.Publish("RequestRefresh", "");
 		((GControl)this.plCleanUp).Focus();
 	}
 
@@ -665,14 +665,14 @@ public partial class ResourcesHeaderView : AppleMusicViewBase
 	private void ShareSelectedSongsMenuItem_Click(object sender, EventArgs e)
 	{
 		DataCollectLogger.LogEmptyEvent("Music_Share");
-		this.Publish22222222222("ShareSelectedSongs", "");
+		this.Publish("ShareSelectedSongs", "");
 		((GControl)this.plCleanUp).Focus();
 	}
 
 	private void SharePlaylistMenuItem_Click(object sender, EventArgs e)
 	{
 		DataCollectLogger.LogEmptyEvent("Music_Share");
-		this.Publish22222222222("SharePlaylist", "");
+		this.Publish("SharePlaylist", "");
 		((GControl)this.plCleanUp).Focus();
 	}
 
@@ -680,7 +680,7 @@ public partial class ResourcesHeaderView : AppleMusicViewBase
 	{
 		// The search request fires on every text change, including the change made by
 		// ClearSearchText.
-		this.Publish22222222222("Search", ((GControl)this.ricSearch).Text);
+		this.Publish("Search", ((GControl)this.ricSearch).Text);
 	}
 
 	private void BtnShare_Click(object sender, EventArgs e)
@@ -699,7 +699,7 @@ public partial class ResourcesHeaderView : AppleMusicViewBase
 	private void BtnCleanUp_Click(object sender, EventArgs e)
 	{
 		DataCollectLogger.LogEmptyEvent("Cleanup_OnekeyOrganize");
-		this.Publish22222222222("OnekeyOrganize", "");
+		this.Publish("OnekeyOrganize", "");
 	}
 
 	private void BtnBurnCD_Click(object sender, EventArgs e)

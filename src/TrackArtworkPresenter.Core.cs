@@ -58,7 +58,7 @@ public partial class TrackArtworkPresenter
         finally
         {
             // The page counts one report per track, found or not.
-            Publish22222222222<int>("QueryArtworkDone", GetModel().ID);
+            Publish<int>("QueryArtworkDone", GetModel().ID);
         }
     }
 }

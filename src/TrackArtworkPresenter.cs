@@ -52,7 +52,7 @@ public partial class TrackArtworkPresenter : PresenterBase<TrackModel, iTunesRes
                this.GetView().FileName = this.GetModel().WrapperObj.LoadArtworkPaths()[0];
                // Raised after the path is stored, so receivers see the model with the new artwork
                // already in its list.
-               base.Publish22222222222<TrackModel>("AddedNewArtWark", this.GetModel());
+               base.Publish<TrackModel>("AddedNewArtWark", this.GetModel());
                this.GetView().RedrawItem();
           }
      }
@@ -61,11 +61,11 @@ public partial class TrackArtworkPresenter : PresenterBase<TrackModel, iTunesRes
      {
           if (e.GetValue())
           {
-               base.Publish22222222222<TrackModel>("AddSelectItem", this.GetModel());
+               base.Publish<TrackModel>("AddSelectItem", this.GetModel());
           }
           else
           {
-               base.Publish22222222222<TrackModel>("DeleteSelectItem", this.GetModel());
+               base.Publish<TrackModel>("DeleteSelectItem", this.GetModel());
           }
      }
 

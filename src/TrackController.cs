@@ -1036,12 +1036,12 @@ public partial class TrackController : PresenterBase<TrackModel, iTunesResources
 		{
 			this.ShowFixMediaInfoButton("EditId3", false, true);
 		}
-		this.Publish22222222222<int>("TrackControllerRequestEditMediaInfo", e.GetValue());
+		this.Publish<int>("TrackControllerRequestEditMediaInfo", e.GetValue());
 	}
 
 	private void OnPlayTrack(object sender, ValueEventArgs<int> e)
 	{
-		this.Publish22222222222<int>("TrackControllerRequestPlayTrack", e.GetValue());
+		this.Publish<int>("TrackControllerRequestPlayTrack", e.GetValue());
 	}
 
 	public EventHandler ExtraHandler { get; set; }

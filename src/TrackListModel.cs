@@ -100,7 +100,7 @@ public class TrackListModel : ModelBase
     public void AddMissingTrack(int id, ItunesTrack track)
     {
         tracks.Add(id, track);
-        Publish22222222222("AddNewMissingTrack", track);
+        Publish("AddNewMissingTrack", track);
     }
 
     public Playlist2 Playlist()
@@ -134,7 +134,7 @@ public class TrackListModel : ModelBase
         {
             ItunesTrack removed = tracks[id];
             tracks.Remove(id);
-            Publish22222222222("RemoveTrack", removed);
+            Publish("RemoveTrack", removed);
         }
     }
 

@@ -757,7 +757,7 @@ public class ITunesResourceListController : PresenterBase<TrackListModel, ITunes
     /// <param name="e"></param>
     private void OnDeleteSelectedItem(object sender, ValueEventArgs<string> e)
     {
-        this.Publish22222222222<string>("DeleteSelectedItem", e.GetValue());
+        this.Publish<string>("DeleteSelectedItem", e.GetValue());
     }
 
     /// <summary>
@@ -1158,7 +1158,7 @@ public class ITunesResourceListController : PresenterBase<TrackListModel, ITunes
         stream_file_export.Handler = ((text_) =>
         {
             //拷贝到电脑本地-目标-这事件与选中拖拽最相关..
-            this.Publish22222222222<string>("RequestExportFileToPc", text_);
+            this.Publish<string>("RequestExportFileToPc", text_);
         });
 
         FileDragDropHelper.Instance.StartDrag(stream_file_export);
@@ -1176,7 +1176,7 @@ public class ITunesResourceListController : PresenterBase<TrackListModel, ITunes
             return;
         }
         var controller = this.controllers[e.GetValue()];
-        this.Publish22222222222<TrackModel>("RequesEditMediaInfo", controller.GetModel());
+        this.Publish<TrackModel>("RequesEditMediaInfo", controller.GetModel());
     }
 
     /// <summary>
@@ -1302,7 +1302,7 @@ public class ITunesResourceListController : PresenterBase<TrackListModel, ITunes
             controller.ShowFixMediaInfoButton("EditId3", false, true);
         }
 
-        this.Publish22222222222<TrackModel>("SelectIndexChanged", controller.GetModel());
+        this.Publish<TrackModel>("SelectIndexChanged", controller.GetModel());
     }
 
     /// <summary>
@@ -1429,7 +1429,7 @@ public class ITunesResourceListController : PresenterBase<TrackListModel, ITunes
         if (this.controllers.Count <= 0)
         {
             //除去上次被随机选中的外，如果没有其他列表项,则关闭编辑面板
-            this.Publish22222222222<string>("CloseEditMediaPanel", "");
+            this.Publish<string>("CloseEditMediaPanel", "");
             return;
         }
         // An ID that is not found falls back to selecting index 0.

@@ -229,9 +229,9 @@ public class CleanUpTests : IDisposable
         page.OnBusyChanged(true);
         WaitFor(() => scanned);
 
-        view.Publish22222222222("RequestFixArtwork", "");
+        view.Publish("RequestFixArtwork", "");
         WaitFor(() => found);
-        view.Publish22222222222("RequestSaveArtwork", "");
+        view.Publish("RequestSaveArtwork", "");
         WaitFor(() => saved);
 
         using (TagLib.File file = TagLib.File.Create(files["Blue Hour"]))
@@ -267,7 +267,7 @@ public class CleanUpTests : IDisposable
         presenter.OnBusyChanged(true);
         WaitFor(() => scanned);
 
-        presenter.GetView().Publish22222222222("RequestCleanDuplicate", "");
+        presenter.GetView().Publish("RequestCleanDuplicate", "");
         WaitFor(() => cleaned);
 
         Assert.Single(LibraryNames(), n => n == "Slow River");
@@ -314,7 +314,7 @@ public class CleanUpTests : IDisposable
         Assert.Contains(menu.Items.OfType<ToolStripMenuItem>().SelectMany(i => i.DropDownItems.Cast<ToolStripItem>()), i => i.Text == "Kept List");
         menu.Close();
 
-        page.GetView().Publish22222222222("DeleteAllMissingTrack", "");
+        page.GetView().Publish("DeleteAllMissingTrack", "");
         WaitFor(() => cleaned);
 
         string xml = File.ReadAllText(Path.Combine(root, "iTunes", "iTunes Library.xml"));

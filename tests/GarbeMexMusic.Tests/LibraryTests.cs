@@ -450,7 +450,7 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
         Array.ForEach(lists, l => l.CompleteLoad(null, null));
         var rows = lists.Select(l => Field<Dictionary<int, TrackController>>(l, "controllers")[id]).ToArray();
         // Edit music info on the Music page's row: a new title, then Save.
-        lists[0].Publish22222222222("RequesEditMediaInfo", rows[0].GetModel());
+        lists[0].Publish("RequesEditMediaInfo", rows[0].GetModel());
         var editor = Field<MediaInfoEditController>(pages[0], "editController");
         Field<Control>(editor.GetView(), "txtName").Text = "Shown Title";
         typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Field<Control>(editor.GetView(), "btnSave"), new object[] { EventArgs.Empty });

@@ -97,12 +97,12 @@ namespace NewTunesGo.iTunesLibraryManager.Views
 
 		private void preBtn_Click(object sender, EventArgs e)
 		{
-			this.Publish22222222222<string>("RequestPreArtwork", this.FileName);
+			this.Publish<string>("RequestPreArtwork", this.FileName);
 		}
 
 		private void nextBtn_Click(object sender, EventArgs e)
 		{
-			this.Publish22222222222<string>("RequestNextArtwork", this.FileName);
+			this.Publish<string>("RequestNextArtwork", this.FileName);
 		}
 
 		public void Subscribe<T>(string eventName, EventHandler<ValueEventArgs<T>> handler)
@@ -115,7 +115,7 @@ namespace NewTunesGo.iTunesLibraryManager.Views
 			this.m_RequestedEvents.Unsubscribe<T>(eventName, handler);
 		}
 
-		public void Publish22222222222<T>(string eventName, T value)
+		public void Publish<T>(string eventName, T value)
 		{
 			this.m_RequestedEvents.Raise<T>(eventName, value);
 		}
@@ -138,7 +138,7 @@ namespace NewTunesGo.iTunesLibraryManager.Views
 
 		private void chboxSelected_CheckedChanged(object sender, EventArgs e)
 		{
-			this.Publish22222222222<bool>("SelectItemChanged", this.chboxSelected.Checked);
+			this.Publish<bool>("SelectItemChanged", this.chboxSelected.Checked);
 		}
 
 		/// <summary>
@@ -153,7 +153,7 @@ namespace NewTunesGo.iTunesLibraryManager.Views
 				// that exists.
 				if (this.selectArtworkDialog.ShowDialog() == DialogResult.OK && File.Exists(this.selectArtworkDialog.FileName))
 				{
-					this.Publish22222222222<string>("AddArtwork", this.selectArtworkDialog.FileName);
+					this.Publish<string>("AddArtwork", this.selectArtworkDialog.FileName);
 				}
 			}
 		}

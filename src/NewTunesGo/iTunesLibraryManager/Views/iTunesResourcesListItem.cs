@@ -186,7 +186,7 @@ namespace NewTunesGo.iTunesLibraryManager.Views
 			// empty argument before the base build runs.
 			if (!File.Exists(base.FileName))
 			{
-				this.Publish22222222222<string>("BuildThumbnail", "");
+				this.Publish<string>("BuildThumbnail", "");
 			}
 			base.BuildThumbnail();
 		}
@@ -225,7 +225,7 @@ namespace NewTunesGo.iTunesLibraryManager.Views
 			this.m_RequestedEvents.Unsubscribe<T>(eventName, eventHandler);
 		}
 
-		public void Publish22222222222<T>(string eventName, T e)
+		public void Publish<T>(string eventName, T e)
 		{
 			this.m_RequestedEvents.Raise<T>(eventName, e);
 		}
@@ -234,7 +234,7 @@ namespace NewTunesGo.iTunesLibraryManager.Views
 		{
 			DataCollectLogger.LogEmptyEvent("Music_Edit");
 			// The host receives the row index as the edit request's value.
-			this.Publish22222222222<int>("EditMediaInfo", base.Index);
+			this.Publish<int>("EditMediaInfo", base.Index);
 		}
 
 		string ITrackListItem.Name
@@ -471,7 +471,7 @@ namespace NewTunesGo.iTunesLibraryManager.Views
 		private void OnPlayClicked(object sender, EventArgs e)
 		{
 			// The host receives the row index as the play request's value.
-			this.Publish22222222222<int>("PlayTrack", base.Index);
+			this.Publish<int>("PlayTrack", base.Index);
 		}
 
 		void ITrackListItem.ShowPauseImage()
