@@ -80,7 +80,7 @@ public class BackupTests
     }
 
     [Fact]
-    public void Job16TheBackupHoldsThePlaylistsFilesTheNameMapAndTheLibraryXml()
+    public void TheBackupHoldsThePlaylistsFilesTheNameMapAndTheLibraryXml()
     {
         InTemporaryFolder(root =>
         {
@@ -101,7 +101,7 @@ public class BackupTests
     }
 
     [Fact]
-    public void Job17RestoringIntoAnEmptyLibraryBringsBackTheTracksAndThePlaylist()
+    public void RestoringIntoAnEmptyLibraryBringsBackTheTracksAndThePlaylist()
     {
         InTemporaryFolder(root =>
         {
@@ -122,7 +122,7 @@ public class BackupTests
     }
 
     [Fact]
-    public void Job17RestoringIntoTheSameLibraryAddsOnlyTheTrackAndPlaylistThatWereDeleted()
+    public void RestoringIntoTheSameLibraryAddsOnlyTheTrackAndPlaylistThatWereDeleted()
     {
         InTemporaryFolder(root =>
         {

@@ -90,7 +90,7 @@ public class CleanUpTests : IDisposable
     }
 
     [Fact]
-    public void Job9FixSongInfoWritesTheFoundTagsIntoTheFileAndTheLibrary()
+    public void FixSongInfoWritesTheFoundTagsIntoTheFileAndTheLibrary()
     {
         ITunesFixMediaInfoController controller = new ITunesFixMediaInfoController(new Control());
         // The rows report back through their view's thread, as in the window: make the view's handle here.
@@ -117,7 +117,7 @@ public class CleanUpTests : IDisposable
     }
 
     [Fact]
-    public void Job9ATrackUntickedWithItsBoxIsLeftOutOfTheFix()
+    public void ATrackUntickedWithItsBoxIsLeftOutOfTheFix()
     {
         ITunesFixMediaInfoController controller = new ITunesFixMediaInfoController(new Control());
         Control view = controller.GetFixMediaInfoView();
@@ -142,7 +142,7 @@ public class CleanUpTests : IDisposable
     }
 
     [Fact]
-    public void Job9IdentifyEndsOnceTheLookupsAreAnsweredTogetherAndEachRowShowsItsOwnSong()
+    public void IdentifyEndsOnceTheLookupsAreAnsweredTogetherAndEachRowShowsItsOwnSong()
     {
         ITunesFixMediaInfoController controller = new ITunesFixMediaInfoController(new Control());
         Control view = controller.GetFixMediaInfoView();
@@ -217,7 +217,7 @@ public class CleanUpTests : IDisposable
     }
 
     [Fact]
-    public void Job10FixArtworkFindsACoverOnlineAndSavesItIntoTheFile()
+    public void FixArtworkFindsACoverOnlineAndSavesItIntoTheFile()
     {
         MissingCoverView view = new MissingCoverView();
         Assert.NotEqual(IntPtr.Zero, view.Handle);
@@ -247,7 +247,7 @@ public class CleanUpTests : IDisposable
     }
 
     [Fact]
-    public void Job10NetEaseAnswersTheArtworkSearchsSongQuery()
+    public void NetEaseAnswersTheArtworkSearchsSongQuery()
     {
         ArtworkQueryTask task = new ArtworkQueryTask("The Lanterns", string.Empty, "Slow River", string.Empty, 0);
 
@@ -257,7 +257,7 @@ public class CleanUpTests : IDisposable
     }
 
     [Fact]
-    public void Job11RemoveDuplicatesTakesTheSecondCopyOutOfTheLibrary()
+    public void RemoveDuplicatesTakesTheSecondCopyOutOfTheLibrary()
     {
         ITunesLibraryPresenter presenter = new ITunesLibraryPresenter(new TrackGroupIndex(), new DuplicateTrackView());
         bool scanned = false, cleaned = false;
@@ -275,7 +275,7 @@ public class CleanUpTests : IDisposable
     }
 
     [Fact]
-    public void Job11TheCopiesChosenForDeletionShowTicked()
+    public void TheCopiesChosenForDeletionShowTicked()
     {
         DuplicateTrackView view = new DuplicateTrackView();
         Assert.NotEqual(IntPtr.Zero, view.Handle);
@@ -293,7 +293,7 @@ public class CleanUpTests : IDisposable
     }
 
     [Fact]
-    public void Job12RemoveMissingTracksTakesTheDeadTrackOutOfTheLibraryAfterAClickOnItsRow()
+    public void RemoveMissingTracksTakesTheDeadTrackOutOfTheLibraryAfterAClickOnItsRow()
     {
         MissingTrackPage page = new MissingTrackPage(new AppleMusicModel(), new MissingTrackListView());
         bool scanned = false, cleaned = false;
@@ -323,7 +323,7 @@ public class CleanUpTests : IDisposable
     }
 
     [Fact]
-    public void Job13OneKeyOrganizeScansAllFourAndCountsWhatNeedsFixing()
+    public void OneKeyOrganizeScansAllFourAndCountsWhatNeedsFixing()
     {
         OnekeyOrganizeWorkPage work = new OnekeyOrganizeWorkPage();
         Dictionary<LogLevel, int> counts = new Dictionary<LogLevel, int>();
@@ -341,7 +341,7 @@ public class CleanUpTests : IDisposable
     }
 
     [Fact]
-    public void Job14TheAppleMusicWindowListsTheProtectedTrackWithItsSearchButtonInView()
+    public void TheAppleMusicWindowListsTheProtectedTrackWithItsSearchButtonInView()
     {
         string m4p = Path.Combine(root, "in", "Hello Again.m4p");
         Process.Start(new ProcessStartInfo("ffmpeg", $"-v error -y -f lavfi -i sine=frequency=440:duration=3 -metadata title=\"Hello Again\" -metadata artist=\"Miro Sato\" -f ipod \"{m4p}\"") { UseShellExecute = false }).WaitForExit();
@@ -376,7 +376,7 @@ public class CleanUpTests : IDisposable
     }
 
     [Fact]
-    public void Job15AnalysisSortsTheLibraryIntoTheFourKindsOfFix()
+    public void AnalysisSortsTheLibraryIntoTheFourKindsOfFix()
     {
         MediaLibraryIndex index = new MediaLibraryIndex();
         CleanUpController controller = new CleanUpController(new CleanUpBasePage(), index);

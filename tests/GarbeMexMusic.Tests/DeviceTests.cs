@@ -375,7 +375,7 @@ public class DeviceTests : IDisposable
         }
     }
 
-    // Jobs 20, 3: the top search box, which filters no device's sync page, is hidden on the Device Manager reached from Music Library,
+    // The top search box, which filters no device's sync page, is hidden on the Device Manager reached from Music Library,
     // and stays on Music Library when a device goes.
     [Fact]
     public void TheTopSearchBoxStaysOnMusicLibraryAndIsHiddenOverTheDeviceManagersSyncPage()
@@ -454,7 +454,7 @@ public class DeviceTests : IDisposable
         AppUtil.CurrentDevice = null;
     }
 
-    // Job 20: Get Info of an iPhone's .mov reads its length and its video as an .mp4's.
+    // Get Info of an iPhone's .mov reads its length and its video as an .mp4's.
     [Fact]
     public void GetInfoOfAnIPhonesMovReadsItsLengthResolutionAndFrameRate()
     {

@@ -61,7 +61,7 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
     }
 
     [Fact]
-    public void Job3BrowseListsTheLibrarysSongsInTheMusicPlaylistAndTheLoaderReadsThem()
+    public void BrowseListsTheLibrarysSongsInTheMusicPlaylistAndTheLoaderReadsThem()
     {
         Assert.True(ItunesLibraryLoader.IsItunesInstalled());
         int id = ITunesHelper.AddTrackFromFile(MakeSong("Browse Song", "Browse Artist", "Browse Album"));
@@ -75,7 +75,7 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
     }
 
     [Fact]
-    public void Job3TheTrackListsNameColumnIsItsWidestAtTheStartSize()
+    public void TheTrackListsNameColumnIsItsWidestAtTheStartSize()
     {
         using (Form form = new Form { ClientSize = new System.Drawing.Size(785, 400) })
         {
@@ -91,7 +91,7 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
     }
 
     [Fact]
-    public void Job4AddCopiesTheFileIntoTheMediaFolderAndTheLibraryKeepsIt()
+    public void AddCopiesTheFileIntoTheMediaFolderAndTheLibraryKeepsIt()
     {
         string song = MakeSong("Added Song", "Add Artist", "Add Album");
 
@@ -118,7 +118,7 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
     }
 
     [Fact]
-    public void Job4RefusedFilesOfOneAddLeaveNoRowsInTheList()
+    public void RefusedFilesOfOneAddLeaveNoRowsInTheList()
     {
         string[] files = { MakeSong("Kept One", "A", "B"), Path.Combine(Root, "in", "refused1.txt"), MakeSong("Kept Two", "A", "B"), Path.Combine(Root, "in", "refused2.txt") };
         File.WriteAllText(files[1], "text");
@@ -147,7 +147,7 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
 
     // Add Folder asks to add the folder's files that Add File offers for the list, those to convert included.
     [Fact]
-    public void Job4AddFolderAsksToAddTheFilesThatAddFileOffersForTheList()
+    public void AddFolderAsksToAddTheFilesThatAddFileOffersForTheList()
     {
         string folder = Path.Combine(Root, "folder");
         Directory.CreateDirectory(folder);
@@ -176,7 +176,7 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
     }
 
     [Fact]
-    public void Job4ARowRemovedFromTheConvertWindowLeavesTheFilesToAdd()
+    public void ARowRemovedFromTheConvertWindowLeavesTheFilesToAdd()
     {
         string ogg = Path.ChangeExtension(MakeSong("Removed Song", "A", "B"), ".ogg");
         // The window lists the file by its extension.
@@ -195,7 +195,7 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
     }
 
     [Fact]
-    public void Job4LibraryFilesOfOneSizeAddedToAPlaylistAreAllCountedAndReplaceAddsThemAll()
+    public void LibraryFilesOfOneSizeAddedToAPlaylistAreAllCountedAndReplaceAddsThemAll()
     {
         int[] ids = { ITunesHelper.AddTrackFromFile(MakeSong("Twin One", "A", "B")), ITunesHelper.AddTrackFromFile(MakeSong("Twin Two", "A", "B")) };
         Playlist2 playlist = new Playlist2();
@@ -223,7 +223,7 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
     }
 
     [Fact]
-    public void Job4FilesAddedOnThreeThreadsWhileTheLibraryIsReadAllStayInTheFile()
+    public void FilesAddedOnThreeThreadsWhileTheLibraryIsReadAllStayInTheFile()
     {
         string[] songs = Enumerable.Range(0, 90).Select(i => MakeSong("Together " + i, "Together", "Together")).ToArray();
         // A library of its own, so that the other tests' lists stay short.
@@ -253,11 +253,11 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
     }
 
     [Fact]
-    public void Job4AFlacConvertedForTheLibraryKeepsItsCover()
+    public void AFlacConvertedForTheLibraryKeepsItsCover()
     {
-        string flac = Path.Combine(Root, "in", "Covered Song.flac");
+        string flac = Path.Combine(Root, "in", "Covered Flac.flac");
         Directory.CreateDirectory(Path.GetDirectoryName(flac));
-        Process.Start(new ProcessStartInfo("ffmpeg", "-nostdin -loglevel error -y -f lavfi -i sine=duration=1 -f lavfi -i color=red:s=300x300:d=0.04 -map 0 -map 1 -c:v png -disposition:v attached_pic -metadata title=\"Covered Song\" \"" + flac + "\"") { UseShellExecute = false }).WaitForExit();
+        Process.Start(new ProcessStartInfo("ffmpeg", "-nostdin -loglevel error -y -f lavfi -i sine=duration=1 -f lavfi -i color=red:s=300x300:d=0.04 -map 0 -map 1 -c:v png -disposition:v attached_pic -metadata title=\"Covered Flac\" \"" + flac + "\"") { UseShellExecute = false }).WaitForExit();
         var item = new NewTunesGo.iTunesLibraryManager.Views.iTunesResourcesListItem(string.Empty);
         bool done = false;
         // As the convert window starts each row's import.
@@ -267,13 +267,13 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
             Application.DoEvents();
         }
 
-        ItunesMediaItem added = ITunesHelper.GetFileTracksById().Values.Single(t => t.MediaName == "Covered Song");
+        ItunesMediaItem added = ITunesHelper.GetFileTracksById().Values.Single(t => t.MediaName == "Covered Flac");
         Assert.Equal(".mp3", Path.GetExtension(added.LocationPath));
         Assert.True(added.HasArtwork);
     }
 
     [Fact]
-    public void Job5PlaylistsAreMadeFilledRenamedEmptiedAndDeletedInTheLibraryFile()
+    public void PlaylistsAreMadeFilledRenamedEmptiedAndDeletedInTheLibraryFile()
     {
         int first = ITunesHelper.AddTrackFromFile(MakeSong("List One", "A", "B"));
         int second = ITunesHelper.AddTrackFromFile(MakeSong("List Two", "A", "B"));
@@ -295,7 +295,7 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
     }
 
     [Fact]
-    public void Job5APlaylistReadWhileItsTracksAreAddedAndTakenOutOnAnotherThreadNeverFails()
+    public void APlaylistReadWhileItsTracksAreAddedAndTakenOutOnAnotherThreadNeverFails()
     {
         int[] ids = { ITunesHelper.AddTrackFromFile(MakeSong("Busy One", "A", "B")), ITunesHelper.AddTrackFromFile(MakeSong("Busy Two", "A", "B")) };
         Playlist2 playlist = new Playlist2();
@@ -321,7 +321,7 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
     }
 
     [Fact]
-    public void Job5AClickSelectsAPlaylistAndASecondClickOnItStartsRenamingIt()
+    public void AClickSelectsAPlaylistAndASecondClickOnItStartsRenamingIt()
     {
         Playlist2 playlist = new Playlist2();
         playlist.method_1("Clicked List");
@@ -353,10 +353,10 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
         }
     }
 
-    // Job 5: a playlists tree longer than its view shows a vertical scroll bar that reaches its last playlist, and no
+    // A playlists tree longer than its view shows a vertical scroll bar that reaches its last playlist, and no
     // horizontal bar over nothing.
     [Fact]
-    public void Job5APlaylistsTreeLongerThanItsViewScrollsToItsLastPlaylist()
+    public void APlaylistsTreeLongerThanItsViewScrollsToItsLastPlaylist()
     {
         for (int i = 0; i < 17; i++)
         {
@@ -381,7 +381,7 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
     }
 
     [Fact]
-    public void Job5DeletingATrackWithItsFileSendsTheFileToTheRecycleBin()
+    public void DeletingATrackWithItsFileSendsTheFileToTheRecycleBin()
     {
         int id = ITunesHelper.AddTrackFromFile(MakeSong("Binned Song", "A", "B"));
         ItunesTrack track = LibraryService.GetLibrary().GetAt(id);
@@ -401,7 +401,7 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
     }
 
     [Fact]
-    public void Job7EditedTagsAreWrittenToTheLibraryUnderTheCrossedNames()
+    public void EditedTagsAreWrittenToTheLibraryUnderTheCrossedNames()
     {
         int id = ITunesHelper.AddTrackFromFile(MakeSong("Old Title", "Old Artist", "Old Album"));
         // The edit panel as the library page opens it; typing goes into its boxes, then Save.
@@ -441,7 +441,7 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
     }
 
     [Fact]
-    public void Job7TagsSavedOnTheMusicPageShowOnTheLibraryPagesRowAndInItsInfo()
+    public void TagsSavedOnTheMusicPageShowOnTheLibraryPagesRowAndInItsInfo()
     {
         int id = ITunesHelper.AddTrackFromFile(MakeSong("Seen Title", "Seen Artist", "Seen Album"));
         // The Music and Library pages, as the library window keeps both once shown.
@@ -466,7 +466,7 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
     }
 
     [Fact]
-    public void Job3And6SelectAllAndTheArrowKeysDuringASearchTakeOnlyTheRowsShown()
+    public void SelectAllAndTheArrowKeysDuringASearchTakeOnlyTheRowsShown()
     {
         int sought = ITunesHelper.AddTrackFromFile(MakeSong("Sought Song", "S", "S"));
         ITunesHelper.AddTrackFromFile(MakeSong("Hidden Song", "S", "S"));
@@ -502,7 +502,7 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
     }
 
     [Fact]
-    public void Job3RowsSelectedBeforeASearchAreNoLongerSelectedOnceItHidesThem()
+    public void RowsSelectedBeforeASearchAreNoLongerSelectedOnceItHidesThem()
     {
         int kept = ITunesHelper.AddTrackFromFile(MakeSong("Kept Song", "K", "K"));
         ITunesHelper.AddTrackFromFile(MakeSong("Dropped Song", "K", "K"));
@@ -522,10 +522,10 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
         }
     }
 
-    // Job 5 and 6: a reload with the edit panel open selects the edited track's row again, or the first row where that
+    // A reload with the edit panel open selects the edited track's row again, or the first row where that
     // track is gone; a row the search hides stays out of the selection that Delete and Export take.
     [Fact]
-    public void Job5And6TheEditedTracksRowSelectedAgainAfterAReloadIsNotSelectedWhileASearchHidesIt()
+    public void TheEditedTracksRowSelectedAgainAfterAReloadIsNotSelectedWhileASearchHidesIt()
     {
         int edited = ITunesHelper.AddTrackFromFile(MakeSong("Edited Hidden", "E", "E"));
         ITunesHelper.AddTrackFromFile(MakeSong("Searched Shown", "E", "E"));
@@ -547,12 +547,12 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
         }
     }
 
-    // Job 3: a search made with the list scrolled down shows the rows it keeps down to the list's foot, with no empty
+    // A search made with the list scrolled down shows the rows it keeps down to the list's foot, with no empty
     // space below them while some sit above the view; and the list's scroll bar spans those rows: its thumb dragged to the
     // foot shows the last of them at the foot of the view, where the bar kept the whole list's range and scrolled past
     // them into blank space.
     [Fact]
-    public void Job3AfterASearchTheListScrollsToTheLastRowItKeepsAndNoFurther()
+    public void AfterASearchTheListScrollsToTheLastRowItKeepsAndNoFurther()
     {
         for (int i = 0; i < 16; i++)
         {
@@ -578,10 +578,10 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
         }
     }
 
-    // Job 3: a list whose columns fit its width shows no horizontal scroll bar beside its vertical one (the track list, its
+    // A list whose columns fit its width shows no horizontal scroll bar beside its vertical one (the track list, its
     // columns sized to its width, and Get Info's), where its rows kept the columns' width past the room that bar leaves.
     [Fact]
-    public void Job3AListWhoseColumnsFitItShowsNoHorizontalScrollBar()
+    public void AListWhoseColumnsFitItShowsNoHorizontalScrollBar()
     {
         int id = 0;
         for (int i = 0; i < 6; i++)
@@ -611,9 +611,9 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
         }
     }
 
-    // Job 3: Get Info of a video shows the frame rate read from its file.
+    // Get Info of a video shows the frame rate read from its file.
     [Fact]
-    public void Job3GetInfoOfAVideoShowsItsFrameRate()
+    public void GetInfoOfAVideoShowsItsFrameRate()
     {
         string clip = Path.Combine(Root, "Ten Frames.mp4");
         Process.Start(new ProcessStartInfo("ffmpeg", $"-v error -y -f lavfi -i testsrc=size=160x120:rate=10:duration=2 \"{clip}\"") { UseShellExecute = false }).WaitForExit();
@@ -632,7 +632,7 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
     }
 
     [Fact]
-    public void Job3ARowLeftThroughTheListsScrollBarIsNoLongerHighlighted()
+    public void ARowLeftThroughTheListsScrollBarIsNoLongerHighlighted()
     {
         int id = ITunesHelper.AddTrackFromFile(MakeSong("Hovered Song", "H", "H"));
         for (int i = 0; i < 4; i++)
@@ -656,10 +656,10 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
         }
     }
 
-    // Job 3: a row that a window (a dialog, a menu) comes to stand over loses its highlight, where it stayed lit after the
+    // A row that a window (a dialog, a menu) comes to stand over loses its highlight, where it stayed lit after the
     // window had gone, the pointer being over the row's place when the window took it.
     [Fact]
-    public void Job3ARowThatAWindowStandsOverIsNoLongerHighlighted()
+    public void ARowThatAWindowStandsOverIsNoLongerHighlighted()
     {
         int id = ITunesHelper.AddTrackFromFile(MakeSong("Covered Song", "C", "C"));
         using (Form form = new Form { ClientSize = new System.Drawing.Size(500, 160) })
@@ -682,9 +682,9 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
         }
     }
 
-    // Job 3: the top bar's search box, shown on the library area, filters the open playlist's tracks.
+    // The top bar's search box, shown on the library area, filters the open playlist's tracks.
     [Fact]
-    public void Job3TheTopBarsSearchFiltersTheOpenPlaylistsTracks()
+    public void TheTopBarsSearchFiltersTheOpenPlaylistsTracks()
     {
         int kept = ITunesHelper.AddTrackFromFile(MakeSong("Top Kept", "T", "T"));
         ITunesHelper.AddTrackFromFile(MakeSong("Top Dropped", "T", "T"));
@@ -749,10 +749,10 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
         }
     }
 
-    // Job 5: the row of a track deleted from the library leaves the list and goes with it when its window closes, where it
+    // The row of a track deleted from the library leaves the list and goes with it when its window closes, where it
     // was left to its finalizer, which at exit disposed the row's search button on the finalizer thread.
     [Fact]
-    public void Job5TheRowOfADeletedTrackIsDisposedWithItsList()
+    public void TheRowOfADeletedTrackIsDisposedWithItsList()
     {
         int id = ITunesHelper.AddTrackFromFile(MakeSong("Deleted Row", "D", "D"));
         NewTunesGo.Controls.ButtonTextCustomListViewSubItem cell;
@@ -771,10 +771,10 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
         Assert.True(cell.btButton.IsDisposed);
     }
 
-    // Job 31: a playlist download that ends opens its playlist on the library area, whose list loads on a
+    // A playlist download that ends opens its playlist on the library area, whose list loads on a
     // thread of its own; the first song it queues on the bottom player is set from the window's thread.
     [Fact]
-    public void Job31APlaylistOpenedAsItsDownloadEndsQueuesItsFirstSongFromTheWindowsThread()
+    public void APlaylistOpenedAsItsDownloadEndsQueuesItsFirstSongFromTheWindowsThread()
     {
         TestLibrary.DropDisposedPlayer();
         var pl = (iTunesLib.IITUserPlaylist)new iTunesLib.iTunesAppClass().CreatePlaylist("Queued List");
@@ -845,7 +845,7 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
     }
 
     [Fact]
-    public void Job6ExportCopiesTheTracksFilesAndAsksBeforeOverwriting()
+    public void ExportCopiesTheTracksFilesAndAsksBeforeOverwriting()
     {
         string first = LibraryService.GetLibrary().GetAt(ITunesHelper.AddTrackFromFile(MakeSong("Export One", "A", "B"))).GetDescription();
         string second = LibraryService.GetLibrary().GetAt(ITunesHelper.AddTrackFromFile(MakeSong("Export Two", "A", "B"))).GetDescription();
@@ -880,7 +880,7 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
     }
 
     [Fact]
-    public void Job8SharingAPlaylistSendsItsSongsToTheSite()
+    public void SharingAPlaylistSendsItsSongsToTheSite()
     {
         int id = ITunesHelper.AddTrackFromFile(MakeSong("Shared Song", "Share Artist", "Share Album"));
         Playlist2 playlist = new Playlist2();

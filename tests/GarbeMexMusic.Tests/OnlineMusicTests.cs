@@ -80,7 +80,7 @@ public class OnlineMusicTests : IClassFixture<OnlineMusicFixture>
         this.web = web;
     }
 
-    // Job 27: a video link downloads as MP3 into the download folder and joins "Downloaded".
+    // A video link downloads as MP3 into the download folder and joins "Downloaded".
     [Fact]
     public void ALinkDownloadsIntoTheDownloadFolderAndTheDownloadedPlaylist()
     {
@@ -98,7 +98,7 @@ public class OnlineMusicTests : IClassFixture<OnlineMusicFixture>
         Assert.Contains("The Lanterns - Night Train", OnlineMusicFixture.PlaylistNames("Downloaded"));
     }
 
-    // Job 28: a Discover Music row, named by its link at first, takes its download's name once
+    // A Discover Music row, named by its link at first, takes its download's name once
     // the link is looked up.
     [Fact]
     public void ADiscoverMusicRowTakesItsDownloadsName()
@@ -114,7 +114,7 @@ public class OnlineMusicTests : IClassFixture<OnlineMusicFixture>
         }
     }
 
-    // Job 27: a link to the media itself, given no name, is named for the file it points at,
+    // A link to the media itself, given no name, is named for the file it points at,
     // and the file keeps its own title.
     [Fact]
     public void AMediaLinkTakesTheNameOfItsFileAndKeepsItsTitle()
@@ -130,7 +130,7 @@ public class OnlineMusicTests : IClassFixture<OnlineMusicFixture>
         }
     }
 
-    // Job 1/27: at exit Mono aborts a running download's background thread, here held in a web
+    // At exit Mono aborts a running download's background thread, here held in a web
     // request that the abort ends with a WebException; the download ends without reporting a
     // failure (its row would wait on the ended UI thread and hold the exit), and lets no exception
     // but the abort out of its thread (the program would end as a crash). The task's own thread
@@ -158,7 +158,7 @@ public class OnlineMusicTests : IClassFixture<OnlineMusicFixture>
         silent.Stop();
     }
 
-    // Job 28: the unfinished tasks are saved, come back at the next start, and resume to the end.
+    // The unfinished tasks are saved, come back at the next start, and resume to the end.
     [Fact]
     public void UnfinishedTasksAreKeptAcrossARestartAndResume()
     {
@@ -182,7 +182,7 @@ public class OnlineMusicTests : IClassFixture<OnlineMusicFixture>
         TaskManager2.gclass70_0.GetTasks().Clear();
     }
 
-    // Job 28: a download resumed while the worker that its pause stopped has not ended yet (held
+    // A download resumed while the worker that its pause stopped has not ended yet (held
     // past the pause's 3 s wait, as a slow link holds it in a read) goes on to the end.
     [Fact]
     public void ADownloadResumedBeforeItsPausedWorkerEndsGoesOnToTheEnd()
@@ -206,7 +206,7 @@ public class OnlineMusicTests : IClassFixture<OnlineMusicFixture>
         Assert.Equal(DownloadStatusType.SuccessComplete, task.DownloadStatus);
     }
 
-    // Job 28: Delete All with "Delete original file as well" ticked deletes a finished download's file.
+    // Delete All with "Delete original file as well" ticked deletes a finished download's file.
     [Fact]
     public void DeleteAllWithTheFilesDeletesAFinishedDownloadsFile()
     {
@@ -231,7 +231,7 @@ public class OnlineMusicTests : IClassFixture<OnlineMusicFixture>
         Assert.False(File.Exists(task.DownloadFileName));
     }
 
-    // Job 28: a download that fails is no longer counted on the Tasks button.
+    // A download that fails is no longer counted on the Tasks button.
     [Fact]
     public void AFailedDownloadLeavesTheTasksCount()
     {
@@ -250,7 +250,7 @@ public class OnlineMusicTests : IClassFixture<OnlineMusicFixture>
         }
     }
 
-    // Jobs 28, 19: a click on the main window closes the Tasks list and the device picker, as their loss of the
+    // A click on the main window closes the Tasks list and the device picker, as their loss of the
     // focus and of the activation does where the windowing system raises them.
     [Fact]
     public void AClickOnTheMainWindowClosesTheTasksListAndTheDevicePicker()
@@ -268,7 +268,7 @@ public class OnlineMusicTests : IClassFixture<OnlineMusicFixture>
         }
     }
 
-    // Job 28: starting a new download writes no restart record; resuming a paused one writes it,
+    // Starting a new download writes no restart record; resuming a paused one writes it,
     // with its link.
     [Fact]
     public void OnlyAResumedDownloadWritesARestartRecordWithItsLink()
@@ -294,7 +294,7 @@ public class OnlineMusicTests : IClassFixture<OnlineMusicFixture>
         Assert.Equal("https://www.youtube.com/watch?v=v0000001006", (string)restart["data"]["Values"]["DownloadURL"]);
     }
 
-    // Job 28: pausing a download that still waits leaves the count of running downloads as it was.
+    // Pausing a download that still waits leaves the count of running downloads as it was.
     [Fact]
     public void PausingAWaitingDownloadLeavesTheRunningCount()
     {
@@ -315,7 +315,7 @@ public class OnlineMusicTests : IClassFixture<OnlineMusicFixture>
         }
     }
 
-    // Job 29: a keyword search gives the matching videos, with their watch links.
+    // A keyword search gives the matching videos, with their watch links.
     [Fact]
     public void ASearchGivesTheMatchingVideos()
     {
@@ -328,7 +328,7 @@ public class OnlineMusicTests : IClassFixture<OnlineMusicFixture>
         Assert.All(search.MediaTracks, m => Assert.StartsWith("https://www.youtube.com/watch?v=", m.Attributes[0].Value));
     }
 
-    // Job 29: words typed in Get Music's search box and Search show the matching videos.
+    // Words typed in Get Music's search box and Search show the matching videos.
     [Fact]
     public void GetMusicsSearchBoxShowsTheKeywordsResults()
     {
@@ -354,7 +354,7 @@ public class OnlineMusicTests : IClassFixture<OnlineMusicFixture>
         }
     }
 
-    // Job 29: a second search shows its results. Get Music not yet sized lays the first results out one pixel wide with
+    // A second search shows its results. Get Music not yet sized lays the first results out one pixel wide with
     // both scroll bars showing; the second search's clearing of that list made each later layout of it fail.
     [Fact]
     public void ASecondSearchShowsItsResults()
@@ -376,7 +376,7 @@ public class OnlineMusicTests : IClassFixture<OnlineMusicFixture>
         }
     }
 
-    // Job 29: Search with the box empty leaves the start page, and the results page, as they were.
+    // Search with the box empty leaves the start page, and the results page, as they were.
     [Fact]
     public void AnEmptySearchLeavesTheResultsAsTheyWere()
     {
@@ -399,7 +399,7 @@ public class OnlineMusicTests : IClassFixture<OnlineMusicFixture>
         }
     }
 
-    // Jobs 27, 29: the Playlists and download pages share the bar; each page's answers, come while
+    // The Playlists and download pages share the bar; each page's answers, come while
     // the other is shown, set its own Home, Back and Forward, which the bar shows with that page.
     [Fact]
     public void AfterPlaylistsTheDownloadPagesHomeBackAndForwardAreItsOwn()
@@ -420,7 +420,7 @@ public class OnlineMusicTests : IClassFixture<OnlineMusicFixture>
         }
     }
 
-    // Job 29: a letter typed while the search box's suggestions show still reaches the box (the
+    // A letter typed while the search box's suggestions show still reaches the box (the
     // letter is posted to the box as the windowing system delivers it, through the window's loop).
     [Fact]
     public void ALetterTypedWhileTheSuggestionsShowReachesTheBox()
@@ -440,7 +440,7 @@ public class OnlineMusicTests : IClassFixture<OnlineMusicFixture>
         }
     }
 
-    // Job 29: Down with the last suggestion highlighted keeps it highlighted, in both search boxes.
+    // Down with the last suggestion highlighted keeps it highlighted, in both search boxes.
     [Fact]
     public void DownOnTheLastSuggestionStaysOnIt()
     {
@@ -465,7 +465,7 @@ public class OnlineMusicTests : IClassFixture<OnlineMusicFixture>
         }
     }
 
-    // Job 27: a link that is no link is told in a box that shows its whole text, on one line, and its whole button.
+    // A link that is no link is told in a box that shows its whole text, on one line, and its whole button.
     [Fact]
     public void TheWrongLinkMessageShowsItsTextOnOneLineAndItsWholeButton()
     {
@@ -499,7 +499,7 @@ public class OnlineMusicTests : IClassFixture<OnlineMusicFixture>
         return control.Controls.Cast<System.Windows.Forms.Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
     }
 
-    // Job 30: the site tiles are kept; a site's tile picture and title come from its page.
+    // The site tiles are kept; a site's tile picture and title come from its page.
     [Fact]
     public void SiteTilesAreKeptAndASiteGivesItsPicture()
     {
@@ -519,7 +519,7 @@ public class OnlineMusicTests : IClassFixture<OnlineMusicFixture>
         File.Delete(WebsiteRepository.FilePath);
     }
 
-    // Job 31: a Spotify playlist's tracks load, each finds its video, and downloads into the
+    // A Spotify playlist's tracks load, each finds its video, and downloads into the
     // library playlist of the list's name.
     [Fact]
     public void ASpotifyPlaylistDownloadsIntoAPlaylistOfItsName()
@@ -539,7 +539,7 @@ public class OnlineMusicTests : IClassFixture<OnlineMusicFixture>
         Assert.Contains("Blue Hour", OnlineMusicFixture.PlaylistNames("Quiet Evening"));
     }
 
-    // Job 31: a Spotify or site playlist whose window is set to MP4 downloads the songs' videos.
+    // A Spotify or site playlist whose window is set to MP4 downloads the songs' videos.
     [Theory]
     [InlineData("https://open.spotify.com/playlist/2001", DownloadPlaylistFrom.FromSpotify, "Road Trip")]
     [InlineData("2002", DownloadPlaylistFrom.FromTunesGo, "Quiet Evening")]
@@ -579,7 +579,7 @@ public class OnlineMusicTests : IClassFixture<OnlineMusicFixture>
         }
     }
 
-    // Job 31: the select-all box shows over the list's header and ticks or unticks every row; the
+    // The select-all box shows over the list's header and ticks or unticks every row; the
     // loading panel lies over the list.
     [Fact]
     public void ThePlaylistsSelectAllBoxShowsOverTheListAndTicksEveryRow()
@@ -617,7 +617,7 @@ public class OnlineMusicTests : IClassFixture<OnlineMusicFixture>
         return done();
     }
 
-    // Job 14: a protected track's replacement is found by the search the presenter runs (title,
+    // A protected track's replacement is found by the search the presenter runs (title,
     // then artist), handed to the download list as the list view's download button does, and
     // downloads into the library's "DRM Music-Free" playlist.
     [Fact]

@@ -70,7 +70,7 @@ public class StartTests
         AppServices.a = AppStartup.AppSettings = settings;
     }
 
-    /// <summary>Job 1: the start-up steps, then the main window built on the page that a page argument names (here AboutPage).</summary>
+    /// <summary>The start-up steps, then the main window built on the page that a page argument names (here AboutPage).</summary>
     [Fact]
     public void MainWindowOpensOnThePageTheArgumentNames()
     {
@@ -102,7 +102,7 @@ public class StartTests
         Assert.Equal("Download", WUL.Localization.ML.GetText("INF_DownloadBtnText"));
     }
 
-    /// <summary>Job 2: Home shows the four areas, and each area button shows its area's page.</summary>
+    /// <summary>Home shows the four areas, and each area button shows its area's page.</summary>
     [Fact]
     public void TopButtonsShowTheirPages()
     {
@@ -127,7 +127,7 @@ public class StartTests
         }
     }
 
-    /// <summary>Job 3: the library's search box, hidden on a tool page, is back after Home on the library area, and another area empties it with the list's filter.</summary>
+    /// <summary>The library's search box, hidden on a tool page, is back after Home on the library area, and another area empties it with the list's filter.</summary>
     [Fact]
     public void HomeShowsTheLibrarysSearchBoxAgainAfterAToolPageAndAnotherAreaEmptiesItsFilter()
     {
@@ -157,7 +157,7 @@ public class StartTests
         }
     }
 
-    /// <summary>Job 2: Back on a tool page shows the page before under that page's title, not the one left, and a
+    /// <summary>Back on a tool page shows the page before under that page's title, not the one left, and a
     /// tile of the Main page shows its page under its own title.</summary>
     [Fact]
     public void BackShowsThePageBeforeUnderItsTitle()
@@ -189,7 +189,7 @@ public class StartTests
         return null;
     }
 
-    /// <summary>Job 39: Preferences writes its fields to the program's settings file, where the settings read them.</summary>
+    /// <summary>Preferences writes its fields to the program's settings file, where the settings read them.</summary>
     [Fact]
     public void PreferencesSavesTheSettings()
     {

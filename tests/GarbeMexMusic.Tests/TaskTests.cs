@@ -130,7 +130,7 @@ public class TaskTests
     }
 
     /// <summary>
-    /// Job 40: usage records that come together (the register dialog's register and register
+    /// Usage records that come together (the register dialog's register and register
     /// failed, each a pass of its own) reach the uploader's file once each, in their order.
     /// </summary>
     [Fact]

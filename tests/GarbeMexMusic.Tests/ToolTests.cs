@@ -64,7 +64,7 @@ public class ToolTests : IClassFixture<ToolFixture>
     }
 
     [Fact]
-    public void Job32ARecordingIsTaggedGivenACoverAndImportedIntoTheRecordedPlaylist()
+    public void ARecordingIsTaggedGivenACoverAndImportedIntoTheRecordedPlaylist()
     {
         Environment.SetEnvironmentVariable("GARBEMEX_RECORD_SOURCE", fx.Tone("Playing.mp3", "Morning Light", "AC/DC", 3));
         Func<ItunesTrack> recorded = () =>
@@ -105,7 +105,7 @@ public class ToolTests : IClassFixture<ToolFixture>
     }
 
     [Fact]
-    public void Job32TheSongBeingRecordedIsLookedUpWhileItRecordsForThePagesTitleAndCover()
+    public void TheSongBeingRecordedIsLookedUpWhileItRecordsForThePagesTitleAndCover()
     {
         // The lookup starts once 20 seconds are recorded; the piece would end at 30.
         Environment.SetEnvironmentVariable("GARBEMEX_RECORD_SOURCE", fx.Tone("Live.mp3", "Blue Hour", "Miro Sato", 30));
@@ -128,7 +128,7 @@ public class ToolTests : IClassFixture<ToolFixture>
     }
 
     [Fact]
-    public void Job33BurningWritesTheListsTracksToTheDiscAsCdAudioAndShowsItsProgressOnTheWindowsThread()
+    public void BurningWritesTheListsTracksToTheDiscAsCdAudioAndShowsItsProgressOnTheWindowsThread()
     {
         CDBurnMainPage page = CDBurnMainPage.Instance;
         page.AddFiles(new[] { fx.Tone("Burn One.mp3", "Burn One", "A", 2), fx.Tone("Burn Two.m4a", "Burn Two", "A", 2) });
@@ -153,7 +153,7 @@ public class ToolTests : IClassFixture<ToolFixture>
     }
 
     [Fact]
-    public void Job33ASongIsTakenOffTheBurnListWithTheRemoveButtonOfItsRow()
+    public void ASongIsTakenOffTheBurnListWithTheRemoveButtonOfItsRow()
     {
         CDBurnMainPage page = CDBurnMainPage.Instance;
         string song = fx.Tone("Burn Three.mp3", "Burn Three", "A", 2);
@@ -181,7 +181,7 @@ public class ToolTests : IClassFixture<ToolFixture>
     }
 
     [Fact]
-    public void Job34CarPlaylistCopiesThePlaylistsTracksIntoTheDriveInTheChosenFormat()
+    public void CarPlaylistCopiesThePlaylistsTracksIntoTheDriveInTheChosenFormat()
     {
         var pl = (IITUserPlaylist)new iTunesAppClass().CreatePlaylist("Road Songs");
         pl.AddFile(fx.Tone("One.mp3", "One", "Car Band", 2));
@@ -214,7 +214,7 @@ public class ToolTests : IClassFixture<ToolFixture>
     }
 
     [Fact]
-    public void Job35LyricsOfTheTrackThePlayerBarShowsAreFetchedSavedAndShown()
+    public void LyricsOfTheTrackThePlayerBarShowsAreFetchedSavedAndShown()
     {
         TestLibrary.DropDisposedPlayer();
         var pl = (IITUserPlaylist)new iTunesAppClass().CreatePlaylist("Lyric Songs");

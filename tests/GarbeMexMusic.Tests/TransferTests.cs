@@ -77,7 +77,7 @@ public class TransferTests : IDisposable
     }
 
     [Fact]
-    public void Job18RebuildCopiesTheDevicesMediaTheLibraryLacksIntoItWithTheirPlaylist()
+    public void RebuildCopiesTheDevicesMediaTheLibraryLacksIntoItWithTheirPlaylist()
     {
         Device3 phone = MakeDevice("OnePlus", "Android", Tone("Rebuild One", "mp3"), Tone("Rebuild Two", "m4a"));
         // The playlist lists the songs in the other order than the device's music list.
@@ -132,7 +132,7 @@ public class TransferTests : IDisposable
     }
 
     [Fact]
-    public void Job18RebuildPutsTheDevicesVideoUnderMoviesAndNotUnderMusic()
+    public void RebuildPutsTheDevicesVideoUnderMoviesAndNotUnderMusic()
     {
         Device3 phone = MakeDevice("Razr", "Android", Tone("Rebuild Clip", "mp4"));
         List<int> movies = ITunesHelper.GetAllPlaylists().Single(p => p.PlayListName == "Movies").TrackIDs.ToList();
@@ -147,7 +147,7 @@ public class TransferTests : IDisposable
     }
 
     [Fact]
-    public void Job18RebuildWithTheTrialRunningOutMidwayCountsOnlyTheMediaCopiedAndTheLibraryPageShowsItsPlaylist()
+    public void RebuildWithTheTrialRunningOutMidwayCountsOnlyTheMediaCopiedAndTheLibraryPageShowsItsPlaylist()
     {
         LicenseStore.SetRemainingCount("DropFilesToAndroid", 1);
         Device3 phone = MakeDevice("Pixel", "Android", Tone("Trial One", "mp3"), Tone("Trial Two", "mp3"));
@@ -166,7 +166,7 @@ public class TransferTests : IDisposable
     }
 
     [Fact]
-    public void Job21AnITunesPlaylistSyncedToAnIPhoneIsCopiedAndThePlaylistMadeThere()
+    public void AnITunesPlaylistSyncedToAnIPhoneIsCopiedAndThePlaylistMadeThere()
     {
         int mp3 = ITunesHelper.AddTrackFromFile(Tone("Gym Mp3", "mp3"));
         int wav = ITunesHelper.AddTrackFromFile(Tone("Gym Wav", "wav"));
@@ -192,7 +192,7 @@ public class TransferTests : IDisposable
     }
 
     [Fact]
-    public void Job21WithTwoTrialUsesLeftAnIPhoneSyncOfSixTracksCopiesTwoAndUsesBoth()
+    public void WithTwoTrialUsesLeftAnIPhoneSyncOfSixTracksCopiesTwoAndUsesBoth()
     {
         LicenseStore.SetRemainingCount("DropFilesToAndroid", 2);
         Playlist2 six = new Playlist2();
@@ -226,7 +226,7 @@ public class TransferTests : IDisposable
     }
 
     [Fact]
-    public void Job21TwoPlaylistsTickedOnTransferITunesToDeviceAreCopiedWithSyncAndBackInViewAndTheTasksViewShowsTheSync()
+    public void TwoPlaylistsTickedOnTransferITunesToDeviceAreCopiedWithSyncAndBackInViewAndTheTasksViewShowsTheSync()
     {
         // Titles of other lengths: the sync takes a track of a size that the device already holds as held there.
         foreach (string name in new[] { "Ticked A", "Ticked Bee" })
@@ -264,7 +264,7 @@ public class TransferTests : IDisposable
     }
 
     [Fact]
-    public void Job21ATrackSyncedToTheIPhoneThatHoldsItIsFoundThereAndItsAlbumIsNotWrittenIntoItsGenre()
+    public void ATrackSyncedToTheIPhoneThatHoldsItIsFoundThereAndItsAlbumIsNotWrittenIntoItsGenre()
     {
         string file = Tone("Held", "mp3");
         using (TagLib.File tags = TagLib.File.Create(file))
@@ -298,7 +298,7 @@ public class TransferTests : IDisposable
     }
 
     [Fact]
-    public void Job21AnMp3AndThenAnOggTrackAddedToAnIPhoneAreCopiedTheOggConvertedAndCommittedToItsMusic()
+    public void AnMp3AndThenAnOggTrackAddedToAnIPhoneAreCopiedTheOggConvertedAndCommittedToItsMusic()
     {
         Device3 iphone = MakeDevice("Phone21Ogg", "iOS");
         Playlist2 library = new Playlist2();
@@ -328,7 +328,7 @@ public class TransferTests : IDisposable
     }
 
     [Fact]
-    public void Job22PcFilesDroppedOnAnIPhoneLandInItsMusicAndPlaylistWithTheFlacConverted()
+    public void PcFilesDroppedOnAnIPhoneLandInItsMusicAndPlaylistWithTheFlacConverted()
     {
         Device3 iphone = MakeDevice("iPad", "iOS");
         DevicePlaylist2 road = DevicePlaylists.CreatePlaylist(iphone, "Road");
@@ -361,7 +361,7 @@ public class TransferTests : IDisposable
     }
 
     [Fact]
-    public void Job23DeviceMediaExportedToAPcFolderKeepTheirFileAndTags()
+    public void DeviceMediaExportedToAPcFolderKeepTheirFileAndTags()
     {
         Device3 phone = MakeDevice("Phone23", "Android", Tone("Dev Song", "mp3"));
         string pc = Path.Combine(root, "pc");
@@ -380,7 +380,7 @@ public class TransferTests : IDisposable
     }
 
     [Fact]
-    public void Job24DeviceMediaExportedToITunesAreConvertedWhereNeededAndJoinTheirPlaylist()
+    public void DeviceMediaExportedToITunesAreConvertedWhereNeededAndJoinTheirPlaylist()
     {
         Device3 phone = MakeDevice("Moto", "Android", Tone("Moto Flac", "flac"));
         SyncDragFileToDevicePage page = Host(new SyncDragFileToDevicePage(phone));
@@ -398,7 +398,7 @@ public class TransferTests : IDisposable
     }
 
     [Fact]
-    public void Job25DeviceToDeviceCopiesTheMusicTheOtherLacksAndRebuildsItsPlaylists()
+    public void DeviceToDeviceCopiesTheMusicTheOtherLacksAndRebuildsItsPlaylists()
     {
         // Unregistered, one use of the trial copies one media (DropFilesToDevice asks for one).
         Device3 source = MakeDevice("Xperia", "Android", Tone("Only Here", "mp3"));
