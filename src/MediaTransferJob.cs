@@ -37,7 +37,7 @@ public partial class MediaTransferJob
     private string storagePrefix;
     private MediaFromType source;
     private ItunesTrack itunesTrack;
-    private Sort57 transferStage;
+    private MediaTransferStage transferStage;
     private string playlistName;
     private MediaCategoryType exportCategory;
     private TaskCompletedHandler exportCallback;
@@ -237,7 +237,7 @@ public partial class MediaTransferJob
 
     private void ExportToFile(string folder, bool useFolder = true)
     {
-        this.transferStage = Sort57.Sort1;
+        this.transferStage = MediaTransferStage.Sort1;
         // When useFolder is false the temp export path is used as it stands, and folder is
         // ignored. BeginExport calls this with false.
         string path = this.TempExportPath;
@@ -322,7 +322,7 @@ public partial class MediaTransferJob
 
     private void TransferExportedMediaToTarget()
     {
-        this.transferStage = Sort57.Sort3;
+        this.transferStage = MediaTransferStage.Sort3;
         // iPod is handled like iOS everywhere in this class; every other platform takes the
         // Android path.
         if (this.targetDevice.c().x() == MobilePlatformID.iOS || this.targetDevice.c().x() == MobilePlatformID.iPod)
@@ -335,7 +335,7 @@ public partial class MediaTransferJob
 
     private void TransferFileToTarget(string path)
     {
-        this.transferStage = Sort57.Sort3;
+        this.transferStage = MediaTransferStage.Sort3;
         if (this.targetDevice.c().x() == MobilePlatformID.iOS || this.targetDevice.c().x() == MobilePlatformID.iPod)
         {
             this.CopyFileToIosTarget(path);
@@ -852,7 +852,7 @@ public partial class MediaTransferJob
         {
             path = this.sourcePath;
         }
-        this.transferStage = Sort57.Sort2;
+        this.transferStage = MediaTransferStage.Sort2;
         // Video categories go to method_30. None, MusicVideo and Podcast go there only when
         // smethod_13 accepts the extension, and are otherwise converted to audio. Music and
         // Audiobook always become MP3, and any other category starts nothing.
@@ -1025,7 +1025,7 @@ public partial class MediaTransferJob
 
     private void TransferFile(string path)
     {
-        this.transferStage = Sort57.Sort3;
+        this.transferStage = MediaTransferStage.Sort3;
         if (this.device.c().x() == MobilePlatformID.iOS || this.device.c().x() == MobilePlatformID.iPod)
         {
             this.CopyFileToIos(path);
@@ -1816,7 +1816,7 @@ public partial class MediaTransferJob
         set { this.previousMedia = value; }
     }
 
-    public Sort57 TransferStage
+    public MediaTransferStage TransferStage
     {
         get { return this.transferStage; }
     }

@@ -43,10 +43,10 @@ internal static class MiniDumpHelper
     /// Mode0 writes nothing and returns false before any file is created. For other modes, a failed
     /// write deletes the file so that no partial dump is left.
     /// </summary>
-    public static bool WriteDump(string dumpFile, Mode5 mode)
+    public static bool WriteDump(string dumpFile, MiniDumpMode mode)
     {
         bool result;
-        if (mode == Mode5.Mode0)
+        if (mode == MiniDumpMode.Mode0)
         {
             result = false;
         }
@@ -74,18 +74,18 @@ internal static class MiniDumpHelper
         return result;
     }
 
-    private static bool WriteDumpForMode(SafeHandle fileHandle, Mode5 mode)
+    private static bool WriteDumpForMode(SafeHandle fileHandle, MiniDumpMode mode)
     {
         bool result;
         switch (mode)
         {
-            case Mode5.Mode0:
+            case MiniDumpMode.Mode0:
                 result = false;
                 break;
-            case Mode5.Mode1:
+            case MiniDumpMode.Mode1:
                 result = MiniDumpHelper.WriteDumpWithFlags(fileHandle, MiniDumpFlags.Flag5 | MiniDumpFlags.Flag7);
                 break;
-            case Mode5.Mode2:
+            case MiniDumpMode.Mode2:
                 {
                     // Flag10 is added only when no debugger is attached, so the flag set differs
                     // between debugged and normal runs.

@@ -1,4 +1,4 @@
 /// <summary>
-/// Reports the new Kind55 value from the sender.
+/// Reports the new NavigateCommand value from the sender.
 /// </summary>
-public delegate void ModeChangedHandler(object sender, Kind55 kind);
+public delegate void ModeChangedHandler(object sender, NavigateCommand kind);

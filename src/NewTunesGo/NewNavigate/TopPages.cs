@@ -209,13 +209,13 @@ namespace NewTunesGo.NewNavigate
         /// The bar's Home, Back, Forward and Refresh act on the page shown; Search shows the keyword's
         /// results on the download page, Download queues the page in the browser.
         /// </summary>
-        private void BrowserCommand(object sender, Kind55 command)
+        private void BrowserCommand(object sender, NavigateCommand command)
         {
-            if (command == Kind55.Item5)
+            if (command == NavigateCommand.Item5)
             {
                 this.btnDownload_Click(sender, EventArgs.Empty);
             }
-            else if (command == Kind55.Item4)
+            else if (command == NavigateCommand.Item4)
             {
                 this.CurGetMusicPageType = GetMusicPageType.DownloadPage;
                 this.onlinePage.HandleToolBarCommand(sender, command);

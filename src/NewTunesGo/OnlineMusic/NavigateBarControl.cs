@@ -367,7 +367,7 @@ namespace NewTunesGo.OnlineMusic
 
                 if (this.NavigateChanged != null)
                 {
-                    this.NavigateChanged(this, Kind55.Item4);
+                    this.NavigateChanged(this, NavigateCommand.Item4);
                 }
             }
 
@@ -377,7 +377,7 @@ namespace NewTunesGo.OnlineMusic
         {
             if (this.NavigateChanged != null)
             {
-                this.NavigateChanged(this, Kind55.Item0);
+                this.NavigateChanged(this, NavigateCommand.Item0);
             }
         }
 
@@ -385,7 +385,7 @@ namespace NewTunesGo.OnlineMusic
         {
             if (this.NavigateChanged != null)
             {
-                this.NavigateChanged(this, Kind55.Item1);
+                this.NavigateChanged(this, NavigateCommand.Item1);
             }
         }
 
@@ -394,7 +394,7 @@ namespace NewTunesGo.OnlineMusic
 
             if (this.NavigateChanged != null)
             {
-                this.NavigateChanged(this, Kind55.Item2);
+                this.NavigateChanged(this, NavigateCommand.Item2);
             }
         }
 
@@ -402,7 +402,7 @@ namespace NewTunesGo.OnlineMusic
         {
             if (this.NavigateChanged != null)
             {
-                this.NavigateChanged(this, Kind55.Item3);
+                this.NavigateChanged(this, NavigateCommand.Item3);
             }
         }
 
@@ -414,14 +414,14 @@ namespace NewTunesGo.OnlineMusic
             {
                 if (this.NavigateChanged != null)
                 {
-                    this.NavigateChanged(this, Kind55.Item5);
+                    this.NavigateChanged(this, NavigateCommand.Item5);
                 }
             }
             else
             {
                 if (this.NavigateChanged != null)
                 {
-                    this.NavigateChanged(this, Kind55.Item4);
+                    this.NavigateChanged(this, NavigateCommand.Item4);
                 }
             }
         }

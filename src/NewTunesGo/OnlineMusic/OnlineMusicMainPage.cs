@@ -90,7 +90,7 @@ namespace NewTunesGo.OnlineMusic
 		/// Throws if called before the panel is created, since the command is forwarded without a
 		/// check.
 		/// </summary>
-		public void ExecuteNavigateCommand(object sender, Kind55 command)
+		public void ExecuteNavigateCommand(object sender, NavigateCommand command)
 		{
 			_onlineMusicPagesNavigateControl.HandleToolBarCommand(sender, command);
 		}

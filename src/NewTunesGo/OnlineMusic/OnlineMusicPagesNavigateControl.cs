@@ -223,18 +223,18 @@ namespace NewTunesGo.OnlineMusic
         }
 
         /// <summary>
-        /// Kind55.Item0 goes home, Item1 goes back, Item2 goes forward and Item3 refreshes. Each of
+        /// NavigateCommand.Item0 goes home, Item1 goes back, Item2 goes forward and Item3 refreshes. Each of
         /// these commands is logged whether or not the active page handled it.
         /// </summary>
-        public void HandleToolBarCommand(object sender, Kind55 command)
+        public void HandleToolBarCommand(object sender, NavigateCommand command)
         {
             switch (command)
             {
-                case Kind55.Item0:
+                case NavigateCommand.Item0:
                     this.ActivePageType = Action2.Action0;
                     DataCollectLogger.LogEmptyEvent("Online_SearchResult_Home");
                     return;
-                case Kind55.Item1:
+                case NavigateCommand.Item1:
                     // Back and forward act only on the browser and results pages. On the home
                     // page, only the event is logged.
                     if (this.ActivePageType == Action2.Action22)
@@ -249,7 +249,7 @@ namespace NewTunesGo.OnlineMusic
                     }
                     DataCollectLogger.LogEmptyEvent("Online_SearchResult_Back");
                     return;
-                case Kind55.Item2:
+                case NavigateCommand.Item2:
                     if (this.ActivePageType == Action2.Action22)
                     {
                         this._webbrowserPage.NavigateForward();
@@ -262,7 +262,7 @@ namespace NewTunesGo.OnlineMusic
                     }
                     DataCollectLogger.LogEmptyEvent("Online_SearchResult_Forward");
                     return;
-                case Kind55.Item3:
+                case NavigateCommand.Item3:
                     // The results page refreshes by rerunning the search without updating
                     // navigation state. Its OnSearchChanged handler updates that state.
                     if (this.ActivePageType == Action2.Action1)
@@ -279,7 +279,7 @@ namespace NewTunesGo.OnlineMusic
                     }
                     DataCollectLogger.LogEmptyEvent("Online_SearchResult_Refresh");
                     return;
-                case Kind55.Item4:
+                case NavigateCommand.Item4:
                     // The navigation bar's search: the results page searches the bar's keyword; an empty bar
                     // leaves the page as it is.
                     if (string.IsNullOrEmpty(((NavigateBarControl)sender).SearchTag))
