@@ -371,7 +371,7 @@ public partial class TrackController : PresenterBase<TrackModel, iTunesResources
 			base.SetModel(trackModel);
 			trackModel.Tag = base.GetView();
 			LibraryService.smethod_7(this.trackList.Playlist(), track.GetId());
-			// Tracks added to a playlist of kind const_4 are also added to the list that imethod_5
+			// Tracks added to a playlist of kind const_4 are also added to the list that GetCurrent
 			// returns.
 			if (this.trackList.Playlist().method_25() == PlaylistKind.const_4)
 			{
