@@ -403,23 +403,23 @@ public class YoutubeSearchBox : GUserControl
 
     private void txtKeyWord_KeyDown(object sender, KeyEventArgs e)
     {
-        // Key 40 is Down and 38 is Up; the selection handler is detached so moving through the
+        // The selection handler is detached so moving through the
         // list does not count as choosing an item.
-        if (this.suggestionPopup.Visible && e.KeyValue == 40 && this.suggestionList.SelectedIndex < this.suggestionList.Items.Count - 1)
+        if (this.suggestionPopup.Visible && e.KeyValue == (int)Keys.Down && this.suggestionList.SelectedIndex < this.suggestionList.Items.Count - 1)
         {
             this.suggestionList.SelectedIndexChanged -= new EventHandler(this.suggestionList_SelectedIndexChanged);
             this.suggestionList.SelectedIndex++;
             this.suggestionList.SelectedIndexChanged += new EventHandler(this.suggestionList_SelectedIndexChanged);
         }
-        else if (this.suggestionPopup.Visible && e.KeyValue == 38 && this.suggestionList.SelectedIndex > 0)
+        else if (this.suggestionPopup.Visible && e.KeyValue == (int)Keys.Up && this.suggestionList.SelectedIndex > 0)
         {
             this.suggestionList.SelectedIndexChanged -= new EventHandler(this.suggestionList_SelectedIndexChanged);
             this.suggestionList.SelectedIndex--;
             this.suggestionList.SelectedIndexChanged += new EventHandler(this.suggestionList_SelectedIndexChanged);
         }
-        // Key 13 is Enter: it raises ItemChosen even with nothing selected, and stops the running
+        // Enter raises ItemChosen even with nothing selected, and stops the running
         // lookup from reopening the popup.
-        if (e.KeyValue == 13)
+        if (e.KeyValue == (int)Keys.Enter)
         {
             if (this.suggestionList.SelectedIndex >= 0)
             {

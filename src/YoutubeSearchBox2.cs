@@ -451,7 +451,7 @@ public class YoutubeSearchBox2 : GUserControl
 
 	private void txtKeyWord_KeyDown(object sender, KeyEventArgs e)
 	{
-		if (this.popup.Visible && e.KeyValue == 40 && this.suggestionList.SelectedIndex < this.suggestionList.Items.Count - 1)
+		if (this.popup.Visible && e.KeyValue == (int)Keys.Down && this.suggestionList.SelectedIndex < this.suggestionList.Items.Count - 1)
 		{
 			// Detach the handler while arrow keys move the highlight. Otherwise each step would
 			// fill the text box, raise ItemChosen and close the popup.
@@ -459,7 +459,7 @@ public class YoutubeSearchBox2 : GUserControl
 			this.suggestionList.SelectedIndex++;
 			this.suggestionList.SelectedIndexChanged += this.suggestionList_SelectedIndexChanged;
 		}
-		else if (this.popup.Visible && e.KeyValue == 38 && this.suggestionList.SelectedIndex > 0)
+		else if (this.popup.Visible && e.KeyValue == (int)Keys.Up && this.suggestionList.SelectedIndex > 0)
 		{
 			this.suggestionList.SelectedIndexChanged -= this.suggestionList_SelectedIndexChanged;
 			this.suggestionList.SelectedIndex--;
@@ -467,7 +467,7 @@ public class YoutubeSearchBox2 : GUserControl
 		}
 		// Enter chooses the highlighted suggestion if there is one, or otherwise the typed text.
 		// Clearing suggestionsWanted stops a fetch still in flight from reopening the popup.
-		if (e.KeyValue == 13)
+		if (e.KeyValue == (int)Keys.Enter)
 		{
 			if (this.suggestionList.SelectedIndex >= 0)
 			{

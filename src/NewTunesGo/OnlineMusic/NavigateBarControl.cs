@@ -360,9 +360,9 @@ namespace NewTunesGo.OnlineMusic
 
         void txtKeyWord_KeyUp(object sender, KeyEventArgs e)
         {
-            // Key value 13 is Enter; it raises the same Item4 event as the button does outside
+            // Enter raises the same Item4 event as the button does outside
             // download mode.
-            if (e.KeyValue == 13)
+            if (e.KeyValue == (int)Keys.Enter)
             {
 
                 if (this.NavigateChanged != null)

@@ -87,7 +87,7 @@ namespace NewTunesGo.OnlineMusic
         /// <param name="e"></param>
         private void TxtKeyWord_KeyDown(object sender, KeyEventArgs e)
         {
-            if (e.KeyValue == 13)
+            if (e.KeyValue == (int)Keys.Enter)
             {
                 DownloadButton_Click(null, null); 
             }
