@@ -79,8 +79,7 @@ public class ItunesTrack : ICloneable
 				}
 				// The media folder may be stored as a file URL, so the scheme and host prefix are
 				// stripped before it is used as a local path.
-				bool flag2 = text2.StartsWith("file://localhost/");
-				if (flag2)
+				if (text2.StartsWith("file://localhost/"))
 				{
 					text2 = text2.Replace("file://localhost/", "");
 				}
@@ -90,8 +89,7 @@ public class ItunesTrack : ICloneable
 				// A path already under the media folder is not remapped. Contains is a
 				// case-sensitive test, so a folder spelled with different casing still goes
 				// through the remapping.
-				bool flag3 = !filePath.Contains(text2);
-				if (flag3)
+				if (!filePath.Contains(text2))
 				{
 					// Only backslashes split the path, so a path written with forward slashes
 					// yields one segment and no candidate is tried.
@@ -99,37 +97,31 @@ public class ItunesTrack : ICloneable
 					{
 						'\\'
 					});
-					bool flag4 = array.Length > 1;
-					if (flag4)
+					if (array.Length > 1)
 					{
 						text = Path.Combine(text2, array[array.Length - 1]);
-						bool flag5 = File.Exists(text);
-						if (flag5)
+						if (File.Exists(text))
 						{
 							result = text;
 							return result;
 						}
 					}
-					bool flag6 = array.Length > 2;
-					if (flag6)
+					if (array.Length > 2)
 					{
 						text = Path.Combine(text2, array[array.Length - 2]);
 						text = Path.Combine(text, array[array.Length - 1]);
-						bool flag7 = File.Exists(text);
-						if (flag7)
+						if (File.Exists(text))
 						{
 							result = text;
 							return result;
 						}
 					}
-					bool flag8 = array.Length > 3;
-					if (flag8)
+					if (array.Length > 3)
 					{
 						text = Path.Combine(text2, array[array.Length - 3]);
 						text = Path.Combine(text, array[array.Length - 2]);
 						text = Path.Combine(text, array[array.Length - 1]);
-						bool flag9 = File.Exists(text);
-						if (flag9)
+						if (File.Exists(text))
 						{
 							result = text;
 							return result;
@@ -622,15 +614,13 @@ public class ItunesTrack : ICloneable
 		else
 		{
 			string str = this.library.string_1;
-			bool flag2 = string.IsNullOrEmpty(str);
-			if (flag2)
+			if (string.IsNullOrEmpty(str))
 			{
 				result = "";
 			}
 			else
 			{
-				bool flag3 = string.IsNullOrEmpty(this.GetArtist());
-				if (flag3)
+				if (string.IsNullOrEmpty(this.GetArtist()))
 				{
 					result = "";
 				}
@@ -650,8 +640,7 @@ public class ItunesTrack : ICloneable
 					// the array is reversed to put the most significant byte first. The byteOrder
 					// field is never assigned in this class, so it keeps its default value unless
 					// something else sets it.
-					bool flag4 = this.byteOrder == ByteOrder.LittleEndian;
-					if (flag4)
+					if (this.byteOrder == ByteOrder.LittleEndian)
 					{
 						Array.Reverse(array);
 					}
@@ -697,8 +686,7 @@ public class ItunesTrack : ICloneable
 		try
 		{
 			string text = this.GetArtworkCachePath();
-			bool flag = !File.Exists(text);
-			if (flag)
+			if (!File.Exists(text))
 			{
 				List<byte[]> result = list;
 				return result;
@@ -717,8 +705,7 @@ public class ItunesTrack : ICloneable
 							break;
 						}
 						string strA = TagReader.a(bt);
-						bool flag2 = strA == "item";
-						if (flag2)
+						if (strA == "item")
 						{
 							int num3 = bt.ReadInt32();
 							// The item header reports its own length in num3. Twelve bytes of it

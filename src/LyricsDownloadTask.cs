@@ -442,8 +442,7 @@ internal class LyricsDownloadTask : BackgroundTask
         // Links are tried in reply order. The first download that produces the file wins.
         foreach (string lyricLink in lrcList)
         {
-            bool flag = this.DownloadLyricFile(lyricLink);
-            if (flag)
+            if (this.DownloadLyricFile(lyricLink))
             {
                 result = true;
                 return result;

@@ -123,38 +123,31 @@ public partial class MediaFixController
             bool flag = track.GetTitle() != this.Tags.Composer;
             if (!flag)
             {
-                bool flag2 = track.GetAlbum() == this.Tags.Title;
-                if (flag2)
+                if (track.GetAlbum() == this.Tags.Title)
                 {
                     score++;
                 }
-                bool flag3 = track.GetAlbumArtist() == this.Tags.Artist;
-                if (flag3)
+                if (track.GetAlbumArtist() == this.Tags.Artist)
                 {
                     score++;
                 }
-                bool flag4 = track.GetGenre() == this.Tags.Album;
-                if (flag4)
+                if (track.GetGenre() == this.Tags.Album)
                 {
                     score++;
                 }
-                bool flag5 = track.GetTitle() == this.Tags.Composer;
-                if (flag5)
+                if (track.GetTitle() == this.Tags.Composer)
                 {
                     score++;
                 }
-                bool flag6 = track.GetYear() == this.Tags.Genre;
-                if (flag6)
+                if (track.GetYear() == this.Tags.Genre)
                 {
                     score++;
                 }
-                bool flag7 = track.GetTrackNumber() == this.Tags.Comment;
-                if (flag7)
+                if (track.GetTrackNumber() == this.Tags.Comment)
                 {
                     score++;
                 }
-                bool flag8 = score > bestScore;
-                if (flag8)
+                if (score > bestScore)
                 {
                     bestMatch = track;
                     bestScore = score;
@@ -163,8 +156,7 @@ public partial class MediaFixController
         }
         // Second pass scores every track with the same six checks and runs only when
         // IsSameTrack(bestMatch, null) holds.
-        bool flag9 = TrackInfo.IsSameTrack(bestMatch, null);
-        if (flag9)
+        if (TrackInfo.IsSameTrack(bestMatch, null))
         {
             // Reset so the second pass is not held to the first pass's score; tracks[0] is the
             // default when no track matches any field.
@@ -173,38 +165,31 @@ public partial class MediaFixController
             foreach (TrackInfo otherTrack in tracks)
             {
                 int otherScore = 0;
-                bool flag10 = otherTrack.GetAlbum() == this.Tags.Title;
-                if (flag10)
+                if (otherTrack.GetAlbum() == this.Tags.Title)
                 {
                     otherScore++;
                 }
-                bool flag11 = otherTrack.GetAlbumArtist() == this.Tags.Artist;
-                if (flag11)
+                if (otherTrack.GetAlbumArtist() == this.Tags.Artist)
                 {
                     otherScore++;
                 }
-                bool flag12 = otherTrack.GetGenre() == this.Tags.Album;
-                if (flag12)
+                if (otherTrack.GetGenre() == this.Tags.Album)
                 {
                     otherScore++;
                 }
-                bool flag13 = otherTrack.GetTitle() == this.Tags.Composer;
-                if (flag13)
+                if (otherTrack.GetTitle() == this.Tags.Composer)
                 {
                     otherScore++;
                 }
-                bool flag14 = otherTrack.GetYear() == this.Tags.Genre;
-                if (flag14)
+                if (otherTrack.GetYear() == this.Tags.Genre)
                 {
                     otherScore++;
                 }
-                bool flag15 = otherTrack.GetTrackNumber() == this.Tags.Comment;
-                if (flag15)
+                if (otherTrack.GetTrackNumber() == this.Tags.Comment)
                 {
                     otherScore++;
                 }
-                bool flag16 = otherScore > bestScore;
-                if (flag16)
+                if (otherScore > bestScore)
                 {
                     bestMatch = otherTrack;
                     bestScore = otherScore;
@@ -212,29 +197,24 @@ public partial class MediaFixController
             }
         }
         // Fields are filled only when IsDifferentTrack(bestMatch, null) holds.
-        bool flag17 = TrackInfo.IsDifferentTrack(bestMatch, null);
-        if (flag17)
+        if (TrackInfo.IsDifferentTrack(bestMatch, null))
         {
             // Title is written only when it is empty. Inside this branch it is still empty, so the
             // placeholder test below sees an empty string.
-            bool flag18 = string.IsNullOrEmpty(this.Tags.Title);
-            if (flag18)
+            if (string.IsNullOrEmpty(this.Tags.Title))
             {
-                bool flag19 = !string.IsNullOrEmpty(bestMatch.GetAlbum());
-                if (flag19)
+                if (!string.IsNullOrEmpty(bestMatch.GetAlbum()))
                 {
                     this.Tags.Title = bestMatch.GetAlbum();
                 }
                 else
                 {
-                    bool flag20 = MetadataValidator.IsPlaceholderText(this.Tags.Title) && this.Candidates.TagList.Count > 0;
-                    if (flag20)
+                    if (MetadataValidator.IsPlaceholderText(this.Tags.Title) && this.Candidates.TagList.Count > 0)
                     {
                         for (int i = 0; i < this.Candidates.TagList.Count; i++)
                         {
                             string text = this.Candidates.TagList[i];
-                            bool flag21 = !string.IsNullOrEmpty(text);
-                            if (flag21)
+                            if (!string.IsNullOrEmpty(text))
                             {
                                 this.Tags.Title = text;
                                 break;
@@ -246,28 +226,24 @@ public partial class MediaFixController
             // Artist is always replaced when the match has a value: GetArtist first, then
             // GetAlbumArtist, and the candidate list is used only when both are empty and the
             // current value is placeholder text.
-            bool flag22 = !string.IsNullOrEmpty(bestMatch.GetArtist());
-            if (flag22)
+            if (!string.IsNullOrEmpty(bestMatch.GetArtist()))
             {
                 this.Tags.Artist = bestMatch.GetArtist();
             }
             else
             {
-                bool flag23 = !string.IsNullOrEmpty(bestMatch.GetAlbumArtist());
-                if (flag23)
+                if (!string.IsNullOrEmpty(bestMatch.GetAlbumArtist()))
                 {
                     this.Tags.Artist = bestMatch.GetAlbumArtist();
                 }
                 else
                 {
-                    bool flag24 = MetadataValidator.IsPlaceholderText(this.Tags.Artist) && this.Candidates.KeywordList.Count > 0;
-                    if (flag24)
+                    if (MetadataValidator.IsPlaceholderText(this.Tags.Artist) && this.Candidates.KeywordList.Count > 0)
                     {
                         for (int j = 0; j < this.Candidates.KeywordList.Count; j++)
                         {
                             string text2 = this.Candidates.KeywordList[j];
-                            bool flag25 = !string.IsNullOrEmpty(text2);
-                            if (flag25)
+                            if (!string.IsNullOrEmpty(text2))
                             {
                                 this.Tags.Artist = text2;
                                 break;
@@ -278,21 +254,18 @@ public partial class MediaFixController
             }
             // Album is replaced whenever the match has a value. The first non-empty GenreList
             // candidate is used only when the current Album is placeholder text.
-            bool flag26 = !string.IsNullOrEmpty(bestMatch.GetGenre());
-            if (flag26)
+            if (!string.IsNullOrEmpty(bestMatch.GetGenre()))
             {
                 this.Tags.Album = bestMatch.GetGenre();
             }
             else
             {
-                bool flag27 = MetadataValidator.IsPlaceholderText(this.Tags.Album) && this.Candidates.GenreList.Count > 0;
-                if (flag27)
+                if (MetadataValidator.IsPlaceholderText(this.Tags.Album) && this.Candidates.GenreList.Count > 0)
                 {
                     for (int k = 0; k < this.Candidates.GenreList.Count; k++)
                     {
                         string text3 = this.Candidates.GenreList[k];
-                        bool flag28 = !string.IsNullOrEmpty(text3);
-                        if (flag28)
+                        if (!string.IsNullOrEmpty(text3))
                         {
                             this.Tags.Album = text3;
                             break;
@@ -302,24 +275,20 @@ public partial class MediaFixController
             }
             // Composer counts as replaceable when it is empty or contains "Track" or "%".
             // Otherwise it is kept even if the match differs.
-            bool flag29 = string.IsNullOrEmpty(this.Tags.Composer) || this.Tags.Composer.Contains("Track") || this.Tags.Composer.Contains("%");
-            if (flag29)
+            if (string.IsNullOrEmpty(this.Tags.Composer) || this.Tags.Composer.Contains("Track") || this.Tags.Composer.Contains("%"))
             {
-                bool flag30 = !string.IsNullOrEmpty(bestMatch.GetTitle());
-                if (flag30)
+                if (!string.IsNullOrEmpty(bestMatch.GetTitle()))
                 {
                     this.Tags.Composer = bestMatch.GetTitle();
                 }
                 else
                 {
-                    bool flag31 = MetadataValidator.IsPlaceholderTrack(this.Tags.Composer) && this.Candidates.ExtensionList.Count > 0;
-                    if (flag31)
+                    if (MetadataValidator.IsPlaceholderTrack(this.Tags.Composer) && this.Candidates.ExtensionList.Count > 0)
                     {
                         for (int l = 0; l < this.Candidates.ExtensionList.Count; l++)
                         {
                             string text4 = this.Candidates.ExtensionList[l];
-                            bool flag32 = !string.IsNullOrEmpty(text4);
-                            if (flag32)
+                            if (!string.IsNullOrEmpty(text4))
                             {
                                 this.Tags.Composer = text4;
                                 break;
@@ -328,8 +297,7 @@ public partial class MediaFixController
                     }
                 }
             }
-            bool flag33 = !string.IsNullOrEmpty(bestMatch.GetYear());
-            if (flag33)
+            if (!string.IsNullOrEmpty(bestMatch.GetYear()))
             {
                 this.Tags.Genre = bestMatch.GetYear();
             }
@@ -337,14 +305,12 @@ public partial class MediaFixController
             {
                 // Genre and Comment fall back to candidates only when the current value is empty,
                 // not when it is placeholder text.
-                bool flag34 = string.IsNullOrEmpty(this.Tags.Genre) && this.Candidates.ArtistList.Count > 0;
-                if (flag34)
+                if (string.IsNullOrEmpty(this.Tags.Genre) && this.Candidates.ArtistList.Count > 0)
                 {
                     for (int m = 0; m < this.Candidates.ArtistList.Count; m++)
                     {
                         string text5 = this.Candidates.ArtistList[m];
-                        bool flag35 = !string.IsNullOrEmpty(text5);
-                        if (flag35)
+                        if (!string.IsNullOrEmpty(text5))
                         {
                             this.Tags.Genre = text5;
                             break;
@@ -352,21 +318,18 @@ public partial class MediaFixController
                     }
                 }
             }
-            bool flag36 = !string.IsNullOrEmpty(bestMatch.GetTrackNumber());
-            if (flag36)
+            if (!string.IsNullOrEmpty(bestMatch.GetTrackNumber()))
             {
                 this.Tags.Comment = bestMatch.GetTrackNumber();
             }
             else
             {
-                bool flag37 = string.IsNullOrEmpty(this.Tags.Comment) && this.Candidates.AlbumList.Count > 0;
-                if (flag37)
+                if (string.IsNullOrEmpty(this.Tags.Comment) && this.Candidates.AlbumList.Count > 0)
                 {
                     for (int n = 0; n < this.Candidates.AlbumList.Count; n++)
                     {
                         string text6 = this.Candidates.AlbumList[n];
-                        bool flag38 = !string.IsNullOrEmpty(text6);
-                        if (flag38)
+                        if (!string.IsNullOrEmpty(text6))
                         {
                             this.Tags.Comment = text6;
                             break;
@@ -386,8 +349,7 @@ public partial class MediaFixController
         bool flag = !string.IsNullOrEmpty(value);
         if (flag)
         {
-            bool flag2 = !values.Exists((string existing) => value == existing);
-            if (flag2)
+            if (!values.Exists((string existing) => value == existing))
             {
                 values.Add(value);
             }
@@ -429,8 +391,7 @@ public partial class MediaFixController
         if (flag)
         {
             QueryId3Task queryId3Task;
-            bool flag2 = (queryId3Task = (e.TaskItem() as QueryId3Task)) != null && queryId3Task.MediaId3InfoList.Count > 0;
-            if (flag2)
+            if ((queryId3Task = (e.TaskItem() as QueryId3Task)) != null && queryId3Task.MediaId3InfoList.Count > 0)
             {
                 this.CollectCandidates(queryId3Task.MediaId3InfoList);
                 this.PickBestMatch(queryId3Task.MediaId3InfoList);
@@ -441,14 +402,12 @@ public partial class MediaFixController
         }
         else
         {
-            bool flag3 = e.State() == TaskState.Failed;
-            if (flag3)
+            if (e.State() == TaskState.Failed)
             {
                 this.State = Tab.Tab3;
             }
         }
-        bool flag4 = this.completedHandler != null;
-        if (flag4)
+        if (this.completedHandler != null)
         {
             this.completedHandler(sender, e);
         }
@@ -467,8 +426,7 @@ public partial class MediaFixController
             if (!flag)
             {
                 this.isEnabled = value;
-                bool flag2 = this.enabledChanged != null;
-                if (flag2)
+                if (this.enabledChanged != null)
                 {
                     this.enabledChanged(this, EventArgs.Empty);
                 }
@@ -488,8 +446,7 @@ public partial class MediaFixController
             if (!flag)
             {
                 this.isLoading = value;
-                bool flag2 = this.loadingChanged != null;
-                if (flag2)
+                if (this.loadingChanged != null)
                 {
                     this.loadingChanged(this, EventArgs.Empty);
                 }
@@ -587,8 +544,7 @@ public partial class MediaFixController
             if (!flag)
             {
                 this.state = value;
-                bool flag2 = this.stateChanged != null;
-                if (flag2)
+                if (this.stateChanged != null)
                 {
                     this.stateChanged(this, EventArgs.Empty);
                 }

@@ -60,8 +60,7 @@ internal static class MiniDumpHelper
             }
             // The delete happens only after the using block has closed the handle, because Windows
             // would refuse to delete a file that is still open.
-            bool flag2 = flag;
-            if (flag2)
+            if (flag)
             {
                 result = true;
             }
@@ -89,8 +88,7 @@ internal static class MiniDumpHelper
                 {
                     // Flag10 is added only when no debugger is attached, so the flag set differs
                     // between debugged and normal runs.
-                    bool isAttached = Debugger.IsAttached;
-                    if (isAttached)
+                    if (Debugger.IsAttached)
                     {
                         result = MiniDumpHelper.WriteDumpWithFlags(fileHandle, MiniDumpFlags.Flag1 | MiniDumpFlags.Flag3 | MiniDumpFlags.Flag6);
                     }
@@ -127,8 +125,7 @@ internal static class MiniDumpHelper
         bool flag = false;
         try
         {
-            bool flag2 = exceptionInfo.ExceptionPointers == IntPtr.Zero;
-            if (flag2)
+            if (exceptionInfo.ExceptionPointers == IntPtr.Zero)
             {
                 flag = MiniDumpHelper.MiniDumpWriteDump(handle, id, fileHandle, (uint)flags, IntPtr.Zero, IntPtr.Zero, IntPtr.Zero);
             }

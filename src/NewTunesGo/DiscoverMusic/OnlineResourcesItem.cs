@@ -612,8 +612,7 @@ namespace NewTunesGo.DiscoverMusic
 				{
 					value = 100;
 				}
-				bool flag2 = value < 0;
-				if (flag2)
+				if (value < 0)
 				{
 					value = 0;
 				}
@@ -658,8 +657,7 @@ namespace NewTunesGo.DiscoverMusic
 		private void TrackRestartDownload()
 		{
 			CollectUploader.a("DownloadRestart", new CollectUnit("1"));
-			bool flag = this.taskItem != null && this.taskItem.IsFailed;
-			if (flag)
+			if (this.taskItem != null && this.taskItem.IsFailed)
 			{
 				CollectUploader.a("ReDownload", new CollectUnit("ReDownload_Click"));
 			}
@@ -667,8 +665,7 @@ namespace NewTunesGo.DiscoverMusic
 
 		public void TrackDeleteFailedDownload()
 		{
-			bool flag = this.taskItem != null && this.taskItem.IsFailed;
-			if (flag)
+			if (this.taskItem != null && this.taskItem.IsFailed)
 			{
 				CollectUploader.a("ReDownload", new CollectUnit("Delete"));
 			}
@@ -744,8 +741,7 @@ namespace NewTunesGo.DiscoverMusic
 				this.menuLocation.Enabled = false;
 			}
 			// The source page entry is hidden when PageUrl is null or empty.
-			bool flag = string.IsNullOrEmpty(this.taskItem.PageUrl);
-			if (flag)
+			if (string.IsNullOrEmpty(this.taskItem.PageUrl))
 			{
 				this.menuOpenURL.Visible = false;
 			}
@@ -770,8 +766,7 @@ namespace NewTunesGo.DiscoverMusic
 					// The delete-all handlers run only when the user confirms with Yes and at
 					// least one is subscribed. They receive the checkbox value, which is the
 					// "delete original file as well" choice.
-					bool flag = dialogResult == DialogResult.Yes && this.dc != null;
-					if (flag)
+					if (dialogResult == DialogResult.Yes && this.dc != null)
 					{
 						this.dc(checkBoxConfirmForm.IsCheck);
 					}
@@ -786,8 +781,7 @@ namespace NewTunesGo.DiscoverMusic
 					// The dialog is disposed in finally, so it is released even if showing it or a
 					// handler throws.
 					dialogResult = checkBoxConfirmForm2.ShowDialog(TunesGoForm.Instance);
-					bool flag = dialogResult == DialogResult.Yes && this.dc != null;
-					if (flag)
+					if (dialogResult == DialogResult.Yes && this.dc != null)
 					{
 						this.dc(checkBoxConfirmForm2.IsCheck);
 					}
