@@ -320,7 +320,7 @@ public class AppleMusicListView : AppleMusicViewBase
 		foreach (KeyValuePair<int, KeyValuePair<string, string>> keyValuePair in columns)
 		{
 			KeyValuePair<string, string> value = keyValuePair.Value;
-			string text = DpiScaler.smethod_53(value.Value);
+			string text = DpiScaler.GetColumnHeaderText(value.Value);
 			int width = 160;
 			// Key 0 becomes a fixed, non-resizable 40-pixel column that holds the select-all
 			// checkbox instead of text.
@@ -332,7 +332,7 @@ public class AppleMusicListView : AppleMusicViewBase
 				this.selectAllCheckBox.Parent = gheaderItem;
 				// This centres the 18-pixel box in the header cell plus a small scaled nudge. For
 				// a 40-wide cell: (40 - 18) / 2 = 11, then the offset is added.
-				this.selectAllCheckBox.Location = new System.Drawing.Point((gheaderItem.Width - this.selectAllCheckBox.Width) / 2 + DpiScaler.smethod_49(2), (gheaderItem.Height - this.selectAllCheckBox.Height) / 2 + DpiScaler.smethod_49(4));
+				this.selectAllCheckBox.Location = new System.Drawing.Point((gheaderItem.Width - this.selectAllCheckBox.Width) / 2 + DpiScaler.Scale(2), (gheaderItem.Height - this.selectAllCheckBox.Height) / 2 + DpiScaler.Scale(4));
 				this.selectAllCheckBox.Click += this.selectAllCheckBox_Click;
                 this.pvlistViewContext.Columns.Insert(keyValuePair.Key, gheaderItem);
 			}
@@ -341,7 +341,7 @@ public class AppleMusicListView : AppleMusicViewBase
 				if (keyValuePair.Key == 3)
 				{
 					// Key 3 is widened to a scaled 260. Every other column is 160 unscaled.
-					width = DpiScaler.smethod_49(260);
+					width = DpiScaler.Scale(260);
 				}
                 this.pvlistViewContext.Columns.Insert(keyValuePair.Key, new WUL.Ctrls.GHeader.GHeaderItem(text, width));
 			}
@@ -727,10 +727,10 @@ public class AppleMusicListView : AppleMusicViewBase
             // The title strip is laid out as left image, number, then right image overlapped by 3
             // scaled pixels. The info panel starts 20 scaled pixels after it.
             this.lbNum.Left = imgLeft.Right;
-            this.imgRight.Left = lbNum.Right - DpiScaler.smethod_49(3);
+            this.imgRight.Left = lbNum.Right - DpiScaler.Scale(3);
             this.plTitle.Width = this.imgLeft.Width * 2 + this.lbNum.Width;
-            this.pnlInfo.Left = plTitle.Right + DpiScaler.smethod_49(20);
-            this.pnlInfo.Width = btnStart.Left - pnlInfo.Left - DpiScaler.smethod_49(10);
+            this.pnlInfo.Left = plTitle.Right + DpiScaler.Scale(20);
+            this.pnlInfo.Width = btnStart.Left - pnlInfo.Left - DpiScaler.Scale(10);
 		}
 		else
 		{
@@ -739,10 +739,10 @@ public class AppleMusicListView : AppleMusicViewBase
             this.imgAllComplete.Visible = true;
             this.imgAllComplete.Left = imgLeft.Right;
             this.lbNum.Visible = false;
-            this.imgRight.Left = imgAllComplete.Right - DpiScaler.smethod_49(3);
+            this.imgRight.Left = imgAllComplete.Right - DpiScaler.Scale(3);
             this.plTitle.Width = imgLeft.Width * 2 + imgAllComplete.Width;
-            this.pnlInfo.Left = plTitle.Right + DpiScaler.smethod_49(20);
-            this.pnlInfo.Width = btnStart.Left - pnlInfo.Left - DpiScaler.smethod_49(10);
+            this.pnlInfo.Left = plTitle.Right + DpiScaler.Scale(20);
+            this.pnlInfo.Width = btnStart.Left - pnlInfo.Left - DpiScaler.Scale(10);
 		}
 	}
 

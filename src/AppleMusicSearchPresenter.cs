@@ -305,14 +305,14 @@ public class AppleMusicSearchPresenter : PresenterBase<AppleMusicModel, AppleMus
         {
             hashPlaylist = new Playlist2();
             hashPlaylist.method_1(MediaConstants.DrmMusicLabel);
-            LibraryService.smethod_9(hashPlaylist);
+            LibraryService.AddPlaylistToLibrary(hashPlaylist);
             LibraryService.smethod_1().Attach(hashPlaylist);
         }
 
         int count = hashPlaylist.method_24();
         foreach (KeyValuePair<int, ItunesTrack> keyValuePair2 in this.GetModel().method_9())
         {
-            LibraryService.smethod_7(hashPlaylist, keyValuePair2.Value.GetId());
+            LibraryService.AddPlaylistTrack(hashPlaylist, keyValuePair2.Value.GetId());
         }
         // The change is detected from growth in the playlist count. Tracks that were already in
         // the playlist do not count.

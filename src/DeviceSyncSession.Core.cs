@@ -69,7 +69,7 @@ public partial class DeviceSyncSession
     /// </summary>
     private bool TryConvert(NewTunesGo.SyncToDevice.TransferTaskItem item, out string path)
     {
-        return MediaPathHelper.smethod_6(null, item.FileName, out path, out this.conversionTask, this.device);
+        return MediaPathHelper.ConvertForDeviceAndWait(null, item.FileName, out path, out this.conversionTask, this.device);
     }
 
     /// <summary>
@@ -138,7 +138,7 @@ public partial class DeviceSyncSession
     /// </summary>
     private string GetMediaSubFolder(string path, ItunesLibraryLoader loader, bool byExtension, out MediaCategoryType category)
     {
-        bool audio = MediaExtensions.smethod_12(Path.GetExtension(path));
+        bool audio = MediaExtensions.IsAudioExtension(Path.GetExtension(path));
         category = audio ? (MediaCategoryType)1 : (MediaCategoryType)2;
         return MediaPathHelper.smethod_17(path, category);
     }

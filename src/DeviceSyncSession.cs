@@ -816,7 +816,7 @@ public partial class DeviceSyncSession
 				BackgroundTask2 task = null;
 				string extension = Path.GetExtension(filePath);
 				// Audio goes to the song library and extensions in string_1 go to a device folder.
-				if (MediaExtensions.smethod_12(extension))
+				if (MediaExtensions.IsAudioExtension(extension))
 				{
 					string songPath = this.BuildUniqueSongPath(folder, Path.GetFileName(filePath));
 					this.currentSong = this.device.n().n().Add(folder + "/" + Path.GetFileName(songPath));

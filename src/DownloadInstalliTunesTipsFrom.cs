@@ -83,7 +83,7 @@ public class DownloadInstalliTunesTipsFrom : GHostForm
 	private void btnDownloadIntall_Click(object sender, EventArgs e)
 	{
 		string url = "http://www.apple.com/cn/itunes/download/";
-		DpiScaler.smethod_5(url, false);
+		DpiScaler.OpenUrl(url, false);
 		// Closing lets the user install iTunes and restart.
 		base.Close();
 	}

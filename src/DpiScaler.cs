@@ -43,7 +43,7 @@ public static class DpiScaler
     /// <summary>
     /// Scales a 96-DPI design value to the screen, rounding to the nearest pixel.
     /// </summary>
-    public static int smethod_49(int value)
+    public static int Scale(int value)
     {
         return (int)Math.Round(value * ScreenDpi / 96.0);
     }
@@ -51,23 +51,23 @@ public static class DpiScaler
     /// <summary>
     /// Scales a menu's images and item padding to the screen.
     /// </summary>
-    public static void smethod_52(ContextMenuStrip menu)
+    public static void ScaleMenu(ContextMenuStrip menu)
     {
         if (menu == null)
         {
             return;
         }
-        menu.ImageScalingSize = new Size(smethod_49(16), smethod_49(16));
+        menu.ImageScalingSize = new Size(Scale(16), Scale(16));
         foreach (ToolStripItem item in menu.Items)
         {
-            item.Padding = new Padding(0, smethod_49(2), 0, smethod_49(2));
+            item.Padding = new Padding(0, Scale(2), 0, Scale(2));
         }
     }
 
     /// <summary>
     /// A byte count as text: "512 B", "1.5 KB", "3.25 MB", "1.2 GB".
     /// </summary>
-    public static string smethod_16(long bytes)
+    public static string FormatSize(long bytes)
     {
         string[] units = { "B", "KB", "MB", "GB", "TB" };
         double value = Math.Max(0, bytes);
@@ -97,7 +97,7 @@ public static class DpiScaler
     /// <summary>
     /// A time left as "hh:mm:ss".
     /// </summary>
-    public static string smethod_20(TimeSpan time)
+    public static string FormatTimeLeft(TimeSpan time)
     {
         if (time < TimeSpan.Zero)
         {
@@ -109,7 +109,7 @@ public static class DpiScaler
     /// <summary>
     /// The name with every character that a file name cannot hold replaced.
     /// </summary>
-    public static string smethod_42(string name, char replacement)
+    public static string GetSafeFileName(string name, char replacement)
     {
         if (string.IsNullOrEmpty(name))
         {
@@ -131,7 +131,7 @@ public static class DpiScaler
     /// <summary>
     /// Decodes HTML entities once ("&amp;amp;" needs two calls).
     /// </summary>
-    public static string smethod_37(string text)
+    public static string DecodeHtmlEntities(string text)
     {
         return text == null ? null : WebUtility.HtmlDecode(text);
     }
@@ -140,7 +140,7 @@ public static class DpiScaler
     /// The name itself when it is not taken, else the first free name made with the format from
     /// the name and a number from 1 ("{0}{1}" gives "Name1", "Name2" ...). Case is ignored.
     /// </summary>
-    public static string smethod_30(string name, IEnumerable<string> taken, string format)
+    public static string GetUniqueName(string name, IEnumerable<string> taken, string format)
     {
         HashSet<string> names = new HashSet<string>(taken ?? new string[0], StringComparer.OrdinalIgnoreCase);
         if (!names.Contains(name))
@@ -182,7 +182,7 @@ public static class DpiScaler
     /// <summary>
     /// True for a non-empty text of digits that fits an unsigned number.
     /// </summary>
-    public static bool smethod_31(string text)
+    public static bool IsUnsignedNumber(string text)
     {
         uint value;
         return !string.IsNullOrEmpty(text) && uint.TryParse(text, NumberStyles.None, CultureInfo.InvariantCulture, out value);
@@ -192,7 +192,7 @@ public static class DpiScaler
     /// True for a media extension (with its dot) that the devices and iTunes cannot take as it is
     /// and that must be converted first.
     /// </summary>
-    public static bool smethod_45(string extension)
+    public static bool IsConversionRequired(string extension)
     {
         if (string.IsNullOrEmpty(extension))
         {
@@ -206,7 +206,7 @@ public static class DpiScaler
     /// <summary>
     /// The column header text in the UI language.
     /// </summary>
-    public static string smethod_53(string name)
+    public static string GetColumnHeaderText(string name)
     {
         return ML.GetText("INF_" + name.Replace(" ", string.Empty), name);
     }
@@ -214,7 +214,7 @@ public static class DpiScaler
     /// <summary>
     /// The image as JPEG bytes.
     /// </summary>
-    public static byte[] smethod_48(Image image)
+    public static byte[] GetJpegBytes(Image image)
     {
         using (MemoryStream stream = new MemoryStream())
         {
@@ -265,7 +265,7 @@ public static class DpiScaler
     /// <summary>
     /// Opens a link with the system's browser.
     /// </summary>
-    public static void smethod_5(string url, bool unused)
+    public static void OpenUrl(string url, bool unused)
     {
         ShellOpen(url);
     }

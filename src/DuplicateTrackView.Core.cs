@@ -15,12 +15,12 @@ public partial class DuplicateTrackView
     internal bool method_10() => IsGenreChecked();
     internal bool method_11() => IsSizeChecked();
     internal GCustomListBox.SelectedObjectCollection method_12() => GetSelectedItems();
-    internal void method_13() => CleanDuplicates();
-    internal void method_15(string text) => SetCountText(text);
+    internal void RequestCleanDuplicates() => CleanDuplicates();
+    internal void UpdateCountText(string text) => SetCountText(text);
     internal void method_18(int percent) => ShowProgress(percent);
     internal void method_20() => ShowDeleting();
     internal void method_21() => ShowDeleteDone();
     internal void method_22() => ShowLoading();
     internal void method_23() => ShowReady();
-    internal void method_29(bool artist, bool album, bool genre, bool size) => SetCheckedFilters(artist, album, genre, size);
+    internal void SetFilterCheckBoxes(bool artist, bool album, bool genre, bool size) => SetCheckedFilters(artist, album, genre, size);
 }

@@ -381,7 +381,7 @@ public partial class DuplicateTrackView : AppleMusicViewBase
                     col.AllowResize = false;
                     this.selectAllCheckBox.Size = new Size(0x12, 0x12);
                     this.selectAllCheckBox.Parent = (IGControlContainer)col;
-                    this.selectAllCheckBox.Location = new Point(((col.Width - this.selectAllCheckBox.Width) / 2), (((col.Height - this.selectAllCheckBox.Height) / 2) + DpiScaler.smethod_49(4)));
+                    this.selectAllCheckBox.Location = new Point(((col.Width - this.selectAllCheckBox.Width) / 2), (((col.Height - this.selectAllCheckBox.Height) / 2) + DpiScaler.Scale(4)));
                     this.selectAllCheckBox.Click += new EventHandler(this.selectAllCheckBox_Click);
                     this.trackListView.Columns.Insert(pair.Key, col);
                 }
@@ -390,7 +390,7 @@ public partial class DuplicateTrackView : AppleMusicViewBase
                     KeyValuePair<string, string> pair2 = pair.Value;
                     // Every other column takes its caption from the value of the pair with a
                     // starting width of 100. The key of the inner pair is not used.
-                    string text = DpiScaler.smethod_53(pair2.Value);
+                    string text = DpiScaler.GetColumnHeaderText(pair2.Value);
                     this.trackListView.Columns.Insert(pair.Key, new GHeader.GHeaderItem(text, 100));
                 }
             }
@@ -707,23 +707,23 @@ public partial class DuplicateTrackView : AppleMusicViewBase
             this.completeImage.Visible = true;
             this.completeImage.Left = this.leftImage.Right;
             this.countLabel.Visible = false;
-            this.rightImage.Left = this.completeImage.Right - DpiScaler.smethod_49(3);
+            this.rightImage.Left = this.completeImage.Right - DpiScaler.Scale(3);
             this.titlePanel.Width = (this.leftImage.Width * 2) + this.completeImage.Width;
-            this.infoPanel.Left = this.titlePanel.Right + DpiScaler.smethod_49(20);
-            this.infoPanel.Width = (this.startButton.Left - this.titlePanel.Right) - DpiScaler.smethod_49(10);
+            this.infoPanel.Left = this.titlePanel.Right + DpiScaler.Scale(20);
+            this.infoPanel.Width = (this.startButton.Left - this.titlePanel.Right) - DpiScaler.Scale(10);
         }
     }
 
     private void LayoutCountTitle()
     {
         this.countLabel.Left = this.leftImage.Right;
-        this.rightImage.Left = this.countLabel.Right - DpiScaler.smethod_49(3);
+        this.rightImage.Left = this.countLabel.Right - DpiScaler.Scale(3);
         // The title is the left cap, the count and the right cap. Its width counts the cap width
         // twice, and the right cap overlaps the count by a scaled 3 pixels. The info panel then
         // fills the space up to the start button, less 10 scaled pixels.
         this.titlePanel.Width = (this.leftImage.Width * 2) + this.countLabel.Width;
-        this.infoPanel.Left = this.titlePanel.Right + DpiScaler.smethod_49(20);
-        this.infoPanel.Width = (this.startButton.Left - this.titlePanel.Right) - DpiScaler.smethod_49(10);
+        this.infoPanel.Left = this.titlePanel.Right + DpiScaler.Scale(20);
+        this.infoPanel.Width = (this.startButton.Left - this.titlePanel.Right) - DpiScaler.Scale(10);
     }
 
     /// <summary>

@@ -69,7 +69,7 @@ public partial class ExportAllMediasToPCTask
         {
             MediaItem2 item = (MediaItem2)exportEnumerator.Current;
             currentStepIndex++;
-            string path = Path.Combine(targetName, DpiScaler.smethod_42(((NamedItem)item).d1() + "." + ((MediaFile2)item).bo(), '_'));
+            string path = Path.Combine(targetName, DpiScaler.GetSafeFileName(((NamedItem)item).d1() + "." + ((MediaFile2)item).bo(), '_'));
             if (File.Exists(path))
             {
                 DialogResult answer = CopyFileConfirmForm.AskAgain ? (DialogResult)((GControl)ownerWindow).SafeInvoke(new ConfirmPromptHandler(ConfirmOverwrite), new object[] { path }) : (CopyFileConfirmForm.RememberedAnswer ? DialogResult.Yes : DialogResult.No);

@@ -58,7 +58,7 @@ public partial class ExportDeviceMediaToPc : GHostForm
         {
             // When a playlist is given, files go into a subfolder named after it, with invalid
             // characters replaced by spaces.
-            string mp3OrPodcastExportPath = Path.Combine(this._targetDir, DpiScaler.smethod_42(this._descriptor.d1(), ' '));
+            string mp3OrPodcastExportPath = Path.Combine(this._targetDir, DpiScaler.GetSafeFileName(this._descriptor.d1(), ' '));
             if (!Directory.Exists(mp3OrPodcastExportPath))
             {
                 Directory.CreateDirectory(mp3OrPodcastExportPath);
@@ -88,7 +88,7 @@ public partial class ExportDeviceMediaToPc : GHostForm
         }
         this._curMedia = this.pendingExports[this._curMediaIndex];
         base.SafeInvoke(new MethodInvoker(this.ShowTipsLabelText));
-        string text = Path.Combine(this._targetDir, Path.GetFileNameWithoutExtension(DpiScaler.smethod_42(((NamedItem)this._curMedia).d1(), ' ')) + "." + ((MediaFile2)this._curMedia).bo());
+        string text = Path.Combine(this._targetDir, Path.GetFileNameWithoutExtension(DpiScaler.GetSafeFileName(((NamedItem)this._curMedia).d1(), ' ')) + "." + ((MediaFile2)this._curMedia).bo());
         if (this.CanContinueExport(ref text))
         {
             this._operationAsyncWork = ((MediaFile2)this._curMedia).bt(StreamHelper.a(text), new TaskCompletedHandler(this.TransferToPcFinished), null);
@@ -155,8 +155,8 @@ public partial class ExportDeviceMediaToPc : GHostForm
         this.btnOpen.Visible = true;
         this.btnCancel.Text = ML.GetText("INF_Ok", "OK");
         this.btnCancel.BackgroundSkin = "Button";
-        this.btnOpen.Left = (base.Width - this.btnOpen.Width - this.btnCancel.Width - DpiScaler.smethod_49(10)) / 2;
-        this.btnCancel.Left = this.btnOpen.Right + DpiScaler.smethod_49(10);
+        this.btnOpen.Left = (base.Width - this.btnOpen.Width - this.btnCancel.Width - DpiScaler.Scale(10)) / 2;
+        this.btnCancel.Left = this.btnOpen.Right + DpiScaler.Scale(10);
     }
 
     private void TransferProgressChanged(object sender, ProgressChangedEventArgs e)

@@ -19,9 +19,9 @@ public partial class ExportItem
             currentStepIndex++;
             ExportTarget target = itemEnumerator.Current as ExportTarget;
             MediaItem2 media = target != null ? target.Item : (MediaItem2)itemEnumerator.Current;
-            string folder = target != null ? Path.Combine(targetName, DpiScaler.smethod_42(((NamedItem)target.Playlist).d1(), '_')) : targetName;
+            string folder = target != null ? Path.Combine(targetName, DpiScaler.GetSafeFileName(((NamedItem)target.Playlist).d1(), '_')) : targetName;
             Directory.CreateDirectory(folder);
-            string path = Path.Combine(folder, DpiScaler.smethod_42(((NamedItem)media).d1() + "." + ((MediaFile2)media).bo(), '_'));
+            string path = Path.Combine(folder, DpiScaler.GetSafeFileName(((NamedItem)media).d1() + "." + ((MediaFile2)media).bo(), '_'));
             if (File.Exists(path))
             {
                 DialogResult answer = CopyFileConfirmForm.AskAgain ? (DialogResult)((GControl)ownerWindow).SafeInvoke(new ConfirmPromptHandler(ConfirmOverwrite), new object[] { path }) : (CopyFileConfirmForm.RememberedAnswer ? DialogResult.Yes : DialogResult.No);

@@ -9,7 +9,7 @@ using ZALRELIN.Device;
 /// device, default to the PC), imethod_1 the items, imethod_2 the current step, imethod_3 the
 /// steps, imethod_4 the failures, imethod_5 the item being exported, imethod_6 the status,
 /// imethod_8 the device, imethod_9/imethod_10 how it ended; imethod_19/20 add or remove a start
-/// handler, imethod_21 starts it, imethod_22 cancels it.
+/// handler, RunExport starts it, AbortExport cancels it.
 /// </summary>
 public interface IExportTask
 {
@@ -41,11 +41,11 @@ public interface IExportTask
 
     void imethod_19(EventHandler handler);
 
-    void imethod_20(EventHandler handler);
+    void RemovePreparedHandler(EventHandler handler);
 
-    void imethod_21();
+    void RunExport();
 
-    void imethod_22();
+    void AbortExport();
 }
 
 /// <summary>

@@ -44,6 +44,6 @@ public partial class ExportToDeviceTask
     /// </summary>
     private bool TryConvert(MediaItem2 item, string file, out string path)
     {
-        return MediaPathHelper.smethod_6(null, file, out path, out this.conversionTaskItem, this.destinationDevice);
+        return MediaPathHelper.ConvertForDeviceAndWait(null, file, out path, out this.conversionTaskItem, this.destinationDevice);
     }
 }

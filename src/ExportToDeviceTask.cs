@@ -281,7 +281,7 @@ public partial class ExportToDeviceTask : IExportTask
     /// Free space is read at export start, not at preparation, so it reflects the state right
     /// before copying.
     /// </summary>
-    void IExportTask.imethod_21()
+    void IExportTask.RunExport()
     {
         this.freeSpace.InitializeFromDevice(this.destinationDevice);
         this.BeginExport();
@@ -367,9 +367,9 @@ public partial class ExportToDeviceTask : IExportTask
                     if (this.NeedsCopy(item))
                     {
                         // The item is first read into a local temp file named after its title.
-                        // Characters are replaced with '_' by DpiScaler.smethod_42, and the source
+                        // Characters are replaced with '_' by DpiScaler.GetSafeFileName, and the source
                         // extension is kept so the converter sees the real format.
-                        string text = Path.Combine(MediaExtensions.smethod_17(), DpiScaler.smethod_42(((NamedItem)item).d1(), '_') + "." + ((MediaFile2)item).bo());
+                        string text = Path.Combine(MediaExtensions.smethod_17(), DpiScaler.GetSafeFileName(((NamedItem)item).d1(), '_') + "." + ((MediaFile2)item).bo());
                         this.currentTask = ((MediaFile2)item).bt(StreamHelper.a(text), null, null);
                         if (this.currentTask != null)
                         {
@@ -416,13 +416,13 @@ public partial class ExportToDeviceTask : IExportTask
                     }
                     else
                     {
-                        // Items from an iOS source that pass MediaExtensions.smethod_8 are pulled
+                        // Items from an iOS source that pass MediaExtensions.IsUnsupportedFormat are pulled
                         // to a local file first, so the tags can be rewritten from the device
                         // metadata before copying. All other items stream straight from the
                         // source.
-                        if (this.sourceDevice != null && (this.sourceDevice.c().x() == MobilePlatformID.iOS || this.sourceDevice.c().x() == MobilePlatformID.iPod) && MediaExtensions.smethod_8(item))
+                        if (this.sourceDevice != null && (this.sourceDevice.c().x() == MobilePlatformID.iOS || this.sourceDevice.c().x() == MobilePlatformID.iPod) && MediaExtensions.IsUnsupportedFormat(item))
                         {
-                            string text2 = Path.Combine(MediaExtensions.smethod_17(), DpiScaler.smethod_42(((NamedItem)item).d1(), '_') + "." + ((MediaFile2)item).bo());
+                            string text2 = Path.Combine(MediaExtensions.smethod_17(), DpiScaler.GetSafeFileName(((NamedItem)item).d1(), '_') + "." + ((MediaFile2)item).bo());
                             this.currentTask = ((MediaFile2)item).bt(StreamHelper.a(text2), null, null);
                             if (this.currentTask != null)
                             {
@@ -519,7 +519,7 @@ public partial class ExportToDeviceTask : IExportTask
                     {
                         // Audio goes through the music library so it is indexed as a song. Other
                         // media is written into a plain folder below.
-                        MediaItem2 target = this.destinationDevice.n().n().Add(folder + "/" + DpiScaler.smethod_42(((NamedItem)item).d1(), ' ') + extension);
+                        MediaItem2 target = this.destinationDevice.n().n().Add(folder + "/" + DpiScaler.GetSafeFileName(((NamedItem)item).d1(), ' ') + extension);
                         if (localPath != string.Empty && File.Exists(localPath))
                         {
                             source = new FileMediaSource(localPath);
@@ -595,7 +595,7 @@ public partial class ExportToDeviceTask : IExportTask
                         {
                             deviceFolder = this.destinationDevice.o().f()[0];
                         }
-                        DevicePlaylistItem2 target2 = deviceFolder.j().Add(DpiScaler.smethod_42(((NamedItem)item).d1(), ' ') + extension);
+                        DevicePlaylistItem2 target2 = deviceFolder.j().Add(DpiScaler.GetSafeFileName(((NamedItem)item).d1(), ' ') + extension);
                         if (localPath != string.Empty && File.Exists(localPath))
                         {
                             source = new FilePathSource(localPath);
@@ -708,7 +708,7 @@ public partial class ExportToDeviceTask : IExportTask
                 if (MediaPathHelper.IsFileFiltered(track, this.destinationDevice))
                 {
                     string path;
-                    if (MediaPathHelper.smethod_6(track, track.GetDescription(), out path, out this.conversionTaskItem, this.destinationDevice))
+                    if (MediaPathHelper.ConvertForDeviceAndWait(track, track.GetDescription(), out path, out this.conversionTaskItem, this.destinationDevice))
                     {
                         this.CopyTrackToAndroid(track, path);
                     }
@@ -761,7 +761,7 @@ public partial class ExportToDeviceTask : IExportTask
         }
         // Tags are filled before the size is measured, because rewriting them can change the file
         // length.
-        if (MediaExtensions.smethod_12(Path.GetExtension(filePath)))
+        if (MediaExtensions.IsAudioExtension(Path.GetExtension(filePath)))
         {
             this.FixTagsFromTrack(track, filePath);
         }
@@ -788,7 +788,7 @@ public partial class ExportToDeviceTask : IExportTask
                     }
                     // The audio-or-folder choice is made on the original library extension, not
                     // the converted one.
-                    if (MediaExtensions.smethod_12(Path.GetExtension(track.GetDescription())))
+                    if (MediaExtensions.IsAudioExtension(Path.GetExtension(track.GetDescription())))
                     {
                         MediaItem2 target = this.destinationDevice.n().n().Add(folder + "/" + Path.GetFileName(filePath));
                         FileMediaSource source = new FileMediaSource(filePath);
@@ -1037,7 +1037,7 @@ public partial class ExportToDeviceTask : IExportTask
                     }
                     if (this.NeedsCopy(item))
                     {
-                        string text = Path.Combine(MediaExtensions.smethod_17(), DpiScaler.smethod_42(((NamedItem)item).d1(), '_') + "." + ((MediaFile2)item).bo());
+                        string text = Path.Combine(MediaExtensions.smethod_17(), DpiScaler.GetSafeFileName(((NamedItem)item).d1(), '_') + "." + ((MediaFile2)item).bo());
                         this.currentTask = ((MediaFile2)item).bt(StreamHelper.a(text), null, null);
                         // Here the read result is known straight away, so a read failure is
                         // counted right here. Successful copies are counted later in
@@ -1073,9 +1073,9 @@ public partial class ExportToDeviceTask : IExportTask
                             this.RaiseProgress();
                         }
                     }
-                    else if (MediaExtensions.smethod_8(item))
+                    else if (MediaExtensions.IsUnsupportedFormat(item))
                     {
-                        string text2 = Path.Combine(MediaExtensions.smethod_17(), DpiScaler.smethod_42(((NamedItem)item).d1(), '_') + "." + ((MediaFile2)item).bo());
+                        string text2 = Path.Combine(MediaExtensions.smethod_17(), DpiScaler.GetSafeFileName(((NamedItem)item).d1(), '_') + "." + ((MediaFile2)item).bo());
                         this.currentTask = ((MediaFile2)item).bt(StreamHelper.a(text2), null, null);
                         if (this.currentTask.o())
                         {
@@ -1494,7 +1494,7 @@ public partial class ExportToDeviceTask : IExportTask
                         if (MediaPathHelper.IsFileFiltered(track, this.destinationDevice))
                         {
                             string path;
-                            if (MediaPathHelper.smethod_6(track, track.GetDescription(), out path, out this.conversionTaskItem, this.destinationDevice))
+                            if (MediaPathHelper.ConvertForDeviceAndWait(track, track.GetDescription(), out path, out this.conversionTaskItem, this.destinationDevice))
                             {
                                 this.AddTrackToIos(track, path);
                             }
@@ -2424,7 +2424,7 @@ public partial class ExportToDeviceTask : IExportTask
         while (current != previous);
     }
 
-    void IExportTask.imethod_20(EventHandler handler)
+    void IExportTask.RemovePreparedHandler(EventHandler handler)
     {
         EventHandler current = this.taskCompleted;
         EventHandler previous;
@@ -2440,7 +2440,7 @@ public partial class ExportToDeviceTask : IExportTask
     /// <summary>
     /// Same sequence as CancelExport, exposed through the interface.
     /// </summary>
-    void IExportTask.imethod_22()
+    void IExportTask.AbortExport()
     {
         this.SetResultStage(BackupStage.Backup2);
         this.exportStatus = ExportStatusType.Cancel;

@@ -156,7 +156,7 @@ public partial class ExportToDeviceTask2 : IExportTask
 		return true;
 	}
 
-	void IExportTask.imethod_21()
+	void IExportTask.RunExport()
 	{
 		BackgroundTask task = new BackgroundTask(new TaskCompletedHandler(ExportNext), null);
 		task.w();
@@ -216,7 +216,7 @@ public partial class ExportToDeviceTask2 : IExportTask
 			{
 				Directory.CreateDirectory(currentItem.ExportPath);
 			}
-			targetFilePath = Path.Combine(currentItem.ExportPath, DpiScaler.smethod_42(((NamedItem)currentItem.Media).d1() + Path.GetExtension(((MediaFile2)currentItem.Media).bn()), '_'));
+			targetFilePath = Path.Combine(currentItem.ExportPath, DpiScaler.GetSafeFileName(((NamedItem)currentItem.Media).d1() + Path.GetExtension(((MediaFile2)currentItem.Media).bn()), '_'));
 			bool flag2 = true;
 			// With totalCount at zero, no overwrite check runs and an existing target may be
 			// replaced.
@@ -363,7 +363,7 @@ public partial class ExportToDeviceTask2 : IExportTask
 		{
 			if (AppUtil.RunModel == RunModel.DaemonModel)
 			{
-				if (MediaExtensions.smethod_8(currentItem.Media))
+				if (MediaExtensions.IsUnsupportedFormat(currentItem.Media))
 				{
 					FixId3Info(currentItem.Media, targetFilePath);
 				}
@@ -616,7 +616,7 @@ public partial class ExportToDeviceTask2 : IExportTask
 		int trackId = record.GetId();
 		// Every saved track is added to the imethod_4 collection first. FindInLibrary searches
 		// this same collection for duplicates.
-		LibraryService.smethod_7(LibraryService.smethod_1().GetRoot(), trackId);
+		LibraryService.AddPlaylistTrack(LibraryService.smethod_1().GetRoot(), trackId);
 		string tags4 = string.Empty;
 		switch (((IMediaCategory)deviceTrack).bl())
 		{
@@ -628,7 +628,7 @@ public partial class ExportToDeviceTask2 : IExportTask
 				record.SetKind(tags4);
 				LibraryService.smethod_1().Remove(record);
 			}
-			LibraryService.smethod_7(LibraryService.smethod_1().GetSeptenary(), trackId);
+			LibraryService.AddPlaylistTrack(LibraryService.smethod_1().GetSeptenary(), trackId);
 			break;
 		case MediaCategoryType.Podcast:
 			if (((ExtendedTags)deviceTrack).ah().a(TagKey.Kind, out tags4))
@@ -636,26 +636,26 @@ public partial class ExportToDeviceTask2 : IExportTask
 				record.SetKind(tags4);
 				LibraryService.smethod_1().Remove(record);
 			}
-			LibraryService.smethod_7(LibraryService.smethod_1().GetOctonary(), trackId);
+			LibraryService.AddPlaylistTrack(LibraryService.smethod_1().GetOctonary(), trackId);
 			break;
 		case MediaCategoryType.Music:
-			LibraryService.smethod_7(LibraryService.smethod_1().GetCurrent(), trackId);
+			LibraryService.AddPlaylistTrack(LibraryService.smethod_1().GetCurrent(), trackId);
 			break;
 		case MediaCategoryType.Movie:
-			LibraryService.smethod_7(LibraryService.smethod_1().GetSelected(), trackId);
+			LibraryService.AddPlaylistTrack(LibraryService.smethod_1().GetSelected(), trackId);
 			break;
 		case MediaCategoryType.TVShow:
-			LibraryService.smethod_7(LibraryService.smethod_1().GetDefault(), trackId);
+			LibraryService.AddPlaylistTrack(LibraryService.smethod_1().GetDefault(), trackId);
 			break;
 		case MediaCategoryType.MusicVideo:
-			LibraryService.smethod_7(LibraryService.smethod_1().GetCurrent(), trackId);
-			LibraryService.smethod_7(LibraryService.smethod_1().GetQuaternary(), trackId);
+			LibraryService.AddPlaylistTrack(LibraryService.smethod_1().GetCurrent(), trackId);
+			LibraryService.AddPlaylistTrack(LibraryService.smethod_1().GetQuaternary(), trackId);
 			break;
 		case MediaCategoryType.HomeVideo:
-			LibraryService.smethod_7(LibraryService.smethod_1().GetQuinary(), trackId);
+			LibraryService.AddPlaylistTrack(LibraryService.smethod_1().GetQuinary(), trackId);
 			break;
 		case MediaCategoryType.Audiobook:
-			LibraryService.smethod_7(LibraryService.smethod_1().GetSenary(), trackId);
+			LibraryService.AddPlaylistTrack(LibraryService.smethod_1().GetSenary(), trackId);
 			break;
 		}
 		AddToPlaylists(record.GetId());
@@ -773,14 +773,14 @@ public partial class ExportToDeviceTask2 : IExportTask
 		record.SetFormat(((AudioInfo)media).b1());
 		record.SetId(LibraryService.smethod_1().IndexOf(record));
 		int trackId = record.GetId();
-		LibraryService.smethod_7(LibraryService.smethod_1().GetRoot(), trackId);
+		LibraryService.AddPlaylistTrack(LibraryService.smethod_1().GetRoot(), trackId);
 		switch (((MediaInfo)media).bv())
 		{
 		case ZALRELIN.Device.MediaType.Audio:
-			LibraryService.smethod_7(LibraryService.smethod_1().GetCurrent(), trackId);
+			LibraryService.AddPlaylistTrack(LibraryService.smethod_1().GetCurrent(), trackId);
 			break;
 		case ZALRELIN.Device.MediaType.Video:
-			LibraryService.smethod_7(LibraryService.smethod_1().GetSelected(), trackId);
+			LibraryService.AddPlaylistTrack(LibraryService.smethod_1().GetSelected(), trackId);
 			break;
 		}
 		AddToPlaylists(record.GetId());
@@ -817,7 +817,7 @@ public partial class ExportToDeviceTask2 : IExportTask
 			{
 				playlist = new Playlist2();
 				playlist.method_1(exportToiTunesPlaylist.Key);
-				LibraryService.smethod_9(playlist);
+				LibraryService.AddPlaylistToLibrary(playlist);
 				DevicePlaylist2 devicePlaylist = null;
 				if (sourceDevice.c().x() == MobilePlatformID.iOS)
 				{
@@ -837,9 +837,9 @@ public partial class ExportToDeviceTask2 : IExportTask
 				}
 			}
 			// The membership check stops the same track from being added twice to one playlist.
-			if (playlist != null && !playlist.method_26(reportedPercent))
+			if (playlist != null && !playlist.ContainsTrack(reportedPercent))
 			{
-				LibraryService.smethod_7(playlist, reportedPercent);
+				LibraryService.AddPlaylistTrack(playlist, reportedPercent);
 			}
 		}
 	}
@@ -1080,7 +1080,7 @@ public partial class ExportToDeviceTask2 : IExportTask
 		bool flag = false;
 		string extension = string.Empty;
 		string extensionOriginal = Path.GetExtension(exportFolderName).ToLower();
-		if (DpiScaler.smethod_45(extensionOriginal))
+		if (DpiScaler.IsConversionRequired(extensionOriginal))
 		{
 			// Extensions listed in MediaExtensions.string_1 go to the video path (H.264 plus AAC),
 			// and every other convertible extension goes to MP3. The comparison upper-cases the
@@ -1095,7 +1095,7 @@ public partial class ExportToDeviceTask2 : IExportTask
 		}
 		else
 		{
-			// A file that DpiScaler.smethod_45 does not flag is reported as converted, but
+			// A file that DpiScaler.IsConversionRequired does not flag is reported as converted, but
 			// convertedPath is left unchanged. Callers that start with an empty convertedPath then
 			// test or add an empty path.
 			flag = true;
@@ -1264,7 +1264,7 @@ public partial class ExportToDeviceTask2 : IExportTask
 	/// The finished events are raised here, and SetExportStatus(Cancel) raises them a second time,
 	/// so finished listeners run twice on a user cancel.
 	/// </summary>
-	void IExportTask.imethod_22()
+	void IExportTask.AbortExport()
 	{
 		RaiseFinished(BackupStage.Backup2);
 		status = ExportStatusType.Cancel;
@@ -1296,7 +1296,7 @@ public partial class ExportToDeviceTask2 : IExportTask
 		while ((object)eventHandler != eventHandler2);
 	}
 
-	void IExportTask.imethod_20(EventHandler handler)
+	void IExportTask.RemovePreparedHandler(EventHandler handler)
 	{
 		EventHandler eventHandler = started;
 		EventHandler eventHandler2;

@@ -275,7 +275,7 @@ public class ArtworkFixPage : PresenterBase<ArtworkTrackSource, MissingCoverView
                     using (ArtworkWriter file = ArtworkWriter.a(artworkItemViewFixImageItem.GetModel().OriginalObj.GetDescription()))
                     {
                         System.Drawing.Image image = System.Drawing.Image.FromFile(photoItem.FileName);
-                        ArtworkImage artworkImage = new ArtworkImage(DpiScaler.smethod_48(image));
+                        ArtworkImage artworkImage = new ArtworkImage(DpiScaler.GetJpegBytes(image));
                         ArtworkPicture picture = null;
                         if (ArtworkImage.f(artworkImage, null))
                             picture = new ArtworkPicture(artworkImage);
@@ -697,7 +697,7 @@ public class VideoStreamFinder
             // 读取XML文档
             XmlElement builder = xml.DocumentElement;
             // 获取Title, Cookie
-            string title = DpiScaler.smethod_42(DpiScaler.smethod_37(DpiScaler.smethod_37(builder.GetAttribute("title"))), '_');
+            string title = DpiScaler.GetSafeFileName(DpiScaler.DecodeHtmlEntities(DpiScaler.DecodeHtmlEntities(builder.GetAttribute("title"))), '_');
             string cookieValue = builder.GetAttribute("cookie");
 
             // The cookie is kept from earlier replies unless a new one is given, and it is sent

@@ -507,7 +507,7 @@ public partial class ITunesLibraryPresenter : PresenterBase<TrackGroupIndex, Dup
     }
     internal void RefreshView()
     {
-        GetView().method_13();
+        GetView().RequestCleanDuplicates();
     }
     public void CancelAndClear()
     {
@@ -533,7 +533,7 @@ public partial class ITunesLibraryPresenter : PresenterBase<TrackGroupIndex, Dup
     }
     private void OnSelectionChanged(object sender, ValueEventArgs<string> e)
     {
-        GetView().method_15(GetView().method_12().Count.ToString());
+        GetView().UpdateCountText(GetView().method_12().Count.ToString());
     }
     private void OnRequestReload(object sender, ValueEventArgs<string> e)
     {
@@ -675,7 +675,7 @@ public partial class ITunesLibraryPresenter : PresenterBase<TrackGroupIndex, Dup
     }
     internal void SetColumnVisibility(bool first, bool second, bool third, bool fourth)
     {
-        GetView().method_29(first, second, third, fourth);
+        GetView().SetFilterCheckBoxes(first, second, third, fourth);
     }
     public bool GetIsBusy()
     {
@@ -723,7 +723,7 @@ public partial class ITunesLibraryPresenter : PresenterBase<TrackGroupIndex, Dup
                 }
             }
             GetView().method_6(true);
-            GetView().method_15(GetView().method_12().Count.ToString());
+            GetView().UpdateCountText(GetView().method_12().Count.ToString());
         }
         finally
         {

@@ -269,7 +269,7 @@ public partial class ITunesMediaUtil
         {
             Directory.CreateDirectory(path);
         }
-        path = MediaExtensions.smethod_19(path);
+        path = MediaExtensions.GetFullFolderPath(path);
         long num;
         List<NewTunesGo.DeviceManagerUI.ExportMediaItem> list = new List<NewTunesGo.DeviceManagerUI.ExportMediaItem>();
         num = 0;
@@ -528,10 +528,10 @@ public partial class ITunesMediaUtil
                 // narrowed to short. For example, 245000 becomes 245.
                 track.SetDuration((short)(writer.b().c() / 1000));
                 track.SetDiscNumber((int)tags.m());
-                // The id returned by the library must be on the track before smethod_7 links it
+                // The id returned by the library must be on the track before AddPlaylistTrack links it
                 // into the playlist from imethod_4.
                 track.SetId(LibraryService.smethod_1().IndexOf(track));
-                LibraryService.smethod_7(LibraryService.smethod_1().GetRoot(), track.GetId());
+                LibraryService.AddPlaylistTrack(LibraryService.smethod_1().GetRoot(), track.GetId());
                 string genre = tags.p() == null ? "" : tags.p();
                 string label = string.Empty;
                 if (tags.o() != null && tags.o().Length > 0)
@@ -597,7 +597,7 @@ public partial class ITunesMediaUtil
                 track.SetDuration((short)(writer.b().c() / 1000));
                 track.SetDiscNumber((int)tags.m());
                 track.SetId(LibraryService.smethod_1().IndexOf(track));
-                LibraryService.smethod_7(LibraryService.smethod_1().GetRoot(), track.GetId());
+                LibraryService.AddPlaylistTrack(LibraryService.smethod_1().GetRoot(), track.GetId());
                 string genre = tags.p() == null ? "" : tags.p();
                 string label = string.Empty;
                 if (tags.o() != null && tags.o().Length > 0)
@@ -671,7 +671,7 @@ public partial class ITunesMediaUtil
             track.SetGenre(mediaInfo.k());
             track.SetFormat(mediaInfo.j());
             track.SetId(LibraryService.smethod_1().IndexOf(track));
-            LibraryService.smethod_7(LibraryService.smethod_1().GetRoot(), track.GetId());
+            LibraryService.AddPlaylistTrack(LibraryService.smethod_1().GetRoot(), track.GetId());
             return track.GetId();
         }
         catch (Exception ex)
@@ -734,7 +734,7 @@ public partial class ITunesMediaUtil
             track.SetGenre(mediaInfo.k());
             track.SetFormat(mediaInfo.j());
             track.SetId(LibraryService.smethod_1().IndexOf(track));
-            LibraryService.smethod_7(LibraryService.smethod_1().GetRoot(), track.GetId());
+            LibraryService.AddPlaylistTrack(LibraryService.smethod_1().GetRoot(), track.GetId());
             return track;
         }
         catch (Exception ex)

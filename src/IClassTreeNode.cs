@@ -3,7 +3,7 @@
 /// </summary>
 public interface IClassTreeNode
 {
-    void imethod_24();
+    void OnRowSelected();
 }
 
 /// <summary>

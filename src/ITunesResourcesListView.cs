@@ -284,7 +284,7 @@ public class ITunesResourcesListView : AppleMusicViewBase
         CurrentPlaylist = playlist;
         listView.ThumbnailSize = WUL.Forms.ThumbnailSize.Custom;
         listView.ThumbSize = new Size(100, 100);
-        DpiScaler.smethod_52(contextMenu);
+        DpiScaler.ScaleMenu(contextMenu);
         miDelete.Text = ML.GetText("INF_iTunesListViewMenuDelete", "Delete");
         miEditID3.Text = ML.GetText("INF_iTunesListViewMenuEditID3Tag", "Edit music info");
         miLocation.Text = ML.GetText("INF_iTunesListViewMenuLocation", "Open file location");
@@ -415,7 +415,7 @@ public class ITunesResourcesListView : AppleMusicViewBase
                         selectAllCheckBox.Parent = checkHeader;
                         // Centres the 18x18 box in the header, pushed down by a DPI-scaled 4
                         // pixels.
-                        selectAllCheckBox.Location = new Point((checkHeader.Width - selectAllCheckBox.Width) / 2, (checkHeader.Height - selectAllCheckBox.Height) / 2 + DpiScaler.smethod_49(4));
+                        selectAllCheckBox.Location = new Point((checkHeader.Width - selectAllCheckBox.Width) / 2, (checkHeader.Height - selectAllCheckBox.Height) / 2 + DpiScaler.Scale(4));
                         selectAllCheckBox.Click += selectAllCheckBox_Click;
                         listView.Columns.Insert(entry.Key, checkHeader);
                         continue;
@@ -424,7 +424,7 @@ public class ITunesResourcesListView : AppleMusicViewBase
                     listView.CheckBoxes = false;
                     listView.CheckBoxSelectMode = false;
                 }
-                string title = DpiScaler.smethod_53(entry.Value.Value);
+                string title = DpiScaler.GetColumnHeaderText(entry.Value.Value);
                 int width = 100;
                 // Matches the localized Name header. ML.GetText returns the fallback when the key
                 // is missing, so an untranslated title equal to the text also matches.
@@ -448,7 +448,7 @@ public class ITunesResourcesListView : AppleMusicViewBase
             // smart playlists.
             if (categoryKind != CategoryKind.ReadOnlyList && categoryKind != CategoryKind.SmartPlaylist)
             {
-                string statusTitle = DpiScaler.smethod_53("Status");
+                string statusTitle = DpiScaler.GetColumnHeaderText("Status");
                 listView.Columns.Add(new GHeader.GHeaderItem(statusTitle, 120));
             }
             IsColumnsInitialized = true;
@@ -764,7 +764,7 @@ public class ITunesResourcesListView : AppleMusicViewBase
             miItemInfo.Enabled = false;
             miAddToPlaylist.Enabled = false;
             miSearchMV.Enabled = false;
-            DpiScaler.smethod_52(contextMenu);
+            DpiScaler.ScaleMenu(contextMenu);
             return;
         }
         if (selectedCount == 1)
@@ -844,7 +844,7 @@ public class ITunesResourcesListView : AppleMusicViewBase
         {
             contextMenu.Items.Add(miAddToPlaylist);
         }
-        DpiScaler.smethod_52(contextMenu);
+        DpiScaler.ScaleMenu(contextMenu);
     }
 
     private void OnAddToItemClick(object sender, EventArgs e)
@@ -1400,7 +1400,7 @@ public class ITunesResourcesListView : AppleMusicViewBase
         // total size. Size-less selections show the plain track count.
         if (selectedSize > 0L)
         {
-            text = string.Format(ML.GetText("INF_iTunesListViewStatusBarSelectedTracks", "{0}/{1} tracks selected, {2}"), listView.SelectedItems.Count, listView.Items.Count, DpiScaler.smethod_16(selectedSize));
+            text = string.Format(ML.GetText("INF_iTunesListViewStatusBarSelectedTracks", "{0}/{1} tracks selected, {2}"), listView.SelectedItems.Count, listView.Items.Count, DpiScaler.FormatSize(selectedSize));
         }
         labInfo.Text = text;
     }

@@ -293,11 +293,11 @@ public partial class ITunesResourcesMainController : PresenterBase<TrackListMode
 		// -1 means the file was not added. The list still refreshes either way.
 		if (trackId != -1)
 		{
-			LibraryService.smethod_7(GetModel().Playlist(), trackId);
+			LibraryService.AddPlaylistTrack(GetModel().Playlist(), trackId);
 			// A track added to a music playlist is also added to the library playlist.
 			if (GetModel().Playlist().GetKind() == PlaylistKind.PlaylistKindMusic)
 			{
-				LibraryService.smethod_7(LibraryService.GetInstance().GetLibraryPlaylist(), trackId);
+				LibraryService.AddPlaylistTrack(LibraryService.GetInstance().GetLibraryPlaylist(), trackId);
 			}
 		}
 		listController.OnBusyChanged(true);

@@ -212,7 +212,7 @@ public static class MediaExportHelper
 		string extension = Path.GetExtension(fileName);
 		// The checks are not exclusive; if an extension counts as both music and video, "Video"
 		// wins. An unknown extension gives an empty string.
-		if (MediaExtensions.smethod_12(extension))
+		if (MediaExtensions.IsAudioExtension(extension))
 		{
 			result = ML.GetText("INF_Music", "Music");
 		}

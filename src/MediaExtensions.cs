@@ -50,7 +50,7 @@ public static class MediaExtensions
     /// <summary>
     /// True for an audio extension (with or without its dot).
     /// </summary>
-    public static bool smethod_12(string extension)
+    public static bool IsAudioExtension(string extension)
     {
         return Listed(AudioExtensions, extension);
     }
@@ -89,13 +89,13 @@ public static class MediaExtensions
                 audio = true;
             }
         }
-        return (audio && smethod_12(extension)) || (video && smethod_13(extension));
+        return (audio && IsAudioExtension(extension)) || (video && smethod_13(extension));
     }
 
     /// <summary>
     /// True for a device item whose format iTunes and the devices cannot take as it is.
     /// </summary>
-    public static bool smethod_8(object item)
+    public static bool IsUnsupportedFormat(object item)
     {
         MediaFile2 file = item as MediaFile2;
         return file != null && !Listed(string_5, file.bo());
@@ -144,7 +144,7 @@ public static class MediaExtensions
     /// <summary>
     /// The folder's full path.
     /// </summary>
-    public static string smethod_19(string path)
+    public static string GetFullFolderPath(string path)
     {
         return Path.GetFullPath(path);
     }

@@ -79,7 +79,7 @@ internal class MediaFile
 				if (fileInfo.Exists)
 				{
 					// Cached once computed, so later changes to the file size are not reflected.
-					size = DpiScaler.smethod_16(fileInfo.Length);
+					size = DpiScaler.FormatSize(fileInfo.Length);
 				}
 			}
 			return size;

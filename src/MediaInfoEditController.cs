@@ -550,7 +550,7 @@ public class MediaInfoEditController: PresenterBase<TrackModel, MediaInfoEditVie
                     if (File.Exists(e.GetValue()))
                     {
                         Image image = Image.FromFile(e.GetValue());
-                        ArtworkImage album_cover = new ArtworkImage(DpiScaler.smethod_48(image));
+                        ArtworkImage album_cover = new ArtworkImage(DpiScaler.GetJpegBytes(image));
 
                         ArtworkPicture picture = null;
                         // A cover that fails ArtworkImage.check leaves the file's existing

@@ -32,7 +32,7 @@ public partial class MediaInfoEditView : AppleMusicViewBase
 		miDelete.Text = ML.GetText("INF_iTunesHeaderBtnDelete", "Delete");
 		
 		// The context menu is scaled separately, since it is not part of the panel's control tree.
-		DpiScaler.smethod_52(memuArtwork);
+		DpiScaler.ScaleMenu(memuArtwork);
 		// GetInstance returns the most recently constructed view.
 		instance = this;
 	}

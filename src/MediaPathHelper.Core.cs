@@ -9,7 +9,7 @@ public partial class MediaPathHelper
     /// </summary>
     public static string smethod_0(ItunesTrack track)
     {
-        return SubFolder(MediaExtensions.smethod_12(Path.GetExtension(track.GetDescription())));
+        return SubFolder(MediaExtensions.IsAudioExtension(Path.GetExtension(track.GetDescription())));
     }
 
     /// <summary>
@@ -25,7 +25,7 @@ public partial class MediaPathHelper
     /// </summary>
     public static string smethod_17(string path, MediaCategoryType category)
     {
-        return SubFolder(MediaExtensions.smethod_12(Path.GetExtension(path)));
+        return SubFolder(MediaExtensions.IsAudioExtension(Path.GetExtension(path)));
     }
 
     private static string SubFolder(bool audio)
@@ -38,10 +38,10 @@ public partial class MediaPathHelper
     /// conversion folder and waits for it. The running conversion is handed out so that the caller
     /// can cancel it. True with the converted file's path when it succeeded.
     /// </summary>
-    public static bool smethod_6(ItunesTrack track, string path, out string outputPath, out ConversionTaskItem task, Device3 device)
+    public static bool ConvertForDeviceAndWait(ItunesTrack track, string path, out string outputPath, out ConversionTaskItem task, Device3 device)
     {
         ConversionOptions options = new AudioConverterOptions();
-        if (MediaExtensions.smethod_12(Path.GetExtension(path)))
+        if (MediaExtensions.IsAudioExtension(Path.GetExtension(path)))
         {
             options.a().a(CodecNames.e("MP3 "));
             options.a().c(CodecNames.e("MP3 "));

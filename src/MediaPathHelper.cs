@@ -26,7 +26,7 @@ public partial class MediaPathHelper
 		switch (device.c().x())
 		{
 		case (MobilePlatformID)1:
-			if (MediaExtensions.smethod_12(Path.GetExtension(track.GetDescription())))
+			if (MediaExtensions.IsAudioExtension(Path.GetExtension(track.GetDescription())))
 			{
 				filtered = !AppUtil.ContainsIgnoreCase(((DeviceMediaSource)device.n()).b(), extension);
 			}
@@ -117,7 +117,7 @@ public partial class MediaPathHelper
 		switch (device.c().x())
 		{
 		case (MobilePlatformID)1:
-			if (MediaExtensions.smethod_12(Path.GetExtension(track.GetDescription())))
+			if (MediaExtensions.IsAudioExtension(Path.GetExtension(track.GetDescription())))
 			{
 				folder = ((DeviceMediaSource)device.n()).c();
 			}
@@ -128,7 +128,7 @@ public partial class MediaPathHelper
 			break;
 		case (MobilePlatformID)2:
 		case (MobilePlatformID)128:
-			if (MediaExtensions.smethod_12(Path.GetExtension(track.GetDescription())))
+			if (MediaExtensions.IsAudioExtension(Path.GetExtension(track.GetDescription())))
 			{
 				folder = device.q().a((MediaType)1, (MediaCategoryType)1);
 			}
@@ -147,7 +147,7 @@ public partial class MediaPathHelper
 		switch (device.c().x())
 		{
 		case (MobilePlatformID)1:
-			if (MediaExtensions.smethod_12(Path.GetExtension(filePath)))
+			if (MediaExtensions.IsAudioExtension(Path.GetExtension(filePath)))
 			{
 				folder = ((DeviceMediaSource)device.n()).c();
 			}
@@ -158,7 +158,7 @@ public partial class MediaPathHelper
 			break;
 		case (MobilePlatformID)2:
 		case (MobilePlatformID)128:
-			if (MediaExtensions.smethod_12(Path.GetExtension(filePath)))
+			if (MediaExtensions.IsAudioExtension(Path.GetExtension(filePath)))
 			{
 				folder = device.q().a((MediaType)1, (MediaCategoryType)1);
 			}

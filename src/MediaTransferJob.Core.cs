@@ -22,7 +22,7 @@ public partial class MediaTransferJob
     /// Video the device cannot play is converted to H.264 and AAC in MP4; the copy follows in
     /// OnConversionCompleted.
     /// </summary>
-    private void method_30(string path, TaskCompletedHandler completed)
+    private void ConvertToMp4(string path, TaskCompletedHandler completed)
     {
         ConversionOptions options = new AudioConverterOptions(MediaPathHelper.ResolveMediaFolderByPath(path, this.device));
         options.a().a(CodecNames.e("AVC "));
@@ -44,7 +44,7 @@ public partial class MediaTransferJob
     /// <summary>
     /// The thumbnail cache file of a device media (in the user cache), or null without one.
     /// </summary>
-    private string method_72()
+    private string GetThumbnailCachePath()
     {
         if (this.media == null)
         {

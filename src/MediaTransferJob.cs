@@ -221,9 +221,9 @@ public partial class MediaTransferJob
                 }
                 break;
             case MediaFromType.FromDevice:
-                // Device media that smethod_8 flags is shown as needing conversion even when
+                // Device media that IsUnsupportedFormat flags is shown as needing conversion even when
                 // convertOnTransfer is false.
-                if (this.convertOnTransfer || MediaExtensions.smethod_8(this.media))
+                if (this.convertOnTransfer || MediaExtensions.IsUnsupportedFormat(this.media))
                 {
                     this.SetState(MediaItemStatus.const_2, MediaConstants.WaitingText, null);
                     return;
@@ -245,7 +245,7 @@ public partial class MediaTransferJob
         {
             // Export file name is the sanitized title plus the source file's extension. An
             // existing file is not overwritten: smethod_11 picks another path.
-            path = Path.Combine(folder, DpiScaler.smethod_42(((NamedItem)this.media).d1() + Path.GetExtension(((MediaFile2)this.media).bn()), '_'));
+            path = Path.Combine(folder, DpiScaler.GetSafeFileName(((NamedItem)this.media).d1() + Path.GetExtension(((MediaFile2)this.media).bn()), '_'));
             if (File.Exists(path))
             {
                 path = MediaExtensions.smethod_11(path, 1);
@@ -385,7 +385,7 @@ public partial class MediaTransferJob
         {
             libraryPlaylist = new Playlist2();
             libraryPlaylist.method_1(this.playlistName);
-            LibraryService.smethod_9(libraryPlaylist);
+            LibraryService.AddPlaylistToLibrary(libraryPlaylist);
             DevicePlaylist2 devicePlaylist = null;
             // Only on iOS is the device playlist of the same name looked up, and then only to copy
             // its two properties onto the new library playlist when f() is true.
@@ -407,9 +407,9 @@ public partial class MediaTransferJob
             }
         }
         // The track is added only if the playlist does not already hold that id.
-        if (libraryPlaylist != null && !libraryPlaylist.method_26(trackId))
+        if (libraryPlaylist != null && !libraryPlaylist.ContainsTrack(trackId))
         {
-            LibraryService.smethod_7(libraryPlaylist, trackId);
+            LibraryService.AddPlaylistTrack(libraryPlaylist, trackId);
         }
     }
 
@@ -458,7 +458,7 @@ public partial class MediaTransferJob
             Playlist2 libraryPlaylist = this.GetLibraryPlaylist(this.exportCategory);
             // The track is added to the category playlist first and then to the named playlist, if
             // one is set.
-            LibraryService.smethod_7(libraryPlaylist, track.GetId());
+            LibraryService.AddPlaylistTrack(libraryPlaylist, track.GetId());
             this.AddToItunesPlaylist(track.GetId());
             this.SetState(MediaItemStatus.const_21, string.Empty, null);
         }
@@ -481,7 +481,7 @@ public partial class MediaTransferJob
         {
             return LibraryService.smethod_13((object)item as DeviceTrack, path);
         }
-        return LibraryService.smethod_15(item, path);
+        return LibraryService.FindCopiedTrack(item, path);
     }
 
     private void CopyMediaToAndroidTarget(MediaItem2 item)
@@ -494,7 +494,7 @@ public partial class MediaTransferJob
         {
             // The title is sanitized with ' ' as the replacement character before the extension is
             // appended.
-            string targetPath = MediaPathHelper.GetUniqueTargetPath(folder, DpiScaler.smethod_42(((NamedItem)item).d1(), ' ') + "." + ((MediaFile2)item).bo(), this.targetDevice);
+            string targetPath = MediaPathHelper.GetUniqueTargetPath(folder, DpiScaler.GetSafeFileName(((NamedItem)item).d1(), ' ') + "." + ((MediaFile2)item).bo(), this.targetDevice);
             DeviceSong song = this.targetDevice.n().n().Add(targetPath);
             this.exportedMedia = song;
             if (song != null)
@@ -521,7 +521,7 @@ public partial class MediaTransferJob
             {
                 targetFolder = this.targetDevice.o().f()[0];
             }
-            string targetPath = MediaPathHelper.GetUniquePath(folder, DpiScaler.smethod_42(((NamedItem)item).d1(), ' ') + "." + ((MediaFile2)item).bo(), this.targetDevice);
+            string targetPath = MediaPathHelper.GetUniquePath(folder, DpiScaler.GetSafeFileName(((NamedItem)item).d1(), ' ') + "." + ((MediaFile2)item).bo(), this.targetDevice);
             DevicePlaylistItem2 entry = targetFolder.j().Add(targetPath);
             if (entry != null)
             {
@@ -542,7 +542,7 @@ public partial class MediaTransferJob
         string extension = Path.GetExtension(path);
         if (MediaExtensions.string_0.ToUpper().Contains(extension.ToUpper()))
         {
-            string targetPath = MediaPathHelper.GetUniqueTargetPath(folder, DpiScaler.smethod_42(((NamedItem)this.media).d1(), ' ') + extension, this.targetDevice);
+            string targetPath = MediaPathHelper.GetUniqueTargetPath(folder, DpiScaler.GetSafeFileName(((NamedItem)this.media).d1(), ' ') + extension, this.targetDevice);
             DeviceSong song = this.targetDevice.n().n().Add(targetPath);
             this.exportedMedia = song;
             if (song != null)
@@ -567,7 +567,7 @@ public partial class MediaTransferJob
             {
                 targetFolder = this.targetDevice.o().f()[0];
             }
-            string targetPath = MediaPathHelper.GetUniquePath(folder, DpiScaler.smethod_42(((NamedItem)this.media).d1(), ' ') + extension, this.targetDevice);
+            string targetPath = MediaPathHelper.GetUniquePath(folder, DpiScaler.GetSafeFileName(((NamedItem)this.media).d1(), ' ') + extension, this.targetDevice);
             DevicePlaylistItem2 entry = targetFolder.j().Add(targetPath);
             if (entry != null)
             {
@@ -742,7 +742,7 @@ public partial class MediaTransferJob
         {
             // The cached thumbnail and the per-item temp folder are removed after saving, so views
             // rebuild their thumbnail from the saved cover.
-            File.Delete(this.method_72());
+            File.Delete(this.GetThumbnailCachePath());
             if (!string.IsNullOrEmpty(this.TempFolderPath))
             {
                 DirectoryInfo directoryInfo = new DirectoryInfo(this.TempFolderPath);
@@ -853,7 +853,7 @@ public partial class MediaTransferJob
             path = this.sourcePath;
         }
         this.transferStage = MediaTransferStage.Sort2;
-        // Video categories go to method_30. None, MusicVideo and Podcast go there only when
+        // Video categories go to ConvertToMp4. None, MusicVideo and Podcast go there only when
         // smethod_13 accepts the extension, and are otherwise converted to audio. Music and
         // Audiobook always become MP3, and any other category starts nothing.
         switch (this.mediaCategory)
@@ -862,7 +862,7 @@ public partial class MediaTransferJob
             case MediaCategoryType.TVShow:
             case MediaCategoryType.HomeVideo:
             case MediaCategoryType.VideoPodcast:
-                this.method_30(path, completed);
+                this.ConvertToMp4(path, completed);
                 return;
             case MediaCategoryType.None:
             case MediaCategoryType.MusicVideo:
@@ -871,7 +871,7 @@ public partial class MediaTransferJob
                     string extension = Path.GetExtension(path);
                     if (MediaExtensions.smethod_13(extension))
                     {
-                        this.method_30(path, completed);
+                        this.ConvertToMp4(path, completed);
                         return;
                     }
                     this.ConvertToAudio(path);
@@ -1047,7 +1047,7 @@ public partial class MediaTransferJob
     private void CopyFileToIos(string path)
     {
         // iTunes audio files get their tags corrected from the library track before upload.
-        if (this.source == MediaFromType.FromiTunes && MediaExtensions.smethod_12(Path.GetExtension(path)))
+        if (this.source == MediaFromType.FromiTunes && MediaExtensions.IsAudioExtension(Path.GetExtension(path)))
         {
             DeviceTrackIndex.FixTagsBeforeCopy(this.itunesTrack, path);
         }
@@ -1087,7 +1087,7 @@ public partial class MediaTransferJob
                     // is kept.
                     if (this.playlist != null)
                     {
-                        if (MediaExtensions.smethod_12(extension))
+                        if (MediaExtensions.IsAudioExtension(extension))
                         {
                             category = MediaCategoryType.Music;
                         }
@@ -1124,7 +1124,7 @@ public partial class MediaTransferJob
 
     private void CopyFileToAndroid(string path)
     {
-        if (this.source == MediaFromType.FromiTunes && MediaExtensions.smethod_12(Path.GetExtension(path)))
+        if (this.source == MediaFromType.FromiTunes && MediaExtensions.IsAudioExtension(Path.GetExtension(path)))
         {
             DeviceTrackIndex.FixTagsBeforeCopy(this.itunesTrack, path);
         }
@@ -1186,7 +1186,7 @@ public partial class MediaTransferJob
         string text = ((MediaFile2)item).bo();
         if (MediaExtensions.string_0.ToUpper().Contains(text.ToUpper()))
         {
-            string targetPath = MediaPathHelper.GetUniqueTargetPath(folder, DpiScaler.smethod_42(((NamedItem)item).d1(), ' ') + "." + ((MediaFile2)item).bo(), this.device);
+            string targetPath = MediaPathHelper.GetUniqueTargetPath(folder, DpiScaler.GetSafeFileName(((NamedItem)item).d1(), ' ') + "." + ((MediaFile2)item).bo(), this.device);
             DeviceSong song = this.device.n().n().Add(targetPath);
             this.media = song;
             if (song != null)
@@ -1211,7 +1211,7 @@ public partial class MediaTransferJob
             {
                 targetFolder = this.device.o().f()[0];
             }
-            string targetPath = MediaPathHelper.GetUniquePath(folder, DpiScaler.smethod_42(((NamedItem)item).d1(), ' ') + "." + ((MediaFile2)item).bo(), this.device);
+            string targetPath = MediaPathHelper.GetUniquePath(folder, DpiScaler.GetSafeFileName(((NamedItem)item).d1(), ' ') + "." + ((MediaFile2)item).bo(), this.device);
             DevicePlaylistItem2 entry = targetFolder.j().Add(targetPath);
             if (entry != null)
             {
@@ -1330,9 +1330,9 @@ public partial class MediaTransferJob
     private void ExportToTempAndConvert()
     {
         // The temp name is the item's title with characters replaced by '_' by
-        // DpiScaler.smethod_42, followed by the device's extension. For example, a title "A/B"
+        // DpiScaler.GetSafeFileName, followed by the device's extension. For example, a title "A/B"
         // with extension "mp3" gives something like "A_B.mp3" in the temp folder.
-        string path = Path.Combine(MediaExtensions.smethod_17(), DpiScaler.smethod_42(((NamedItem)this.CurrentMedia).d1(), '_') + "." + ((MediaFile2)this.CurrentMedia).bo());
+        string path = Path.Combine(MediaExtensions.smethod_17(), DpiScaler.GetSafeFileName(((NamedItem)this.CurrentMedia).d1(), '_') + "." + ((MediaFile2)this.CurrentMedia).bo());
         // sourcePath is overwritten with the temp file path. From here on, ConvertAndTransfer and
         // the file-name logic see the temp copy, not the original.
         this.sourcePath = path;
@@ -1388,7 +1388,7 @@ public partial class MediaTransferJob
 
     public Image GetThumbnail(Size size)
     {
-        string text = this.method_72();
+        string text = this.GetThumbnailCachePath();
         // With no cache path there is nowhere to store a rendered thumbnail, so the method returns
         // null without rendering.
         if (!string.IsNullOrEmpty(text))
@@ -1671,20 +1671,20 @@ public partial class MediaTransferJob
                 case MediaFromType.FromPC:
                     {
                         FileInfo fileInfo = new FileInfo(this.sourcePath);
-                        result = DpiScaler.smethod_16(fileInfo.Length);
+                        result = DpiScaler.FormatSize(fileInfo.Length);
                         break;
                     }
                 case MediaFromType.FromiTunes:
                     // For iTunes items the size comes from GetTrackNumber().
-                    result = DpiScaler.smethod_16(this.itunesTrack.GetTrackNumber());
+                    result = DpiScaler.FormatSize(this.itunesTrack.GetTrackNumber());
                     break;
                 case MediaFromType.FromDevice:
-                    result = DpiScaler.smethod_16(((MediaInfo)this.CurrentMedia).bw());
+                    result = DpiScaler.FormatSize(((MediaInfo)this.CurrentMedia).bw());
                     break;
                 case MediaFromType.ExportToPC:
                 case MediaFromType.ExportToiTunes:
                 case MediaFromType.ExportToDevice:
-                    result = DpiScaler.smethod_16(((MediaInfo)this.CurrentMedia).bw());
+                    result = DpiScaler.FormatSize(((MediaInfo)this.CurrentMedia).bw());
                     break;
             }
             return result;
@@ -1707,7 +1707,7 @@ public partial class MediaTransferJob
     {
         get
         {
-            string text = this.method_72();
+            string text = this.GetThumbnailCachePath();
             string result;
             if (!string.IsNullOrEmpty(text))
             {

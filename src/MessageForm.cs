@@ -61,7 +61,7 @@ internal class MessageForm : WUL.Ctrls.GHostForm
   {
     Graphics graphics = control.CreateGraphics();
     SizeF sizeF = graphics.MeasureString(control.Text, control.Font);
-    int width = (int) sizeF.Width + DpiScaler.smethod_49(30);
+    int width = (int) sizeF.Width + DpiScaler.Scale(30);
     if (width < control.Width)
       width = control.Width;
     int newWidth = Math.Min(width, maxWidth);

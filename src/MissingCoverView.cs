@@ -770,14 +770,14 @@ public class MissingCoverView : AppleMusicViewBase
         if (!showCompleted)
         {
             countLabel.Left = leftImage.Right;
-            rightImage.Left = countLabel.Right + DpiScaler.smethod_49(3);
+            rightImage.Left = countLabel.Right + DpiScaler.Scale(3);
             // The width counts the two side images as the same width. With 25-pixel images and a
             // 46-pixel count, it is 25 * 2 + 46 + 3 = 99 before DPI scaling.
-            titlePanel.Width = leftImage.Width * 2 + countLabel.Width + DpiScaler.smethod_49(3);
-            infoPanel.Left = titlePanel.Right + DpiScaler.smethod_49(20);
+            titlePanel.Width = leftImage.Width * 2 + countLabel.Width + DpiScaler.Scale(3);
+            infoPanel.Left = titlePanel.Right + DpiScaler.Scale(20);
             // The info panel fills the space from the title panel up to the Save button, less a
             // scaled 10-pixel gap. All the header buttons share the Save button's position.
-            infoPanel.Width = saveButton.Left - titlePanel.Right - DpiScaler.smethod_49(10);
+            infoPanel.Width = saveButton.Left - titlePanel.Right - DpiScaler.Scale(10);
         }
         else
         {
@@ -786,10 +786,10 @@ public class MissingCoverView : AppleMusicViewBase
             completeImage.Visible = true;
             completeImage.Left = leftImage.Right;
             countLabel.Visible = false;
-            rightImage.Left = completeImage.Right + DpiScaler.smethod_49(3);
-            titlePanel.Width = leftImage.Width * 2 + completeImage.Width + DpiScaler.smethod_49(3);
-            infoPanel.Left = titlePanel.Right + DpiScaler.smethod_49(20);
-            infoPanel.Width = saveButton.Left - titlePanel.Right - DpiScaler.smethod_49(10);
+            rightImage.Left = completeImage.Right + DpiScaler.Scale(3);
+            titlePanel.Width = leftImage.Width * 2 + completeImage.Width + DpiScaler.Scale(3);
+            infoPanel.Left = titlePanel.Right + DpiScaler.Scale(20);
+            infoPanel.Width = saveButton.Left - titlePanel.Right - DpiScaler.Scale(10);
         }
     }
 

@@ -199,20 +199,20 @@ public class MissingTrackListView : AppleMusicViewBase
         if (!completed)
         {
             this.lbNum.Left = this.imgLeft.Right;
-            this.imgRight.Left = this.lbNum.Right - DpiScaler.smethod_49(3);
+            this.imgRight.Left = this.lbNum.Right - DpiScaler.Scale(3);
             this.plTitle.Width = (this.imgLeft.Width * 2) + this.lbNum.Width;
-            this.pnlInfo.Left = this.plTitle.Right + DpiScaler.smethod_49(20);
-            this.pnlInfo.Width = (this.btnStart.Left - this.pnlInfo.Left) - DpiScaler.smethod_49(10);
+            this.pnlInfo.Left = this.plTitle.Right + DpiScaler.Scale(20);
+            this.pnlInfo.Width = (this.btnStart.Left - this.pnlInfo.Left) - DpiScaler.Scale(10);
         }
         else
         {
             this.imgAllComplete.Visible = true;
             this.imgAllComplete.Left = this.imgLeft.Right;
             this.lbNum.Visible = false;
-            this.imgRight.Left = this.imgAllComplete.Right - DpiScaler.smethod_49(3);
+            this.imgRight.Left = this.imgAllComplete.Right - DpiScaler.Scale(3);
             this.plTitle.Width = (this.imgLeft.Width * 2) + this.imgAllComplete.Width;
-            this.pnlInfo.Left = this.plTitle.Right + DpiScaler.smethod_49(20);
-            this.pnlInfo.Width = (this.btnStart.Left - this.pnlInfo.Left) - DpiScaler.smethod_49(10);
+            this.pnlInfo.Left = this.plTitle.Right + DpiScaler.Scale(20);
+            this.pnlInfo.Width = (this.btnStart.Left - this.pnlInfo.Left) - DpiScaler.Scale(10);
         }
     }
 

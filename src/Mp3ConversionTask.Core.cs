@@ -36,7 +36,7 @@ public partial class Mp3ConversionTask
             int trackId = path != null && File.Exists(path) ? ITunesHelper.AddTrackFromFile(path) : -1;
             if (trackId >= 0 && playlist != null && playlist.method_25() == PlaylistKind.User)
             {
-                LibraryService.smethod_7(playlist, trackId);
+                LibraryService.AddPlaylistTrack(playlist, trackId);
             }
             OnProgressChanged(new ProgressWithFlagsEventArgs((i + 1) * 100 / fileCount, null));
         }

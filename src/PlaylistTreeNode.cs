@@ -83,7 +83,7 @@ public partial class PlaylistTreeNode : global::WUL.Ctrls.GCustomTreeNode, IEqua
     public PlaylistTreeNode(Playlist2 rootNodeInfo, string text, string imageSkinName, string arrowImageSkinName)
     {
         this.InitializeComponent();
-        DpiScaler.smethod_52(ctxMenu);
+        DpiScaler.ScaleMenu(ctxMenu);
         playlist = rootNodeInfo;
         // ItemCount starts from the playlist's root node type, or 0 when there is no playlist.
         ItemCount = (rootNodeInfo != null ? rootNodeInfo.GetRootNodeType() : 0);
@@ -299,7 +299,7 @@ public partial class PlaylistTreeNode : global::WUL.Ctrls.GCustomTreeNode, IEqua
         {
             foreach (ItunesTrack track in source.Tracks)
             {
-                LibraryService.smethod_7(this.playlist, track.GetId());
+                LibraryService.AddPlaylistTrack(this.playlist, track.GetId());
             }
         }
         else if (source.Items != null && source.Items.Count > 0 && source.SourceNode != null)
@@ -353,7 +353,7 @@ public partial class PlaylistTreeNode : global::WUL.Ctrls.GCustomTreeNode, IEqua
         {
             this.deleteScMenuItem.Visible = true;
         }
-        DpiScaler.smethod_52(ctxMenu);
+        DpiScaler.ScaleMenu(ctxMenu);
     }
     #endregion
 

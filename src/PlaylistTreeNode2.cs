@@ -260,7 +260,7 @@ public partial class PlaylistTreeNode2 : GCustomTreeNode
         }
         // The forbidden names and the "{0}{1}" pattern are passed through with the requested name
         // to produce the final one.
-        return DpiScaler.smethod_30(name, forbiddens, "{0}{1}");
+        return DpiScaler.GetUniqueName(name, forbiddens, "{0}{1}");
     }
 
     public void ShowPauseState()

@@ -225,6 +225,6 @@ public class PlaylistsTreeNode : GCustomTreeNode
     private void menuContext_Opening(object sender, CancelEventArgs e)
     {
         // The menu is scaled each time it opens so its items follow the current DPI.
-        DpiScaler.smethod_52(menuContext);
+        DpiScaler.ScaleMenu(menuContext);
     }
 }

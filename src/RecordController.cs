@@ -594,11 +594,11 @@ public partial class RecordController
 					}
 					// Track number and year are written only when the check passes, so uint.Parse
 					// is never reached with an empty string.
-					if (!string.IsNullOrEmpty(this.saveTrackInfo.GetTrackNumber()) && DpiScaler.smethod_31(this.saveTrackInfo.GetTrackNumber()))
+					if (!string.IsNullOrEmpty(this.saveTrackInfo.GetTrackNumber()) && DpiScaler.IsUnsignedNumber(this.saveTrackInfo.GetTrackNumber()))
 					{
 						writer.d().b(uint.Parse(this.saveTrackInfo.GetTrackNumber()));
 					}
-					if (!string.IsNullOrEmpty(this.saveTrackInfo.GetYear()) && DpiScaler.smethod_31(this.saveTrackInfo.GetYear()))
+					if (!string.IsNullOrEmpty(this.saveTrackInfo.GetYear()) && DpiScaler.IsUnsignedNumber(this.saveTrackInfo.GetYear()))
 					{
 						writer.d().a(uint.Parse(this.saveTrackInfo.GetYear()));
 					}
@@ -613,7 +613,7 @@ public partial class RecordController
 						if (this.saveTrackInfo.coverFiles != null && this.saveTrackInfo.coverFiles.Count >= 1 && this.saveTrackInfo.coverFiles[0] != null)
 						{
 							Image image = Image.FromFile(this.saveTrackInfo.coverFiles[0]);
-							ArtworkImage artworkImage = new ArtworkImage(DpiScaler.smethod_48(image));
+							ArtworkImage artworkImage = new ArtworkImage(DpiScaler.GetJpegBytes(image));
 							ArtworkPicture picture = null;
 							if (ArtworkImage.f(artworkImage, null))
 							{
@@ -767,11 +767,11 @@ public partial class RecordController
 			{
 				if (LibraryService.smethod_1().GetRoot() != null)
 				{
-					LibraryService.smethod_7(LibraryService.smethod_1().GetRoot(), track.GetId());
+					LibraryService.AddPlaylistTrack(LibraryService.smethod_1().GetRoot(), track.GetId());
 				}
 				if (LibraryService.smethod_1().GetCurrent() != null)
 				{
-					LibraryService.smethod_7(LibraryService.smethod_1().GetCurrent(), track.GetId());
+					LibraryService.AddPlaylistTrack(LibraryService.smethod_1().GetCurrent(), track.GetId());
 				}
 				Playlist2 playlist = null;
 				playlist = LibraryService.smethod_1().GetByName(MediaConstants.RecordedLabel);
@@ -779,9 +779,9 @@ public partial class RecordController
 				{
 					playlist = new Playlist2();
 					playlist.method_1(MediaConstants.RecordedLabel);
-					LibraryService.smethod_9(playlist);
+					LibraryService.AddPlaylistToLibrary(playlist);
 				}
-				LibraryService.smethod_7(playlist, track.GetId());
+				LibraryService.AddPlaylistTrack(playlist, track.GetId());
 			}
 			// Album and artist entries are added before the track is saved and the library is
 			// committed.

@@ -472,10 +472,10 @@ public partial class ResourcesHeaderView : AppleMusicViewBase
 		this.InitializeComponent();
 		// The drop-down menus are not children of this control, so each one is scaled on its own
 		// here.
-		DpiScaler.smethod_52(this.cleanupMenu);
-		DpiScaler.smethod_52(this.addMenu);
-		DpiScaler.smethod_52(this.shareMenu);
-		DpiScaler.smethod_52(this.exportMenu);
+		DpiScaler.ScaleMenu(this.cleanupMenu);
+		DpiScaler.ScaleMenu(this.addMenu);
+		DpiScaler.ScaleMenu(this.shareMenu);
+		DpiScaler.ScaleMenu(this.exportMenu);
 		this.categoryKind = categoryKind;
 		((GControl)this.btnAddMedia).ToolTip = ((GControl)this.btnAddMedia).Text = ML.GetText("INF_iTunesHeaderBtnAdd", "Add");
 		((GControl)this.btnDelete).ToolTip = ((GControl)this.btnDelete).Text = ML.GetText("INF_iTunesHeaderBtnDelete", "Delete");
@@ -509,8 +509,8 @@ public partial class ResourcesHeaderView : AppleMusicViewBase
 		// which leaves room for the split line drawn at x=10 before the right-docked button.
 		if (LanguageProvider.ac() != LanguageCode.English)
 		{
-			((GControl)this.btnAddMedia).Width = ((GControl)this.btnExport).Width = ((GControl)this.btnShare).Width = ((GControl)this.btnRefresh).Width = ((GControl)this.btnDelete).Width = ((GControl)this.btnCleanUp).Width = ((GControl)this.btnBurnCD).Width = ((GControl)this.btnCreateCarPlaylist).Width = DpiScaler.smethod_49(80);
-			((GControl)this.plCleanUp).Width = DpiScaler.smethod_49(103);
+			((GControl)this.btnAddMedia).Width = ((GControl)this.btnExport).Width = ((GControl)this.btnShare).Width = ((GControl)this.btnRefresh).Width = ((GControl)this.btnDelete).Width = ((GControl)this.btnCleanUp).Width = ((GControl)this.btnBurnCD).Width = ((GControl)this.btnCreateCarPlaylist).Width = DpiScaler.Scale(80);
+			((GControl)this.plCleanUp).Width = DpiScaler.Scale(103);
 		}
 	}
 
@@ -654,7 +654,7 @@ public partial class ResourcesHeaderView : AppleMusicViewBase
 			}
 		}
 		// The items are new on each opening, so the menu is scaled again.
-		DpiScaler.smethod_52(this.exportMenu);
+		DpiScaler.ScaleMenu(this.exportMenu);
 	}
 
 	private void ExportMenu_ItemClicked(object sender, ToolStripItemClickedEventArgs e)

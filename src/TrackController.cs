@@ -309,7 +309,7 @@ public partial class TrackController : PresenterBase<TrackModel, iTunesResources
 		{
 			Directory.CreateDirectory(this.mediaDirectory);
 		}
-		this.filePath = Path.Combine(this.mediaDirectory, DpiScaler.smethod_42(((NamedItem)this.mediaItem).d1() + Path.GetExtension(((MediaFile2)this.mediaItem).bn()), '_'));
+		this.filePath = Path.Combine(this.mediaDirectory, DpiScaler.GetSafeFileName(((NamedItem)this.mediaItem).d1() + Path.GetExtension(((MediaFile2)this.mediaItem).bn()), '_'));
 		// An existing file of the same name is never overwritten; the helper picks a new name,
 		// starting from 1.
 		if (File.Exists(this.filePath))
@@ -370,12 +370,12 @@ public partial class TrackController : PresenterBase<TrackModel, iTunesResources
 			TrackModel trackModel = new TrackModel(track.GetId(), track, this.trackList.ItemSource());
 			base.SetModel(trackModel);
 			trackModel.Tag = base.GetView();
-			LibraryService.smethod_7(this.trackList.Playlist(), track.GetId());
+			LibraryService.AddPlaylistTrack(this.trackList.Playlist(), track.GetId());
 			// Tracks added to a playlist of kind const_4 are also added to the list that GetCurrent
 			// returns.
 			if (this.trackList.Playlist().method_25() == PlaylistKind.const_4)
 			{
-				LibraryService.smethod_7(LibraryService.smethod_1().GetCurrent(), track.GetId());
+				LibraryService.AddPlaylistTrack(LibraryService.smethod_1().GetCurrent(), track.GetId());
 			}
 			this.AddToTargetPlaylist(track.GetId());
 			this.status = ImportStatus.const_12;
@@ -394,7 +394,7 @@ public partial class TrackController : PresenterBase<TrackModel, iTunesResources
 	{
 		if (this.sourceDevice.c().x() != (MobilePlatformID)2 && this.sourceDevice.c().x() != (MobilePlatformID)128)
 		{
-			return LibraryService.smethod_15(item, path);
+			return LibraryService.FindCopiedTrack(item, path);
 		}
 		return LibraryService.smethod_13(item as DeviceTrack, path);
 	}
@@ -426,7 +426,7 @@ public partial class TrackController : PresenterBase<TrackModel, iTunesResources
 		{
 			playlist = new Playlist2();
 			playlist.method_1(this.targetName);
-			LibraryService.smethod_9(playlist);
+			LibraryService.AddPlaylistToLibrary(playlist);
 			DevicePlaylist2 devicePlaylist = null;
 			// Only on platform 2 is the device playlist looked up, so its two values can be copied
 			// onto the new local playlist.
@@ -449,9 +449,9 @@ public partial class TrackController : PresenterBase<TrackModel, iTunesResources
 		}
 		// The track is added only if the playlist does not already hold it, so it never appears
 		// twice.
-		if (playlist != null && !playlist.method_26(trackId))
+		if (playlist != null && !playlist.ContainsTrack(trackId))
 		{
-			LibraryService.smethod_7(playlist, trackId);
+			LibraryService.AddPlaylistTrack(playlist, trackId);
 		}
 	}
 
@@ -569,10 +569,10 @@ public partial class TrackController : PresenterBase<TrackModel, iTunesResources
 				TrackModel trackModel = new TrackModel(track.GetId(), track, this.trackList.ItemSource());
 				base.SetModel(trackModel);
 				trackModel.Tag = base.GetView();
-				LibraryService.smethod_7(this.trackList.Playlist(), track.GetId());
+				LibraryService.AddPlaylistTrack(this.trackList.Playlist(), track.GetId());
 				if (this.trackList.Playlist().method_25() == PlaylistKind.const_4)
 				{
-					LibraryService.smethod_7(LibraryService.smethod_1().GetCurrent(), track.GetId());
+					LibraryService.AddPlaylistTrack(LibraryService.smethod_1().GetCurrent(), track.GetId());
 				}
 				this.AddToTargetPlaylist(track.GetId());
 				this.status = ImportStatus.const_12;
@@ -604,10 +604,10 @@ public partial class TrackController : PresenterBase<TrackModel, iTunesResources
 				base.SetModel(trackModel);
 				// Order matters: the model is replaced before the playlist add, so the success
 				// status repaints from the new track.
-				LibraryService.smethod_7(this.trackList.Playlist(), track.GetId());
+				LibraryService.AddPlaylistTrack(this.trackList.Playlist(), track.GetId());
 				if (this.trackList.Playlist().method_25() == PlaylistKind.const_4)
 				{
-					LibraryService.smethod_7(LibraryService.smethod_1().GetCurrent(), track.GetId());
+					LibraryService.AddPlaylistTrack(LibraryService.smethod_1().GetCurrent(), track.GetId());
 				}
 				this.status = ImportStatus.const_12;
 				this.UpdateStatus(0);
@@ -715,7 +715,7 @@ public partial class TrackController : PresenterBase<TrackModel, iTunesResources
 												{
 													num = info.int_3;
 												}
-												obj = DpiScaler.smethod_16(num);
+												obj = DpiScaler.FormatSize(num);
 											}
 										}
 										else
@@ -789,7 +789,7 @@ public partial class TrackController : PresenterBase<TrackModel, iTunesResources
 								{
 									long num = 0L;
 									num = ((MediaInfo)this.mediaItem).bw();
-									result = DpiScaler.smethod_16(num);
+									result = DpiScaler.FormatSize(num);
 								}
 							}
 							else
@@ -1166,14 +1166,14 @@ public partial class TrackController : PresenterBase<TrackModel, iTunesResources
 			case global::Status.Status1:
 			{
 				FileInfo fileInfo = new FileInfo(this.filePath);
-				result = DpiScaler.smethod_16(fileInfo.Length);
+				result = DpiScaler.FormatSize(fileInfo.Length);
 				break;
 			}
 			case global::Status.Status2:
-				result = DpiScaler.smethod_16(((MediaInfo)this.mediaItem).bw());
+				result = DpiScaler.FormatSize(((MediaInfo)this.mediaItem).bw());
 				break;
 			case global::Status.Status3:
-				result = DpiScaler.smethod_16(base.GetModel().OriginalObj.GetTrackNumber());
+				result = DpiScaler.FormatSize(base.GetModel().OriginalObj.GetTrackNumber());
 				break;
 			}
 			return result;

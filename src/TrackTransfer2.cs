@@ -186,7 +186,7 @@ public partial class TrackTransfer2
 
     private void TransferToIosLibrary(string path)
     {
-        if (MediaExtensions.smethod_12(Path.GetExtension(path)))
+        if (MediaExtensions.IsAudioExtension(Path.GetExtension(path)))
         {
             DeviceTrackIndex.FixTagsBeforeCopy(this.ListItem().GetModel().OriginalObj, path);
         }
@@ -319,7 +319,7 @@ public partial class TrackTransfer2
 
     private void TransferToStorage(string path)
     {
-        if (MediaExtensions.smethod_12(Path.GetExtension(path)))
+        if (MediaExtensions.IsAudioExtension(Path.GetExtension(path)))
         {
             DeviceTrackIndex.FixTagsBeforeCopy(this.controller.GetModel().OriginalObj, path);
         }

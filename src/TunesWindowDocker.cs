@@ -120,15 +120,15 @@ internal class TunesWindowDocker
             {
                 // A maximized iTunes is narrowed so it plus the panel, less the scaled 27 px
                 // overlap, fit the primary working area.
-                if (width > Screen.PrimaryScreen.WorkingArea.Width - (ghostForm.Width - DpiScaler.smethod_49(27)))
+                if (width > Screen.PrimaryScreen.WorkingArea.Width - (ghostForm.Width - DpiScaler.Scale(27)))
                 {
                     Rectangle zoomedArea = Screen.PrimaryScreen.WorkingArea;
-                    width = zoomedArea.Width - (ghostForm.Width - DpiScaler.smethod_49(27));
+                    width = zoomedArea.Width - (ghostForm.Width - DpiScaler.Scale(27));
                 }
             }
-            else if (bounds.Right + ghostForm.Width + DpiScaler.smethod_49(27) > Screen.PrimaryScreen.WorkingArea.Width)
+            else if (bounds.Right + ghostForm.Width + DpiScaler.Scale(27) > Screen.PrimaryScreen.WorkingArea.Width)
             {
-                int requiredRight = bounds.Right + ghostForm.Width + DpiScaler.smethod_49(50);
+                int requiredRight = bounds.Right + ghostForm.Width + DpiScaler.Scale(50);
                 Rectangle area = Screen.PrimaryScreen.WorkingArea;
                 // If iTunes can shift left far enough it keeps its width; otherwise it is pinned
                 // near the left edge and shrunk.
@@ -141,19 +141,19 @@ internal class TunesWindowDocker
                 else
                 {
                     left = 20;
-                    width = Screen.PrimaryScreen.WorkingArea.Width - ghostForm.Width - DpiScaler.smethod_49(27);
+                    width = Screen.PrimaryScreen.WorkingArea.Width - ghostForm.Width - DpiScaler.Scale(27);
                 }
             }
-            int preferredHeight = DpiScaler.smethod_49(700);
+            int preferredHeight = DpiScaler.Scale(700);
             Rectangle screenArea = Screen.PrimaryScreen.WorkingArea;
             // Target height is 700 scaled px but at most 7/8 of the working area, e.g. 7/8 of 768
             // = 672.
             int targetHeight = Math.Min(preferredHeight, (screenArea.Height * 7) / 8);
             // Height is forced to targetHeight: raised here if shorter, capped below if taller.
             height = height < targetHeight ? targetHeight : height;
-            width = width < DpiScaler.smethod_49(800) ? DpiScaler.smethod_49(800) : width;
-            left = left < DpiScaler.smethod_49(20) ? DpiScaler.smethod_49(20) : left;
-            top = top < 0 ? DpiScaler.smethod_49(20) : top;
+            width = width < DpiScaler.Scale(800) ? DpiScaler.Scale(800) : width;
+            left = left < DpiScaler.Scale(20) ? DpiScaler.Scale(20) : left;
+            top = top < 0 ? DpiScaler.Scale(20) : top;
             if (height > targetHeight)
             {
                 height = targetHeight;
@@ -251,18 +251,18 @@ internal class TunesWindowDocker
                         height = lpRect.Height;
                         // Resync only when iTunes moved or the panel drifted more than 20 scaled
                         // px from its right edge, avoiding a SetWindowPos on every tick.
-                        if (!lastITunesBounds.Equals(lpRect) || (Math.Abs(lpRect.Right - ghostForm.Left) > DpiScaler.smethod_49(20)))
+                        if (!lastITunesBounds.Equals(lpRect) || (Math.Abs(lpRect.Right - ghostForm.Left) > DpiScaler.Scale(20)))
                         {
                             if (AppUtil.GetWindowsVersion() != AppUtil.WindowsVersion.WindowsXP)
                             {
-                                if (width > (Screen.PrimaryScreen.WorkingArea.Width - (ghostForm.Width - DpiScaler.smethod_49(0x1b))))
+                                if (width > (Screen.PrimaryScreen.WorkingArea.Width - (ghostForm.Width - DpiScaler.Scale(0x1b))))
                                 {
                                     Rectangle f = Screen.PrimaryScreen.WorkingArea;
-                                    width = f.Width - (ghostForm.Width - DpiScaler.smethod_49(0x1b));
+                                    width = f.Width - (ghostForm.Width - DpiScaler.Scale(0x1b));
                                 }
-                                if (height < Math.Min(DpiScaler.smethod_49(700), (Screen.PrimaryScreen.WorkingArea.Height * 7) / 8))
+                                if (height < Math.Min(DpiScaler.Scale(700), (Screen.PrimaryScreen.WorkingArea.Height * 7) / 8))
                                 {
-                                    height = Math.Min(DpiScaler.smethod_49(700), (Screen.PrimaryScreen.WorkingArea.Height * 7) / 8);
+                                    height = Math.Min(DpiScaler.Scale(700), (Screen.PrimaryScreen.WorkingArea.Height * 7) / 8);
                                 }
                                 Win32NativeMethods.SetWindowPos(new HandleRef(null, handle), Win32NativeMethods.HWND_NOTOPMOST, lpRect.Left, lpRect.Top, width, height, 0x10);
                             }
@@ -274,15 +274,15 @@ internal class TunesWindowDocker
                         ghostForm.WindowState = FormWindowState.Normal;
                         lpRect = new Rectangle();
                         Win32NativeMethods.GetWindowRect(new HandleRef(null, handle), ref lpRect);
-                        if (!lastITunesBounds.Equals(lpRect) || (Math.Abs(lpRect.Right - ghostForm.Left) > DpiScaler.smethod_49(20)))
+                        if (!lastITunesBounds.Equals(lpRect) || (Math.Abs(lpRect.Right - ghostForm.Left) > DpiScaler.Scale(20)))
                         {
                             width = lpRect.Width;
                             height = lpRect.Height;
                             // A normal window that was made too short is grown back to the target
                             // height before the panel follows it.
-                            if (height < Math.Min(DpiScaler.smethod_49(700), (Screen.PrimaryScreen.WorkingArea.Height * 7) / 8))
+                            if (height < Math.Min(DpiScaler.Scale(700), (Screen.PrimaryScreen.WorkingArea.Height * 7) / 8))
                             {
-                                height = Math.Min(DpiScaler.smethod_49(700), (Screen.PrimaryScreen.WorkingArea.Height * 7) / 8);
+                                height = Math.Min(DpiScaler.Scale(700), (Screen.PrimaryScreen.WorkingArea.Height * 7) / 8);
                                 Win32NativeMethods.SetWindowPos(new HandleRef(null, handle), Win32NativeMethods.HWND_NOTOPMOST, lpRect.Left, lpRect.Top, width, height, 0x10);
                             }
                             SyncGhostFormBounds();
@@ -335,38 +335,38 @@ internal class TunesWindowDocker
             {
                 // The panel starts 5 scaled px inside iTunes's right edge so the frames overlap
                 // without a gap.
-                left = bounds.Right - DpiScaler.smethod_49(5);
+                left = bounds.Right - DpiScaler.Scale(5);
                 height = ghostForm.Height;
                 top = ghostForm.Top;
                 if (!Win32NativeMethods.IsZoomed(new HandleRef(null, handle)))
                 {
                     // 17 scaled px extra height lines the panel up with the iTunes frame.
-                    height = bounds.Height + DpiScaler.smethod_49(17);
+                    height = bounds.Height + DpiScaler.Scale(17);
                     // Top is clamped at -7 scaled px so the panel never climbs further above the
                     // screen than the frame offset.
-                    top = ((bounds.Top - DpiScaler.smethod_49(7)) < -DpiScaler.smethod_49(7)) ? -DpiScaler.smethod_49(7) : (bounds.Top - DpiScaler.smethod_49(7));
+                    top = ((bounds.Top - DpiScaler.Scale(7)) < -DpiScaler.Scale(7)) ? -DpiScaler.Scale(7) : (bounds.Top - DpiScaler.Scale(7));
                 }
                 else
                 {
-                    left = (bounds.Right - ghostForm.Width) - DpiScaler.smethod_49(12);
+                    left = (bounds.Right - ghostForm.Width) - DpiScaler.Scale(12);
                 }
                 // Panel width never drops below 0x148 scaled px.
-                width = (ghostForm.Width < DpiScaler.smethod_49(0x148)) ? DpiScaler.smethod_49(0x148) : ghostForm.Width;
+                width = (ghostForm.Width < DpiScaler.Scale(0x148)) ? DpiScaler.Scale(0x148) : ghostForm.Width;
                 Win32NativeMethods.SetWindowPos(new HandleRef(null, ghostForm.Handle), Win32NativeMethods.HWND_NOTOPMOST, left, top, width, height, 0x10);
             }
             else
             {
-                left = bounds.Right - DpiScaler.smethod_49(5);
+                left = bounds.Right - DpiScaler.Scale(5);
                 if (!Win32NativeMethods.IsZoomed(new HandleRef(null, handle)))
                 {
-                    height = bounds.Height + DpiScaler.smethod_49(17);
+                    height = bounds.Height + DpiScaler.Scale(17);
                 }
                 else
                 {
-                    left = bounds.Right - DpiScaler.smethod_49(12);
+                    left = bounds.Right - DpiScaler.Scale(12);
                 }
-                top = ((bounds.Top - DpiScaler.smethod_49(7)) < -DpiScaler.smethod_49(7)) ? -DpiScaler.smethod_49(7) : (bounds.Top - DpiScaler.smethod_49(7));
-                width = (ghostForm.Width < DpiScaler.smethod_49(0x148)) ? DpiScaler.smethod_49(0x148) : ghostForm.Width;
+                top = ((bounds.Top - DpiScaler.Scale(7)) < -DpiScaler.Scale(7)) ? -DpiScaler.Scale(7) : (bounds.Top - DpiScaler.Scale(7));
+                width = (ghostForm.Width < DpiScaler.Scale(0x148)) ? DpiScaler.Scale(0x148) : ghostForm.Width;
                 Win32NativeMethods.SetWindowPos(new HandleRef(null, ghostForm.Handle), Win32NativeMethods.HWND_NOTOPMOST, left, top, width, height, 0x10);
             }
         }

@@ -42,7 +42,7 @@ public partial class backupform
 
     private void gLinkLabel1_LinkClicked(object sender, GLinkLabelLinkClickedEventArgs e)
     {
-        DpiScaler.smethod_5(string.Format("http://{0}/support/convert-fat32-to-ntfs.html", AppUtil.GarbeMexSite), false);
+        DpiScaler.OpenUrl(string.Format("http://{0}/support/convert-fat32-to-ntfs.html", AppUtil.GarbeMexSite), false);
     }
 
     private void backupform_FormClosing(object sender, FormClosingEventArgs e)

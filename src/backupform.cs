@@ -921,7 +921,7 @@ public partial class backupform : GHostForm
     /// </summary>
     private void lbBackuppath_SizeChanged(object sender, EventArgs e)
     {
-        this.txtPath.Left = this.lbBackuppath.Right + DpiScaler.smethod_49(3);
+        this.txtPath.Left = this.lbBackuppath.Right + DpiScaler.Scale(3);
         this.txtPath.Width = this.lvPlayList.Width - this.lbBackuppath.Width;
     }
 
@@ -942,7 +942,7 @@ public partial class backupform : GHostForm
 
     private void ShowTotalInfo()
     {
-        this.lbBackupFileinfo.Text = string.Format(ML.GetText("INF_Total", "Total:") + "({0})                                         {1}", this.backupDescribe.GetTotalCount(), DpiScaler.smethod_16(this.backupDescribe.GetTotalSize()));
+        this.lbBackupFileinfo.Text = string.Format(ML.GetText("INF_Total", "Total:") + "({0})                                         {1}", this.backupDescribe.GetTotalCount(), DpiScaler.FormatSize(this.backupDescribe.GetTotalSize()));
         // The total line is hidden when nothing is selected for backup.
         this.lbBackupFileinfo.Visible = this.backupDescribe.GetTotalCount() > 0;
     }
@@ -975,7 +975,7 @@ public partial class backupform : GHostForm
 
     private void ShowBackupSize()
     {
-        this.lbBackupFileinfo.Text = string.Format(ML.GetText("INF_Total", "Total:") + "({0})                                         {1}", this.backupDescribe.GetTotalCount(), DpiScaler.smethod_16(this.backupDescribe.GetTotalSize()));
+        this.lbBackupFileinfo.Text = string.Format(ML.GetText("INF_Total", "Total:") + "({0})                                         {1}", this.backupDescribe.GetTotalCount(), DpiScaler.FormatSize(this.backupDescribe.GetTotalSize()));
     }
 
     /// <summary>

@@ -700,7 +700,7 @@ public partial class ExportAllMediasToPCTask : ExportImportTaskBase<ExportAllMed
 				List<object> mediaIds = item.Value as List<object>;
 				if (mediaIds.Contains(((IItemIdentity)mediaItem).b()))
 				{
-					string path = Path.Combine(targetName, DpiScaler.smethod_42(((NamedItem)playlist).d1().ToString(), '_'));
+					string path = Path.Combine(targetName, DpiScaler.GetSafeFileName(((NamedItem)playlist).d1().ToString(), '_'));
 					if (!Directory.Exists(path))
 					{
 						Directory.CreateDirectory(path);
@@ -708,7 +708,7 @@ public partial class ExportAllMediasToPCTask : ExportImportTaskBase<ExportAllMed
 					// The file name comes from the item name plus the original extension, with
 					// invalid characters replaced by '_'. Two items with the same name in one
 					// playlist overwrite each other, because File.Copy overwrites.
-					exportFolderName = Path.Combine(path, DpiScaler.smethod_42(((NamedItem)mediaItem).d1() + Path.GetExtension(((MediaFile2)mediaItem).bn()), '_'));
+					exportFolderName = Path.Combine(path, DpiScaler.GetSafeFileName(((NamedItem)mediaItem).d1() + Path.GetExtension(((MediaFile2)mediaItem).bn()), '_'));
 					File.Copy(sourceFile, exportFolderName, true);
 					flag = true;
 				}

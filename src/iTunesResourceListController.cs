@@ -778,7 +778,7 @@ public class ITunesResourceListController : PresenterBase<TrackListModel, ITunes
 
             var controller = this.controllers[item_.ID];
 
-            LibraryService.smethod_7(e.GetValue(), controller.GetModel().OriginalObj.GetId());
+            LibraryService.AddPlaylistTrack(e.GetValue(), controller.GetModel().OriginalObj.GetId());
         }
     }
 

@@ -65,9 +65,9 @@ public static class LibraryService
     /// <summary>
     /// Adds the track to the playlist (once) and saves.
     /// </summary>
-    public static void smethod_7(Playlist2 playlist, int trackId)
+    public static void AddPlaylistTrack(Playlist2 playlist, int trackId)
     {
-        if (playlist != null && GetLibrary().HasIndex(trackId) && !playlist.method_26(trackId))
+        if (playlist != null && GetLibrary().HasIndex(trackId) && !playlist.ContainsTrack(trackId))
         {
             playlist.Add(trackId);
             smethod_4();
@@ -77,7 +77,7 @@ public static class LibraryService
     /// <summary>
     /// Puts a playlist made in the program into the library.
     /// </summary>
-    public static void smethod_9(Playlist2 playlist)
+    public static void AddPlaylistToLibrary(Playlist2 playlist)
     {
         GetLibrary().Attach(playlist);
         smethod_4();
@@ -105,7 +105,7 @@ public static class LibraryService
         {
             ITunesHelper.DeleteTrack(trackId);
         }
-        else if (playlist != null && playlist.method_26(trackId))
+        else if (playlist != null && playlist.ContainsTrack(trackId))
         {
             playlist.Remove(trackId);
             smethod_4();
@@ -120,7 +120,7 @@ public static class LibraryService
         return FindByPath(path);
     }
 
-    public static ItunesTrack smethod_15(MediaItem2 item, string path)
+    public static ItunesTrack FindCopiedTrack(MediaItem2 item, string path)
     {
         return FindByPath(path);
     }

@@ -264,7 +264,7 @@ public class Playlist2
     /// <summary>
     /// True when the track is in the playlist.
     /// </summary>
-    public bool method_26(int trackId)
+    public bool ContainsTrack(int trackId)
     {
         return source == null ? pending.Contains(trackId) : source.h().c(trackId);
     }

@@ -157,10 +157,10 @@ namespace NewTunesGo
 
         private void RefreshLocation()
         {
-            labSupport.Top = labIntro.Bottom + DpiScaler.smethod_49(18);
-            linkHomepage.Top = labSupport.Bottom + DpiScaler.smethod_49(6);
-            labCopyright.Top = linkHomepage.Bottom + DpiScaler.smethod_49(4);
-            imgVI.Top = labCopyright.Bottom + DpiScaler.smethod_49(10);
+            labSupport.Top = labIntro.Bottom + DpiScaler.Scale(18);
+            linkHomepage.Top = labSupport.Bottom + DpiScaler.Scale(6);
+            labCopyright.Top = linkHomepage.Bottom + DpiScaler.Scale(4);
+            imgVI.Top = labCopyright.Bottom + DpiScaler.Scale(10);
         }
 
         /// <summary>

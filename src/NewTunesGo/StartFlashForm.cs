@@ -104,12 +104,12 @@ namespace NewTunesGo
         protected override void OnLoad(EventArgs e)
         {
             base.OnLoad(e);
-            Height = DpiScaler.smethod_49(342);
-            Width = DpiScaler.smethod_49(342);
+            Height = DpiScaler.Scale(342);
+            Width = DpiScaler.Scale(342);
             // Uses the unscaled 342 for the base position but adds scaled offsets, so the label
             // placement depends on both.
-            labLoadInfo.Left = (342 - labLoadInfo.Width) / 2 + DpiScaler.smethod_49(10);
-            labLoadInfo.Top = 342 - DpiScaler.smethod_49(75);
+            labLoadInfo.Left = (342 - labLoadInfo.Width) / 2 + DpiScaler.Scale(10);
+            labLoadInfo.Top = 342 - DpiScaler.Scale(75);
             this.RefreshBitmap(0);
             timer1.Enabled = true;
         }

@@ -40,7 +40,7 @@ namespace NewTunesGo
             this.Text = Application.ProductName;
             this.Icon = this.GetAppIcon();
             this.StartPosition = FormStartPosition.CenterScreen;
-            this.ClientSize = new Size(DpiScaler.smethod_49(1000), DpiScaler.smethod_49(700));
+            this.ClientSize = new Size(DpiScaler.Scale(1000), DpiScaler.Scale(700));
             this.MinimumSize = new Size(800, 560);
             this.BuildTopBar();
             this.Controls.Add(this.mainPages);
@@ -176,7 +176,7 @@ namespace NewTunesGo
         public void ShowTopNavigation()
         {
             this.mainPages.ActivePage = this.topNavigate;
-            this.method_39(this.topNavigate.CurTopPage);
+            this.SetTopPage(this.topNavigate.CurTopPage);
         }
 
         /// <summary>Shows a tool page; a playlist link page goes to the Get Music area.</summary>
@@ -192,7 +192,7 @@ namespace NewTunesGo
             this.mainPages.ActivePage = this.pagesNavigate;
             this.pagesNavigate.ActivePageType = page;
             this.lbTitle.Text = PageTitle(page);
-            this.method_40(false);
+            this.ShowSearchBox(false);
         }
 
         private static string PageTitle(PageType page)
@@ -222,7 +222,7 @@ namespace NewTunesGo
         }
 
         /// <summary>The area shown in the four-area host: its name goes to the title.</summary>
-        public void method_39(TopPagesType page)
+        public void SetTopPage(TopPagesType page)
         {
             this.curTopPage = page;
             string[] names = { ML.GetText("INF_GetMusic", "Get Music"), ML.GetText("INF_MusicLibrary", "Music Library"), ML.GetText("INF_DeviceManager", "Device Manager"), ML.GetText("INF_Toolbox", "Toolbox") };
@@ -238,7 +238,7 @@ namespace NewTunesGo
         }
 
         /// <summary>Shows the search box (library and device pages search).</summary>
-        public void method_40(bool showSearch)
+        public void ShowSearchBox(bool showSearch)
         {
             this.txtSearch.Visible = showSearch;
             if (!showSearch)
@@ -250,7 +250,7 @@ namespace NewTunesGo
         /// <summary>The search box shows where its text filters the page shown (TopNavigateControl.ApplySearchText), and on no tool page.</summary>
         public void ShowSearchOfArea()
         {
-            this.method_40(this.mainPages.ActivePage is TopNavigateControl && this.topNavigate.FiltersSearch);
+            this.ShowSearchBox(this.mainPages.ActivePage is TopNavigateControl && this.topNavigate.FiltersSearch);
         }
 
         /// <summary>Another page came up: drop-downs of the top bar close.</summary>
@@ -263,7 +263,7 @@ namespace NewTunesGo
         }
 
         /// <summary>Shows a finished download's tracks: the Music Library area opens the downloaded playlist, where they were saved.</summary>
-        public void method_45(List<int> trackIds)
+        public void ShowDownloadedTracks(List<int> trackIds)
         {
             this.ShowTopNavigation();
             this.topNavigate.CurTopPage = TopPagesType.MusicLibPage;
@@ -277,7 +277,7 @@ namespace NewTunesGo
         }
 
         /// <summary>Switches the recording animation of the top bar on or off, with the given image.</summary>
-        public void method_48(string imageName, bool on)
+        public void SetRecordingAnimation(string imageName, bool on)
         {
             this.imgRecording.SkinName = imageName;
             this.imgRecording.Visible = on;
@@ -291,7 +291,7 @@ namespace NewTunesGo
         }
 
         /// <summary>A download was saved to the library: the new-music mark shows until the library is opened.</summary>
-        public void method_50(bool show)
+        public void ShowNewMusicOfDownload(bool show)
         {
             this.method_49(show);
         }

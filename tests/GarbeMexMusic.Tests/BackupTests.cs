@@ -50,10 +50,10 @@ public class BackupTests
         FileLibrary library = LibraryService.GetLibrary();
         Playlist2 playlist = new Playlist2();
         playlist.method_1("Road Trip");
-        LibraryService.smethod_9(playlist);
+        LibraryService.AddPlaylistToLibrary(playlist);
         foreach (string title in new[] { "Harbour Lights", "Night Train" })
         {
-            LibraryService.smethod_7(playlist, ITunesHelper.AddTrackFromFile(MakeSong(root, title)));
+            LibraryService.AddPlaylistTrack(playlist, ITunesHelper.AddTrackFromFile(MakeSong(root, title)));
         }
         BackUpFileDescribe describe = new BackUpFileDescribe();
         describe.SetTotalCount(2);
@@ -150,8 +150,8 @@ public class BackupTests
             FileLibrary library = LibraryService.GetLibrary();
             Playlist2 playlist = new Playlist2();
             playlist.method_1("Gone");
-            LibraryService.smethod_9(playlist);
-            LibraryService.smethod_7(playlist, ITunesHelper.AddTrackFromFile(MakeSong(root, "Lost Song")));
+            LibraryService.AddPlaylistToLibrary(playlist);
+            LibraryService.AddPlaylistTrack(playlist, ITunesHelper.AddTrackFromFile(MakeSong(root, "Lost Song")));
             File.Delete(library.ListChildren(playlist.GetPersistentId()).Single().GetDescription());
             string folder = Path.Combine(root, "BackUp");
             Assert.Equal(TaskState.Failed, Run(new BackUpLibraryTaskItem(folder, library, new BackUpFileDescribe(), new Dictionary<ulong, string> { { playlist.GetPersistentId(), "Gone" } })).State);

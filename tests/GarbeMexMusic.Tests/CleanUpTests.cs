@@ -307,7 +307,7 @@ public class CleanUpTests : IDisposable
         // Its right-click menu opens, offering the library's playlists.
         Playlist2 kept = new Playlist2();
         kept.method_1("Kept List");
-        LibraryService.smethod_9(kept);
+        LibraryService.AddPlaylistToLibrary(kept);
         ITunesResourcesListView list = Descendants(page.GetView()).OfType<ITunesResourcesListView>().Single();
         ContextMenuStrip menu = (ContextMenuStrip)typeof(ITunesResourcesListView).GetField("contextMenu", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(list);
         menu.Show(list, System.Drawing.Point.Empty);

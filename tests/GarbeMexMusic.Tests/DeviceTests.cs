@@ -211,7 +211,7 @@ public class DeviceTests : IDisposable
             typeof(NewTunesGo.TunesGoForm).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             int loads = 0;
             playlists.OnShowPlaylistMedias += info => { medias.Device = android; medias.ShowPlaylistMedias(info, playlists.AllMedias); };
-            medias.RefreshPlaylistMedias += playlists.method_34;
+            medias.RefreshPlaylistMedias += playlists.OnPlaylistMediasChanged;
             playlists.LoadDeviceDataFinishedNotify += (s, e) => { medias.RefreshMedias(playlists.AllMedias); loads++; };
             playlists.Device = android;
             Pump(() => playlists.AllMedias.Count == 2);
@@ -289,7 +289,7 @@ public class DeviceTests : IDisposable
             Assert.True(((MediaFile2)ios.q().n().Add("Two.mp3")).bu(new FilePathSource(two), null, null).o());
             Assert.True(DeviceSessionHelper.a((DeviceSession)ios.q(), null, null).o());
             loads = 0;
-            playlists.method_34(null, ConnectionMode.Disconnected);
+            playlists.OnPlaylistMediasChanged(null, ConnectionMode.Disconnected);
             Pump(() => loads > 0);
 
             Assert.Equal(2, rows.Items.Count);

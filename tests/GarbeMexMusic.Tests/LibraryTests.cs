@@ -200,7 +200,7 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
         int[] ids = { ITunesHelper.AddTrackFromFile(MakeSong("Twin One", "A", "B")), ITunesHelper.AddTrackFromFile(MakeSong("Twin Two", "A", "B")) };
         Playlist2 playlist = new Playlist2();
         playlist.method_1("Twins");
-        LibraryService.smethod_9(playlist);
+        LibraryService.AddPlaylistToLibrary(playlist);
         var page = new ITunesResourcesMainController(new TrackListModel(playlist), new NewTunesGo.iTunesLibraryManager.Views.iTunesResourcesMainPage(), new PlaylistTreeNode(playlist, playlist.GetName(), "", ""));
         // The page's load indexes the library, one track of each size.
         Field<ITunesResourceListController>(page, "listController").CompleteLoad(null, null);
@@ -279,9 +279,9 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
         int second = ITunesHelper.AddTrackFromFile(MakeSong("List Two", "A", "B"));
         Playlist2 playlist = new Playlist2();
         playlist.method_1("Road Trip");
-        LibraryService.smethod_9(playlist);
-        LibraryService.smethod_7(playlist, first);
-        LibraryService.smethod_7(playlist, second);
+        LibraryService.AddPlaylistToLibrary(playlist);
+        LibraryService.AddPlaylistTrack(playlist, first);
+        LibraryService.AddPlaylistTrack(playlist, second);
         playlist.PlaylistName = "Long Road Trip";
         LibraryService.smethod_10(playlist);
         LibraryService.RemoveFromPlaylist(playlist, first);
@@ -300,7 +300,7 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
         int[] ids = { ITunesHelper.AddTrackFromFile(MakeSong("Busy One", "A", "B")), ITunesHelper.AddTrackFromFile(MakeSong("Busy Two", "A", "B")) };
         Playlist2 playlist = new Playlist2();
         playlist.method_1("Busy");
-        LibraryService.smethod_9(playlist);
+        LibraryService.AddPlaylistToLibrary(playlist);
         // A page reads the playlist while an add or a sync changes it.
         Exception failure = null;
         bool stop = false;
@@ -325,7 +325,7 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
     {
         Playlist2 playlist = new Playlist2();
         playlist.method_1("Clicked List");
-        LibraryService.smethod_9(playlist);
+        LibraryService.AddPlaylistToLibrary(playlist);
         using (Form form = new Form())
         {
             var tree = new WUL.Ctrls.GCustomTreeView { Dock = DockStyle.Fill };
@@ -362,7 +362,7 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
         {
             Playlist2 playlist = new Playlist2();
             playlist.method_1("Scrolled List " + i);
-            LibraryService.smethod_9(playlist);
+            LibraryService.AddPlaylistToLibrary(playlist);
         }
         using (Form form = new Form { ClientSize = new System.Drawing.Size(800, 300) })
         {
@@ -885,8 +885,8 @@ public class LibraryTests : IClassFixture<OnlineMusicFixture>
         int id = ITunesHelper.AddTrackFromFile(MakeSong("Shared Song", "Share Artist", "Share Album"));
         Playlist2 playlist = new Playlist2();
         playlist.method_1("Shared List");
-        LibraryService.smethod_9(playlist);
-        LibraryService.smethod_7(playlist, id);
+        LibraryService.AddPlaylistToLibrary(playlist);
+        LibraryService.AddPlaylistTrack(playlist, id);
         var controller = new ITunesResourcesMainController(new TrackListModel(playlist), new NewTunesGo.iTunesLibraryManager.Views.iTunesResourcesMainPage(), new PlaylistTreeNode(playlist, playlist.GetName(), "", ""));
         string received = Path.Combine(web.Server.DataDir, "received");
         int before = Directory.Exists(received) ? Directory.GetDirectories(received).Length : 0;

@@ -46,7 +46,7 @@ public class OnlineMusicFixture : IDisposable
         ManualResetEvent done = new ManualResetEvent(false);
         string error = null;
         task.Completed += (sender, e) => { error = e.j(); done.Set(); };
-        task.method_37();
+        task.StartTask();
         Assert.True(done.WaitOne(60000), "the download did not end");
         Assert.True(task.DownloadStatus == DownloadStatusType.SuccessComplete, task.DownloadStatus + " " + error);
     }
@@ -194,12 +194,12 @@ public class OnlineMusicTests : IClassFixture<OnlineMusicFixture>
         // The first block's progress report holds the worker until the download is resumed.
         task.ProgressChanged += (sender, e) => { held.Set(); release.WaitOne(); };
         task.Completed += (sender, e) => done.Set();
-        task.method_37();
+        task.StartTask();
         Assert.True(held.WaitOne(30000), "the download did not start");
 
         task.method_41(true);
         task.DownloadStatus = DownloadStatusType.Wait;
-        task.method_37();
+        task.StartTask();
         release.Set();
 
         Assert.True(done.WaitOne(30000), "the resumed download did not end");

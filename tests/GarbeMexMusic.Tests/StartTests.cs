@@ -84,7 +84,7 @@ public class StartTests
                 Assert.Same(form.PagesNavigate, form.ActiveHost);
                 Assert.Equal(PageType.AboutPage, form.PagesNavigate.ActivePageType);
                 // A device that comes names the Device Manager area, which is not shown: the title stays the page's.
-                form.method_39(NewTunesGo.NewNavigate.TopPagesType.DeviceMgrPage);
+                form.SetTopPage(NewTunesGo.NewNavigate.TopPagesType.DeviceMgrPage);
                 Assert.Equal("About", ((Control)typeof(TunesGoForm).GetField("lbTitle", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(form)).Text);
             }
         }
@@ -121,7 +121,7 @@ public class StartTests
                 Assert.IsType(page, pages.ActivePage);
             }
             // The new-music notice lies beside the header's buttons, over none of them.
-            form.method_50(true);
+            form.ShowNewMusicOfDownload(true);
             var notice = (Control)typeof(TunesGoForm).GetField("lbNewMusic", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(form);
             Assert.All(notice.Parent.Controls.OfType<WUL.Ctrls.GButton>().Where(b => b.Dock == DockStyle.Right), b => Assert.False(b.Bounds.IntersectsWith(notice.Bounds), b.Text));
         }

@@ -172,9 +172,9 @@ public class TransferTests : IDisposable
         int wav = ITunesHelper.AddTrackFromFile(Tone("Gym Wav", "wav"));
         Playlist2 gym = new Playlist2();
         gym.method_1("Gym");
-        LibraryService.smethod_9(gym);
-        LibraryService.smethod_7(gym, mp3);
-        LibraryService.smethod_7(gym, wav);
+        LibraryService.AddPlaylistToLibrary(gym);
+        LibraryService.AddPlaylistTrack(gym, mp3);
+        LibraryService.AddPlaylistTrack(gym, wav);
         LibraryService.smethod_4();
         Device3 iphone = MakeDevice("Phone21", "iOS");
         SyncDragFileToDevicePage page = Host(new SyncDragFileToDevicePage(iphone));
@@ -197,11 +197,11 @@ public class TransferTests : IDisposable
         LicenseStore.SetRemainingCount("DropFilesToAndroid", 2);
         Playlist2 six = new Playlist2();
         six.method_1("Six");
-        LibraryService.smethod_9(six);
+        LibraryService.AddPlaylistToLibrary(six);
         // Titles of other lengths, so that no track is taken as one the device already holds.
         foreach (string title in new[] { "S", "Si", "Six", "Sixt", "Sixty", "Sixtys" })
         {
-            LibraryService.smethod_7(six, ITunesHelper.AddTrackFromFile(Tone(title, "mp3")));
+            LibraryService.AddPlaylistTrack(six, ITunesHelper.AddTrackFromFile(Tone(title, "mp3")));
         }
         LibraryService.smethod_4();
         Device3 iphone = MakeDevice("Phone21Trial", "iOS");
@@ -233,8 +233,8 @@ public class TransferTests : IDisposable
         {
             Playlist2 playlist = new Playlist2();
             playlist.method_1(name);
-            LibraryService.smethod_9(playlist);
-            LibraryService.smethod_7(playlist, ITunesHelper.AddTrackFromFile(Tone(name + " Song", "mp3")));
+            LibraryService.AddPlaylistToLibrary(playlist);
+            LibraryService.AddPlaylistTrack(playlist, ITunesHelper.AddTrackFromFile(Tone(name + " Song", "mp3")));
         }
         LibraryService.smethod_4();
         AppUtil.CurrentDevice = MakeDevice("Phone21Tick", "iOS");
@@ -276,8 +276,8 @@ public class TransferTests : IDisposable
         string library = LibraryService.GetInstance().GetTrack(id).GetDescription();
         Playlist2 held = new Playlist2();
         held.method_1("Held");
-        LibraryService.smethod_9(held);
-        LibraryService.smethod_7(held, id);
+        LibraryService.AddPlaylistToLibrary(held);
+        LibraryService.AddPlaylistTrack(held, id);
         LibraryService.smethod_4();
         Device3 iphone = MakeDevice("Phone21Held", "iOS", library);
         SyncDragFileToDevicePage page = Host(new SyncDragFileToDevicePage(iphone));

@@ -82,7 +82,7 @@ namespace NewTunesGo.BackupiTunesLibrary
                     int id;
                     if (newIds.TryGetValue(item.Id, out id))
                     {
-                        LibraryService.smethod_7(restored, id);
+                        LibraryService.AddPlaylistTrack(restored, id);
                     }
                 }
             }

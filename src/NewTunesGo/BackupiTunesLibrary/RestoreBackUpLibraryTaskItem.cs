@@ -221,7 +221,7 @@ namespace NewTunesGo.BackupiTunesLibrary
                             Predicate<TGPlaylistItem> match = (TGPlaylistItem other) => other.Id == item.Id;
                             if (ListExtensions.Find<TGPlaylistItem>(existingItems, match) == null)
                             {
-                                LibraryService.smethod_7(libraryPlaylist, item.Id);
+                                LibraryService.AddPlaylistTrack(libraryPlaylist, item.Id);
                             }
                         }
                     }
@@ -244,7 +244,7 @@ namespace NewTunesGo.BackupiTunesLibrary
                             Predicate<TGPlaylistItem> match = (TGPlaylistItem other) => other.Id == item.Id;
                             if (ListExtensions.Find<TGPlaylistItem>(existingItems, match) == null)
                             {
-                                LibraryService.smethod_7(musicPlaylist, item.Id);
+                                LibraryService.AddPlaylistTrack(musicPlaylist, item.Id);
                             }
                         }
                     }

@@ -66,7 +66,7 @@ namespace NewTunesGo.CarPlaylistMgr
                 }
             }
             this.tracksCount = nCount;
-            this.labsubSize.Text = DpiScaler.smethod_16(totalSize);
+            this.labsubSize.Text = DpiScaler.FormatSize(totalSize);
             return nCount;
         }
 
@@ -94,7 +94,7 @@ namespace NewTunesGo.CarPlaylistMgr
             this.ItemStatus = Sensitivity.Level1;
 
             // Dots are also replaced by spaces, so "My.List" becomes folder "My List".
-            string playlistName = DpiScaler.smethod_42(playlist.GetName(), ' ');
+            string playlistName = DpiScaler.GetSafeFileName(playlist.GetName(), ' ');
             playlistName = playlistName.Replace('.', ' ');
             string playlistDir = Path.Combine(device.GetMediaManager().RootDirectory.FullName, playlistName);
 

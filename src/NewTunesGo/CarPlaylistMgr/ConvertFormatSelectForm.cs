@@ -40,10 +40,10 @@ namespace NewTunesGo.CarPlaylistMgr
                 if ((i % 3) == 0)
                 {
                     // 换行时的Top
-                    nTopMargin = ((i / 3) * chk.Height) + DpiScaler.smethod_49(10);
+                    nTopMargin = ((i / 3) * chk.Height) + DpiScaler.Scale(10);
                     
                 }
-                nLeftMargin = (i % 3) * width + DpiScaler.smethod_49(20);
+                nLeftMargin = (i % 3) * width + DpiScaler.Scale(20);
                 chk.Location = new System.Drawing.Point(nLeftMargin, nTopMargin);
                 this.pnlFormats.GControls.Add(chk);
             }

@@ -24,7 +24,7 @@ namespace NewTunesGo.Controls
 		{
 			BackColor = System.Drawing.Color.Transparent;
 			// 15 px left and 30 px right padding, scaled for DPI.
-			Padding = new Padding(DpiScaler.smethod_49(15), Padding.Top, DpiScaler.smethod_49(30), Padding.Bottom);
+			Padding = new Padding(DpiScaler.Scale(15), Padding.Top, DpiScaler.Scale(30), Padding.Bottom);
 		}
 
 		private void InitButton()

@@ -44,11 +44,11 @@ namespace NewTunesGo.Controls
             {
                 height = rect.Height;
             }
-            checkbox.Bounds = new Rectangle(DpiScaler.smethod_49(13), rect.Top + (rect.Height - height) / 2,  rect.Width, height);
+            checkbox.Bounds = new Rectangle(DpiScaler.Scale(13), rect.Top + (rect.Height - height) / 2,  rect.Width, height);
             imgage.Bounds = new Rectangle((checkbox.Left - imgage.Width) / 2, rect.Top + (rect.Height - imgage.Height) / 2, imgage.Width, imgage.Height);
             // This placement replaces the line above; the picture ends up at a scaled left of 10,
             // vertically centred.
-            imgage.Bounds = new Rectangle(DpiScaler.smethod_49(10), rect.Top + (rect.Height - imgage.Height) / 2, imgage.Width, imgage.Height);
+            imgage.Bounds = new Rectangle(DpiScaler.Scale(10), rect.Top + (rect.Height - imgage.Height) / 2, imgage.Width, imgage.Height);
         }
 
         /// <summary>

@@ -22,7 +22,7 @@ namespace NewTunesGo.Controls
             InitializeComponent();
             // Runs after InitializeComponent, so it replaces the designer's 390x79 size; the
             // height passed in here is 70, not 79.
-            this.Size = new Size( DpiScaler.smethod_49(390), DpiScaler.smethod_49(70));
+            this.Size = new Size( DpiScaler.Scale(390), DpiScaler.Scale(70));
             // Clicks on the description, the title, the icon and the tile itself all raise
             // ListButtonClick, so the whole tile acts as one button.
             this.labDesc.Click += new EventHandler( ListButtonControl_Click );

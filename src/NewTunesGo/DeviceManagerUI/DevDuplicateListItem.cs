@@ -66,7 +66,7 @@ namespace NewTunesGo.DeviceManagerUI
 			((GControl)this.sbArtist).Text = ((AudioInfo)this.media).b1();
 			((GControl)this.sbAlbum).Text = ((AudioInfo)this.media).b3();
 			((GControl)this.sbFormat).Text = ((MediaFile2)this.media).bo();
-			((GControl)this.sbSize).Text = DpiScaler.smethod_16(((MediaInfo)this.media).bw());
+			((GControl)this.sbSize).Text = DpiScaler.FormatSize(((MediaInfo)this.media).bw());
 			((GControl)this.sbDuration).Text = DpiScaler.smethod_11(this.media.GetDuration());
 			// Sync media can never be selected here, so its checkbox is disabled and left
 			// unchecked.

@@ -214,7 +214,7 @@ namespace NewTunesGo.DeviceManagerUI
         /// <summary>
         /// The current device's page is shown again, read afresh.
         /// </summary>
-        public void method_77()
+        public void ReloadDevice()
         {
             method_9(true, true);
         }
@@ -233,7 +233,7 @@ namespace NewTunesGo.DeviceManagerUI
         /// <summary>
         /// Search: the node page shown lists only the media whose name holds the text.
         /// </summary>
-        public void method_86(string text)
+        public void FilterMedia(string text)
         {
             searchText = text ?? string.Empty;
             if (pages.ActivePage is MediaShowPage)
@@ -245,7 +245,7 @@ namespace NewTunesGo.DeviceManagerUI
         /// <summary>
         /// Playback paused: the playing node shows the pause state.
         /// </summary>
-        public void method_87(object sender, EventArgs e)
+        public void OnPlaybackPaused(object sender, EventArgs e)
         {
             foreach (PlaylistTreeNode2 node in deviceItem.Nodes.OfType<PlaylistTreeNode2>().Where(x => x.isPlaying))
             {
@@ -256,7 +256,7 @@ namespace NewTunesGo.DeviceManagerUI
         /// <summary>
         /// Playback resumed: the paused node shows the playing state.
         /// </summary>
-        public void method_88(object sender, EventArgs e)
+        public void OnPlaybackResumed(object sender, EventArgs e)
         {
             foreach (PlaylistTreeNode2 node in deviceItem.Nodes.OfType<PlaylistTreeNode2>().Where(x => x.isPaused))
             {
@@ -267,7 +267,7 @@ namespace NewTunesGo.DeviceManagerUI
         /// <summary>
         /// Playback stopped: no node shows a play state.
         /// </summary>
-        public void method_89(object sender, EventArgs e)
+        public void OnPlaybackStopped(object sender, EventArgs e)
         {
             foreach (PlaylistTreeNode2 node in deviceItem.Nodes.OfType<PlaylistTreeNode2>().Where(x => x.isPlaying || x.isPaused))
             {

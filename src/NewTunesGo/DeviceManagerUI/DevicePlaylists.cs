@@ -15,7 +15,7 @@ namespace NewTunesGo.DeviceManagerUI
         public static DevicePlaylist2 CreatePlaylist(Device3 device, string name)
         {
             PlaylistCollection playlists = PlaylistsOf(device);
-            name = DpiScaler.smethod_30(name, playlists.Select(x => x.d1()).ToList(), "{0}{1}");
+            name = DpiScaler.GetUniqueName(name, playlists.Select(x => x.d1()).ToList(), "{0}{1}");
             DevicePlaylist2 playlist = playlists.Add(name);
             Commit(device, playlist);
             return playlist;

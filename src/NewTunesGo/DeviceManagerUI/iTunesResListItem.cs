@@ -103,7 +103,7 @@ namespace NewTunesGo.DeviceManagerUI
 				}
 			}
 			this.tracksCount = num;
-			this.labsubSize.Text = DpiScaler.smethod_16(num2);
+			this.labsubSize.Text = DpiScaler.FormatSize(num2);
 			return num;
 		}
 		public void BeginSync(ref Dictionary<object, MediaItem2> objectMap, TaskCompletedHandler completedHandler, EventHandler progressHandler)
@@ -474,7 +474,7 @@ namespace NewTunesGo.DeviceManagerUI
 			bool flag;
 			if (MediaPathHelper.IsFileFiltered(track, this.destDevice))
 			{
-				if (flag = MediaPathHelper.smethod_6(track, track.GetDescription(), out text, out this.conversionTaskItem, this.destDevice))
+				if (flag = MediaPathHelper.ConvertForDeviceAndWait(track, track.GetDescription(), out text, out this.conversionTaskItem, this.destDevice))
 				{
 					flag = this.CopyToIosDevice(track, text);
 				}
@@ -497,7 +497,7 @@ namespace NewTunesGo.DeviceManagerUI
 			bool flag;
 			if (MediaPathHelper.IsFileFiltered(track, this.destDevice))
 			{
-				if (flag = MediaPathHelper.smethod_6(track, track.GetDescription(), out text, out this.conversionTaskItem, this.destDevice))
+				if (flag = MediaPathHelper.ConvertForDeviceAndWait(track, track.GetDescription(), out text, out this.conversionTaskItem, this.destDevice))
 				{
 					flag = this.CopyToAndroidDevice(track, text);
 				}
@@ -525,7 +525,7 @@ namespace NewTunesGo.DeviceManagerUI
 				filePath = track.GetDescription();
 				lFileLen = track.GetTrackNumber();
 			}
-			if (MediaExtensions.smethod_12(Path.GetExtension(filePath)))
+			if (MediaExtensions.IsAudioExtension(Path.GetExtension(filePath)))
 			{
 				DeviceTrackIndex.FixTagsBeforeCopy(track, filePath);
 			}
@@ -556,7 +556,7 @@ namespace NewTunesGo.DeviceManagerUI
 						filePath = track.GetDescription();
 					}
 					ContentSource source = null;
-					if (MediaExtensions.smethod_12(Path.GetExtension(filePath)))
+					if (MediaExtensions.IsAudioExtension(Path.GetExtension(filePath)))
 					{
 						MediaItem2 mediaItem = this.destDevice.n().n().Add(text + "/" + Path.GetFileName(filePath));
 						source = new FileMediaSource(filePath);

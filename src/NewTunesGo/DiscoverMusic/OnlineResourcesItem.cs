@@ -131,7 +131,7 @@ namespace NewTunesGo.DiscoverMusic
 			// Uses only the Hours, Minutes and Seconds components, for example 3 min 5 s gives
 			// "00:03:05". Whole days are not shown.
 			string text = string.Format("{0:D2}:{1:D2}:{2:D2}", this.taskItem.FileDuration.Hours, this.taskItem.FileDuration.Minutes, this.taskItem.FileDuration.Seconds);
-			this.lbLongTaskStatus.Text = string.Format("{0}/{1}", text, DpiScaler.smethod_16(this.taskItem.FileSize));
+			this.lbLongTaskStatus.Text = string.Format("{0}/{1}", text, DpiScaler.FormatSize(this.taskItem.FileSize));
 			this.btnChangeStatue.Visible = false;
 		}
 
@@ -297,7 +297,7 @@ namespace NewTunesGo.DiscoverMusic
 			// space.
 			if (timeSpan != TimeSpan.MaxValue)
 			{
-				remaining = DpiScaler.smethod_20(timeSpan);
+				remaining = DpiScaler.FormatTimeLeft(timeSpan);
 			}
 			switch (this.taskItem.GetCurrentStep())
 			{
@@ -321,10 +321,10 @@ namespace NewTunesGo.DiscoverMusic
 				// bytes downloaded so far.
 				if (this.taskItem.FileSize > 0L)
 				{
-					this.TaskStatusText = string.Format("{0}/S", DpiScaler.smethod_16(this.taskItem.DownloadSpeed));
+					this.TaskStatusText = string.Format("{0}/S", DpiScaler.FormatSize(this.taskItem.DownloadSpeed));
 					return;
 				}
-				this.TaskStatusText = string.Format(ML.GetText("INF_DownloadUnknownSizeProgress", "{0}Downloaded,{1}/S"), DpiScaler.smethod_16(this.taskItem.DownloadedFileSize), DpiScaler.smethod_16(this.taskItem.DownloadSpeed));
+				this.TaskStatusText = string.Format(ML.GetText("INF_DownloadUnknownSizeProgress", "{0}Downloaded,{1}/S"), DpiScaler.FormatSize(this.taskItem.DownloadedFileSize), DpiScaler.FormatSize(this.taskItem.DownloadSpeed));
 				return;
 			}
 			// Only Paused and Stopped get the speed-plus-state text. Any other non-running state
@@ -336,13 +336,13 @@ namespace NewTunesGo.DiscoverMusic
 			}
 			if (this.taskItem.FileSize > 0L)
 			{
-				this.TaskStatusText = string.Format(ML.GetText("INF_DownloadPaused", "{0}/S,{1}"), DpiScaler.smethod_16(this.taskItem.DownloadSpeed), this.taskItem.StateText);
+				this.TaskStatusText = string.Format(ML.GetText("INF_DownloadPaused", "{0}/S,{1}"), DpiScaler.FormatSize(this.taskItem.DownloadSpeed), this.taskItem.StateText);
 				return;
 			}
 			this.TaskStatusText = string.Format(ML.GetText("INF_DownloadUnknownSizePaused", "{0}Downloaded,{1}/S, {2}"), new object[]
 			{
-				DpiScaler.smethod_16(this.taskItem.DownloadedFileSize),
-				DpiScaler.smethod_16(this.taskItem.DownloadSpeed),
+				DpiScaler.FormatSize(this.taskItem.DownloadedFileSize),
+				DpiScaler.FormatSize(this.taskItem.DownloadSpeed),
 				this.taskItem.StateText
 			});
 		}
@@ -800,7 +800,7 @@ namespace NewTunesGo.DiscoverMusic
 
 		private void menuOpenURL_Click(object sender, EventArgs e)
 		{
-			DpiScaler.smethod_5(this.taskItem.PageUrl, false);
+			DpiScaler.OpenUrl(this.taskItem.PageUrl, false);
 		}
 
 		/// <summary>

@@ -182,8 +182,8 @@ namespace NewTunesGo.MediaPlay
 				buttonDownloadform = new FloatToolForm(panelContent);
 				buttonDownloadform.ToolClicked += DownloadClicked;
 				buttonDownloadform.ToolText = ML.GetText("INF_PlayerDownload", "Download");
-				buttonDownloadform.Width = DpiScaler.smethod_49(100);
-				buttonDownloadform.Height = DpiScaler.smethod_49(33);
+				buttonDownloadform.Width = DpiScaler.Scale(100);
+				buttonDownloadform.Height = DpiScaler.Scale(33);
 			}
 			buttonDownloadform.StartPosition = FormStartPosition.Manual;
 			UpdateToolPositions();
@@ -200,8 +200,8 @@ namespace NewTunesGo.MediaPlay
 					buttonNextform.ToolText = ML.GetText("INF_Next", "Next");
 				}
 				buttonNextform.ToolClicked += NextClicked;
-				buttonNextform.Width = DpiScaler.smethod_49(100);
-				buttonNextform.Height = DpiScaler.smethod_49(33);
+				buttonNextform.Width = DpiScaler.Scale(100);
+				buttonNextform.Height = DpiScaler.Scale(33);
 			}
 			buttonNextform.StartPosition = FormStartPosition.Manual;
 			UpdateToolPositions();
@@ -271,12 +271,12 @@ namespace NewTunesGo.MediaPlay
 				// Offsets are right-aligned from the form edge and DPI-scaled. At 96 DPI with
 				// width 730 and a 100-wide button, Next sits at x=510 and Download at x=620, both
 				// 70 above the bottom. The point is then converted to screen coordinates.
-				Point nextLocation = PointToScreen(new Point(Width - buttonNextform.Width - DpiScaler.smethod_49(120), Height - buttonNextform.Height - DpiScaler.smethod_49(70)));
+				Point nextLocation = PointToScreen(new Point(Width - buttonNextform.Width - DpiScaler.Scale(120), Height - buttonNextform.Height - DpiScaler.Scale(70)));
 				buttonNextform.Location = nextLocation;
 			}
 			if (buttonDownloadform != null)
 			{
-				Point downloadLocation = PointToScreen(new Point(Width - buttonDownloadform.Width - DpiScaler.smethod_49(10), Height - buttonDownloadform.Height - DpiScaler.smethod_49(70)));
+				Point downloadLocation = PointToScreen(new Point(Width - buttonDownloadform.Width - DpiScaler.Scale(10), Height - buttonDownloadform.Height - DpiScaler.Scale(70)));
 				buttonDownloadform.Location = downloadLocation;
 			}
 		}

@@ -170,13 +170,13 @@ namespace NewTunesGo.MessageBoxes
             {
                 // Each button may take at most half the width less the gap. Width 493 with a scale
                 // of 1 gives a limit of 241 each.
-                int width = (base.Width - DpiScaler.smethod_49(10)) / 2;
+                int width = (base.Width - DpiScaler.Scale(10)) / 2;
                 AppUtil.AutoSizeControlWidth(this.btnExport, width, width);
                 AppUtil.AutoSizeControlWidth(this.btnCancel, width, width);
                 // With two 120-wide buttons on a 493-wide form and a scale of 1: Left = (493 - 240
                 // - 10) / 2 = 121, so Cancel starts at 251.
-                this.btnExport.Left = (((base.Width - this.btnExport.Width) - this.btnCancel.Width) - DpiScaler.smethod_49(10)) / 2;
-                this.btnCancel.Left = this.btnExport.Right + DpiScaler.smethod_49(10);
+                this.btnExport.Left = (((base.Width - this.btnExport.Width) - this.btnCancel.Width) - DpiScaler.Scale(10)) / 2;
+                this.btnCancel.Left = this.btnExport.Right + DpiScaler.Scale(10);
             }
             else
             {

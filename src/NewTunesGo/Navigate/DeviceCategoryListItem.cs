@@ -197,7 +197,7 @@ namespace NewTunesGo.Navigate
 			if (classNode != null)
 			{
 				// The class node is notified before the base raises the selection event.
-				classNode.imethod_24();
+				classNode.OnRowSelected();
 			}
 			base.RaiseSelectionChanged(e);
 		}

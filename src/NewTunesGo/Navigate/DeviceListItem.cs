@@ -406,7 +406,7 @@ namespace NewTunesGo.Navigate
 		private void MainMenu_Opening(object sender, System.ComponentModel.CancelEventArgs e)
 		{
 			miNewPlaylist.Text = ML.GetText("INF_NewPlayList", "New playlist");
-			DpiScaler.smethod_52(MainMenu);
+			DpiScaler.ScaleMenu(MainMenu);
 		}
 
 		private void lblDeviceName_Click(object sender, EventArgs e)

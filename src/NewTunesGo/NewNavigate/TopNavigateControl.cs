@@ -84,7 +84,7 @@ namespace NewTunesGo.NewNavigate {
             this.curTopPage=TopPagesType.GetMusicPage;
             this.pgTopPages.ActivePage = this.getMusicPage;
 
-            TunesGoForm.Instance.method_39(TopPagesType.GetMusicPage);
+            TunesGoForm.Instance.SetTopPage(TopPagesType.GetMusicPage);
         }
 
         /// <summary>
@@ -125,7 +125,7 @@ namespace NewTunesGo.NewNavigate {
                     // DeviceMgrPage, which is why the device branch assigns it first.
                     this.curTopPage = TopPagesType.GetMusicPage;
                     this.pgTopPages.ActivePage = this.getMusicPage;
-                    TunesGoForm.Instance.method_39(TopPagesType.GetMusicPage);
+                    TunesGoForm.Instance.SetTopPage(TopPagesType.GetMusicPage);
                     break;
                 case TopPagesType.MusicLibPage:
                     this.curTopPage = TopPagesType.MusicLibPage;
@@ -137,7 +137,7 @@ namespace NewTunesGo.NewNavigate {
                     }
                     this.pgTopPages.ActivePage = this.musicLibPage;
                     this.musicLibPage.method_2();
-                    TunesGoForm.Instance.method_39(TopPagesType.MusicLibPage);
+                    TunesGoForm.Instance.SetTopPage(TopPagesType.MusicLibPage);
                     break;
                 case TopPagesType.DeviceMgrPage:
                     // This must be set before EnsureWelcomePage. That method does nothing unless
@@ -146,9 +146,9 @@ namespace NewTunesGo.NewNavigate {
                     if(this.deviceItems.Count == 0) {
                         this.EnsureWelcomePage();
                         this.pgTopPages.ActivePage = this.welComeDeviceConnect;
-                        TunesGoForm.Instance.method_39(TopPagesType.DeviceMgrPage);
+                        TunesGoForm.Instance.SetTopPage(TopPagesType.DeviceMgrPage);
                         if(Instance != null) {
-                            TunesGoForm.Instance.method_40(false);
+                            TunesGoForm.Instance.ShowSearchBox(false);
                         }
                     } else {
                         // The first connected device is the fallback. A current device replaces
@@ -166,7 +166,7 @@ namespace NewTunesGo.NewNavigate {
                         this.curDeviceManagerMainPage = deviceListItem.DeviceMainPage;
                         this.pgTopPages.ActivePage = deviceListItem.DeviceMainPage;
                         deviceListItem.DeviceMainPage.method_4(true);
-                        TunesGoForm.Instance.method_39(TopPagesType.DeviceMgrPage);
+                        TunesGoForm.Instance.SetTopPage(TopPagesType.DeviceMgrPage);
                     }
                     break;
             }
@@ -218,22 +218,22 @@ namespace NewTunesGo.NewNavigate {
         /// </summary>
         private void OnAudioResumed(object sender, EventArgs e) {
             if(MusicLibraryNavigateControl.Instance != null) {
-                MusicLibraryNavigateControl.Instance.method_54();
+                MusicLibraryNavigateControl.Instance.ShowPlayingStatus();
             }
             foreach(DeviceListItem current in this.deviceItems) {
                 if(current.DeviceMainPageEx != null) {
-                    current.DeviceMainPageEx.method_88(null, null);
+                    current.DeviceMainPageEx.OnPlaybackResumed(null, null);
                 }
             }
         }
 
         private void OnAudioPaused(object sender, EventArgs e) {
             if(MusicLibraryNavigateControl.Instance != null) {
-                MusicLibraryNavigateControl.Instance.method_53();
+                MusicLibraryNavigateControl.Instance.ShowPausedStatus();
             }
             foreach(DeviceListItem current in this.deviceItems) {
                 if(current.DeviceMainPageEx != null) {
-                    current.DeviceMainPageEx.method_87(null, null);
+                    current.DeviceMainPageEx.OnPlaybackPaused(null, null);
                 }
             }
         }
@@ -244,11 +244,11 @@ namespace NewTunesGo.NewNavigate {
         /// </summary>
         public void OnAudioStopped(object sender, EventArgs e) {
             if(MusicLibraryNavigateControl.Instance != null) {
-                MusicLibraryNavigateControl.Instance.method_55();
+                MusicLibraryNavigateControl.Instance.ClearPlaybackStatus();
             }
             foreach(DeviceListItem current in this.deviceItems) {
                 if(current.DeviceMainPageEx != null) {
-                    current.DeviceMainPageEx.method_89(null, null);
+                    current.DeviceMainPageEx.OnPlaybackStopped(null, null);
                 }
             }
         }
@@ -258,11 +258,11 @@ namespace NewTunesGo.NewNavigate {
         /// </summary>
         public void StopAllPlayback() {
             if(MusicLibraryNavigateControl.Instance != null) {
-                MusicLibraryNavigateControl.Instance.method_55();
+                MusicLibraryNavigateControl.Instance.ClearPlaybackStatus();
             }
             foreach(DeviceListItem current in this.deviceItems) {
                 if(current.DeviceMainPageEx != null) {
-                    current.DeviceMainPageEx.method_89(null, null);
+                    current.DeviceMainPageEx.OnPlaybackStopped(null, null);
                 }
             }
         }
@@ -375,7 +375,7 @@ namespace NewTunesGo.NewNavigate {
             if(this.CurTopPage == TopPagesType.DeviceMgrPage) {
                 AppUtil.CurrentDevice = sourceDevice;
                 this.pgTopPages.ActivePage = deviceListItem.DeviceMainPage;
-                TunesGoForm.Instance.method_39(TopPagesType.DeviceMgrPage);
+                TunesGoForm.Instance.SetTopPage(TopPagesType.DeviceMgrPage);
             }
             return deviceListItem;
         }
@@ -485,7 +485,7 @@ namespace NewTunesGo.NewNavigate {
                             this.pgTopPages.Pages.Add(deviceListItem.DeviceMainPage);
                         }
                         this.pgTopPages.ActivePage = deviceListItem.DeviceMainPage;
-                        TunesGoForm.Instance.method_39(TopPagesType.DeviceMgrPage);
+                        TunesGoForm.Instance.SetTopPage(TopPagesType.DeviceMgrPage);
                     }
                 }
             } else {
@@ -521,7 +521,7 @@ namespace NewTunesGo.NewNavigate {
                     return;
                 }
                 // The box is emptied while the area left is current, so that its filter goes with the text.
-                TunesGoForm.Instance?.method_40(false);
+                TunesGoForm.Instance?.ShowSearchBox(false);
                 this.oldTopPagesType = this.curTopPage;
                 this.curTopPage = value;
                 switch(this.curTopPage) {
@@ -533,9 +533,9 @@ namespace NewTunesGo.NewNavigate {
                             this.pgTopPages.Pages.Add(this.getMusicPage);
                         }
                         this.pgTopPages.ActivePage = this.getMusicPage;
-                        TunesGoForm.Instance.method_39(TopPagesType.GetMusicPage);
+                        TunesGoForm.Instance.SetTopPage(TopPagesType.GetMusicPage);
                         if(Instance != null) {
-                            TunesGoForm.Instance.method_40(false);
+                            TunesGoForm.Instance.ShowSearchBox(false);
                         }
                         break;
                     case TopPagesType.MusicLibPage:
@@ -550,9 +550,9 @@ namespace NewTunesGo.NewNavigate {
                         } else {
                             this.pgTopPages.ActivePage = this.musicLibPage;
                             this.musicLibPage.method_2();
-                            TunesGoForm.Instance.method_39(TopPagesType.MusicLibPage);
+                            TunesGoForm.Instance.SetTopPage(TopPagesType.MusicLibPage);
                             if(Instance != null) {
-                                TunesGoForm.Instance.method_40(true);
+                                TunesGoForm.Instance.ShowSearchBox(true);
                             }
                         }
                         break;
@@ -566,9 +566,9 @@ namespace NewTunesGo.NewNavigate {
                                 this.SlidePageIn(this.welComeDeviceConnect);
                             } else {
                                 this.pgTopPages.ActivePage = this.welComeDeviceConnect;
-                                TunesGoForm.Instance.method_39(TopPagesType.DeviceMgrPage);
+                                TunesGoForm.Instance.SetTopPage(TopPagesType.DeviceMgrPage);
                                 if(Instance != null) {
-                                    TunesGoForm.Instance.method_40(false);
+                                    TunesGoForm.Instance.ShowSearchBox(false);
                                 }
                             }
                             return;
@@ -589,7 +589,7 @@ namespace NewTunesGo.NewNavigate {
                             } else {
                                 this.pgTopPages.ActivePage = deviceListItem.DeviceMainPage;
                                 deviceListItem.DeviceMainPage.method_4(true);
-                                TunesGoForm.Instance.method_39(TopPagesType.DeviceMgrPage);
+                                TunesGoForm.Instance.SetTopPage(TopPagesType.DeviceMgrPage);
                             }
                         }
                         break;
@@ -604,9 +604,9 @@ namespace NewTunesGo.NewNavigate {
                             this.SlidePageIn(this.toolBoxPage);
                         } else {
                             this.pgTopPages.ActivePage = this.toolBoxPage;
-                            TunesGoForm.Instance.method_39(TopPagesType.ToolBoxPage);
+                            TunesGoForm.Instance.SetTopPage(TopPagesType.ToolBoxPage);
                             if(Instance != null) {
-                                TunesGoForm.Instance.method_40(false);
+                                TunesGoForm.Instance.ShowSearchBox(false);
                             }
                         }
                         break;
@@ -692,7 +692,7 @@ namespace NewTunesGo.NewNavigate {
             this.recordAnimateCtrl = control;
             this.saveRecordAnimateLocation = control.Location;
             this.saveRecordAnimateSize = control.Size;
-            control.Top = this.pgTopPages.Top + control.Top + DpiScaler.smethod_49(40);
+            control.Top = this.pgTopPages.Top + control.Top + DpiScaler.Scale(40);
             control.BringToFront();
             this.AnimateRecordControl(control);
         }
@@ -713,7 +713,7 @@ namespace NewTunesGo.NewNavigate {
         /// rounded by integer division.
         /// </summary>
         private void AnimateRecordControl(GControl control) {
-            Size size = new Size(DpiScaler.smethod_49(80), DpiScaler.smethod_49(80));
+            Size size = new Size(DpiScaler.Scale(80), DpiScaler.Scale(80));
             Point point = new Point((this.PnlBottom.Width - size.Width) / 2, this.PnlBottom.Top + (this.PnlBottom.Height - size.Height) / 2);
             PointFAnimation pointFAnimation = new PointFAnimation();
             pointFAnimation.Duration = new Duration(TimeSpan.FromMilliseconds(800.0));
@@ -830,7 +830,7 @@ namespace NewTunesGo.NewNavigate {
             DeviceListItem deviceListItem = sender as DeviceListItem;
             if(deviceListItem.Device != AppUtil.CurrentDevice) {
                 if(Instance != null) {
-                    TunesGoForm.Instance.method_40(false);
+                    TunesGoForm.Instance.ShowSearchBox(false);
                 }
                 if(!this.pgTopPages.Pages.Contains(deviceListItem.DeviceMainPage)) {
                     this.pgTopPages.Pages.Add(deviceListItem.DeviceMainPage);
@@ -846,7 +846,7 @@ namespace NewTunesGo.NewNavigate {
             foreach(DeviceListItem current in this.deviceItems) {
                 GCustomTreeNode gcustomTreeNode = current;
                 if(gcustomTreeNode != null && AppUtil.CurrentDevice == current.Device) {
-                    current.DeviceMainPage.method_77();
+                    current.DeviceMainPage.ReloadDevice();
                     break;
                 }
             }
@@ -948,9 +948,9 @@ namespace NewTunesGo.NewNavigate {
                         this.pgTopPages.Pages.Add(this.getMusicPage);
                     }
                     this.pgTopPages.ActivePage = this.getMusicPage;
-                    TunesGoForm.Instance.method_39(TopPagesType.GetMusicPage);
+                    TunesGoForm.Instance.SetTopPage(TopPagesType.GetMusicPage);
                     if(Instance != null) {
-                        TunesGoForm.Instance.method_40(false);
+                        TunesGoForm.Instance.ShowSearchBox(false);
                     }
                     break;
                 case TopPagesType.MusicLibPage:
@@ -959,9 +959,9 @@ namespace NewTunesGo.NewNavigate {
                     }
                     this.pgTopPages.ActivePage = this.musicLibPage;
                     this.musicLibPage.method_2();
-                    TunesGoForm.Instance.method_39(TopPagesType.MusicLibPage);
+                    TunesGoForm.Instance.SetTopPage(TopPagesType.MusicLibPage);
                     if(Instance != null) {
-                        TunesGoForm.Instance.method_40(true);
+                        TunesGoForm.Instance.ShowSearchBox(true);
                     }
                     break;
                 case TopPagesType.DeviceMgrPage:
@@ -972,16 +972,16 @@ namespace NewTunesGo.NewNavigate {
                     if(this.curDeviceManagerMainPage is DeviceManagerMainPage) {
                         (this.curDeviceManagerMainPage as DeviceManagerMainPage).method_4(true);
                     }
-                    TunesGoForm.Instance.method_39(TopPagesType.DeviceMgrPage);
+                    TunesGoForm.Instance.SetTopPage(TopPagesType.DeviceMgrPage);
                     break;
                 case TopPagesType.ToolBoxPage:
                     if(!this.pgTopPages.Pages.Contains(this.toolBoxPage)) {
                         this.pgTopPages.Pages.Add(this.toolBoxPage);
                     }
                     this.pgTopPages.ActivePage = this.toolBoxPage;
-                    TunesGoForm.Instance.method_39(TopPagesType.ToolBoxPage);
+                    TunesGoForm.Instance.SetTopPage(TopPagesType.ToolBoxPage);
                     if(Instance != null) {
-                        TunesGoForm.Instance.method_40(false);
+                        TunesGoForm.Instance.ShowSearchBox(false);
                     }
                     break;
             }
@@ -1093,7 +1093,7 @@ namespace NewTunesGo.NewNavigate {
             if(this.curTopPage == TopPagesType.MusicLibPage) {
                 this.musicLibPage.method_46(searchText);
             } else if(this.curTopPage == TopPagesType.DeviceMgrPage && this.pgTopPages.ActivePage is DeviceManagerMainPage) {
-                (this.pgTopPages.ActivePage as DeviceManagerMainPage).method_86(searchText);
+                (this.pgTopPages.ActivePage as DeviceManagerMainPage).FilterMedia(searchText);
             }
         }
 

@@ -332,7 +332,7 @@ namespace NewTunesGo.NewNavigate
         }
 
         /// <summary>A recording was saved into the library.</summary>
-        public void method_44()
+        public void OnRecordingSaved()
         {
             this.method_12();
         }
@@ -353,17 +353,17 @@ namespace NewTunesGo.NewNavigate
             }
         }
 
-        public void method_53()
+        public void ShowPausedStatus()
         {
             this.lbState.Text = ML.GetText("INF_Paused", "Paused");
         }
 
-        public void method_54()
+        public void ShowPlayingStatus()
         {
             this.lbState.Text = ML.GetText("INF_Playing", "Playing");
         }
 
-        public void method_55()
+        public void ClearPlaybackStatus()
         {
             this.lbState.Text = string.Empty;
         }

@@ -199,11 +199,11 @@ namespace NewTunesGo.OnlineMusic
 			{
 				return;
 			}
-			PointF pt_Start = new PointF((float)(TunesGoForm.Instance.Width - DpiScaler.smethod_49(140)), (float)DpiScaler.smethod_49(70));
+			PointF pt_Start = new PointF((float)(TunesGoForm.Instance.Width - DpiScaler.Scale(140)), (float)DpiScaler.Scale(70));
 			PointF pt_End = new PointF(30f, 30f);
-			// Integer division centres an icon of size smethod_49(102). For example, if that
+			// Integer division centres an icon of size Scale(102). For example, if that
 			// returns 102 and the form is 1000 wide, x is (1000 - 102) / 2 = 449.
-			PointF pt_50Icon = new PointF((float)((TunesGoForm.Instance.Width - DpiScaler.smethod_49(102))/2), (float)((TunesGoForm.Instance.Height - DpiScaler.smethod_49(102))/2));
+			PointF pt_50Icon = new PointF((float)((TunesGoForm.Instance.Width - DpiScaler.Scale(102))/2), (float)((TunesGoForm.Instance.Height - DpiScaler.Scale(102))/2));
 			using (AnimateForm animateForm = new AnimateForm(pt_Start, pt_End, pt_50Icon))
 			{
                 animateForm.Size = AppStartup.MainForm.Size;
@@ -672,7 +672,7 @@ namespace NewTunesGo.OnlineMusic
 				    {
 				        num++;
 				    }
-				    mediaDownLoadTaskItem.TaskItem.method_43();
+				    mediaDownLoadTaskItem.TaskItem.CancelTask();
 				    if (deleteFiles)
 				    {
 				        AppUtil.DeleteFileWithRetry(mediaDownLoadTaskItem.TaskItem.DownloadFileName);
@@ -759,7 +759,7 @@ namespace NewTunesGo.OnlineMusic
                     MediaDownLoadTaskItem mediaDownLoadTaskItem = (lvDownloadlist.Items[i] as MediaDownLoadTaskItem);
                     if (mediaDownLoadTaskItem != null && mediaDownLoadTaskItem.IsRunning)
                     {
-                        mediaDownLoadTaskItem.TaskItem.method_43();
+                        mediaDownLoadTaskItem.TaskItem.CancelTask();
                     }
                 }
             }
@@ -1120,10 +1120,10 @@ namespace NewTunesGo.OnlineMusic
 				{
 					MediaDownLoadTaskItem mediaDownLoadTaskItem = lvDownloadlist.Items[i] as MediaDownLoadTaskItem;
 					// Unlike ClearAllTasks, this counts only items whose status is exactly Running
-					// and whose NeedCheckAuth is still true after method_43.
+					// and whose NeedCheckAuth is still true after CancelTask.
 					if (mediaDownLoadTaskItem.TaskItem.DownloadStatus == DownloadStatusType.Running)
 					{
-						mediaDownLoadTaskItem.TaskItem.method_43();
+						mediaDownLoadTaskItem.TaskItem.CancelTask();
 						if (mediaDownLoadTaskItem.TaskItem.NeedCheckAuth)
 						{
 							int_++;

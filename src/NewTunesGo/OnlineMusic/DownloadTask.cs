@@ -253,7 +253,7 @@ namespace NewTunesGo.OnlineMusic
         /// <summary>
         /// Starts (or resumes) the task on its own thread.
         /// </summary>
-        public void method_37()
+        public void StartTask()
         {
             this.DownloadStatus = DownloadStatusType.Running;
             lock (this)
@@ -285,7 +285,7 @@ namespace NewTunesGo.OnlineMusic
         /// <summary>
         /// Cancels the task for good (its row is being removed).
         /// </summary>
-        public void method_43()
+        public void CancelTask()
         {
             this.stopRequested = true;
             this.worker?.Join(3000);
@@ -470,7 +470,7 @@ namespace NewTunesGo.OnlineMusic
                         double seconds = (DateTime.Now - this.startTime).TotalSeconds;
                         this.DownloadSpeed = seconds > 0 ? (long)((this.DownloadedFileSize - this.startBytes) / seconds) : 0;
                         this.Report(this.FileSize > 0 ? (int)(this.DownloadedFileSize * 100 / this.FileSize) : 0);
-                        // Stopping under method_37's lock: a resume either keeps this worker or starts a new one.
+                        // Stopping under StartTask's lock: a resume either keeps this worker or starts a new one.
                         lock (this)
                         {
                             if (this.stopRequested)

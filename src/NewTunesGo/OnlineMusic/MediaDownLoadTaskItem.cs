@@ -218,7 +218,7 @@ namespace NewTunesGo.OnlineMusic
 		{
 			this.InitializeComponent();
 			this.InitLanguage();
-			DpiScaler.smethod_52(this.contextMenuStrip1);
+			DpiScaler.ScaleMenu(this.contextMenuStrip1);
 		}
 		private void InitLanguage()
 		{
@@ -322,14 +322,14 @@ namespace NewTunesGo.OnlineMusic
 					// they replace on this row.
 					this.lbLongTaskStatus.Top = this.imgMediaType.Top = this.pbTaskProgress.Top - 3;
 
-                    this.lbLongTaskStatus.Text = string.Format("{0}           {1}", text, DpiScaler.smethod_16(this.downTask.FileSize));
+                    this.lbLongTaskStatus.Text = string.Format("{0}           {1}", text, DpiScaler.FormatSize(this.downTask.FileSize));
 
                     this.pbTaskProgress.Visible = false;
 					this.btnChangeStatue.Visible = false;
 					this.lbLongTaskStatus.Visible = true;
 					this.lbLongTaskStatus.ForeColor = Color.FromArgb(170, 170, 170);
-					this.lbLongTaskStatus.Location = new Point(this.lbLongTaskStatus.Location.X, DpiScaler.smethod_49(32));
-					TunesGoForm.Instance.method_50(true);
+					this.lbLongTaskStatus.Location = new Point(this.lbLongTaskStatus.Location.X, DpiScaler.Scale(32));
+					TunesGoForm.Instance.ShowNewMusicOfDownload(true);
 					MusicLibraryNavigateControl.Instance.method_12();
 					MusicLibraryNavigateControl.Instance.method_25(this.downTask.DownloadPlaylistName);
 					this.CollectDownloadResult();
@@ -461,22 +461,22 @@ namespace NewTunesGo.OnlineMusic
 				{
 					this.lbLongTaskStatus.Text = string.Format("{0} of {1} - {2}/S,{3} remaining", new object[]
 					{
-						DpiScaler.smethod_16(this.downTask.DownloadedFileSize),
-						DpiScaler.smethod_16(this.downTask.FileSize),
-                        DpiScaler.smethod_16(this.downTask.DownloadSpeed),
+						DpiScaler.FormatSize(this.downTask.DownloadedFileSize),
+						DpiScaler.FormatSize(this.downTask.FileSize),
+                        DpiScaler.FormatSize(this.downTask.DownloadSpeed),
 						remainingText
 					});
 					return;
 				}
-				this.lbLongTaskStatus.Text = string.Format(ML.GetText("INF_DownloadUnknownSizeProgress", "{0}Downloaded,{1}/S"), DpiScaler.smethod_16(this.downTask.DownloadedFileSize), DpiScaler.smethod_16(this.downTask.DownloadSpeed));
+				this.lbLongTaskStatus.Text = string.Format(ML.GetText("INF_DownloadUnknownSizeProgress", "{0}Downloaded,{1}/S"), DpiScaler.FormatSize(this.downTask.DownloadedFileSize), DpiScaler.FormatSize(this.downTask.DownloadSpeed));
 				return;
 			case DownloadStatusType.Stop:
 				if (this.downTask.FileSize > 0L)
 				{
-					this.lbLongTaskStatus.Text = string.Format(ML.GetText("INF_DownloadPaused", "{0}/S,{1}"), DpiScaler.smethod_16(this.downTask.DownloadSpeed), this.downTask.StateText);
+					this.lbLongTaskStatus.Text = string.Format(ML.GetText("INF_DownloadPaused", "{0}/S,{1}"), DpiScaler.FormatSize(this.downTask.DownloadSpeed), this.downTask.StateText);
 					return;
 				}
-				this.lbLongTaskStatus.Text = string.Format(ML.GetText("INF_DownloadUnknownSizePaused", "{0}Downloaded,{1}/S, {2}"), DpiScaler.smethod_16(this.downTask.DownloadedFileSize), DpiScaler.smethod_16(this.downTask.DownloadSpeed), this.downTask.StateText);
+				this.lbLongTaskStatus.Text = string.Format(ML.GetText("INF_DownloadUnknownSizePaused", "{0}Downloaded,{1}/S, {2}"), DpiScaler.FormatSize(this.downTask.DownloadedFileSize), DpiScaler.FormatSize(this.downTask.DownloadSpeed), this.downTask.StateText);
 				return;
 			}
 		}
@@ -524,7 +524,7 @@ namespace NewTunesGo.OnlineMusic
 			if (this.IsFaild)
 			{
 				this.lbLongTaskStatus.ForeColor = Color.Red;
-				this.lbLongTaskStatus.Location = new Point(this.lbLongTaskStatus.Location.X, DpiScaler.smethod_49(32));
+				this.lbLongTaskStatus.Location = new Point(this.lbLongTaskStatus.Location.X, DpiScaler.Scale(32));
 				this.pbTaskProgress.Visible = false;
 				return;
 			}
@@ -533,7 +533,7 @@ namespace NewTunesGo.OnlineMusic
 			// position.
 			if (this.pbTaskProgress.Visible)
 			{
-				this.lbLongTaskStatus.Location = new Point(this.lbLongTaskStatus.Location.X, DpiScaler.smethod_49(47));
+				this.lbLongTaskStatus.Location = new Point(this.lbLongTaskStatus.Location.X, DpiScaler.Scale(47));
 			}
 		}
 		public void StopTask(bool byUser = true)
@@ -591,7 +591,7 @@ namespace NewTunesGo.OnlineMusic
 				// Otherwise it stays waiting.
 				if (TaskManager2.gclass70_0.CanStartDownload())
 				{
-					this.downTask.method_37();
+					this.downTask.StartTask();
 					TaskManager2.IncrementActiveCount();
 				}
 			}
@@ -612,7 +612,7 @@ namespace NewTunesGo.OnlineMusic
 			// raised it.
 			if (this.TaskItem.DownloadStatus == DownloadStatusType.Running)
 			{
-				this.downTask.method_43();
+				this.downTask.CancelTask();
 				TaskManager2.DecrementActiveCount();
 			}
 			// The row leaves the list view before the task leaves the manager's task list. After
@@ -713,7 +713,7 @@ namespace NewTunesGo.OnlineMusic
 				this.menuOpenURL.Visible = true;
 			}
 			// The menu is rescaled for DPI each time it opens.
-			DpiScaler.smethod_52(this.contextMenuStrip1);
+			DpiScaler.ScaleMenu(this.contextMenuStrip1);
 		}
 		private void menuDelete_Click(object sender, EventArgs e)
 		{
@@ -742,10 +742,10 @@ namespace NewTunesGo.OnlineMusic
 			// known.
 			if (!string.IsNullOrEmpty(this.downTask.PageUrl))
 			{
-				DpiScaler.smethod_5(this.downTask.PageUrl, false);
+				DpiScaler.OpenUrl(this.downTask.PageUrl, false);
 				return;
 			}
-			DpiScaler.smethod_5(this.downTask.SourceUrl, false);
+			DpiScaler.OpenUrl(this.downTask.SourceUrl, false);
 		}
 		private void MediaDownLoadTaskItem_MouseEnter(object sender, EventArgs e)
 		{
@@ -763,7 +763,7 @@ namespace NewTunesGo.OnlineMusic
 				TunesGoForm mainForm = TunesGoForm.Instance;
 				List<int> list = new List<int>();
 				list.Add(this.downTask.int_4);
-				mainForm.method_45(list);
+				mainForm.ShowDownloadedTracks(list);
 			}
 		}
 		private void pbTaskProgress_VisibleChanged(object sender, EventArgs e)
@@ -772,10 +772,10 @@ namespace NewTunesGo.OnlineMusic
 			{
 				// The status label drops to the bar's line when the bar is hidden, and sits below
 				// the bar when it is shown. Both offsets are DPI-scaled.
-				this.lbLongTaskStatus.Location = new Point(this.lbLongTaskStatus.Location.X, DpiScaler.smethod_49(32));
+				this.lbLongTaskStatus.Location = new Point(this.lbLongTaskStatus.Location.X, DpiScaler.Scale(32));
 				return;
 			}
-			this.lbLongTaskStatus.Location = new Point(this.lbLongTaskStatus.Location.X, DpiScaler.smethod_49(47));
+			this.lbLongTaskStatus.Location = new Point(this.lbLongTaskStatus.Location.X, DpiScaler.Scale(47));
 		}
 		protected override void OnMouseDoubleClick(MouseEventArgs e)
 		{
@@ -860,7 +860,7 @@ namespace NewTunesGo.OnlineMusic
 					// shown so the text layout stays the same.
 					if (timeSpan != TimeSpan.MaxValue)
 					{
-						remainingText = DpiScaler.smethod_20(timeSpan);
+						remainingText = DpiScaler.FormatTimeLeft(timeSpan);
 					}
 					this.Owner.ShowTransferStatus(remainingText);
 					return;

@@ -190,7 +190,7 @@ namespace NewTunesGo.OnlineMusic
             // returns before the click is logged or the toolbar is notified.
             if (websiteItem.Website.Name == WUL.Localization.ML.GetText("INF_MoreSites", "More Sites"))
             {
-                DpiScaler.smethod_5(websiteItem.Website.Url,false);
+                DpiScaler.OpenUrl(websiteItem.Website.Url,false);
                 return;
             }
             // A tile with a URL navigates through OnPageChanged. A tile without a Website or URL

@@ -20,7 +20,7 @@ namespace NewTunesGo.Recorder
 		{
 			this.BackColor = Color.FromArgb(30, 30, 30);
 			this.btnRecord.Name = "btnRecord";
-			this.btnRecord.Size = new Size(DpiScaler.smethod_49(80), DpiScaler.smethod_49(40));
+			this.btnRecord.Size = new Size(DpiScaler.Scale(80), DpiScaler.Scale(40));
 			this.btnRecord.Anchor = AnchorStyles.None;
 			this.btnRecord.ForeColor = Color.White;
 			this.btnRecord.Text = ML.GetText("INF_REC", "REC");

@@ -267,7 +267,7 @@ namespace NewTunesGo.Recorder
 				this.labsongName.Text = Path.GetFileNameWithoutExtension(e.SourcePath);
 				this.imgArtWork.Image = null;
 				this.imgArtWork.SkinName = "imgDefaultArtWork_V80";
-				TunesGoForm.Instance.method_48("imgRecordAnimating_v80", true);
+				TunesGoForm.Instance.SetRecordingAnimation("imgRecordAnimating_v80", true);
 			});
 			// UpdateRecordingState marshals to the UI thread by itself, so it is called outside
 			// the delegate above.
@@ -324,9 +324,9 @@ namespace NewTunesGo.Recorder
 			}
 			// The start, size and end points scale with DPI and follow the main form's current
 			// size. The end point sits near the bottom centre.
-			PointF pointF = new PointF((float)(TunesGoForm.Instance.Width - DpiScaler.smethod_49(80)), (float)DpiScaler.smethod_49(75));
+			PointF pointF = new PointF((float)(TunesGoForm.Instance.Width - DpiScaler.Scale(80)), (float)DpiScaler.Scale(75));
 			PointF pointF2 = new PointF(30f, 30f);
-			PointF pointF3 = new PointF((float)((TunesGoForm.Instance.Width - DpiScaler.smethod_49(58)) / 2), (float)(TunesGoForm.Instance.Height - DpiScaler.smethod_49(70)));
+			PointF pointF3 = new PointF((float)((TunesGoForm.Instance.Width - DpiScaler.Scale(58)) / 2), (float)(TunesGoForm.Instance.Height - DpiScaler.Scale(70)));
 			using (AnimateForm animateForm = new AnimateForm(pointF, pointF2, pointF3))
 			{
 				animateForm.Size = AppStartup.MainForm.Size;
@@ -535,7 +535,7 @@ namespace NewTunesGo.Recorder
 
 		private static void HideRecordAnimation()
 		{
-			TunesGoForm.Instance.method_48("imgRecordAnimating_v80(1)", false);
+			TunesGoForm.Instance.SetRecordingAnimation("imgRecordAnimating_v80(1)", false);
 		}
 
 		private void OnRecordFinished()
@@ -543,7 +543,7 @@ namespace NewTunesGo.Recorder
 			if (MusicLibraryNavigateControl.Instance != null)
 			{
 				// The music library view is notified only if it has been created.
-				MusicLibraryNavigateControl.Instance.method_44();
+				MusicLibraryNavigateControl.Instance.OnRecordingSaved();
 			}
 			TunesGoForm.Instance.method_49(true);
 			this.ShowRecordFinishAnimation();

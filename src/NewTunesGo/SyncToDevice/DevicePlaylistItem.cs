@@ -145,7 +145,7 @@ namespace NewTunesGo.SyncToDevice
             }
             // The name is adjusted against every other playlist on the device, using the "{0}{1}"
             // pattern to build the adjusted name.
-            name = DpiScaler.smethod_30(name, names, "{0}{1}");
+            name = DpiScaler.GetUniqueName(name, names, "{0}{1}");
             return name;
         }
 

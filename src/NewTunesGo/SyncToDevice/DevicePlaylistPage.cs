@@ -193,7 +193,7 @@ namespace NewTunesGo.SyncToDevice
         /// <summary>
         /// A playlist's media changed (media were added to it): its row is counted again.
         /// </summary>
-        public void method_34(DevicePlaylist2 playlist, ConnectionMode mode)
+        public void OnPlaylistMediasChanged(DevicePlaylist2 playlist, ConnectionMode mode)
         {
             method_33(true);
         }

@@ -388,7 +388,7 @@ namespace NewTunesGo.SyncToDevice
         /// </summary>
         public void BeginExport()
         {
-            this.exportTask.imethod_21();
+            this.exportTask.RunExport();
         }
 
         #endregion
@@ -507,7 +507,7 @@ namespace NewTunesGo.SyncToDevice
             }
             else if (DialogResult.Yes == MessageBoxHelper.Show(this, ML.GetText("INF_ASKCancel", "Are your Cancel?"), ML.GetText("INF_Information", "Information"), MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk))
             {
-                this.exportTask.imethod_22();
+                this.exportTask.AbortExport();
             }
         }
 

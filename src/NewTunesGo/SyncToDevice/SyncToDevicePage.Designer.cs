@@ -358,8 +358,8 @@ namespace NewTunesGo.SyncToDevice
 			deviceMediasPage1.NotifyUpdateExportButtonStateHandler += OnExportButtonStateChanged;
 			taskStatusControl1.TaskStatusControlClick += ToggleTasksView;
 			curControl = devicePlaylistPage1;
-			DpiScaler.smethod_52(importMenu);
-			DpiScaler.smethod_52(exportMenu);
+			DpiScaler.ScaleMenu(importMenu);
+			DpiScaler.ScaleMenu(exportMenu);
 		}
 
 		private void OnExportButtonStateChanged(object sender, EventArgs e)
@@ -417,7 +417,7 @@ namespace NewTunesGo.SyncToDevice
 
 		private void OnRefreshPlaylistMedias(DevicePlaylist2 playlist, ConnectionMode mode)
 		{
-			devicePlaylistPage1.method_34(playlist, mode);
+			devicePlaylistPage1.OnPlaylistMediasChanged(playlist, mode);
 			LoadMediaSizes(true);
 			// The device's page in the Device Manager, kept apart from this one, reads it again too.
 			NewNavigate.TopNavigateControl.Instance?.RefreshDevicePage(device);
@@ -610,11 +610,11 @@ namespace NewTunesGo.SyncToDevice
 				SDStorageBar.GetSegments().Add(ML.GetText("INF_Video", "Movies"), MoviceSize);
 				SDStorageBar.GetSegments().Add(ML.GetText("INF_Other", "Others"), otherSize);
 				SDStorageBar.GetSegments().Add(ML.GetText("INF_CanUse", "Free"), value);
-				labCanUsedSize.Text = string.Format("{0}", DpiScaler.smethod_16(totalSize));
+				labCanUsedSize.Text = string.Format("{0}", DpiScaler.FormatSize(totalSize));
 			}
 			else
 			{
-				labCanUsedSize.Text = string.Format("{0}", DpiScaler.smethod_16(totalSize));
+				labCanUsedSize.Text = string.Format("{0}", DpiScaler.FormatSize(totalSize));
 			}
 		}
 
@@ -640,7 +640,7 @@ namespace NewTunesGo.SyncToDevice
 			    SDStorageBar.GetSegments().Add(ML.GetText("INF_Video", "Movies"), MoviceSize);
 			    SDStorageBar.GetSegments().Add(ML.GetText("INF_Other", "Others"), otherSize);
 			    SDStorageBar.GetSegments().Add(ML.GetText("INF_CanUse", "Free"), num4);
-			    labCanUsedSize.Text = string.Format(ML.GetText("INF_CanUsdedStorages", "{0}"), DpiScaler.smethod_16(totalSize));
+			    labCanUsedSize.Text = string.Format(ML.GetText("INF_CanUsdedStorages", "{0}"), DpiScaler.FormatSize(totalSize));
 			}));
 		}
 
@@ -655,8 +655,8 @@ namespace NewTunesGo.SyncToDevice
 
 		private void ResetLayout()
 		{
-			devicePlaylistPage1.Location = new Point(DpiScaler.smethod_49(1), DpiScaler.smethod_49(44));
-			deviceMediasPage1.Location = new Point(DpiScaler.smethod_49(320), DpiScaler.smethod_49(44));
+			devicePlaylistPage1.Location = new Point(DpiScaler.Scale(1), DpiScaler.Scale(44));
+			deviceMediasPage1.Location = new Point(DpiScaler.Scale(320), DpiScaler.Scale(44));
 			SyncPages.Location = pnlBotton.Location;
 			SyncPages.Width = deviceMediasPage1.Width;
 			SDStorageBar.GetSegments().Clear();
@@ -694,8 +694,8 @@ namespace NewTunesGo.SyncToDevice
 
 		private void OnBeginAddTaskAnimate(object sender, EventArgs e)
 		{
-			pnlTaskAnimate.Location = new Point((devicePlaylistPage1.Width - DpiScaler.smethod_49(102)) / 2, devicePlaylistPage1.Top + (devicePlaylistPage1.Height - DpiScaler.smethod_49(102)) / 2);
-			pnlTaskAnimate.Size = new Size(DpiScaler.smethod_49(102), DpiScaler.smethod_49(102));
+			pnlTaskAnimate.Location = new Point((devicePlaylistPage1.Width - DpiScaler.Scale(102)) / 2, devicePlaylistPage1.Top + (devicePlaylistPage1.Height - DpiScaler.Scale(102)) / 2);
+			pnlTaskAnimate.Size = new Size(DpiScaler.Scale(102), DpiScaler.Scale(102));
 			pnlTaskAnimate.Opacity = 1.0;
 			pnlTaskAnimate.Visible = true;
 			pnlTaskAnimate.BringToFront();
@@ -804,7 +804,7 @@ namespace NewTunesGo.SyncToDevice
 			{
 				Trace.WriteLine(string.Format("{0},{1},{2},{3}", segment.GetLabel(), segment.bounds.Left, segment.bounds.Width, pnlDeviceStorage.Width));
 				pnlDeviceStorage.BackgroundSkin = "pnlstorages";
-				var num = segment.bounds.Left + (segment.bounds.Width - DpiScaler.smethod_49(40)) / 2;
+				var num = segment.bounds.Left + (segment.bounds.Width - DpiScaler.Scale(40)) / 2;
 				num = SDStorageBar.Left + num;
 				if (num < 0)
 				{
@@ -816,7 +816,7 @@ namespace NewTunesGo.SyncToDevice
 					pnlDeviceStorage.BackgroundSkin = "pnlstorages(2)";
 					num = segment.bounds.Right - pnlDeviceStorage.Width - segment.bounds.Width / 2;
 				}
-				labStorages.Text = segment.GetLabel() + "\r\n" + DpiScaler.smethod_16((long) segment.GetWeight());
+				labStorages.Text = segment.GetLabel() + "\r\n" + DpiScaler.FormatSize((long) segment.GetWeight());
 				if (num < SDStorageBar.Left)
 				{
 					num = SDStorageBar.Left;
@@ -1108,7 +1108,7 @@ namespace NewTunesGo.SyncToDevice
 			PointFAnimation pointFAnimation = new PointFAnimation();
 			pointFAnimation.Duration = new Duration(TimeSpan.FromMilliseconds(600.0));
 			((Timeline) pointFAnimation).FrameRate = 40.0;
-			PointF pointFrom = new PointF((devicePlaylistPage1.Width - DpiScaler.smethod_49(102)) / 2, devicePlaylistPage1.Top + (devicePlaylistPage1.Height - DpiScaler.smethod_49(102)) / 2);
+			PointF pointFrom = new PointF((devicePlaylistPage1.Width - DpiScaler.Scale(102)) / 2, devicePlaylistPage1.Top + (devicePlaylistPage1.Height - DpiScaler.Scale(102)) / 2);
 			pointFAnimation.FromValue = pointFrom;
 			PointF point = new PointF(taskStatusControl1.Location.X, pnlBotton.Top + taskStatusControl1.Location.Y);
 			pointFAnimation.ToValue = point;
@@ -1118,7 +1118,7 @@ namespace NewTunesGo.SyncToDevice
 			PointFAnimation pointFAnimation2 = new PointFAnimation();
 			pointFAnimation2.Duration = new Duration(TimeSpan.FromMilliseconds(600.0));
 			((Timeline) pointFAnimation2).FrameRate = 40.0;
-			PointF pointFrom2 = new PointF((float) DpiScaler.smethod_49(102), (float) DpiScaler.smethod_49(102));
+			PointF pointFrom2 = new PointF((float) DpiScaler.Scale(102), (float) DpiScaler.Scale(102));
 			pointFAnimation2.FromValue = pointFrom2;
 			PointF pointTo = new PointF((float) taskStatusControl1.Size.Width, (float) taskStatusControl1.Height);
 			pointFAnimation2.ToValue = pointTo;

@@ -207,7 +207,7 @@ namespace NewTunesGo.iTunesLibraryManager
 			gListViewItem = this.detailList.Items.Add(ML.GetText("INF_Format", "Format"));
 			gListViewItem.SubItems.Add(System.IO.Path.GetExtension(this.media.GetDescription()) + " (" + iconInfo.DisplayName() + ")");
 			gListViewItem = this.detailList.Items.Add(ML.GetText("INF_MediaFileSize", "File Size"));
-			gListViewItem.SubItems.Add(DpiScaler.smethod_16(this.media.GetTrackNumber()));
+			gListViewItem.SubItems.Add(DpiScaler.FormatSize(this.media.GetTrackNumber()));
 			gListViewItem = this.detailList.Items.Add(ML.GetText("INF_TimeLength", "Time Length"));
 			gListViewItem.SubItems.Add(DpiScaler.smethod_11(this.media.GetPlayCount()));
 			gListViewItem = this.detailList.Items.Add(ML.GetText("INF_MediaBitrate", "Bitrate"));
@@ -338,7 +338,7 @@ namespace NewTunesGo.iTunesLibraryManager
 				gListViewItem = this.detailList.Items.Add(ML.GetText("INF_Format", "Format"));
 				gListViewItem.SubItems.Add(System.IO.Path.GetExtension(this.media.GetDescription()) + " (" + iconRet.DisplayName() + ")");
 				gListViewItem = this.detailList.Items.Add(ML.GetText("INF_MediaFileSize", "File Size"));
-				gListViewItem.SubItems.Add(DpiScaler.smethod_16(this.media.GetTrackNumber()));
+				gListViewItem.SubItems.Add(DpiScaler.FormatSize(this.media.GetTrackNumber()));
 				gListViewItem = this.detailList.Items.Add(ML.GetText("INF_TimeLength", "Time Length"));
 				gListViewItem.SubItems.Add(TimeSpan.FromSeconds(this.media.GetPlayCount() / 1000).ToString());
 				gListViewItem = this.detailList.Items.Add(ML.GetText("INF_MediaBitrate", "Bitrate"));

@@ -101,7 +101,7 @@ namespace Syromex.LiveUpdate
             for(int i = 0; i <= 100; i++)
             {
                 progressBar.Style = ProgressBarStyle.Blocks;
-                lblProgressMsg.Text = saveDownLoadingText + string.Format(saveDownLoadingPercent, DpiScaler.smethod_16(i * fileInfo.Length / 100), DpiScaler.smethod_16(fileInfo.Length));
+                lblProgressMsg.Text = saveDownLoadingText + string.Format(saveDownLoadingPercent, DpiScaler.FormatSize(i * fileInfo.Length / 100), DpiScaler.FormatSize(fileInfo.Length));
                 progressBar.Value = i;
             }
 
@@ -113,7 +113,7 @@ namespace Syromex.LiveUpdate
             if (e.ProgressPercentage > 0)
             {
                 this.progressBar.Style = ProgressBarStyle.Blocks;
-                this.lblProgressMsg.Text = this.saveDownLoadingText + string.Format(this.saveDownLoadingPercent, new object[] { DpiScaler.smethod_16(e.BytesReceived), DpiScaler.smethod_16(e.TotalBytesToReceive) });
+                this.lblProgressMsg.Text = this.saveDownLoadingText + string.Format(this.saveDownLoadingPercent, new object[] { DpiScaler.FormatSize(e.BytesReceived), DpiScaler.FormatSize(e.TotalBytesToReceive) });
             }
             this.progressBar.Value = e.ProgressPercentage;
         }
@@ -346,7 +346,7 @@ namespace Syromex.LiveUpdate
         {
             if (!string.IsNullOrEmpty(liveUpdateMgr.GetInfo().GetBuyUrl()))
             {
-                DpiScaler.smethod_5(liveUpdateMgr.GetInfo().GetBuyUrl(), false);
+                DpiScaler.OpenUrl(liveUpdateMgr.GetInfo().GetBuyUrl(), false);
             }
         }
 

@@ -370,7 +370,7 @@ namespace NewTunesGo.iTunesLibraryManager.Views
             // instead.
             if (ts != TimeSpan.MaxValue)
             {
-                empty = DpiScaler.smethod_20(ts);
+                empty = DpiScaler.FormatTimeLeft(ts);
             }
             DownloadTaskStep downloadTaskStep = this.taskItem.GetCurrentStep();
             switch (downloadTaskStep)
@@ -400,23 +400,23 @@ namespace NewTunesGo.iTunesLibraryManager.Views
                     {
                         this.TaskStatusText = string.Format("{0} of {1} - {2}/S,{3} remaining", new object[]
 					{
-						DpiScaler.smethod_16(this.taskItem.DownloadedFileSize),
-						DpiScaler.smethod_16(this.taskItem.FileSize),
-						DpiScaler.smethod_16(this.taskItem.DownloadSpeed),
+						DpiScaler.FormatSize(this.taskItem.DownloadedFileSize),
+						DpiScaler.FormatSize(this.taskItem.FileSize),
+						DpiScaler.FormatSize(this.taskItem.DownloadSpeed),
 						string_0
 					});
                         return;
                     }
-                    this.TaskStatusText = string.Format(ML.GetText("INF_DownloadUnknownSizeProgress", "{0}Downloaded,{1}/S"), DpiScaler.smethod_16(this.taskItem.DownloadedFileSize), DpiScaler.smethod_16(this.taskItem.DownloadSpeed));
+                    this.TaskStatusText = string.Format(ML.GetText("INF_DownloadUnknownSizeProgress", "{0}Downloaded,{1}/S"), DpiScaler.FormatSize(this.taskItem.DownloadedFileSize), DpiScaler.FormatSize(this.taskItem.DownloadSpeed));
                     return;
                 case TaskState.Paused:
                 case TaskState.Stopped:
                     if (this.taskItem.FileSize > 0L)
                     {
-                        this.TaskStatusText = string.Format(ML.GetText("INF_DownloadPaused", "{0}/S,{1}"), DpiScaler.smethod_16(this.taskItem.DownloadSpeed), this.taskItem.StateText);
+                        this.TaskStatusText = string.Format(ML.GetText("INF_DownloadPaused", "{0}/S,{1}"), DpiScaler.FormatSize(this.taskItem.DownloadSpeed), this.taskItem.StateText);
                         return;
                     }
-                    this.TaskStatusText = string.Format(ML.GetText("INF_DownloadUnknownSizePaused", "{0}Downloaded,{1}/S, {2}"), DpiScaler.smethod_16(this.taskItem.DownloadedFileSize), DpiScaler.smethod_16(this.taskItem.DownloadSpeed), this.taskItem.StateText);
+                    this.TaskStatusText = string.Format(ML.GetText("INF_DownloadUnknownSizePaused", "{0}Downloaded,{1}/S, {2}"), DpiScaler.FormatSize(this.taskItem.DownloadedFileSize), DpiScaler.FormatSize(this.taskItem.DownloadSpeed), this.taskItem.StateText);
                     return;
                 default:
                     this.TaskStatusText = this.taskItem.StateText;

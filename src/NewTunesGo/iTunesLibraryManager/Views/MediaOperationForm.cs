@@ -234,8 +234,8 @@ namespace NewTunesGo.iTunesLibraryManager.Views
                             // For example, at 96 DPI with width 402, Open 126 and Cancel 117,
                             // Open's Left is (402-126-117-10)/2 = 74 and Cancel's Left is
                             // 74+126+10 = 210.
-                            this.btnOpen.Left = (base.Width - this.btnOpen.Width - this.btnCancel.Width - DpiScaler.smethod_49(10)) / 2;
-                            this.btnCancel.Left = this.btnOpen.Right + DpiScaler.smethod_49(10);
+                            this.btnOpen.Left = (base.Width - this.btnOpen.Width - this.btnCancel.Width - DpiScaler.Scale(10)) / 2;
+                            this.btnCancel.Left = this.btnOpen.Right + DpiScaler.Scale(10);
                             break;
                         }
                     case Tier.Tier2:

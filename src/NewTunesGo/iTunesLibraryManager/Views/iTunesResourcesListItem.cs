@@ -492,12 +492,12 @@ namespace NewTunesGo.iTunesLibraryManager.Views
 				this.labStatus.Anchor = (AnchorStyles.Left | AnchorStyles.Right | AnchorStyles.Top);
 				this.labStatus.AutoHeight = true;
 				this.labStatus.ForeColor = Color.White;
-				this.labStatus.Location = new Point(DpiScaler.smethod_49(3), DpiScaler.smethod_49(40));
+				this.labStatus.Location = new Point(DpiScaler.Scale(3), DpiScaler.Scale(40));
 				this.labStatus.Name = "labStatus";
 				this.labStatus.Text = ML.GetText("INF_Waiting", "Waiting");
 				// The label takes the full row width at creation and stretches with the row
 				// through its left and right anchors.
-				this.labStatus.Size = new Size(base.Width, DpiScaler.smethod_49(13));
+				this.labStatus.Size = new Size(base.Width, DpiScaler.Scale(13));
 				this.labStatus.TextAlign = ContentAlignment.MiddleCenter;
 				base.GControls.Add(this.labStatus);
 			}
@@ -614,9 +614,9 @@ namespace NewTunesGo.iTunesLibraryManager.Views
 				this.labStatus1.AutoSize = true;
 				this.labStatus1.BackColor = Color.Transparent;
 				this.labStatus1.ForeColor = Color.FromArgb(140, 140, 140);
-				this.labStatus1.Location = new Point(DpiScaler.smethod_49(0), DpiScaler.smethod_49(10));
+				this.labStatus1.Location = new Point(DpiScaler.Scale(0), DpiScaler.Scale(10));
 				this.labStatus1.Name = "labStatus1";
-				this.labStatus1.Size = new Size(DpiScaler.smethod_49(125), DpiScaler.smethod_49(13));
+				this.labStatus1.Size = new Size(DpiScaler.Scale(125), DpiScaler.Scale(13));
 				this.labStatus1.Anchor = (AnchorStyles.Left | AnchorStyles.Top);
 				this.labStatus1.TabIndex = 2;
 				this.labStatus1.TextAlign = ContentAlignment.MiddleLeft;
@@ -677,9 +677,9 @@ namespace NewTunesGo.iTunesLibraryManager.Views
 				this.btnEdit = new GButton();
 				this.btnEdit.BackgroundSkin = "";
 				this.btnEdit.GlyphSkin = this.btnEditGlyphSkin;
-				this.btnEdit.Location = new Point(DpiScaler.smethod_49(37), DpiScaler.smethod_49(4));
+				this.btnEdit.Location = new Point(DpiScaler.Scale(37), DpiScaler.Scale(4));
 				this.btnEdit.Name = "btnEdit";
-				this.btnEdit.Size = new Size(DpiScaler.smethod_49(20), DpiScaler.smethod_49(20));
+				this.btnEdit.Size = new Size(DpiScaler.Scale(20), DpiScaler.Scale(20));
 				this.btnEdit.UseSysBackground = false;
 				this.btnEdit.Visible = false;
 				this.btnEdit.ToolTip = ML.GetText("INF_iTunesListViewMenuEditID3Tag", "Edit");
@@ -760,7 +760,7 @@ namespace NewTunesGo.iTunesLibraryManager.Views
 				this.imgFileNotExists.SkinName = "imgFileNotExists_v80";
 				this.imgFileNotExists.ToolTip = ML.GetText("TransferErrorReason.FileNotExist", "File not exists!");
 				base.GControls.Add(this.imgFileNotExists);
-				this.imgFileNotExists.Location = new Point(DpiScaler.smethod_49(10), DpiScaler.smethod_49(8));
+				this.imgFileNotExists.Location = new Point(DpiScaler.Scale(10), DpiScaler.Scale(8));
 				this.imgFileNotExists.Visible = true;
 			}
 		}

@@ -121,7 +121,7 @@ namespace ZALRELIN.UI.Download
             this.download.Completed += done;
             try
             {
-                this.download.method_37();
+                this.download.StartTask();
                 while (this.download.DownloadStatus == DownloadStatusType.Running)
                 {
                     if (this.RequestedState == TaskState.Stopped || this.RequestedState == TaskState.Paused || this.RequestedState == TaskState.Cancelled)

@@ -31,7 +31,7 @@ namespace ZALRELIN.UI.Main
                 text.AppendLine("Culture:" + System.Globalization.CultureInfo.CurrentUICulture.Name);
                 text.AppendLine("Screen:" + SystemInformation.PrimaryMonitorSize.Width + "x" + SystemInformation.PrimaryMonitorSize.Height);
                 DriveInfo drive = new DriveInfo(Path.GetPathRoot(AppPaths.b()));
-                text.AppendLine("Free space:" + DpiScaler.smethod_16(drive.AvailableFreeSpace));
+                text.AppendLine("Free space:" + DpiScaler.FormatSize(drive.AvailableFreeSpace));
                 systemInfo = text.ToString();
             }
             catch (Exception ex)

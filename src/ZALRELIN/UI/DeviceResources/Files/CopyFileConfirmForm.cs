@@ -42,11 +42,11 @@ namespace ZALRELIN.UI.DeviceResources.Files
 			RememberedAnswer = true;
 			if (AppUtil.RunModel == RunModel.FormModel)
 			{
-				base.Size = new System.Drawing.Size(DpiScaler.smethod_49(500), DpiScaler.smethod_49(198));
-				btnNo.Size = (btnYes.Size = new System.Drawing.Size(DpiScaler.smethod_49(120), DpiScaler.smethod_49(28)));
-				labTitle.Width = base.Width - imgIcon.Width - DpiScaler.smethod_49(30);
+				base.Size = new System.Drawing.Size(DpiScaler.Scale(500), DpiScaler.Scale(198));
+				btnNo.Size = (btnYes.Size = new System.Drawing.Size(DpiScaler.Scale(120), DpiScaler.Scale(28)));
+				labTitle.Width = base.Width - imgIcon.Width - DpiScaler.Scale(30);
 				imgIcon.SkinName = "InformationIconEx";
-				imgIcon.Left = DpiScaler.smethod_49(8);
+				imgIcon.Left = DpiScaler.Scale(8);
 				btnNo.BackgroundSkin = "BtnRound_v80";
 				btnYes.BackgroundSkin = "Button";
 				// Centres the two 120-unit buttons in the width beside the icon, placed edge to
@@ -64,11 +64,11 @@ namespace ZALRELIN.UI.DeviceResources.Files
 			{
 				// Each button may grow up to half the space beside the icon less a 10-unit gap,
 				// then the pair is centred with that gap between them.
-				int a = (base.Width - imgIcon.Width - DpiScaler.smethod_49(10)) / 2;
+				int a = (base.Width - imgIcon.Width - DpiScaler.Scale(10)) / 2;
 				AppUtil.AutoSizeControlWidth(btnNo, a, a);
 				AppUtil.AutoSizeControlWidth(btnYes, a, a);
-				btnYes.Left = imgIcon.Right + (base.Width - imgIcon.Width - btnYes.Width - btnNo.Width - DpiScaler.smethod_49(10)) / 2;
-				btnNo.Left = btnYes.Right + DpiScaler.smethod_49(10);
+				btnYes.Left = imgIcon.Right + (base.Width - imgIcon.Width - btnYes.Width - btnNo.Width - DpiScaler.Scale(10)) / 2;
+				btnNo.Left = btnYes.Right + DpiScaler.Scale(10);
 			}
 		}
 

@@ -20,7 +20,7 @@ namespace ZALRELIN.UI.DeviceResources.MediaAndPlaylist
             }
             if (imgProgress != null)
             {
-                imgProgress.Height = large ? base.Height - DpiScaler.smethod_49(30) : base.Height;
+                imgProgress.Height = large ? base.Height - DpiScaler.Scale(30) : base.Height;
             }
             UpdateCloudIcon();
         }

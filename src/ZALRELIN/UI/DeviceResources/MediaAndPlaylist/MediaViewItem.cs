@@ -79,7 +79,7 @@ namespace ZALRELIN.UI.DeviceResources.MediaAndPlaylist
                 this.labStatus.Location = new Point(1, 1);
                 this.labStatus.Name = "labStatus";
                 this.labStatus.AutoHeight = true;
-                this.labStatus.Size = new Size(base.Width - DpiScaler.smethod_49(2), DpiScaler.smethod_49(13));
+                this.labStatus.Size = new Size(base.Width - DpiScaler.Scale(2), DpiScaler.Scale(13));
                 this.labStatus.TextAlign = ContentAlignment.MiddleCenter;
                 this.labStatus.Visible = true;
                 base.GControls.Add(this.labStatus);
@@ -103,7 +103,7 @@ namespace ZALRELIN.UI.DeviceResources.MediaAndPlaylist
                 int a = base.Height;
                 if (base.View == View.LargeIcon)
                 {
-                    a -= DpiScaler.smethod_49(30);
+                    a -= DpiScaler.Scale(30);
                 }
                 this.imgProgress.Size = new Size(1, a);
                 this.imgProgress.SkinName = "imgProgress(1)";
@@ -122,8 +122,8 @@ namespace ZALRELIN.UI.DeviceResources.MediaAndPlaylist
                 this.labStatus2.AutoEllipsis = true;
                 this.labStatus2.ForeColor = System.Drawing.Color.FromArgb(140, 140, 140);
                 this.labStatus2.Name = "labStatus2";
-                this.labStatus2.Size = new Size(DpiScaler.smethod_49(114), DpiScaler.smethod_49(13));
-                this.labStatus2.Location = new Point(DpiScaler.smethod_49(5), DpiScaler.smethod_49(10));
+                this.labStatus2.Size = new Size(DpiScaler.Scale(114), DpiScaler.Scale(13));
+                this.labStatus2.Location = new Point(DpiScaler.Scale(5), DpiScaler.Scale(10));
                 this.labStatus2.TabIndex = 11;
                 this.labStatus2.TextAlign = ContentAlignment.MiddleLeft;
                 lstSubItemState.GControls.Add(this.labStatus2);
@@ -136,9 +136,9 @@ namespace ZALRELIN.UI.DeviceResources.MediaAndPlaylist
             {
                 this.btnPlay = new GButton();
                 this.btnPlay.BackgroundSkin = "";
-                this.btnPlay.Location = new Point(DpiScaler.smethod_49(46), DpiScaler.smethod_49(7));
+                this.btnPlay.Location = new Point(DpiScaler.Scale(46), DpiScaler.Scale(7));
                 this.btnPlay.Name = "btnPlay";
-                this.btnPlay.Size = new Size(DpiScaler.smethod_49(18), DpiScaler.smethod_49(18));
+                this.btnPlay.Size = new Size(DpiScaler.Scale(18), DpiScaler.Scale(18));
                 this.btnPlay.TabIndex = 2;
                 this.btnPlay.ToolTip = "Play";
                 this.btnPlay.UseSysBackground = false;
@@ -166,18 +166,18 @@ namespace ZALRELIN.UI.DeviceResources.MediaAndPlaylist
             if (imgiCloudType == null)
             {
                 this.imgiCloudType = new GImage();
-                this.imgiCloudType.Location = new Point(DpiScaler.smethod_49(2), DpiScaler.smethod_49(3));
+                this.imgiCloudType.Location = new Point(DpiScaler.Scale(2), DpiScaler.Scale(3));
                 this.imgiCloudType.Name = "imgiCloudType";
-                this.imgiCloudType.Size = new Size(DpiScaler.smethod_49(28), DpiScaler.smethod_49(25));
+                this.imgiCloudType.Size = new Size(DpiScaler.Scale(28), DpiScaler.Scale(25));
                 this.imgiCloudType.SkinName = "iCloudTypeImg";
                 lvSubItemiCloudType.GControls.Add(this.imgiCloudType);
             }
             if (imgBigiCloud == null)
             {
                 this.imgBigiCloud = new GImage();
-                this.imgBigiCloud.Location = new Point(DpiScaler.smethod_49(2), DpiScaler.smethod_49(2));
+                this.imgBigiCloud.Location = new Point(DpiScaler.Scale(2), DpiScaler.Scale(2));
                 this.imgBigiCloud.Name = "imgBigiCloud";
-                this.imgBigiCloud.Size = new Size(DpiScaler.smethod_49(35), DpiScaler.smethod_49(35));
+                this.imgBigiCloud.Size = new Size(DpiScaler.Scale(35), DpiScaler.Scale(35));
                 this.imgBigiCloud.SizeMode = PictureBoxSizeMode.AutoSize;
                 this.imgBigiCloud.SkinName = "iCloudTypeImg(2)";
                 base.GControls.Add(this.imgBigiCloud);
@@ -652,7 +652,7 @@ namespace ZALRELIN.UI.DeviceResources.MediaAndPlaylist
                         }
                         break;
                     case "Size":
-                        empty = DpiScaler.smethod_16(((MediaInfo)mediaController.CurrentMedia).bw());
+                        empty = DpiScaler.FormatSize(((MediaInfo)mediaController.CurrentMedia).bw());
                         break;
                     case "Author":
                     case "Artist":
@@ -1021,7 +1021,7 @@ namespace ZALRELIN.UI.DeviceResources.MediaAndPlaylist
             return this.forbiddenEdit;
         }
 
-        PlaylistEntry IListItem.imethod_7()
+        PlaylistEntry IListItem.GetPlaylistItem()
         {
             return this.mediaController.PendingTask;
         }
@@ -1129,37 +1129,37 @@ namespace ZALRELIN.UI.DeviceResources.MediaAndPlaylist
             events.RemoveHandler(PlayHandler, value);
         }
 
-        void IListItem.imethod_11(EventHandler value)
+        void IListItem.AddExportHandler(EventHandler value)
         {
             events.AddHandler(ExportHandler, value);
         }
 
-        void IListItem.imethod_12(EventHandler value)
+        void IListItem.RemoveExportHandler(EventHandler value)
         {
             events.RemoveHandler(ExportHandler, value);
         }
 
-        void IListItem.imethod_13(EventHandler value)
+        void IListItem.AddCancelBackHandler(EventHandler value)
         {
             events.AddHandler(CancelBackHandler, value);
         }
 
-        void IListItem.imethod_15(EventHandler value)
+        void IListItem.RemoveCancelBackHandler(EventHandler value)
         {
             events.RemoveHandler(CancelBackHandler, value);
         }
 
-        void IListItem.imethod_16(EventHandler value)
+        void IListItem.AddEditID3Handler(EventHandler value)
         {
             events.AddHandler(EditID3Handler, value);
         }
 
-        void IListItem.imethod_17(EventHandler value)
+        void IListItem.RemoveEditID3Handler(EventHandler value)
         {
             events.RemoveHandler(EditID3Handler, value);
         }
 
-        void IListItem.imethod_18(EventHandler value)
+        void IListItem.AddID3InfoChangedHandler(EventHandler value)
         {
             events.AddHandler(NotifyID3InfoChangedHandler, value);
         }
@@ -1316,7 +1316,7 @@ namespace ZALRELIN.UI.DeviceResources.MediaAndPlaylist
                 }
                 else
                 {
-                    this.imgProgress.Height = base.Height - DpiScaler.smethod_49(30);
+                    this.imgProgress.Height = base.Height - DpiScaler.Scale(30);
                 }
             }
         }

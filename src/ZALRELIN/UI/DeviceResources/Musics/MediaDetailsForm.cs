@@ -70,7 +70,7 @@ namespace ZALRELIN.UI.DeviceResources.Musics
             item = detailList.Items.Add(ML.GetText("INF_Format", "Format"));
             item.SubItems.Add(((MediaFile2)media).bo() + " (" + formatInfo.DisplayName() + ")");
             item = detailList.Items.Add(ML.GetText("INF_MediaFileSize", "File Size"));
-            item.SubItems.Add(DpiScaler.smethod_16(((MediaInfo)media).bw()));
+            item.SubItems.Add(DpiScaler.FormatSize(((MediaInfo)media).bw()));
             item = detailList.Items.Add(ML.GetText("INF_TimeLength", "Time Length"));
             item.SubItems.Add(DpiScaler.smethod_11(media.GetDuration()));
             item = detailList.Items.Add(ML.GetText("INF_MediaBitrate", "Bitrate"));
@@ -217,7 +217,7 @@ namespace ZALRELIN.UI.DeviceResources.Musics
                 item = detailList.Items.Add(ML.GetText("INF_Format", "Format"));
                 item.SubItems.Add(((MediaFile2)media).bo() + " (" + formatInfo.DisplayName() + ")");
                 item = detailList.Items.Add(ML.GetText("INF_MediaFileSize", "File Size"));
-                item.SubItems.Add(DpiScaler.smethod_16(((MediaInfo)media).bw()));
+                item.SubItems.Add(DpiScaler.FormatSize(((MediaInfo)media).bw()));
                 // A duration of zero or less from the media item falls back to the analyzer's
                 // value when one exists.
                 double length = media.GetDuration();

@@ -227,8 +227,8 @@ namespace ZALRELIN.UI.DeviceResources.MediaAndPlaylist.ExportMedia
                 if (this.task is ITaggedNode)
                 {
                     this.btnOpen.Visible = true;
-                    this.btnOpen.Left = (base.Width - this.btnOpen.Width - this.btnCancel.Width - DpiScaler.smethod_49(10)) / 2;
-                    this.btnCancel.Left = this.btnOpen.Right + DpiScaler.smethod_49(10);
+                    this.btnOpen.Left = (base.Width - this.btnOpen.Width - this.btnCancel.Width - DpiScaler.Scale(10)) / 2;
+                    this.btnCancel.Left = this.btnOpen.Right + DpiScaler.Scale(10);
                 }
             }
             else

@@ -163,7 +163,7 @@ namespace ZALRELIN.UI.DeviceResources.Medias.CopyToTunes
                     NewTunesGo.NewNavigate.MusicLibraryNavigateControl.Instance.method_12();
                 }
             })));
-            ((IExportTask)task).imethod_19((s, e) => ((IExportTask)task).imethod_21());
+            ((IExportTask)task).imethod_19((s, e) => ((IExportTask)task).RunExport());
             task.Start();
         }
     }
