@@ -7,14 +7,14 @@ using NewTunesGo.iTunesLibraryManager.Models;
 public class ArtworkTrackSource : ModelBase
 {
     /// <summary>Tracks without a cover, by track ID.</summary>
-    public Dictionary<int, TrackModel> dictionary_0 = new Dictionary<int, TrackModel>();
+    public Dictionary<int, TrackModel> TracksWithoutCover = new Dictionary<int, TrackModel>();
 
     /// <summary>Picked tracks, by track ID.</summary>
-    public Dictionary<int, TrackModel> dictionary_1 = new Dictionary<int, TrackModel>();
+    public Dictionary<int, TrackModel> PickedTracks = new Dictionary<int, TrackModel>();
 
     public void method_3(int id, TrackModel track)
     {
-        dictionary_0[id] = track;
+        TracksWithoutCover[id] = track;
         Publish<TrackModel>("AddNewNoneArtwork", track);
     }
 }

@@ -95,7 +95,7 @@ public class ArtworkFixPage : PresenterBase<ArtworkTrackSource, MissingCoverView
 
         // This clears only the model's track list. The presenters in dictionaryArtworkViewItems
         // and the photo items in the view stay as they are.
-        GetModel().dictionary_0.Clear();
+        GetModel().TracksWithoutCover.Clear();
     }
 
     /// <summary>
@@ -175,7 +175,7 @@ public class ArtworkFixPage : PresenterBase<ArtworkTrackSource, MissingCoverView
             // below, so the second presenter is subscribed but never tracked.
             dictionaryArtworkViewItems.Add(e.GetValue().OriginalObj.GetId(), fixArtworkViewItem);
 
-            this.GetView().SetCountText(GetModel().dictionary_0.Count.ToString());
+            this.GetView().SetCountText(GetModel().TracksWithoutCover.Count.ToString());
 
         }
         catch (Exception eee)
@@ -192,8 +192,8 @@ public class ArtworkFixPage : PresenterBase<ArtworkTrackSource, MissingCoverView
     private void OnAddSelectItem(object sender, ValueEventArgs<TrackModel> e)
     {
         // Add throws if the same track is selected twice without being deselected in between.
-        GetModel().dictionary_1.Add(e.GetValue().ID, e.GetValue());
-        GetView().SetCountText(GetModel().dictionary_1.Count.ToString());
+        GetModel().PickedTracks.Add(e.GetValue().ID, e.GetValue());
+        GetView().SetCountText(GetModel().PickedTracks.Count.ToString());
     }
 
     /// <summary>
@@ -203,8 +203,8 @@ public class ArtworkFixPage : PresenterBase<ArtworkTrackSource, MissingCoverView
     /// <param name="e"></param>
     private void OnDeleteSelectItem(object sender, ValueEventArgs<TrackModel> e)
     {
-        GetModel().dictionary_1.Remove(e.GetValue().ID);
-        GetView().SetCountText(GetModel().dictionary_1.Count.ToString());
+        GetModel().PickedTracks.Remove(e.GetValue().ID);
+        GetView().SetCountText(GetModel().PickedTracks.Count.ToString());
     }
 
     /// <summary>
@@ -401,7 +401,7 @@ public class ArtworkFixPage : PresenterBase<ArtworkTrackSource, MissingCoverView
         {
             int successfinds = 0;
             // Success is counted over every scanned track, not only the ones searched in this run.
-            foreach (KeyValuePair<int, TrackModel> kvp in GetModel().dictionary_0)
+            foreach (KeyValuePair<int, TrackModel> kvp in GetModel().TracksWithoutCover)
             {
                 if (kvp.Value.WrapperObj.HasArtwork())
                 {
@@ -410,7 +410,7 @@ public class ArtworkFixPage : PresenterBase<ArtworkTrackSource, MissingCoverView
             }
             this.Publish<bool>("IsBusy", false);
             this.Publish<string>("QueryArtworkDone", "");
-            GetView().ShowFixResult(successfinds, GetModel().dictionary_0.Count);
+            GetView().ShowFixResult(successfinds, GetModel().TracksWithoutCover.Count);
         }
         else
         {
@@ -438,7 +438,7 @@ public class ArtworkFixPage : PresenterBase<ArtworkTrackSource, MissingCoverView
                 kvpItem.Value.StopArtworkSearch();
             }
             dictionaryArtworkViewItems.Clear();
-            GetModel().dictionary_1.Clear();
+            GetModel().PickedTracks.Clear();
             backgroundWorker_Search = new BackgroundTask(new JobCallback(DoSearchWork), (object)null, new TaskCompletedHandler(OnSearchCompleted), (object)null);
             backgroundWorker_Search.cm(new System.ComponentModel.ProgressChangedEventHandler(OnSearchProgressChanged));
             backgroundWorker_Search.w();
@@ -472,7 +472,7 @@ public class ArtworkFixPage : PresenterBase<ArtworkTrackSource, MissingCoverView
         if (currentMediaLib != null)
         {
             // 加载当前媒体库中Tracks
-            GetModel().dictionary_0.Clear();
+            GetModel().TracksWithoutCover.Clear();
             // The index starts at -1 so that the first increment yields 0. The last pass runs with
             // i == count. It skips the body but still reports 100% from the finally block.
             int i = -1;
@@ -510,7 +510,7 @@ public class ArtworkFixPage : PresenterBase<ArtworkTrackSource, MissingCoverView
                         }
                         // Tracks for which method_0() returns true are skipped, and so are IDs
                         // that were already added.
-                        if ((!currItemMthModel.WrapperObj.HasArtwork()) && (!GetModel().dictionary_0.ContainsKey(currItemMthModel.ID)))
+                        if ((!currItemMthModel.WrapperObj.HasArtwork()) && (!GetModel().TracksWithoutCover.ContainsKey(currItemMthModel.ID)))
                         {
                             if (bw.cl())
                             {
@@ -529,7 +529,7 @@ public class ArtworkFixPage : PresenterBase<ArtworkTrackSource, MissingCoverView
                 {
                     // Example: with 200 tracks, i = 50 reports floor(50/200*100) = 25.
                     bw.ReportProgress((int)Math.Floor((i / Convert.ToDouble(count)) * 100));
-                    this.Publish<int>("TaskTrackCount", GetModel().dictionary_0.Count);
+                    this.Publish<int>("TaskTrackCount", GetModel().TracksWithoutCover.Count);
                 }
             }
             while (i < currentMediaLib.GetCurrent().method_18().Count);

@@ -217,9 +217,9 @@ public class ITunesResourceListController : PresenterBase<TrackListModel, ITunes
             //construct list
             Dictionary<int, ItunesTrack> dictionary_ = new Dictionary<int, ItunesTrack>();
             List<TrackController> list_ = new List<TrackController>();
-            Dictionary<int, ItunesTrack> dictionary_2 = base.GetModel().Tracks();
+            Dictionary<int, ItunesTrack> libraryTracks = base.GetModel().Tracks();
 
-            foreach (KeyValuePair<int, ItunesTrack> keyValuePair_ in dictionary_2)
+            foreach (KeyValuePair<int, ItunesTrack> keyValuePair_ in libraryTracks)
             {
                 if (!this.controllers.ContainsKey(keyValuePair_.Key))
                 {
@@ -232,7 +232,7 @@ public class ITunesResourceListController : PresenterBase<TrackListModel, ITunes
             // continue.
             foreach (KeyValuePair<int, TrackController> keyValuePair2_ in this.controllers)
             {
-                if (dictionary_2.ContainsKey(keyValuePair2_.Key))
+                if (libraryTracks.ContainsKey(keyValuePair2_.Key))
                 {
                     if (keyValuePair2_.Value.Status() != ImportStatus.Removed && keyValuePair2_.Value.Status() != ImportStatus.Cancelled && keyValuePair2_.Value.Status() != ImportStatus.Failed)
                     {
@@ -294,7 +294,7 @@ public class ITunesResourceListController : PresenterBase<TrackListModel, ITunes
             // it.
             foreach (KeyValuePair<int, TrackController> pair in this.controllers)
             {
-                pair.Value.GetModel().UpdateID3Info(dictionary_2[pair.Key]);
+                pair.Value.GetModel().UpdateID3Info(libraryTracks[pair.Key]);
             }
 
             this.GetView().SafeInvoke(delegate
