@@ -365,6 +365,15 @@ public partial class TrackController : PresenterBase<TrackModel, iTunesResources
 			return;
 		}
 		ItunesTrack track = this.LoadTrackFromFile(this.mediaItem, this.filePath);
+		this.AddLoadedTrack(track);
+	}
+
+	/// <summary>
+	/// A loaded track joins the list's playlist and the target playlist and ends in success
+	/// (const_12); no track ends in add failure (const_13).
+	/// </summary>
+	private void AddLoadedTrack(ItunesTrack track)
+	{
 		if (track != null)
 		{
 			TrackModel trackModel = new TrackModel(track.GetId(), track, this.trackList.ItemSource());
@@ -564,23 +573,7 @@ public partial class TrackController : PresenterBase<TrackModel, iTunesResources
 			string text = this.conversionTask.q();
 			ItunesTrack track = this.LoadTrackFromFile(this.mediaItem, text);
 			DeviceTrackIndex.WriteTagsToFile(this.mediaItem, text);
-			if (track != null)
-			{
-				TrackModel trackModel = new TrackModel(track.GetId(), track, this.trackList.ItemSource());
-				base.SetModel(trackModel);
-				trackModel.Tag = base.GetView();
-				LibraryService.AddPlaylistTrack(this.trackList.Playlist(), track.GetId());
-				if (this.trackList.Playlist().method_25() == PlaylistKind.const_4)
-				{
-					LibraryService.AddPlaylistTrack(LibraryService.smethod_1().GetCurrent(), track.GetId());
-				}
-				this.AddToTargetPlaylist(track.GetId());
-				this.status = ImportStatus.const_12;
-				this.UpdateStatus(0);
-				return;
-			}
-			this.status = ImportStatus.const_13;
-			this.UpdateStatus(0);
+			this.AddLoadedTrack(track);
 			return;
 		}
 		this.status = ImportStatus.const_9;
