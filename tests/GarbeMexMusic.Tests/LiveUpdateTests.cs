@@ -90,9 +90,9 @@ public class LiveUpdateTests
             using (var form = new Syromex.LiveUpdate.UpdateMainForm())
             {
                 form.CheckForUpdate(Marker.Marker1, "2323", "1.0.0.0", "user@mail.example");
-                Assert.True(Pump(() => form.Visible));
+                Assert.True(OnlineMusicTests.Pump(() => form.Visible));
                 form.StartDownload();
-                Assert.True(Pump(() => !form.Visible));
+                Assert.True(OnlineMusicTests.Pump(() => !form.Visible));
             }
             Assert.EndsWith("_10.0.0.0.exe", UpdateChecker.IniSettings.ReadValue("DownloadedUpdate", "SetupFile", string.Empty));
         }
@@ -103,17 +103,6 @@ public class LiveUpdateTests
             UpdateChecker.IniSettings = settings;
             server.Stop();
         }
-    }
-
-    private static bool Pump(Func<bool> done)
-    {
-        DateTime end = DateTime.Now.AddSeconds(30);
-        while (!done() && DateTime.Now < end)
-        {
-            System.Windows.Forms.Application.DoEvents();
-            Thread.Sleep(50);
-        }
-        return done();
     }
 
     [Fact]

@@ -606,7 +606,7 @@ public class OnlineMusicTests : IClassFixture<OnlineMusicFixture>
         }
     }
 
-    private static bool Pump(Func<bool> done)
+    internal static bool Pump(Func<bool> done)
     {
         DateTime end = DateTime.Now.AddSeconds(60);
         while (!done() && DateTime.Now < end)
