@@ -273,7 +273,7 @@ public class AppleMusicSearchPresenter : PresenterBase<AppleMusicModel, AppleMus
                     bool flag = false;
                     foreach (ItunesTrack gclass2 in songs)
                     {
-                        if (!gclass2.GetDescription().EndsWith(".m4p", StringComparison.OrdinalIgnoreCase))
+                        if (!string.IsNullOrEmpty(gclass2.GetDescription()) && !gclass2.GetDescription().EndsWith(".m4p", StringComparison.OrdinalIgnoreCase))
                         {
                             flag = true;
                             break;

@@ -314,14 +314,17 @@ public partial class DeviceSyncSession
 	}
 
 	/// <summary>
-	/// Completion resets the status to Waiting and shows the first queued file name before
-	/// notifying the initCompleted listeners.
+	/// Completion resets the status to Waiting, unless the session was cancelled meanwhile, and
+	/// shows the first queued file name before notifying the initCompleted listeners.
 	/// </summary>
 	private void OnInitSyncCompleted(object sender, TaskEventArgs3 args)
 	{
 		this.initCompleted = true;
 		AppUtil.DiscardMessage("InitSyncDataFinished IsCompleted");
-		this.Status = NewTunesGo.DeviceManagerUI.SyncStatusType.Wait;
+		if (this.status != NewTunesGo.DeviceManagerUI.SyncStatusType.Cancel)
+		{
+			this.Status = NewTunesGo.DeviceManagerUI.SyncStatusType.Wait;
+		}
 		AppUtil.DiscardMessage(" >><<InitSyncDataFinished 1 " + this.Status.ToString());
 		if (this.waitingItems.Count > 0)
 		{
@@ -494,12 +497,12 @@ public partial class DeviceSyncSession
 								// A file is identified by LocationPath. A repeat adds the current
 								// playlist to the existing record, once per playlist, and is not
 								// counted again in totalFileCount or totalSize.
-								if (record.LocationPath == mediaItem.LocationPath && devicePlaylist != null)
+								if (record.LocationPath == mediaItem.LocationPath)
 								{
-									bool linked = false;
+									bool linked = devicePlaylist == null;
 									foreach (KeyValuePair<DevicePlaylist2, int> pair in record.ItemCounts)
 									{
-										if (((IItemIdentity)pair.Key).b().Equals(((IItemIdentity)devicePlaylist).b()))
+										if (!linked && ((IItemIdentity)pair.Key).b().Equals(((IItemIdentity)devicePlaylist).b()))
 										{
 											linked = true;
 											break;

@@ -174,6 +174,11 @@ public partial class ExportDeviceMediaToPc : GHostForm
     {
         // Cleared so that a later Cancel does not wait on a task that has already finished.
         this._operationAsyncWork = null;
+        // A failed or cancelled file ends the export here, so it is not reported as exported.
+        if (e.e() != ZALRELIN.Device.SyncResult.Success)
+        {
+            return;
+        }
         base.SafeInvoke(new MethodInvoker(this.TransferToPcFinishedUI));
     }
 

@@ -7,10 +7,9 @@ using System.Runtime.InteropServices;
 [ComImport, Guid("79eac9e7-baf9-11ce-8c82-00aa004ba90b"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
 public interface IComTransferSink {
     /// <summary>
-    /// Failure HRESULTs surface as COMException; resultName is allocated by the callee and
-    /// marshalled back.
+    /// Failure HRESULTs surface as COMException; mode is the number of patterns passed in.
     /// </summary>
-    void BeginTransfer([In, MarshalAs(UnmanagedType.Interface)] IComCallback callback, [In, MarshalAs(UnmanagedType.LPStruct)] Guid interfaceId, [In, MarshalAs(UnmanagedType.LPWStr)] string name, [In] int mode, [MarshalAs(UnmanagedType.LPWStr)] out string resultName, [In] int reserved);
+    void BeginTransfer([In, MarshalAs(UnmanagedType.Interface)] IComCallback callback, [In, MarshalAs(UnmanagedType.LPStruct)] Guid interfaceId, [In, MarshalAs(UnmanagedType.LPWStr)] string name, [In] int mode, [In, MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.LPWStr)] string[] patterns, [In] int reserved);
     void CancelTransfer([In] IComCallback callback, [In, MarshalAs(UnmanagedType.LPWStr)] string name);
     void CompleteTransfer([In, MarshalAs(UnmanagedType.Interface)] IComCallback callback, [In, MarshalAs(UnmanagedType.LPStruct)] Guid interfaceId, [In, MarshalAs(UnmanagedType.LPWStr)] string name);
     void PauseTransfer([In] IComCallback callback, [In, MarshalAs(UnmanagedType.LPWStr)] string name);

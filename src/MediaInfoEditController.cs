@@ -551,6 +551,7 @@ public class MediaInfoEditController: PresenterBase<TrackModel, MediaInfoEditVie
                     {
                         Image image = Image.FromFile(e.GetValue());
                         ArtworkImage album_cover = new ArtworkImage(DpiScaler.GetJpegBytes(image));
+                        image.Dispose();
 
                         ArtworkPicture picture = null;
                         // A cover that fails ArtworkImage.check leaves the file's existing

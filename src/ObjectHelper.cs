@@ -8,8 +8,7 @@ public static class ObjectHelper
     [MarkerAttribute]
     public static bool IsNullOrBlank(object value)
     {
-        string text = value as string;
-        return text == null || string.IsNullOrEmpty(text.ToString().Trim());
+        return value == null || string.IsNullOrEmpty(value.ToString().Trim());
     }
 
     [MarkerAttribute]

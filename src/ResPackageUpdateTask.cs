@@ -8,13 +8,13 @@ using ZALRELIN.Common;
 
 public partial class ResPackageUpdateTask : BackgroundTask
 {
-	private const string UpdateIniUrl = "http://resources.example/002/005/Update.ini";
+	private const string UpdateIniUrl = "https://resources.example/002/005/Update.ini";
 
-	private const string LossLessCopyUrl = "http://resources.example/002/002/LossLessCopy.zip";
+	private const string LossLessCopyUrl = "https://resources.example/002/002/LossLessCopy.zip";
 
-	private const string DownloadResUrl = "http://resources.example/002/004/DownloadRes.zip";
+	private const string DownloadResUrl = "https://resources.example/002/004/DownloadRes.zip";
 
-	private const string GnsdkUrl = "http://resources.example/002/003/GNSDK.zip";
+	private const string GnsdkUrl = "https://resources.example/002/003/GNSDK.zip";
 
 	private const int DownloadTimeout = 180000;
 

@@ -45,7 +45,7 @@ public class SmtpMailSender
     private string affixPath = string.Empty;
     private string toAddress = string.Empty;
     private string port = string.Empty;
-    private string configUrl = "http://mail-config.example/interface.php?m=smtpinfo";
+    private string configUrl = "https://mail-config.example/interface.php?m=smtpinfo";
     private MailKind mailKind;
     [DllImport("VanMail.dll")]
     private static extern int Login([MarshalAs(UnmanagedType.BStr)] string host, [MarshalAs(UnmanagedType.BStr)] string user, [MarshalAs(UnmanagedType.BStr)] string pass, int portNumber);

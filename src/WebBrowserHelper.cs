@@ -195,7 +195,7 @@ public static class WebBrowserHelper
         // Does nothing if the session cannot be obtained (nonzero result).
         if (CoInternetGetSession(0, out var session, 0) == 0)
         {
-            session.BeginTransfer(new CallbackAdapter(item), typeof(IComTransferItemEx).GUID, scheme, 1, out var _, 0);
+            session.BeginTransfer(new CallbackAdapter(item), typeof(IComTransferItemEx).GUID, scheme, 1, new string[] { scheme }, 0);
         }
     }
 

@@ -346,10 +346,16 @@ public class CleanUpTests : IDisposable
         string m4p = Path.Combine(root, "in", "Hello Again.m4p");
         Process.Start(new ProcessStartInfo("ffmpeg", $"-v error -y -f lavfi -i sine=frequency=440:duration=3 -metadata title=\"Hello Again\" -metadata artist=\"Miro Sato\" -f ipod \"{m4p}\"") { UseShellExecute = false }).WaitForExit();
         ITunesHelper.AddTrackFromFile(m4p);
+        // A same-named copy without a file (kept in the cloud) is no copy to play instead.
+        ItunesTrack cloud = new ItunesTrack();
+        cloud.SetTitle("Hello Again");
+        cloud.SetFormat("Miro Sato");
+        LibraryService.smethod_1().IndexOf(cloud);
         Playlist2 library = LibraryService.GetLibrary().GetRoot();
         var page = new ITunesResourcesMainController(new TrackListModel(library), new iTunesResourcesMainPage(), new PlaylistTreeNode(library, library.GetName(), "", ""));
         bool inView = false;
         List<string> rows = null;
+        int ticks = 0;
         System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 200 };
         timer.Tick += (s, e) =>
         {
@@ -357,6 +363,12 @@ public class CleanUpTests : IDisposable
             WUL.Ctrls.GButton search = form == null ? null : Descendants(form).OfType<WUL.Ctrls.GButton>().FirstOrDefault(b => b.Name == "btnStart");
             if (search == null || !search.Visible)
             {
+                // A scan that finds nothing shows no button: its window is closed after 30 seconds.
+                if (form != null && ++ticks == 150)
+                {
+                    timer.Stop();
+                    form.Close();
+                }
                 return;
             }
             timer.Stop();

@@ -160,6 +160,27 @@ public class DeviceTests : IDisposable
         DevicePlaylist2 mix = DevicePlaylists.PlaylistsOf(ipod).Single();
         Assert.Equal("Mix", mix.d1());
         Assert.Equal(((IItemIdentity)rows.Single(x => x.Text == "Song A").Media).b(), mix.g().Single().s());
+
+        // Song B, picked in the iPod's music list, joins Mix from the Add to Playlist menu.
+        using (Form host = new Form())
+        {
+            DevicePlaylistPage playlists;
+            DeviceMediasPage medias = JoinPages(host, ipod, out playlists);
+            playlists.Device = ipod;
+            GPhotoView lists = Field<GPhotoView>(playlists, "lvDeviceList");
+            Pump(() => lists.Items.Count > 0 && playlists.AllMedias.Count > 0);
+            typeof(DevicePlaylistPage).GetMethod("ShowMedias", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(playlists, new object[] { lists.Items[0] });
+            GPhotoView shown = Field<GPhotoView>(medias, "lvDeviceMedias");
+            Pump(() => shown.Items.Count == 2);
+            shown.Items.Cast<DeviceMediaItem>().Single(x => x.Text == "Song B").Selected = true;
+            System.Windows.Forms.Timer answer = new System.Windows.Forms.Timer { Interval = 300 };
+            answer.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList().ForEach(f => f.DialogResult = DialogResult.Yes);
+            answer.Start();
+            typeof(DeviceMediasPage).GetMethod("miAddtoPlaylist_DropDownItemClicked", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(medias, new object[] { null, new ToolStripItemClickedEventArgs(new ToolStripMenuItem { Tag = mix }) });
+            answer.Stop();
+            Pump(() => File.ReadAllText(Path.Combine(root, "Nano", "Playlists", "Mix.m3u")).Contains("Song B"));
+            Assert.Equal(2, mix.g().Count);
+        }
     }
 
     [Fact]
@@ -200,17 +221,12 @@ public class DeviceTests : IDisposable
         Device3 android = WaitFor(() => DeviceManager.d().FirstOrDefault(x => x.c().DeviceName == "Moto"));
         using (Form form = new Form())
         {
-            // The two pages joined as the sync page joins them (without its shared transfer queue).
-            DevicePlaylistPage playlists = new DevicePlaylistPage();
-            DeviceMediasPage medias = new DeviceMediasPage();
-            form.Controls.Add(playlists);
-            form.Controls.Add(medias);
-            form.Show();
+            DevicePlaylistPage playlists;
+            DeviceMediasPage medias = JoinPages(form, android, out playlists);
             GPhotoView rows = Field<GPhotoView>(medias, "lvDeviceMedias");
             // The question belongs to the main window, which a test has not (an earlier test's is disposed).
             typeof(NewTunesGo.TunesGoForm).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             int loads = 0;
-            playlists.OnShowPlaylistMedias += info => { medias.Device = android; medias.ShowPlaylistMedias(info, playlists.AllMedias); };
             medias.RefreshPlaylistMedias += playlists.OnPlaylistMediasChanged;
             playlists.LoadDeviceDataFinishedNotify += (s, e) => { medias.RefreshMedias(playlists.AllMedias); loads++; };
             playlists.Device = android;
@@ -344,6 +360,12 @@ public class DeviceTests : IDisposable
             MakeDevice("Plugged", "Android", false);
             Pump(() => shown.ActivePage is NewTunesGo.RebuildiTunes.RebuildiTunesBasePage);
             Assert.IsType<NewTunesGo.RebuildiTunes.RebuildiTunesBasePage>(shown.ActivePage);
+
+            // The copy step, shown while no device is current, takes the one plugged in.
+            AppUtil.CurrentDevice = null;
+            NewTunesGo.RebuildiTunes.RebuildiTunesBasePage rebuild = (NewTunesGo.RebuildiTunes.RebuildiTunesBasePage)shown.ActivePage;
+            rebuild.ShowPage(this, PageKind.MatchCopy, null);
+            Assert.StartsWith("Plugged holds", Field<Label>(Field<Control>(rebuild, "CurrentActivePage"), "labInfo").Text);
         }
     }
 
@@ -471,6 +493,21 @@ public class DeviceTests : IDisposable
             Pump(() => row("Added Date") != null);
             Assert.Equal(new[] { "0:03", "640 X 360", "25 fps" }, new[] { row("Time Length"), row("Resolution"), row("Frame Rate") });
         }
+    }
+
+    /// <summary>
+    /// A device's playlist and media pages shown in the form, joined as the sync page joins them
+    /// (without its shared transfer queue): a playlist opened shows its media.
+    /// </summary>
+    private static DeviceMediasPage JoinPages(Form form, Device3 device, out DevicePlaylistPage playlists)
+    {
+        DevicePlaylistPage lists = playlists = new DevicePlaylistPage();
+        DeviceMediasPage medias = new DeviceMediasPage();
+        form.Controls.Add(lists);
+        form.Controls.Add(medias);
+        form.Show();
+        lists.OnShowPlaylistMedias += info => { medias.Device = device; medias.ShowPlaylistMedias(info, lists.AllMedias); };
+        return medias;
     }
 
     private static T Field<T>(object owner, string name)

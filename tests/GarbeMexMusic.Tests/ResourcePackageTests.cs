@@ -13,6 +13,7 @@ public class ResourcePackageTests
         StandInServer server = StandInWeb.Start();
         IWebProxy proxy = WebRequest.DefaultWebProxy;
         WebRequest.DefaultWebProxy = new WebProxy(server.BaseUrl);
+        ServicePointManager.ServerCertificateValidationCallback = (sender, cert, chain, errors) => true;
         string data = Path.Combine(Path.GetTempPath(), "garbemex-res-" + Guid.NewGuid().ToString("N"));
         string installed = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "LossLessCopy");
         string oldData = AppStartup.DataDirectory;

@@ -192,6 +192,33 @@ public class TransferTests : IDisposable
     }
 
     [Fact]
+    public void ASyncQueuesATrackOfTwoListsWithoutADevicePlaylistOnceAndOneCancelledAsItReadsTheLibraryStaysCancelled()
+    {
+        Playlist2 twice = new Playlist2();
+        twice.method_1("Twice");
+        LibraryService.AddPlaylistToLibrary(twice);
+        LibraryService.AddPlaylistTrack(twice, ITunesHelper.AddTrackFromFile(Tone("Twice Listed", "mp3")));
+        LibraryService.smethod_4();
+        Device3 phone = MakeDevice("PhoneOnce", "Android");
+        ItunesLibraryLoader loader = new ItunesLibraryLoader();
+        loader.ParseTracksAndPlaylists(null);
+        int[] ids = loader.GetPlaylists().Single(p => p.PlayListName == "Twice").TrackIDs;
+        // Lists of the kind of the library's Music list, which get no playlist on the device.
+        List<iTunesPlaylistItem> lists = new[] { "Music", "Cloud" }.Select(n => new iTunesPlaylistItem { PlayListName = n, PlaylstType = PlaylistKind.CloudPlaylist, TrackIDs = ids }).ToList();
+
+        DeviceSyncSession once = new DeviceSyncSession(lists, phone, loader, false);
+        once.StartInitSync();
+        Pump(() => once.InitCompleted2);
+        Assert.Equal(1, once.TotalFileCount);
+
+        DeviceSyncSession cancelled = new DeviceSyncSession(lists, phone, loader, false);
+        cancelled.Cancel();
+        cancelled.StartInitSync();
+        Pump(() => cancelled.InitCompleted2);
+        Assert.Equal(SyncStatusType.Cancel, cancelled.Status);
+    }
+
+    [Fact]
     public void WithTwoTrialUsesLeftAnIPhoneSyncOfSixTracksCopiesTwoAndUsesBoth()
     {
         LicenseStore.SetRemainingCount("DropFilesToAndroid", 2);

@@ -104,10 +104,10 @@ namespace NewTunesGo.RebuildiTunes
             if (CurrentActivePage != null)
             {
                 NavigatePages.ActivePage = CurrentActivePage;
-                (CurrentActivePage as ZALRELIN.UI.DeviceResources.Medias.CopyToTunes.MatchCopyControl)?.RefreshDeviceAppInfo(AppUtil.CurrentDevice);
                 // When no device is connected, this can ask the outer navigation to move to the
                 // device page even though the page above is already active.
                 CurrentActivePage.CheckDeviceSelected();
+                (CurrentActivePage as ZALRELIN.UI.DeviceResources.Medias.CopyToTunes.MatchCopyControl)?.RefreshDeviceAppInfo(AppUtil.CurrentDevice);
                 return true;
             }
             return false;

@@ -968,8 +968,7 @@ namespace NewTunesGo.SyncToDevice
         }
 
         /// <summary>
-        /// Only Android and the iOS enum value are handled. Platform code 128 matches neither case,
-        /// so nothing is added, although the menu is filled for that platform.
+        /// Platform code 128 is handled like iOS; other platforms add nothing.
         /// </summary>
         private void miAddtoPlaylist_DropDownItemClicked(object sender, ToolStripItemClickedEventArgs e)
         {
@@ -980,6 +979,7 @@ namespace NewTunesGo.SyncToDevice
                     AddMusicItemsToAndroidPlaylist(sender, e);
                     break;
                 case MobilePlatformID.iOS:
+                case (MobilePlatformID)128:
                     AddMusicItemsToIOSPlaylist(sender, e);
                     break;
                 default:
