@@ -126,10 +126,10 @@ public class AppleMusicSearchPresenter : PresenterBase<AppleMusicModel, AppleMus
             {
                 base.GetView().StatusText = string.Format(ML.GetText("INF_SearshMusicFromYoutube", "Search music from YouTube:\"{0}\""), keyValuePair.Value.GetTitle());
                 //开始搜索在优兔上可以下载的资源
-                string songName = System.Web.HttpUtility.UrlEncode(keyValuePair.Value.GetTitle());
-                // Only the first result is used (page 1, one item). The query is the encoded title
-                // plus the track format.
-                List<MediaItem> mvTrackList = MediaSearchService.smethod_0().SearchPage(songName + ' ' + keyValuePair.Value.GetFormat(), "", 1,1);
+                string songName = System.Web.HttpUtility.UrlEncode(keyValuePair.Value.GetTitle() + ' ' + keyValuePair.Value.GetFormat());
+                // Only the first result is used (page 1, one item). The query is the title and the
+                // artist, encoded together.
+                List<MediaItem> mvTrackList = MediaSearchService.smethod_0().SearchPage(songName, "", 1,1);
                 if (mvTrackList.Count > 0 && !lst_me.Contains(mvTrackList[0].Attributes[0].Value))
                 {
                     base.GetView().UpdateTrack(keyValuePair.Value.GetId(), mvTrackList[0].Attributes[0].Value,true);

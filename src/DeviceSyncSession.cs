@@ -471,7 +471,7 @@ public partial class DeviceSyncSession
 			if (devicePlaylist != null)
 			{
 				playlistItem.PlaylistID = ((IItemIdentity)devicePlaylist).b();
-				this.playlistsByKey.Add(playlistItem.PlayListName + playlistItem.IsSmart.ToString(), devicePlaylist);
+				this.playlistsByKey[playlistItem.PlayListName + playlistItem.IsSmart.ToString()] = devicePlaylist;
 			}
 			if (playlistItem.TrackIDs != null)
 			{
@@ -1297,7 +1297,7 @@ public partial class DeviceSyncSession
 				{
 					object value = null;
 					this.playlistsByKey.TryGetValue(playlistItem.PlayListName + playlistItem.IsSmart.ToString(), out value);
-					if (value != null)
+					if (value != null && playlistItem.TrackIDs != null)
 					{
 						object deviceId = null;
 						DevicePlaylist2 devicePlaylist = value as DevicePlaylist2;

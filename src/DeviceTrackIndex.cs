@@ -113,8 +113,8 @@ public partial class DeviceTrackIndex
     /// <summary>
     /// Fills only the tags that are empty in the file, taking values from the track, and saves only
     /// if something changed. Note the field pairing as written: artist comes from GetFormat, the
-    /// custom field from GetGenre, genre from GetAlbum, year from GetVolume, track from
-    /// GetSampleRate.
+    /// album from GetGenre, genre from GetAlbum, year from GetVolume, track from
+    /// GetDiscNumber.
     /// </summary>
     public static void FixTagsBeforeCopy(ItunesTrack track, string filePath)
     {
@@ -151,8 +151,8 @@ public partial class DeviceTrackIndex
                     tags.a((uint)track.GetVolume());
                     flag = true;
                 }
-                if(tags.m() <= 0 && track.GetSampleRate() > 0) {
-                    tags.b((uint)track.GetSampleRate());
+                if(tags.m() <= 0 && track.GetDiscNumber() > 0) {
+                    tags.b((uint)track.GetDiscNumber());
                     flag = true;
                 }
                 if((tags.s().Length == 0) && (track.ReadArtworkItems().Count > 0)) {

@@ -1249,9 +1249,9 @@ public partial class ExportToDeviceTask : IExportTask
                         tags.a((uint)track.GetVolume());
                         flag = true;
                     }
-                    if (tags.m() <= 0u && track.GetSampleRate() > 0)
+                    if (tags.m() <= 0u && track.GetDiscNumber() > 0)
                     {
-                        tags.b((uint)track.GetSampleRate());
+                        tags.b((uint)track.GetDiscNumber());
                         flag = true;
                     }
                     // Artwork is attempted only when the file has no pictures. A decode error is

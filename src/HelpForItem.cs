@@ -416,13 +416,18 @@ public partial class ITunesMediaUtil
              new Rectangle(0, 0, Width, Height),
              System.Drawing.GraphicsUnit.Pixel);
         // The result is re-encoded to PNG and loaded again, so the returned image does not share
-        // the bitmap that the finally block disposes. Any failure while saving returns null.
+        // the bitmap that the finally block disposes. The loaded image is copied, as an image
+        // read from a stream needs that stream for as long as it lives. Any failure while saving
+        // returns null.
         try
         {
             using (MemoryStream memoryStream = new MemoryStream())
             {
                 bitmap.Save(memoryStream, System.Drawing.Imaging.ImageFormat.Png);
-                result = Image.FromStream(memoryStream);
+                using (Image loaded = Image.FromStream(memoryStream))
+                {
+                    result = new Bitmap(loaded);
+                }
             }
         }
         catch

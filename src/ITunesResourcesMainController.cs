@@ -812,8 +812,8 @@ public partial class ITunesResourcesMainController : PresenterBase<TrackListMode
 				Trace.Flush();
 				// Set before the load starts so file requests arriving meanwhile are deferred.
 				isReloading = true;
-				new BackgroundTask(new JobCallback(listController.CompleteLoad), null, new TaskCompletedHandler(OnReloadCompleted), null).w();
 				GetView().ShowLoading();
+				new BackgroundTask(new JobCallback(listController.CompleteLoad), null, new TaskCompletedHandler(OnReloadCompleted), null).w();
 			}
 		}
 	}

@@ -170,6 +170,7 @@ internal class SquareMessageForm : GHostForm
                 // In this layout btnOK acts as No, and btnYes appears only here.
                 this.btnYes.DialogResult = DialogResult.Yes;
                 this.btnOK.DialogResult = DialogResult.No;
+                this.btnOK.Text = ML.GetText("INF_No", "No");
                 this.btnCancel.DialogResult = DialogResult.Cancel;
                 switch (defaultButton)
                 {
@@ -188,10 +189,12 @@ internal class SquareMessageForm : GHostForm
                 base.CancelButton = this.btnCancel;
                 btnOK.BackgroundSkin = "Button";
                 this.btnOK.Focus();
-                // btnOK and btnCancel are reused as Yes and No, so the return values change while
-                // the same controls stay.
+                // btnOK and btnCancel are reused as Yes and No, so the return values and captions
+                // change while the same controls stay.
                 this.btnOK.DialogResult = DialogResult.Yes;
                 this.btnCancel.DialogResult = DialogResult.No;
+                this.btnOK.Text = ML.GetText("INF_Yes", "Yes");
+                this.btnCancel.Text = ML.GetText("INF_No", "No");
                 btnCancel.Visible = true;
                 centerOkButton = false;
                 switch (defaultButton)
@@ -210,6 +213,7 @@ internal class SquareMessageForm : GHostForm
                 this.btnOK.Focus();
                 // btnOK returns Retry here; btnCancel keeps Cancel.
                 this.btnOK.DialogResult = DialogResult.Retry;
+                this.btnOK.Text = ML.GetText("INF_ReTry", "ReTry");
                 btnCancel.Visible = true;
                 centerOkButton = false;
                 switch (defaultButton)

@@ -68,14 +68,14 @@ internal class SyncConfirmForm : MessageForm
 		if (SyncConfirmForm.activeForm != null)
 		{
 			SyncConfirmForm form = SyncConfirmForm.activeForm;
-			// Only the dialog for the given device is closed, yet activeForm is cleared in every
-			// case.
+			// Only the dialog for the given device is closed and forgotten; another device's
+			// dialog stays the active one.
 			if (form == null || form.device == device)
 			{
 				form.Close();
 				form.Hide();
+				SyncConfirmForm.activeForm = null;
 			}
-			SyncConfirmForm.activeForm = null;
 		}
 	}
 

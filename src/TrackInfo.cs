@@ -94,8 +94,8 @@ public class TrackInfo
 			this.artist = tags.GetArtist();
 			this.album = tags.p();
 			this.genre = tags.GetGenre();
-			this.year = tags.l().ToString();
-			this.trackNumber = tags.m().ToString();
+			this.year = (tags.l() == 0 ? "" : tags.l().ToString());
+			this.trackNumber = (tags.m() == 0 ? "" : tags.m().ToString());
 			// The path is only added when a file exists there, which may be an earlier cached
 			// image.
 			string str = this.SaveArtwork(media);

@@ -212,7 +212,7 @@ public class ITunesResourceListController : PresenterBase<TrackListModel, ITunes
             this.isLoading = true;
 
             //1 先把View列表中数据在界面上隐藏，为了界面响应快
-            this.ResetListItems();
+            this.GetView().SafeInvoke(this.ResetListItems);
 
             //construct list
             Dictionary<int, ItunesTrack> dictionary_ = new Dictionary<int, ItunesTrack>();
@@ -436,7 +436,7 @@ public class ITunesResourceListController : PresenterBase<TrackListModel, ITunes
     public void AddFilesToView(ICollection icollection_0)
     {
         // The duplicates map is shared with AddFilesToDevice. Clearing it first keeps an earlier
-        // drop's leftovers out of this prompt's count.
+        // drop's leftovers out of this prompt's count; AddFilesToDevice clears it likewise.
         duplicates.Clear();
         var pathsToAdd = new List<string>();
         foreach (string text in icollection_0)
@@ -468,7 +468,7 @@ public class ITunesResourceListController : PresenterBase<TrackListModel, ITunes
             }
 
             // On Skip this clear is skipped, so the duplicates stay in the map until the next
-            // AddFilesToView clears it.
+            // drop clears it.
             this.duplicates.Clear();
         }
 
@@ -575,8 +575,9 @@ public class ITunesResourceListController : PresenterBase<TrackListModel, ITunes
     {
         var list_2 = new List<MediaItem2>();
 
-        // Unlike AddFilesToView, the duplicates map is not cleared first here. Entries left over
-        // from a drop where the user chose Skip are counted and offered again.
+        // As in AddFilesToView, the duplicates map is cleared first, so entries left over from a
+        // drop where the user chose Skip are not counted or offered again.
+        duplicates.Clear();
         foreach (MediaItem2 obj in icollection_0)
         {
             object obj_;

@@ -33,6 +33,7 @@ namespace LossLessCopyDemo
             this.TaskKind = taskKind;
             this.audioFile = strAudioFile;
             this.videoFile = videoFile;
+            this.inputFiles = new List<string> { videoFile };
             this.outPutFile = strOutputFile;
         }
 
@@ -44,14 +45,12 @@ namespace LossLessCopyDemo
         }
 
         /// <summary>
-        /// The remote object is released here only on success. Otherwise it stays as Run left it.
+        /// The remote object is released here whatever the outcome, so that a cancelled or failed
+        /// run leaves no helper process behind for the next one to wait for.
         /// </summary>
         protected override void Cleanup(bool fSucceeded)
         {
-            if (fSucceeded)
-            {
-                this.Reset();
-            }
+            this.Reset();
 
             base.Cleanup(fSucceeded);
         }

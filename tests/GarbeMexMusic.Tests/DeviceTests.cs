@@ -174,10 +174,22 @@ public class DeviceTests : IDisposable
             Pump(() => shown.Items.Count == 2);
             shown.Items.Cast<DeviceMediaItem>().Single(x => x.Text == "Song B").Selected = true;
             System.Windows.Forms.Timer answer = new System.Windows.Forms.Timer { Interval = 300 };
+            // Run as iTunes' plug-in, the question is the compact box; its buttons read as they answer.
+            string buttons = null;
+            answer.Tick += (s, e) => Application.OpenForms.OfType<SquareMessageForm>().ToList().ForEach(f => buttons = Field<GButton>(f, "btnOK").Text + "/" + Field<GButton>(f, "btnCancel").Text);
             answer.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList().ForEach(f => f.DialogResult = DialogResult.Yes);
             answer.Start();
-            typeof(DeviceMediasPage).GetMethod("miAddtoPlaylist_DropDownItemClicked", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(medias, new object[] { null, new ToolStripItemClickedEventArgs(new ToolStripMenuItem { Tag = mix }) });
+            MessageBoxHelper.PluginMode = true;
+            try
+            {
+                typeof(DeviceMediasPage).GetMethod("miAddtoPlaylist_DropDownItemClicked", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(medias, new object[] { null, new ToolStripItemClickedEventArgs(new ToolStripMenuItem { Tag = mix }) });
+            }
+            finally
+            {
+                MessageBoxHelper.PluginMode = false;
+            }
             answer.Stop();
+            Assert.Equal("Yes/No", buttons);
             Pump(() => File.ReadAllText(Path.Combine(root, "Nano", "Playlists", "Mix.m3u")).Contains("Song B"));
             Assert.Equal(2, mix.g().Count);
         }

@@ -166,7 +166,7 @@ public class TransferTests : IDisposable
     }
 
     [Fact]
-    public void AnITunesPlaylistSyncedToAnIPhoneIsCopiedAndThePlaylistMadeThere()
+    public void AnITunesPlaylistSyncedToAnIPhoneIsCopiedAndThePlaylistMadeThereWithItsNamesakesTrackAfterAnEmptyListOfADevicePlaylistsName()
     {
         int mp3 = ITunesHelper.AddTrackFromFile(Tone("Gym Mp3", "mp3"));
         int wav = ITunesHelper.AddTrackFromFile(Tone("Gym Wav", "wav"));
@@ -175,20 +175,29 @@ public class TransferTests : IDisposable
         LibraryService.AddPlaylistToLibrary(gym);
         LibraryService.AddPlaylistTrack(gym, mp3);
         LibraryService.AddPlaylistTrack(gym, wav);
+        // A second list of the same name, with a track of its own.
+        Playlist2 namesake = new Playlist2();
+        namesake.method_1("Gym");
+        LibraryService.AddPlaylistToLibrary(namesake);
+        LibraryService.AddPlaylistTrack(namesake, ITunesHelper.AddTrackFromFile(Tone("Gym Namesake", "mp3")));
         LibraryService.smethod_4();
+        Directory.CreateDirectory(Path.Combine(root, "devices", "Phone21", "Playlists"));
+        File.WriteAllText(Path.Combine(root, "devices", "Phone21", "Playlists", "Stretch.m3u"), "#EXTM3U\n");
         Device3 iphone = MakeDevice("Phone21", "iOS");
         SyncDragFileToDevicePage page = Host(new SyncDragFileToDevicePage(iphone));
         ItunesLibraryLoader loader = new ItunesLibraryLoader();
         loader.ParseTracksAndPlaylists(null);
+        // An iTunes list with no items, as the loader reads one, named as the device's playlist.
+        List<iTunesPlaylistItem> lists = new List<iTunesPlaylistItem> { new iTunesPlaylistItem { PlayListName = "Stretch", PlaylstType = PlaylistKind.MyPlaylist } };
 
-        page.AddSyncTask(loader.GetPlaylists().Where(p => p.PlayListName == "Gym").ToList(), loader, false);
+        page.AddSyncTask(lists.Concat(loader.GetPlaylists().Where(p => p.PlayListName == "Gym")).ToList(), loader, false);
 
         string music = Path.Combine(root, "devices", "Phone21", "Music");
         string list = Path.Combine(root, "devices", "Phone21", "Playlists", "Gym.m3u");
         // The playlists are made after the files are copied.
-        Pump(() => page.IsIdle() && Directory.Exists(music) && Directory.GetFiles(music).Length == 2 && File.Exists(list) && File.ReadAllLines(list).Count(l => l.StartsWith("Music/")) == 2);
-        Assert.Equal(new[] { "Gym Mp3.mp3", "Gym Wav.wav" }, Directory.GetFiles(music).Select(Path.GetFileName).OrderBy(x => x));
-        Assert.Equal(2, File.ReadAllLines(list).Count(l => l.StartsWith("Music/")));
+        Pump(() => page.IsIdle() && Directory.Exists(music) && Directory.GetFiles(music).Length == 3 && File.Exists(list) && File.ReadAllLines(list).Count(l => l.StartsWith("Music/")) == 3);
+        Assert.Equal(new[] { "Gym Mp3.mp3", "Gym Namesake.mp3", "Gym Wav.wav" }, Directory.GetFiles(music).Select(Path.GetFileName).OrderBy(x => x));
+        Assert.Equal(3, File.ReadAllLines(list).Count(l => l.StartsWith("Music/")));
     }
 
     [Fact]
@@ -451,11 +460,13 @@ public class TransferTests : IDisposable
         Assert.True(new DeviceEntry(iphone).DeviceMainPage.MediaDpUitl.method_1(track.GetTrackNumber(), out found));
     }
 
-    // A library track whose artwork cache holds one cover and whose file has none reaches the device with that cover.
+    // A library track whose artwork cache holds one cover and whose file has none reaches the device with that cover,
+    // and with the library's track number, which its file lacks too.
     [Fact]
-    public void ALibraryTrackWithOneCachedCoverAddedToADeviceTakesThatCoverThere()
+    public void ALibraryTrackWithOneCachedCoverAddedToADeviceTakesThatCoverAndItsTrackNumberThere()
     {
         ItunesTrack track = ComposedTrack("Cover Add");
+        track.SetDiscNumber(4);
         byte[] cover = WriteOneCoverCache(track);
         Device3 phone = MakeDevice("CoverAdd", "Android");
         TrackController row = new TrackController(new NewTunesGo.iTunesLibraryManager.Models.TrackModel(track.GetId(), track, CategoryKind.Music), new NewTunesGo.iTunesLibraryManager.Views.iTunesResourcesListItem(track.GetTitle()));
@@ -471,6 +482,10 @@ public class TransferTests : IDisposable
 
         Pump(() => !queue.IsRunning());
         AssertOneCover(cover, Path.Combine(root, "devices", "CoverAdd"));
+        using (TagLib.File file = TagLib.File.Create(Directory.GetFiles(Path.Combine(root, "devices", "CoverAdd"), "*.mp3", SearchOption.AllDirectories).Single()))
+        {
+            Assert.Equal(4u, file.Tag.Track);
+        }
     }
 
     // An artwork cache whose chunk gives its size as zero reads as holding no cover, and the read ends.

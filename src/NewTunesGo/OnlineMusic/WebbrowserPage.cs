@@ -513,8 +513,8 @@ namespace NewTunesGo.OnlineMusic
         {
             if (e.MouseButtonsPressed == MouseButtons.Left)
             {
-                // The result goes back to the page as the event's return value. Only INPUT
-                // elements get true; every other left click gets false.
+                // The result goes back to the page as the event's return value. Only form fields
+                // (INPUT, TEXTAREA, SELECT) get true; every other left click gets false.
                 e.ReturnValue = this.DomHandleLeftMouseDown(e.ClientMousePosition);
             }
         }
@@ -526,7 +526,7 @@ namespace NewTunesGo.OnlineMusic
             if (e != null)
             {
 
-                if (e.TagName.ToUpper() == "INPUT")
+                if (e.TagName.ToUpper() == "INPUT" || e.TagName.ToUpper() == "TEXTAREA" || e.TagName.ToUpper() == "SELECT")
                 {
                     return true;
                 }
